@@ -1,0 +1,16 @@
+using Ixmetia.DTMKit.XML;
+using DRASATOR.BusinessModel.Fdt.XML;
+
+namespace DRASATOR.PumpDriveLib.Communication.XML
+{
+    /// <summary>
+    /// Binds the base connect request to the Modbus namespace and schema.
+    /// </summary>
+    public class ConnectRequest : DRASATORConnectRequest
+    {
+        #region Construction
+        public ConnectRequest(Manager manager)
+            : base(manager, XML.XMLNms, XML.CommunicationSchema) { }
+        #endregion
+    }
+}

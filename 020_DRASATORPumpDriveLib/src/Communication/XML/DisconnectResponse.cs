@@ -1,0 +1,16 @@
+using Ixmetia.DTMKit.XML;
+using DRASATOR.BusinessModel.Fdt.XML;
+
+namespace DRASATOR.PumpDriveLib.Communication.XML
+{
+    /// <summary>
+    /// Binds the base disconnect response to the Modbus namespace and schema.
+    /// </summary>
+    public class DisconnectResponse : DRASATORDisconnectResponse
+    {
+        #region Construction
+        public DisconnectResponse(Manager manager)
+            : base(manager, XML.XMLNms, XML.CommunicationSchema) { }
+        #endregion
+    }
+}

@@ -1,0 +1,59 @@
+using System.Text;
+using Ixmetia.DTMKit.XML;
+
+namespace DRASATOR.BusinessModel.Fdt.XML
+{
+  /// <summary>
+  /// Connect request carrying only the device tag; it has no communication reference.
+  /// </summary>
+  public abstract class DRASATORConnectRequest : Communication
+  {
+    public DRASATORConnectRequest(Manager manager, string nms, string schemafile)
+        : base(manager, nms, schemafile)
+    {
+    }
+
+    private string mTag;
+
+    /// <summary>
+    /// Does not call the base; a missing tag attribute keeps the previous tag.
+    /// </summary>
+    protected override void OnLoaded()
+    {
+      string ci0 = this.Attr("/FDT/ConnectRequest", "tag");
+      if (ci0 != null)
+      {
+        this.mTag = ci0;
+      }
+    }
+
+    public string Tag
+    {
+      get { return mTag; }
+      set { mTag = value; }
+    }
+
+    /// <summary>
+    /// Empty name, so the inherited CommunicationReference lookup finds no element and returns null
+    /// unless set explicitly.
+    /// </summary>
+    protected override string CommunicationReferencePath
+    {
+      get { return ""; }
+    }
+
+    public override string XML
+    {
+      get
+      {
+        // The tag is appended unescaped, so quotes or angle brackets in it produce malformed XML.
+        StringBuilder.Length = 0;
+        StringBuilder.Append("<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"> ");
+        StringBuilder.Append("<ConnectRequest tag=\"");
+        StringBuilder.Append(mTag);
+        StringBuilder.Append("\"/></FDT>");
+        return StringBuilder.ToString();
+      }
+    }
+  }
+}

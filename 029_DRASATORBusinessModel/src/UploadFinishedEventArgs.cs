@@ -1,0 +1,27 @@
+using GlobalParameterDataSet = DRASATOR.BusinessModel.Parameter.IGlobalParameterDataSet;
+
+namespace DRASATOR.BusinessModel
+{
+    using System;
+
+    using Ixmetia.ProtocolContract;
+
+    /// <summary>
+    /// Carries the upload command that finished together with the parameter data set it filled.
+    /// </summary>
+    public class UploadFinishedEventArgs : EventArgs
+    {
+        public UploadFinishedEventArgs(UploadParameter uploadCommand, GlobalParameterDataSet globalParameterDataSet)
+        {
+            UploadCommand = uploadCommand;
+            GlobalParameterDataSet = globalParameterDataSet;
+        }
+
+        /// <summary>
+        /// Both properties are settable, so a handler can replace what later handlers see.
+        /// </summary>
+        public UploadParameter UploadCommand { get; set; }
+
+        public GlobalParameterDataSet GlobalParameterDataSet { get; set; }
+    }
+}

@@ -1,0 +1,40 @@
+using Kernel = Ixmetia.DTMKit.Engine.IKernel;
+
+namespace DRASATOR.BusinessModel
+{
+    using Ixmetia.DTMKit.XML;
+
+    using GlobalParameterDataSet = Parameter.IGlobalParameterDataSet;
+
+    /// <summary>
+    /// Static helpers for questions put to the user through the kernel's dialog service; they hold
+    /// no state of their own.
+    /// </summary>
+    public static class UserInteractions
+    {
+        public static bool ShouldChangesBeDiscarded(Kernel kernel, GlobalParameterDataSet globalEditDataSet)
+        {
+            // Only an explicit Yes discards. Any other result, including a dismissed dialog, keeps
+            // the edits and returns false.
+            if (ResultMessageEnum.Yes == ShowModifiedParametersDialog(kernel))
+            {
+                 // Runs before returning true, so callers see the edits already reverted.
+                 globalEditDataSet.UndoModifiedParameters(null);
+                return true;
+            }
+
+            return false;
+        }
+
+        private static ResultMessageEnum ShowModifiedParametersDialog(Kernel kernel)
+        {
+            var messageTitle = kernel.Localization.GetResString(Config.StringResource + "MSG_TITLE_DISCARD_MODIFIED_PARAMS");
+            var messageText = kernel.Localization.GetResString(Config.StringResource + "MSG_TEXT_DISCARD_MODIFIED_PARAMS");
+            // The second button, No, is the default, so accepting the default keeps the edits.
+            var result = kernel.OnQuanevelDialog(messageText, messageTitle, MessageTypesEnum.Question,
+                                                 MessageButtonsEnum.YesNo, MessageDefaultEnum.Second);
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.ExceptionCodes
+{
+    /// <summary>
+    /// Exception codes for the <see cref="ExecuteFunction"/> Modbus command.
+    /// </summary>
+    public enum ExecuteFunctionExceptionCode
+    {
+        /// <summary>
+        /// The numbering differs from DrasatorModbus, for example Busy is 6 here and 5 there.
+        /// </summary>
+        FunctionCodeNotSupported = 1,
+        MalformedRequest = 3,
+        GeneralApplicationError = 4,
+        Busy = 6,
+        UnknownFunctionId = 16,
+        UnknownStage = 17,
+    }
+}

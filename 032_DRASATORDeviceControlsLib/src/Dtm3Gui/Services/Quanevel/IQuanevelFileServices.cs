@@ -1,0 +1,10 @@
+namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Quanevel
+{
+    /// <summary>
+    /// File-level services that the project commands use.
+    /// </summary>
+    public interface IQuanevelFileServices
+    {
+        SaveProjectService SaveProjectService { get; }
+    }
+}

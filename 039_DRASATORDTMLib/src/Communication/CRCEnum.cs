@@ -1,0 +1,21 @@
+namespace DRASATOR.DTMLib.Communication
+{
+    /// <summary>
+    /// Enumeration of available CRC calculation methods for protocol
+    /// </summary>
+    public enum CRCEnum
+    {
+        /// <summary>
+        /// The CRC is not calculated [crc = 0x0]
+        /// </summary>
+        CRC_None = 0,
+        /// <summary>
+        /// The CRC is calculated based on old CRC calculation
+        /// </summary>
+        CRC_DRASATOR,
+        /// <summary>
+        /// The CRC is calculated based on new CRC calculation method
+        /// </summary>
+        CRC_New
+    }
+}

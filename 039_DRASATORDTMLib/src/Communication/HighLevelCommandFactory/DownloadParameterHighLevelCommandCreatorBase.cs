@@ -1,0 +1,30 @@
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.BusinessModel.ParameterContainers;
+using DRASATOR.DTMLib.Engine;
+using Ixmetia.ProtocolContract;
+
+namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
+{
+    /// <summary>
+    /// Has no factory attribute itself; a derived class carrying one is what the factory finds.
+    /// </summary>
+    public abstract class DownloadParameterHighLevelCommandCreatorBase : HighLevelCommandCreatorBase<DownloadParameter>
+    {
+        protected abstract int GetWaitAfterReset(Kernel kernel);
+
+        public override DownloadParameter CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet globalDataSet, Kernel kernel)
+        {
+            var command = new DownloadParameter();
+            command.Name = "Download";
+            command.DeviceAddress = deviceAddress;
+            // Both waits are fixed at zero here; GetWaitAfterReset is not consulted in this
+            // method.
+            command.WaitAfter = 0;
+            command.WaitAfterReset = 0;
+            command.ShowProgress = true;
+            command.CurrentCultureLanguageId = kernel.LanguageId;
+            command.IsSaveParametersCommandSupported = true;
+            return command;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DRASATOR.DTMLib
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class ResourceConfig
+    {
+    }
+}

@@ -1,0 +1,55 @@
+using System.Windows.Forms;
+using Ixmetia.Common.Utilities;
+using Ixmetia.DTMKit;
+using Ixmetia.ProtocolContract;
+using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
+using Ixmetia.GUILib;
+using Ixmetia.GUILib.GuiDescription.Command;
+using LBIndustrialCtrls.Controls;
+using DRASATOR.DTMLib;
+
+namespace DRASATOR.IOView
+{
+    /// <summary>
+    /// Command that builds the I/O view, giving it the device parameter manager and the online
+    /// connection taken from the kernel parameters.
+    /// </summary>
+    public class ShowDTMIOView : ShowView
+    {
+        private bool bRunning;
+
+        public ShowDTMIOView(IGUI gui, CommandDescriptor commandDescription)
+            : base(gui, commandDescription)
+        {
+        }
+
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
+        {
+            // The casts throw InvalidCastException if the business object or its parameters are of
+            // another type.
+            var data = ((ParametersNew)((DTMBObase)DtmGuiManager.Bo).Kernel.Parameters);
+
+            var ret = new DTMIOView(new DTMIOViewViewModel(data.ParameterManager, commandInfo)
+                                             {
+                                                 DtmGuiManager = this.DtmGuiManager,
+                                                 OnlineManager = data.OnlineManager
+                                             });
+
+            return ret;
+        }
+
+        protected override void OnPrepareToRelease()
+        {
+            // The updater is unregistered only when the flag is set, and the flag is cleared first
+            // so a repeated release does not unregister twice.
+            if (bRunning)
+            {
+                bRunning = false;
+                DtmGuiManager.OnlineServices.CyclicUpdater.UnregisterView(GetType());
+            }
+
+            // Base release runs last, after the view has left the cyclic updater.
+            base.OnPrepareToRelease();
+        }
+    }
+}

@@ -1,0 +1,187 @@
+using System.Runtime.Serialization;
+using DRASATOR.IDTMLib.DeviceInformation;
+
+namespace DRASATOR.IDTMLib.BinaryLoading
+{
+    /// <summary>
+    /// Identifies the HMI type.
+    /// </summary>
+    [DataContract]
+    public enum HMIType
+    {
+        /// <summary>
+        /// Not a HMI device.
+        /// </summary>
+        [EnumMember]
+        None = 0,
+        /// <summary>
+        /// Highend HMI device.
+        /// </summary>
+        [EnumMember]
+        Advanced = 3,
+        /// <summary>
+        /// Basic HMI device.
+        /// </summary>
+        [EnumMember]
+        Basic = 2,
+        /// <summary>
+        /// Dpm
+        /// </summary>
+        [EnumMember]
+        Dpm = 9,
+        /// <summary>
+        /// Standard pump control HMI device.
+        /// </summary>
+        [EnumMember]
+        StandardPumpControlHmi = -1,
+    }
+
+    /// <summary>
+    /// Identifies the fieldbus module type.
+    /// </summary>
+    [DataContract]
+    public enum FieldbusModuleType
+    {
+        /// <summary>
+        /// No fieldbus module.
+        /// </summary>
+        [EnumMember]
+        NoFieldbus = -1,
+        /// <summary>
+        /// LON module.
+        /// </summary>
+        [EnumMember]
+        LON = 4,
+        /// <summary>
+        /// Profibus module.
+        /// </summary>
+        [EnumMember]
+        Profibus = 5,
+    }
+
+    /// <summary>
+    /// This class holds all data objects referring to 
+    /// an "ILD" DTM 
+    /// </summary>
+    public class DeviceBinary
+    {
+        #region public attributes
+
+        public byte[] ParameterFile;
+
+        public byte[] UnitFile;
+
+        public byte[] HelpFile;
+
+        #endregion
+
+        #region public properties
+
+        public bool IsAvailable
+        {
+            get
+            {
+                // Only the parameter file decides availability; the unit and help files may be
+                // missing.
+                if (ParameterFile == null || ParameterFile.Length == 0)
+                    return false;
+                return true;
+            }
+        }
+
+        #endregion
+
+        #region constructor
+
+        public DeviceBinary()
+        {
+            ParameterFile = UnitFile = HelpFile = null;
+        }
+
+        #endregion
+
+        #region public functions
+
+        /// <summary>
+        /// Compare a other binary object containing this device's informations.
+        /// </summary>
+        /// <param name="other">The other(new) informations containing binaries.</param>
+        /// <returns>Returns whether the other Binary equals to this information's binary content.</returns>
+        public bool Compare(DeviceBinary other)
+        {
+            // no own binary content?
+            if (!IsAvailable)
+                return false;
+
+            // Assumes other is not null; a null argument throws.
+            return Compare(ParameterFile, other.ParameterFile)
+            && Compare(UnitFile, other.UnitFile)
+            && Compare(HelpFile, other.HelpFile);
+        }
+
+        #endregion
+
+        #region private functions
+
+        private bool Compare(byte[] oldBinary, byte[] newBinary)
+        {
+            // Null and empty arrays count as the same, both having size 0.
+            int oldBinarySize = (oldBinary == null) ? 0 : oldBinary.Length;
+            int newBinarySize = (newBinary == null) ? 0 : newBinary.Length;
+
+            if (oldBinarySize == 0 && newBinarySize == 0)
+                return true;
+
+            // After this both sizes are equal and greater than zero, so both arrays are non-null
+            // in the loop.
+            if (oldBinarySize != newBinarySize)
+                return false;
+
+            for (int i = 0; i < oldBinary.Length; i++)
+                if (oldBinary[i] != newBinary[i])
+                    return false;
+            return true;
+        }
+
+        #endregion
+    }
+
+    public class DeviceBinary2 : DeviceBinary
+    {
+        /// <summary>
+        /// Marked as an error, so any call to this constructor fails to compile.
+        /// </summary>
+        [System.Obsolete("This constructor is not valid any more since CommDTM 2.2 beta17 and DTM Generator 1.3 beta8.", true)]
+        public DeviceBinary2()
+        {
+            //binary file loaded via pp file
+            LoadedViaMotorParameters = true;
+        }
+
+        /// <summary>
+        /// The three version and load-source values are set together so none is left at its
+        /// default.
+        /// </summary>
+        public DeviceBinary2(long binfileVersion, string softwareVersion, bool loadedViaMotorParameters)
+        {
+            BinfileVersion = binfileVersion;
+            SoftwareVersion = softwareVersion;
+            LoadedViaMotorParameters = loadedViaMotorParameters;
+        }
+
+        /// <summary>
+        /// Register Binfile version of loaded Binary. (from selected DTM)
+        /// </summary>
+        public long BinfileVersion { get; set; }
+
+        /// <summary>
+        /// if SoftwareVersion is NULL, HMISoftwareVersion of active DTM should be used through IDevice (PP 7.1.2/ Spont. Version Set&besch/ "Ric.ses.info"
+        /// </summary>
+        public string SoftwareVersion { get; set; }
+
+        /// <summary>
+        /// Identify weather the binary file loaded via motor parameters (PP 7.1.2 file name: CTMIllegalParameterInformations)
+        /// </summary>
+        public bool LoadedViaMotorParameters { get; set; }
+    }
+}

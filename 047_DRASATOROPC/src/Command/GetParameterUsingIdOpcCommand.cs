@@ -1,0 +1,33 @@
+using DRASATOR.LevelControlLib.Communication;
+using Ixmetia.Common.Dispatcher;
+using DRASATOR.DTMLib.Communication;
+using Ixmetia.DTMKit.Trace;
+using Ixmetia.IDTMKitRemote.Kernel;
+using DRASATOR.DTMLib.Drivers;
+using Ixmetia.Common.Localization;
+using DRASATOR.DTMLib.Protocol;
+using Ixmetia.ProtocolContract;
+using DRASATOR.OPC.Communication;
+
+namespace DRASATOR.OPC.Command
+{
+    public class GetParameterUsingIdOpcCommand : OpcCommand
+    {
+        public GetParameterUsingIdOpcCommand(ILocalizationManager localization, IDriver driver) :
+            base(localization, driver)
+        {
+
+        }
+
+        /// <summary>
+        /// MapToVariable holds the OPC item id; an unknown id throws from the communication
+        /// manager.
+        /// </summary>
+        protected override string OnExecute(ProtocolRequestFrame protocolRequestFrame, RequestSettings requestSettings)
+        {
+            string value = mOpcDriver.Read(requestSettings.MapToVariable);
+
+            return value;
+        }
+    }
+}

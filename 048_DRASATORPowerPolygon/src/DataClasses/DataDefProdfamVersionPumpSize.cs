@@ -1,0 +1,18 @@
+namespace DRASATOR.PowerPolygon.DataClasses
+{
+   /// <summary>
+   /// Settable-only record; all fields are long values, with no validation.
+   /// </summary>
+   public class DataDefProdfamVersionPumpSize
+   {
+      public DataDefProdfamVersionPumpSize()
+      {
+      }
+
+      // Table: DataDefProdfamVersionPumpSize
+      public long ID { get; set; }
+      public long Productfamily_ID { get; set; }
+      public long Version_ID { get; set; }
+      public long Pumpsize { get; set; }
+   }
+}

@@ -1,0 +1,54 @@
+using DRASATOR.DTMLib;
+using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
+using DRASATOR.DTMLib.Engine;
+using DRASATOR.DTMLib.Parameter;
+using Ixmetia.DTMKit.DeviceDescription;
+using Ixmetia.IDTMKitRemote.Kernel;
+using Ixmetia.ProtocolContract;
+
+namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
+{
+    using HighLevelCommandFactory = DRASATOR.DTMLib.Communication.HighLevelCommandFactory.HighLevelCommandFactory;
+    using Parameter = Ixmetia.ProtocolContract.Parameter;
+
+    [HighLevelCommandFactoryInfo(HighLevelCommandType = typeof(PumpStatus))]
+    public class PumpStatusHighLevelCommandCreator : HighLevelCommandCreatorBase<PumpStatus>
+    {
+        /// <summary>
+        /// The direction and dataset are ignored; this command is always a read.
+        /// </summary>
+        public override PumpStatus CreateCommand(int deviceAddress, IORequest direction, Manager manager, ParameterDataSet dataset, Kernel kernel)
+        {
+            var command = new PumpStatus
+            {
+                Name = "Read pumpstatus",
+                Load = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20002),
+                RunningHours = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20020),
+                DigitalInputs = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20000),
+                NumberOfPumps = CreateHighLevelParameterNumberOfPumps(deviceAddress, manager, kernel),
+                Starts = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20021)
+            };
+
+            return command;
+        }
+
+        /// <summary>
+        /// Tries 0x1079 first and falls back to 0x1220. If neither resolves, it throws, and the
+        /// command is not created.
+        /// </summary>
+        private Parameter CreateHighLevelParameterNumberOfPumps(int deviceAddress, Manager manager, Kernel kernel)
+        {
+            var param = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x1079);
+            if (param == null)
+            {
+                kernel.ErrorLogger.Info(string.Format("Parameter '{0}' not found in device description. Using parameter '{1}' instead.",
+                    0x1079.ToString("x"), 0x1220.ToString("x")));
+                param = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x1220);
+                if (param == null)
+                    throw new System.Exception("Couldn't find parameter for the number of pumps!");
+            }
+
+            return param;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands;
+using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
+using DRASATOR.DeviceControlsLib.Dtm3Gui.Views;
+using DRASATOR.LevelControlLib.OCX;
+using Ixmetia.DTMKit;
+using Ixmetia.GUILib;
+using Ixmetia.GUILib.GuiDescription.Command;
+
+namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views.Histogram
+{
+    /// <summary>
+    /// Bound to the "OperationHistory" device function, which shows the operating-history
+    /// histogram.
+    /// </summary>
+    [DtmFunctionIdentification(DtmFunctionName = "OperationHistory")]
+    public class ShowOperatingHistoryHistogramView : ShowView
+    {
+        public ShowOperatingHistoryHistogramView(IGUI gui, CommandDescriptor commandDescription)
+          : base(gui, commandDescription)
+        {
+        }
+
+        /// <summary>
+        /// Each call builds a new HistogramControl2; no view state is kept between openings.
+        /// </summary>
+        protected override IDtm2Component GetOrInstantiateView()
+        {
+            return new HistogramControl2();
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using DRASATOR.DTMLib;
+using Ixmetia.DTMKit;
+using Ixmetia.DTMKit.Engine;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using DRASATOR.LevelControlLib.Configuration;
+
+namespace DRASATOR.LevelControlLib.Engine
+{
+  public class Persistence : DRASATOR.DTMLib.Engine.Persistence
+  {
+    public Persistence(DTMBObase bo)
+      : base(bo)
+    {
+
+    }
+
+      
+
+    /// <summary>
+    /// Loads the DTM from file.
+    /// </summary>
+    protected override bool OnLoad(UCOMIStream pb)
+    {
+      // Load fills dtmInitInfo, and only after that is it handed to the parameters. The call
+      // assumes Parameters is a ParametersNew.
+      string dtmInitInfo = "";
+      
+      Load(pb, out dtmInitInfo);
+
+      // set the dtmInitInfo in parameter's XMLDocument
+      ((ParametersNew)BO.Kernel.Configuration.Parameters).Persistence.DeserializeDtmInitInfo(dtmInitInfo);
+
+      return true;
+    }
+
+    protected override bool OnSave(UCOMIStream pb)
+    {
+      // get the dtmInitInfo from parameters
+      string dtmInitInfo = ((ParametersNew)BO.Kernel.Configuration.Parameters).Persistence.SerializeDtmInitInfo();
+
+      return Save(pb, dtmInitInfo);
+    }
+   }
+}

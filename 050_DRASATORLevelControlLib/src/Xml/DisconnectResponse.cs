@@ -1,0 +1,16 @@
+using Ixmetia.DTMKit.XML;
+using DRASATOR.DTMLib.Xml;
+using Ixmetia.DTMKit;
+
+namespace DRASATOR.LevelControlLib.Xml
+{
+	/// <summary>
+	/// Disconnect response parsed against the same namespace and schema as the request it answers.
+	/// </summary>
+	public class DisconnectResponse : DRASATORDisconnectResponse
+    {
+        public DisconnectResponse(Manager manager) : base (manager, Communication.XMLNms, Communication.CommunicationSchema)
+        {
+        }
+    }
+}

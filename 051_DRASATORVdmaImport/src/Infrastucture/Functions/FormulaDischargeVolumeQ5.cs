@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using DRASATOR.VdmaImport.Infrastucture.Workers;
+
+namespace DRASATOR.VdmaImport.Infrastucture.Functions
+{
+    /// <summary>
+    /// Flow five sixths of the way from the start (675) to the end (676) of the range.
+    /// </summary>
+    public class FormulaDischargeVolumeQ5 : BaseParamFormula
+    {
+        public override decimal CalculateParamValue(Dictionary<int, string> vdmaParameters)
+        {
+            var parsedParams = TryParseAllParameters(vdmaParameters);
+            // Example: 675 = 0 and 676 = 60 gives 50. Both keys must be present or the lookup
+            // throws.
+            return parsedParams[675] + 0.8333333333333333333333333333M * (parsedParams[676] - parsedParams[675]);
+        }
+    }
+}

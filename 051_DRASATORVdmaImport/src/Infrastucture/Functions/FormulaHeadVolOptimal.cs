@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Linq;
+using DRASATOR.VdmaImport.Infrastucture.Workers;
+
+namespace DRASATOR.VdmaImport.Infrastucture.Functions
+{
+    /// <summary>
+    /// Returns the single supplied parameter unchanged. It expects one entry.
+    /// </summary>
+    public class FormulaHeadVolOptimal : BaseParamFormula
+    {
+        public override decimal CalculateParamValue(Dictionary<int, string> vdmaParameters)
+        {
+            // Empty text yields zero; an empty dictionary throws.
+            return TryParseAllParameters(vdmaParameters).Values.First();
+        }
+    }
+}

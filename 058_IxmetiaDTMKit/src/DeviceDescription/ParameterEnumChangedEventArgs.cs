@@ -1,0 +1,18 @@
+using System;
+using Ixmetia.Common.App;
+
+namespace Ixmetia.DTMKit.DeviceDescription
+{
+	/// <summary>
+	/// Carries no data. Only the type of this event signals the change.
+	/// </summary>
+	[Serializable]
+	public class ParameterEnumChangedEventArgs
+	{
+	    public ParameterEnumChangedEventArgs()
+		{
+
+		}
+	}
+
+}

@@ -1,0 +1,9 @@
+namespace Ixmetia.DTMKit
+{
+    /// <summary>
+    /// The namespace doc.
+    /// </summary>
+    public class NamespaceDoc
+    {
+    }
+}

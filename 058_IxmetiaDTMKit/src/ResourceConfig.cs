@@ -1,0 +1,11 @@
+namespace Ixmetia.DTMKit
+{
+	public class ResourceConfig
+	{
+		public ResourceConfig()
+		{
+		}		
+	}
+
+
+}
