@@ -20,7 +20,7 @@ namespace DRASATOR.Servicetool.Setup.Installer
                     return engine.Uninstall();
                 case InstallAction.Repair:
                     return engine.Repair();
-                case InstallAction.Modfiy:
+                case InstallAction.Modify:
                     return engine.Modify();
                 default:
                     return Observable.Empty<InstallProgress>();

@@ -1,0 +1,19 @@
+// Stands in for the MSHTML document interfaces (mshtml): the document the web-browser stand-in
+// (AxSHDocVw) hands out, with the written HTML and its body.
+namespace mshtml
+{
+    public interface IHTMLDocument
+    {
+    }
+
+    public interface IHTMLElement
+    {
+        string innerHTML { get; set; }
+    }
+
+    public interface IHTMLDocument2 : IHTMLDocument
+    {
+        IHTMLElement body { get; }
+        void write(params object[] psarray);
+    }
+}
