@@ -85,6 +85,18 @@ namespace TRENDVIEWERLib
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(14)]
         public virtual extern void Capture();
+
+        [DispId(19)] public virtual extern int Interactive { get; set; }
+        [DispId(23)] public virtual extern int Visible { get; set; }
+        [DispId(29)] public virtual extern double Res { get; set; }
+        [DispId(37)] public virtual extern object Range { [return: MarshalAs(UnmanagedType.IDispatch)] get; [param: MarshalAs(UnmanagedType.IDispatch)] set; }
+        public virtual extern string Text { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+        public virtual extern double MainGrid { get; set; }
+        public virtual extern string GridTextFormat { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+        [DispId(30)] public virtual extern int Shared { get; set; }
+        [DispId(32)] public virtual extern double AuxStart { get; set; }
+        [DispId(33)] public virtual extern double AuxStep { get; set; }
+        [DispId(34)] public virtual extern int AuxCount { get; set; }
     }
 
     /// <summary>
@@ -117,6 +129,15 @@ namespace TRENDVIEWERLib
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(14)]
         public virtual extern void Capture();
+
+        [DispId(18)] public virtual extern int Interactive { get; set; }
+        [DispId(22)] public virtual extern int Visible { get; set; }
+        [DispId(26)] public virtual extern double Res { get; set; }
+        [DispId(32)] public virtual extern object Range { [return: MarshalAs(UnmanagedType.IDispatch)] get; [param: MarshalAs(UnmanagedType.IDispatch)] set; }
+        [DispId(15)] public virtual extern string Text { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+        public virtual extern double MainGrid { get; set; }
+        public virtual extern string GridTextFormat { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+        [DispId(17)] public virtual extern uint ForeColor { get; set; }
     }
 
     /// <summary>
@@ -221,6 +242,36 @@ namespace TRENDVIEWERLib
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(-552)]
         public virtual extern void AboutBox();
+
+        [SpecialName]
+        [return: MarshalAs(UnmanagedType.IDispatch)]
+        public virtual extern object get_Curve(short index);
+
+        public virtual extern bool AutoScaleGrid { get; set; }
+
+        public virtual extern event _DTrendViewerEvents_XScActualRangeChangingEventHandler XScActualRangeChanging;
+        public virtual extern event _DTrendViewerEvents_YScActualRangeChangingEventHandler YScActualRangeChanging;
+        public virtual extern event _DTrendViewerEvents_CurveMovedEventHandler CurveMoved;
+        public virtual extern event _DTrendViewerEvents_PostDrawCurvesEventHandler PostDrawCurves;
+        public virtual extern event _DTrendViewerEvents_PreDrawCurvesEventHandler PreDrawCurves;
+        public virtual extern event _DTrendViewerEvents_YScalePosChangedEventHandler YScalePosChanged;
+        public virtual extern event _DTrendViewerEvents_YScaleChangedEventHandler YScaleChanged;
+        public virtual extern event _DTrendViewerEvents_YScActualRangeChangedEventHandler YScActualRangeChanged;
+        public virtual extern event _DTrendViewerEvents_XScalePosChangedEventHandler XScalePosChanged;
+        public virtual extern event _DTrendViewerEvents_XScaleChangedEventHandler XScaleChanged;
+        public virtual extern event _DTrendViewerEvents_XScActualRangeChangedEventHandler XScActualRangeChanged;
+        public virtual extern event _DTrendViewerEvents_RulerPosChangedEventHandler RulerPosChanged;
+        public virtual extern event _DTrendViewerEvents_CurveChangedEventHandler CurveChanged;
+        public virtual extern event _DTrendViewerEvents_CurveRulerPosChangedEventHandler CurveRulerPosChanged;
+        public virtual extern event _DTrendViewerEvents_CurveAuxChangedEventHandler CurveAuxChanged;
+        public virtual extern event _DTrendViewerEvents_MouseUpEventHandler MouseUp;
+        public virtual extern event _DTrendViewerEvents_MouseMoveEventHandler MouseMove;
+        public virtual extern event _DTrendViewerEvents_MouseDownEventHandler MouseDown;
+        public virtual extern event _DTrendViewerEvents_KeyUpEventHandler KeyUp;
+        public virtual extern event _DTrendViewerEvents_KeyPressEventHandler KeyPress;
+        public virtual extern event _DTrendViewerEvents_KeyDownEventHandler KeyDown;
+        public virtual extern event _DTrendViewerEvents_DblClickEventHandler DblClick;
+        public virtual extern event _DTrendViewerEvents_ClickEventHandler Click;
     }
 
     /// <summary>
@@ -293,6 +344,13 @@ namespace TRENDVIEWERLib
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
         [DispId(-552)]
         void AboutBox();
+
+        // Used by 050 (through the AxTrendViewer wrapper); DispIds not at hand.
+        [SpecialName]
+        [return: MarshalAs(UnmanagedType.IDispatch)]
+        object get_Curve(short index);
+
+        bool AutoScaleGrid { get; set; }
     }
 
     /// <summary>
@@ -424,14 +482,12 @@ namespace TRENDVIEWERLib
     /// <summary>
     /// Delegate for the Click event
     /// </summary>
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DTrendViewerEvents_ClickEventHandler();
 
     /// <summary>
     /// Delegate for the CurveAuxChanged event
     /// </summary>
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _DTrendViewerEvents_CurveAuxChangedEventHandler([MarshalAs(UnmanagedType.IDispatch)] object Curve);
 }

@@ -50,6 +50,13 @@ namespace TRENDVIEWERLib {
         [SpecialName()]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern void set_StateStyle(int idx, [MarshalAs(UnmanagedType.IDispatch)] object p1);
+
+        public virtual extern object Data { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
+        public virtual extern object LineStyle { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
+        public virtual extern object Symbol { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
+        public virtual extern int SymbolStep { get; set; }
+        public virtual extern int Moveable { get; set; }
+        public virtual extern int Enabled { get; set; }
     }
     
     /// <summary>
