@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using PWID.Interfaces;
-using PWID.Operations;
 using PWID.Classes;
 using PWID.Enumerations;
 using PWUtil5;
