@@ -11,9 +11,9 @@ namespace DRASATOR.DlStKit.BaseLib
     /// </summary>
     public class ConsoleLogMonitor : ILogMonitor, ILogMonitor2
     {
-        private LogFilter mCurrentFilter = LogFilter.logImportantInformation;
-        private LogFilter mCurrentFilterMask = LogFilter.logAll;
-        private LogTarget mCurrentTarget = LogTarget.loggerConsole;
+        private LogFilter mCurrentFilter = LogFilter.ILMF_Info;
+        private LogFilter mCurrentFilterMask = LogFilter.ILMF_All;
+        private LogTarget mCurrentTarget = LogTarget.ILMT_Default;
         
         
         public int AddLogEntry(LogFilter Filter, string Entry, object[] ObjArgs, LogTarget Target)
@@ -91,7 +91,7 @@ namespace DRASATOR.DlStKit.BaseLib
 
         public int LogException(string Description, System.Exception exception)
         {
-            int iRet = this.AddLogEntryLine(LogFilter.logError, "{0}:\r\n{1}\r\n{2}\r\n{3}",
+            int iRet = this.AddLogEntryLine(LogFilter.ILMF_Error, "{0}:\r\n{1}\r\n{2}\r\n{3}",
                 new object[] 
                 {
                     Description, 

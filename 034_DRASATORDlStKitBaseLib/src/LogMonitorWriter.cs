@@ -46,23 +46,23 @@ namespace DRASATOR.DlStKit.BaseLib
             LogFilter filter = GetLogFilterFromMessage(Message);
             if (iLogMonitor != null)
             {
-                iLogMonitor.AddLogEntryLine(filter, Message, null, LogTarget.VisualFeedback);
+                iLogMonitor.AddLogEntryLine(filter, Message, null, LogTarget.ILMT_Window);
             }
         }
 
         private LogFilter GetLogFilterFromMessage(string Message)
         {
-            LogFilter LRetVal = LogFilter.Msg;
+            LogFilter LRetVal = LogFilter.ILMF_Info;
             
             if (Message.ToUpper().Contains("EXCEPTION:") == true)
             {
-                LRetVal = LogFilter.Exception;
+                LRetVal = LogFilter.ILMF_Exception;
             }
             // This check runs last, so text containing both markers is classed as Error. ToUpper
             // makes the match case-insensitive.
             if (Message.ToUpper().Contains("ERROR:") == true)
             {
-                LRetVal = LogFilter.Error;
+                LRetVal = LogFilter.ILMF_Error;
             }
 
             return LRetVal;

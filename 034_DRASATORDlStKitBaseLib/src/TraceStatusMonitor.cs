@@ -106,7 +106,7 @@ namespace DRASATOR.DlStKit.BaseLib
             if (getStepInfoByID(StepID, ref stepInfo) == 0)
             {
                 stepInfo.State = State;
-                if (stepInfo.State == StepState.Active)
+                if (stepInfo.State == StepState.Running)
                 {
                     mStepID = StepID;
                 }
@@ -124,7 +124,7 @@ namespace DRASATOR.DlStKit.BaseLib
         /// </summary>
         public StepState getStepState(int StepID)
         {
-            StepState Result = StepState.NotActive;
+            StepState Result = StepState.Void;
 
             TraceStepInfoAttribute stepInfo = null;
             if (getStepInfoByID(StepID, ref stepInfo) == 0)

@@ -24,7 +24,7 @@ namespace DRASATOR.DlStKit.BaseLib
                 mActivation = value;
             }
         }
-        private DRASATOR.DlStKit.IBaseLib.Steps.StepActivation mActivation = StepActivation.STEP;
+        private DRASATOR.DlStKit.IBaseLib.Steps.StepActivation mActivation = StepActivation.Active;
 
         public System.Windows.Forms.Control AdditionalControl
         {
@@ -138,7 +138,7 @@ namespace DRASATOR.DlStKit.BaseLib
                 mResult = value;
             }
         }
-        private DRASATOR.DlStKit.IBaseLib.Steps.StepResult mResult = DRASATOR.DlStKit.IBaseLib.Steps.StepResult.NONE;
+        private DRASATOR.DlStKit.IBaseLib.Steps.StepResult mResult = DRASATOR.DlStKit.IBaseLib.Steps.StepResult.Unknown;
 
         public DRASATOR.DlStKit.IBaseLib.Steps.StepState State
         {
@@ -152,10 +152,10 @@ namespace DRASATOR.DlStKit.BaseLib
             }
         }
         /// <summary>
-        /// A new step starts in state READY, and with result NONE, until a caller assigns
+        /// A new step starts in state Idle, and with result Unknown, until a caller assigns
         /// otherwise.
         /// </summary>
-        private DRASATOR.DlStKit.IBaseLib.Steps.StepState mState = DRASATOR.DlStKit.IBaseLib.Steps.StepState.READY;
+        private DRASATOR.DlStKit.IBaseLib.Steps.StepState mState = DRASATOR.DlStKit.IBaseLib.Steps.StepState.Idle;
 
         public string SubText
         {

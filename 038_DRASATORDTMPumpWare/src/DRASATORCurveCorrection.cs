@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using DRASATOR.DlStKit.PumpWare.Lib;
 using DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge;
-using DRASATOR.DTM.IPumpWare;
+using DRASATOR.RENLABEX.IPumpWare;
 
 namespace DRASATOR.DTM.PumpWare
 {
@@ -102,11 +102,11 @@ namespace DRASATOR.DTM.PumpWare
           // -1.
           for (int iIndex = 0; iIndex < PumpCurvesIn.Q.Length; iIndex++)
           {
-            PumpCurvesOut.Q[iIndex] = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Q,
+            PumpCurvesOut.Q[iIndex] = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate,
             PumpCurvesIn.Q[iIndex], MotorRatedSpeedIn, PumpRatedSpeedIn);
-            PumpCurvesOut.H[iIndex] = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.H,
+            PumpCurvesOut.H[iIndex] = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Head,
               PumpCurvesIn.H[iIndex], MotorRatedSpeedIn, PumpRatedSpeedIn);
-            PumpCurvesOut.P[iIndex] = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P,
+            PumpCurvesOut.P[iIndex] = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Power,
               PumpCurvesIn.P[iIndex], MotorRatedSpeedIn, PumpRatedSpeedIn);
           }
           iState = 1;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using DRASATOR.DlStKit.IBaseLib.Logging;
 using DRASATOR.DlStKit.BaseLib.Misc;
 using DRASATOR.DlStKit.BaseLib.Factories;
-using DRASATOR.DlStKit.IBaseLib.File;
 using DRASATOR.DlStKit.PumpWare.Interfaces;
 using DRASATOR.DlStKit.Resources.Constants;
 using DRASATOR.DlStKit.PumpWare.Interfaces.Pumps;
@@ -47,10 +46,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST
             ParamValues ret = new ParamValues();
             // Starts empty so that a failed lookup returns an empty array rather than null.
             ret.PowerPolygonValues = new double[] { };
-            PumpDataManager pumpDataManager = new PumpDataManager(iObjFactory);
+            PumpDataManager pumpDataManager = new PumpDataManager(_IObjectFactory);
             pumpDataManager.Assign(pathtocryptedSqlitefile);
             PowerPolygonCalculator ppcalculator = new PowerPolygonCalculator();
-            ppcalculator.LogMonitor = iLogMonitor;
+            ppcalculator.LogMonitor = _ILogMonitor;
             try
             {
                 List<IPumpData> pumpdatas;
@@ -75,11 +74,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST
 
                     // The logging indexes assume at least two cubic points and four linear points;
                     // fewer would throw, which the catch block turns into an empty result.
-                    iLogMonitor.AddLogEntryLine(LogFilter.Info,
+                    _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info,
                         "Cubic: P1 = {0} / f1 = {1} Hz, P2 = {2} / f2 = {3} Hz",
                         new object[] { PointsCubic[0].P, PointsCubic[0].f, PointsCubic[1].P, PointsCubic[1].f });
 
-                    iLogMonitor.AddLogEntryLine(LogFilter.Info, "Linear: P1 = {0} / f1 = {1} Hz, P2 = {2} / f2 = {3} Hz P3 = {4} / f1 = {5} Hz, P4 = {6} / f2 = {7} Hz",
+                    _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info, "Linear: P1 = {0} / f1 = {1} Hz, P2 = {2} / f2 = {3} Hz P3 = {4} / f1 = {5} Hz, P4 = {6} / f2 = {7} Hz",
                         new object[] { PointsLinear[0].P, PointsLinear[0].f, PointsLinear[1].P, PointsLinear[1].f,
                         PointsLinear[2].P, PointsLinear[2].f, PointsLinear[3].P, PointsLinear[3].f });
 
@@ -109,7 +108,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST
             {
                 // Any failure is logged and swallowed, so callers see an empty value array instead
                 // of an exception.
-                iLogMonitor2.LogException("PowerPolygon.FromDatabase:",ex);
+                _ILogMonitor2.LogException("PowerPolygon.FromDatabase:",ex);
             }
 
             return ret;
@@ -152,11 +151,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST
 
             // This method has no try/catch, so a null or short input array, or too few polygon
             // points, throws to the caller.
-            iLogMonitor.AddLogEntryLine(LogFilter.Info,
+            _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info,
                 "Cubic: P1 = {0} / f1 = {1} Hz, P2 = {2} / f2 = {3} Hz",
                 new object[] { PointsCubic[0].P, PointsCubic[0].f, PointsCubic[1].P, PointsCubic[1].f });
 
-            iLogMonitor.AddLogEntryLine(LogFilter.Info, "Linear: P1 = {0} / f1 = {1} Hz, P2 = {2} / f2 = {3} Hz P3 = {4} / f1 = {5} Hz, P4 = {6} / f2 = {7} Hz",
+            _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info, "Linear: P1 = {0} / f1 = {1} Hz, P2 = {2} / f2 = {3} Hz P3 = {4} / f1 = {5} Hz, P4 = {6} / f2 = {7} Hz",
                 new object[] { PointsLinear[0].P, PointsLinear[0].f, PointsLinear[1].P, PointsLinear[1].f,
                 PointsLinear[2].P, PointsLinear[2].f, PointsLinear[3].P, PointsLinear[3].f });
             

@@ -92,12 +92,12 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
             {
                 reader = com.ExecuteReader();
                 string s = string.Format("executeQuery: <{0}> has rows={1}\r\n", QueryString, reader.HasRows.ToString());
-                _ILogMonitor.AddLogEntry(LogFilter.logDebug, s, null, LogTarget.loggerConsole);
+                _ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, s, null, LogTarget.ILMT_Default);
             }
 
             catch (System.Exception ex)
             {
-                _ILogMonitor.AddLogEntry(LogFilter.logDebug, "OleDb.executeQuery failed with\r\n{0}\r\n", new object[] { ex.Message }, LogTarget.loggerConsole);
+                _ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, "OleDb.executeQuery failed with\r\n{0}\r\n", new object[] { ex.Message }, LogTarget.ILMT_Default);
             }
             return reader;
         }
@@ -116,13 +116,13 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
             {
                 iRowsAffected = com.ExecuteNonQuery();
                 string s = string.Format("executeNonQuery: <{0}> has affected rows={1}\r\n", QueryString, iRowsAffected);
-                _ILogMonitor.AddLogEntry(LogFilter.logDebug, s, null, LogTarget.loggerConsole);
+                _ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, s, null, LogTarget.ILMT_Default);
             }
 
             catch (System.Exception ex)
             {
                 // {0} receives the exception message and {1} the query text.
-                _ILogMonitor.AddLogEntry(LogFilter.logDebug, "OleDb.ExecuteNonQuery <{1}> failed with\r\n{0}\r\n", new object[] { ex.Message, QueryString }, LogTarget.loggerConsole);
+                _ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, "OleDb.ExecuteNonQuery <{1}> failed with\r\n{0}\r\n", new object[] { ex.Message, QueryString }, LogTarget.ILMT_Default);
             }
             return iRowsAffected;
         }

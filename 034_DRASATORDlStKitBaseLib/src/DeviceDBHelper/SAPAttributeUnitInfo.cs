@@ -9,6 +9,15 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
     //Info f端r jedes Attribut aus der Merkmalliste von SAP. Wird ben旦tigt um ggf. die Einheiten umzurechnen
     //    Achtung: Die Table in der Materialliste ist immer im Kopf des Dokuments direkt unter dem Komma-Trenner
 
+    /// <summary>
+    /// Extra handling of an attribute's value in ConvertValue.
+    /// </summary>
+    public enum SAPAttributeUnitInfo_SpecType
+    {
+        ST_Void = 0,
+        ST_NumberInStringGreaterZero = 1
+    }
+
     [Serializable]
     public class SAPAttributeUnitInfo : ISerializable
     {

@@ -40,7 +40,7 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
             }
             else
             {
-                throw new BaseException(Number + " has invalid format", ErrorCode.e_InvalidPara);
+                throw new BaseException(Number + " has invalid format", ErrorCode.InvalidArgument);
             }
         }
 

@@ -10,7 +10,7 @@ namespace DRASATOR.DlStKit.BaseLib.ErrorHandling
     public class BaseException : System.Exception
     {
         private bool bCriticalError = false;
-        private ErrorCode _ErrorCode = ErrorCode.e_NotDefined;
+        private ErrorCode _ErrorCode = ErrorCode.Unknown;
 
         public BaseException(string Description, ErrorCode ErrorCode)
             : base(Description)

@@ -1,16 +1,7 @@
 using System;
-using DRASATOR.DlStKit.IBaseLib.Configuration;
 using DRASATOR.DlStKit.IBaseLib.Parameter;
-using DRASATOR.DlStKit.IBaseLib.DAO;
 using DRASATOR.DlStKit.IBaseLib.Logging;
 using DRASATOR.DlStKit.IBaseLib;
-using DRASATOR.DlStKit.IBaseLib.ErrorHandling;
-using DRASATOR.DlStKit.IBaseLib.Xml;
-using DRASATOR.DlStKit.IBaseLib.Xml.Xpath;
-using DRASATOR.DlStKit.BaseLib.Logging;
-using DRASATOR.DlStKit.BaseLib.Configuration;
-
-using DRASATOR.DlStKit.BaseLib.Resources;
 
 namespace DRASATOR.DlStKit.BaseLib.Factories
 {
@@ -21,7 +12,7 @@ namespace DRASATOR.DlStKit.BaseLib.Factories
 	public class SimpleObjectFactory:IObjectFactory
 	{
 		private Parameter.SimpleParameterHandler simpleParameterHandler=null;
-		private BaseLib.Logging.TraceLogMonitor traceLogMonitor=null;
+		private ConsoleLogMonitor traceLogMonitor=null;
          
 		private Parameter.SimpleParameterHandler ParameterHandler
 		{
@@ -45,7 +36,7 @@ namespace DRASATOR.DlStKit.BaseLib.Factories
 			{
 				if(traceLogMonitor==null)
 				{
-					traceLogMonitor=new BaseLib.Logging.TraceLogMonitor();
+					traceLogMonitor=new ConsoleLogMonitor();
 				}
 				return traceLogMonitor;
 			}

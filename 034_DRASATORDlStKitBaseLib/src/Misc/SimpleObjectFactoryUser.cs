@@ -35,7 +35,7 @@ namespace DRASATOR.DlStKit.BaseLib.Misc
                     // null when the factory has none.
                     if (_IParameterHandler2 != null)
                     {
-                        _IParameterHandlerClient = _IParameterHandler2.Register(ParameterHandlerClientType.iParameterHandlerClient, iObjFactory);
+                        _IParameterHandlerClient = _IParameterHandler2.Register(ParameterHandlerClientType.PHC_Application, iObjFactory);
                     }
                     _IParameterHandler3 = (IParameterHandler3)iObjFactory.getObject("IParameterHandler3");
                     _IContextHandler = (IContextHandler)iObjFactory.getObject("IContextHandler");

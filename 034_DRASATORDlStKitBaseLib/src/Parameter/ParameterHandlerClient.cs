@@ -32,7 +32,7 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
 
         public static List<ParameterHandlerClient> ParameterHandlerClientList = new List<ParameterHandlerClient>();
         
-        public ParameterHandlerClientType mClientType = ParameterHandlerClientType.OtherClient;
+        public ParameterHandlerClientType mClientType = ParameterHandlerClientType.PHC_Unknown;
         public int mThreadID = 0;
         public ParameterSource[] mReadPermissions = null;
         public ParameterSource[] mWritePermissions = null;
@@ -89,7 +89,7 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
             switch (Type)
             {
                 // ProjData may write five sources, but not Factory, FactoryProt or Staging.
-                case ParameterHandlerClientType.ProjData:
+                case ParameterHandlerClientType.PHC_Database:
                     {
                         Client.mWritePermissions = new ParameterSource[5];
                         Client.mWritePermissions[0] = ParameterSource.NVDefaults;
@@ -100,7 +100,7 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
                     }
                     break;
                 // MonitorFactory may write all eight sources.
-                case ParameterHandlerClientType.MonitorFactory:
+                case ParameterHandlerClientType.PHC_Framework:
                     {
                         Client.mWritePermissions = new ParameterSource[8];
                         Client.mWritePermissions[0] = ParameterSource.NVDefaults;

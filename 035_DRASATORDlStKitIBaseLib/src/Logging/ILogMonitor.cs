@@ -114,10 +114,10 @@ namespace DRASATOR.DlStKit.IBaseLib.Logging
         int SetLogFilterMask(LogFilter FilterMask);
         /// <summary>
         /// ObjArgs go into Entry as format arguments; AddLogEntryLine does the same and ends the
-        /// line.
+        /// line, and may be called without arguments or target (the default target).
         /// </summary>
         int AddLogEntry(LogFilter Filter, string Entry, object[] ObjArgs, LogTarget Target);
-        int AddLogEntryLine(LogFilter Filter, string Entry, object[] ObjArgs, LogTarget Target);
+        int AddLogEntryLine(LogFilter Filter, string Entry, object[] ObjArgs = null, LogTarget Target = LogTarget.ILMT_Default);
     }
 
     public interface ILogMonitor2

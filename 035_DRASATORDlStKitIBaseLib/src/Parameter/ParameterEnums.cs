@@ -85,6 +85,17 @@ namespace DRASATOR.DlStKit.IBaseLib.Parameter
         Privat7 = 19,
         Privat8 = 20,
         Privat9 = 21,
-        Privat10 = 22
+        Privat10 = 22,
+        /// <summary>
+        /// The device's parameter sets, as 034's ParameterHandlerClient grants them to clients.
+        /// </summary>
+        NVDefaults = 23,
+        NVActual = 24,
+        Factory = 25,
+        FactoryProt = 26,
+        Staging = 27,
+        EMCSpecial = 28,
+        CustomerDefault = 29,
+        Customer = 30
     }
 } // namespace DRASATOR.DlStKit.IBaseLib.Parameter

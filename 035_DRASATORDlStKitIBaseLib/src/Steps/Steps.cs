@@ -190,6 +190,13 @@ namespace DRASATOR.DlStKit.IBaseLib.Steps
     }
 
     /// <summary>
+    /// A step: its attributes and its functions, as IStep2 and IStepHandler extend it.
+    /// </summary>
+    public interface IStep : IStepAttributes, IStepFunctions
+    {
+    }
+
+    /// <summary>
     /// Summary of IStep2.
     /// </summary>
     public interface IStep2 : IStep, IStepAttributes, IObjectFactoryUser, IDebugMode, IStepFunctions2, IStepFunctions

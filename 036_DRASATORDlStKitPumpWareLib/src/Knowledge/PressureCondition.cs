@@ -1,10 +1,8 @@
 using System;
 using DRASATOR.DlStKit.BaseLib;
-using DRASATOR.DlStKit.BaseLib.IniReader;
 using DRASATOR.DlStKit.PumpWare.Lib.MenuStructur;
 using DRASATOR.DlStKit.BaseLib.DeviceDBHelper;
 using DRASATOR.DlStKit.IBaseLib.Parameter;
-using NUnit.Framework;
 using DRASATOR.DlStKit.IBaseLib.Logging;
 namespace DRASATOR.DlStKit.PumpWare.Lib.Knowledge
 {

@@ -48,7 +48,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgeBCA
                 Rc = CommonErrorCodes.OK;
                 ConnectionString = "Data Source=" + DBPath;
 
-                iLogMonitor.AddLogEntryLine(LogFilter.DEBUG, "PumpDataManager.Assign: " + Path);
+                _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info, "PumpDataManager.Assign: " + Path);
             }
 
             return Rc;
@@ -68,7 +68,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgeBCA
             }
             query += ");";
 
-            iLogMonitor.AddLogEntryLine(LogFilter.DEBUG,"GetCurves: " + query);
+            _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info,"GetCurves: " + query);
 
             SQLiteConnection conn = new SQLiteConnection(ConnectionString);
             conn.Open();
@@ -104,7 +104,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgeBCA
                     {
                         string columnName = reader.GetName(ind);
                         string columnValue = reader.GetValue(ind).ToString();
-                        iLogMonitor.AddLogEntryLine(LogFilter.DEBUG, "columnName={0}, columnValue={1}", new object[] { columnName, columnValue });
+                        _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info, "columnName={0}, columnValue={1}", new object[] { columnName, columnValue });
                         // Every column is handed over by name, so the row fields are matched by
                         // column names and not by position.
                         ISetData ISetD = PumpData as ISetData;
@@ -155,7 +155,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgeBCA
 
             string query = "SELECT P2 FROM Pumps2Motors WHERE (Key=@Key);";
 
-            iLogMonitor.AddLogEntryLine(LogFilter.DEBUG,"GetMotorPower: " + query);
+            _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info,"GetMotorPower: " + query);
 
             SQLiteConnection conn = new SQLiteConnection(ConnectionString);
             conn.Open();
@@ -183,7 +183,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgeBCA
             conn.Dispose();
 
             // The value is logged in kW, so P2 is treated as kilowatts.
-            iLogMonitor.AddLogEntryLine(LogFilter.DEBUG, "GetMotorPower({0}) returns {1} kW", new object[] { CSVKey, MotorPower });
+            _ILogMonitor.AddLogEntryLine(LogFilter.ILMF_Info, "GetMotorPower({0}) returns {1} kW", new object[] { CSVKey, MotorPower });
 
             return MotorPower;
         }

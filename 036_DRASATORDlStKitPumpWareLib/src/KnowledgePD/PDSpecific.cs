@@ -36,7 +36,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
 				    IKSBOrderVKeys oOrderVKeys = oOrder as IKSBOrderVKeys;
 				    if(oOrderVKeys != null)
 				    {
-					    strPostion = iPHandler.GetParam(PN_DBOrder.DBO_PositionNumber,"000100",ParameterSource.Current);
+					    strPostion = iPHandler.GetParam(PN_DBOrder.DBO_PositionNumber,"000100",ParameterSource.PS_Default);
 					    // A six-character position such as "000100" becomes "0001*", selecting
 					    // every sub-position of the position.
 					    if(strPostion.Length == 6)
@@ -45,7 +45,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
 					    }
 
 					    OrderVKey[] oOrderVKeyss;
-					    if(oOrderVKeys.GetOrderVKeys(strPostion,out oOrderVKeyss) == DBError.NoError)
+					    if(oOrderVKeys.GetOrderVKeys(strPostion,out oOrderVKeyss) == DBError.OK)
 					    {
 						    for(int i=0 ; i < oOrderVKeyss.Length ; i++)
 						    {
@@ -81,7 +81,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
             {
                 iLogMonitor2.LogException("GetCurrentTypeCode ",ex);
             }
-            iLogMonitor.AddLogEntry(LogFilter.Diagnostic,"GetCurrentTypeCode for {0} returns <{1}> ({2} valid keys)\r\n",new object[] {strPostion,strTypeCode,strTypeCodes.Length},LogTarget.File);
+            iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,"GetCurrentTypeCode for {0} returns <{1}> ({2} valid keys)\r\n",new object[] {strPostion,strTypeCode,strTypeCodes.Length},LogTarget.ILMT_File);
 
             return strTypeCode;
         }
@@ -100,26 +100,26 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
             ILogMonitor2       iLogMonitor2 = (ILogMonitor2)      iObjectFactory.getObject("ILogMonitor2");
             try
             {
-                NewValue  = iPHandler.GetParam("FREQ_MAX","0",ParameterSource.Current);
+                NewValue  = iPHandler.GetParam("FREQ_MAX","0",ParameterSource.PS_Default);
                 double dFreqMax = FloatConverter.ToDouble(NewValue);
-                double Speed50 = FloatConverter.ToDouble(iPHandler.GetParam("MTR_EFFCTV_SPD_50","0",ParameterSource.Current));
+                double Speed50 = FloatConverter.ToDouble(iPHandler.GetParam("MTR_EFFCTV_SPD_50","0",ParameterSource.PS_Default));
 
 			    // The 60 Hz speed is used only when no 50 Hz speed is set.
 			    if (Speed50 == 0)
 			    {
-				    Speed50 = FloatConverter.ToDouble(iPHandler.GetParam("MTR_EFFCTV_SPD_60","0",ParameterSource.Current));
+				    Speed50 = FloatConverter.ToDouble(iPHandler.GetParam("MTR_EFFCTV_SPD_60","0",ParameterSource.PS_Default));
 			    }
 
 			    if (dFreqMax > 0 && dFreqMax <=70 && Speed50 == 3000)
 			    {
 				    dFreqMax *= 2;           
-                    iLogMonitor.AddLogEntryLine(LogFilter.Diagnostic,"adapt FREQ_MAX to SuPremE with 3000rpm",null,LogTarget.File);
+                    iLogMonitor.AddLogEntryLine(LogFilter.ILMF_Info,"adapt FREQ_MAX to SuPremE with 3000rpm",null,LogTarget.ILMT_File);
                     // The doubled value is written with no decimals, for example 50 becomes "100".
                     NewValue = FloatConverter.DoubleToString(dFreqMax,0);
 				    // NOT stored yet
 				    if (bUpdateDB)
 				    {
-					    iPHandler2.SetParam(iPHClient,"FREQ_MAX",NewValue,ParameterSource.Current);
+					    iPHandler2.SetParam(iPHClient,"FREQ_MAX",NewValue,ParameterSource.PS_Default);
 				    }
 				    bDoubled = true;
 			    }
@@ -128,7 +128,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
             {
                 iLogMonitor2.LogException("CheckSupremeFMaxDBValue ",ex);
             }
-            iLogMonitor.AddLogEntry(LogFilter.Diagnostic,"CheckSupremeFMaxDBValue for FREQ_MAX {1} value doubled? == <{0}>\r\n",new object[] {bDoubled,NewValue},LogTarget.File);
+            iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,"CheckSupremeFMaxDBValue for FREQ_MAX {1} value doubled? == <{0}>\r\n",new object[] {bDoubled,NewValue},LogTarget.ILMT_File);
 
             return bDoubled;
         }

@@ -1,5 +1,4 @@
 using System;
-using Drasator.Dlstkit.Resources;
 using DRASATOR.DlStKit.BaseLib;
 using System.Diagnostics;
 using System.IO;
@@ -47,7 +46,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
             // "default.xml".
             if (XMLName == null || XMLName == "")
             {
-                XMLName = this.iParameterHandler.GetParam(StringToken_DeviceXMLPath, MenuStructureHandler.DefaultDeviceXMLName, ParameterSource.ConfigFile);
+                XMLName = this._IParameterHandler.GetParam(StringToken_DeviceXMLPath, MenuStructureHandler.DefaultDeviceXMLName, ParameterSource.PS_AppConfig);
             }
             // A name that exists as given, relative to the working directory or absolute, is used
             // unchanged and the directory is ignored.
@@ -56,7 +55,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                 if (Directory == null || Directory == "")
                 {
                     // An application-level directory takes precedence over the assembly location.
-                    string strParameterVariableName = this.iParameterHandler.GetParam("FrameWorkExecutionDirectoryDeviceApplication", "", ParameterSource.Application);
+                    string strParameterVariableName = this._IParameterHandler.GetParam("FrameWorkExecutionDirectoryDeviceApplication", "", ParameterSource.PS_Application);
                     if (strParameterVariableName == "")
                     {
                         Type ASType = this.GetType();
@@ -98,7 +97,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
             }
             try
             {
-                this.iLogMonitor.AddLogEntry(LogFilter.Live_Debug_Information, "parse device description file <{0}>\r\n", new object[] { strFullPath }, LogTarget.DEBUGGERASYNCRONLY);
+                this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, "parse device description file <{0}>\r\n", new object[] { strFullPath }, LogTarget.ILMT_Default);
                 // A missing or unreadable file throws here and ends in the catch with -1.
                 TextReader textReader = new StreamReader(strFullPath);
                 XmlSerializer deserializer = new XmlSerializer(typeof(menustructureType));
@@ -108,9 +107,9 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
             }
             catch (Exception ex)
             {
-                if (this.iLogMonitor != null)
+                if (this._ILogMonitor != null)
                 {
-                    this.iLogMonitor.AddLogEntry(LogFilter.Error, "{0}\r\n{1}\r\n", new object[] { ex.Message, ex.StackTrace }, LogTarget.DEBUGGERASYNCRONLY);
+                    this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Error, "{0}\r\n{1}\r\n", new object[] { ex.Message, ex.StackTrace }, LogTarget.ILMT_Default);
                 }
                 else
                 {
@@ -153,7 +152,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                 }
                 catch (Exception ex)
                 {
-                    this.iLogMonitor2.LogException("Parse()", ex);
+                    this._ILogMonitor2.LogException("Parse()", ex);
                     nRtc = -1;
                 }
             }
@@ -189,10 +188,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
             }
             catch (Exception ex)
             {
-                this.iLogMonitor.AddLogEntry(LogFilter.Error_Live_Exception, "CheckMenuTree failed with {0}\r\n{1}\r\n", new object[] { ex.Message, ex.StackTrace }, LogTarget.DEBUGGERASYNCRONLY);
+                this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Exception, "CheckMenuTree failed with {0}\r\n{1}\r\n", new object[] { ex.Message, ex.StackTrace }, LogTarget.ILMT_Default);
 
             }
-            this.iLogMonitor.AddLogEntry(LogFilter.Live_Debug_Information, "CheckMenuTree found {0} SAP\r\n", new object[] { this.DeviceDBParameterList.Count }, LogTarget.DEBUGGERASYNCRONLY);
+            this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, "CheckMenuTree found {0} SAP\r\n", new object[] { this.DeviceDBParameterList.Count }, LogTarget.ILMT_Default);
             return 0;
         }
         /// <summary>
@@ -312,7 +311,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                             devDBParameter.InternalID = devDBParameter.InternalID.Replace("#F", "#0");
                             devDBParameter.ParameterType = accessChannel.accessInternal.cType.ToString();
                             devDBParameter.ParameterVariableName = accessChannel.accessInternal.mapToVariable;
-                            this.iLogMonitor.AddLogEntry(LogFilter.ActionResult, "{0}-{1}\r\n", new object[] { accessChannel.accessInternal.internalId, accessChannel.accessInternal.sapToken }, LogTarget.DEBUGGERASYNCRONLY);
+                            this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Result, "{0}-{1}\r\n", new object[] { accessChannel.accessInternal.internalId, accessChannel.accessInternal.sapToken }, LogTarget.ILMT_Default);
                             InternalID = devDBParameter.InternalID;
                             for (int j = 0; j < component.languageText.Length; j++)
                             {
@@ -330,7 +329,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                 else if (component.Items[i] is selectionParameterType)
                 {
                     selectionParameterType component2 = (selectionParameterType)component.Items[i];
-                    this.iLogMonitor.AddLogEntry(LogFilter.ActionResult, "{0}-selectionParameterType with {1}\r\n", new object[] { InternalID, component2.selectionName }, LogTarget.DEBUGGERASYNCRONLY);
+                    this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Result, "{0}-selectionParameterType with {1}\r\n", new object[] { InternalID, component2.selectionName }, LogTarget.ILMT_Default);
                     if (devDBParameter != null)
                     {
                         devDBParameter.SelectionName = component2.selectionName;
@@ -397,7 +396,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                         }
                     }
                 }
-                this.iLogMonitor.AddLogEntry(LogFilter.Live_Debug_Information, "CheckXMLDefinition: {0} selections found for SAP mapping\r\n", new object[] { SelectionObjectList.Count }, LogTarget.DEBUGGERASYNCRONLY);
+                this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, "CheckXMLDefinition: {0} selections found for SAP mapping\r\n", new object[] { SelectionObjectList.Count }, LogTarget.ILMT_Default);
             }
 
 
@@ -431,15 +430,15 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                         }
                     }
                 }
-                this.iLogMonitor.AddLogEntry(LogFilter.Live_Debug_Information, "CombineParameterAndSelections: {0} selections found for parameter/selection mapping\r\n", new object[] { nRtc }, LogTarget.DEBUGGERASYNCRONLY);
+                this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Info, "CombineParameterAndSelections: {0} selections found for parameter/selection mapping\r\n", new object[] { nRtc }, LogTarget.ILMT_Default);
 
             }
             catch (Exception ex)
             {
 
-                if (this.iLogMonitor != null)
+                if (this._ILogMonitor != null)
                 {
-                    this.iLogMonitor.AddLogEntry(LogFilter.Error, "{0}\r\n{1}\r\n", new object[] { ex.Message, ex.StackTrace }, LogTarget.DEBUGGERASYNCRONLY);
+                    this._ILogMonitor.AddLogEntry(LogFilter.ILMF_Error, "{0}\r\n{1}\r\n", new object[] { ex.Message, ex.StackTrace }, LogTarget.ILMT_Default);
                 }
                 else
                 {

@@ -5,8 +5,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public enum enumerationsTypeSelectionReference {
         
@@ -23,8 +21,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public enum functionParameterTypeDir {
         
@@ -40,8 +36,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public enum menuItemTypeAccessChannelAccessInternalCfgInput {
         
@@ -55,8 +49,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public enum functionParameterTypeAccessChannelAccessInternalCfgInput {
         
@@ -70,8 +62,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public enum hartCmdTypeRW {
         
@@ -85,8 +75,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(IncludeInSchema=false)]
     public enum ItemsChoiceType {
         
@@ -133,8 +121,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public enum languageId {
         
         /// <remarks/>
@@ -165,8 +151,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public enum dataSetType {
         
         /// <remarks/>
@@ -182,8 +166,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public enum functionReturnType {
         
         /// <remarks/>
@@ -193,8 +175,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur {
     /// <remarks/>
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.42")]
     [System.SerializableAttribute()]
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     public enum CType {
         
         /// <remarks/>

@@ -102,7 +102,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 			{
 				if(iLogMonitor == null)
 				{
-					iLogMonitor = new TraceLogMonitor();
+					iLogMonitor = new ConsoleLogMonitor();
 				}
 				return iLogMonitor;
 			}
@@ -302,7 +302,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 		{
 			ReturnValue Result;
 
-			Result = ReturnValue.Default;
+			Result = ReturnValue.ErrorUnspecified;
 			PPLinearOut = new PPPoint[0];
 			PPCubicOut = new PPPoint[0];
 
@@ -337,7 +337,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
                 // 3. Parousia
 				if(CubicError == CommonErrorCodes.OK && LinearError == CommonErrorCodes.OK)
 				{
-					// Result stays Default unless both polygons succeed or an exception occurs.
+					// Result stays ErrorUnspecified unless both polygons succeed or an exception occurs.
 					Result = ReturnValue.OK;
 				}
 			}
@@ -476,7 +476,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 				// the switch-on value is 17 and the switch-off value is 3.
 				double QHistNext = HysteresisCalculation(PHistNext, Hysteresis * (-1.0), QOpt, RatedSpeedPump);
 
-				LogMonitor.AddLogEntryLine(LogFilter.Always, "QZuHist=" + QHist + ", QAbHist=" + QHistNext);
+				LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, "QZuHist=" + QHist + ", QAbHist=" + QHistNext);
 
 				// x-Wert fuer y-Wert Interpolieren
 
@@ -487,7 +487,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 				LinearInterpolation(QIn, PIn, PIn.Length, QHistNext, ref PAbHist);
 		
 
-				LogMonitor.AddLogEntryLine(LogFilter.Always, "PZuHist=" + PZuHist + ", PAbHist=" + PAbHist);
+				LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, "PZuHist=" + PZuHist + ", PAbHist=" + PAbHist);
 
 
 				//6.  Berechnung der Koordinatenpunkte
@@ -514,7 +514,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 				//Schnittpunkt nicht gefunden
 				//--> das Maximum der P ist der P1 Punkt, P2 Punkt ist der Nenn-P
                 
-				LogMonitor.AddLogEntryLine(LogFilter.Always, "no intersection point found. P1 limit is chosen so large that it can not be exceeded.");
+				LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, "no intersection point found. P1 limit is chosen so large that it can not be exceeded.");
 
 				double MaxValue = 0.0;
 				GetMaxValue(P, ref MaxValue);
@@ -613,7 +613,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 			} 
 			catch(Exception ex)
 			{
-				LogMonitor.AddLogEntryLine(LogFilter.Always, ex.Message);
+				LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, ex.Message);
 			}
 
 			return Result;
@@ -635,7 +635,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 				}
 				catch(Exception e)
 				{
-					this.iLogMonitor.AddLogEntryLine(LogFilter.Fatal, "CalculateH_Q2 oops: HSI[{0}]={1}, QSI[{0}]={2}", new object[] { i, HSI[i], QSI[i] });
+					this.iLogMonitor.AddLogEntryLine(LogFilter.ILMF_Critical, "CalculateH_Q2 oops: HSI[{0}]={1}, QSI[{0}]={2}", new object[] { i, HSI[i], QSI[i] });
 					H_Q2[i] = double.MaxValue;
 				}
 			}
@@ -713,7 +713,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 				
 			try
 			{
-				LogMonitor.AddLogEntryLine(LogFilter.Debug, "Schnittpunkt: P1({0}, {1})/P1B({2}, {3})/P2({4}, {5})/P2B({6}, {7})", new object[] { p1X, p1Y, p1XB, p1YB, p2X, p2Y, p2XB, p2YB });
+				LogMonitor.AddLogEntryLine(LogFilter.ILMF_Info, "Schnittpunkt: P1({0}, {1})/P1B({2}, {3})/P2({4}, {5})/P2B({6}, {7})", new object[] { p1X, p1Y, p1XB, p1YB, p2X, p2Y, p2XB, p2YB });
 					
 				// Bounding-box test: the segments are intersected only when their extents overlap
 				// on both axes.
@@ -740,13 +740,13 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 					}
 					catch(Exception e)
 					{
-						LogMonitor.AddLogEntryLine(LogFilter.Always, "Schnittpunkt (Exception): " + e.Message);
+						LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, "Schnittpunkt (Exception): " + e.Message);
 					}
 				}
 			} 
 			catch(Exception e)
 			{
-				LogMonitor.AddLogEntryLine(LogFilter.Always, "Schnittpunkt (Exception): " + e.Message);
+				LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, "Schnittpunkt (Exception): " + e.Message);
 			}
 				
 			return Result;
@@ -787,7 +787,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 					while(i<n-m)
 					{
 						ho=xa[i]-x;
-						LogMonitor.AddLogEntryLine(LogFilter.Always, "i={0}, m={1}, n={2}", new object[] { i, m, n });
+						LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, "i={0}, m={1}, n={2}", new object[] { i, m, n });
 						hp=xa[i+m]-x;
 
 						w=c[i+1]-d[i];
@@ -895,7 +895,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 			} 
 			catch(Exception e)
 			{
-				LogMonitor.AddLogEntryLine(LogFilter.Always, e.Message);
+				LogMonitor.AddLogEntryLine(LogFilter.ILMF_MustLog, e.Message);
 			}
 
 			return Result;

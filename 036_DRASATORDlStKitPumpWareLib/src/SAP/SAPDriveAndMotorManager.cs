@@ -74,7 +74,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
 
             // The "/" joined key asks the parameter handler for either token; an empty string
             // comes back when neither is set.
-            MotorIdentNumber = iParameterHandler.GetParam(Motor_IdentNumberToken1 + "/" + Motor_IdentNumberToken2, "", ParameterSource.PERMANENT);
+            MotorIdentNumber = _IParameterHandler.GetParam(Motor_IdentNumberToken1 + "/" + Motor_IdentNumberToken2, "", ParameterSource.PS_Database);
             m = GetMotor(MotorIdentNumber);
 
             return m;
@@ -90,21 +90,21 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
             {
                 P1 = Drive2_IdentNumberToken1;
             }
-            DriveIdentNumber = iParameterHandler.GetParam(P1, "", ParameterSource.PERMANENT);
+            DriveIdentNumber = _IParameterHandler.GetParam(P1, "", ParameterSource.PS_Database);
             // When the indexed token is empty, the control unit token is used as the fallback,
             // even for drive index 1.
             if (DriveIdentNumber == "")
             {
-                DriveIdentNumber = iParameterHandler.GetParam(Drive1_IdentNumberToken2, "", ParameterSource.PERMANENT);
+                DriveIdentNumber = _IParameterHandler.GetParam(Drive1_IdentNumberToken2, "", ParameterSource.PS_Database);
             }
 
             string TypeCode = "";
-            string DriveListFileName = iParameterHandler.GetParam(StrToken_DriveListFileName, "Materialnummern_PumpDrive.csv", ParameterSource.CONFIG);
+            string DriveListFileName = _IParameterHandler.GetParam(StrToken_DriveListFileName, "Materialnummern_PumpDrive.csv", ParameterSource.PS_AppConfig);
             // A relative or missing path is retried under the framework execution directory, with
             // "." when that directory is not set.
             if (!File.Exists(DriveListFileName))
             {
-                string ExecPath = iParameterHandler.GetParam("FrameWorkExecutionDirectoryDeviceApplication", ".", ParameterSource.INTERNAL_VARS);
+                string ExecPath = _IParameterHandler.GetParam("FrameWorkExecutionDirectoryDeviceApplication", ".", ParameterSource.PS_Application);
                 ExecPath += "\\" + DriveListFileName;
                 DriveListFileName = ExecPath;
             }
@@ -123,7 +123,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
 
         public int SetCurrentDriveIdentNumber(string IdentNumber, int DriveIndex)
         {
-            return SetCurrentDriveIdentNumber(IdentNumber, DriveIndex, iParameterHandler2, iPHClient);
+            return SetCurrentDriveIdentNumber(IdentNumber, DriveIndex, _IParameterHandler2, _IParameterHandlerClient);
         }
 
         public static int SetCurrentDriveIdentNumber(string IdentNumber, int DriveIndex, IParameterHandler2 iParameterHandler2, IParameterHandlerClient iPHClient)
@@ -133,14 +133,14 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
             int rc = Resources.Constants.CommonErrorCodes.E_Common;
             if (DriveIndex == 1)
             {
-                iParameterHandler2.SetParam(iPHClient, Drive2_IdentNumberToken1, IdentNumber, ParameterSource.PERMANENT);
+                iParameterHandler2.SetParam(iPHClient, Drive2_IdentNumberToken1, IdentNumber, ParameterSource.PS_Database);
             }
             else
             {
                 // The first drive is stored under both tokens so that the fallback in
                 // GetCurrentDriveType reads the same value.
-                iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken1, IdentNumber, ParameterSource.PERMANENT);
-                iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken2, IdentNumber, ParameterSource.PERMANENT);
+                iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken1, IdentNumber, ParameterSource.PS_Database);
+                iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken2, IdentNumber, ParameterSource.PS_Database);
             }
 
             return rc;
@@ -164,10 +164,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
             // The motor list is static and shared, so passing true reloads it for every instance.
             if (Motor.MotorList.Count == 0 || bLoadAllways)
             {
-                string MotorListFileName = iParameterHandler.GetParam(StrToken_MotorListFileName, "Identnummern_Motoren.xml", ParameterSource.CONFIG);
+                string MotorListFileName = _IParameterHandler.GetParam(StrToken_MotorListFileName, "Identnummern_Motoren.xml", ParameterSource.PS_AppConfig);
                 if (!File.Exists(MotorListFileName))
                 {
-                    string ExecPath = iParameterHandler.GetParam("FrameWorkExecutionDirectoryDeviceApplication", ".", ParameterSource.INTERNAL_VARS);
+                    string ExecPath = _IParameterHandler.GetParam("FrameWorkExecutionDirectoryDeviceApplication", ".", ParameterSource.PS_Application);
                     ExecPath += "\\" + MotorListFileName;
                     MotorListFileName = ExecPath;
                 }
@@ -180,7 +180,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
                 }
                 catch (Exception Err)
                 {
-                    iLogMonitor2.LogException(this.ToString() + ".LoadMotorList()", Err);
+                    _ILogMonitor2.LogException(this.ToString() + ".LoadMotorList()", Err);
                 }
             }
 

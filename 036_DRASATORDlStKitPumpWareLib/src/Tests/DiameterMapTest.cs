@@ -16,9 +16,8 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Tests
 		public void TestDiameterMapTest ()
 		{
 			DiameterTubes cTest= new DiameterTubes();
-			// Relies on a fixed local path to the CSV file, so the test only runs where that file
-			// exists.
-			int LoadedNum = cTest.Load(@"C:\Users\devuser\Develop\Projects\DRASATOR.DlStKit\DRASATOR.DlStKit.Test\Devices\PumpMeter\InnerDiameterTubes.csv");
+			// The CSV file is test data copied beside the test assembly.
+			int LoadedNum = cTest.Load(System.IO.Path.Combine(TestContext.CurrentContext.TestDirectory, "InnerDiameterTubes.csv"));
 			Assert.Greater(LoadedNum,0);
 
 			string IDiameter = cTest.GetInnerDiameter("PN040","DN0500");

@@ -28,13 +28,13 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Tests
         {
             try
             {
-                // The type code is expected to yield motor power "22" from
-                // PDTypeCode.GetMotorPower.
+                // The type code is expected to yield motor power 22 from
+                // PDTypeCode.GetMotorPower (written with two decimals, "22.00").
                 string test = "5022K00AH0SE4";
                 System.Diagnostics.Trace.WriteLine(test);
                 string Power = PDTypeCode.GetMotorPower(test);
 
-                Assert.AreEqual(Power, "22");
+                Assert.AreEqual(22.0, DRASATOR.DlStKit.BaseLib.Converter.FloatConverter.ToDouble(Power));
                 System.Diagnostics.Trace.WriteLine(Power);
             }
             catch

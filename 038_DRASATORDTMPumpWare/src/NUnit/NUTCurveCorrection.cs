@@ -34,33 +34,33 @@ namespace DRASATOR.DTM.PumpWare.NUnit
       cc.Init(n);
       // Origin. Pumpenkennlinie
       // P [kW]
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, 0, "0,07");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, 0, "0,07");
       // Values are given as strings with comma decimals; setValue parses them, so the comma form
       // is what this test exercises.
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, 1, "0,08");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, 2, "0,089");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, 3, "0,11");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, 4, "0,12");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, 5, "0,13");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, 6, "0,14");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, 1, "0,08");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, 2, "0,089");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, 3, "0,11");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, 4, "0,12");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, 5, "0,13");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, 6, "0,14");
       // Q [l/s]
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Q, 0, "0");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Q, 1, "2,109");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Q, 2, "4,21");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Q, 3, "6,32");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Q, 4, "8,42");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Q, 5, "10,5");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Q, 6, "12,63");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, 0, "0");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, 1, "2,109");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, 2, "4,21");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, 3, "6,32");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, 4, "8,42");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, 5, "10,5");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, 6, "12,63");
       // H [m]
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.H, 0, "3,18");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.H, 1, "3,16");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, 0, "3,18");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, 1, "3,16");
       // This one entry deliberately uses a point decimal, checking that mixed separators within
       // one curve still parse.
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.H, 2, "3.089");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.H, 3, "2,97");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.H, 4, "2,819");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.H, 5, "2,569");
-      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.H, 6, "2,22");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, 2, "3.089");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, 3, "2,97");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, 4, "2,819");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, 5, "2,569");
+      cc.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, 6, "2,22");
       //
       int iState = cc.calculateCurves();
       // Only a zero state means the curves were computed, so the flat-curve flag is read only
@@ -83,15 +83,15 @@ namespace DRASATOR.DTM.PumpWare.NUnit
       // Each line prints the corrected value first and the original value in brackets, for a
       // side-by-side comparison.
       for (i = 0; i < n; i++)
-        Trace.WriteLine("p3(" + i.ToString() + ")=" + cc.getValue(DRASATORHeadCurveCorrector.ConvertionType.AQ_P, i) + "/(" + cc.pOrg[i].ToString() + ")");
+        Trace.WriteLine("p3(" + i.ToString() + ")=" + cc.getValue(DRASATORHeadCurveCorrector.ConvertionType.Power, i) + "/(" + cc.pOrg[i].ToString() + ")");
       // The rated motor speed is printed in brackets as the reference for each aggregate speed
       // point.
       for (i = 0; i < n; i++)
         Trace.WriteLine("n3(" + i.ToString() + ")=" + cc.nAggr[i].ToString() + "/(" + cc.nMotN.ToString() + ")");
       for (i = 0; i < n; i++)
-        Trace.WriteLine("h(" + i.ToString() + ")=" + cc.getValue(DRASATORHeadCurveCorrector.ConvertionType.H, i) + "/(" + cc.hOrg[i].ToString() + ")");
+        Trace.WriteLine("h(" + i.ToString() + ")=" + cc.getValue(DRASATORHeadCurveCorrector.ConvertionType.Head, i) + "/(" + cc.hOrg[i].ToString() + ")");
       for (i = 0; i < n; i++)
-        Trace.WriteLine("q(" + i.ToString() + ")=" + cc.getValue(DRASATORHeadCurveCorrector.ConvertionType.Q, i) + "/(" + cc.qOrg[i].ToString() + ")");
+        Trace.WriteLine("q(" + i.ToString() + ")=" + cc.getValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, i) + "/(" + cc.qOrg[i].ToString() + ")");
     }
 
     /// <summary>
@@ -107,8 +107,8 @@ namespace DRASATOR.DTM.PumpWare.NUnit
       DRASATORCurveCorrection cc = new DRASATORCurveCorrection();
       bool fcFlat = false;
       // Left null because CorrectCurves fills it through its out parameter.
-      DRASATOR.DTM.IPumpWare.PumpCurves curvesIn = null;
-      DRASATOR.DTM.IPumpWare.PumpCurves curvesOut = new DRASATOR.DTM.IPumpWare.PumpCurves();
+      DRASATOR.RENLABEX.IPumpWare.PumpCurves curvesIn = null;
+      DRASATOR.RENLABEX.IPumpWare.PumpCurves curvesOut = new DRASATOR.RENLABEX.IPumpWare.PumpCurves();
       // These are the same points as the direct test, written here as doubles, not strings.
       curvesOut.P = new double[] { 0.07, 0.08, 0.089, 0.11, 0.12, 0.13, 0.14 };
       curvesOut.Q = new double[] { 0, 2.109, 4.21, 6.32, 8.42, 10.5, 12.63 };

@@ -39,62 +39,62 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			
 			try {
 				
-				iParameterHandler2 = iParameterHandler as IParameterHandler2;
+				_IParameterHandler2 = _IParameterHandler as IParameterHandler2;
 				
-				if (iParameterHandler2 != null && iPHClient == null) {				
-					iPHClient = iParameterHandler2.Register(ParameterHandlerClientType.LocalClient, iObjFactory);
+				if (_IParameterHandler2 != null && _IParameterHandlerClient == null) {				
+					_IParameterHandlerClient = _IParameterHandler2.Register(ParameterHandlerClientType.PHC_Application, _IObjectFactory);
 				}
 				
-				if (iParameterHandler2 != null) {
+				if (_IParameterHandler2 != null) {
 					// set default values for QWeighting
-					iParameterHandler2.SetParam(iPHClient, "DRASATOR_Q_WEIGHTING_K0", "100", ParameterSource.PropertyFile);
-					iParameterHandler2.SetParam(iPHClient, "DRASATOR_Q_WEIGHTING_K1", "100", ParameterSource.PropertyFile);
-					iParameterHandler2.SetParam(iPHClient, "DRASATOR_Q_WEIGHTING_K2", "80", ParameterSource.PropertyFile);
-					iParameterHandler2.SetParam(iPHClient, "DRASATOR_Q_WEIGHTING_K3", "10", ParameterSource.PropertyFile);
-					iParameterHandler2.SetParam(iPHClient, "DRASATOR_Q_WEIGHTING_K4", "0", ParameterSource.PropertyFile);
-					iParameterHandler2.SetParam(iPHClient, "DRASATOR_Q_WEIGHTING_K5", "0", ParameterSource.PropertyFile);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient, "DRASATOR_Q_WEIGHTING_K0", "100", ParameterSource.PS_AppConfig);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient, "DRASATOR_Q_WEIGHTING_K1", "100", ParameterSource.PS_AppConfig);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient, "DRASATOR_Q_WEIGHTING_K2", "80", ParameterSource.PS_AppConfig);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient, "DRASATOR_Q_WEIGHTING_K3", "10", ParameterSource.PS_AppConfig);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient, "DRASATOR_Q_WEIGHTING_K4", "0", ParameterSource.PS_AppConfig);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient, "DRASATOR_Q_WEIGHTING_K5", "0", ParameterSource.PS_AppConfig);
 	
 					// Order matters here. The virtual motor values must exist before the curves
 					// are rescaled to motor speed, and the rescaled RTTNL_SPD_PUMP must be written
 					// before doKennlinienkorrektur reads it.
-					checkFigure0Pumps(iParameterHandler2);
+					checkFigure0Pumps(_IParameterHandler2);
 					
-					prepareKennLinienKorrektur(iParameterHandler2);
+					prepareKennLinienKorrektur(_IParameterHandler2);
 					// This can throw a critical BaseException when the curve corrector reports
 					// errors. The catch below rethrows that exception, which aborts the whole
 					// method.
-					doKennlinienkorrektur(iParameterHandler2);
+					doKennlinienkorrektur(_IParameterHandler2);
 					doHeadDeltaZ();
 					doEFFTolerance();
 					// calculate tube diameter at pump outlet
 					doDMTR_OUTLT_1M1();
 					
-					doInnerDiameterOfTubes(iParameterHandler2,
-					                       iPHClient,
-					                       iLogMonitor);
+					doInnerDiameterOfTubes(_IParameterHandler2,
+					                       _IParameterHandlerClient,
+					                       _ILogMonitor);
 
 					doPRSSR_GG_RLTV_DSPL_RNG_MAX_DNx();
 
-					iLogMonitor.AddLogEntry(LogFilter.Logic,
+					_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 					                        "change value because of BUG {0}\r\n",
 					                        new Object[] { 6246 },
-					                        LogTarget.Console);
-					iParameterHandler2.SetParam(iPHClient,
+					                        LogTarget.ILMT_Default);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient,
 					                            PN_DBToken.DBT_DRASATOR_ANALOG_OUTPUT,
 					                            PN_DBToken.DBT_DRASATOR_ANALOG_OUTPUT_4TO20MA,
-					                            ParameterSource.PropertyFile);
-					iLogMonitor.AddLogEntry(LogFilter.Logic,
+					                            ParameterSource.PS_AppConfig);
+					_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 					                        "change value because of BUG {0}\r\n",
 					                        new Object[] { 7025 },
-					                        LogTarget.Console);
-					iParameterHandler2.SetParam(iPHClient,
+					                        LogTarget.ILMT_Default);
+					_IParameterHandler2.SetParam(_IParameterHandlerClient,
 					                            PN_DBToken.DBT_DRASATOR_VFD_FREQUENCY_0V, "0",
-					                            ParameterSource.PropertyFile);
+					                            ParameterSource.PS_AppConfig);
 
-					doBUG7040(iObjFactory);
-					doBUG7736(iObjFactory);
+					doBUG7040(_IObjectFactory);
+					doBUG7736(_IObjectFactory);
 
-					CheckCMPNNT_PRDCT_LINE(iLogMonitor,iParameterHandler,iParameterHandler2,iPHClient);
+					CheckCMPNNT_PRDCT_LINE(_ILogMonitor,_IParameterHandler,_IParameterHandler2,_IParameterHandlerClient);
 
 					// iResult stays -1 whenever IParameterHandler2 is unavailable or a
 					// non-critical exception was caught. Steps after the failing one are skipped.
@@ -105,16 +105,16 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 					// "throw be" resets the stack trace of the exception.
 					throw be;
 				} else {
-					iLogMonitor.AddLogEntry(LogFilter.Logic,
+					_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 					                        "DRASATOR.DlStKit.DeviceDownLoader.PumpMeter - SetDeviceSpecificParameterSettings caught exception <{0}><{1}>\r\n",
 					                        new Object[] { be.Error.ToString(), be.Message },
-					                        LogTarget.Console);
+					                        LogTarget.ILMT_Default);
 				}
 			} catch (Exception e) {
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "DRASATOR.DlStKit.DeviceDownLoader.PumpMeter - SetDeviceSpecificParameterSettings caught exception <{0}>\r\n",
 				                        new Object[] { e.Message },
-				                        LogTarget.Console);
+				                        LogTarget.ILMT_Default);
 			}			
 			
 			return iResult;
@@ -134,24 +134,24 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			IParameterHandler iParameterHandler = iParameterHandler2 as IParameterHandler;			
 			string strPath = iParameterHandler.GetParam(dt.ToString() + ".InnerDiameterTubesFile",
 			                                            ".\\InnerDiameterTubes.csv",
-			                                            ParameterSource.ExePathOrFile);
+			                                            ParameterSource.PS_AppConfig);
 			
 			iResult = dt.Load(strPath);
 			
 			if (iResult > 0) {
 				
-				iLogMonitor.AddLogEntryLine(LogFilter.Logic,
+				iLogMonitor.AddLogEntryLine(LogFilter.ILMF_Info,
 				                            "doInnerDiameterOfTubes...",
 				                            null,
-				                            LogTarget.Console);
+				                            LogTarget.ILMT_Default);
 				
 				string strPN = iParameterHandler.GetParam(PN_DBToken.DBT_NMNL_PRSSR_PN1,
 				                                          "",
-				                                          ParameterSource.PropertyFile);
+				                                          ParameterSource.PS_AppConfig);
 				
 				string strDN = iParameterHandler.GetParam(PN_DBToken.DBT_CNNCTN_SIZE_DN1,
 				                                          "",
-				                                          ParameterSource.PropertyFile);
+				                                          ParameterSource.PS_AppConfig);
 				
 				string strIDia = dt.GetInnerDiameter(strPN, strDN);
 				
@@ -160,16 +160,16 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 					iParameterHandler2.SetParam(iPHC,
 					                            PN_DBToken.DBT_DMTR_DN1,
 					                            strIDia,
-					                            ParameterSource.PropertyFile);
+					                            ParameterSource.PS_AppConfig);
 				}
 
 				strPN = iParameterHandler.GetParam(PN_DBToken.DBT_NMNL_PRSSR_PN2,
 				                                   "",
-				                                   ParameterSource.PropertyFile);
+				                                   ParameterSource.PS_AppConfig);
 				
 				strDN = iParameterHandler.GetParam(PN_DBToken.DBT_CNNCTN_SIZE_DN2,
 				                                   "",
-				                                   ParameterSource.PropertyFile);
+				                                   ParameterSource.PS_AppConfig);
 				
 				strIDia = dt.GetInnerDiameter(strPN, strDN);
 				
@@ -177,7 +177,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 					iParameterHandler2.SetParam(iPHC,
 					                            PN_DBToken.DBT_DMTR_DN2,
 					                            strIDia,
-					                            ParameterSource.PropertyFile);
+					                            ParameterSource.PS_AppConfig);
 				}
 				
 				dt.Close();
@@ -185,10 +185,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				iResult = CommonErrorCodes.OK;
 			}
 			
-			iLogMonitor.AddLogEntryLine(LogFilter.Logic,
+			iLogMonitor.AddLogEntryLine(LogFilter.ILMF_Info,
 			                            "doInnerDiameterOfTubes exit with {0}",
 			                            new Object[] { iResult },
-			                            LogTarget.Console);
+			                            LogTarget.ILMT_Default);
 			
 			return iResult;
 		}
@@ -207,16 +207,16 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				// This registers its own client, separate from the instance client, and
 				// unregisters it below. If an exception is thrown before Unregister, the
 				// registration stays open because the catch is empty.
-				IParameterHandlerClient iPHClient = iParameterHandler2.Register(ParameterHandlerClientType.LocalClient, iObjFactory);
+				IParameterHandlerClient iPHClient = iParameterHandler2.Register(ParameterHandlerClientType.PHC_Application, iObjFactory);
 				
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "begin change value because of BUG {0}\r\n",
 				                        new Object[] { 7736 },
-				                        LogTarget.Console);
+				                        LogTarget.ILMT_Default);
 				
 				string strPMPDOrder = iParameterHandler.GetParam(Comprehensive.PMPDOrder,
 				                                                 "false",
-				                                                 ParameterSource.PropertyFile);
+				                                                 ParameterSource.PS_AppConfig);
 				
 				// Compares against "true" without regard to case, so "True" and "TRUE" also match.
 				// The default "false" leaves the IO mode unchanged.
@@ -224,15 +224,15 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 					iParameterHandler2.SetParam(iPHClient,
 					                            "DRASATOR_IOMODE_SELECTION",
 					                            "ANALOG_IN_OUT",
-					                            ParameterSource.PropertyFile);
+					                            ParameterSource.PS_AppConfig);
 				}
 				
 				iParameterHandler2.Unregister(ref iPHClient);
 				
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "end change value because of BUG {0}\r\n",
 				                        new Object[] { 7736 },
-				                        LogTarget.Console);
+				                        LogTarget.ILMT_Default);
 				
 			} catch {
 				// we do not want to stop pmdw if this fix does not work
@@ -249,11 +249,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 		                                         IParameterHandler2 ip2,
 		                                         IParameterHandlerClient iPHC)
 		{
-			int iResult = (int)BaseErrorCodes.OK;
+			int iResult = (int)ErrorCode.OK;
 
 			string strValueIn = iParameterHandler.GetParam("CMPNNT_PRDCT_LINE",
 			                                               "",
-			                                               ParameterSource.PropertyFile);
+			                                               ParameterSource.PS_AppConfig);
 			
 			// Values of three characters or fewer pass through unchanged. Longer values lose every
 			// '0', not only leading zeros, so "0A10" becomes "A1". The result may still be longer
@@ -263,12 +263,12 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				ip2.SetParam(iPHC,
 				             "CMPNNT_PRDCT_LINE",
 				             strValueOut,
-				             ParameterSource.PropertyFile);
+				             ParameterSource.PS_AppConfig);
 				
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "CheckCMPNNT_PRDCT_LINE: corrected <{0}> to <{1}> because it was too long for PM",
 				                        new Object[] { strValueIn, strValueOut },
-				                        LogTarget.Console);
+				                        LogTarget.ILMT_Default);
 			}
 			
 			return iResult;
@@ -292,10 +292,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				ILogMonitor iLogMonitor = (ILogMonitor) iObjFactory.getObject("ILogMonitor");
 				IParameterHandler iParameterHandler = (IParameterHandler) iObjFactory.getObject("IParameterHandler");
 				
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "begin change value because of BUG {0}\r\n",
 				                        new Object[] { 7040 },
-				                        LogTarget.Console);
+				                        LogTarget.ILMT_Default);
 				
 				IKSBOrder iDRASATOROrder = (IKSBOrder) iObjFactory.getObject("DRASATOR.IDBConnection.IKSBOrder");
 				
@@ -308,7 +308,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 						bool bPDFound = false;
 						string strIPos = iParameterHandler.GetParam(PN_DBOrder.DBO_PositionNumber,
 						                                            "000100",
-						                                            ParameterSource.PropertyFile);
+						                                            ParameterSource.PS_AppConfig);
 						// A six-character position such as "000100" becomes "0001*", which matches
 						// every sub-position under the same main position. Positions of any other
 						// length are passed through unchanged.
@@ -317,7 +317,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 						}
 						
 						IParameterHandler2 ip2 = (IParameterHandler2) iParameterHandler;
-						IParameterHandlerClient iPHC = ip2.Register(ParameterHandlerClientType.LocalClient, iObjFactory);
+						IParameterHandlerClient iPHC = ip2.Register(ParameterHandlerClientType.PHC_Application, iObjFactory);
 						
 						// The return value is not used. The call matters for its side effect: it
 						// writes PMPDOrder as "true" or "false", which doBUG7736 reads later.
@@ -332,10 +332,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 					}
 				}
 				
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "end change value because of BUG {0}\r\n",
 				                        new Object[] { 7040 },
-				                        LogTarget.Console);
+				                        LogTarget.ILMT_Default);
 			}
 			catch (Exception e) {
 				ILogMonitor2 ilm2 = (ILogMonitor2)iObjFactory.getObject("ILogMonitor2");
@@ -356,25 +356,25 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			
 			strVal = iParameterHandler.GetParam("HDRLC_IMPLLR_DMTR/PP_LFRD_AB",
 			                                    "",
-			                                    ParameterSource.PropertyFile);
+			                                    ParameterSource.PS_AppConfig);
 			
 			// Values are normalised to zero decimals before being written under the PDDB names.
 			strVal = FloatConverter.StringToString(strVal, 0);
 			ip2.SetParam(iPHC,
 			             PDDatabaseFT.PDDB_Data_rdiameter,
 			             strVal,
-			             ParameterSource.PropertyFile);
+			             ParameterSource.PS_AppConfig);
 			// OMEGA-Ticket 7040: modify parameter for pcode computation of PMPD
 			strVal = iParameterHandler.GetParam("MTR_POLE_NMBR/PP_POLZAHL",
 			                                    "",
-			                                    ParameterSource.PropertyFile);
+			                                    ParameterSource.PS_AppConfig);
 			
 			strVal = FloatConverter.StringToString(strVal, 0);
-			ip2.SetParam(iPHC, PDDatabaseFT.PDDB_Data_IPOLES, strVal, ParameterSource.PropertyFile);
+			ip2.SetParam(iPHC, PDDatabaseFT.PDDB_Data_IPOLES, strVal, ParameterSource.PS_AppConfig);
 			
 			strVal = iParameterHandler.GetParam("RTD_FRQNC/PP_FREQ",
 			                                    "",
-			                                    ParameterSource.PropertyFile);
+			                                    ParameterSource.PS_AppConfig);
 			
 			// The same frequency parameter is read and written twice in a row. The second write,
 			// rounded to zero decimals, is the one that takes effect, and the "50" comparison
@@ -382,60 +382,60 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			ip2.SetParam(iPHC,
 			             PDDatabaseFT.PDDB_Data_RFREQUENCY,
 			             strVal,
-			             ParameterSource.PropertyFile);
+			             ParameterSource.PS_AppConfig);
 			
 			strVal = iParameterHandler.GetParam("RTD_FRQNC/PP_FREQ",
 			                                    "",
-			                                    ParameterSource.PropertyFile);
+			                                    ParameterSource.PS_AppConfig);
 			
 			strVal = FloatConverter.StringToString(strVal, 0);
 			ip2.SetParam(iPHC,
 			             PDDatabaseFT.PDDB_Data_RFREQUENCY,
 			             strVal,
-			             ParameterSource.PropertyFile);
+			             ParameterSource.PS_AppConfig);
 
 			// Only an exact "50" selects the 50 Hz power. Anything else, including an empty value,
 			// reads the 60 Hz power.
 			if (strVal == "50") {
 				strVal = iParameterHandler.GetParam("RTD_PWR_50/PP_MOT_LEIST",
 				                                    "",
-				                                    ParameterSource.PropertyFile);
+				                                    ParameterSource.PS_AppConfig);
 			} else {
 				strVal = iParameterHandler.GetParam("RTD_PWR_60/PP_MOT_LEIST",
 				                                    "",
-				                                    ParameterSource.PropertyFile);
+				                                    ParameterSource.PS_AppConfig);
 			}
 			strVal = FloatConverter.DoubleToString(FloatConverter.ToDouble(strVal), 2);
 			ip2.SetParam(iPHC,
 			             PDDatabaseFT.PDDB_Data_rpower,
 			             strVal,
-			             ParameterSource.PropertyFile);
+			             ParameterSource.PS_AppConfig);
 			// This read is overwritten by the next line, so it has no effect.
 			strVal = iParameterHandler.GetParam("CMPNNT_DSCRPTN",
 			                                    "",
-			                                    ParameterSource.PropertyFile);
+			                                    ParameterSource.PS_AppConfig);
 			// The default "1,0" uses a comma as the decimal separator. It assumes FloatConverter
 			// parses that format.
 			strVal = iParameterHandler.GetParam("DICHTE",
 			                                    "1,0",
-			                                    ParameterSource.PropertyFile);
+			                                    ParameterSource.PS_AppConfig);
 			
 			strVal = FloatConverter.DoubleToString(FloatConverter.ToDouble(strVal), 3);
 			ip2.SetParam(iPHC,
 			             PDDatabaseFT.PDDB_Data_rdensity,
 			             strVal,
-			             ParameterSource.PropertyFile);
+			             ParameterSource.PS_AppConfig);
 			
 			strVal = iParameterHandler.GetParam("MTR_EFFCTV_SPD_50",
 			                                    "",
-			                                    ParameterSource.PropertyFile);
+			                                    ParameterSource.PS_AppConfig);
 
 			// The 50 Hz speed has priority. The 60 Hz speed is used only if the 50 Hz value is
 			// empty, and nothing is written if both are empty.
 			if (strVal == "") {
 				strVal = iParameterHandler.GetParam("MTR_EFFCTV_SPD_60",
 				                                    "",
-				                                    ParameterSource.PropertyFile);
+				                                    ParameterSource.PS_AppConfig);
 			}
 
 			if (strVal != "") {
@@ -443,7 +443,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				ip2.SetParam(iPHC,
 				             PDDatabaseFT.PDDB_Data_motorrotation,
 				             strVal,
-				             ParameterSource.PropertyFile);
+				             ParameterSource.PS_AppConfig);
 			}
 
 			// omega LR #7142
@@ -457,7 +457,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 					ip2.SetParam(iPHC,
 					             "FREQ_MAX",
 					             strVal,
-					             ParameterSource.PropertyFile);
+					             ParameterSource.PS_AppConfig);
 					
 					// Only the position details that are passed in are queried. The computed
 					// frequency is logged and is not written as a parameter.
@@ -488,7 +488,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				if (iKSBDB.Connect("") == DBError.OK) {
 					((IKSBDB2)iKSBDB).OrderInputParams.InputParameter[0].Contents = iParameterHandler.GetParam(PN_DBOrder.DBO_CompleteDBOrderArguments,
 					                                            "",
-					                                            ParameterSource.PropertyFile);
+					                                            ParameterSource.PS_AppConfig);
 					
 					if (((IKSBDB2)iKSBDB).OrderInputParams.InputParameter[0].ContentsValid) {
 						IKSBOrder iDRASATOROrder = null;
@@ -498,7 +498,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 
 							if (iDRASATOROrder.GetOrderPositionDetails(iParameterHandler.GetParam(PN_DBOrder.DBO_PositionNumber,
 							                                                                 "",
-							                                                                 ParameterSource.PropertyFile),
+							                                                                 ParameterSource.PS_AppConfig),
 							                                      ref iPosDetails) == DBError.OK) {
 
 								// omega LR #7142
@@ -509,7 +509,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 									ip2.SetParam(iPHC,
 									             "FREQ_MAX",
 									             strValue,
-									             ParameterSource.PropertyFile);
+									             ParameterSource.PS_AppConfig);
 									
 									CalculatePDFMax(iLogMonitor, iPosDetails, ref strValue);
 								}
@@ -581,10 +581,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			
 			// The result is only logged. strValue is passed by ref, so after this call the
 			// caller's string holds the last attribute read here, not FREQ_MAX.
-			iLogMonitor.AddLogEntry(LogFilter.Logic,
+			iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 			                        "Calculation: FU Frequenzwert 10V (round) -> Round({0} / {1} * {2}) = {3} \r\n",
 			                        new Object[] { dPumpSpeed, dMotorSpeed, dFU1, dResult },
-			                        LogTarget.Console);
+			                        LogTarget.ILMT_Default);
  		}
 
 		private static OrderVKey[] Detect_PM_PD_Position(ILogMonitor iLogMonitor,
@@ -613,22 +613,22 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			// PMPDOrder is always rewritten, to "true" or "false", so a result from an earlier
 			// order cannot remain.
 			if (bPDFound && bPMFound) {
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "PumpMeter and PumpDrive found in Position {0}\r\n",
 				                        new object[] { Position },
-				                        LogTarget.Console);
+				                        LogTarget.ILMT_Default);
 				if (ip2 != null) {
 					ip2.SetParam(iPHC,
 					             Comprehensive.PMPDOrder,
 					             "true",
-					             ParameterSource.PropertyFile);
+					             ParameterSource.PS_AppConfig);
 				}
 			} else {
 				if (ip2 != null) {
 					ip2.SetParam(iPHC,
 					             Comprehensive.PMPDOrder,
 					             "false",
-					             ParameterSource.PropertyFile);
+					             ParameterSource.PS_AppConfig);
 				}
 			}
 			
@@ -645,7 +645,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 		/// </summary>
 		public void checkFigure0Pumps(IParameterHandler2 iParameterHandler2)
 		{
-			checkFigure0Pumps((IParameterHandler) iParameterHandler2, iParameterHandler2, iPHClient, iLogMonitor);
+			checkFigure0Pumps((IParameterHandler) iParameterHandler2, iParameterHandler2, _IParameterHandlerClient, _ILogMonitor);
 		}
 
 		/// <summary>
@@ -664,10 +664,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			// check if virtual motor should be calculated or not...
 			string strMtrPwr50 = iParameterHandler.GetParam("RTD_PWR_50"
 			                                                , ""
-			                                                , ParameterSource.PropertyFile);
+			                                                , ParameterSource.PS_AppConfig);
 			string strMtrPwr60 = iParameterHandler.GetParam("RTD_PWR_60"
 			                                                , ""
-			                                                , ParameterSource.PropertyFile);
+			                                                , ParameterSource.PS_AppConfig);
 			string strMP50 = strMtrPwr50;
 			string strMP60 = strMtrPwr60;
 
@@ -686,15 +686,15 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			
 			DRASATORFigure0Pumps Fig0Pump = new DRASATORFigure0Pumps();
 			
-			iLogMonitor.AddLogEntry(LogFilter.Logic,
+			iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 			                        "begin: change values because of BUG {0}\r\n",
 			                        new Object[] { 6813 },
-			                        LogTarget.Console);
+			                        LogTarget.ILMT_Default);
 			
-			iLogMonitor.AddLogEntry(LogFilter.Logic,
+			iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 			                        "calculate values for a virtual motor...\r\n",
 			                        new Object[] { 6813 },
-			                        LogTarget.Console);
+			                        LogTarget.ILMT_Default);
 			
 			// retrieve pump attributes (speed, polezahl)
 			// calculate  MTR_EFFCTV_SPD_50 or MTR_EFFCTV_SPD_60 
@@ -702,13 +702,13 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			//
 			Fig0Pump.RTTNL_PUMP_SPD = iParameterHandler.GetParam("RTTNL_SPD_PUMP",
 			                                                      "",
-			                                                      ParameterSource.PropertyFile);
+			                                                      ParameterSource.PS_AppConfig);
 			Fig0Pump.PUMP_PWR_MAX_DUTY_PNT = iParameterHandler.GetParam("PUMP_PWR_MAX_DUTY_PNT",
 			                                                            "",
-			                                                            ParameterSource.PropertyFile);
+			                                                            ParameterSource.PS_AppConfig);
 			Fig0Pump.PUMP_PWR_MAX_CRV = iParameterHandler.GetParam("PUMP_PWR_MAX_CRV",
 			                                                       "",
-			                                                       ParameterSource.PropertyFile);
+			                                                       ParameterSource.PS_AppConfig);
 			// The calculation always runs, even when bCalculateVirtMot is false, because its
 			// result is logged in the else branch.
 			if (Fig0Pump.Calculate()) {
@@ -717,63 +717,63 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 					
 					iParameterHandler2.SetParam(iPHClient
 					                            , "RTD_FRQNC"
-					                            , Fig0Pump.dblFrequency.ToString(), ParameterSource.PropertyFile);
+					                            , Fig0Pump.dblFrequency.ToString(), ParameterSource.PS_AppConfig);
 					
 					iParameterHandler2.SetParam(iPHClient
 					                            , "PP_POLZAHL"
-					                            , Fig0Pump.dblPoles.ToString(), ParameterSource.PropertyFile);
+					                            , Fig0Pump.dblPoles.ToString(), ParameterSource.PS_AppConfig);
 
 					// OMEGA-Ticket 7040: modify parameter for pcode computation of PMPD
 					iParameterHandler2.SetParam(iPHClient
 					                            , "MTR_POLE_NMBR"
-					                            , Fig0Pump.dblPoles.ToString(), ParameterSource.PropertyFile);
+					                            , Fig0Pump.dblPoles.ToString(), ParameterSource.PS_AppConfig);
 
 					// The motor speed and power are written only for exactly 50 or 60 Hz. Any
 					// other frequency sets only RTD_FRQNC and the pole count.
 					if (Fig0Pump.dblFrequency == 50) {
 						iParameterHandler2.SetParam(iPHClient
 						                            , "MTR_EFFCTV_SPD_50"
-						                            , Fig0Pump.dblVirtualMotorSPD.ToString(), ParameterSource.PropertyFile);
+						                            , Fig0Pump.dblVirtualMotorSPD.ToString(), ParameterSource.PS_AppConfig);
 
 						iParameterHandler2.SetParam(iPHClient
 						                            , "RTD_PWR_50"
-						                            , Fig0Pump.dblVirtualMotorPWR.ToString(), ParameterSource.PropertyFile);
+						                            , Fig0Pump.dblVirtualMotorPWR.ToString(), ParameterSource.PS_AppConfig);
 					}
 					else if (Fig0Pump.dblFrequency == 60) {
 						iParameterHandler2.SetParam(iPHClient
 						                            , "MTR_EFFCTV_SPD_60"
-						                            , Fig0Pump.dblVirtualMotorSPD.ToString(), ParameterSource.PropertyFile);
+						                            , Fig0Pump.dblVirtualMotorSPD.ToString(), ParameterSource.PS_AppConfig);
 						
 						iParameterHandler2.SetParam(iPHClient
 						                            , "RTD_PWR_60"
-						                            , Fig0Pump.dblVirtualMotorPWR.ToString(), ParameterSource.PropertyFile);
+						                            , Fig0Pump.dblVirtualMotorPWR.ToString(), ParameterSource.PS_AppConfig);
 					}
 				}
 				else {
-					iLogMonitor.AddLogEntry(LogFilter.Logic,
+					iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 					                        "values calculated: RTD_FRQNC={0}; MTR_POLE_NMBR={1}; MTR_EFFCTV_SPD={2}; RTD_PWR={3};\r\nbut change not required\r\n",
 					                        new Object[] { Fig0Pump.dblFrequency
 					                        		, Fig0Pump.dblPoles, Fig0Pump.dblVirtualMotorSPD,Fig0Pump.dblVirtualMotorPWR },
-					                        LogTarget.Console);
+					                        LogTarget.ILMT_Default);
 				}
 			}
 			
-			iLogMonitor.AddLogEntry(LogFilter.Logic,
+			iLogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 			                        "end: change values because of BUG {0}\r\n",
 			                        new Object[] { 6813 },
-			                        LogTarget.Console);
+			                        LogTarget.ILMT_Default);
 		}
 
 		public void doPRSSR_GG_RLTV_DSPL_RNG_MAX_DNx()
 		
 		{
 			string PRSSR_GG_RLTV_DSPL_RNG_MAX_DN1
-				= iParameterHandler.GetParam("PRSSR_GG_RLTV_DSPL_RNG_MAX_DN1"
-				                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PropertyFile);
+				= _IParameterHandler.GetParam("PRSSR_GG_RLTV_DSPL_RNG_MAX_DN1"
+				                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PS_AppConfig);
 			
 			string PRSSR_GG_RLTV_DSPL_RNG_MAX_DN2
-				= iParameterHandler.GetParam("PRSSR_GG_RLTV_DSPL_RNG_MAX_DN2"
-				                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PropertyFile);
+				= _IParameterHandler.GetParam("PRSSR_GG_RLTV_DSPL_RNG_MAX_DN2"
+				                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PS_AppConfig);
 			
 			// Both maxima are recomputed only if they are equal. This includes the case where both
 			// are missing, because each defaults to the not-available token.
@@ -782,26 +782,26 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				// calculate PRSSR_GG_RLTV_DSPL_RNG_MAX_DN1
 				
 				string PP_MATNO_PRSSR_SWTCH_SCTN_SIDE
-					= iParameterHandler.GetParam("PP_MATNO_PRSSR_SWTCH_SCTN_SIDE"
-					                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PropertyFile);
+					= _IParameterHandler.GetParam("PP_MATNO_PRSSR_SWTCH_SCTN_SIDE"
+					                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PS_AppConfig);
 				
 				int nInletPresure = getPressureFromMaterialNumber(PP_MATNO_PRSSR_SWTCH_SCTN_SIDE);
 				
-				iParameterHandler2.SetParam(iPHClient
+				_IParameterHandler2.SetParam(_IParameterHandlerClient
 				                            , PN_DBToken.DBT_PRSSR_GG_RLTV_DSPL_RNG_MAX_DN1
-				                            , nInletPresure.ToString(), ParameterSource.PropertyFile);
+				                            , nInletPresure.ToString(), ParameterSource.PS_AppConfig);
 				
 				// calculate PRSSR_GG_RLTV_DSPL_RNG_MAX_DN2
 				
 				string PP_MATNO_PRSSR_SWTCH_DSCH_SIDE
-					= iParameterHandler.GetParam("PP_MATNO_PRSSR_SWTCH_DSCH_SIDE"
-					                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PropertyFile);
+					= _IParameterHandler.GetParam("PP_MATNO_PRSSR_SWTCH_DSCH_SIDE"
+					                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PS_AppConfig);
 				
 				int nOutletPresure = getPressureFromMaterialNumber(PP_MATNO_PRSSR_SWTCH_DSCH_SIDE);
 				
-				iParameterHandler2.SetParam(iPHClient
+				_IParameterHandler2.SetParam(_IParameterHandlerClient
 				                            , PN_DBToken.DBT_PRSSR_GG_RLTV_DSPL_RNG_MAX_DN2
-				                            , nOutletPresure.ToString(), ParameterSource.PropertyFile);
+				                            , nOutletPresure.ToString(), ParameterSource.PS_AppConfig);
 			}
 		}
 		
@@ -848,25 +848,25 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 		private void doDMTR_OUTLT_1M1()
 		{
 			string strValue
-				= iParameterHandler.GetParam(PN_DBToken.DBT_DMTR_OUTLT_1M1
-				                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PropertyFile);
+				= _IParameterHandler.GetParam(PN_DBToken.DBT_DMTR_OUTLT_1M1
+				                             , PN_DBToken.DBT_PARAM_NOTAVAILABLE, ParameterSource.PS_AppConfig);
 			
 			string strProductLine;
 			string strSize;
 			string strDMTR_DN2;
 			bool bDBOrderParameterMissing = false;
 			
-			strProductLine = iParameterHandler.GetParam("CMPNNT_PRDCT_LINE", "", ParameterSource.PropertyFile);
-			strSize        = iParameterHandler.GetParam("CMPNNT_SIZE", "", ParameterSource.PropertyFile);
-			strDMTR_DN2    = iParameterHandler.GetParam("DMTR_DN2", "", ParameterSource.PropertyFile);
+			strProductLine = _IParameterHandler.GetParam("CMPNNT_PRDCT_LINE", "", ParameterSource.PS_AppConfig);
+			strSize        = _IParameterHandler.GetParam("CMPNNT_SIZE", "", ParameterSource.PS_AppConfig);
+			strDMTR_DN2    = _IParameterHandler.GetParam("DMTR_DN2", "", ParameterSource.PS_AppConfig);
 			
 			// Init runs before every lookup. This assumes it can be called repeatedly.
 			DiameterOutlet1M1.Init();
 			strValue = DiameterOutlet1M1.GetDMTR_OUTLT_1M1(strProductLine, strSize, strDMTR_DN2);  
 			
-			iParameterHandler2.SetParam(iPHClient
+			_IParameterHandler2.SetParam(_IParameterHandlerClient
 			                            , PN_DBToken.DBT_DMTR_OUTLT_1M1
-			                            , strValue, ParameterSource.PropertyFile);
+			                            , strValue, ParameterSource.PS_AppConfig);
 		}
 
 		private void doEFFTolerance()
@@ -874,35 +874,35 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			// The flow values read below do not affect the result. The tolerance is always written
 			// as 80.
 			double EFF_TOL = 80;
-			string strDischrgeFlow = iParameterHandler.GetParam("DSCHRG_FLOW", "", ParameterSource.PropertyFile);
-			string strDischrgeFlowOpt = iParameterHandler.GetParam("DSCHRG_FLOW_OPT", "", ParameterSource.PropertyFile);
+			string strDischrgeFlow = _IParameterHandler.GetParam("DSCHRG_FLOW", "", ParameterSource.PS_AppConfig);
+			string strDischrgeFlowOpt = _IParameterHandler.GetParam("DSCHRG_FLOW_OPT", "", ParameterSource.PS_AppConfig);
 			double dDischrgeFlow = FloatConverter.ToDouble(strDischrgeFlow);
 			double dDischrgeFlowOpt = FloatConverter.ToDouble(strDischrgeFlowOpt);
 			
 			EFF_TOL = 80;
 			
-			iParameterHandler2.SetParam(iPHClient
+			_IParameterHandler2.SetParam(_IParameterHandlerClient
 			                            , PN_DBToken.DBT_DRASATOR_EFF_TOLERANCE
-			                            , EFF_TOL.ToString(), ParameterSource.PropertyFile);
+			                            , EFF_TOL.ToString(), ParameterSource.PS_AppConfig);
 		}
 		
 		private void doHeadDeltaZ()
 		{
 			// Delta-Z is PUMP_DMNSN_H2 if the shaft axis is horizontal, otherwise 0
 			
-			string axis = iParameterHandler.GetParam("SHFT_AXIS_PSTN", "", ParameterSource.PropertyFile);
+			string axis = _IParameterHandler.GetParam("SHFT_AXIS_PSTN", "", ParameterSource.PS_AppConfig);
 			// The comparison is exact and case-sensitive: only "HOR" counts as horizontal. If
 			// PUMP_DMNSN_H2 is missing, Delta-Z is written as an empty string, not "0".
 			if (axis.CompareTo("HOR") == 0) {
-				string pumpDIM_H2 = iParameterHandler.GetParam("PUMP_DMNSN_H2", "", ParameterSource.PropertyFile);
+				string pumpDIM_H2 = _IParameterHandler.GetParam("PUMP_DMNSN_H2", "", ParameterSource.PS_AppConfig);
 					
-				iParameterHandler2.SetParam(iPHClient,
+				_IParameterHandler2.SetParam(_IParameterHandlerClient,
 				                            PN_DBToken.DBT_DRASATOR_DELTA_Z,
-				                            pumpDIM_H2, ParameterSource.PropertyFile);
+				                            pumpDIM_H2, ParameterSource.PS_AppConfig);
 			} else {
-				iParameterHandler2.SetParam(iPHClient,
+				_IParameterHandler2.SetParam(_IParameterHandlerClient,
 				                            PN_DBToken.DBT_DRASATOR_DELTA_Z,
-				                            "0", ParameterSource.PropertyFile);
+				                            "0", ParameterSource.PS_AppConfig);
 			}
 		}
 
@@ -916,18 +916,18 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			// Kennlinien-Korrektur
 			DRASATORHeadCurveCorrector drasatorHeadCurveCorrector = new DRASATORHeadCurveCorrector();
 			
-			drasatorHeadCurveCorrector.fN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTD_FRQNC", "50", ParameterSource.PropertyFile));
+			drasatorHeadCurveCorrector.fN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTD_FRQNC", "50", ParameterSource.PS_AppConfig));
 			
 			if (drasatorHeadCurveCorrector.fN == 50) {
-				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("MTR_EFFCTV_SPD_50", "", ParameterSource.PropertyFile));
-				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTD_PWR_50", "", ParameterSource.PropertyFile));
+				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("MTR_EFFCTV_SPD_50", "", ParameterSource.PS_AppConfig));
+				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTD_PWR_50", "", ParameterSource.PS_AppConfig));
 			}
 			else {
-				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("MTR_EFFCTV_SPD_60", "", ParameterSource.PropertyFile));
-				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTD_PWR_60", "", ParameterSource.PropertyFile));
+				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("MTR_EFFCTV_SPD_60", "", ParameterSource.PS_AppConfig));
+				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTD_PWR_60", "", ParameterSource.PS_AppConfig));
 			}
 
-			drasatorHeadCurveCorrector.npPN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTTNL_SPD_PUMP", "", ParameterSource.PropertyFile));	
+			drasatorHeadCurveCorrector.npPN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTTNL_SPD_PUMP", "", ParameterSource.PS_AppConfig));	
 			
 			// Compares exact doubles. Any difference, including a missing motor speed parsed to 0,
 			// triggers rescaling. After rescaling, RTTNL_SPD_PUMP is set to the motor speed so a
@@ -935,13 +935,13 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			if (drasatorHeadCurveCorrector.nMotN != drasatorHeadCurveCorrector.npPN) {
 				// Anhang3 = BETRIEBSANLEITUNG PUMPDRIVE
 				// Pre 5.0.2.3: umzurechnen auf die Nenndrehzahl des zugehörigen Motors.
-				iLogMonitor.AddLogEntry(LogFilter.DeviceInitilisation
+				_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info
 				                        , "MTR_EFFCTV_SPD ({0}) != RTTNL_SPD_PUMP({1}) -- convert curves to rotation speed\r\n",
-				                        new object[] { drasatorHeadCurveCorrector.nMotN, drasatorHeadCurveCorrector.npPN }, LogTarget.Console);
+				                        new object[] { drasatorHeadCurveCorrector.nMotN, drasatorHeadCurveCorrector.npPN }, LogTarget.ILMT_Default);
 				doRotationRecalculation(iParameterHandler2, drasatorHeadCurveCorrector.nMotN, drasatorHeadCurveCorrector.npPN);
-				iParameterHandler2.SetParam(iPHClient
+				iParameterHandler2.SetParam(_IParameterHandlerClient
 				                            , "RTTNL_SPD_PUMP"
-				                            , drasatorHeadCurveCorrector.nMotN.ToString(), ParameterSource.PropertyFile);
+				                            , drasatorHeadCurveCorrector.nMotN.ToString(), ParameterSource.PS_AppConfig);
 			}  
 		}
 		
@@ -955,54 +955,54 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			for (int i = 0; i < MaxCurvePoints; i++) {
 				
 				PargamName = string.Format("PUMP_PWR_{0}", i);
-				dblValue = FloatConverter.ToDouble(iParameterHandler.GetParam(PargamName, "", ParameterSource.PropertyFile));
+				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName, "", ParameterSource.PS_AppConfig));
 				dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Power
 				                                                   , dblValue, RotMotor, RotPump);
-				iParameterHandler2.SetParam(iPHClient
+				iParameterHandler2.SetParam(_IParameterHandlerClient
 				                            , PargamName
-				                            , FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PropertyFile);
+				                            , FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PS_AppConfig);
 				
 				// FLOW_RATE_i
 				PargamName = string.Format("FLOW_RATE_{0}", i);
-				dblValue = FloatConverter.ToDouble(iParameterHandler.GetParam(PargamName
-				                                                              , "", ParameterSource.PropertyFile));
+				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+				                                                              , "", ParameterSource.PS_AppConfig));
 				dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate
 				                                                   , dblValue, RotMotor, RotPump);
-				iParameterHandler2.SetParam(iPHClient
+				iParameterHandler2.SetParam(_IParameterHandlerClient
 				                            , PargamName
-				                            , FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PropertyFile);
+				                            , FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PS_AppConfig);
 				
 				// DSCHRG_HEAD_i
 				PargamName = string.Format("DSCHRG_HEAD_{0}", i);
-				dblValue = FloatConverter.ToDouble(iParameterHandler.GetParam(PargamName
-				                                                              , "", ParameterSource.PropertyFile));
+				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+				                                                              , "", ParameterSource.PS_AppConfig));
 				dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Head
 				                                                   , dblValue, RotMotor, RotPump);
-				iParameterHandler2.SetParam(iPHClient
-				                            , PargamName, FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PropertyFile);
+				iParameterHandler2.SetParam(_IParameterHandlerClient
+				                            , PargamName, FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PS_AppConfig);
 			}
 
 			// DSCHRG_HEAD_OPT
 			PargamName = "DSCHRG_HEAD_OPT";
-			dblValue = FloatConverter.ToDouble(iParameterHandler.GetParam(PargamName
-			                                                              , "", ParameterSource.PropertyFile));
+			dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+			                                                              , "", ParameterSource.PS_AppConfig));
 			dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Head
 			                                                   , dblValue, RotMotor, RotPump);
 			// The optimum values are written with default ToString, while the curve points use
 			// three decimals.
-			iParameterHandler2.SetParam(iPHClient
+			iParameterHandler2.SetParam(_IParameterHandlerClient
 			                            , PargamName
-			                            , dblValue.ToString(), ParameterSource.PropertyFile);
+			                            , dblValue.ToString(), ParameterSource.PS_AppConfig);
 
 			// DSCHRG_FLOW_OPT
 			PargamName = "DSCHRG_FLOW_OPT";
-			dblValue = FloatConverter.ToDouble(iParameterHandler.GetParam(PargamName
-			                                                              , "", ParameterSource.PropertyFile));
+			dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+			                                                              , "", ParameterSource.PS_AppConfig));
 			dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate
 			                                                   , dblValue, RotMotor, RotPump);
-			iParameterHandler2.SetParam(iPHClient
+			iParameterHandler2.SetParam(_IParameterHandlerClient
 			                            , PargamName
-			                            , dblValue.ToString(), ParameterSource.PropertyFile);
+			                            , dblValue.ToString(), ParameterSource.PS_AppConfig);
 		}
 		
 		private void doKennlinienkorrektur(IParameterHandler2 iParameterHandler2)
@@ -1016,55 +1016,55 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			
 			// This read replaces the 50 set on the previous line. A missing RTD_FRQNC still falls
 			// back to "50".
-			drasatorHeadCurveCorrector.fN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTD_FRQNC", "50", ParameterSource.PropertyFile));
+			drasatorHeadCurveCorrector.fN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTD_FRQNC", "50", ParameterSource.PS_AppConfig));
 			
 			if (drasatorHeadCurveCorrector.fN == 50) {
-				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("MTR_EFFCTV_SPD_50", "", ParameterSource.PropertyFile));
-				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTD_PWR_50", "", ParameterSource.PropertyFile));
+				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("MTR_EFFCTV_SPD_50", "", ParameterSource.PS_AppConfig));
+				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTD_PWR_50", "", ParameterSource.PS_AppConfig));
 			}
 			else {
-				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("MTR_EFFCTV_SPD_60", "", ParameterSource.PropertyFile));
-				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTD_PWR_60", "", ParameterSource.PropertyFile));
+				drasatorHeadCurveCorrector.nMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("MTR_EFFCTV_SPD_60", "", ParameterSource.PS_AppConfig));
+				drasatorHeadCurveCorrector.pMotN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTD_PWR_60", "", ParameterSource.PS_AppConfig));
 			}
 
-			drasatorHeadCurveCorrector.npPN = FloatConverter.ToDouble(iParameterHandler.GetParam("RTTNL_SPD_PUMP", "", ParameterSource.PropertyFile));
+			drasatorHeadCurveCorrector.npPN = FloatConverter.ToDouble(_IParameterHandler.GetParam("RTTNL_SPD_PUMP", "", ParameterSource.PS_AppConfig));
 			
 			drasatorHeadCurveCorrector.Init(maxPointsInCurves);
 			
 			for (i = 0; i < maxPointsInCurves; i++) {
 				string paramName = string.Format("PUMP_PWR_{0}",i);
-				string strValue = iParameterHandler.GetParam(paramName, "", ParameterSource.PropertyFile);
+				string strValue = _IParameterHandler.GetParam(paramName, "", ParameterSource.PS_AppConfig);
 				drasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, i, strValue);
 				
 				paramName = string.Format("FLOW_RATE_{0}", i);
-				strValue = iParameterHandler.GetParam(paramName, "", ParameterSource.PropertyFile);
+				strValue = _IParameterHandler.GetParam(paramName, "", ParameterSource.PS_AppConfig);
 				drasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, i, strValue);
 				
 				paramName = string.Format("DSCHRG_HEAD_{0}",i);
-				strValue = iParameterHandler.GetParam(paramName, "", ParameterSource.PropertyFile);
+				strValue = _IParameterHandler.GetParam(paramName, "", ParameterSource.PS_AppConfig);
 				drasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, i, strValue);
 			}
 			
 			int iError = drasatorHeadCurveCorrector.calculateCurves();
 			if (iError == 0) {
 				double dGain = drasatorHeadCurveCorrector.getErrGain();
-				iLogMonitor.AddLogEntry(LogFilter.Logic,
+				_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "ErrGain = {0}, ErrGainMax={1}\r\n",
-				                        new Object[] { dGain, drasatorHeadCurveCorrector.maxErrGain }, LogTarget.Console);
+				                        new Object[] { dGain, drasatorHeadCurveCorrector.maxErrGain }, LogTarget.ILMT_Default);
 				// The flat-curve flag is written only when calculateCurves returns 0. On error,
 				// any earlier value stays.
 				if (drasatorHeadCurveCorrector.bFlatCurve) {
-					iParameterHandler2.SetParam(iPHClient
+					iParameterHandler2.SetParam(_IParameterHandlerClient
 					                            , "DRASATOR_FLAT_CURVE_FLAG"
 					                            , "FLATCURVE"
-					                            , ParameterSource.PropertyFile);
+					                            , ParameterSource.PS_AppConfig);
 				}
 				else {
-					iParameterHandler2.SetParam(iPHClient, "DRASATOR_FLAT_CURVE_FLAG", "NORMALCURVE", ParameterSource.PropertyFile);
+					iParameterHandler2.SetParam(_IParameterHandlerClient, "DRASATOR_FLAT_CURVE_FLAG", "NORMALCURVE", ParameterSource.PS_AppConfig);
 				}
 			}
-			if (iParameterHandler.GetParam("DebugProvokateErrorCharacteristicLine"
-			                               , "false", ParameterSource.Argument).ToLower() != "false") {
+			if (_IParameterHandler.GetParam("DebugProvokateErrorCharacteristicLine"
+			                               , "false", ParameterSource.PS_CommandLine).ToLower() != "false") {
 				// for tester an debugging
 				drasatorHeadCurveCorrector.ErrorMessages.Add("Provozierter Fehler!!!\r\nNegative Fehlerverstärkung\r\nBitte mit Auftragsnummer an Entwicklung melden!\r\nAuslieferung erst nach Ruecksprache mit Entwicklung");
 			}
@@ -1076,49 +1076,49 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 				string Error ="";
 				string[] Message = drasatorHeadCurveCorrector.ErrorMessages.ToArray();
 				for(i = 0; i < Message.Length; i++) {
-					iLogMonitor.AddLogEntry((LogFilter) LogLevel.Error // nur preloop - kein Display
+					_ILogMonitor.AddLogEntry(LogFilter.ILMF_Error
 					                        , "drasatorDRASATORHeadCurveCorrector.ErrorMessage[{0}]=<{1}>",new object[] { i,Message[i] }
-					                        , LogTarget.Console);
+					                        , LogTarget.ILMT_Default);
 					Error =Error+"- "+ Message[i]+"\r\n";
 				}
-				throw new BaseException(Error, BaseErrorCodes.E_DeviceFT_General_Fatal_Error, true);
+				throw new BaseException(Error, ErrorCode.SeriousError, true);
 			}
 			// write back the corrected values
 			for (i = 0; i < maxPointsInCurves; i++) {
 				
 				string paramName = string.Format("DSCHRG_HEAD_{0}",i);
-				iLogMonitor.AddLogEntry((LogFilter) LogLevel.Preloop,
+				_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "h("+i.ToString()+")="+drasatorHeadCurveCorrector.getValue(DRASATORHeadCurveCorrector.ConvertionType.Head, i)+
 				                            "/("+drasatorHeadCurveCorrector.hOrg[i].ToString()+"/"+paramName+")"+"\r\n",
-				                        new Object[] { }, LogTarget.Console);
+				                        new Object[] { }, LogTarget.ILMT_Default);
 				string paramDRASATOR = string.Format("DRASATOR_DSCHRG_HEAD_{0}",i);
 				string strValue = drasatorHeadCurveCorrector.getValue(DRASATORHeadCurveCorrector.ConvertionType.Head, i).ToString();
-				iParameterHandler2.SetParam(iPHClient, paramDRASATOR, strValue, ParameterSource.PropertyFile);
+				iParameterHandler2.SetParam(_IParameterHandlerClient, paramDRASATOR, strValue, ParameterSource.PS_AppConfig);
 			}
 			for (i = 0; i < maxPointsInCurves; i++) {
 				
 				string paramName = string.Format("PUMP_PWR_{0}",i);
-				iLogMonitor.AddLogEntry((LogFilter) LogLevel.Absolute,
+				_ILogMonitor.AddLogEntry(LogFilter.ILMF_MustLog,
 				                        "p("+i.ToString()+")="+drasatorHeadCurveCorrector.getValue(DRASATORHeadCurveCorrector.ConvertionType.Power, i)+
 				                            "/("+drasatorHeadCurveCorrector.pOrg[i].ToString()+"/"+paramName+")"+"\r\n",
-				                        new Object[] { }, LogTarget.Console);
+				                        new Object[] { }, LogTarget.ILMT_Default);
 				
 				string paramDRASATOR = string.Format("DRASATOR_PUMP_PWR_{0}",i);
 				string strValue = drasatorHeadCurveCorrector.getValue(DRASATORHeadCurveCorrector.ConvertionType.Power, i).ToString();
-				iParameterHandler2.SetParam(iPHClient, paramDRASATOR, strValue, ParameterSource.PropertyFile);
+				iParameterHandler2.SetParam(_IParameterHandlerClient, paramDRASATOR, strValue, ParameterSource.PS_AppConfig);
 
 			}
 			for (i = 0; i < maxPointsInCurves; i++) {
 				
 				string paramName = string.Format("FLOW_RATE_{0}",i);
-				iLogMonitor.AddLogEntry((LogFilter) LogLevel.Preloop,
+				_ILogMonitor.AddLogEntry(LogFilter.ILMF_Info,
 				                        "q("+i.ToString()+")="+drasatorHeadCurveCorrector.getValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, i)+
 				                            "/("+drasatorHeadCurveCorrector.qOrg[i].ToString()+"/"+paramName+")"+"\r\n",
-				                        new Object[] { }, LogTarget.Console);
+				                        new Object[] { }, LogTarget.ILMT_Default);
 				
 				string paramDRASATOR = string.Format("DRASATOR_FLOW_RATE_{0}",i);
 				string strValue = drasatorHeadCurveCorrector.getValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, i).ToString();
-				iParameterHandler2.SetParam(iPHClient, paramDRASATOR, strValue, ParameterSource.PropertyFile);
+				iParameterHandler2.SetParam(_IParameterHandlerClient, paramDRASATOR, strValue, ParameterSource.PS_AppConfig);
 			}
 		}
 		
@@ -1134,7 +1134,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			if (mMenuStructureHandler == null) {
 				
 				mMenuStructureHandler = new MenuStructureHandler();
-				mMenuStructureHandler.setIObjectFactory(iObjFactory);
+				mMenuStructureHandler.setIObjectFactory(_IObjectFactory);
 				mMenuStructureHandler.Parse();				
 			}
 			
@@ -1143,12 +1143,12 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			CollectDBData();
 			
 			// With DBShowDBParameters true, which is the default, the result stays -1.
-			if (iParameterHandler.GetParam(ParameterName_Database.DBShowDBParameters,
+			if (_IParameterHandler.GetParam(ParameterName_Database.DBShowDBParameters,
 			                               "true",
-			                               ParameterSource.ArgumentOrPropertyFile).ToLower() == "true") {
+			                               ParameterSource.Any).ToLower() == "true") {
 				
 			} else {
-				iResult = (int)BaseErrorCodes.OK;
+				iResult = (int)ErrorCode.OK;
 			}
 			
 			return iResult;
@@ -1162,7 +1162,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 			if (mMenuStructureHandler == null) {
 				
 				mMenuStructureHandler = new MenuStructureHandler();
-				mMenuStructureHandler.setIObjectFactory(iObjFactory);
+				mMenuStructureHandler.setIObjectFactory(_IObjectFactory);
 				mMenuStructureHandler.Parse();				
 			}
 			
@@ -1187,8 +1187,8 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 						
 							for (int i = 0; i < parameter.Length; i++) {
 							
-								string tmp = iParameterHandler.GetParam(parameter[i], "not available", 
-								                                        ParameterSource.PropertyFile);
+								string tmp = _IParameterHandler.GetParam(parameter[i], "not available", 
+								                                        ParameterSource.PS_AppConfig);
 							
 								if (tmp != "not available") {
 									ddbp.DBValue = tmp;
@@ -1198,8 +1198,8 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 							}
 						
 						} else {
-							ddbp.DBValue = iParameterHandler.GetParam(ddbp.DBAttributeName, "not available",
-							                                         ParameterSource.PropertyFile);
+							ddbp.DBValue = _IParameterHandler.GetParam(ddbp.DBAttributeName, "not available",
+							                                         ParameterSource.PS_AppConfig);
 						}
 					}
 					bDBDataCollected = true;
