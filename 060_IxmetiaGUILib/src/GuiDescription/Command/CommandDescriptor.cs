@@ -29,6 +29,9 @@ namespace Ixmetia.GUILib.GuiDescription.Command
         [DataMember]
         public bool DoCheckIfExecutionIsAllowed { get; set; }
 
+        [DataMember]
+        public GUILib.Common.AccessRightsDescriptor RequiredReadLevel { get; set; }
+
         /// <summary>
         /// Throws InvalidCastException instead of returning false when obj is null or another type.
         /// </summary>
