@@ -7,14 +7,11 @@ using System.Security.Policy;
 using System.Windows.Forms;
 using Jigfdt.Fdt100;
 using Jigfdt.COMInterop;
-using Jigfdt.Xml;
-using DRASATOR.ExtensionPlugIn.Manager.ComInterfaces;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Ixmetia.Common;
-using Ixmetia.Common.Extensions;
 using Ixmetia.Common.Remoting;
-using Ixmetia.Common.Resources.Exceptions;
-using Ixmetia.Common.Resources.Operation;
+using RemotingObject = Ixmetia.DTMKit.Remoting.RemotingObject;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.ErrorHandling;
 using Ixmetia.DTMKit.FDT;
@@ -22,18 +19,14 @@ using Ixmetia.DTMKit.Remoting;
 using Ixmetia.IDTMKit;
 using Ixmetia.IDTMKit.DtmFunctions;
 using Ixmetia.IDTMKit.Tracing;
-using Ixmetia.IDTMKitRemote.DtmFunctions;
 using Ixmetia.IDTMKitRemote.Kernel;
-using Ixmetia.DTMKit.Security;
 using Ixmetia.DTMKit.Trace;
-using Ixmetia.Common.Protocol;
 using Ixmetia.IDTMKitRemote.Events;
-using Ixmetia.IDTMKitRemote.BLOB;
 using DeviceTransferFinishedEventArgs = Ixmetia.IDTMKitRemote.Events.DeviceTransferFinishedEventArgs;
 using ErrorOccurredEventArgs = Ixmetia.IDTMKitRemote.Events.ErrorOccurredEventArgs;
 using PersistenceLoadException = Ixmetia.DTMKit.Engine.PersistenceLoadException;
 using ProgressChangedEventArgs = Ixmetia.IDTMKitRemote.Events.ProgressChangedEventArgs;
-using Ixmetia.DTMKit.Engine.Functions;
+using Handler = Ixmetia.DTMKit.ErrorHandling.Handler;
 
 namespace Ixmetia.DTMKit
 {

@@ -15,11 +15,11 @@ namespace Ixmetia.DTMKit
     using Ixmetia.Common.Localization;
     using Ixmetia.DTMKit.DeviceDescription;
     using Ixmetia.DTMKit.Engine;
-    using Ixmetia.DTMKit.EventHandling;
     using Ixmetia.DTMKit.Trace;
     using Ixmetia.DTMKit.XML;
     using Ixmetia.IDTMKit.DtmFunctions;
     using Ixmetia.ProtocolContract;
+    using Function = Ixmetia.DTMKit.Engine.Function;
 
     ///<summary>
     /// The DTMPO class is a template Dtm user control.

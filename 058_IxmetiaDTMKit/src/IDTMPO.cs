@@ -1,7 +1,5 @@
 using Ixmetia.DTMKit.Controls.Parameter;
-using Ixmetia.DTMKit.Controls.Parameter.Tools;
 using Ixmetia.DTMKit.DeviceDescription;
-using Communication = Ixmetia.DTMKit.Communication;
 
 namespace Ixmetia.DTMKit
 {

@@ -26,6 +26,8 @@ namespace Ixmetia.ProtocolContract
         PackedString,
         UInt24,
         Int64,
-        UInt64
+        UInt64,
+        /// <summary>A list of parameter ids (uint16 each).</summary>
+        ListOfParameters
     }
 }

@@ -221,7 +221,7 @@ namespace DRASATOR.DeviceDescription.Parser
 		{
 			switch (xmlExecutionTriggerType)
 			{
-				case XmlExecutionTriggerType.AfterUpload:
+				case XmlExecutionTriggerType.AfterParameterUpload:
 					return OnlineActionTrigger.AfterUpload;
 				default:
 					throw new ArgumentOutOfRangeException($"Conversion for the execution trigger type '{Enum.GetName(typeof(XmlExecutionTriggerType), xmlExecutionTriggerType)}' to an online action trigger is not defined.");
@@ -405,7 +405,7 @@ namespace DRASATOR.DeviceDescription.Parser
 		{
 			var dataObjectDescriptors = new Dictionary<string, DataObjectDescriptorBase>();
 
-			foreach (var xmlDataObjectDescriptor in this.mXmlDeviceDescriptor.Definitions.DataObjects)
+			foreach (XmlDataObject xmlDataObjectDescriptor in this.mXmlDeviceDescriptor.Definitions.DataObjects)
 			{
 				DataObjectDescriptorBase descriptor = null;
 				switch (xmlDataObjectDescriptor)
@@ -1160,7 +1160,7 @@ namespace DRASATOR.DeviceDescription.Parser
 			switch (xmlAlertType)
 			{
 				case XmlAlertDataObjectType.Alarm:
-					return FailureType.Alarm;
+					return FailureType.Error;
 				case XmlAlertDataObjectType.Info:
 					return FailureType.Info;
 				case XmlAlertDataObjectType.Warning:
@@ -1175,28 +1175,28 @@ namespace DRASATOR.DeviceDescription.Parser
 			switch (xmlDataObject)
 			{
 				case XmlFloat32DataObject _:
-					return ParameterDataType.TYPE_REAL32;
+					return ParameterDataType.Float;
 				case XmlUInt8DataObject _:
-					return ParameterDataType.TYPE_UNSIGNED8;
+					return ParameterDataType.UInt8;
 				case XmlUInt16DataObject _:
-					return ParameterDataType.TYPE_UNSIGNED16;
+					return ParameterDataType.UInt16;
 				case XmlUInt32DataObject _:
 				case XmlUInt32ArrayDataObject _:
-					return ParameterDataType.TYPE_UNSIGNED32;
+					return ParameterDataType.UInt32;
 				case XmlInt8DataObject _:
-					return ParameterDataType.TYPE_INTEGER8;
+					return ParameterDataType.Int8;
 				case XmlInt16DataObject _:
-					return ParameterDataType.TYPE_INTEGER16;
+					return ParameterDataType.Int16;
 				case XmlInt32DataObject _:
-					return ParameterDataType.TYPE_INTEGER32;
+					return ParameterDataType.Int32;
 				case XmlEnumDataObject _:
-					return ParameterDataType.TYPE_ENUM;
+					return ParameterDataType.Enum;
 				case XmlStringDataObject _:
-					return ParameterDataType.TYPE_STRING;
+					return ParameterDataType.String;
 				case XmlBoolDataObject _:
-					return ParameterDataType.TYPE_BOOLEAN;
+					return ParameterDataType.Bool;
 				case XmlListDataObject _:
-					return ParameterDataType.TYPE_VISIBLE_INTEGER_LIST;
+					return ParameterDataType.ListOfParameters;
 				default:
 					throw new ArgumentException($"Unable to detect ParameterDataType for Xml type '{xmlDataObject.GetType().Name}'");
 			}

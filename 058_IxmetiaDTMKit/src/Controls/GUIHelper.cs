@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.FDT_DTM2;
 using Ixmetia.DTMKit.Util;
+using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
 
 namespace Ixmetia.DTMKit.Controls
 {

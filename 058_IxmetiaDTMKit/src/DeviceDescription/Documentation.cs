@@ -65,7 +65,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
 			}
 			// Placeholders in the generated XML are replaced only after all variables are written,
 			// so every occurrence in the output is covered.
-			return xdoc.XML.Replace("$(Range)", BO.Kernel.Localization.GetResString(DtmKitGuiDll.Config.DefaultResource + "TITLE_DOCUMENTATION_RANGE")).Replace("$(LowerValue)", "Minimum").Replace("$(UpperValue)", "Maximum");
+			return xdoc.XML.Replace("$(Range)", BO.Kernel.Localization.GetResString(Ixmetia.DTMKit.Config.DefaultResource + "TITLE_DOCUMENTATION_RANGE")).Replace("$(LowerValue)", "Minimum").Replace("$(UpperValue)", "Maximum");
 		}
 
 		private void Add(Ixmetia.DTMKit.XML.XMLDocumentation.XMLDocumentationVariables xmlvariables, ParameterGroup group, ParameterDataSet dataSet, bool directDeviceAcces, bool isParameterAddressingPrint)

@@ -10,6 +10,7 @@ using Ixmetia.IDTMKitRemote;
 using Ixmetia.IDTMKitRemote.FactoryManager;
 using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.Common.Localization;
+using String = System.String;
 
 namespace Ixmetia.DTMKit.DeviceDescription
 {

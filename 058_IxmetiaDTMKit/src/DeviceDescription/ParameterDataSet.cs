@@ -275,7 +275,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 if (param as ParameterNumber != null)
                 {
                     var curP = (ParameterNumber)param;
-                    foreach (var unitParameter in curP.UnitRefParams)
+                    foreach (ParameterNumber unitParameter in curP.UnitRefParams)
                     {
                         // The unit parameter must exist in the clone, otherwise Read returns null
                         // and the subscription throws.
@@ -328,7 +328,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 if (param as ParameterNumber != null)
                 {
                     var curP = (ParameterNumber)param;
-                    foreach (var unitParameter in curP.UnitRefParams)
+                    foreach (ParameterNumber unitParameter in curP.UnitRefParams)
                     {
                         var uParameterValue = editDataSet.Read(unitParameter);
                         workingPValue.ParameterChangedEvent -= uParameterValue.OnUnitChanged;

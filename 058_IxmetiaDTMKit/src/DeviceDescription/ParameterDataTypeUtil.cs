@@ -5,6 +5,7 @@ using Ixmetia.DTMKit.Util;
 using Ixmetia.ProtocolContract;
 using Encoding = Ixmetia.DTMKit.Util.Encoding;
 using String = Ixmetia.DTMKit.Util.String;
+using Array = System.Array;
 
 namespace Ixmetia.DTMKit.DeviceDescription
 {
@@ -23,23 +24,23 @@ namespace Ixmetia.DTMKit.DeviceDescription
         {
             switch (dataType)
             {
-                case ParameterDataType.Char:
-                case ParameterDataType.UnsignedChar:
-                case ParameterDataType.BitEnum:
+                case ParameterDataType.Int8:
+                case ParameterDataType.UInt8:
+                case ParameterDataType.Enum:
                     return 1;
-                case ParameterDataType.Short:
-                case ParameterDataType.UnsignedShort:
+                case ParameterDataType.Int16:
+                case ParameterDataType.UInt16:
                     return 2;
-                case ParameterDataType.Integer:
-                case ParameterDataType.UnsignedInteger:
+                case ParameterDataType.Int32:
+                case ParameterDataType.UInt32:
                 case ParameterDataType.Float:
                     return 4;
-                case ParameterDataType.Long:
-                case ParameterDataType.UnsignedLong:
+                case ParameterDataType.Int64:
+                case ParameterDataType.UInt64:
                     return 8;
                 case ParameterDataType.UInt24:
                     return 3;
-                case ParameterDataType.Empty:
+                case ParameterDataType.NoType:
                 case ParameterDataType.String:
                 case ParameterDataType.PackedString:
                     return 0;
@@ -98,7 +99,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// <returns>the byte array of the given value. In big endian.</returns>
         public static byte[] GetNumeralValueAsBigEndianBytes(object value, ParameterDataType parameterDataType)
         {
-            if (parameterDataType == ParameterDataType.Empty)
+            if (parameterDataType == ParameterDataType.NoType)
                 throw new ArgumentOutOfRangeException("parameterDataType", "No data type specified!");
 
             //Throw exception method only supports this datatypes. Use other method...
@@ -130,30 +131,29 @@ namespace Ixmetia.DTMKit.DeviceDescription
         {
             switch (parameterDataType)
             {
-                case ParameterDataType.Char:
+                case ParameterDataType.Int8:
                     var charValue = Convert.ToSByte(value);
                     return new[] { (byte)charValue };
-                case ParameterDataType.Short:
-                case ParameterDataType.Index:
+                case ParameterDataType.Int16:
                     return BitConverter.GetBytes(Convert.ToInt16(value));
-                case ParameterDataType.Integer:
+                case ParameterDataType.Int32:
                     return BitConverter.GetBytes(Convert.ToInt32(value));
-                case ParameterDataType.Long:
+                case ParameterDataType.Int64:
                     return BitConverter.GetBytes(Convert.ToInt64(value));
                 case ParameterDataType.Float:
                     return BitConverter.GetBytes(Convert.ToSingle(value));
-                case ParameterDataType.Double:
+                case ParameterDataType.Float64:
                     return BitConverter.GetBytes(Convert.ToDouble(value));
-                case ParameterDataType.Boolean:
+                case ParameterDataType.Bool:
                     return BitConverter.GetBytes(Convert.ToBoolean(value));
-                case ParameterDataType.UnsignedChar:
-                case ParameterDataType.BitEnum:
+                case ParameterDataType.UInt8:
+                case ParameterDataType.Enum:
                     return new[] { Convert.ToByte(value) };
-                case ParameterDataType.UnsignedShort:
+                case ParameterDataType.UInt16:
                     return BitConverter.GetBytes(Convert.ToUInt16(value));
-                case ParameterDataType.UnsignedInteger:
+                case ParameterDataType.UInt32:
                     return GetBytesFromUInt32Value(value);
-                case ParameterDataType.UnsignedLong:
+                case ParameterDataType.UInt64:
                     return BitConverter.GetBytes(Convert.ToUInt64(value));
                 case ParameterDataType.UInt24:
                     {
@@ -254,21 +254,20 @@ namespace Ixmetia.DTMKit.DeviceDescription
         {
             switch (parameterDataType)
             {
-                case ParameterDataType.Char:
-                case ParameterDataType.Short:
-                case ParameterDataType.Integer:
+                case ParameterDataType.Int8:
+                case ParameterDataType.Int16:
+                case ParameterDataType.Int32:
                 case ParameterDataType.Float:
-                case ParameterDataType.Double:
-                case ParameterDataType.Index:
-                case ParameterDataType.Long:
+                case ParameterDataType.Float64:
+                case ParameterDataType.Int64:
                     return true;
-                case ParameterDataType.Boolean:
-                case ParameterDataType.UnsignedChar:
-                case ParameterDataType.UnsignedShort:
-                case ParameterDataType.UnsignedInteger:
-                case ParameterDataType.BitEnum:
+                case ParameterDataType.Bool:
+                case ParameterDataType.UInt8:
+                case ParameterDataType.UInt16:
+                case ParameterDataType.UInt32:
+                case ParameterDataType.Enum:
                 case ParameterDataType.UInt24:
-                case ParameterDataType.UnsignedLong:
+                case ParameterDataType.UInt64:
                     return false;
             }
 
@@ -392,7 +391,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         {
             object paramValue = null;
 
-            if (parameterDataType != ParameterDataType.Empty)
+            if (parameterDataType != ParameterDataType.NoType)
             {
                 // This is the caller's own array, not a copy, so on a big-endian host the caller's
                 // bytes are reversed in place.
@@ -405,27 +404,26 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
                 switch (parameterDataType)
                 {
-                    case ParameterDataType.Boolean:
+                    case ParameterDataType.Bool:
                         paramValue = BitConverter.ToBoolean(tempBytes, 0);
                         break;
-                    case ParameterDataType.Char:
+                    case ParameterDataType.Int8:
                         paramValue = (sbyte)(tempBytes[0]);
                         break;
-                    case ParameterDataType.UnsignedChar:
-                    case ParameterDataType.BitEnum:
+                    case ParameterDataType.UInt8:
+                    case ParameterDataType.Enum:
                         paramValue = tempBytes[0];
                         break;
-                    case ParameterDataType.Short:
-                    case ParameterDataType.Index:
+                    case ParameterDataType.Int16:
                         paramValue = BitConverter.ToInt16(tempBytes, 0);
                         break;
-                    case ParameterDataType.UnsignedShort:
+                    case ParameterDataType.UInt16:
                         paramValue = BitConverter.ToUInt16(tempBytes, 0);
                         break;
-                    case ParameterDataType.Integer:
+                    case ParameterDataType.Int32:
                         paramValue = BitConverter.ToInt32(tempBytes, 0);
                         break;
-                    case ParameterDataType.UnsignedInteger:
+                    case ParameterDataType.UInt32:
                         paramValue = GetUInt32ValueFromBytes(tempBytes);
                         break;
                     case ParameterDataType.UInt24:
@@ -433,16 +431,16 @@ namespace Ixmetia.DTMKit.DeviceDescription
                         tempBytes = ConvertUInt24BytesToUInt32Bytes(tempBytes);
                         paramValue = BitConverter.ToUInt32(tempBytes, 0);
                         break;
-                    case ParameterDataType.Long:
+                    case ParameterDataType.Int64:
                         paramValue = BitConverter.ToInt64(tempBytes, 0);
                         break;
-                    case ParameterDataType.UnsignedLong:
+                    case ParameterDataType.UInt64:
                         paramValue = BitConverter.ToUInt64(tempBytes, 0);
                         break;
                     case ParameterDataType.Float:
                         paramValue = BitConverter.ToSingle(tempBytes, 0);
                         break;
-                    case ParameterDataType.Double:
+                    case ParameterDataType.Float64:
                         paramValue = BitConverter.ToDouble(tempBytes, 0);
                         break;
                     default:
@@ -497,13 +495,13 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
         public static byte[] ConvertUInt24BytesToUInt32Bytes(byte[] uint24Bytes)
         {
-            if (uint24Bytes.Length > GetParameterDataTypeByteSize(ParameterDataType.UnsignedInteger))
+            if (uint24Bytes.Length > GetParameterDataTypeByteSize(ParameterDataType.UInt32))
                 throw new Exception("Can not convert UInt24 byte array to UInt32 byte array.\nThe given UInt24 array is to big.");
 
-            if (GetParameterDataTypeByteSize(ParameterDataType.UnsignedInteger) == uint24Bytes.Length)
+            if (GetParameterDataTypeByteSize(ParameterDataType.UInt32) == uint24Bytes.Length)
                 return uint24Bytes;
 
-            var toBytes = new byte[GetParameterDataTypeByteSize(ParameterDataType.UnsignedInteger)];
+            var toBytes = new byte[GetParameterDataTypeByteSize(ParameterDataType.UInt32)];
             // The data is copied so it ends at the last index. For example, 3 input bytes are
             // written to positions 1 to 3, and position 0 stays zero.
             int dataCopyOffset = uint24Bytes.Length;
@@ -536,7 +534,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 }
             }
 
-            return ParameterDataType.Empty;
+            return ParameterDataType.NoType;
         }
 
 
@@ -552,18 +550,18 @@ namespace Ixmetia.DTMKit.DeviceDescription
             // throw.
             switch (parameterDataType)
             {
-                case ParameterDataType.Char: return typeof(sbyte);
-                case ParameterDataType.Short: return typeof(Int16);
-                case ParameterDataType.Integer: return typeof(Int32);
-                case ParameterDataType.Long: return typeof(Int64);
+                case ParameterDataType.Int8: return typeof(sbyte);
+                case ParameterDataType.Int16: return typeof(Int16);
+                case ParameterDataType.Int32: return typeof(Int32);
+                case ParameterDataType.Int64: return typeof(Int64);
 
                 case ParameterDataType.Float: return typeof(float);
-                case ParameterDataType.UnsignedChar: //Also known as BitEnum
-                case ParameterDataType.BitEnum: return typeof(byte);
-                case ParameterDataType.UnsignedShort: return typeof(UInt16);
+                case ParameterDataType.UInt8: //Also known as BitEnum
+                case ParameterDataType.Enum: return typeof(byte);
+                case ParameterDataType.UInt16: return typeof(UInt16);
                 case ParameterDataType.UInt24: //Also known as UnsignedInteger
-                case ParameterDataType.UnsignedInteger: return typeof(UInt32);
-                case ParameterDataType.UnsignedLong: return typeof(UInt64);
+                case ParameterDataType.UInt32: return typeof(UInt32);
+                case ParameterDataType.UInt64: return typeof(UInt64);
             }
 
             throw new ArgumentOutOfRangeException(string.Format("ParameterDataType '{0}' not supported for this method.", parameterDataType));

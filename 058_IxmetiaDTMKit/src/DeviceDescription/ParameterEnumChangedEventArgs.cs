@@ -1,5 +1,4 @@
 using System;
-using Ixmetia.Common.App;
 
 namespace Ixmetia.DTMKit.DeviceDescription
 {

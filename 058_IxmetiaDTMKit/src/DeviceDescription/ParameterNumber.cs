@@ -2,9 +2,9 @@ using System;
 using System.Collections;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Trace;
-using Ixmetia.DTMKit.UI;
 using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.ProtocolContract;
+using String = System.String;
 
 namespace Ixmetia.DTMKit.DeviceDescription
 {
@@ -40,7 +40,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         ///
         /// <returns>   The unit. </returns>
         ///-------------------------------------------------------------------------------------------------
-        public Label GetUnit(Engine.ParameterDataSet editDataSet)
+        public Label GetUnit(ParameterDataSet editDataSet)
         {
             return GetAvailableUnit(editDataSet);
         }
@@ -54,7 +54,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         ///
         /// <returns>   The available unit. </returns>
         ///-------------------------------------------------------------------------------------------------
-        protected virtual Label GetAvailableUnit(Engine.ParameterDataSet editDataSet)
+        protected virtual Label GetAvailableUnit(ParameterDataSet editDataSet)
         {
             // Both a data set and a linked unit parameter are needed to read the live unit;
             // otherwise the fixed label is returned, which may be null.
@@ -190,7 +190,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         ///
         /// <returns>   The maximum. </returns>
         ///-------------------------------------------------------------------------------------------------
-        public virtual double GetMaximum(Engine.ParameterDataSet editDataSet)
+        public virtual double GetMaximum(ParameterDataSet editDataSet)
         {
             if (editDataSet != null && mMaximumParam != null)
             {
@@ -211,14 +211,14 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// </summary>
         /// <param name="dataSet">set that the value belongs to</param>
         /// <returns>the maximum as display value</returns>
-        public string GetMaximumAsDisplayValue(Engine.ParameterDataSet dataSet)
+        public string GetMaximumAsDisplayValue(ParameterDataSet dataSet)
         {
             // Stays empty when the linked parameter has no value object in the data set; the error
             // is only logged.
             String retVal = "";
             if (dataSet != null && mMaximumParam != null)
             {
-                Engine.ParameterValue pVal = dataSet.Read(mMaximumParam);
+                ParameterValue pVal = dataSet.Read(mMaximumParam);
                 if (pVal != null)
                 {
                     retVal = pVal.DisplayValue;
@@ -300,7 +300,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// </summary>
         /// <param name="editDataSet">set that the value belongs to</param>
         /// <returns>the minimum</returns>
-        public virtual double GetMinimum(Engine.ParameterDataSet editDataSet)
+        public virtual double GetMinimum(ParameterDataSet editDataSet)
         {
             if (editDataSet != null && mMinimumParam != null)
             {
@@ -319,14 +319,14 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// </summary>
         /// <param name="dataSet">set that the value belongs to</param>
         /// <returns>the minimum as display value</returns>
-        public string GetMinimumAsDisplayValue(Engine.ParameterDataSet dataSet)
+        public string GetMinimumAsDisplayValue(ParameterDataSet dataSet)
         {
             // Stays empty when the linked parameter has no value object in the data set; the error
             // is only logged.
             String retVal = "";
             if (dataSet != null && mMinimumParam != null)
             {
-                Engine.ParameterValue pVal = dataSet.Read(mMinimumParam);
+                ParameterValue pVal = dataSet.Read(mMinimumParam);
                 if (pVal != null)
                 {
                     retVal = pVal.DisplayValue;
@@ -441,7 +441,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             return ParameterDataTypeUtil.GetParameterDataTypeByteSize(DeviceDataType);
         }
 
-        protected override string OnConvert(object o, Engine.ParameterDataSet ds, Unit unit)
+        protected override string OnConvert(object o, ParameterDataSet ds, Unit unit)
         {
             return o.ToString();
         }
@@ -457,7 +457,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         ///
         /// <returns>   A string. </returns>
         ///-------------------------------------------------------------------------------------------------
-        public string Convert(object val, Engine.ParameterDataSet ds, Unit unit)
+        public string Convert(object val, ParameterDataSet ds, Unit unit)
         {
             return ConvertToDisplayValueInternal(val, ds, unit);
         }
@@ -466,7 +466,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// With no dimension or no data set the unit stays null, and the value is formatted without
         /// unit conversion.
         /// </summary>
-        public override string Convert(object val, Engine.ParameterDataSet ds)
+        public override string Convert(object val, ParameterDataSet ds)
         {
             Unit unit = null;
             if (Dimension != null && ds != null)
@@ -478,7 +478,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             return ConvertToDisplayValueInternal(val, ds, unit);
         }
 
-        public override object Convert(string val, Engine.ParameterDataSet ds)
+        public override object Convert(string val, ParameterDataSet ds)
         {
             Unit unit = null;
             if (Dimension != null && ds != null)
@@ -499,12 +499,12 @@ namespace Ixmetia.DTMKit.DeviceDescription
         ///
         /// <returns>   An object. </returns>
         ///-------------------------------------------------------------------------------------------------
-        public object Convert(string val, Engine.ParameterDataSet ds, Unit unit)
+        public object Convert(string val, ParameterDataSet ds, Unit unit)
         {
             return ConvertToValueInternal(val, ds, unit);
         }
 
-        protected override object OnConvert(string valuestr, Engine.ParameterDataSet ds, Unit unit)
+        protected override object OnConvert(string valuestr, ParameterDataSet ds, Unit unit)
         {
             // double.Parse uses the current culture; unparsable or null input gives null rather
             // than an exception.
@@ -527,18 +527,18 @@ namespace Ixmetia.DTMKit.DeviceDescription
             get { return HasMinimum; }
         }
 
-        protected override double GetHighLimitDisplayValue(Engine.ParameterDataSet dataSet)
+        protected override double GetHighLimitDisplayValue(ParameterDataSet dataSet)
         {
             double max = GetMaximum(dataSet);
             return System.Convert.ToDouble(Convert(max, dataSet));
         }
 
-        protected override double GetLowLimitDisplayValue(Engine.ParameterDataSet dataSet)
+        protected override double GetLowLimitDisplayValue(ParameterDataSet dataSet)
         {
             double min = GetMinimum(dataSet);
             return System.Convert.ToDouble(Convert(min, dataSet));
         }
-        protected override string GetActiveUnitId(Engine.ParameterDataSet dataSet)
+        protected override string GetActiveUnitId(ParameterDataSet dataSet)
         {
             // GetActiveUnit is not checked for null here, unlike the null guards in UnitIds.
             if (Dimension != null)
@@ -579,7 +579,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 return ParameterType.NUMBER;
             }
         }
-        protected string GetFloatRegExpresion(String format)
+        protected string GetFloatRegExpresion(string format)
         {
             // Accepts an optional minus sign, an integer part, and either ',' or '.' followed by 1
             // to format decimals. For example, with format "2", "-3,14" matches and "3.141" does

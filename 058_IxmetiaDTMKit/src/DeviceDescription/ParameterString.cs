@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Trace;
-using Ixmetia.DTMKit.UI;
 using Ixmetia.IDTMKitRemote.Kernel;
 
 namespace Ixmetia.DTMKit.DeviceDescription
@@ -30,12 +29,12 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
         protected override int GetLengthInBytes()
         {
-            if (DeviceDataType == Ixmetia.ProtocolContract.ParameterDataType.STRING)
+            if (DeviceDataType == Ixmetia.ProtocolContract.ParameterDataType.String)
                 return this.MaxCharacterCount;
 
             // Bytes come from packing each character into PackedCharacterBitSize bits. The
             // division is integer division, so any partial byte is dropped.
-            if (DeviceDataType == Ixmetia.ProtocolContract.ParameterDataType.PACKEDSTRING)
+            if (DeviceDataType == Ixmetia.ProtocolContract.ParameterDataType.PackedString)
                 return MaxCharacterCount*PackedString.PackedCharacterBitSize/PackedString.BitsPerByte;
 
             // Only STRING and PACKEDSTRING are valid; any other device data type is a
@@ -54,7 +53,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             get;
         }
 
-        protected override string OnConvert(object o, Engine.ParameterDataSet ds, Unit unit)
+        protected override string OnConvert(object o, ParameterDataSet ds, Unit unit)
         {
             try
             {
@@ -70,7 +69,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             }
         }
 
-        protected override object OnConvert(string value, Engine.ParameterDataSet ds, Unit unit)
+        protected override object OnConvert(string value, ParameterDataSet ds, Unit unit)
         {
             try
             {
@@ -81,7 +80,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     return null;
                 // Packed strings are upper-cased before validation, so lowercase input that the
                 // packed character set would reject still passes.
-                if (DeviceDataType == ProtocolContract.ParameterDataType.PACKEDSTRING)
+                if (DeviceDataType == ProtocolContract.ParameterDataType.PackedString)
                     value = value.ToUpper();
 				return value;
             }
@@ -96,7 +95,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             return "";
         }
 
-        protected override double GetHighLimitDisplayValue(Engine.ParameterDataSet dataSet)
+        protected override double GetHighLimitDisplayValue(ParameterDataSet dataSet)
         {
             // For strings the high limit is the character count, not a numeric value.
             return MaxCharacterCount;
@@ -112,9 +111,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
             }
         }
 
-        public override string GetRegularExpression(Engine.ParameterDataSet ds)
+        public override string GetRegularExpression(ParameterDataSet ds)
         {
-            if (DeviceDataType == Ixmetia.ProtocolContract.ParameterDataType.PACKEDSTRING)
+            if (DeviceDataType == Ixmetia.ProtocolContract.ParameterDataType.PackedString)
             {
                 return PackedString.ValidCharactersRegEx;
             }

@@ -1,7 +1,6 @@
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Trace;
 using log4net;
-using Ixmetia.Common.DataContract;
 
 namespace Ixmetia.DTMKit.DeviceDescription
 {

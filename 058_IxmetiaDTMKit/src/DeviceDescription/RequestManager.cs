@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Ixmetia.DTMKit.BusinessInfrastructure;
 
 namespace Ixmetia.DTMKit.DeviceDescription
 {

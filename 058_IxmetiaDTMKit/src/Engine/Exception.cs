@@ -6,12 +6,12 @@ namespace Ixmetia.DTMKit.Engine
 	/// <summary>
 	/// Exception raised by the DTM engine.
 	/// </summary>
-	public class Exception : System.Exception
+	public class EngineException : System.Exception
 	{
 		/// <summary>
-		/// Initializes a new instance of the <see cref="Exception"/> class.
+		/// Initializes a new instance of the <see cref="EngineException"/> class.
 		/// </summary>
-		public Exception()
+		public EngineException()
 		{
 		}
 	}

@@ -2,7 +2,6 @@ using Ixmetia.Common.Remoting;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.XML;
-using Ixmetia.Common.Exceptions;
 
 namespace Ixmetia.DTMKit.Engine
 {

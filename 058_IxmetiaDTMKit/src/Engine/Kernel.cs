@@ -16,9 +16,11 @@ using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Remoting;
 using Ixmetia.DTMKit.Trace;
 using Ixmetia.DTMKit.XML;
-using Ixmetia.IDTMKitRemote;
+using Manager = Ixmetia.DTMKit.XML.Manager;
 using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.Common.Remoting;
+using RemotingObject = Ixmetia.DTMKit.Remoting.RemotingObject;
+using String = System.String;
 
 namespace Ixmetia.DTMKit.Engine
 {

@@ -192,7 +192,7 @@ namespace Ixmetia.DTMKit.Engine
             {
                 // Logs the whole record text and then rethrows, so malformed core data aborts
                 // Load.
-                Handler.Error(ErrorNumber.FDT_Persist, "Core Data:" + _xmldata, exc);
+                ErrorHandling.Handler.Error(ErrorNumber.FDT_Persist, "Core Data:" + _xmldata, exc);
                 throw;
             }
             return false;
@@ -276,7 +276,7 @@ namespace Ixmetia.DTMKit.Engine
                 }
                 catch (Exception exc)
                 {
-                    Handler.Error(ErrorNumber.FDT_Persist, "Function Data:" + funcdata, exc);
+                    ErrorHandling.Handler.Error(ErrorNumber.FDT_Persist, "Function Data:" + funcdata, exc);
                     throw;
                 }
             }

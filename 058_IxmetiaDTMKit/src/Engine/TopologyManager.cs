@@ -204,7 +204,7 @@ namespace Ixmetia.DTMKit.Engine
                         catch (Exception exc)
                         {
                             mKernel.ErrorLogger.Error("IFdtTopology.DeleteChild()", exc);
-                            Handler.Error(ErrorNumber.FDT_Call, "DeleteChild failed", exc);
+                            ErrorHandling.Handler.Error(ErrorNumber.FDT_Call, "DeleteChild failed", exc);
                             throw new COMException("IFdtTopology.DeleteChild()", exc);
                         }
                     }
@@ -240,7 +240,7 @@ namespace Ixmetia.DTMKit.Engine
                     catch (Exception exc)
                     {
                         mKernel.ErrorLogger.Error("IFdtTopology.CreateChild()", exc);
-                        Handler.Error(ErrorNumber.FDT_Call, "CreateChild failed", exc);
+                        ErrorHandling.Handler.Error(ErrorNumber.FDT_Call, "CreateChild failed", exc);
                         throw new COMException("IFdtTopology.CreateChild()", exc);
                     }
                 }

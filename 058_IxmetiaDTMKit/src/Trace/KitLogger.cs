@@ -92,7 +92,7 @@ namespace Ixmetia.DTMKit.Trace
 			// Every message also goes to the external trace event when one is attached, regardless
 			// of the log4net level.
 			if(this.mIDTMT != null && this.mIDTMT.TraceEvent != null)
-				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.Debug, message, ex));
+				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.DEBUG, message, ex));
             
 		}
 		public void Info(string message)
@@ -108,7 +108,7 @@ namespace Ixmetia.DTMKit.Trace
 
 			if(this.mIDTMT != null && this.mIDTMT.TraceEvent != null)
 			{
-				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.Information, message, ex));
+				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.INFO, message, ex));
 			}
 		}
 		public void Error(string message)
@@ -123,7 +123,7 @@ namespace Ixmetia.DTMKit.Trace
 			}
 			if(this.mIDTMT != null && this.mIDTMT.TraceEvent != null)
 			{
-				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.Error, message, ex));
+				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.ERROR, message, ex));
 			}
 		}
 		public void Warn(string message)
@@ -139,7 +139,7 @@ namespace Ixmetia.DTMKit.Trace
 
 			if(this.mIDTMT != null && this.mIDTMT.TraceEvent != null)
 			{
-				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.Warning, message, ex));
+				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.WARN, message, ex));
 			}
 		}
 		public void Fatal(string message)
@@ -154,7 +154,7 @@ namespace Ixmetia.DTMKit.Trace
 			}
 			if(this.mIDTMT != null && this.mIDTMT.TraceEvent != null)
 			{
-				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.Fatal, message, ex));
+				this.mIDTMT.TraceEvent(BuildArgs(Ixmetia.IDTMKit.Tracing.TRACELEVEL_ENUM.FATAL, message, ex));
 			}
 		}
 

@@ -13,7 +13,6 @@ namespace Ixmetia.DTMKit.XML
 	using Ixmetia.DTMKit.ErrorHandling;
 	using Ixmetia.DTMKit.FDT;
 	using Ixmetia.Common.Remoting;
-    using Ixmetia.Common.Remoting.FDT;
 
     /// <summary>
     /// Parsing XML with XmlTextReader,...

@@ -1,6 +1,5 @@
 using System;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.UI;
 using System.Windows.Forms;
 
 namespace Ixmetia.DTMKit.XML

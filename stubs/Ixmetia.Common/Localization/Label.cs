@@ -6,6 +6,8 @@ namespace Ixmetia.Common.Localization
     [Serializable]
     public class Label
     {
+        public Label(ILocalizationManager localization, string text) : this(localization, text, "") { }
+
         public Label(ILocalizationManager localization, string text, string help) : this(localization, text, help, "") { }
 
         public Label(ILocalizationManager localization, string text, string help, string hint)

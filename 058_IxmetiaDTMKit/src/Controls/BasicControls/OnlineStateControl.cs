@@ -8,7 +8,7 @@ using System.Timers;
 
 namespace Ixmetia.DTMKit.Controls.BasicControls
 {
-    public class OnlineStateControl : UserControl, IDtm2Component
+    public partial class OnlineStateControl : UserControl, IDtm2Component
     {
         #region Members
 
@@ -117,7 +117,7 @@ namespace Ixmetia.DTMKit.Controls.BasicControls
 
         #region Interface Methods
 
-        public void InitDTM2(ParameterDataSet dataSet, DTMBObase BO)
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase BO)
         {
             throw new Exception("The method or operation is not implemented.");
         }

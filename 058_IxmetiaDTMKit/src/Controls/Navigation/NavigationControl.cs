@@ -9,8 +9,10 @@ using System.Windows.Forms;
 using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.DeviceDescription;
+using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.FDT;
+using ListControl = Ixmetia.DTMKit.Controls.Parameter.ListControl;
 
 namespace Ixmetia.DTMKit.Controls.Navigation
 {
@@ -207,7 +209,7 @@ namespace Ixmetia.DTMKit.Controls.Navigation
                 GUIGroup parameterControl = mAllGUIGroups[group] as GUIGroup;
                 if (group.Dependency.DependencyOnParameter != null)
                 {
-                    RealParameter dependedParam = mEditDataSet.Read(group.Dependency.DependencyOnParameter);
+                    ParameterValue dependedParam = mEditDataSet.Read(group.Dependency.DependencyOnParameter);
                     dependedParam.ParameterChangedEvent -= parameterControl.OnGroupDependencyParameterChanged;
                 }
                 parameterControl.ParameterControls.Clear();

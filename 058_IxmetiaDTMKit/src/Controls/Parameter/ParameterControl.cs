@@ -11,6 +11,7 @@ using Ixmetia.DTMKit.Controls.BasicControls;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
+using String = System.String;
 
 
 namespace Ixmetia.DTMKit.Controls.Parameter
@@ -535,7 +536,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter
             // ShowContent covers the state at build time.
             if (IsHandleCreated)
             {
-                InvokeBugfix.Invoke(this, mGUIDelegate, e);
+                InvokeBugfix.Invoke(this, mGUIDelegate, new object[] { e });
             }
         }
 

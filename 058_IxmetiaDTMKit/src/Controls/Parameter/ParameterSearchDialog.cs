@@ -1,6 +1,7 @@
 using System;
 using Ixmetia.Common.Localization;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 
 namespace Ixmetia.DTMKit.Controls.Parameter
 {

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Collections;
 
-using Ixmetia.DTMKit.Transport;
 using Ixmetia.DTMKit.XML;
 using Jigfdt.Fdt100;
 using Ixmetia.IDTMKit.Driver.SerialPort;

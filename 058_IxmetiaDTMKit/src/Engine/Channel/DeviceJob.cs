@@ -1,6 +1,5 @@
 using System;
 
-using Ixmetia.DTMKit.Transport;
 using Ixmetia.DTMKit.XML;
 
 namespace Ixmetia.DTMKit.Engine.Channel

@@ -7,13 +7,15 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
     using Ixmetia.DTMKit.Localisation;
     using Ixmetia.DTMKit.Trace;
     using Ixmetia.DTMKit.Util;
-    using Ixmetia.DTMKit.View;
     using Ixmetia.GUILib;
-    using Ixmetia.ProtocolContract.Data;
     using System;
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using String = System.String;
+    using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
+    using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
+    using Config = Ixmetia.DTMKit.Config;
 
     /// <summary>
     /// Control parameter of type enum.
@@ -301,7 +303,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
         picAutoRefreshOffIcon.Visible = imageOff;
       }
 
-      public override String ParameterSearchText
+      public override string ParameterSearchText
       {
         get
         {

@@ -7,9 +7,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
     using Ixmetia.DTMKit.Localisation;
     using Ixmetia.DTMKit.Trace;
     using Ixmetia.DTMKit.Util;
-    using Ixmetia.DTMKit.View;
     using Ixmetia.GUILib;
-    using Ixmetia.ProtocolContract.Data;
     using System;
     using System.Windows.Forms;
 

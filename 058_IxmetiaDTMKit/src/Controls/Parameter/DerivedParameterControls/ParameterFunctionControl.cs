@@ -6,12 +6,15 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
     using Ixmetia.DTMKit.DeviceDescription;
     using Ixmetia.DTMKit.Localisation;
     using Ixmetia.DTMKit.Trace;
-    using Ixmetia.DTMKit.View;
     using Ixmetia.DTMKit.XML;
     using Ixmetia.GUILib;
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;
+    using String = System.String;
+    using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
+    using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
+    using Config = Ixmetia.DTMKit.Config;
 
 
     /// <summary>
@@ -101,7 +104,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
         this.mRecursive = false;
       }
 
-      public override String ParameterSearchText
+      public override string ParameterSearchText
       {
         get
         {

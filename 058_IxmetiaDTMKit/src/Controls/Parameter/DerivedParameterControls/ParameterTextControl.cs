@@ -8,6 +8,9 @@ using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Controls.BasicControls;
 using Ixmetia.DTMKit.Controls.Parameter;
+using String = System.String;
+using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
+using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
 
 namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
 {
@@ -452,7 +455,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
 		{
 			// This tooltip lists the allowed characters; OnValueChanged clears it on the next
 			// accepted change.
-			if (this.Parameter.DeviceDataType == ProtocolContract.ParameterDataType.PackedAsciiString)
+			if (this.Parameter.DeviceDataType == ProtocolContract.ParameterDataType.PackedString)
 			{
 				Tooltip.SetToolTip(tValue, 
 					String.Format(Localization.GetResString(Config.DefaultResource + "ERR_TEXT_PACKED_STRING_VALID_CHARACTERS"), 

@@ -1,0 +1,119 @@
+using System.Runtime.Serialization;
+using System.Xml;
+using Ixmetia.Common.Localization;
+using Ixmetia.DTMKit.DeviceDescription;
+using Ixmetia.DTMKit.Drivers.RS232;
+using Ixmetia.DTMKit.Engine;
+using Ixmetia.DTMKit.FDT;
+using Ixmetia.DTMKit.XML;
+using NUnit.Framework;
+
+namespace DTMKit.Tests
+{
+    public class DTMKitTests
+    {
+        [Test]
+        public void ModbusCrcOfReadHoldingRegistersIsCdC5()
+        {
+            var crc = new CRCTool();
+            crc.Init(CRCTool.CRCCode.Modbus);
+            byte[] frame = { 0x01, 0x03, 0x00, 0x00, 0x00, 0x0A };
+            Assert.That(crc.crctablefast(frame), Is.EqualTo(0xCDC5UL));
+            Assert.That(crc.CalculateCRCFast(frame), Is.EqualTo(new byte[] { 0xC5, 0xCD }));
+        }
+
+        [Test]
+        public void CcittCrcIsSentHighByteFirst()
+        {
+            var crc = new CRCTool();
+            crc.Init(CRCTool.CRCCode.CRC_CCITT);
+            // CRC-16/CCITT-FALSE of "123456789" is 0x29B1.
+            Assert.That(crc.CalculateCRCFast(System.Text.Encoding.ASCII.GetBytes("123456789")), Is.EqualTo(new byte[] { 0x29, 0xB1 }));
+        }
+
+        [Test]
+        public void IoJobsRunHighPriorityFirstThenInOrder()
+        {
+            var requests = new RequestManager();
+            Job a = requests.Add(true, false, "<a/>", null, "a", "r1");
+            Job b = requests.Add(false, false, "<b/>", null, "b", "r2");
+            Job high = requests.Add(true, true, "<h/>", null, "h", "r3");
+
+            Assert.That(requests.NextJob(true), Is.SameAs(high));
+            Assert.That(requests.NextJob(true), Is.Null, "only high priority jobs were asked for");
+            Assert.That(requests.NextJob(false), Is.SameAs(a));
+            Assert.That(requests.NextJob(false), Is.SameAs(b));
+            Assert.That(a.Type, Is.EqualTo(Job.JobType.Up));
+            Assert.That(b.Type, Is.EqualTo(Job.JobType.Down));
+            Assert.That(requests.Get(b.invokeId), Is.SameAs(b));
+        }
+
+        [Test]
+        public void JobIsLastOfItsRequestOnlyWhenNoOtherJobOfItIsLeft()
+        {
+            var requests = new RequestManager();
+            Job first = requests.Add(true, false, "<a/>", null, "a", "req");
+            Job second = requests.Add(true, false, "<b/>", null, "b", "req");
+            requests.NextJob(false);
+            Assert.That(requests.IsLastJobOfRequest(first), Is.False);
+            requests.Remove(first);
+            requests.NextJob(false);
+            Assert.That(requests.IsLastJobOfRequest(second), Is.True);
+        }
+
+        [Test]
+        public void PersistStreamRecordReadsBackWhatWasWritten()
+        {
+            string saved = "<Parameters><P id=\"1a\">42</P></Parameters>";
+            byte[] bytes = Codec.ObjectToByteArray(saved);
+            Assert.That(Codec.ByteArrayToObject(bytes), Is.EqualTo(saved));
+        }
+
+        [Test]
+        public void PersistStreamWithForeignHeaderIsRejected()
+        {
+            byte[] bytes = Codec.ObjectToByteArray("x");
+            bytes[0] = 0x7F;
+            Assert.Throws<SerializationException>(() => Codec.ByteArrayToObject(bytes));
+        }
+
+        [Test]
+        public void SerializerPackUnpackRoundTrip()
+        {
+            string packed = Serializer.Pack(new[] { "a", "b" });
+            Assert.That(packed, Does.Not.Contain("<?xml"));
+            Assert.That(Serializer.UnPack(packed, typeof(string[])), Is.EqualTo(new[] { "a", "b" }));
+        }
+
+        [Test]
+        public void UserMessageDocumentUsesFdtSchemaNames()
+        {
+            var manager = new Ixmetia.DTMKit.XML.Manager(new LocalizationManager());
+            var message = new XMLUserMessage(manager, MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonYes,
+                MessageTypesEnum.messageQuestion, "Title", "Go online?");
+            var doc = new XmlDocument();
+            doc.LoadXml(message.XML);
+            XmlNode node = doc.GetElementsByTagName("FDTUserMessage")[0];
+            Assert.That(node.Attributes["messageType"].Value, Is.EqualTo("messageQuestion"));
+            Assert.That(node.Attributes["messageButtons"].Value, Is.EqualTo("buttonsYesNo"));
+            Assert.That(node.Attributes["messageDefault"].Value, Is.EqualTo("buttonYes"));
+        }
+
+        [Test]
+        public void StatesAreWrittenAsFdtAttributes()
+        {
+            Assert.That(Util.ToXML(DataSetState.ValidModified), Is.EqualTo(" fdt:dataSetState=\"validModified\""));
+            Assert.That(Util.ToXML(StorageState.Persistent), Is.EqualTo(" fdt:storageState=\"persistent\""));
+        }
+
+        [Test]
+        public void UserLevelIsReadFromTheFrameDocument()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<User userLevel=\"maintenance\"/>");
+            Assert.That(Util.UserLevelFromXML(doc.DocumentElement), Is.EqualTo(UserLevel.Maintenance));
+            doc.LoadXml("<User/>");
+            Assert.That(Util.UserLevelFromXML(doc.DocumentElement), Is.EqualTo(UserLevel.Observer));
+        }
+    }
+}
