@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixmetia.Common.ExtensionMethods;
 using Ixmetia.ProtocolContract;
+using Function = Ixmetia.ProtocolContract.Function;
+using String = System.String;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.DataObjectDescriptors;
@@ -98,7 +100,7 @@ namespace DRASATOR.BusinessModel
             }
 
             Ixmetia.ProtocolContract.Parameter parameter = mHighLevelCommandFactory.CreateHighLevelParameter(parameterDataSet.DeviceInstance.DeviceAddress, functionParameterDescriptor.DataObject.InternalId);
-            Function function = mHighLevelCommandFactory.CreateHighLevelCommand<Function>(parameterDataSet.DeviceInstance.DeviceAddress, IORequest.Write);
+            Function function = mHighLevelCommandFactory.CreateHighLevelCommand<Function>(parameterDataSet.DeviceInstance.DeviceAddress, IORequest.ToDevice);
 
             List<DataObjectDescriptor> downloadableDataObjectDescriptors = ParameterManager.GetUpDownloadableDataObjects(uploadDataObjects).ToList();
 
@@ -200,7 +202,7 @@ namespace DRASATOR.BusinessModel
                 transformedFinishedCallbacks = OnlineManager.TransformFinishedCallbacks(finishedCallbacks, parameterDataSet).ToList();
             }
 
-            return onlineManager.UploadAllFromAllDevices(globalParameterDataSet, ProgressDisplay.WithProgress, UploadType.CyclicData, transformedFinishedCallbacks, "");
+            return onlineManager.UploadAllFromAllDevices(globalParameterDataSet, ProgressDisplay.WithProgress, UploadType.Cyclic, transformedFinishedCallbacks, "");
         }
 
         public static void ShowWaitFormBeforeUpload(ILocalizationManager localization, int languageId, int waitingTimeInSeconds)
@@ -329,7 +331,7 @@ namespace DRASATOR.BusinessModel
                                                                           // caller is told the operation finished.
                                                                           if (writableDataObjectDescriptors.Any())
                                                                           {
-                                                                              UploadDataObjects(writableDataObjectDescriptors, UploadType.ParameterSet, dataSet, progDisplay, callbacks);
+                                                                              UploadDataObjects(writableDataObjectDescriptors, UploadType.InputParameters, dataSet, progDisplay, callbacks);
                                                                           }
                                                                           else
                                                                           {
@@ -338,11 +340,11 @@ namespace DRASATOR.BusinessModel
                                                                       });
                 }
 
-                return mOnlineManager.Upload(visibleUploadDataObjects, parameterDataSet, progressDisplay, UploadType.VisibilityRead, finishedCallbacks); // It's only enough if visibilities are updated                
+                return mOnlineManager.Upload(visibleUploadDataObjects, parameterDataSet, progressDisplay, UploadType.Dependencies, finishedCallbacks); // It's only enough if visibilities are updated                
             }
 
             // With no visibility dependencies the inputs are read directly as a parameter set.
-            return UploadParameters(functionStage.InParameter, UploadType.ParameterSet, parameterDataSet, progressDisplay, finishedCallbacks);
+            return UploadParameters(functionStage.InParameter, UploadType.InputParameters, parameterDataSet, progressDisplay, finishedCallbacks);
         }
 
         public bool UploadOutParameters(FunctionStageDescriptor functionStage, IParameterDataSet parameterDataSet, ProgressDisplay progressDisplay, IEnumerable<Action<Command, IParameterDataSet>> finishedCallbacks = null)
@@ -372,7 +374,7 @@ namespace DRASATOR.BusinessModel
                                                                           List<DataObjectDescriptor> writableDataObjectDescriptors = visibleUploadDataObjectDescriptors.ToList();
                                                                           if (writableDataObjectDescriptors.Any())
                                                                           {
-                                                                              UploadDataObjects(writableDataObjectDescriptors.ToList(), UploadType.FreeZone, dataSet, progDisplay, callbacks);
+                                                                              UploadDataObjects(writableDataObjectDescriptors.ToList(), UploadType.OutputParameters, dataSet, progDisplay, callbacks);
                                                                           }
                                                                           else
                                                                           {
@@ -381,12 +383,12 @@ namespace DRASATOR.BusinessModel
                                                                       });
                 }
 
-                return mOnlineManager.Upload(visibleUploadDataObjects, parameterDataSet, progressDisplay, UploadType.VisibilityRead, finishedCallbacks); // It's only enough if visibilities are updated
+                return mOnlineManager.Upload(visibleUploadDataObjects, parameterDataSet, progressDisplay, UploadType.Dependencies, finishedCallbacks); // It's only enough if visibilities are updated
             }
 
             // With no visibility dependencies the outputs are read directly using the FreeZone
             // upload type.
-            return UploadParameters(functionStage.OutParameter, UploadType.FreeZone, parameterDataSet, progressDisplay, finishedCallbacks);
+            return UploadParameters(functionStage.OutParameter, UploadType.OutputParameters, parameterDataSet, progressDisplay, finishedCallbacks);
         }
     }
 }

@@ -80,7 +80,7 @@ namespace DRASATOR.BusinessModel
                     if (ShouldGoingOnlineBeCanceledIfChangesExist())
                         return false;
 
-                    var isReplaceDeviceDescriptionSelected = ShouldTheDeviceDescriptionBeExchanged() == ResultMessageEnum.YesButton;
+                    var isReplaceDeviceDescriptionSelected = ShouldTheDeviceDescriptionBeExchanged() == ResultMessageEnum.buttonYes;
 
                     if (isReplaceDeviceDescriptionSelected)
                     {
@@ -148,7 +148,7 @@ namespace DRASATOR.BusinessModel
             string msg = mKernel.Localization.GetResString(Config.StringResource + "MSG_TEXT_GOING_ONLINE_VALIDATION_WRONG_DEVICE_DESCRIPTION_LOADED");
             string caption = mKernel.Localization.GetResString(Config.StringResource + "MSG_TITLE_GOING_ONLINE_VALIDATION_WRONG_DEVICE_DESCRIPTION_LOADED");
 
-            return mKernel.OnQuanevelDialog(msg, caption, MessageTypesEnum.Question, MessageButtonsEnum.YesNo, MessageDefaultEnum.Button2);
+            return mKernel.OnQuanevelDialog(msg, caption, MessageTypesEnum.messageQuestion, MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonNo);
         }
 
         private bool ShouldGoingOnlineBeCanceledIfChangesExist()

@@ -44,11 +44,11 @@ namespace DRASATOR.BusinessModel
 
             // Only for upload-start types and while the view is active; other uploads never
             // trigger actions.
-            if (mViewActivityTransmitter.IsActive && (uploadFinishedEventArgs.UploadCommand.UploadType == UploadType.UploadStart || uploadFinishedEventArgs.UploadCommand.UploadType == UploadType.UploadStartGdp))
+            if (mViewActivityTransmitter.IsActive && uploadFinishedEventArgs.UploadCommand.UploadType == UploadType.Normal)
             {
                 foreach (var onlineAction in mParameterManager.OnlineActions)
                 {
-                    if (onlineAction.ActionTrigger == OnlineActionTrigger.OnUploadStart)
+                    if (onlineAction.ActionTrigger == OnlineActionTrigger.AfterUpload)
                     {
                         // Throws if no configured instance is directly connected.
                         var deviceInstance = mParameterManager.DeviceInstances.First(x => x.IsDirectlyConnected);

@@ -12,7 +12,6 @@ using Ixmetia.Common.Remoting;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.IDTMKit.Driver.SerialPort;
-using Ixmetia.IDTMKitRemote;
 using Ixmetia.ProtocolContract;
 
 namespace DRASATOR.BusinessModel
@@ -219,7 +218,7 @@ namespace DRASATOR.BusinessModel
         public bool Upload(IEnumerable<DataObjectDescriptor> uploadDataObjects,
                            IParameterDataSet parameterDataSet,
                            ProgressDisplay progressDisplay,
-                           UploadType uploadType = UploadType.ReloadParametersFromDevice,
+                           UploadType uploadType = UploadType.Reload,
                            IEnumerable<Action<Command, IParameterDataSet>> finishedCallbacks = null)
         {
             if (uploadDataObjects == null)
@@ -250,7 +249,7 @@ namespace DRASATOR.BusinessModel
         public bool Upload(IEnumerable<DeviceDataObject> uploadDeviceDataObjects,
                            IGlobalParameterDataSet globalParameterDataSet,
                            ProgressDisplay progressDisplay,
-                           UploadType uploadType = UploadType.ReloadParametersFromDevice,
+                           UploadType uploadType = UploadType.Reload,
                            IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks = null)
         {
             if (uploadDeviceDataObjects == null)
@@ -288,7 +287,7 @@ namespace DRASATOR.BusinessModel
                                     IList<Ixmetia.ProtocolContract.Parameter> highLevelUploadParameters,
                                     IGlobalParameterDataSet globalParameterDataSet,
                                     ProgressDisplay progressDisplay,
-                                    UploadType uploadType = UploadType.ReloadParametersFromDevice,
+                                    UploadType uploadType = UploadType.Reload,
                                     IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks = null,
                                     String invokeId = "")
         {
@@ -362,7 +361,7 @@ namespace DRASATOR.BusinessModel
         {
             // Per-device objects are never treated as duplicates, even when equal, because each
             // device needs its own value.
-            return (dataObject.Domain == Domain.GlobalDevice) && uniqueDataObjects.Contains(dataObject);
+            return (dataObject.Domain == Domain.Global) && uniqueDataObjects.Contains(dataObject);
         }
 
         private void UploadFinishedCallback(Command command, IGlobalParameterDataSet globalParameterDataSet)
@@ -389,7 +388,7 @@ namespace DRASATOR.BusinessModel
                                                     ProgressDisplay progressDisplay,
                                                     UploadType uploadType)
         {
-            var uploadCommand = mHighLevelCommandFactory.CreateHighLevelCommand<UploadParameter>(deviceAddress, IORequest.RequestMasterToSlave);
+            var uploadCommand = mHighLevelCommandFactory.CreateHighLevelCommand<UploadParameter>(deviceAddress, IORequest.ToDevice);
             // Progress settings are applied before the parameters are added, and the command
             // throws for an unhandled ProgressDisplay value.
             SetProgressHandlingInHighLevelCommand(uploadCommand, progressDisplay);
@@ -400,7 +399,7 @@ namespace DRASATOR.BusinessModel
 
         public bool UploadAllFromAllDevices(IGlobalParameterDataSet globalParameterDataSet,
                                             ProgressDisplay progressDisplay,
-                                            UploadType uploadType = UploadType.ReloadParametersFromDevice,
+                                            UploadType uploadType = UploadType.Reload,
                                             IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks = null,
                                             String invokeId = "")
         {
@@ -643,7 +642,7 @@ namespace DRASATOR.BusinessModel
         private static bool IsGlobalDeviceDataObjectContained(DeviceDataObject deviceDataObject,
                                                               ICollection<DeviceDataObject> uniqueDeviceDataObjects)
         {
-            return (deviceDataObject.DataObjectDescriptor.Domain == Domain.GlobalDevice) &&
+            return (deviceDataObject.DataObjectDescriptor.Domain == Domain.Global) &&
                    uniqueDeviceDataObjects.Contains(deviceDataObject);
         }
 
@@ -759,12 +758,12 @@ namespace DRASATOR.BusinessModel
             {
                 var title = mKernel.Localization.GetResString(Config.StringResource + "MSG_TITLE_DOWNLOAD_START");
                 var yesNoResult = mKernel.OnQuanevelDialog(invalidParameterMessage, title,
-                                                           MessageTypesEnum.MT_Warning, MessageButtonsEnum.MB_YesNo,
-                                                           MessageDefaultEnum.MD_NO);
+                                                           MessageTypesEnum.messageExclamation, MessageButtonsEnum.buttonsYesNo,
+                                                           MessageDefaultEnum.buttonNo);
                 // The default button is No, so confirming the dialog without a choice cancels the
                 // download.
                 if// invalidparameterexist and user don't want to download
-                   (yesNoResult == ResultMessageEnum.mrNo)
+                   (yesNoResult == ResultMessageEnum.buttonNo)
                 {
                     return false;
                 }
@@ -788,7 +787,7 @@ namespace DRASATOR.BusinessModel
             return Upload(dependencyDataObjectsToUpload, 
                           parameterDataSet,
                           progressDisplay,
-                          UploadType.WriteParametersFromTempFolderAndReloadParametersFromDevice,
+                          UploadType.Dependencies,
                           new List<Action<Command, IParameterDataSet>> { actionAfterDependenciesUploadFinished });
         }
 
@@ -875,7 +874,7 @@ namespace DRASATOR.BusinessModel
             return Upload(dependencyUploadDeviceDataObjects,
                           globalParameterDataSet, 
                           progressDisplay,
-                          UploadType.WriteParametersFromTempFolderAndReloadParametersFromDevice,
+                          UploadType.Dependencies,
                           new List<Action<Command, IGlobalParameterDataSet>> { actionAfterDependenciesUploadHasFinished });
         }
 
@@ -1013,7 +1012,7 @@ namespace DRASATOR.BusinessModel
                         // the committed values.
                         globalDataSet = globalDataSet.Parent ?? globalDataSet;
 
-                        if (!UploadAllFromAllDevices(globalDataSet, progressDisplay, UploadType.ReloadParametersFromDeviceAfterDownload, finishedCallbacks))
+                        if (!UploadAllFromAllDevices(globalDataSet, progressDisplay, UploadType.Reload, finishedCallbacks))
                         {
                             InvokeFinishedCallbacks(finishedCallbacks, command, globalDataSet);
                         }
@@ -1070,7 +1069,7 @@ namespace DRASATOR.BusinessModel
         {
             //Set DeviceAddress, Requesttype, ProtocolId
             var downloadCommand =
-                mHighLevelCommandFactory.CreateHighLevelCommand<DownloadParameter>(deviceAddress, IORequest.RequestSlaveToMaster);
+                mHighLevelCommandFactory.CreateHighLevelCommand<DownloadParameter>(deviceAddress, IORequest.FromDevice);
 
             SetProgressHandlingInHighLevelCommand(downloadCommand, progressDisplay);
             downloadCommand.DownloadParameters.AddRange(highLevelDownloadParameters);

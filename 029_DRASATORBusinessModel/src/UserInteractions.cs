@@ -16,7 +16,7 @@ namespace DRASATOR.BusinessModel
         {
             // Only an explicit Yes discards. Any other result, including a dismissed dialog, keeps
             // the edits and returns false.
-            if (ResultMessageEnum.Yes == ShowModifiedParametersDialog(kernel))
+            if (ResultMessageEnum.buttonYes == ShowModifiedParametersDialog(kernel))
             {
                  // Runs before returning true, so callers see the edits already reverted.
                  globalEditDataSet.UndoModifiedParameters(null);
@@ -31,8 +31,8 @@ namespace DRASATOR.BusinessModel
             var messageTitle = kernel.Localization.GetResString(Config.StringResource + "MSG_TITLE_DISCARD_MODIFIED_PARAMS");
             var messageText = kernel.Localization.GetResString(Config.StringResource + "MSG_TEXT_DISCARD_MODIFIED_PARAMS");
             // The second button, No, is the default, so accepting the default keeps the edits.
-            var result = kernel.OnQuanevelDialog(messageText, messageTitle, MessageTypesEnum.Question,
-                                                 MessageButtonsEnum.YesNo, MessageDefaultEnum.Second);
+            var result = kernel.OnQuanevelDialog(messageText, messageTitle, MessageTypesEnum.messageQuestion,
+                                                 MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonNo);
 
             return result;
         }

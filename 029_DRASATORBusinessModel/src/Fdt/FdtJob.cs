@@ -56,5 +56,7 @@ namespace DRASATOR.BusinessModel.Fdt
         }
 
         public Type CommandType { get; set; }
+
+        public new IGlobalParameterDataSet DataSet { get; set; }
     };
 }

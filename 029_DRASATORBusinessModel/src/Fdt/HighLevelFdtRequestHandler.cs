@@ -1,4 +1,5 @@
 using System;
+using String = System.String;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -7,13 +8,13 @@ using Jigfdt.Fdt100;
 using DRASATOR.BusinessModel.Fdt.XML;
 using DRASATOR.BusinessModel.Fdt.XML.LevelControlLib;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.BusinessModel.Service.BusinessAccess;
 using DRASATOR.IDTMLib.Protocols;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Util;
 using Ixmetia.ProtocolContract;
 using DTMState = Ixmetia.DTMKit.FDT.DTMState;
+using Communication = DRASATOR.BusinessModel.Fdt.XML.Communication;
 
 namespace DRASATOR.BusinessModel.Fdt
 {
@@ -50,9 +51,9 @@ namespace DRASATOR.BusinessModel.Fdt
 
             switch (state)
             {
-                case DTMState.ConnectingError:
+                case DTMState.CommunicationSet:
                     break;
-                case DTMState.Connected:
+                case DTMState.Online:
                     return true;
                 default:
                     return false;
@@ -64,7 +65,7 @@ namespace DRASATOR.BusinessModel.Fdt
 
             // The state is set to Connecting before the request, because the response callback may
             // arrive before ConnectRequest returns.
-            mKernel.NewState(DTMState.Connecting);
+            mKernel.NewState(DTMState.GoingOnline);
 
             var success = mKernel.IFdtCommunication.ConnectRequest(
                 this, 
@@ -98,7 +99,7 @@ namespace DRASATOR.BusinessModel.Fdt
                 abortionWasNecessary = true;
                 
                 if (abortCallback != null)
-                    abortCallback(job.Type == Job.JobType.Upload);
+                    abortCallback(job.Type == Job.JobType.Up);
             }
             mRequestManager.Clear();
             mWaitResponse = false;
@@ -117,11 +118,11 @@ namespace DRASATOR.BusinessModel.Fdt
         {
             switch (mKernel.State)
             {
-                case DTMState.Connected:
-                case DTMState.Connecting:
-                case DTMState.Disconnecting:
+                case DTMState.Online:
+                case DTMState.GoingOnline:
+                case DTMState.GoingOffline:
                 {
-                    mKernel.NewState(DTMState.Disconnecting);
+                    mKernel.NewState(DTMState.GoingOffline);
                     string processInfo = string.Format("Current Prozess:{0}:{1}; Current Thread:{2}:{3}",
                                                        Process.GetCurrentProcess().Id,
                                                        Process.GetCurrentProcess().MainWindowTitle,
@@ -144,7 +145,7 @@ namespace DRASATOR.BusinessModel.Fdt
         /// </summary>
         public bool SendHighLevelRequestAsync<TCommand>(TCommand highLevelCommand, IGlobalParameterDataSet globalParameterDataSet, IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks) where TCommand : Command
         {
-            if (mKernel.State != DTMState.Connected)
+            if (mKernel.State != DTMState.Online)
             {
                 return false;
             }
@@ -175,10 +176,10 @@ namespace DRASATOR.BusinessModel.Fdt
         private Job.JobType GetJobType(Command highLevelCommand)
         {
             if (highLevelCommand is DownloadParameter)
-                return Job.JobType.Download;
+                return Job.JobType.Down;
            
             if (highLevelCommand is UploadParameter)
-                return Job.JobType.Upload;
+                return Job.JobType.Up;
             
             return Job.JobType.HighLevelCommand;
         }
@@ -207,7 +208,7 @@ namespace DRASATOR.BusinessModel.Fdt
 
                 if (connectedSucceeded)
                 {
-                    mKernel.NewState(DTMState.Connected);
+                    mKernel.NewState(DTMState.Online);
                     mKernel.IDtmEvents.OnOnlineStateChanged(mKernel.SysTag, true);
                     OnConnected();
                     RaiseConnectedEvent(true);
@@ -216,7 +217,7 @@ namespace DRASATOR.BusinessModel.Fdt
                 }
                 else
                 {
-                    mKernel.NewState(DTMState.ConnectingError);
+                    mKernel.NewState(DTMState.CommunicationSet);
                     mKernel.IDtmEvents.OnOnlineStateChanged(mKernel.SysTag, false);
 
                     if (string.IsNullOrEmpty(mCommunicationReference))
@@ -247,7 +248,7 @@ namespace DRASATOR.BusinessModel.Fdt
                 {
                     // After a successful disconnect the state goes to ConnectingError, the only
                     // state from which ConnectRequestAsync starts a new connect.
-                    mKernel.NewState(DTMState.ConnectingError);
+                    mKernel.NewState(DTMState.CommunicationSet);
                     string processInfo = String.Format("Current Prozess:{0}:{1}; Current Thread:{2}:{3}",
                                                         Process.GetCurrentProcess().Id,
                                                         Process.GetCurrentProcess().MainWindowTitle,
@@ -264,7 +265,7 @@ namespace DRASATOR.BusinessModel.Fdt
                 {
                     // A failed disconnect leaves the device online, so the state and online flag
                     // are restored to Connected.
-                    mKernel.NewState(DTMState.Connected);
+                    mKernel.NewState(DTMState.Online);
                     mKernel.IDtmEvents.OnOnlineStateChanged(mKernel.SysTag, true);
                     RaiseDisconnectedEvent(false);
                     mKernel.OnError("Disconnect failed! " + disconnectResponse.CommunicationError);
@@ -299,7 +300,7 @@ namespace DRASATOR.BusinessModel.Fdt
                     // Any response text containing communicationError, in any letter case, marks
                     // the job as failed.
                     bool succeeded = (response.IndexOf("communicationError", StringComparison.OrdinalIgnoreCase) == -1);
-                    job.FAiled = !succeeded;
+                    job.Failed = !succeeded;
 
                     LogFdtTransaction(job, response, false);
 
@@ -384,7 +385,7 @@ namespace DRASATOR.BusinessModel.Fdt
                 if (command == null)
                 {
                     command = (Command) Activator.CreateInstance(fdtJob.CommandType);
-                    command.Errors.Add(new Error(){ErrorCode = Error.ErrorCodes.Undefined, ErrorMessage = "Deserialization failed!"});
+                    command.Errors.Add(new Error(){ErrorCode = Error.ErrorCodes.Unknown, ErrorMessage = "Deserialization failed!"});
                 }
 
                 var finishCallbacks = fdtJob.CommandFinishedDataSetCallbacks;
@@ -535,8 +536,8 @@ namespace DRASATOR.BusinessModel.Fdt
 
                     switch (job.Type)
                     {
-                        case Job.JobType.Upload:
-                        case Job.JobType.Download:
+                        case Job.JobType.Up:
+                        case Job.JobType.Down:
                             {
                                 // A failed send clears the flag so the loop goes on to the next
                                 // job; a successful send keeps it set, so the loop continues and
@@ -579,8 +580,8 @@ namespace DRASATOR.BusinessModel.Fdt
                 // write nothing.
                 switch (job.Type)
                 {
-                    case Job.JobType.Download:
-                    case Job.JobType.Upload:
+                    case Job.JobType.Down:
+                    case Job.JobType.Up:
                         {
                             var pv = job.Object as ParameterValue;
                             if (pv != null)

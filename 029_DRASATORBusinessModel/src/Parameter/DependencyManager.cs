@@ -10,6 +10,7 @@ using Ixmetia.Common.Remoting;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.IDTMKitRemote;
+using AccessRights = Ixmetia.IDTMKitRemote.AccessRights;
 
 namespace DRASATOR.BusinessModel.Parameter
 {

@@ -1,4 +1,5 @@
 using System;
+using String = System.String;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -13,7 +14,6 @@ using Ixmetia.Common.Remoting;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Util;
-using Ixmetia.IDTMKitRemote;
 
 namespace DRASATOR.BusinessModel.Parameter
 {
@@ -163,7 +163,7 @@ namespace DRASATOR.BusinessModel.Parameter
                         x =>
                         x.Key.DataObjectDescriptor == dataObjectDescriptor &&
                         (x.Key.DeviceInstance == deviceInstance ||
-                         dataObjectDescriptor.Domain == Domain.Device));
+                         dataObjectDescriptor.Domain == Domain.Global));
             }
 
             // A default KeyValuePair has a null Key, which is how a missing entry shows up here.
@@ -185,7 +185,7 @@ namespace DRASATOR.BusinessModel.Parameter
             {
                 // Same matching rule as GetDeviceDataObjectValuePair. Device-domain objects are
                 // found whatever device instance is passed.
-                deviceDataObject = mValueByDeviceDataObject.Keys.FirstOrDefault(x => x.DataObjectDescriptor == dataObjectDescriptor && (x.DeviceInstance == deviceInstance || dataObjectDescriptor.Domain == Domain.Device));
+                deviceDataObject = mValueByDeviceDataObject.Keys.FirstOrDefault(x => x.DataObjectDescriptor == dataObjectDescriptor && (x.DeviceInstance == deviceInstance || dataObjectDescriptor.Domain == Domain.Global));
             }
 
             if (deviceDataObject == null)
@@ -210,7 +210,7 @@ namespace DRASATOR.BusinessModel.Parameter
             {
                 // LinkType None is checked inside the loop, so it only gives false when at least
                 // one condition exists.
-                if (dependency.LinkType == DependencyLinkType.None)
+                if (dependency.LinkType == DependencyLinkType.Never)
                     return false;
 
                 var dataObjectValue = GetValue(condition.DependentOnDataObject, deviceInstance);
@@ -218,13 +218,13 @@ namespace DRASATOR.BusinessModel.Parameter
 
                 IParameterDataSet deviceDataSet = GetDeviceDataSet(deviceInstance);
 
-                if (dependency.LinkType == DependencyLinkType.ANDLink)
+                if (dependency.LinkType == DependencyLinkType.And)
                 {
                     result &= paramLogic.IsDependencyFulfilled(deviceDataSet, condition, dataObjectValue);
                     if (!result)
                         return false;
                 }
-                else if (dependency.LinkType == DependencyLinkType.ORLink)
+                else if (dependency.LinkType == DependencyLinkType.Or)
                 {
                     result = paramLogic.IsDependencyFulfilled(deviceDataSet, condition, dataObjectValue);
                     if (result)
@@ -292,7 +292,7 @@ namespace DRASATOR.BusinessModel.Parameter
 
             DataSetState previousDataSetState = this.DataSetState;
 
-            this.DataSetState = mInvalidDeviceDataObjects.Count == 0 ? DataSetState.Valid : DataSetState.NotValid;
+            this.DataSetState = mInvalidDeviceDataObjects.Count == 0 ? DataSetState.ValidModified : DataSetState.InvalidModified;
 
             if (this.DataSetState != previousDataSetState || mInvalidDeviceDataObjects.Count != amountOfInvalidDataObjects)
                 this.OnDataSetStateChanged();
@@ -383,7 +383,7 @@ namespace DRASATOR.BusinessModel.Parameter
 
                 foreach (var dataObjectDescriptor in dataObjectDescriptors)
                 {
-                    if (dataObjectDescriptor.Domain == Domain.Device)
+                    if (dataObjectDescriptor.Domain == Domain.Global)
                     {
                         // Device-domain objects are created only once, on the first pass. They are
                         // filed under the directly connected device, whatever device sits at index
@@ -735,19 +735,19 @@ namespace DRASATOR.BusinessModel.Parameter
 
             foreach (DependencyDescriptor dependency in dependenciesDescriptor.Dependencies)
             {
-                if (dependenciesDescriptor.LinkType == DependencyLinkType.ANDLink)
+                if (dependenciesDescriptor.LinkType == DependencyLinkType.And)
                 {
                     result &= AreConditionsFulfilled(dependency, deviceInstance);
                     if (!result)
                         return false;
                 }
-                else if (dependenciesDescriptor.LinkType == DependencyLinkType.ORLink)
+                else if (dependenciesDescriptor.LinkType == DependencyLinkType.Or)
                 {
                     result = AreConditionsFulfilled(dependency, deviceInstance);
                     if (result)
                         return true;
                 }
-                else if (dependenciesDescriptor.LinkType == DependencyLinkType.None)
+                else if (dependenciesDescriptor.LinkType == DependencyLinkType.Never)
                 {
                     return false;
                 }
@@ -884,7 +884,7 @@ namespace DRASATOR.BusinessModel.Parameter
             {
                 foreach (DataObjectDescriptor dataObjectDescriptor in dataObjects)
                 {
-                    DeviceInstance useDeviceInstance = dataObjectDescriptor.Domain == Domain.Device ? this.mDirectlyConnectedDeviceInstance : deviceInstance;
+                    DeviceInstance useDeviceInstance = dataObjectDescriptor.Domain == Domain.Global ? this.mDirectlyConnectedDeviceInstance : deviceInstance;
                     object correspondingValue = this.GetValue(dataObjectDescriptor, useDeviceInstance);
                     globalDestinationDataSet.SetValue(dataObjectDescriptor, useDeviceInstance, correspondingValue);
                     isAnyDataOrParameterObjectSaved = true;
@@ -924,7 +924,7 @@ namespace DRASATOR.BusinessModel.Parameter
             {
                 return deviceInstance == null ?
                     mValueByDeviceDataObject :
-                    mValueByDeviceDataObject.Where(x => x.Key.DeviceInstance == deviceInstance || x.Key.DataObjectDescriptor.Domain == Domain.Device).ToDictionary(x => x.Key, y => y.Value); ;
+                    mValueByDeviceDataObject.Where(x => x.Key.DeviceInstance == deviceInstance || x.Key.DataObjectDescriptor.Domain == Domain.Global).ToDictionary(x => x.Key, y => y.Value); ;
             }
         }
 

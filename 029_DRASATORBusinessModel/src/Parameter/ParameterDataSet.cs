@@ -4,18 +4,13 @@ namespace DRASATOR.BusinessModel.Parameter
     using System.Collections.Generic;
     using System.Linq;
 
-    using DRASATOR.BusinessModel.Gui;
-    using DRASATOR.BusinessModel.Gui.Dialogs;
     using DRASATOR.DeviceDescription;
     using DRASATOR.DeviceDescription.Dependency;
-    using DRASATOR.DeviceDescription.FSPModel;
 
     using Ixmetia.Common.Remoting;
     using Ixmetia.DTMKit;
     using Ixmetia.DTMKit.DeviceDescription;
     using Ixmetia.DTMKit.FDT;
-    using Ixmetia.GUILib.GUIBase;
-    using Ixmetia.IDTMKitRemote;
     using Ixmetia.ProtocolContract;
 
     /// <summary>Model class for ParameterDataSet.</summary>

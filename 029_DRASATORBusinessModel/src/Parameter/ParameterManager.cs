@@ -9,13 +9,14 @@ using DRASATOR.DeviceDescription.Alerts;
 using DRASATOR.DeviceDescription.DataObjectDescriptors;
 using DRASATOR.DeviceDescription.Parser;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
-using Ixmetia.Common.Collections;
 using Ixmetia.Common.ExtensionMethods;
 using Ixmetia.Common.Remoting;
 using Ixmetia.DTMKit.Engine;
 
 namespace DRASATOR.BusinessModel.Parameter
 {
+    using Ixmetia.Common.Collections;
+
     /// <summary>
     /// 
     /// Stores device instances, devices instance, currently, editable, global and local data sets, device description.

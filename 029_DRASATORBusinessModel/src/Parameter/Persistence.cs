@@ -11,7 +11,6 @@ namespace DRASATOR.BusinessModel.Parameter
   using DRASATOR.DeviceDescription;
 
   using Ixmetia.DTMKit.Engine;
-  using Ixmetia.IDTMKitRemote;
 
   /// <summary>
   /// Writes parameter values and device instances to XML and reads them back, logging each entry
@@ -19,7 +18,7 @@ namespace DRASATOR.BusinessModel.Parameter
   /// </summary>
   public class Persistence : IPersistence
   {
-    private const string PREFIX_XML_DOC = "<?xml version=\"1.0\"?>\r\n";
+    private static readonly string PREFIX_XML_DOC = "<?xml version=\"1.0\"?>" + Environment.NewLine;
 
     private readonly IParameterManager mParameterManager;
 
@@ -58,7 +57,7 @@ namespace DRASATOR.BusinessModel.Parameter
         {
           // Local settings are written only for the first device instance. Every other instance
           // skips them, so each local setting appears once in the file.
-          if (index > 0 && dataObject.Domain == Domain.LocalSettings)
+          if (index > 0 && dataObject.Domain == Domain.Global)
           {
             continue;
           }
@@ -68,7 +67,7 @@ namespace DRASATOR.BusinessModel.Parameter
           // the value back to the matching instance.
           string value = this.GetNormalizedValue(dataObjectValue);
 
-          var xmlDataObject = new XMLDataObject(dataObject.InternalId, value, this.mParameterManager.DeviceInstances[index].DeviceAddress);
+          var xmlDataObject = new XMLDataObject((uint)dataObject.InternalId, value, this.mParameterManager.DeviceInstances[index].DeviceAddress);
           xmlDataObjects.DataObjects.Add(xmlDataObject);
         }
       }

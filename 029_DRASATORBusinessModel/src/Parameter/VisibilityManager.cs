@@ -231,7 +231,7 @@ namespace DRASATOR.BusinessModel.Parameter
     {
       DTMState = newState;
       // Other DTM states only record the new value without recalculating.
-      if (DTMState == DTMState.Online || DTMState == DTMState.Offline)
+      if (DTMState == DTMState.Online || DTMState == DTMState.CommunicationSet)
       {
         UpdateStates();
       }
@@ -312,7 +312,7 @@ namespace DRASATOR.BusinessModel.Parameter
     public bool IsReadLevelFulfilled(MenuDescriptor menuDescriptor)
     {
       // A missing read level always hides the element, whatever the user's rights.
-      if (menuDescriptor.ReadLevel == Level.None)
+      if (menuDescriptor.ReadLevel == Ixmetia.IDTMKitRemote.AccessRights.None)
       {
         return false;
       }

@@ -80,7 +80,7 @@ namespace DRASATOR.BusinessModel.Parameter
     {
       DTMState = newState;
       // Other DTM states only record the new value without recalculating.
-      if (DTMState == DTMState.Online || DTMState == DTMState.Offline)
+      if (DTMState == DTMState.Online || DTMState == DTMState.CommunicationSet)
       {
         CalculateEnabledStates(StateManager.RootGroupStates.Cast<State>());
         OnEnabledChanged();
@@ -185,7 +185,7 @@ namespace DRASATOR.BusinessModel.Parameter
     {
       // Without a write level only an element linking to another DTM function is writable, and
       // only when that link is non-empty.
-      if (menuDescriptor.WriteLevel == Level.None)
+      if (menuDescriptor.WriteLevel == Ixmetia.IDTMKitRemote.AccessRights.None)
       {
         if (menuDescriptor is ILinkedDTMFunction && !string.IsNullOrEmpty((menuDescriptor as ILinkedDTMFunction).LinkedDTMFunction))
           return true;

@@ -156,7 +156,7 @@ namespace DRASATOR.BusinessModel.Tracking
 		}
 
 		public bool Upload (IEnumerable<DataObjectDescriptor> uploadDataObjects, IParameterDataSet parameterDataSet,
-			ProgressDisplay progressDisplay, UploadType uploadType = UploadType.None,
+			ProgressDisplay progressDisplay, UploadType uploadType = UploadType.Normal,
 			IEnumerable<Action<Command, IParameterDataSet>> finishedCallbacks = null)
 		{
 			return mOnlineManager.Upload (uploadDataObjects, parameterDataSet, progressDisplay, uploadType, finishedCallbacks);
@@ -164,13 +164,13 @@ namespace DRASATOR.BusinessModel.Tracking
 
 		public bool Upload (IEnumerable<DeviceDataObject> uploadDeviceDataObjects,
 			IGlobalParameterDataSet globalParameterDataSet, ProgressDisplay progressDisplay,
-			UploadType uploadType = UploadType.None, IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks = null)
+			UploadType uploadType = UploadType.Normal, IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks = null)
 		{
 			return mOnlineManager.Upload (uploadDeviceDataObjects, globalParameterDataSet, progressDisplay, uploadType, finishedCallbacks);
 		}
 
 		public bool UploadAllFromAllDevices (IGlobalParameterDataSet globalParameterDataSet, ProgressDisplay progressDisplay,
-			UploadType uploadType = UploadType.None, IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks = null,
+			UploadType uploadType = UploadType.Normal, IEnumerable<Action<Command, IGlobalParameterDataSet>> finishedCallbacks = null,
 			string invokeId = "")
 		{
 			// Appends a callback that tracks the read-all parameters once the upload finishes;

@@ -1,4 +1,3 @@
-using DRASATOR.ApplicationSettings.UserSettingsSchema;
 using Ixmetia.Common.Serialization;
 using System;
 using System.Collections.Generic;

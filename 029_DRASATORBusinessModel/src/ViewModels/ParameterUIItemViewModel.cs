@@ -163,7 +163,7 @@ namespace DRASATOR.BusinessModel.ViewModels
     {
       // When connected, all modified values of the global set are written to the device; otherwise
       // the edits are stored in the parent offline data set.
-      if (Kernel.State == DTMState.Connected)
+      if (Kernel.State == DTMState.Online)
       {
         OnlineManager.DownloadModified(ParameterManager.GlobalEditDataSet,
           ProgressDisplay.WithProgressNoWindow);

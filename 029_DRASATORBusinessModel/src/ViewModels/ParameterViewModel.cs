@@ -3,7 +3,6 @@ using DRASATOR.DeviceDescription;
 
 using Ixmetia.Common.Dispatching;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.IDTMKitRemote;
 
 namespace DRASATOR.BusinessModel.ViewModels
 {

@@ -12,7 +12,6 @@ namespace DRASATOR.BusinessModel.ViewModels {
     using DRASATOR.DeviceDescription.ParameterDescriptors;
     using Ixmetia.Common.Dispatching;
     using Ixmetia.DTMKit.Engine;
-    using Ixmetia.GUILib.Command;
     using Ixmetia.ProtocolContract;
 
 

@@ -6,6 +6,7 @@ namespace DRASATOR.BusinessModel.ViewModels {
     using Ixmetia.Common.Dispatching;
     using Ixmetia.DTMKit.Engine;
     using Ixmetia.GUILib.Command;
+    using ICommand = System.Windows.Input.ICommand;
     using Ixmetia.GUILib.Menu;
 
 

@@ -55,6 +55,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public string Description { get; set; }
         public bool ShowProgressBar { get; set; }
         public bool HighPriority { get; set; }
+        public bool Failed { get; set; }
         public string RequestId { get; set; }
     }
 }

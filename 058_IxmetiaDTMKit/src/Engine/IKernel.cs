@@ -39,7 +39,7 @@ namespace Ixmetia.DTMKit.Engine
         IProgressBar ProgressBar { get; }
         Parameters Parameters { get; }
         int GetDeviceId();
-        bool CanFunctionExecute { get; }
+        bool CanFunctionExecute { get; set; }
         string Tag { get; }
         void OnPreparedToReleaseCommunication();
         bool IsDtmRemoteControlled { get; }

@@ -46,12 +46,12 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
     {
       var intParameterDescriptor = parameterDescriptor.Cast<ParameterDescriptorType>();
 
-      if (intParameterDescriptor.DisplayFormat == DisplayFormatType.Default)
+      if (intParameterDescriptor.DisplayFormat == DisplayFormatType.Decimal)
       {
         return fn();
       }
 
-      if (intParameterDescriptor.WriteLevel != WriteLevel.ReadOnly)
+      if (intParameterDescriptor.WriteLevel != Ixmetia.IDTMKitRemote.AccessRights.Nobody)
       {
         throw new InvalidOperationException($"Parameter with id '{intParameterDescriptor.Id}' and with display format '{Enum.GetName(typeof(DisplayFormatType), intParameterDescriptor.DisplayFormat)}' must be readonly.");
       }
@@ -113,7 +113,7 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
     {
       var intParameterDescriptor = parameterDescriptor.Cast<ParameterDescriptorType>();
 
-      if (intParameterDescriptor.DisplayFormat == DisplayFormatType.Default)
+      if (intParameterDescriptor.DisplayFormat == DisplayFormatType.Decimal)
       {
         return fn();
       }

@@ -242,25 +242,21 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
             switch (dependencyCondition.DependencyOperator)
             {
                 case DependencyOperator.Equal:
-                case DependencyOperator.Unequal:
+                case DependencyOperator.ExclusiveOr:
                 case DependencyOperator.Less:
                 case DependencyOperator.LessOrEqual:
-                case DependencyOperator.Greater:
-                case DependencyOperator.GreaterOrEqual:
+                case DependencyOperator.More:
+                case DependencyOperator.MoreOrEqual:
                     {
                         // The compare value is an item ID, not an ordinal, so it is resolved to
                         // that item's ordinal before comparing.
                         EnumerationItemDescriptor dependentEnumItem = ((EnumDataObjectDescriptor)dependencyCondition.DependentOnDataObject).Enumeration.Items.Find(item => item.ItemId == dependencyCondition.CompareValue);
                         return dependencyCondition.DependencyOperator.CompareValues(Convert.ToInt32(valueFromDataSet), dependentEnumItem.Ordinal);
                     }
-                case DependencyOperator.TripleAndEqual:
-                case DependencyOperator.TripleAndUnequal:
-                case DependencyOperator.TripleLess:
-                case DependencyOperator.TripleLessOrEqual:
-                case DependencyOperator.TripleGreater:
-                case DependencyOperator.TripleGreaterOrEqual:
+                case DependencyOperator.BitwiseAnd:
+                case DependencyOperator.BitwiseNot:
                     {
-                        // The triple operators compare as unsigned; a negative ordinal or data set
+                        // The bitwise operators compare as unsigned; a negative ordinal or data set
                         // value makes Convert.ToUInt32 throw OverflowException.
                         uint expectedValue = Convert.ToUInt32(((EnumDataObjectDescriptor)dependencyCondition.DependentOnDataObject).Enumeration.Items.Find(item => item.ItemId == dependencyCondition.CompareValue).Ordinal);
                         uint actualValue = Convert.ToUInt32(valueFromDataSet);

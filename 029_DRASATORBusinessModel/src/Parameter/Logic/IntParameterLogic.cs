@@ -3,7 +3,6 @@ using Ixmetia.DTMKit.Engine;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.Dependency;
-using DRASATOR.BusinessModel.Parameter.Logic.SyntaxChecker;
 using DRASATOR.BusinessModel;
 
 namespace DRASATOR.BusinessModel.Parameter.Logic

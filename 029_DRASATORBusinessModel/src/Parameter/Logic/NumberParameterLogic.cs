@@ -502,22 +502,22 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
 		{
 			switch (dependencyCondition.DependencyOperator)
 			{
-				case DependencyOperator.Greater:
-				case DependencyOperator.GreaterEqual:
+				case DependencyOperator.More:
+				case DependencyOperator.MoreOrEqual:
 				case DependencyOperator.Less:
-				case DependencyOperator.LessEqual:
+				case DependencyOperator.LessOrEqual:
 				case DependencyOperator.Equal:
-				case DependencyOperator.NotEqual:
+				case DependencyOperator.ExclusiveOr:
 					// Comparison operators compare both sides as decimal numbers, using the same
 					// separator handling as user entry.
 					var value = ConvertAndHandleSeparators(valueFromDataSet);
 					var compare = ConvertAndHandleSeparators(dependencyCondition.CompareValue);
 					return dependencyCondition.DependencyOperator.CompareValues(value, compare);
-				case DependencyOperator.And:
-				case DependencyOperator.AndNot:
-				case DependencyOperator.Or:
-				case DependencyOperator.XOR:
-				case DependencyOperator.Not:
+				case DependencyOperator.BitwiseAnd:
+				case DependencyOperator.BitwiseNot:
+				case DependencyOperator.BitwiseOr:
+				case DependencyOperator.BitwiseXOr:
+				case DependencyOperator.NotSet:
 					var valueAsUint = Convert.ToUInt32(valueFromDataSet);
 					// Bitwise operators read the compare value as hexadecimal with an optional
 					// "0x" prefix. For example, "0xFF" gives 255. The data set value must fit in a

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DRASATOR.BusinessModel.Command;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.DataObjectDescriptors;
 using DRASATOR.DeviceDescription.ParameterDescriptors;

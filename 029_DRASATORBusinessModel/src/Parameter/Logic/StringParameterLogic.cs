@@ -1,8 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using DRASATOR.BusinessModel.Command;
-using DRASATOR.BusinessModel.Service;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.DataObjectDescriptors;
 using DRASATOR.DeviceDescription.Dependency;

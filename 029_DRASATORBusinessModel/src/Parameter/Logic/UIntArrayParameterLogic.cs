@@ -1,4 +1,3 @@
-using DRASATOR.BusinessModel.Parameter.Logic.SyntaxChecker;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.Dependency;
 using DRASATOR.DeviceDescription.ParameterDescriptors;

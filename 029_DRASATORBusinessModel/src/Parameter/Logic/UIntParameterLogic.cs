@@ -1,7 +1,6 @@
 using System;
 using Ixmetia.DTMKit.Engine;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
-using DRASATOR.BusinessModel.Parameter.Logic.SyntaxChecker;
 using DRASATOR.BusinessModel;
 
 namespace DRASATOR.BusinessModel.Parameter.Logic

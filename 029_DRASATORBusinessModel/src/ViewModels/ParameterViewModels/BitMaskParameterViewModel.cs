@@ -31,7 +31,7 @@ namespace DRASATOR.BusinessModel.ViewModels.ParameterViewModels {
             LoadValueFromDataSet();
         }
         public ReadOnlyCollection<BitViewModel> BitViewModels { get; }
-        public bool IsOnline { get { return mKernel.State == DTMState.ConnectedWithDevice; }  }
+        public bool IsOnline { get { return mKernel.State == DTMState.Online; }  }
         public Icon ManufacturerIcon { get { return mKernel.ManufacturerIcon; } }
 
         protected override bool RegularExpressionCheckActive { get { return false; } }

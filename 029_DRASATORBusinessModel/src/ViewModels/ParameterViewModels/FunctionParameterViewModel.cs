@@ -50,7 +50,7 @@ namespace DRASATOR.BusinessModel.ViewModels.ParameterViewModels
             {
                 var downloadMessage = Kernel.Localization.GetResString(Ixmetia.DTMKit.Config.DefaultResource + "MSG_TEXT_DOWNLOAD_ACTION", FunctionParameterDescriptor.Label.Text.Value);
                 var downloadMessageTitle = Kernel.Localization.GetResString(Ixmetia.DTMKit.Config.DefaultResource + "MSG_TITLE_DOWNLOAD_ACTION", FunctionParameterDescriptor.Label.Text.Value);
-                if (Kernel.OnQuanevelDialog(downloadMessage, downloadMessageTitle, MessageTypesEnum.QUESTION, MessageButtonsEnum.YESNO, MessageDefaultEnum.DEFAULT2) != ResultMessageEnum.YES)
+                if (Kernel.OnQuanevelDialog(downloadMessage, downloadMessageTitle, MessageTypesEnum.messageQuestion, MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonNo) != ResultMessageEnum.buttonYes)
                 {
                     return;
                 }

@@ -3,6 +3,7 @@ using Ixmetia.DTMKit.Trace;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.ProtocolContract;
 using Ixmetia.DTMKit.DeviceDescription;
+using Manager = Ixmetia.DTMKit.XML.Manager;
 
 namespace DRASATOR.BusinessModel.Fdt.XML.LevelControlLib
 {

@@ -1,0 +1,118 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.DeviceDescription;
+using DRASATOR.DeviceDescription.Parser;
+using Ixmetia.Common.Localization;
+using Ixmetia.DTMKit.Configuration;
+using Ixmetia.DTMKit.Engine;
+using DTMState = Ixmetia.DTMKit.FDT.DTMState;
+using Ixmetia.IDTMKitRemote;
+using Moq;
+using Persistence = DRASATOR.BusinessModel.Parameter.Persistence;
+using NUnit.Framework;
+
+namespace BusinessModel.Tests
+{
+    [TestFixture]
+    public class ParameterManagerTests
+    {
+        private static readonly string SamplePath = Path.Combine(TestContext.CurrentContext.TestDirectory, "SampleDeviceDescription.xml");
+
+        private Mock<IKernel> mKernel;
+        private ParameterManager mManager;
+        private DeviceInstance mDevice;
+
+        private IParameterDataSet Edit => mManager.GlobalEditDataSet.GetDeviceDataSet(mDevice);
+
+        private ParameterDescriptor P(string id) => mManager.GetParameter(id);
+
+        [SetUp]
+        public void LoadSample()
+        {
+            // Labels and numbers are shown in English.
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+            mKernel = new Mock<IKernel> { DefaultValue = DefaultValue.Mock };
+            mKernel.Setup(k => k.GetCurrentDongleUserRights()).Returns(AccessRights.Factory);
+            mKernel.Setup(k => k.InitialUserAccessRights).Returns(AccessRights.Factory);
+            NullLocalizationManager.Instance.SetCurrentCulture("en-US");
+            mKernel.Setup(k => k.Localization).Returns(NullLocalizationManager.Instance);
+            mKernel.Setup(k => k.State).Returns(DTMState.CommunicationSet);
+            mKernel.Setup(k => k.ParameterSettings).Returns(new ParameterSettings(0, 0, false, true, true));
+            mManager = CreateManager(out mDevice);
+        }
+
+        private ParameterManager CreateManager(out DeviceInstance device)
+        {
+            var parser = new DeviceDescriptionXmlParser(mKernel.Object, mKernel.Object.Logging);
+            var manager = new ParameterManager(mKernel.Object, parser);
+            device = new DeviceInstance(true, true) { DeviceAddress = 1, SerialNumber = "42" };
+            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlFile(SamplePath), new List<DeviceInstance> { device }, "1.0");
+            return manager;
+        }
+
+        [Test]
+        public void LoadedDescriptionGivesDefaultsInTheEditDataSet()
+        {
+            Assert.That(mManager.ParameterDescriptors.Select(p => p.Id), Is.EquivalentTo(new[] { "P_Flow", "P_Speed", "P_Mode", "P_Name" }));
+            Assert.That(Edit.GetDisplayValue(P("P_Speed")), Is.EqualTo("1500"));
+            Assert.That(Edit.GetDisplayValue(P("P_Name")), Is.EqualTo("Pump 1"));
+        }
+
+        [Test]
+        public void ValuesOutsideTheLimitsAreInvalid()
+        {
+            Assert.That(Edit.IsDisplayValueValid(P("P_Speed"), "3000", out _), Is.True);
+            Assert.That(Edit.IsDisplayValueValid(P("P_Speed"), "3001", out string invalidText), Is.False);
+            Assert.That(invalidText, Is.Not.Empty);
+        }
+
+        [Test]
+        public void DisplayValueIsConvertedIntoTheSelectedUnit()
+        {
+            // Flow is stored in m3/h and shown in l/s (factor 0.2777778, two decimals).
+            Edit.SetDisplayValue(P("P_Flow"), "5");
+            Assert.That(System.Convert.ToDouble(Edit.GetValue(P("P_Flow").DataObject)), Is.EqualTo(18.0).Within(0.01));
+            Assert.That(Edit.GetDisplayValue(P("P_Flow")), Is.EqualTo("5.00"));
+        }
+
+        [Test]
+        public void EnumIsEditedByItemText()
+        {
+            Assert.That(Edit.GetDisplayValue(P("P_Mode")), Is.EqualTo("Automatic"));
+            Edit.SetDisplayValue(P("P_Mode"), "Off");
+            Assert.That(Edit.GetValue(P("P_Mode").DataObject), Is.EqualTo(0));
+            Assert.That(Edit.ExistUnsavedParameters(), Is.True);
+        }
+
+        [Test]
+        public void WriteDependencyEnablesAndDisablesTheParameter()
+        {
+            var writeDependencies = mManager.StateManagerByDeviceInstance[mDevice].WriteDependencyManager;
+            // Mode is writable only while the speed is above 1000.
+            Assert.That(writeDependencies.IsEnabled(P("P_Mode")), Is.True);
+            Edit.SetDisplayValue(P("P_Speed"), "800");
+            Assert.That(writeDependencies.IsEnabled(P("P_Mode")), Is.False);
+            Edit.SetDisplayValue(P("P_Speed"), "2000");
+            Assert.That(writeDependencies.IsEnabled(P("P_Mode")), Is.True);
+        }
+
+        [Test]
+        public void PersistenceRoundTripRestoresTheValues()
+        {
+            var instance = mManager.GlobalInstanceDataSet.GetDeviceDataSet(mDevice);
+            instance.SetDisplayValue(P("P_Speed"), "2222");
+            instance.SetDisplayValue(P("P_Name"), "Booster");
+            string saved = new Persistence(mManager, mKernel.Object).SerializeParameterData();
+
+            var other = CreateManager(out DeviceInstance otherDevice);
+            new Persistence(other, mKernel.Object).DeserializeParameterData(saved);
+
+            var loaded = other.GlobalInstanceDataSet.GetDeviceDataSet(otherDevice);
+            Assert.That(loaded.GetDisplayValue(other.GetParameter("P_Speed")), Is.EqualTo("2222"));
+            Assert.That(loaded.GetDisplayValue(other.GetParameter("P_Name")), Is.EqualTo("Booster"));
+        }
+    }
+}
