@@ -4,10 +4,8 @@ using Ixmetia.DTMKit.Engine.Channel;
 using DRASATOR.CommDTM.PumpDrive.Communication;
 using DRASATOR.CommDTM.PumpControl.Communication;
 using DRASATOR.IDTMLib.Channels;
-using Ixmetia.IDTMKit.Parameter.LogF;
 using Ixmetia.IDTMKitRemote.Kernel;
 using System.Runtime.InteropServices;
-using Ixmetia.IDTMKitRemote.LogF;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.CommDTM.ServiceM.Firmware;
 

@@ -3,7 +3,6 @@ using System.IO;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using Ixmetia.IDTMKit;
-using Ixmetia.DTMKit.Parameter;
 using Ixmetia.DTMKit.Engine;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.LevelControlLib.Engine;
@@ -13,20 +12,13 @@ using System.Reflection;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.COMUtil;
 using DRASATOR.DTMLib;
-using DRASATOR.DTMLib.Connection;
-using DRASATOR.LevelControlLib.Build;
-using DRASATOR.IDTMLib.DTMExtension.FDT;
 using DRASATOR.ExtensionPlugIn.ComInterfaces;
-using DRASATOR.LevelControlLib.Common;
 using DRASATOR.IDTMLib.Channels;
-using DRASATOR.LevelControlLib.Documentation;
-using Ixmetia.DTMKit.Firmware;
 using DRASATOR.CommDTM.Communication;
 using Ixmetia.IDTMKit.CommDTM;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.CommDTM.PumpControl.Communication;
 using Ixmetia.IDTMKitRemote.Kernel;
-using Ixmetia.Common.Logging;
 
 namespace DRASATOR.CommDTM.DTM
 {

@@ -1,7 +1,6 @@
 using Ixmetia.DTMKit;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Configuration;
-using DRASATOR.LevelControlLib.Documentation;
 
 namespace DRASATOR.CommDTM.DTM
 {

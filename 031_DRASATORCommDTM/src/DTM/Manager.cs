@@ -1,4 +1,3 @@
-using Ixmetia.DTMKit.Parameter.LogF;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit;
 using DRASATOR.LevelControlLib;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Collections;
 
 using DRASATOR.PumpDriveLib;
-using DRASATOR.PumpDriveLib.Devices.Element;
 using DRASATOR.PumpDriveLib.Devices.Fieldbus;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.Communication;

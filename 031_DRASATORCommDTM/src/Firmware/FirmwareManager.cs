@@ -18,6 +18,7 @@ using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.IDTMKitRemote.Exceptions.FirmwareUpdate;
+using ParameterSettings = DRASATOR.LevelControlLib.Configuration.ParameterSettings;
 
 namespace DRASATOR.CommDTM.Firmware
 {

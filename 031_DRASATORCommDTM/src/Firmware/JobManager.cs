@@ -4,7 +4,6 @@ using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Firmware;
 using Ixmetia.DTMKit.Util;
 using DRASATOR.CommDTM.ServiceM.Firmware;
-using DRASATOR.CommDTM.ServiceM.Common;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.Common.Localization;
 

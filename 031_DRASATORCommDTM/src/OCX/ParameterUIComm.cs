@@ -6,7 +6,6 @@ using DRASATOR.DTMLib.OCX;
 using DRASATOR.GUILib;
 using Ixmetia.Common;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Actions;
 using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.FDT;

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using DRASATOR.BusinessModel.ViewModels;
 using DRASATOR.BusinessModel.Firmware;
-using DRASATOR.BusinessModel.Log;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Firmware.ServiceM;
 using DRASATOR.CommDTM.ServiceM.Firmware;

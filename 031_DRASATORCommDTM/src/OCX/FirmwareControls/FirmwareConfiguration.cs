@@ -2,11 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
-using DRASATOR.CommDTM.Common.Loggers;
-using DRASATOR.CommDTM.HARTModules.Forms;
-using DRASATOR.CommDTM.OCX.Firmware;
-using DRASATOR.CommDTM.OCX.Properties;
-using DRASATOR.ExtensionPlugIn.ComInterfaces.Contracts;
 using Ixmetia.Common.Localization;
 
 namespace DRASATOR.CommDTM.OCX.FirmwareControls

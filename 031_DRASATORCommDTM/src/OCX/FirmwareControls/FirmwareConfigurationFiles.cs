@@ -8,7 +8,6 @@ using System.IO;
 using System.Data;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
-using DRASATOR.CommDTM.Engine;
 using DRASATOR.CommDTM.Firmware;
 using DRASATOR.CommDTM.Firmware.Worksteps;
 using DRASATOR.CommDTM.PumpControl.Firmware;
@@ -19,10 +18,6 @@ using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.Firmware.PumpDrive;
 using DRASATOR.DTMLib.Loader;
-using DRASATOR.DTMLib.Pump;
-using DRASATOR.DTMLib.Trace;
-using DRASATOR.DTMLib.Utils;
-using DRASATOR.DTMLib.XMLConfiguration.PumpSettingsXML;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.LevelControlLib.Engine;
@@ -30,7 +25,6 @@ using DRASATOR.CommDTM.Communication;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Sequencing;
 using Ixmetia.DTMKit.Trace;
-using DRASATOR.DTMLib.DeviceTypes.PumpDrive;
 
 namespace DRASATOR.CommDTM.OCX.FirmwareControls
 {

@@ -18,20 +18,13 @@ namespace DRASATOR.CommDTM.OCX.FirmwareView {
     using Ixmetia.DTMKit.Trace;
     using Ixmetia.Common;
 	using Ixmetia.Common.Dispatching;
-	using Ixmetia.Common.Firmware;
-	using Ixmetia.DTMKit.Localization;
-	using Ixmetia.DTMKit.Firmware.Exceptions;
 	using Ixmetia.Common.ExtensionMethods;
     using Ixmetia.Common.Localization;
 
 
     using DRASATOR.DTMLib;
-    using DRASATOR.DTMLib.Constants;
     using DRASATOR.DTMLib.Firmware;
     using DRASATOR.DTMLib.Firmware.ServiceM;
-    using DRASATOR.DTMLib.Firmware.ProtocolM.Dispatcher;
-    using DRASATOR.DTMLib.Firmware.Exceptions;
-    using DRASATOR.DTMLib.Exceptions;
     using DRASATOR.CommDTM.ViewModels;
 
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Ixmetia.Common.ExtensionMethods;
-using Ixmetia.Common.Trace;
 using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls;
 using Ixmetia.DTMKit.DeviceDescription;

@@ -9,15 +9,11 @@ using DRASATOR.BusinessModel.Fdt.XML;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.Trace;
-using Ixmetia.DTMKit.Communication;
 
-using Jigfdt.Fdt100.CommServer;
-using DRASATOR.CommDTM.Common;
 using Ixmetia.ProtocolContract;
 using DRASATOR.CommDTM.DTM;
 using DRASATOR.IDTMLib;
 using DRASATOR.IDTMLib.Protocols;
-using IdtmLib.Enums;
 using Jigfdt.Fdt100;
 using DRASATOR.IDTMLib.DeviceInformation;
 using Ixmetia.IDTMKit.CommDTM;

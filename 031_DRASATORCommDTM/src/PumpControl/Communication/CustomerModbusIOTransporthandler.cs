@@ -4,7 +4,6 @@ using Ixmetia.DTMKit.Trace;
 using Ixmetia.DTMKit.Engine;
 
 using DRASATOR.CommDTM.Communication.Modbus;
-using DRASATOR.CommDTM.Common;
 using DRASATOR.CommDTM.PumpControl;
 using DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands;
 using DRASATOR.DTMLib.Drivers;

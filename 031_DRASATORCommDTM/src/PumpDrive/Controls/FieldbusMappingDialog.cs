@@ -8,7 +8,6 @@ using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib;
 using DRASATOR.CommDTM.PumpDrive.Communication.Reel;
 using Ixmetia.DTMKit;
-using DRASATOR.DTMLib.Message;
 
 namespace DRASATOR.CommDTM.PumpDrive.Controls
 {

@@ -1,4 +1,3 @@
-using Ixmetia.Common.Extensions;
 using DRASATOR.CommDTM.Firmware;
 
 namespace DRASATOR.CommDTM.PumpDrive.Firmware

@@ -8,7 +8,6 @@ using DRASATOR.CommDTM.PumpDrive.Firmware;
 using DRASATOR.CommDTM.Firmware;
 using DRASATOR.PumpDriveLib.Devices.Firmware;
 using DRASATOR.PumpDriveLib.Devices.Fieldbus;
-using DRASATOR.PumpDriveLib.Devices.Resources;
 using DRASATOR.DTMLib.Parameter;
 using Ixmetia.Common.Localization;
 using DRASATOR.IDTMLib.Firmware;

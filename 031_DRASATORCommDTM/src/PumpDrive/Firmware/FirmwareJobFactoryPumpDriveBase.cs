@@ -9,7 +9,6 @@ using DRASATOR.DTMLib.Firmware;
 using DRASATOR.CommDTM.Firmware;
 using DRASATOR.PumpDriveLib.Devices.Firmware;
 using DRASATOR.PumpDriveLib.Devices.Fieldbus;
-using DRASATOR.PumpDriveLib.Devices.Resources;
 using System.IO;
 using Ixmetia.Common.Localization;
 

@@ -1,6 +1,5 @@
 namespace DRASATOR.CommDTM.ServiceM.Firmware
 {
-    using DRASATOR.CommDTM.Firmware.JobManager;
     using DRASATOR.CommDTM.ServiceM.Firmware.JobFactory;
     using DRASATOR.CommDTM.ServiceM.Firmware.Jobs;
     using DRASATOR.DTMLib.Communication;

@@ -1,4 +1,3 @@
-using DRASATOR.CommDTM.Firmware.JobManager;
 using DRASATOR.CommDTM.ServiceM.Firmware.Jobs;
 
 namespace DRASATOR.CommDTM.ServiceM.Firmware

@@ -5,7 +5,6 @@ using Ixmetia.DTMKit.Trace;
 using DRASATOR.IDTMLib.DeviceInformation;
 using Ixmetia.IDTMKitRemote;
 using Ixmetia.ProtocolContract;
-using Ixmetia.ProtocolContract.ServiceM;
 
 
 namespace DRASATOR.CommDTM.Communication.Modbus.Calio

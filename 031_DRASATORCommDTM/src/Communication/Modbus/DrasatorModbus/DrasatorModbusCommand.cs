@@ -127,9 +127,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
 
         protected override string GetModbusErrorCodeDescription (byte modbusExceptionCode)
         {
-            if (modbusExceptionCode == (byte) ExceptionCodes.GeneralExceptionCode.IllegalFunction ||
+            if (modbusExceptionCode == (byte) ExceptionCodes.GeneralExceptionCode.FunctionOrSubCodeNotSupported ||
                 modbusExceptionCode == (byte) ExceptionCodes.GeneralExceptionCode.IllegalDataAddress ||
-                modbusExceptionCode == (byte) ExceptionCodes.GeneralExceptionCode.IllegalDataValue ||
+                modbusExceptionCode == (byte) ExceptionCodes.GeneralExceptionCode.MalformedRequest ||
                 modbusExceptionCode == (byte) ExceptionCodes.GeneralExceptionCode.GatewayCommandNotProcessed ||
                 modbusExceptionCode == (byte) ExceptionCodes.GeneralExceptionCode.GeneralPollingError)
                 return ((ExceptionCodes.GeneralExceptionCode) modbusExceptionCode).ToString();
@@ -141,9 +141,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
         {
             switch (modbusExceptionType)
             {
-                case (byte) ExceptionCodes.GeneralExceptionCode.IllegalDataValue:
+                case (byte) ExceptionCodes.GeneralExceptionCode.MalformedRequest:
                     return DRASATOR.DTMLib.Communication.NACKErrorCode.InvalidParameterValues;
-                case (byte) ExceptionCodes.GeneralExceptionCode.IllegalFunction:
+                case (byte) ExceptionCodes.GeneralExceptionCode.FunctionOrSubCodeNotSupported:
                     return DRASATOR.DTMLib.Communication.NACKErrorCode.CommandIsNotAvailable;
                 case (byte) ExceptionCodes.GeneralExceptionCode.IllegalDataAddress:
                     return DRASATOR.DTMLib.Communication.NACKErrorCode.FieldAddress;

@@ -111,14 +111,14 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
             byte[] act1 = new byte[2];
             byte[] deviceIdBytes = ParameterDataTypeUtil.GetNumeralValueAsLittleEndianBytes (deviceId, Ixmetia.ProtocolContract.ParameterDataType.Uint32);
             Ixmetia.DTMKit.Drivers.RS232.CRCTool ctDeviceId = new Ixmetia.DTMKit.Drivers.RS232.CRCTool ();
-            ctDeviceId.Init (Ixmetia.DTMKit.Drivers.RS232.CRCTool.CRCCode.CRC_16);
+            ctDeviceId.Init (Ixmetia.DTMKit.Drivers.RS232.CRCTool.CRCCode.CRC16);
             byte[] deviceIdCrc = ctDeviceId.CalculateCRCFast (deviceIdBytes);
 
             if (!String.IsNullOrEmpty (serialNumber))
             {
                 byte[] serialNumberBytes = Ixmetia.DTMKit.Util.Encoding.IsoLatin1.GetBytes (serialNumber);
                 Ixmetia.DTMKit.Drivers.RS232.CRCTool ctSerialNumber = new Ixmetia.DTMKit.Drivers.RS232.CRCTool ();
-                ctSerialNumber.Init (Ixmetia.DTMKit.Drivers.RS232.CRCTool.CRCCode.CRC_16);
+                ctSerialNumber.Init (Ixmetia.DTMKit.Drivers.RS232.CRCTool.CRCCode.CRC16);
                 byte[] serialNumberCrc = ctSerialNumber.CalculateCRCFast (serialNumberBytes);
 
                 for (int i = 0; i < act1.Length; i++)

@@ -6,7 +6,6 @@ using DRASATOR.CommDTM.ServiceM.Firmware.Jobs;
 using DRASATOR.DTMLib.Communication.ServiceM;
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.IDTMLib.DeviceInformation;
-using Ixmetia.DTMKit.Common;
 using Ixmetia.DTMKit.Drivers.RS232;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.Engine.Channel;

@@ -4,7 +4,6 @@ using Ixmetia.ProtocolContract;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.CommDTM.Communication;
-using DRASATOR.DTMLib.Parameter.Data;
 using Ixmetia.Common.Localization;
 using DRASATOR.CommDTM.Communication.Modbus;
 using DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands;

@@ -3,7 +3,6 @@ using DRASATOR.LevelControlLib.Communication;
 using Ixmetia.ProtocolContract;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.CommDTM.Communication;
-using DRASATOR.DTMLib.Parameter.Data;
 using DRASATOR.CommDTM.Communication.Modbus;
 using DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands;
 using DRASATOR.DTMLib.Drivers;

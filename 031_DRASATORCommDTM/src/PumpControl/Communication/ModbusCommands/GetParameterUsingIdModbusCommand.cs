@@ -23,7 +23,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 
 		protected override byte FunctionCodeModbusProtocol
 		{
-			get { return (byte)DrasatorModbusFunctionCode.ReadHoldingRegister; }
+			get { return (byte)ModbusFunctionCode.ReadHoldingRegister; }
 		}
 
 		protected override ProtocolResponseFrame OnExecute(ProtocolRequestFrame protocolRequestFrame,

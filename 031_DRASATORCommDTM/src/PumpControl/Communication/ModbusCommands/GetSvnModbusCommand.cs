@@ -3,7 +3,6 @@ using DRASATOR.LevelControlLib.Communication;
 using Ixmetia.ProtocolContract;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.CommDTM.Communication;
-using DRASATOR.DTMLib.Parameter.Data;
 using DRASATOR.CommDTM.Communication.Modbus;
 using DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands;
 using DRASATOR.DTMLib.Drivers;
@@ -24,7 +23,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 
 		protected override byte FunctionCodeModbusProtocol
 		{
-			get { return (byte)DrasatorModbusFunctionCode.ReadDeviceIdentification; }
+			get { return (byte)ModbusFunctionCode.ReadDeviceIdentification; }
 		}
 
 		protected override ProtocolResponseFrame OnExecute(ProtocolRequestFrame protocolRequestFrame,

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using DRASATOR.DTMLib.Communication;
-using Ixmetia.Common.Types;
-using DRASATOR.DTMLib.Parameter.Data;
 using DRASATOR.LevelControlLib.Communication;
 using Ixmetia.ProtocolContract;
 using DRASATOR.DTMLib.Parameter;

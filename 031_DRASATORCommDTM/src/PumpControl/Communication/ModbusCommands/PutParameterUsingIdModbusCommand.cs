@@ -23,7 +23,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 
 		protected override byte FunctionCodeModbusProtocol
 		{
-			get { return (byte)DrasatorModbusFunctionCode.WriteMultipleRegisters; }
+			get { return (byte)ModbusFunctionCode.WriteMultipleRegister; }
 		}
 
 		protected override ProtocolResponseFrame OnExecute(ProtocolRequestFrame protocolRequestFrame,

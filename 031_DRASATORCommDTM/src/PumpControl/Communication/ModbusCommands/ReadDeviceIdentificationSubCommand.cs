@@ -22,7 +22,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 			bool isCustomerModbus = false;
 			// Built as standard Modbus, not the customer variant; 0x0A is passed through to the
 			// sub-command.
-			mModbusSubCommandBase = new CustomerModbusSubCommand(driver, logMessage, 0x0A, isCustomerModbus);
+			mModbusSubCommandBase = new CustomerModbusSubCommand(driver, logMessage, 0x0A, isCustomerModbus, 0);
 		}
 
 		public void SetProtocolname(string protocolName)
@@ -35,7 +35,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 		{
 			var request = new CustomerModbusRequestFrame();
 			request.DeviceAddress = 247;
-			request.FunctionCode = (byte)DrasatorModbusFunctionCode.ReadDeviceIdentification;
+			request.FunctionCode = (byte)ModbusFunctionCode.ReadDeviceIdentification;
 			// 0x0E selects device identification, 4 asks for one specific object given by the
 			// request data.
 			request.HeaderInfo = new byte[] { 0x0E, 4 };

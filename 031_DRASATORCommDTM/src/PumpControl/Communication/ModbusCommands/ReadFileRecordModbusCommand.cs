@@ -24,7 +24,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 
 		protected override byte FunctionCodeModbusProtocol
 		{
-			get { return (byte)DrasatorModbusFunctionCode.ReadFileRecord; }
+			get { return (byte)ModbusFunctionCode.ReadFileRecord; }
 		}
 
 		protected override void OnConvertToModbusProtocolRequest(ProtocolRequestFrame protocolRequestFrame,

@@ -11,7 +11,6 @@ using DRASATOR.IDTMLib.DeviceInformation;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.Trace;
 using Ixmetia.ProtocolContract;
-using Ixmetia.Transport.Communication.Enums;
 
 namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
 {

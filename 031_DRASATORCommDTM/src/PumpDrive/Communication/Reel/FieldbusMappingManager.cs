@@ -2,7 +2,6 @@ using DRASATOR.CommDTM.PumpDrive.Controls;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.LevelControlLib;
-using DRASATOR.PumpDriveLib.Business;
 
 namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
 {

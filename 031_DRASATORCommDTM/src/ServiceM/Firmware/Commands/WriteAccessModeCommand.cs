@@ -1,6 +1,5 @@
 using System;
 
-using DRASATOR.CommDTM.PumpControl.Communication.Modbus;
 using DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands;
 using DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus;
 using DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using DRASATOR.CommDTM.PumpControl.Communication.Modbus;
 using DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands;
 using DRASATOR.CommDTM.Communication.Modbus;
 using DRASATOR.CommDTM.PumpDrive.Firmware;
@@ -14,15 +13,11 @@ using DRASATOR.DTMLib.Firmware.ServiceM;
 using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit.Engine;
 using DRASATOR.DTMLib.Drivers;
-using DRASATOR.DTMLib.Drivers.SimulatorDriver;
-using DRASATOR.DTMLib.Drivers.SocketDriver;
 using DRASATOR.LevelControlLib.Communication;
 using DRASATOR.PumpDriveLib.Devices.Fieldbus;
 using DRASATOR.IDTMLib.Firmware;
 using DRASATOR.CommDTM.PumpControl.Firmware;
-using DRASATOR.DTMLib.Utils;
 using DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus;
-using DRASATOR.BusinessModel.Contract;
 
 namespace DRASATOR.CommDTM.ServiceM.Firmware.JobFactory
 {

@@ -16,8 +16,6 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.JobFactory
     using DRASATOR.DTMLib;
     using DRASATOR.DTMLib.Communication;
     using DRASATOR.DTMLib.Drivers;
-    using DRASATOR.DTMLib.Drivers.SimulatorDriver;
-    using DRASATOR.DTMLib.Drivers.SocketDriver;
     using DRASATOR.LevelControlLib.Communication;
 
     

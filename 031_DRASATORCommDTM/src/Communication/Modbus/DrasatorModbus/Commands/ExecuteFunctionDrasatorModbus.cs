@@ -161,7 +161,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
         {
             // Only these three codes get their own name; any other code is described by the base
             // class.
-            if (modbusExceptionCode == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.IllegalDataAddress ||
+            if (modbusExceptionCode == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.UnknownFunctionId ||
                 modbusExceptionCode == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.AccessRightsError ||
                 modbusExceptionCode == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.AccessKeyInvalid)
             {
@@ -177,7 +177,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             // InvalidArgument.
             switch (modbusExceptionType)
             {
-                case (byte)ExceptionCodes.ExecuteFunctionExceptionCode.IllegalDataAddress:
+                case (byte)ExceptionCodes.ExecuteFunctionExceptionCode.UnknownFunctionId:
                     return NACKErrorCode.InvalidArgument;
                 case (byte)ExceptionCodes.ExecuteFunctionExceptionCode.AccessRightsError:
                     return NACKErrorCode.NotAvailable;

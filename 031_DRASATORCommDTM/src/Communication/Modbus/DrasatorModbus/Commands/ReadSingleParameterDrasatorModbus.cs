@@ -219,11 +219,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
         {
             switch (modbusExceptionType)
             {
-                case (byte)ReadSingleParameterExceptionCode.IllegalDataValue:
+                case (byte)ReadSingleParameterExceptionCode.MalformedRequest:
                     return NACKErrorCode.InvalidArgument;
-                case (byte)ReadSingleParameterExceptionCode.IllegalDataAddress:
+                case (byte)ReadSingleParameterExceptionCode.ResponseTooBig:
                     return NACKErrorCode.InvalidArgument;
-                case (byte)ReadSingleParameterExceptionCode.ParameterNotExist:
+                case (byte)ReadSingleParameterExceptionCode.UnknownParameterId:
                     return NACKErrorCode.ValueNotPermitted;
                 default:
                     return base.GetMappedErrorCode(modbusExceptionType);
@@ -232,9 +232,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
 
         protected override string GetModbusErrorCodeDescription(byte modbusExceptionCode)
         {
-            if (modbusExceptionCode == (byte)ReadSingleParameterExceptionCode.IllegalDataValue ||
-                modbusExceptionCode == (byte)ReadSingleParameterExceptionCode.IllegalDataAddress ||
-                modbusExceptionCode == (byte)ReadSingleParameterExceptionCode.ParameterNotExist)
+            if (modbusExceptionCode == (byte)ReadSingleParameterExceptionCode.MalformedRequest ||
+                modbusExceptionCode == (byte)ReadSingleParameterExceptionCode.ResponseTooBig ||
+                modbusExceptionCode == (byte)ReadSingleParameterExceptionCode.UnknownParameterId)
             {
                 return ((ReadSingleParameterExceptionCode)modbusExceptionCode).ToString();
             }

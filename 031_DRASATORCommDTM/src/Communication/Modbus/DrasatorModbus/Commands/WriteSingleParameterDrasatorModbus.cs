@@ -103,11 +103,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             // InvalidArgument. Only a parameter that cannot be changed maps to ValueNotPermitted.
             switch (modbusExceptionType)
             {
-                case (byte)WriteSingleParameterExceptionCode.ParameterNotExist:
+                case (byte)WriteSingleParameterExceptionCode.UnknownParameterId:
                     return NACKErrorCode.InvalidArgument;
                 case (byte)WriteSingleParameterExceptionCode.ParameterNotChangeable:
                     return NACKErrorCode.ValueNotPermitted;
-                case (byte)WriteSingleParameterExceptionCode.InvalidParameterValue:
+                case (byte)WriteSingleParameterExceptionCode.WrongType:
                     return NACKErrorCode.InvalidArgument;
                 case (byte)WriteSingleParameterExceptionCode.AccessRightsError:
                     return NACKErrorCode.InvalidArgument;
@@ -118,9 +118,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
 
         protected override string GetModbusErrorCodeDescription(byte modbusExceptionCode)
         {
-            if (modbusExceptionCode == (byte)WriteSingleParameterExceptionCode.ParameterNotExist ||
+            if (modbusExceptionCode == (byte)WriteSingleParameterExceptionCode.UnknownParameterId ||
                 modbusExceptionCode == (byte)WriteSingleParameterExceptionCode.ParameterNotChangeable ||
-                modbusExceptionCode == (byte)WriteSingleParameterExceptionCode.InvalidParameterValue ||
+                modbusExceptionCode == (byte)WriteSingleParameterExceptionCode.WrongType ||
                 modbusExceptionCode == (byte)WriteSingleParameterExceptionCode.AccessRightsError)
             {
                 return ((WriteSingleParameterExceptionCode)modbusExceptionCode).ToString();

@@ -10,6 +10,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.ExceptionCodes
         /// </summary>
         MalformedRequest = 3,
         UnknownFunctionId = 6,
-        UnknownStage = 7
+        UnknownStage = 7,
+        // Refusals the execute command maps (values after UnknownStage; not given in the tree).
+        AccessRightsError = 8,
+        AccessKeyInvalid = 9
     }
 }

@@ -11,6 +11,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.ExceptionCodes
         MalformedRequest = 3,
         UnknownParameterId = 6,
         WrongType = 7,
-        BufferOverflow = 8
+        BufferOverflow = 8,
+        // Refusals the write command maps (values after BufferOverflow; not given in the tree).
+        ParameterNotChangeable = 9,
+        AccessRightsError = 10
     }
 }

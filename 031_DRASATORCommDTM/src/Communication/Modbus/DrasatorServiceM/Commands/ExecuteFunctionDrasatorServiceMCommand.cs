@@ -81,11 +81,11 @@ public class ExecuteFunctionDrasatorServiceMCommand : DrasatorServiceMCommand
     /// </summary>
     protected override NACKErrorCode GetMappedErrorCode(byte modbusExceptionType)
     {
-        return modbusExceptionType == (byte)ModbusExceptionCodesEnum.FunctionReadOnly ? NACKErrorCode.ReadOnlyResource :
+        return modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.FunctionReadOnly ? NACKErrorCode.ReadOnlyResource :
 
-           modbusExceptionType == (byte)ModbusExceptionCodesEnum.SafetyFunctionErrorState ? NACKErrorCode.Interlocked :
+           modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.SafetyFunctionErrorState ? NACKErrorCode.Interlocked :
 
-           modbusExceptionType == (byte)ModbusExceptionCodesEnum.MessageFunctionErrorState ? NACKErrorCode.Interlocked :
+           modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.MessageFunctionErrorState ? NACKErrorCode.Interlocked :
            base.GetMappedErrorCode(modbusExceptionType);
     }
 

@@ -14,5 +14,10 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.ExceptionCodes
         Busy = 6,
         UnknownFunctionId = 16,
         UnknownStage = 17,
+        // Refusals of a function by the device state (values after UnknownStage; no device
+        // documentation in the tree gives them).
+        FunctionReadOnly = 18,
+        SafetyFunctionErrorState = 19,
+        MessageFunctionErrorState = 20,
     }
 }

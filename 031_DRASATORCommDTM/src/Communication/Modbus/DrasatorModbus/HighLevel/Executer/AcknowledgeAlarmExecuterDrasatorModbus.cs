@@ -1,8 +1,6 @@
 using System;
 
-using DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Mapper;
 using DRASATOR.DTMLib.Communication;
-using DRASATOR.DTMLib.Communication.BusObserver;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Loader;

@@ -1,9 +1,7 @@
-using DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Mapper;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Configuration;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.DTMLib.Engine;
-using DRASATOR.DTMLib.IoManager;
 using DRASATOR.DTMLib.Loader;
 using DRASATOR.DTMLib.Parameter;
 

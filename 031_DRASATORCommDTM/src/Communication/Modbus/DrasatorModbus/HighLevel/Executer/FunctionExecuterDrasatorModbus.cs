@@ -5,10 +5,7 @@ using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Loader;
 using Ixmetia.ProtocolContract;
 using FunctionDtm = Ixmetia.ProtocolContract.Dtm.Function;
-using DRASATOR.DTMLib.Engine.ImplItems;
-using DRASATOR.DTMLib.Engine.Items;
 using DRASATOR.GUILib;
-using Ixmetia.CoreLib.Item.ProtocolGenerics;
 using static DRASATOR.CommDTM.Enums;
 using ParameterDRASATOR = DRASATOR.DTMLib.Engine.Items.Parameter;
 

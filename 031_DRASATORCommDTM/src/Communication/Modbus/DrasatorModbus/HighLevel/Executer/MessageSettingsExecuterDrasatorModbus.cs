@@ -5,7 +5,6 @@ using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Remote;
 using Ixmetia.ProtocolContract;
 using Convert = System.Convert;
 using Environment = System.Environment;

@@ -10,7 +10,6 @@ using Ixmetia.DTMKit.Trace;
 using Ixmetia.ProtocolContract;
 using DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands;
 using DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands;
-using Ixmetia.IDTMKitRemote.Configuration;
 using DRASATOR.DTMLib.Configuration;
 
 namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Executer

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Mapper;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Loader;
 
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.TypeService;
 using Ixmetia.IDTMKit;
 using Ixmetia.ProtocolContract;
 using DRASATOR.DTMLib;

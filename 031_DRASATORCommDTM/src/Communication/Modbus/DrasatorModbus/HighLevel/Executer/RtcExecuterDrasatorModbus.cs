@@ -7,8 +7,6 @@ using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Communication;
 
 using Ixmetia.ProtocolContract;
-using Ixmetia.DTMKit.Framework.Common;
-using Ixmetia.DTMKit.Mvc.Common;
 
 namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Executer
 {

@@ -5,7 +5,6 @@ using DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.LevelControlLib.Communication;
 using DRASATOR.DTMLib.Drivers;
-using Ixmetia.DTMKit.Common;
 using ProtocolContractDownloadParameter = Ixmetia.ProtocolContract.DownloadParameter;
 
 namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Executer

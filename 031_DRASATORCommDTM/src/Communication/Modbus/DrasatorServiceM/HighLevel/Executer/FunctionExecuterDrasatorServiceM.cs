@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using DRASATOR.BusinessModel.Communication;
 using DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands;
 using DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands;
 using DRASATOR.DTMLib.Communication;

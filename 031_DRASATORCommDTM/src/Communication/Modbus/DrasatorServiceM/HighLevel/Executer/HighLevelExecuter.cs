@@ -1,8 +1,6 @@
 using DRASATOR.BusinessModel;
-using DRASATOR.BusinessModel.Communication;
 using DRASATOR.CommDTM.Communication.Modbus;
 using DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands;
-using DRASATOR.DTMLib.Commands;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Communication.IOResponse;
 using DRASATOR.DTMLib.Drivers;
