@@ -3,7 +3,6 @@ using Ixmetia.DTMKit.XML;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using Ixmetia.DTMKit.DeviceDescription;
-using DRASATOR.DTMLib.DeviceDescription;
 using DRASATOR.BusinessModel.Fdt.XML.LevelControlLib;
 
 namespace DRASATOR.LevelControlLib

@@ -14,11 +14,8 @@ using DRASATOR.IDTMLib.Kernel;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.LevelControlLib.Engine;
 using DRASATOR.LevelControlLib.Firmware;
-using DRASATOR.LevelControlLib.UI;
 using log4net;
-using Ixmetia.DTMKit.Communication;
 using Ixmetia.DTMKit.Drivers;
-using Ixmetia.DTMKit.Loader;
 using Ixmetia.ProtocolContract;
 
 namespace DRASATOR.LevelControlLib.Communication {

@@ -4,7 +4,6 @@ using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.DTMLib.Firmware;
-using Ixmetia.DTMKit.Communication;
 
 namespace DRASATOR.LevelControlLib.Communication
 {

@@ -2,12 +2,6 @@ using System;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Parameter.Calibration.Rpm;
-using DRASATOR.DTMLib.Parameter.ParameterMapping;
-using DRASATOR.DTMLib.Parameter.ParameterMapping.MP3.P338;
-using DRASATOR.IDTMLib.Parameter;
-using DRASATOR.LevelControlLib.Helper;
-using Ixmetia.DTMKit.Communication;
 
 namespace DRASATOR.LevelControlLib.Communication
 {

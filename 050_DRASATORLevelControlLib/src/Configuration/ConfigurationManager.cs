@@ -1,5 +1,4 @@
 using System;
-using DTMLib;
 
 namespace DRASATOR.LevelControlLib.Configuration
 {

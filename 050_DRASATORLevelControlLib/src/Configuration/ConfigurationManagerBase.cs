@@ -11,17 +11,14 @@ using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Xml;
 using Ixmetia.DTMKit.Trace; 
 using Ixmetia.DTMKit.XML;
-using Ixmetia.DTMKit.Editors;
 using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.Protocol;
 using Ixmetia.DTMKit.Engine;
 
 
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Configuration;
-using DRASATOR.DTMLib.Configuration.Manager; 
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.DTMLib.Communication;

@@ -5,8 +5,7 @@ using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.IDTMKitRemote.IDtm3;
-using Ixmetia.ProtocolContract.Topology.TopologyScan;
+using Jigfdt.Fdt100;
 using DRASATOR.BusinessModel;
 using DRASATOR.DTMLib;
 

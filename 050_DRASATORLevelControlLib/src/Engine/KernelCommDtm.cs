@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Communication;
 using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;

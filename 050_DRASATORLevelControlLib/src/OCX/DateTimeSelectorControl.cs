@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Ixmetia.DTMKit.Common;
 using DRASATOR.DTMLib.OCX.DateTimeControls;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Engine;

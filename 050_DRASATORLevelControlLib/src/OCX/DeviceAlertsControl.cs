@@ -8,15 +8,12 @@ using Ixmetia.Common;
 using DRASATOR.DeviceControlsLib.Dtm3Gui;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.BusinessModel.Parameter.Validation.Validator;
 using Ixmetia.ProtocolContract;
 using Ixmetia.DTMKit;
 using DRASATOR.DeviceDescription;
 using Ixmetia.Common.Localization;
-using Ixmetia.DTMKit.Common;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.GUILib;
-using Ixmetia.GUILib.UserControls;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib;
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using DRASATOR.DeviceDescription.Alerts;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.DeviceDescription.Enums;
 using DRASATOR.GUILib;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Engine;

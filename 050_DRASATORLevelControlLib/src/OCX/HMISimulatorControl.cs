@@ -14,7 +14,6 @@ using System.IO;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.IDTMKitRemote;
 
 namespace DRASATOR.LevelControlLib.OCX
 {

@@ -8,10 +8,8 @@ using Ixmetia.DTMKit.Localisation;
 using DRASATOR.LevelControlLib.Configuration;
 using Ixmetia.DTMKit.DeviceDescription;
 using DRASATOR.LevelControlLib.OCX.Histogram;
-using Ixmetia.GUILib.Extention;
 using Ixmetia.DTMKit.Engine;
 using System.Drawing;
-using Ixmetia.ProtocolContract.FDT.DataExchangeManagement;
 using Ixmetia.DTMKit;
 using System.Xml;
 using System.Text;
@@ -239,7 +237,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 var secondOrRestDimensionMax = Util.AttrToInt(nodeHistogramData, "secondOrRestDimensionMax");
                 var dataTable = DeserializeDataTable(nodeHistogramData, firstDimensionMax, secondOrRestDimensionMax);
 
-                if (HistogramConfiguration.ChartType == ChartType.IodoSympolic_3D_Chart)
+                if (HistogramConfiguration.ChartType == ChartType.Chart3D)
                 {
                     result = new HistogramData(dataTable, firstDimensionMax, secondOrRestDimensionMax);
                 }
@@ -328,7 +326,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 return new DeviceDataLoader(HistogramConfiguration.ParameterHistogramSelection,
                                             HistogramType, mOnlineManager, mKernel, mManager, mOnlineDataset,
                                             uploadParameters, HistogramConfiguration.IndexOfFirstOperatingPumpClass,
-                                            numberOfOperatingClasses, HistogramConfiguration.ChartType == ChartType.IodoSympolic_3D_Chart);
+                                            numberOfOperatingClasses, HistogramConfiguration.ChartType == ChartType.Chart3D);
             }
             else
             {
@@ -336,7 +334,7 @@ namespace DRASATOR.LevelControlLib.OCX
                                             HistogramType, mOnlineManager, mKernel, mManager, mOnlineDataset,
                                             uploadParameters,
                                             HistogramConfiguration.IndexOfFirstOperatingPumpClass,
-                                            HistogramConfiguration.ChartType == ChartType.IodoSympolic_3D_Chart);
+                                            HistogramConfiguration.ChartType == ChartType.Chart3D);
             }
         }
 
@@ -385,11 +383,11 @@ namespace DRASATOR.LevelControlLib.OCX
         {
             switch (HistogramConfiguration.ChartType)
             {
-                case ChartType.Characteristic_2D_Chart:
+                case ChartType.Chart2D:
                     CreateHistogram2DControl();
                     SetButtonsEnabled(true);
                     break;
-                case ChartType.IodoSympolic_3D_Chart:
+                case ChartType.Chart3D:
                     CreateHistogram3DControl();
                     SetButtonsEnabled(true);
                     break;
@@ -654,7 +652,7 @@ namespace DRASATOR.LevelControlLib.OCX
                     secondOrRestDimensionIndex++;
                 }
 
-                if (HistogramConfiguration.ChartType == ChartType.IodoSympolic_3D_Chart)
+                if (HistogramConfiguration.ChartType == ChartType.Chart3D)
                 {
                     mHistogramData = new HistogramData(dataTable, firstDimensionMax, secondOrRestDimensionMax);
                 }

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using Ixmetia.DTMKit.Data;
 using Ixmetia.DTMKit.Localisation;
 
 using DRASATOR.DTMLib;

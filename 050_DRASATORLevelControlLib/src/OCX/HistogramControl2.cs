@@ -15,7 +15,6 @@ using Ixmetia.DTMKit.Trace;
 using DRASATOR.DTMLib;
 using DRASATOR.IDTMLib.DtmFunctions.Histogram;
 using DRASATOR.LevelControlLib.OCX.Histogram;
-using DRASATOR.LevelControlLib.XmlSerialization;
 
 namespace DRASATOR.LevelControlLib.OCX
 {

@@ -8,8 +8,6 @@ namespace DRASATOR.LevelControlLib.OCX
    using System.Collections;
    using System.Windows.Forms;
    using Ixmetia.DTMKit;
-   using Ixmetia.DTMKit.Connection;
-   using Ixmetia.DTMKit.Custom.PXDConfiguration.FailureMessages;
    using Ixmetia.DTMKit.DeviceDescription;
    using Ixmetia.DTMKit.Engine;
    using Ixmetia.DTMKit.FDT;

@@ -6,14 +6,10 @@ using C1.Win.C1FlexGrid;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
-using DRASATOR.DTMLib.DataLoggerAPI;
 using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.ProtocolContract;
-using Ixmetia.DTMKit.FDT.Core;
-using DRASATOR.DTMLib.FDT;
 using Convert = System.Convert;
-using Ixmetia.DTMKit.Controls.GUI;
 
 namespace DRASATOR.LevelControlLib.OCX
 {

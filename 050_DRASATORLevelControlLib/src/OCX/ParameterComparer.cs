@@ -1,6 +1,5 @@
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.OCX;
-using Ixmetia.DTMKit.FDT.Core;
 using DRASATOR.LevelControlLib;
 
 namespace DRASATOR.LevelControlLib.OCX

@@ -2,9 +2,7 @@ using System.Windows.Forms;
 
 using AxTRENDVIEWERLib;
 using C1.Win.C1Chart;
-using DRASATOR.DTMLib.Engine.View;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.IDTMKitRemote.DeviceDescription;
 
 namespace DRASATOR.LevelControlLib.OCX
 {

@@ -191,7 +191,7 @@ namespace DRASATOR.LevelControlLib.Parameter
                 }
             }
 
-            mBO.Kernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Configuration.Config.DefaultResource + "ERR_TEXT_SPECIAL_CONVERT_FAILED", new object[] { "absTime" }));
+            mBO.Kernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Config.DefaultResource + "ERR_TEXT_SPECIAL_CONVERT_FAILED", new object[] { "absTime" }));
 
             return null;
         }

@@ -1,10 +1,6 @@
 using System;
 using System.Xml.Xsl;
-using Ixmetia.DTMKit.DTME;
-using Ixmetia.DTMKit.Modal;
 using System.Windows.Forms;
-using DRASATOR.BusinessModel.Documentation;
-using DRASATOR.BusinessModel.TranslateItem;
 
 namespace DRASATOR.LevelControlLib.Parameter
 {

@@ -142,8 +142,8 @@ namespace DRASATOR.LevelControlLib.Parameter
         /// </summary>
         protected override bool OnCanExecute(Ixmetia.DTMKit.Engine.Function f)
         {
-            if(f.FunctionId == (int)Parameter.FunctionCodes.RootmenuSettings ||
-               f.FunctionId == (int)Parameter.FunctionCodes.AlternativeSetpoint)
+            if(f.FunctionId == (int)PumpControlFunctionIds.RootmenuSettings ||
+               f.FunctionId == (int)PumpControlFunctionIds.AlternativeSetpoint)
             {
                 // Requires both a live connection and device firmware of at least 1.3.6.
                 return base.BO.Kernel.State == DTMState.Connected &&
@@ -190,7 +190,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             f.HasGUI = true;
             f.IsStandard = false;
             f.IsPrintable = false;
-            f.FunctionId = (int)FunctionCodes.TrendView;
+            f.FunctionId = (int)StandardFunctionIds.TrendView;
             // Online access, direct device access and periodic update together keep the trend view
             // on live values.
             f.RequiresOnlineAccess = true;
@@ -204,7 +204,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.Engine.Function fDateTimeSelector = new Ixmetia.DTMKit.Engine.Function(mBO.Kernel.Localization);
             fDateTimeSelector.HasGUI = true;
             fDateTimeSelector.Name = "Date and Time";
-            fDateTimeSelector.FunctionId = (int)FunctionCodes.DateTimeSelector;
+            fDateTimeSelector.FunctionId = (int)PumpControlFunctionIds.SetDateTime;
             fDateTimeSelector.IsStandard = false;
             fDateTimeSelector.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_DATETIMESELECTOR";
             fDateTimeSelector.RequiresOnlineAccess = true;
@@ -218,7 +218,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             fPumpStatus.HasGUI = true;
             fPumpStatus.Name = "Pump State";
             fPumpStatus.IsEnabled = true;
-            fPumpStatus.FunctionId = (int)FunctionCodes.PumpState;
+            fPumpStatus.FunctionId = (int)PumpControlFunctionIds.PumpStatus;
             fPumpStatus.IsStandard = false;
             fPumpStatus.DirectDeviceAccess = true;
             fPumpStatus.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_PUMPSTATUS";
@@ -234,7 +234,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction fHistogram = new Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction(base.BO);
             fHistogram.HasGUI = true;
             fHistogram.Name = "Histogram";
-            fHistogram.FunctionId = (int)FunctionCodes.LoadSpectrum;
+            fHistogram.FunctionId = (int)PumpControlFunctionIds.LoadSpectrum;
             fHistogram.IsStandard = false;
             fHistogram.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_HISTOGRAM";
             // The histogram works offline, but the export below requires online access.
@@ -247,7 +247,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction fHistogram2 = new Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction(base.BO);
             fHistogram2.HasGUI = true;
             fHistogram2.Name = "Histogram2";
-            fHistogram2.FunctionId = (int)FunctionCodes.OperationHistory;
+            fHistogram2.FunctionId = (int)PumpControlFunctionIds.OperationHistory;
             fHistogram2.IsStandard = false;
             fHistogram2.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_HISTOGRAM2";
             fHistogram2.RequiresOnlineAccess = false;
@@ -259,7 +259,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction fHistogramExport = new Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction(base.BO);
             fHistogramExport.HasGUI = true;
             fHistogramExport.Name = "ExportHistograms";
-            fHistogramExport.FunctionId = (int)Parameter.FunctionCodes.ExportHistograms;
+            fHistogramExport.FunctionId = (int)PumpControlFunctionIds.ExportHistograms;
             fHistogramExport.IsStandard = false;
             fHistogramExport.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_EXPORTHISTOGRAMS";
             fHistogramExport.RequiresOnlineAccess = true;
@@ -271,7 +271,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction fEnhancedDTMGUI = new Ixmetia.DTMKit.DeviceDescription.ParameterDisplayFunction(base.BO);
             fEnhancedDTMGUI.HasGUI = true;
             fEnhancedDTMGUI.Name = "Enhanced DTM GUI";
-            fEnhancedDTMGUI.FunctionId = (int)FunctionCodes.EnhancedDTMGUI;
+            fEnhancedDTMGUI.FunctionId = (int)StandardFunctionIds.EnhancedDTMGUI;
             fEnhancedDTMGUI.IsStandard = false;
             fEnhancedDTMGUI.DirectDeviceAccess = false;
             fEnhancedDTMGUI.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_ENHANCEDDTMGUI";
@@ -287,7 +287,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.Engine.Function fRootmenuSettings = new Ixmetia.DTMKit.Engine.Function(mBO.Kernel.Localization);
             fRootmenuSettings.HasGUI = true;
             fRootmenuSettings.Name = "Rootmenu Settings";
-            fRootmenuSettings.FunctionId = (int)FunctionCodes.RootmenuSettings;
+            fRootmenuSettings.FunctionId = (int)PumpControlFunctionIds.RootmenuSettings;
             fRootmenuSettings.IsStandard = false;
             fRootmenuSettings.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_ROOTMENU_SETTINGS";
             // Also gated in OnCanExecute by connection and firmware version.
@@ -300,7 +300,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.Engine.Function fAltText = new Ixmetia.DTMKit.Engine.Function(mBO.Kernel.Localization);
             fAltText.HasGUI = true;
             fAltText.Name = "Alternative Setpoint";
-            fAltText.FunctionId = (int)FunctionCodes.AlternativeSetpoint;
+            fAltText.FunctionId = (int)PumpControlFunctionIds.AlternativeSetpoint;
             fAltText.IsStandard = false;
             fAltText.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_ALTERNATIVE_SETPOINT";
             // Also gated in OnCanExecute by connection and firmware version.
@@ -313,7 +313,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             Ixmetia.DTMKit.Engine.Function fHMISimu = new Ixmetia.DTMKit.Engine.Function(mBO.Kernel.Localization);
             fHMISimu.HasGUI = true;
             fHMISimu.Name = "HMI Simulator";
-            fHMISimu.FunctionId = (int)FunctionCodes.HMISimulator;
+            fHMISimu.FunctionId = (int)PumpControlFunctionIds.HMISimulator;
             fHMISimu.IsStandard = false;
             fHMISimu.Label.Text.ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_HMI_SIMULATOR";
             fHMISimu.RequiresOnlineAccess = false;
@@ -326,12 +326,6 @@ namespace DRASATOR.LevelControlLib.Parameter
             fHMISimu.IsValid = (kernel.DongleUserRights.FactoryLevel(DeviceFamily.Actuator) ||
                 kernel.DongleUserRights.DeveloperLevel(DeviceFamily.Actuator));
 
-            //hide standard "diagnose"
-            if (!kernel.DongleUserRights.DeveloperLevel(DeviceFamily.Actuator))
-            {
-                base.HideFunction((int)Parameter.FunctionCodes.GraphPlotterDevice);
-                base.HideFunction((int)Ixmetia.DTMKit.DeviceDescription.DefaultStandardFunctions.GraphPlotter);
-            }
 
             // Always returns true, whatever the dongle rights.
             return true;

@@ -125,7 +125,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
         private void ValReader_ValidationEventHandler(object o, System.Xml.Schema.ValidationEventArgs e)
         {
-            this.BO.Kernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Configuration.Config.DefaultResource + "ERR_TEXT_DEVICEDESCRIPTION_VALIDATION_FAILED"), e.Exception);
+            this.BO.Kernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Config.DefaultResource + "ERR_TEXT_DEVICEDESCRIPTION_VALIDATION_FAILED"), e.Exception);
         }
 
         private string GetXmlStringOfDescriptionFile()
@@ -148,12 +148,12 @@ namespace DRASATOR.LevelControlLib.Parameter
                 }
                 catch (Exception)
                 {
-                    throw new Exception(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Configuration.Config.DefaultResource + "ERR_TEXT_DEVICEDESCRIPTION_NO_DESCRIPTIONFILE"));
+                    throw new Exception(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Config.DefaultResource + "ERR_TEXT_DEVICEDESCRIPTION_NO_DESCRIPTIONFILE"));
                 }
             }
             else
             {
-                throw new Exception(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Configuration.Config.DefaultResource + "ERR_TEXT_DEVICEDESCRIPTION_NO_ZIPFILE"));
+                throw new Exception(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Config.DefaultResource + "ERR_TEXT_DEVICEDESCRIPTION_NO_ZIPFILE"));
             }
 
             return xmlDeviceDescription;
@@ -301,7 +301,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 			}
             catch (Exception exp)
             {
-                this.BO.Kernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Configuration.Config.DefaultResource + "ERR_TEXT_SAVEFACTORYSETTINGS_FAILED"), exp);
+                this.BO.Kernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.LevelControlLib.Config.DefaultResource + "ERR_TEXT_SAVEFACTORYSETTINGS_FAILED"), exp);
             }
         }
 

@@ -7,7 +7,6 @@ using DRASATOR.DTMLib.Parameter;
 using DRASATOR.LevelControlLib.Parameter;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.ProtocolContract;
 using Manager = DRASATOR.DTMLib.Parameter.Manager;
 

@@ -3,7 +3,6 @@ using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.ProtocolContract;
 
 namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory

@@ -1,4 +1,3 @@
-using DTMLib;
 using DRASATOR.DTMLib.OCX;
 using Ixmetia.Common.Localization;
 

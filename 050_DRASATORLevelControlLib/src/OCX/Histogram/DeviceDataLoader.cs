@@ -4,10 +4,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
     using System;
 
     using System.Collections;
-    using IDTMlib;
-    using DTMLib;
 
-    using DTMLib.Engine;
     using DRASATOR.IDTMLib.DtmFunctions;
 
     using DRASATOR.LevelControlLib.Parameter;

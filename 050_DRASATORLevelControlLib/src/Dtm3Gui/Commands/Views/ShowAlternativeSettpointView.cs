@@ -34,7 +34,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
             return new Visibility(minimumFirmwareVersionAvailable, minimumFirmwareVersionAvailable);
         }
 
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             // A new control is created on every call; no instance is reused.
             return new AlternativeSetpointControl();

@@ -37,7 +37,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         /// Visibility is left to the base ShowView. A new control is created each time, so no
         /// simulator state carries over between openings.
         /// </summary>
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             return new HMISimulatorControl();
         }

@@ -22,7 +22,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         {
         }
 
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             return new MessageSettingsControl();
         }

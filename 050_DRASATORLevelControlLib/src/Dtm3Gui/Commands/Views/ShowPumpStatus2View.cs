@@ -36,7 +36,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         /// and the cyclic updater from the GUI manager, so it shows values refreshed by the online
         /// services.
         /// </summary>
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             return new PumpStatusControl(this.DtmGuiManager.Dtm2DataSet) { CyclicUpdater = this.DtmGuiManager.OnlineServices.CyclicUpdater };
         }

@@ -1,6 +1,5 @@
 namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
 {
-    using DTMLib.Engine;
     using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands;
     using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
     using DRASATOR.DeviceControlsLib.Dtm3Gui.Views;
@@ -39,7 +38,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         /// Offered as "PumpState", like ShowPumpStatus2View. The new control is given the shared
         /// data set and the online cyclic updater, so the pump status refreshes from the device.
         /// </summary>
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             return new PumpStatusControl(this.DtmGuiManager.Dtm2DataSet) { CyclicUpdater = this.DtmGuiManager.OnlineServices.CyclicUpdater };
         }

@@ -35,7 +35,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         /// A new control bound to the current data set is built on every call; no instance is
         /// cached here.
         /// </summary>
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             return new RootmenuSettingsControl(DtmGuiManager.Dtm2DataSet);
         }

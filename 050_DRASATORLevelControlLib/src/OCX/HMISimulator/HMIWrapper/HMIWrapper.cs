@@ -109,6 +109,145 @@ namespace DRASATOR.LevelControlLib.OCX.HMISimulator.HMIWrapper
         IKEY_MANUAL = 0x200,
         IKEY_OFF = 0x400,
         IKEY_AUTO = 0x800,
-        IKEY_FUNC = 0x1000
+        IKEY_FUNC = 0x1000,
+        IKEY_TOGGLE_SIMULATOR_KBD = 0x2000
     };
+
+    /// <summary>Return codes of the simulator's init call; I_RET_ERR_LOAD: the simulator DLL or one of its entry points could not be loaded.</summary>
+    public enum HMIInitErrorEnum
+    {
+        I_RET_OK = 0,
+        I_RET_ERR_LOAD = 0xFF
+    };
+
+    /// <summary>Return codes of the callbacks the simulator calls.</summary>
+    public enum HMICallbackErrorEnum
+    {
+        CBERR_OK = 0,
+        CBERR_FAILED = 1
+    };
+
+    /// <summary>Return codes of the simulator's service calls.</summary>
+    public enum HMIServiceErrorEnum
+    {
+        SRV_OK = 0,
+        SRV_FAILED = 1
+    };
+
+    /// <summary>
+    /// The one simulator instance: loads the simulator DLL shipped in the firmware zip file, passes it the
+    /// binary file and the callbacks, and forwards the callbacks as events.
+    /// </summary>
+    public class HMIWrapper
+    {
+        private delegate UInt16 InitDelegate(ref HMIInitStruct init);
+        private delegate UInt16 VoidDelegate();
+        private delegate UInt16 KeyDelegate(UInt32 key);
+        private delegate UInt16 SetParameterDelegate(UInt32 id, UInt32 value);
+
+        [DllImport("kernel32", CharSet = CharSet.Ansi, SetLastError = true)]
+        private static extern IntPtr LoadLibrary(string fileName);
+
+        [DllImport("kernel32", CharSet = CharSet.Ansi, ExactSpelling = true)]
+        private static extern IntPtr GetProcAddress(IntPtr module, string procName);
+
+        [DllImport("kernel32")]
+        private static extern bool FreeLibrary(IntPtr module);
+
+        public static readonly HMIWrapper Instance = new HMIWrapper();
+
+        public event CallBackParameterChanged ParameterChanged;
+        public event CallBackGetFailures GetFailures;
+        public event CallBackAckFailures AckFailures;
+        public event CallBackGetDisplayText DislayTextChanged;
+
+        private IntPtr mModule = IntPtr.Zero;
+        // keep the callback delegates alive while the DLL may call them
+        private CallBackParameterChanged mCbParamChanged;
+        private CallBackGetFailures mCbGetFailures;
+        private CallBackAckFailures mCbAckFailures;
+        private CallBackGetDisplayText mCbGetDisplayText;
+        private VoidDelegate mStart, mClose;
+        private KeyDelegate mKeyPressed;
+        private SetParameterDelegate mSetParameter;
+
+        private HMIWrapper()
+        {
+        }
+
+        /// <summary>Loads the simulator DLL and initialises it with the binary file; returns an HMIInitErrorEnum code.</summary>
+        public UInt16 Init(string binFile, string dllFile)
+        {
+            Close();
+            try
+            {
+                mModule = LoadLibrary(dllFile);
+                if (mModule == IntPtr.Zero)
+                    return (UInt16)HMIInitErrorEnum.I_RET_ERR_LOAD;
+                InitDelegate init = Entry<InitDelegate>("HMI_Init");
+                mStart = Entry<VoidDelegate>("HMI_Start");
+                mClose = Entry<VoidDelegate>("HMI_Close");
+                mKeyPressed = Entry<KeyDelegate>("HMI_KeyPressed");
+                mSetParameter = Entry<SetParameterDelegate>("HMI_SetParameterById");
+                mCbParamChanged = (id, value) => ParameterChanged != null ? ParameterChanged(id, value) : (UInt16)HMICallbackErrorEnum.CBERR_FAILED;
+                mCbGetFailures = (ref HMIFailureStruct failure, UInt32 id) => GetFailures != null ? GetFailures(ref failure, id) : (UInt16)HMICallbackErrorEnum.CBERR_FAILED;
+                mCbAckFailures = id => AckFailures != null ? AckFailures(id) : (UInt16)HMICallbackErrorEnum.CBERR_FAILED;
+                mCbGetDisplayText = text => DislayTextChanged != null ? DislayTextChanged(text) : (UInt16)HMICallbackErrorEnum.CBERR_FAILED;
+                return CallInit(init, binFile);
+            }
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException || e is BadImageFormatException || e is TypeLoadException)
+            {
+                Close();
+                return (UInt16)HMIInitErrorEnum.I_RET_ERR_LOAD;
+            }
+        }
+
+        public void Start()
+        {
+            mStart?.Invoke();
+        }
+
+        /// <summary>Stops the simulator and unloads its DLL; does nothing when none is loaded.</summary>
+        public void Close()
+        {
+            if (mModule == IntPtr.Zero)
+                return;
+            mClose?.Invoke();
+            FreeLibrary(mModule);
+            mModule = IntPtr.Zero;
+            mStart = mClose = null;
+            mKeyPressed = null;
+            mSetParameter = null;
+        }
+
+        public void KeyPressed(HMIKeys key)
+        {
+            mKeyPressed?.Invoke((UInt32)key);
+        }
+
+        /// <summary>Writes a parameter value into the simulator; throws when the simulator refuses it.</summary>
+        public void SetParameterById(UInt32 id, UInt32 value, string parameterId)
+        {
+            if (mSetParameter == null)
+                throw new InvalidOperationException("HMI simulator not initialised.");
+            UInt16 result = mSetParameter(id, value);
+            if (result != (UInt16)HMIServiceErrorEnum.SRV_OK)
+                throw new InvalidOperationException("HMI simulator refused parameter " + parameterId + " (code " + result + ").");
+        }
+
+        // HMIInitStruct's layout needs a 32-bit process; elsewhere its type fails to load here.
+        private UInt16 CallInit(InitDelegate init, string binFile)
+        {
+            HMIInitStruct initStruct = new HMIInitStruct { fileName = binFile, cbParamChanged = mCbParamChanged, cbGetFailures = mCbGetFailures, cbAckFailures = mCbAckFailures, cbGetDisplayText = mCbGetDisplayText };
+            return init(ref initStruct);
+        }
+
+        private T Entry<T>(string name) where T : class
+        {
+            IntPtr proc = GetProcAddress(mModule, name);
+            if (proc == IntPtr.Zero)
+                throw new EntryPointNotFoundException(name);
+            return Marshal.GetDelegateForFunctionPointer(proc, typeof(T)) as T;
+        }
+    }
 }

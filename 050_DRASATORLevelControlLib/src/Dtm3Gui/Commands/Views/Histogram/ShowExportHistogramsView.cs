@@ -23,7 +23,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views.Histogram
         /// <summary>
         /// Each call builds a fresh export view with no data set passed in.
         /// </summary>
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             return new ExportHistograms();
         }

@@ -22,7 +22,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views.Histogram
         /// <summary>
         /// Each call builds a new HistogramControl; no view state is kept between openings.
         /// </summary>
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             return new HistogramControl();
         }
