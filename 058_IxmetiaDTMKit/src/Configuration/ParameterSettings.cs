@@ -29,6 +29,17 @@ namespace Ixmetia.DTMKit.Configuration
             ZipCsvFileForPumpStatusAnalysis = true;
         }
 
+        public ParameterSettings(int resetAfterChangeVal, int waitBeforeReloadData, bool clockAvailability, bool doCompareDependenciesOffline, bool doCompareDependenciesOnline, bool encryptionActivated, bool autoScalingToAbsolute)
+            : this(resetAfterChangeVal, waitBeforeReloadData, clockAvailability, doCompareDependenciesOffline, doCompareDependenciesOnline)
+        {
+            EncryptionActivated = encryptionActivated;
+            AutoScalingToAbsolute = autoScalingToAbsolute;
+        }
+
+        public bool EncryptionActivated { get; }
+
+        public bool AutoScalingToAbsolute { get; }
+
         public int ResetAfterChangeVal
         {
             get { return mResetAfterChangeVal; }

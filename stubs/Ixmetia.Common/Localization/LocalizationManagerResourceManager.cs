@@ -31,5 +31,10 @@ namespace Ixmetia.Common.Localization
         {
             return mHasResources ? base.GetObject(name, culture ?? mLocalization?.CurrentCulture) : null;
         }
+
+        public override string GetString(string name, CultureInfo culture)
+        {
+            return mHasResources ? base.GetString(name, culture ?? mLocalization?.CurrentCulture) : null;
+        }
     }
 }
