@@ -26,17 +26,13 @@ using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.OCX;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.IDTMLib.AbstractMainGUI;
-using Ixmetia.Common.OCX;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Controls;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.FDTProtocol;
-using Ixmetia.DTMKit.ISA.Constants;
 using Ixmetia.DTMKit.Localisation;
 using Ixmetia.DTMKit.Controls.Parameter;
-using Ixmetia.DTMKit.Controls.Tools;
 using Ixmetia.DTMKit.XML;
 
 namespace DRASATOR.DeviceControlsLib
@@ -402,7 +398,7 @@ namespace DRASATOR.DeviceControlsLib
             IDtm2Component mDtm2Component = mDTM2StatusBar as IDtm2Component;
             if (mDtm2Component != null)
             {
-                mDtm2Component.InitDTM2(mDTM2DataSet, mBO);
+                mDtm2Component.InitDtm2(mDTM2DataSet, mBO);
             }
 
             mDTM2StatusBar.Dock = DockStyle.Fill;
@@ -1528,7 +1524,7 @@ namespace DRASATOR.DeviceControlsLib
                 {
                     ArrayList devicesOnViewFilters = mKernel.GetDeviceContainerById(mActiveDeviceContainerId).ViewsOnSubDevices;
                     trendView = new DRASATOR.DTMLib.OCX.TrendControl();
-                    trendView.InitDTM2(mDTM2DataSet, mBO);
+                    trendView.InitDtm2(mDTM2DataSet, mBO);
                     this.mViewManager.AddInstantiatedControl(trendView);
                     trendView.Dock = DockStyle.Fill;
                     mDevContainerTrendViews.Add(mActiveDeviceContainerId, trendView);
@@ -2043,8 +2039,8 @@ namespace DRASATOR.DeviceControlsLib
             }
         }
 
-        void IDtm2Component.InitDTM2(
-            ParameterDataSet dataSet,
+        void IDtm2Component.InitDtm2(
+            IParameterDataSetBase dataSet,
             DTMBObase BO)
         {
             // not implemented

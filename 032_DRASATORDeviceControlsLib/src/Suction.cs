@@ -16,6 +16,7 @@ namespace DRASATOR.DeviceControlsLib
     using DRASATOR.DeviceControlsLib.AbstractDiviceControls;
 
     using Ixmetia.Common.Localization;
+    using Label = System.Windows.Forms.Label;
 
     /// <summary>
     /// Composite view built from three panels: the receiver tank, the inlet switch, and the

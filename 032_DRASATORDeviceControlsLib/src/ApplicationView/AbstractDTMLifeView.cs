@@ -122,6 +122,7 @@ namespace DRASATOR.DeviceControlsLib.ApplicationView
 		/// Init must run first because the later steps use the data set, business object and helper
 		/// it sets.
 		/// </summary>
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
 		public virtual void InitDTM2(ParameterDataSet dtm2dataSet, DTMBObase bo)
 		{
 			Init(bo, dtm2dataSet);

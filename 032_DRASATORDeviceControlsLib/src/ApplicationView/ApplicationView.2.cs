@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Ixmetia.DTM;
 using DevExpress.XtraBars;
 
 namespace DRASATOR.DeviceControlsLib.ApplicationView

@@ -73,7 +73,8 @@ namespace DRASATOR.DeviceControlsLib.ApplicationView
 		
 		#region public methods
 
-		public void InitDTM2(DeviceDescription.ParameterDataSet editDtm2DataSet, DTMBObase bo)
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+		public void InitDTM2(Ixmetia.DTMKit.DeviceDescription.ParameterDataSet editDtm2DataSet, DTMBObase bo)
 		{
 			this.SuspendLayout();
 

@@ -7,7 +7,6 @@ using System.Collections;
 using DRASATOR.DeviceControlsLib.DataLogger;
 using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit.DeviceDescription;
-using PerpetuumSoft.Framework.Drawing.Shapes.Ini;
 using Ixmetia.DTMKit;
 
 namespace DRASATOR.DeviceControlsLib.DataLogger
@@ -190,7 +189,8 @@ namespace DRASATOR.DeviceControlsLib.DataLogger
 
         #region IDtm2Component Members
 
-        void IDtm2Component.InitDTM2(Ixmetia.DTMKit.DeviceDescription.ParameterDataSet dataSet, Ixmetia.DTMKit.DTMBObase BO)
+        void IDtm2Component.InitDtm2(Ixmetia.DTMKit.DeviceDescription.IParameterDataSetBase dataSet, Ixmetia.DTMKit.DTMBObase bo) => InitDTM2(dataSet as Ixmetia.DTMKit.DeviceDescription.ParameterDataSet, bo);
+        private void InitDTM2(Ixmetia.DTMKit.DeviceDescription.ParameterDataSet dataSet, Ixmetia.DTMKit.DTMBObase BO)
         {
 
             

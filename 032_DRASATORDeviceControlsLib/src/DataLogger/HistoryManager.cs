@@ -1,6 +1,5 @@
 using Ixmetia.DTMKit.DeviceDescription;
 using System.Collections;
-using PerpetuumSoft.Framework.Algorithms;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.Communication;
 using Ixmetia.DTMKit.FDT;

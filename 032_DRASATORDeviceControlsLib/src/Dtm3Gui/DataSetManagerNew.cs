@@ -102,29 +102,13 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
         /// </summary>
         private void DTMStateChangedEventHandler(DTMState newState) {
             switch (newState) {
-                case DTMState.DTMOfflineState:
+                case DTMState.CommunicationSet:
                     break;
-                case DTMState.DTMOnlineStartState:
+                case DTMState.GoingOnline:
                     break;
-                case DTMState.DTMOnlineProgressState:
+                case DTMState.Online:
                     break;
-                case DTMState.DTMOnlineState:
-                    break;
-                case DTMState.DTMOnlineCancelState:
-                    break;
-                case DTMState.DTMOnlineSuccess:
-                    break;
-                case DTMState.DTMOnlineAbortState:
-                    break;
-                case DTMState.DTMGoOfflineState:
-                    break;
-                case DTMState.DTMOfflineProgressState:
-                    break;
-                case DTMState.DTMOfflineCancelState:
-                    break;
-                case DTMState.DTMOfflineAbortState:
-                    break;
-                case DTMState.DTMOfflineSuccess:
+                case DTMState.GoingOffline:
                     break;
                 default:
                     if (!Enum.IsDefined(typeof(DTMState), newState)) {

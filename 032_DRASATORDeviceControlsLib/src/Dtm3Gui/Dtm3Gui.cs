@@ -75,7 +75,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui
         /// Initializes a new instance of the <see cref="Dtm3Gui"/> class.
         /// </summary>
         /// <param name="guiConfig">The gui config.</param>
-        private Dtm3Gui(GuiConfig guiConfig)
+        protected Dtm3Gui(GuiConfig guiConfig)
         {
             // Config is set before InitializeComponent, and OnInit reads it later. The protected
             // constructor passes a fresh default GuiConfig.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.DeviceControlsLib.Dtm3Gui.Services;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Quanevel;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Views;
@@ -18,6 +17,7 @@ using Ixmetia.Common.Serialization;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
+using Ixmetia.DTMKit.FDT;
 using Ixmetia.GUILib;
 using Ixmetia.GUILib.Menu;
 using Kernel = DRASATOR.DTMLib.Engine.Kernel;
@@ -162,10 +162,10 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
         #region Private methods
         private void OnOnlineStateChanged(DTMState newstate) {
             switch (newstate) {
-                case DTMState.DTMOfflineSuccess:
+                case DTMState.CommunicationSet: // offline again (also the state before the first connect)
                     UpdateOnlineState(false);
                     break;
-                case DTMState.DTMOnlineSuccess:
+                case DTMState.Online:
                     UpdateOnlineState(true);
                     break;
             }

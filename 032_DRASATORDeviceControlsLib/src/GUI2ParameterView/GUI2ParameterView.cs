@@ -10,11 +10,6 @@ using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.Controls;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.ErrorHandling;
-using Ixmetia.DTMKit.Logging;
-using Ixmetia.DTMKit.OnlineServices;
-using Ixmetia.DTMKit.OnlineServices.Database;
-using Ixmetia.DTMKit.OnlineServices.Database.OnlineDatabases;
-using Ixmetia.DTMKit.SecurityRightsGUI;
 using Ixmetia.DTMKit.XML;
 
 namespace DRASATOR.DeviceControlsLib.GUI2ParameterView
@@ -272,7 +267,8 @@ namespace DRASATOR.DeviceControlsLib.GUI2ParameterView
         /// Must run before SelectGroup. Without a kernel of this type no container views are
         /// registered, and every later selection finds no view.
         /// </summary>
-        void IDtm2Component.InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+        public void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
         {
             mEditDataSet = dataSet;
             mKernel = bo.Kernel as DRASATOR.DTMLib.Engine.Kernel;

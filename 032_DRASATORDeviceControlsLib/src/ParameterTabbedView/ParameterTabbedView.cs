@@ -6,12 +6,11 @@ using System.Windows.Forms;
 using System.Reflection;
 
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Gui;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Controls.Parameter;
-using Ixmetia.DTMKit.PropertyTypes;
 using Ixmetia.DTMKit.Localisation;
+using String = System.String;
 using Ixmetia.DTMKit.Controls;
 using DRASATOR.IDTMLib;
 using DRASATOR.DTMLib;
@@ -242,7 +241,7 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
 
 					tabPage.ResumeLayout(false);
 
-					(c as DTMPO).InitDTM2(mEditDataSet, mBO);
+					(c as DTMPO).InitDtm2(mEditDataSet, mBO);
 
 					// Kept so PrepareToReleaseDTM2 can forward the release to the embedded
 					// control.
@@ -532,6 +531,7 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
 			}
 		}
 
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
 		public void InitDTM2(ParameterDataSet dataSet, Ixmetia.DTMKit.DTMBObase BO)
 		{
 			throw new Exception("The method or operation is not implemented.");

@@ -8,7 +8,6 @@ using System.IO;
 using System.Resources;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.DeviceDescription.OnlineObjectManager;
 using Ixmetia.DTMKit.ErrorHandling;
 using Ixmetia.DTMKit.Localisation;
 using Ixmetia.DTMKit.XML;

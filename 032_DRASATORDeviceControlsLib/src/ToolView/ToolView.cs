@@ -414,7 +414,8 @@ namespace DRASATOR.DeviceControlsLib.ToolView
         #region IDTM2COmponent Member
 
 
-        void IDtm2Component.InitDTM2(ParameterDataSet dataSet, DTMBObase BO)
+        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+        private void InitDTM2(ParameterDataSet dataSet, DTMBObase BO)
         {
             throw new Exception("The method or operation is not implemented.");
         }

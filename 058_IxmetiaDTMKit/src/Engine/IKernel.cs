@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using DRASATOR.IDTMLib.ProgressBar;
 using Ixmetia.Common.Localization;
@@ -103,6 +104,7 @@ namespace Ixmetia.DTMKit
         void InitDtm2(IParameterDataSetBase dataSet, DTMBObase BO);
         void OnlineStateChanged(bool isOnline);
         void PrepareToReleaseDTM2();
+        List<IDtm2Component> Childs { get; }
     }
 
     /// <summary>A DTM function control opened by a communication DTM.</summary>

@@ -6,7 +6,6 @@ using Ixmetia.Common.Localization;
 using Ixmetia.GUILib;
 using Ixmetia.GUILib.Command;
 using Ixmetia.GUILib.GuiDescription.Command;
-using Ixmetia.GUILib.GuiDescription.ToolBar;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands
 {

@@ -12,7 +12,6 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views
     using DRASATOR.GUILib;
     using Ixmetia.DTMKit;
     using Ixmetia.DTMKit.DeviceDescription;
-    using Ixmetia.Common.Dispatching.Commands;
     using Ixmetia.Common.Localization;
     using DRASATORDeviceDescription = DRASATOR.DeviceDescription;
     using TabControl = Crownwood.DotNetMagic.Controls.TabControl;

@@ -7,7 +7,7 @@ namespace DRASATOR.DeviceControlsLib.GuiDescription.GuiParameters
     /// match.
     /// </summary>
     [DataContract(Namespace = "")]
-    [ControlType(FullQualifiedName = "TODO")]
+    [ControlType(FullQualifiedName = "DRASATOR.DeviceControlsLib.Dtm3Gui.SettingsControl.GuiParameterCheckBox, DRASATOR.DeviceControlsLib")]
     public class CheckBoxGuiParameterDescriptor : GuiParameterDescriptor
     {
         [DataMember]

@@ -26,7 +26,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views
 
         #region ShowView Members
 
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
             // A new view is created on every call; no instance is cached or reused here.
             return new AppView();

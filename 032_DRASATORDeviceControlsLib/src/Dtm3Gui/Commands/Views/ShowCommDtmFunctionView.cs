@@ -4,15 +4,11 @@ using DRASATOR.DeviceControlsLib.GuiDescription.Command;
 using DRASATOR.DeviceDescription;
 using Ixmetia.Common;
 using Ixmetia.Common.Localization;
-using Ixmetia.Common.Platform;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.GUILib;
 using Ixmetia.GUILib.Command;
 using Ixmetia.GUILib.GuiDescription.Command;
 using Ixmetia.DTMKit;
-using Ixmetia.GUILib.GuiDescription.Control;
-using Ixmetia.GUILib.Docking;
-using Ixmetia.DTMKit.Extensions;
 using Ixmetia.DTMKit.DeviceDescription;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Views;
 

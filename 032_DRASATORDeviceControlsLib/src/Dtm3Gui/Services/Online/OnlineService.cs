@@ -51,7 +51,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
         /// </summary>
         private void CyclicUpdaterRegistrationChanged(object sender, EventArgs eventArgs)
         {
-            if (mUIDispatcher.InvokeIfRequired(CyclicUpdaterRegistrationChanged, sender, eventArgs))
+            if (mUIDispatcher.InvokeIfRequired<object, EventArgs>(CyclicUpdaterRegistrationChanged, sender, eventArgs))
             {
                 return;
             }

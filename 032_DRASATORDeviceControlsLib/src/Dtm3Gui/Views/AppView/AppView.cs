@@ -18,13 +18,13 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView
     /// </summary>
     public partial class AppView : UserControl, IDtm2Component, IView
     {
-        private IDtmGuiManager mDtmGuiManager;
+        private IDtmGuiManagerNew mDtmGuiManager;
 
         private Kernel mKernel;
 
         private DTMBO mBO;
 
-        private ParameterDataSet mDtm2Dataset;
+        private IParameterDataSetBase mDtm2Dataset;
 
         /// <summary>
         /// InitDTM2 replaces this instance, so InitDTM2 must run before InitView. Otherwise
@@ -53,7 +53,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView
         /// </summary>
         /// <param name="dataSet">The DTM2 data set.</param>
         /// <param name="bo">The DTM2 BO base.</param>
-        public void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo)
         {
             // Both casts throw InvalidCastException if the BO or its kernel is of another type.
             this.mBO = (DTMBO)bo;
@@ -68,7 +68,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView
             // Subscribed here, before InitView selects the first node, so that first selection
             // already loads applets.
             this.mTreeView.OnNodeSelected += this.mTreeView_OnNodeSelected;
-            this.mTreeView.InitDTM2(dataSet, bo);
+            this.mTreeView.InitDtm2(dataSet, bo);
             // The tree stays in Childs across page changes, because
             // RemoveAppletsFromChildsCollection drops only IApplet entries.
             this.Childs.Add(this.mTreeView);
@@ -97,7 +97,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView
         /// </summary>
         /// <param name="dtmGuiManager">The DRASATOR GUI manager instance.</param>
         /// <param name="appViewDescription">The AppView description.</param>
-        public void InitView(IDtmGuiManager dtmGuiManager, DeviceControlsLib.GuiDescription.AppView.AppViewDescriptor appViewDescription)
+        public void InitView(IDtmGuiManagerNew dtmGuiManager, DeviceControlsLib.GuiDescription.AppView.AppViewDescriptor appViewDescription)
         {
             this.mDtmGuiManager = dtmGuiManager;
             this.mTreeView.InitView(dtmGuiManager, appViewDescription);
@@ -250,7 +250,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView
                 }
 
                 // The component gets the data set and BO before InitApplet runs.
-                dtm2Component.InitDTM2(this.mDtm2Dataset, this.mBO);
+                dtm2Component.InitDtm2(this.mDtm2Dataset, this.mBO);
 
                 //class has to implement IApplet
                 applet = control as IApplet;

@@ -13,6 +13,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
   using Ixmetia.DTMKit.Controls.Parameter;
   using Ixmetia.DTMKit.DeviceDescription;
   using Ixmetia.GUILib;
+  using ListControl = Ixmetia.DTMKit.Controls.Parameter.ListControl;
 
   /// <summary>
   /// This class represents the list of all parameters within a device container.
@@ -402,7 +403,8 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
     /// </summary>
     /// <param name="dataSet">Data set to be shown inside component.</param>
     /// <param name="bo">Plug-In business object.</param>
-    void IDtm2Component.InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+    void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+    private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
     {
       mEditDataSet = dataSet;
       mKernel = bo.Kernel as Kernel;

@@ -188,7 +188,8 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView {
         #endregion
 
         #region Implementation of IDtm2Component
-        void IDtm2Component.InitDTM2(ParameterDataSet dataSet, DTMBObase bo) {
+        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+        private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo) {
             mBO = bo as DTMBO;
             mKernel = mBO.Kernel as Kernel;
             if (mKernel.State == DTMState.Online) {

@@ -6,9 +6,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using DRASATOR.BusinessModel;
-using DRASATOR.BusinessModel.OnlineActions;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.BusinessModel.Parameter.FunctionParameterViewControl;
 using DRASATOR.BusinessModel.ViewModels;
 using DRASATOR.BusinessModel.ViewModels.ParameterViewModels;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands;
@@ -26,9 +24,7 @@ using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Messaging;
 using Ixmetia.GUILib;
-using Ixmetia.GUILib.GUIManager;
 
 #endregion Header
 
@@ -38,7 +34,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
     {
         private IGUI                       mIGui;
         private ParameterSearchDialog      mParameterSearchDialog;
-        private ParameterListControl       mParameterListControl;
+        private DRASATOR.GUILib.ListControl.ParameterListControl mParameterListControl; // 043's list control, not the older one in this namespace
         private TreeViewControl            mTreeViewControl;
         private ParameterUIViewModel       mParameterUIViewModel;
         private OnlineActionManager        mOnlineActionManager;
@@ -90,7 +86,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
                 };
                 mPanelTree.Controls.Add(mTreeViewControl);
 
-                mParameterListControl = new ParameterListControl(mParameterUIViewModel, mKernel, mParameterManager, KSBUIStyles.DRASATORWhite)
+                mParameterListControl = new DRASATOR.GUILib.ListControl.ParameterListControl(mParameterUIViewModel, mKernel, mParameterManager, KSBUIStyles.DRASATORWhite)
                 {
                     Dock = DockStyle.Fill
                 };

@@ -13,7 +13,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet {
         /// <summary>
         /// Must run before selections are raised or accepted.
         /// </summary>
-        void InitApplet(IDtmGuiManager dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DeviceContainer associatedDeviceContainer);
+        void InitApplet(IDtmGuiManagerNew dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DeviceContainer associatedDeviceContainer);
         /// <summary>
         /// Sender comes first so a listener can tell which applet raised the selection.
         /// </summary>

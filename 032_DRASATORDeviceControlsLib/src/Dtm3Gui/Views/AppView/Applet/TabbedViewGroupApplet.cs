@@ -28,7 +28,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet
         private ParameterControlFactory mParamControlFactory = new ParameterControlFactory();
         DRASATOR.DTMLib.Parameter.Manager mManager;
 
-        IDtmGuiManager mDtmGuiManager;
+        IDtmGuiManagerNew mDtmGuiManager;
         List<ParameterControl> mParameterControls = new List<ParameterControl>();
         Dictionary<DeviceParameterDescriptor, ParameterControl> mParameterMapping = new Dictionary<DeviceParameterDescriptor, ParameterControl>();
 
@@ -69,6 +69,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet
             }
         }
 
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
         public void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
         {
             DataSet = dataSet;
@@ -118,7 +119,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet
         /// <summary>
         /// InitDTM2 must run first, because building the first tab uses BO, mManager and DataSet.
         /// </summary>
-        public void InitApplet(IDtmGuiManager dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DeviceContainer associatedDeviceContainer)
+        public void InitApplet(IDtmGuiManagerNew dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DeviceContainer associatedDeviceContainer)
         {
             mDtmGuiManager = dtmGuiManager;
 

@@ -26,7 +26,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.TreeView
 
         private Kernel mKernel;
 
-        private IDtmGuiManager mDtmGuiManager;
+        private IDtmGuiManagerNew mDtmGuiManager;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="TreeView" /> class.
@@ -53,6 +53,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.TreeView
         /// </summary>
         /// <param name="dataSet">The DTM2 data set.</param>
         /// <param name="bo">The DTM2 BO base.</param>
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
         public void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
         {
             // InitView reads mKernel while building nodes, so this must run first.
@@ -84,7 +85,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.TreeView
         /// </summary>
         /// <param name="dtmGuiManager">The DRASATOR GUI manager.</param>
         /// <param name="appViewDescription">The app view description.</param>
-        public void InitView(IDtmGuiManager dtmGuiManager, AppViewDescriptor appViewDescription)
+        public void InitView(IDtmGuiManagerNew dtmGuiManager, AppViewDescriptor appViewDescription)
         {
             this.mDtmGuiManager = dtmGuiManager;
             this.mTreeControl = new System.Windows.Forms.TreeView();

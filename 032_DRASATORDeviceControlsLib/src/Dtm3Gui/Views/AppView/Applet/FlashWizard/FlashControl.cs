@@ -61,7 +61,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         private IContainer components;
 
         #region Properties
-        IDtmGuiManager DtmGuiManager { get; set; }
+        IDtmGuiManagerNew DtmGuiManager { get; set; }
         DeviceContainer AssociatedDeviceContainer { get; set; }
         #endregion
         #endregion
@@ -70,7 +70,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// <summary>
         /// Only stores references here. The movie is loaded and filled in the Load handler.
         /// </summary>
-        public FlashControl(ParameterDataSet editDataSet, DTMBObase bo, WizardAppletDescriptor wizardAppletDescriptor, IDtmGuiManager dtmGuiManager, DeviceContainer associatedDeviceContainer)
+        public FlashControl(ParameterDataSet editDataSet, DTMBObase bo, WizardAppletDescriptor wizardAppletDescriptor, IDtmGuiManagerNew dtmGuiManager, DeviceContainer associatedDeviceContainer)
         {
             DtmGuiManager = dtmGuiManager;
             AssociatedDeviceContainer = associatedDeviceContainer;

@@ -25,7 +25,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         #endregion
 
         #region Construction and Initializing
-        public FlashPageControl(DTMBO bo, ParameterDataSet editDataSet, WizardAppletDescriptor wizardAppletDescription, IDtmGuiManager dtmGuiManager, DeviceContainer associatedDeviceContainer)
+        public FlashPageControl(DTMBO bo, ParameterDataSet editDataSet, WizardAppletDescriptor wizardAppletDescription, IDtmGuiManagerNew dtmGuiManager, DeviceContainer associatedDeviceContainer)
             : base(bo, editDataSet, wizardAppletDescription, dtmGuiManager, associatedDeviceContainer)
         {
             InitializeComponent();

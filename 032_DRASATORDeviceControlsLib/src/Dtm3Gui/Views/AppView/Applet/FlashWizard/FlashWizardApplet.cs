@@ -39,6 +39,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// <summary>
         /// BO must actually be a DTMBO, or the cast throws.
         /// </summary>
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
         public void InitDTM2(ParameterDataSet dataSet, DTMBObase BO)
         {
             mEditDataSet = dataSet;
@@ -79,12 +80,12 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// <summary>
         /// The configuration must be a WizardAppletDescriptor. Any other type makes the cast throw.
         /// </summary>
-        public void InitApplet(IDtmGuiManager dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DeviceContainer associatedDeviceContainer)
+        public void InitApplet(IDtmGuiManagerNew dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DeviceContainer associatedDeviceContainer)
         {
             AddWizardPage((WizardAppletDescriptor)appletConfigDescription, dtmGuiManager, associatedDeviceContainer);
         }
 
-        private void AddWizardPage(WizardAppletDescriptor wizardAppletDescription, IDtmGuiManager dtmGuiManager, DeviceContainer associatedDeviceContainer)
+        private void AddWizardPage(WizardAppletDescriptor wizardAppletDescription, IDtmGuiManagerNew dtmGuiManager, DeviceContainer associatedDeviceContainer)
         {
             mPageControl = CreateWizardPage(wizardAppletDescription, dtmGuiManager, associatedDeviceContainer);
             Controls.Add(mPageControl);                
@@ -94,7 +95,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// Only Flash and Trend page types are supported, and any other type throws. Only the Flash
         /// page forwards parameter selections.
         /// </summary>
-        private PageControl CreateWizardPage(WizardAppletDescriptor wizardAppletDescription, IDtmGuiManager dtmGuiManager, DeviceContainer associatedDeviceContainer)
+        private PageControl CreateWizardPage(WizardAppletDescriptor wizardAppletDescription, IDtmGuiManagerNew dtmGuiManager, DeviceContainer associatedDeviceContainer)
         {
             if (wizardAppletDescription.PageType == WizardPageType.FlashControl)
             {

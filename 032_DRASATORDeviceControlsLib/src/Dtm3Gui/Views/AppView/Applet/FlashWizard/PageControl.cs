@@ -20,7 +20,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         protected DTMBO mBO;
         private IContainer components;
 
-        protected IDtmGuiManager DtmGuiManager { get; set; }
+        protected IDtmGuiManagerNew DtmGuiManager { get; set; }
         protected DeviceContainer AssociatedDeviceContainer { get; set; }
         #endregion
 
@@ -29,7 +29,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// InitializeControl is called at the end of this constructor, before the subclass
         /// constructor body runs. Only the members assigned above it are available to the override.
         /// </summary>
-        protected PageControl(DTMBO bo, ParameterDataSet editDataSet, WizardAppletDescriptor wizardAppletDescription, IDtmGuiManager dtmGuiManager, DeviceContainer associatedDeviceContainer)
+        protected PageControl(DTMBO bo, ParameterDataSet editDataSet, WizardAppletDescriptor wizardAppletDescription, IDtmGuiManagerNew dtmGuiManager, DeviceContainer associatedDeviceContainer)
         {
             DtmGuiManager = dtmGuiManager;
             AssociatedDeviceContainer = associatedDeviceContainer;

@@ -21,7 +21,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         #endregion
 
         #region Construction and Initializing
-        public TrendPageControl(DTMBO bo, ParameterDataSet editDataSet, WizardAppletDescriptor wizardAppletDescription, IDtmGuiManager dtmGuiManager, DeviceContainer associatedDeviceContainer)
+        public TrendPageControl(DTMBO bo, ParameterDataSet editDataSet, WizardAppletDescriptor wizardAppletDescription, IDtmGuiManagerNew dtmGuiManager, DeviceContainer associatedDeviceContainer)
             : base(bo, editDataSet, wizardAppletDescription, dtmGuiManager, associatedDeviceContainer)
         {
             InitializeComponent();
