@@ -44,6 +44,8 @@ namespace DRASATOR.ExtensionPlugIn
 
 		protected AutomaticScanService AutomaticScanService { get; private set; }
 
+		protected ServiceStack.WebServiceManager WebServiceManager { get; private set; }
+
 		public DTMExtensionManager DTMExtensionManager { get; protected set; }
 
 		/// <summary>
@@ -137,6 +139,8 @@ namespace DRASATOR.ExtensionPlugIn
 			this.RegisterEventHandlers();
 			this.LoadSettingsFromRegistry();
 			this.AutomaticScanService = new AutomaticScanService(this.QuaneVelKernel, this.QuaneVelUIKernel, this);
+			this.WebServiceManager = new ServiceStack.WebServiceManager(this.QuaneVelProject);
+			this.WebServiceManager.StartService();
 			this.DTMExtensionManager = new DTMExtensionManager(this as IQuaneVelAddinKernel, this.QuaneVelKernel, new QuanevelInvokeAdapter(kernel.GUIThreadInvoker), this.AutomaticScanService);
 			return true;
 		}
@@ -148,6 +152,7 @@ namespace DRASATOR.ExtensionPlugIn
 			this.UnregisterEventHandlers();
 
 			this.DTMExtensionManager?.Dispose();
+			this.WebServiceManager?.StopService();
 			this.DTMExtensionManager = null;
 			this.QuaneVelKernel = null;
 			this.QuaneVelUIKernel = null;
@@ -251,7 +256,7 @@ namespace DRASATOR.ExtensionPlugIn
 			return com_ports;
 		}
 
-		protected async Task EnableDisableAllQuanevelMenusAsync(bool enable)
+		protected internal async Task EnableDisableAllQuanevelMenusAsync(bool enable)
 		{
 			var xml = GetEnableDisableQuanevelMenusXml(enable);
 			await PlugInHelper.BeginEndInvokeAsync<bool>(

@@ -13,7 +13,6 @@ using PWID.EventArgs;
 using PWID.Interfaces;
 using Ixmetia.DTMKit.Controls;
 using PluginLib = Quanevel.PlugInHelper.PlugInHelper;
-using ProjectLib = Quanevel.PlugInHelper.QuanevelProject;
 using ExtensionLib = Quanevel.PlugInHelper.QuanevelExtensions;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -455,9 +454,9 @@ namespace DRASATOR.ExtensionPlugIn
                 {
                     await ExtensionLib.ShowMessageBoxAsync(QuaneVelUIKernel,
                                                            this,
-                                                           text: exception.Message,
-                                                           caption: "DRASATOR Servicetool Update Check Error",
-                                                           messageType: QuaneVelEnumMessageTypes.OK)
+                                                           message: exception.Message,
+                                                           title: "DRASATOR Servicetool Update Check Error",
+                                                           type: QuaneVelEnumMessageTypes.OK)
                                       .ConfigureAwait(false);
                 }
             }

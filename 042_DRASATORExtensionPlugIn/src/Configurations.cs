@@ -27,7 +27,7 @@ namespace DRASATOR.ExtensionPlugIn
             {
                 if(mExtensionPlugInDLLDirectoryName == null)
                 {
-                    FileInfo fileInfo = new FileInfo(Assembly.GetCallingAssembly().CodeBase.Replace("file:///", ""));
+                    FileInfo fileInfo = new FileInfo(new Uri(Assembly.GetCallingAssembly().CodeBase).LocalPath);
                     mExtensionPlugInDLLDirectoryName = fileInfo.DirectoryName;
                 }
                 return mExtensionPlugInDLLDirectoryName;

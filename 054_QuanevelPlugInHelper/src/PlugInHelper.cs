@@ -189,7 +189,7 @@ namespace Quanevel.PlugInHelper
             }
         }
 
-        public static async Task<Tuple<IQuaneVelProjectNode, string>> AddDTMNodeAsync(IQuaneVelKernel quanevelKernel, IQuaneVelProjectNode parentDTMNode, string dtmName, string vendor, string version)
+        public static async Task<Tuple<IQuaneVelProjectNode, string>> AddDTMNodeAsync(this IQuaneVelKernel quanevelKernel, IQuaneVelProjectNode parentDTMNode, string dtmName, string vendor, string version)
         {
             var dtmCatalogId = GetDTMCatalogID(quanevelKernel, dtmName, vendor, version);
             if (!string.IsNullOrEmpty(dtmCatalogId))
@@ -210,7 +210,7 @@ namespace Quanevel.PlugInHelper
                 return await projectActionManager.AddDTMNodeAsync(parentDTMNode, dtmCatalogId);
             }
 
-        public static async Task<Tuple<IQuaneVelProjectNode, string>> AddDTMNodeByProgIdAsync(IQuaneVelKernel quanevelKernel, IQuaneVelProjectNode parentDTMNode, string dtmProgId)
+        public static async Task<Tuple<IQuaneVelProjectNode, string>> AddDTMNodeByProgIdAsync(this IQuaneVelKernel quanevelKernel, IQuaneVelProjectNode parentDTMNode, string dtmProgId)
         {
             var dtmCatalogId = GetDTMCatalogIdByProgId(quanevelKernel, dtmProgId);
 
@@ -234,7 +234,7 @@ namespace Quanevel.PlugInHelper
         /// <summary>
         /// Synchronous version of ConnectAsync
         /// </summary>
-        public static bool ConnectSynchronously(IQuaneVelKernel quanevelKernel, IQuaneVelProjectNode dtmNode)
+        public static bool ConnectSynchronously(this IQuaneVelKernel quanevelKernel, IQuaneVelProjectNode dtmNode)
         {
             // Blocking on Result holds the calling thread until the connect finishes. The manager
             // is disposed after that.
@@ -318,7 +318,7 @@ namespace Quanevel.PlugInHelper
                 return await projectActionManager.DisconnectNodeAsync(dtmNode, true);
         }
 
-        public static async Task<IQuaneVelProjectNode> GetChildDTMNodeAsync(IQuaneVelProjectNode dtmNode)
+        public static async Task<IQuaneVelProjectNode> GetChildDTMNodeAsync(this IQuaneVelProjectNode dtmNode)
         {
             var NodeTyp = dtmNode.NodeTyp;
             var dtmNodeChildren = dtmNode.Children;
@@ -607,7 +607,7 @@ namespace Quanevel.PlugInHelper
         /// </summary>
         /// <param name="userInterfaceType"> Possible values are MainMenu, SubMenu, ContextMenu, NodeButton, ProjectButton, CatalogueButton, OnlineButton, OfflineButton, PageButton </param>
         /// <remarks>The 'UiTypInfo' is sometimes use for divide a interface</remarks>
-        public static string GetMenuItemUITypInfo(IEnumerable<QuaneVelMenuItem> quanevelMenuItems, QuaneVelEnumUserinterfaceType userInterfaceType)
+        public static string GetMenuItemUITypInfo(this IEnumerable<QuaneVelMenuItem> quanevelMenuItems, QuaneVelEnumUserinterfaceType userInterfaceType)
         {
             var item = GetQuanevelMenuItem(quanevelMenuItems, userInterfaceType);
 

@@ -366,7 +366,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
                 Configurations.ScanLogger.Info("Automatic device scan in QuaneVel '" + mQuanevelStartMode + "' mode started...");
                 mCancellationTokenSource = new CancellationTokenSource();
 
-                scanSuccessful = await mScanManager.ScanDevicesAsync(mCancellationTokenSource.Token);
+                scanSuccessful = !await mScanManager.ScanDevicesAsync(mCancellationTokenSource.Token);
 
                 Configurations.ScanLogger.Info("Automatic device scan in QuaneVel '" + mQuanevelStartMode + "' mode finished.");
 

@@ -20,6 +20,8 @@ using System.Collections.ObjectModel;
 
 namespace DRASATOR.ExtensionPlugIn.AutomaticScan
 {
+    using IAutomaticScan = ComInterfaces.IAutomaticScan;
+
     public class ScanManager
     {
         private class ScanContext
@@ -298,12 +300,14 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
 
         private async Task RemoveEmptyRootNodesAsync()
         {
-            IQuaneVelProjectNode[] projectRootChildren = mQuanevelProject.GetProjectRootChildren();
+            IQuaneVelProjectNode[] projectRootChildren = PlugInHelper.GetRootNodes(mQuanevelProject);
             // Only direct root children without any child are removed. Nested nodes are not
             // checked.
             foreach (IQuaneVelProjectNode rootChild in projectRootChildren.Where(child => !child.Children.Any()))
             {
-                await rootChild.RemoveAsync();
+                await PlugInHelper.BeginEndInvokeAsync(
+                    (asyncCallback, state) => mQuanevelProject.BeginRemoveProjectNode(clsGuid.GetGuid(false), rootChild.Id, asyncCallback, state),
+                    asyncResult => mQuanevelProject.EndRemoveProjectNode(asyncResult));
             }
         }
 

@@ -98,7 +98,7 @@ namespace DRASATOR.ExtensionPlugIn.DTMExtensions
             mIOTransfer = ioTransfer;
 
             await Quanevel.PlugInHelper.PlugInHelper.BeginEndInvokeAsync(
-                (asyncCallback, state) => mQuaneVelUIKernel.BeginShowProgressWindow(clsGuid.GetGuid(), (IExtensionPlugInCallback3)this, ioTransfer, LoadedEventHandler, asyncCallback, state), 
+                (asyncCallback, state) => mQuaneVelUIKernel.BeginShowProgressWindow(clsGuid.GetGuid(), this, ioTransfer, LoadedEventHandler, asyncCallback, state), 
                 (asyncResult) => mQuaneVelUIKernel.EndShowProgressWindow(asyncResult));
         }
 

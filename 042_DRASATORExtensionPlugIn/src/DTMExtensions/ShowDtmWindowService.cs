@@ -27,7 +27,7 @@ namespace DRASATOR.ExtensionPlugIn.DTMExtensions
     public string ShowWindow(UIType uiType)
     {
       // Blocks until the window call returns its string result.
-      return mUIKernel.ShowWindowAsync(mProjectNode, uiType).GetAwaiter().GetResult();
+      return mUIKernel.ShowWindowAsync(mProjectNode, (PWID.Enumerations.QuaneVelEnumUserinterfaceType)uiType).GetAwaiter().GetResult();
     }
 
     public string ShowWindow(string typeInfo)

@@ -1,4 +1,4 @@
-using PWID;
+using PWID.Interfaces;
 using ServiceStack.WebHost.Endpoints.Support;
 using Ixmetia.IDTMKitRemote.Kernel;
 
@@ -27,7 +27,7 @@ namespace DRASATOR.ExtensionPlugIn.ServiceStack
       {
         IQuaneVelProjectNode[] nodes = Quanevel.PlugInHelper.PlugInHelper.GetRootNodes(mQuanevelProject);
 
-        return (nodes != null && nodes.Length == 1) ? Quanevel.PlugInHelper.PlugInHelper.GetChildDTMNode(nodes[0]) : null;
+        return (nodes != null && nodes.Length == 1) ? Quanevel.PlugInHelper.PlugInHelper.GetChildDTMNodeAsync(nodes[0]).GetAwaiter().GetResult() : null;
       }
     }
 

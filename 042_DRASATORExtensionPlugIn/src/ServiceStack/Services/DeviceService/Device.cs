@@ -1,6 +1,6 @@
 using System;
 using Ixmetia.IDTMKitRemote.Kernel;
-using PWID;
+using PWID.Interfaces;
 
 namespace DRASATOR.ExtensionPlugIn.ServiceStack.Services.DeviceService
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Linq;
 using System.Runtime.Serialization;
-using ServiceStack.Logging;
 using ServiceStack.ServiceHost;
 using ServiceStack.ServiceInterface;
 using Ixmetia.IDTMKitRemote.Kernel;
