@@ -145,7 +145,7 @@ namespace DRASATOR.GUILib
         private object BuildDeviceDetectionText(DeviceInstance deviceInstance)
         {
             string deviceInstanceText = string.Empty;
-            if (!String.IsNullOrEmpty(deviceInstance.DeviceDetection))
+            if (!string.IsNullOrEmpty(deviceInstance.DeviceDetection))
             {
                 deviceInstanceText += deviceInstance.DeviceDetection;
             }
@@ -253,7 +253,7 @@ namespace DRASATOR.GUILib
                 {
                     var assignDataSetText = mDeviceInstancesGrid[IndexOfColumnAssignDataSet, e.RowIndex].Value?.ToString();
 
-                    if (!String.IsNullOrEmpty(assignDataSetText))
+                    if (!string.IsNullOrEmpty(assignDataSetText))
                     {
                         if (IsDefaultDataSetSelected(assignDataSetText))
                         {
@@ -278,12 +278,12 @@ namespace DRASATOR.GUILib
         }
 
         /// <summary>
-        /// Only a Confirmed reason sets OK. Otherwise DialogResult is left as is, which a modal
+        /// Only a Normal (confirm) reason sets OK. Otherwise DialogResult is left as is, which a modal
         /// caller sees as Cancel after Close.
         /// </summary>
         private void DeviceInstancesMappingViewModelCloseRequestedEventHandler(object sender, CloseEventArgs closeEventArgs)
         {
-            if (closeEventArgs.ClosingReason == ClosingReason.Confirmed)
+            if (closeEventArgs.ClosingReason == ClosingReason.Normal)
             {
                 DialogResult = DialogResult.OK;
             }

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using DRASATOR.BusinessModel.ViewModels;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit;
@@ -66,7 +67,7 @@ namespace DRASATOR.GUILib
 
         private void ParameterUIItemViewModelPropertyChangedEventHandler(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
-            if (propertyChangedEventArgs.PropertyName == nameof(ViewModelBase.Visible))
+            if (propertyChangedEventArgs.PropertyName == nameof(ParameterUIItemViewModel.Visible))
             {
                 Visible = mParameterUIItemViewModel.Visible;
             }

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using Ixmetia.Common.Localization;
 
 namespace DRASATOR.GUILib

@@ -10,6 +10,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Label = System.Windows.Forms.Label;
 using System.Collections.Specialized;
 
 namespace DRASATOR.GUILib.Parameter

@@ -4,8 +4,6 @@ using DRASATOR.BusinessModel.ViewModels;
 using DRASATOR.DeviceDescription;
 using DRASATOR.GUILib.Search;
 using Ixmetia.Common.Dispatching;
-using Ixmetia.Common.Extensions;
-using Ixmetia.Common.ObjectModel;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using System;

@@ -3,7 +3,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Extension;
 
 namespace DRASATOR.GUILib.Parameter.DerivedParameterControls
 {

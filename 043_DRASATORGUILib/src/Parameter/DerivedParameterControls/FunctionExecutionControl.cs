@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Extension;
 
 namespace DRASATOR.GUILib.Parameter.DerivedParameterControls
 {
