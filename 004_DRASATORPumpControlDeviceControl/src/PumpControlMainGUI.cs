@@ -5,12 +5,9 @@ using DevExpress.XtraBars;
 using DRASATOR.DeviceControlsLib;
 using DRASATOR.IDTMLib.AbstractMainGUI;
 using DRASATOR.IDTMLib.GUI2ParameterView;
-using Ixmetia.DTMKit.IO;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Custom;
 using Ixmetia.DTMKit.Controls;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.OCX;
 using DRASATOR.DTMLib.Parameter;
 
 namespace DRASATOR.PumpControlDeviceControlsLib
@@ -104,7 +101,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
                 if (mHMIView == null)
                 {
                     mHMIView = new LevelControlLib.OCX.HMIControl();
-                    mHMIView.InitDTM2(mDTM2DataSet, mBO);
+                    mHMIView.InitDtm2(mDTM2DataSet, mBO);
                     mHMIView.panelGroup.BorderStyle = BorderStyle.Fixed3D;
                 mViewManager.AddInstantiatedControl(mHMIView);
 

@@ -11,13 +11,10 @@ using DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet;
 using DRASATOR.DeviceControlsLib.GuiDescription.AppView.Applet;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.View;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Parameter;
-using DRASATOR.LevelControlLib.Utils.LevelConverter;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.FDT.Errors;
 using Ixmetia.DTMKit.Localisation;
 using Ixmetia.ProtocolContract;
 using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
@@ -1375,7 +1372,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
         }
 
         /// <exclude />
-        public void InitApplet(DeviceControlsLib.Dtm3Gui.IDtmGuiManager dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DTMLib.DeviceTypes.DeviceContainer associatedDeviceContainer)
+        public void InitApplet(DeviceControlsLib.Dtm3Gui.IDtmGuiManagerNew dtmGuiManager, ConfigurationDescriptor appletConfigDescription, DTMLib.DeviceTypes.DeviceContainer associatedDeviceContainer)
         {
             this.CyclicUpdater = dtmGuiManager.OnlineServices.CyclicUpdater;
             AssociatedDeviceContainer = associatedDeviceContainer;

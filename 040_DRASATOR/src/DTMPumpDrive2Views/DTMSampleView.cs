@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Ixmetia.DTMKit;
 using DRASATOR.DTMPumpDrive2Views.Properties;
-using Ixmetia.DTMKit.DTMContract;
 using Ixmetia.DTMKit.DeviceDescription;
 using DRASATOR.BusinessModel.Parameter;
 

@@ -1,8 +1,6 @@
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceDescription;
-using DRASATOR.DeviceDescription.Descriptions;
-using DRASATOR.GUILib.WinFormsControls;
 using LBSoft.IndustrialCtrls.Leds;
 using LBSoft.IndustrialCtrls.Meters;
 using System;

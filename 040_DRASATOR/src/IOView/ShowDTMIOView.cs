@@ -1,11 +1,9 @@
 using System.Windows.Forms;
-using Ixmetia.Common.Utilities;
 using Ixmetia.DTMKit;
 using Ixmetia.ProtocolContract;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
 using Ixmetia.GUILib;
 using Ixmetia.GUILib.GuiDescription.Command;
-using LBIndustrialCtrls.Controls;
 using DRASATOR.DTMLib;
 
 namespace DRASATOR.IOView
