@@ -209,7 +209,7 @@ namespace DRASATOR.DTMLib
         private bool IsDefinedCOMPortAvailable(out string definedCOMPort)
         {
             definedCOMPort = GetComPort();
-            if (DRASATOR.ExtensionPlugIn.AutomaticScan.DeviceAndComPortDetector.IsComPortAvailable(definedCOMPort, mIOLogger.Log4NetLogger))
+            if (Ixmetia.DTMKit.Drivers.RS232.CommBase.GetPortAvailableStatus(definedCOMPort, mIOLogger.Log4NetLogger) == Ixmetia.DTMKit.Drivers.RS232.CommBase.PortStatus.Available)
             {
                 return true;
             }
@@ -434,7 +434,7 @@ namespace DRASATOR.DTMLib
         /// <summary>
         /// Pinging goes online without building the device table.
         /// </summary>
-        public IDTMLib.Channels.IChannel PingDevices()
+        public IChannel PingDevices()
         {
             if (OnlineStateChanged(true, false))
             {
@@ -453,7 +453,7 @@ namespace DRASATOR.DTMLib
                     // channel is detected.
                     return _pingInformation.DeviceProtocolType;
                 }
-                return DeviceProtocolType.NONE;
+                return DeviceProtocolType.Unknown;
             }
         }
 
@@ -462,7 +462,7 @@ namespace DRASATOR.DTMLib
             get { return mChannels.IsChildDtmOnline; }
         }
 
-        public IDTMLib.Channels.IChannel DetectedChannel
+        public IChannel DetectedChannel
         {
             get { return mDetectedChannel; }
         }

@@ -12,10 +12,8 @@ using DRASATOR.IDTMLib.AutomaticScan;
 using DRASATOR.IDTMLib.Exceptions;
 using DRASATOR.IDTMLib.Project;
 using Ixmetia.Common;
-using Ixmetia.Common.File;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.DataTypes;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.Engine.Channel;
@@ -23,6 +21,8 @@ using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.IDTMKit.CommDTM;
 using Jigfdt.Fdt100;
+using IAutomaticScan = DRASATOR.IDTMLib.AutomaticScan.IAutomaticScan;
+using IProjectLoad = DRASATOR.IDTMLib.Project.IProjectLoad;
 
 namespace DRASATOR.DTMLib
 {
@@ -357,7 +357,7 @@ namespace DRASATOR.DTMLib
 		{
 			ParameterGroup grp = ioTransportHandler.CreateTransporthandlerGroup();
 
-			foreach (Parameter par in createdParameters)
+			foreach (Ixmetia.DTMKit.DeviceDescription.Parameter par in createdParameters)
 			{
 				object parDefaultValue = par.GetDefaultValue(0);
 

@@ -293,6 +293,25 @@ namespace DRASATOR.DTMLib
 			set { AutomaticScan.COMPort = value; }
 		}
 
+		/// <summary>
+		/// The high level channel, into which the plug-in moves the device of a loaded project;
+		/// resolved on first use, then cached.
+		/// </summary>
+		private DRASATOR.IDTMLib.Project.IProjectLoad ProjectLoad
+		{
+			get
+			{
+				if (mProjectLoad == null)
+				{
+					Jigfdt.Fdt100.IDtmChannel dtmChannel = this;
+					// get_Item counts channels from 1.
+					object index = Config.HIGHLEVEL_CHANNEL_INDEX + 1;
+					mProjectLoad = (DRASATOR.IDTMLib.Project.IProjectLoad)dtmChannel.GetChannels().get_Item(ref index);
+				}
+				return mProjectLoad;
+			}
+		}
+
 		void IProjectLoad.SetReassignChannelAllowed(bool reassignChannelAllowed)
 		{
 			ProjectLoad.ReassignChannelAllowed = reassignChannelAllowed;

@@ -428,7 +428,7 @@ using System; using System.Collections.Generic; using System.Globalization; usin
                     catch (Exception) { }
                 }
             }
-            return ParameterDataType.None;
+            return ParameterDataType.NoType;
         }
 
         public uint? GetInternalId(StandardRegisters register) {
@@ -462,7 +462,7 @@ using System; using System.Collections.Generic; using System.Globalization; usin
         /// The dataType and factor arguments are not used; both come from the configuration.
         /// Without a document an empty result is returned, but with one a missing parameter throws.
         /// </summary>
-        public ParameterAddressInfo GetParameterAdressInformation(StandardRegisters register, ParameterDataType dataType = ParameterDataType.None, double factor = 1) {
+        public ParameterAddressInfo GetParameterAdressInformation(StandardRegisters register, ParameterDataType dataType = ParameterDataType.NoType, double factor = 1) {
             if (mParameterAddressInfos.ContainsKey(register)) {
                 return mParameterAddressInfos[register];
             }
@@ -507,7 +507,7 @@ using System; using System.Collections.Generic; using System.Globalization; usin
                 var dataTypeAttribute = descriptionNode.Attributes["dataType"];
                 var factorAttribute = descriptionNode.Attributes["factor"];
                 if (internalIdAttribute != null) {
-                    var dataType = ParameterDataType.None;
+                    var dataType = ParameterDataType.NoType;
                     if (dataTypeAttribute != null) {
                         dataType = (ParameterDataType)Enum.Parse(typeof(ParameterDataType), dataTypeAttribute.Value, true);
                     }

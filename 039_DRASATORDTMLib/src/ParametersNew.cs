@@ -22,6 +22,7 @@ using DRASATOR.BusinessModel.Tracking;
 using DRASATOR.IDTMLib.AutomaticScan;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.BusinessModel.Parameter.Logic;
+using IOnlineManager = DRASATOR.BusinessModel.IOnlineManager;
 
 
 namespace DRASATOR.DTMLib
@@ -249,6 +250,11 @@ namespace DRASATOR.DTMLib
 		}
 
 		#endregion
+
+		private CommunicationChannel GetCommDtmChannel()
+		{
+			return ((TopologyManager)BO.Kernel.TopologyManager).GetActiveChannelOfCommDtm();
+		}
 
 		private DialogResult ShowDeviceInstancesMappingDialog(DeviceInstancesMappingViewModel deviceInstancesMappingViewModel)
 		{

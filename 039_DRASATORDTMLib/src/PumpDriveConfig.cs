@@ -4,7 +4,8 @@ using Ixmetia.Common.Localization;
 using System;
 using System.IO;
 using System.Xml;
-using Config;
+using String = System.String;
+using Registry = Ixmetia.DTMKit.Util.Registry;
 
 namespace DRASATOR.DTMLib
 {

@@ -8,6 +8,7 @@ using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.IDTMKitRemote;
+using AccessRights = Ixmetia.IDTMKitRemote.AccessRights;
 
 namespace DRASATOR.DTMLib
 {

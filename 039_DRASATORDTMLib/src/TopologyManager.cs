@@ -62,6 +62,16 @@ namespace DRASATOR.DTMLib
             return true;
         }
 
+        /// <summary>
+        /// The channel the comm DTM at the root of the topology uses now; null when the root is no
+        /// comm DTM of this library.
+        /// </summary>
+        public CommunicationChannel GetActiveChannelOfCommDtm()
+        {
+            var channels = (GetRootDtmNode()?.Dtm as Jigfdt.Fdt100.IDtmChannel)?.GetChannels() as Channels;
+            return channels?.ChannelSelectionManager.GetActiveChannel();
+        }
+
         public bool BuildTopology()
         {
             bool onlineScanOK = false;

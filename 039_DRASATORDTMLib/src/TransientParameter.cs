@@ -1,4 +1,4 @@
-using Ixmetia.DTMKit.DeviceDescription; namespace DRASATOR.DTMLib.Loader {
+using Ixmetia.DTMKit.DeviceDescription; namespace DRASATOR.DTMLib.Loader { using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
     /// <summary>
     /// Reference IDs default to "0" when no reference is set.
     /// </summary>

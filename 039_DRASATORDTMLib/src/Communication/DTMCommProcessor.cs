@@ -2,7 +2,6 @@ using System;
 using DRASATOR.IDTMLib;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.IDTMLib.BinaryLoading;
-using DRASATOR.IDTMLib.Communication;
 using DRASATOR.DTMLib.Firmware.PumpDrive;
 
 namespace DRASATOR.DTMLib.Communication

@@ -103,7 +103,7 @@ namespace DRASATOR.DTMLib.Communication
         /// Returns the same held instance each time, so a change made through this property shows
         /// up in every later read.
         /// </summary>
-        public DRASATOR.IDTMLib.SerialNumber SerialNumber
+        public SerialNumber SerialNumber
         {
             get
             {

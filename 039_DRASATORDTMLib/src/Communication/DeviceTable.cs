@@ -10,7 +10,6 @@ using DRASATOR.IDTMLib.BinaryLoading;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.Firmware.PumpDrive;
-using DRASATOR.DTMLib.Firmware.PumpController;
 
 using Ixmetia.Common;
 using Ixmetia.Common.Remoting;

@@ -222,7 +222,7 @@ namespace DRASATOR.DTMLib.Communication
         private void ReadDeviceTypeCode(DeviceTableEntryHmi deviceTableEntryHmi, ProtocolSettings protocolSettings)
         {
             bool commandSuccessfull;
-            string deviceTypeCode = ReadDeviceIdentification(DeviceIdentificationCode.F0_90_01, protocolSettings, out commandSuccessfull);
+            string deviceTypeCode = ReadDeviceIdentification(DeviceIdentificationCode.DeviceTypeCode, protocolSettings, out commandSuccessfull);
             if (!string.IsNullOrEmpty(deviceTypeCode))
             {
                 try
@@ -242,7 +242,7 @@ namespace DRASATOR.DTMLib.Communication
         {
             bool commandSuccessfull;
             string myHash = "";
-            string serialHashDrive = ReadDeviceIdentification(DeviceIdentificationCode.F0_91_01, protocolSettings, out commandSuccessfull);
+            string serialHashDrive = ReadDeviceIdentification(DeviceIdentificationCode.ProductIdentifier, protocolSettings, out commandSuccessfull);
 
             // When the serial hash read succeeds, the serial number output is left empty on
             // purpose, so that ReadDeviceInfoRemaining fetches the real serial number separately.
@@ -363,7 +363,7 @@ namespace DRASATOR.DTMLib.Communication
             // protocol has claimed the device, other protocols return an empty, unconnected
             // DeviceIdentificationInfo, and the claiming protocol rebuilds its info from the ping
             // without any bus traffic.
-            if (pingInformation.DeviceProtocolType == DeviceProtocolType.None)
+            if (pingInformation.DeviceProtocolType == DeviceProtocolType.Unknown)
             {
                 // Each protocol probes the bus at most once per PingInformation, whether or not
                 // the probe found a device.
@@ -551,7 +551,7 @@ namespace DRASATOR.DTMLib.Communication
         {
             NACKErrorCode nackErrorCode;
 
-            string strDeviceId = ReadDeviceIdentification(DeviceIdentificationCode.F0_05_01, protocolSettings, out commandSuccessfull, out hasBytesReceived, out nackErrorCode);
+            string strDeviceId = ReadDeviceIdentification(DeviceIdentificationCode.DeviceId, protocolSettings, out commandSuccessfull, out hasBytesReceived, out nackErrorCode);
 
             
             if (commandSuccessfull)
@@ -580,7 +580,7 @@ namespace DRASATOR.DTMLib.Communication
         private string ReadProductId(ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived)
         {
             NACKErrorCode nackErrorCode;
-            return ReadDeviceIdentification(DeviceIdentificationCode.F0_05_00, protocolSettings, out commandSuccessfull, out hasBytesReceived, out nackErrorCode);
+            return ReadDeviceIdentification(DeviceIdentificationCode.ProductName, protocolSettings, out commandSuccessfull, out hasBytesReceived, out nackErrorCode);
         }
 
         protected virtual DeviceTableEntryHmi ReadDeviceInformationHmi(ProtocolSettings protocolSettings, DeviceTable deviceTable, DeviceIdentificationInfo deviceIdentificationInfo)
@@ -833,7 +833,7 @@ namespace DRASATOR.DTMLib.Communication
 
         protected string ReadSerialNumber(out bool commandSuccessfull)
         {
-            return ReadDeviceIdentification(DeviceIdentificationCode.F0_80_01, out commandSuccessfull);
+            return ReadDeviceIdentification(DeviceIdentificationCode.DeviceSerial, out commandSuccessfull);
         }
 
         private bool IsDeviceInBootloadMode(int deviceId)
@@ -844,7 +844,7 @@ namespace DRASATOR.DTMLib.Communication
 
         private string ReadVariantCode(out bool commandSuccessfull)
         {
-            return ReadDeviceIdentification(DeviceIdentificationCode.F0_85_01, out commandSuccessfull);
+            return ReadDeviceIdentification(DeviceIdentificationCode.VariantCode, out commandSuccessfull);
         }
 
         /// <summary>
@@ -857,7 +857,7 @@ namespace DRASATOR.DTMLib.Communication
         {
             isDDFInvalid = false;
             NACKErrorCode nackErrorCode;
-            string firmwareVersionValue = ReadDeviceIdentification(DeviceIdentificationCode.F0_82_01, this.ProtocolSettings, out commandSuccessfull, out nackErrorCode);
+            string firmwareVersionValue = ReadDeviceIdentification(DeviceIdentificationCode.DeviceFirmwareVersion, this.ProtocolSettings, out commandSuccessfull, out nackErrorCode);
             if (!commandSuccessfull)
             {
                 // Only a NACK answer marks the DDF invalid. A read with no answer does not.

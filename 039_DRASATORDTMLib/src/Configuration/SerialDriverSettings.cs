@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Xml.Serialization;
-using DRASATOR.DTMLib.Trace;
-using Ixmetia.Common.Trace;
 using Ixmetia.DTMKit.Trace;
 
 namespace DRASATOR.DTMLib.Configuration

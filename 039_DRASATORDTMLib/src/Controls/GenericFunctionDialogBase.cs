@@ -14,6 +14,8 @@ using C1.Win.C1FlexGrid;
 using DRASATOR.DTMLib.Engine;
 namespace DRASATOR.DTMLib.Controls
 {
+    using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
+    using Manager = Ixmetia.DTMKit.Localisation.Manager;
 	public abstract class GenericFunctionDialogBase : Form
 	{
 		private IContainer components = null;

@@ -32,7 +32,7 @@ namespace DRASATOR.DTMLib.Controls
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new OnlineManager.UpDownloadFinishedDelegate(OnHighLevelFunctionExecuted), sender, e);
+                BeginInvoke(new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnHighLevelFunctionExecuted), sender, e);
                 return;
             }
 

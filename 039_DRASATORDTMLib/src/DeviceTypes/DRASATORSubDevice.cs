@@ -6,7 +6,6 @@ using DRASATOR.DTMLib.Firmware;
 using DRASATOR.IDTMLib.BinaryLoading;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.IDTMLib.Kernel;
-using DRASATOR.DTMLib.Trace;
 using Ixmetia.DTMKit.Trace;
 using Ixmetia.IDTMKitRemote.Kernel;
 
@@ -256,9 +255,9 @@ namespace DRASATOR.DTMLib.DeviceTypes
         /// <param name="crcCalcMode">Requested CRC Calc Mode</param>
         public void SetCrcCalcMode(CRCEnum crcCalcMode)
         {
-            // notNeeded never overwrites the mode, and once the overwrite flag is set nothing in
+            // CRC_None never overwrites the mode, and once the overwrite flag is set nothing in
             // this class clears it.
-            if (crcCalcMode != CRCEnum.notNeeded)
+            if (crcCalcMode != CRCEnum.CRC_None)
             {
                 mCrcCalcMode = crcCalcMode;
                 mOverwriteCrcCalcMode = true;

@@ -1,4 +1,3 @@
-using DRASATOR.BusinessModel.DeviceDescription;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 

@@ -10,6 +10,7 @@ using Ixmetia.ProtocolContract;
 
 namespace DRASATOR.DTMLib.Drivers
 {
+    using Parameter = Ixmetia.ProtocolContract.Parameter;
     /// <summary>
     /// Base for executers of one high-level command; derived classes implement ExecuteInternal and
     /// the per-parameter upload or download.

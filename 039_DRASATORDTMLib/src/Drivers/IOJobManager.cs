@@ -14,6 +14,7 @@ using Ixmetia.IDTMKitRemote;
 
 namespace DRASATOR.DTMLib.Drivers
 {
+    using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
     public abstract class IOJobManager : Ixmetia.DTMKit.Engine.Channel.IOJobManager, IIOJobManager
     {
         protected KitLogger mIOLogger;

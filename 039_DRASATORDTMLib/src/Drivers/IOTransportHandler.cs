@@ -787,7 +787,7 @@ namespace DRASATOR.DTMLib.Drivers
             catch (Exception ex)
             {
                 mKernel.OnError(this.Localization.GetResString(
-                  Config.DefaultResource + "IOTransportHandler_BuildDeviceTable_Error_during_building_the_device_table",
+                  DRASATOR.DTMLib.Config.DefaultResource + "IOTransportHandler_BuildDeviceTable_Error_during_building_the_device_table",
                   ex.Message), ex);
             }
 

@@ -1,12 +1,9 @@
 using Jigfdt.Fdt100;
 using DRASATOR.DTMLib.Login;
 using DRASATOR.DTMLib.Proxies;
-using DRASATOR.DTMLib.ExtensionPlugins;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Resources;
 using DRASATOR.DTMLib.DiagnosticScan;
-using DRASATOR.DTMLib.Exceptions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,15 +17,12 @@ using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.IDTMLib.DTMExtension;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.DeviceDescription.DDXML.Context.Repository;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.StandardDTM;
-using Ixmetia.DTMKit.Utilities;
 using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.ProtocolContract;
 using Ixmetia.IDTMKitRemote.Exceptions;
-using DRASATOR.IDTMLib.DeviceCommands;
 
 namespace DRASATOR.DTMLib.Engine
 {
@@ -129,7 +123,7 @@ namespace DRASATOR.DTMLib.Engine
         /// <param name="ksbtype">SoftConfig-Headers</param>
         /// <param name="dtmHasBetaVersion">Whether this DTM is a beta version.</param>
         /// <param name="localization">Localization Manager of the DTM</param>
-        protected Kernel(DTMBObase bo, KernelConfiguration configuration, DTMInformation information, DRASATORDevice ksbtype, bool dtmHasBetaVersion, ILocalizationManager localization)
+        protected Kernel(DTMBObase bo, KernelConfiguration configuration, DTMInformation information, DRASATORDevice ksbtype, bool dtmHasBetaVersion, Ixmetia.Common.Localization.ILocalizationManager localization)
             : base(bo, configuration, information, localization)
         {
             // ksbtype must not be null; its addresses and sub-device array are shared by
@@ -198,8 +192,8 @@ namespace DRASATOR.DTMLib.Engine
         /// </summary>
         protected void ShowMessageBetaVersionRightsNeeded()
         {
-            String header = Localization.GetResString(Config.DefaultResource + "ERR_TEXT_HEADER_DTM_NOT_INITIALIZABLE");
-            String error = Localization.GetResString(Config.DefaultResource + "ERR_TEXT_MESSAGE_DTM_NOT_INITIALIZABLE");
+            String header = Localization.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TEXT_HEADER_DTM_NOT_INITIALIZABLE");
+            String error = Localization.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TEXT_MESSAGE_DTM_NOT_INITIALIZABLE");
             // Header and message are joined with one space into a single error text.
             BO.Kernel.OnError(string.Format("{0} {1}", header, error));
         }
@@ -314,11 +308,11 @@ namespace DRASATOR.DTMLib.Engine
         {
             // The mapping is crossed: the pump control channel gives LevelControl and the high
             // level channel gives PumpDrive; every other index gives NoFamily.
-            if (channelIndex == Config.PUMP_CONTROL_CHANNEL_INDEX)
+            if (channelIndex == DRASATOR.DTMLib.Config.PUMP_CONTROL_CHANNEL_INDEX)
             {
                 return DeviceFamily.LevelControl;
             }
-            if (channelIndex == Config.HIGHLEVEL_CHANNEL_INDEX)
+            if (channelIndex == DRASATOR.DTMLib.Config.HIGHLEVEL_CHANNEL_INDEX)
             {
                 return DeviceFamily.PumpDrive;
             }

@@ -3,10 +3,8 @@ using DRASATOR.DeviceDescription;
 using DRASATOR.DTMLib.Firmware.PumpDrive;
 using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.FactoryManager;
 using Ixmetia.IDTMKitRemote.FactoryManager;
 using Ixmetia.IDTMKitRemote.Kernel;
-using DataSet = Ixmetia.DTMKit.DeviceDescription.DataSet;
 
 namespace DRASATOR.DTMLib.FactoryManager
 {

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Ixmetia.Common.Dispatching;
-using Ixmetia.DTMKit.Parameter;
-using Ixmetia.DTMKit.ParameterSGI;
 using Ixmetia.IDTMKitRemote.FactoryManager;
 using Ixmetia.IDTMKitRemote.FactoryManager.ParameterControl;
 using Ixmetia.IDTMKitRemote.Kernel;
-using DRASATOR.IDTMLib.Parameter;
 using DRASATOR.BusinessModel.ViewModels;
 using DRASATOR.GUILib;
 using DRASATOR.DeviceDescription;
-using DRASATOR.BusinessModel.VM.Visibility;
 using GUILib = DRASATOR.GUILib;
 using DRASATOR.BusinessModel.Parameter;
 using Ixmetia.IDTMKitRemote;
@@ -20,7 +16,7 @@ using DRASATOR.DTMLib.Parameter;
 using DRASATOR.BusinessModel;
 using DRASATOR.DTMLib.Remoting;
 using DRASATOR.DTMLib.Engine;
-using DRASATOR.BusinessModel.Specification;
+using IOnlineManager = DRASATOR.BusinessModel.IOnlineManager;
 
 namespace DRASATOR.DTMLib.FactoryManager
 {

@@ -4,7 +4,6 @@ using System.IO;
 
 using Ixmetia.DTMKit.Trace;
 using DRASATOR.BusinessModel.Firmware;
-using DRASATOR.DTMLib.DTMFacade;
 using DRASATOR.DTMLib.Loader;
 using DRASATOR.DTMLib.Util;
 

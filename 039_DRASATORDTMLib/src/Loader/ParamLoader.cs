@@ -3,9 +3,6 @@ using System.Collections.Specialized;
 
 // Toolkit Unit
 using Ixmetia.DTMKit.DeviceDescription;  
-using Ixmetia.DTMKit.Export;             
-using Ixmetia.DTMKit.CommHistory; 
-using Ixmetia.DTMKit.DeviceManager;
 
 using log4net;     
 

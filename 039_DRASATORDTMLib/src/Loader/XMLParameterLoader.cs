@@ -170,7 +170,7 @@ namespace DRASATOR.DTMLib.Loader
             // references use ordinal equality, so their case must match the "id" exactly.
             if (string.Compare(mTransientParameter.RefOnDependencyParameter, index, true) == 0)
             {
-              p.Dependency.DependentParameters.Add((object) mTransientParameter.Param);
+              p.Dependency.DependentParameters.Add(mTransientParameter.Param);
               mTransientParameter.Param.Dependency.DependencyOnParameter = p;
             }
           }
@@ -186,7 +186,7 @@ namespace DRASATOR.DTMLib.Loader
           {
             if (mTransientEnumeration.RefOnDependencyParameter == index)
             {
-              p.Dependency.DependentEnumParameters.Add((object) mTransientEnumeration.ParameterOfEnumeration);
+              p.Dependency.DependentEnumParameters.Add(mTransientEnumeration.ParameterOfEnumeration);
               mTransientEnumeration.Enumeration.GetDependency(mTransientEnumeration.Ordinal).DependencyOnParameter = p;
             }
           }

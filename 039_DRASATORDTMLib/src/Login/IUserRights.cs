@@ -1,5 +1,4 @@
 using Ixmetia.IDTMKitRemote;
-using DRASATOR.BusinessModel.DrasatorEnums;
 using DRASATOR.DTMLib.DeviceTypes;
 
 namespace DRASATOR.DTMLib.Login

@@ -16,6 +16,7 @@ using Ixmetia.ProtocolContract;
 
 namespace DRASATOR.DTMLib.OCX
 {
+    using Parameter = Ixmetia.ProtocolContract.Parameter;
 	/// <summary>
 	/// This class offers functionality for loading the current parameter data set from a device dtm.
 	/// </summary>

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 
 using Ixmetia.Common;
 using Ixmetia.Common.Localization;
+using Ixmetia.DTMKit;
 using Ixmetia.ProtocolContract;
 
 using DRASATOR.BusinessModel;

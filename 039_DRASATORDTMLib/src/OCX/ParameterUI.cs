@@ -10,15 +10,11 @@ using Ixmetia.DTMKit.Controls.BasicControls;
 using Ixmetia.DTMKit.Controls.DTMActiveX;
 using Ixmetia.DTMKit.Trace;
 
-using DRASATOR.DTMLib.CyclicUpdate;
-using DRASATOR.DTMLib.RackView;
 using DRASATOR.DTMLib.OCX.TrendViewer;
 using DRASATOR.DTMLib.Controls.BasicControls;
 using DRASATOR.DTMLib.Engine;
-using DRASATOR.DTMLib.Common.ImportFile;
 using Ixmetia.DTMKit.XML;
 using DRASATOR.DTMLib.DeviceTypes;
-using Ixmetia.DTMKit.Communication.DTM2States;
 
 namespace DRASATOR.DTMLib.OCX
 {

@@ -1,11 +1,9 @@
-using DRASATOR.DTMLib.Common.ExceptionHandling;
 using System;
 using System.Collections;
 using System.Windows.Forms;
 
 using Ixmetia.DTMKit.DeviceDescription;
 
-using ProtocolContract;
 
 namespace DRASATOR.DTMLib.OCX
 {

@@ -16,6 +16,7 @@ using ParameterDataType = Ixmetia.ProtocolContract.ParameterDataType;
 
 namespace DRASATOR.DTMLib.Parameter
 {
+    using Util = Ixmetia.DTMKit.XML.Util;
 
     /// <summary>
     /// Picks a device description XML from the firmware zip archives, loads it into the manager's

@@ -14,7 +14,6 @@ using DRASATOR.BusinessModel.Parameter.Logic;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.DTMLib.Engine;
-using DRASATOR.DTMLib.Helpers;
 
 
 using Ixmetia.Common.Localization;
@@ -23,6 +22,7 @@ using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.IDTMKitRemote.FactoryManager;
 using Ixmetia.IDTMKitRemote.Kernel;
+using String = System.String;
 
 namespace DRASATOR.DTMLib.Parameter
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Globalization;
 
-using DRASATOR.DTMLib.Helpers;
 
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Trace;
+using String = System.String;
 
 namespace DRASATOR.DTMLib.Parameter
 {
@@ -79,7 +79,7 @@ namespace DRASATOR.DTMLib.Parameter
             try
             {
                 //convert value with parameterFactor, parameterOffset
-                double devValue = Convert.ToDouble(o) * parameterFactor + parameterOffset;
+                double devValue = System.Convert.ToDouble(o) * parameterFactor + parameterOffset;
                 //convert value with unitIndex, unitOffset
                 double userValue = devValue * factor + offset;
 
@@ -146,7 +146,7 @@ namespace DRASATOR.DTMLib.Parameter
                     // rounding, so 2.5 becomes 2.
                     v = Math.Round(v, 0); //0 decimal places
                 }
-                return Convert.ToDouble(v);
+                return System.Convert.ToDouble(v);
             }
             catch (Exception ex)
             {

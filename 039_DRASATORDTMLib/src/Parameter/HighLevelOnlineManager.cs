@@ -1,7 +1,7 @@
 namespace DRASATOR.DTMLib.Parameter
 {
 	using DRASATOR.DTMLib.Engine;
-	using DRASATOR.DTMLib.Xml;
+	using DRASATOR.BusinessModel.Fdt.XML;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
@@ -16,6 +16,8 @@ namespace DRASATOR.DTMLib.Parameter
 	using Kernel = DRASATOR.DTMLib.Engine.Kernel;
 	using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
 	using ResManager = Ixmetia.DTMKit.Localisation.Manager;
+	using Function = Ixmetia.ProtocolContract.Function;
+	using String = System.String;
 
 	/// <summary>
 	/// This is an abstract class for the upload and download of the ~ftop and ~dtop from Devices.

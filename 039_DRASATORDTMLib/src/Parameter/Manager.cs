@@ -1,6 +1,5 @@
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Engine;
-using DRASATOR.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -179,7 +178,7 @@ namespace DRASATOR.DTMLib.Parameter
 
         public void AssignOldParameterValues(DeviceView oldView, Manager oldManager)
         {
-            foreach (var parameter in oldView.AllParameters)
+            foreach (Parameter parameter in oldView.AllParameters)
             {
                 // Parameters are matched by subdevice number and slot address. Old parameters with
                 // no counterpart in this manager are dropped silently.
@@ -222,7 +221,7 @@ namespace DRASATOR.DTMLib.Parameter
             foreach (DRASATORSubDevice sub in DRASATORKernel.DRASATORDeviceType.SubDevices)
             {
                 int index = sub.NSubDev;
-                List<FailureConfigEntry> failures = mFailuresManager.GetFailureConfigEntries(index);
+                FailureConfigEntry[] failures = mFailuresManager.GetFailureConfigEntries(index);
                 foreach (FailureConfigEntry failureFCE in failures)
                 {
                     string id = failureFCE.Id;

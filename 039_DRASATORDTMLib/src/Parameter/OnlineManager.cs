@@ -20,6 +20,7 @@ using OnlineManagerImpl =  Ixmetia.DTMKit.DeviceDescription.OnlineManager;
 
 namespace DRASATOR.DTMLib.Parameter
 {
+    using Communication = DRASATOR.BusinessModel.Fdt.XML.Communication;
     using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
 
     public abstract class OnlineManager : OnlineManagerImpl
@@ -649,7 +650,7 @@ namespace DRASATOR.DTMLib.Parameter
         /// The Contains check runs before the recursion, so each parameter is visited once. This
         /// keeps cyclic dependencies from recursing endlessly and keeps duplicates out of the list.
         /// </summary>
-        private void AddDependentParamsToUploadList(ArrayList parametersToAdd, ArrayList uploadListOfDependentParams)
+        private void AddDependentParamsToUploadList(IEnumerable parametersToAdd, ArrayList uploadListOfDependentParams)
         {
             try
             {
@@ -966,7 +967,7 @@ namespace DRASATOR.DTMLib.Parameter
             {
                 if (deviceInformation.HmiExists)
                 {
-                    IDeviceHmi hmiDevice = deviceInformation.GetDevice((int)DeviceID.HmiImagerDevice) as IDeviceHmi;
+                    IDeviceHmi hmiDevice = deviceInformation.GetDevice(247) as IDeviceHmi;
                     if (hmiDevice != null)
                     {
                         descriptionLoadParameters.InformationAvailable = true;
@@ -1167,7 +1168,7 @@ namespace DRASATOR.DTMLib.Parameter
             if (descriptionLoadParameters != null)
             {
                 Parameters params1 = this.mBO.Kernel.Configuration.Parameters as Parameters;
-                DeviceDescriptionManager ddManager = params1.CreateDeviceDescriptionManager((Ixmetia.DTMKit.DTMBO)this.mBO);
+                DeviceDescriptionManager ddManager = params1.CreateDeviceDescriptionManager((DTMBO)this.mBO);
                 if (!ddManager.CheckIsDeviceDescriptionUpToDate(this.mManager, descriptionLoadParameters))
                 {
                     Manager newManager = CreateNewManager();

@@ -1,9 +1,7 @@
 using System.Xml.Serialization;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Communication;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Device;
 
 namespace DRASATOR.DTMLib.Parameter
 {

@@ -2,8 +2,6 @@ using System;
 using Ixmetia.DTMKit.DeviceDescription;
 using System.Xml.Serialization;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.BusinessModel.DeviceDescription;
-using DRASATOR.BusinessModel.Interfaces;
 
 namespace DRASATOR.DTMLib.Parameter
 {

@@ -5,6 +5,7 @@ using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Localisation;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.DeviceTypes;
+using String = System.String;
 
 namespace DRASATOR.DTMLib.Parameter
 {

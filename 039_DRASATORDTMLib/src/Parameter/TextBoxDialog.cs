@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.DeviceDescription;
+using Label = System.Windows.Forms.Label;
+using String = System.String;
 
 namespace DRASATOR.DTMLib.Parameter
 {

@@ -1,6 +1,7 @@
 using System;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.DeviceDescription;
+using String = System.String;
 
 namespace DRASATOR.DTMLib.Parameter
 {

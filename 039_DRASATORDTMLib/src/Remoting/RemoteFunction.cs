@@ -14,6 +14,7 @@ using IKernel = Ixmetia.DTMKit.Engine.IKernel;
 using IParameterDataSet = DRASATOR.BusinessModel.Parameter.IParameterDataSet;
 using ParameterDescriptor = DRASATOR.DeviceDescription.ParameterDescriptor;
 using ProgressDisplay = DRASATOR.BusinessModel.ProgressDisplay;
+using IOnlineManager = DRASATOR.BusinessModel.IOnlineManager;
 
 namespace DRASATOR.DTMLib.Remoting
 {

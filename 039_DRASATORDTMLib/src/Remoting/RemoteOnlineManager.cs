@@ -7,6 +7,7 @@ using DRASATOR.DeviceDescription;
 using DRASATOR.IDTMLib;
 using Ixmetia.Common.Remoting;
 using Ixmetia.DTMKit.Remoting;
+using RemotingObject = Ixmetia.Common.Remoting.RemotingObject;
 using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.ProtocolContract;
 

@@ -13,6 +13,7 @@ using Ixmetia.DTMKit.Engine;
 using Ixmetia.IDTMKitRemote;
 using Ixmetia.IDTMKitRemote.FactoryManager;
 using Ixmetia.IDTMKitRemote.Kernel;
+using IOnlineManager = DRASATOR.BusinessModel.IOnlineManager;
 
 namespace DRASATOR.DTMLib.Remoting
 {

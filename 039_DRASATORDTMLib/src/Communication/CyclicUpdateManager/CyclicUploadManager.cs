@@ -4,7 +4,6 @@ using System.Linq;
 using System.Timers;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.DTMLib.Properties;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;

@@ -4,7 +4,6 @@ using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 using Ixmetia.ProtocolContract;
 using Ixmetia.DTMKit.DeviceDescription;
-using DRASATOR.BusinessModel.DeviceDescription;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Linq;

@@ -1,5 +1,4 @@
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.BusinessModel.ParameterContainers;
 using DRASATOR.DTMLib.Engine;
 using Ixmetia.ProtocolContract;
 

@@ -1,7 +1,6 @@
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.Windows.ExtensionPlugIn.ComInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.IDTMKitRemote.Kernel;
+using DRASATOR.BusinessModel.Parameter;
 using Ixmetia.ProtocolContract;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
@@ -18,7 +18,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
     /// All arguments are unused; the factory later sets address and direction on the returned
     /// command.
     /// </summary>
-    public override Histogramm CreateCommand(int deviceAddress, IORequest direction, Parameter.Manager manager, Ixmetia.DTMKit.DeviceDescription.ParameterDataSet dataset, Engine.Kernel kernel)
+    public override Histogramm CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, Engine.Kernel kernel)
     {
         var command = new Ixmetia.ProtocolContract.Histogramm();
         command.Name = "Reading Histogram Data";

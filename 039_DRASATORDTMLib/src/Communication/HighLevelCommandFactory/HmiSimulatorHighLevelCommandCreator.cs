@@ -1,6 +1,6 @@
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.IDTMKitRemote.Kernel;
+using DRASATOR.BusinessModel.Parameter;
 using Ixmetia.ProtocolContract;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.Engine;
@@ -18,7 +18,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
     /// Ignores address, direction, manager, dataset and kernel; the factory sets address and
     /// direction afterwards.
     /// </summary>
-    public override HMISimulator CreateCommand(int deviceAddress, IORequest direction, Parameter.Manager manager, Ixmetia.DTMKit.DeviceDescription.ParameterDataSet dataset, Engine.Kernel kernel)
+    public override HMISimulator CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, Engine.Kernel kernel)
     {
       var command = new Ixmetia.ProtocolContract.HMISimulator();
       command.Name = "hmi simulator";

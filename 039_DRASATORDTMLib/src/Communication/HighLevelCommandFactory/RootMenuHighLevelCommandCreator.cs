@@ -1,6 +1,5 @@
 using System;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.BusinessModel.ParameterContainers;
 using DRASATOR.DTMLib.Engine;
 using Ixmetia.ProtocolContract;
 

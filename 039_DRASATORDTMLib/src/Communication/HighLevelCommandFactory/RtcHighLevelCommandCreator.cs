@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DRASATOR.BusinessModel.Parameter;
-using DRASATOR.BusinessModel.ParameterContainers;
 using DRASATOR.DTMLib.Engine;
 using Ixmetia.ProtocolContract;
 

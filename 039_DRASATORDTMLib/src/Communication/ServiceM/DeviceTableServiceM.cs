@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DRASATOR.IDTMLib.DeviceInformation;
-using Ixmetia.IDTMKit.Version;
 
 using DeviceProtocolType = DRASATOR.IDTMLib.DeviceInformation.DeviceProtocolType;
 

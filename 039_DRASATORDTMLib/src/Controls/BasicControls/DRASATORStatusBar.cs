@@ -2,9 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DRASATOR.GUILib;
 using Ixmetia.Common.Localization;
-using Ixmetia.Common.Trace;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Utilities;
 using Ixmetia.DTMKit.Controls.BasicControls;
 
 namespace DRASATOR.DTMLib.Controls.BasicControls

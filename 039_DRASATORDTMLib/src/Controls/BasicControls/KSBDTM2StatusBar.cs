@@ -7,13 +7,12 @@ using DRASATOR.DTMLib.OCX;
 using DRASATOR.GUILib;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.BusinessModel;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Localisation;
-using Ixmetia.DTMKit.Properties;
 using Ixmetia.DTMKit.Controls.BasicControls;
+using Label = System.Windows.Forms.Label;
 
 namespace DRASATOR.DTMLib.Controls.BasicControls
 {

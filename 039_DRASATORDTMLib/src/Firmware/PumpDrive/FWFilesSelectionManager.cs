@@ -457,7 +457,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
             {
                 string[] columns = line.Split(';');
 
-                FWFilesEntry fwFilesEntry = new FWFilesEntry(loadFirmwareVersionInformation: true)
+                FWFilesEntry fwFilesEntry = new FWFilesEntry(hasFieldbusColumns: true)
                 {
                     Manufacturer = GetColumnValueString(columns, VersionsFileColumn.Hersteller),
                     DriveFirmwareFile = GetColumnValueString(columns, VersionsFileColumn.AntriebFirmware),

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 
 using DRASATOR.IDTMLib.BinaryLoading;
 using DRASATOR.IDTMLib.DeviceInformation;
-using DRASATOR.DTMLib.Firmware.Collections;
-using DRASATOR.DTMLib.Specification;
 
 namespace DRASATOR.DTMLib.Firmware.PumpDrive
 {

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using DRASATOR.DTMLib.Specification.Entities;
-using DRASATOR.DTMLib.Firmware.Collections;
-using DRASATOR.DTMLib.Firmware.Importers;
 using DRASATOR.IDTMLib.DeviceInformation;
 
 namespace DRASATOR.DTMLib.Firmware.PumpDrive

@@ -1,4 +1,3 @@
-using DRASATOR.BusinessModel.DeviceDescription;
 using Ixmetia.IDTMKitRemote;
 
 namespace DRASATOR.DTMLib.Firmware.ServiceM

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 
 namespace DRASATOR.DTMLib.OCX.DateTimeControls
 {

@@ -5,27 +5,16 @@ using Ixmetia.Common.Localization;
 using Ixmetia.ProtocolContract;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.GUILib;
-using Ixmetia.DTMKit.DTMAccess;
-using Ixmetia.DTMKit.OCX.DataControl;
-using Ixmetia.DTMKit.Operations;
-using Ixmetia.DTMKit.BusinessObject;
-using Ixmetia.DTMKit.Views;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.DataModel;
-using Ixmetia.DTMKit.Engines.Helpers;
-using Ixmetia.DTMKit.Controls.DataGrid;
-using Ixmetia.DTMKit.Xml.ColumnProfileTableNew;
 using Ixmetia.DTMKit.Controls.DTMActiveX;
 using Ixmetia.Common;
-using Ixmetia.Common.IO;
-using Ixmetia.DTMKit.Helpers;
-using Ixmetia.DTMKit.DeviceDescription.Languages;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Engine;
 
 namespace DRASATOR.DTMLib.OCX.HMI
 {
+    using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
+    using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
 	/// <summary>
 	/// Parameter Parser for Editor
 	/// </summary>

@@ -13,6 +13,7 @@ using DRASATOR.DeviceDescription;
 using DRASATOR.DTMLib.OCX.TrendViewer;
 using Ixmetia.Common.Localization;
 using System.Linq;
+using Label = System.Windows.Forms.Label;
 
 namespace DRASATOR.DTMLib.OCX.TrendControlOptions
 {

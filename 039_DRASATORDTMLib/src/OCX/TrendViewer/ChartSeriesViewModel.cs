@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using DRASATOR.DeviceDescription;
+using Ixmetia.Common;
 
 namespace DRASATOR.DTMLib.OCX.TrendViewer
 {
