@@ -164,8 +164,10 @@ namespace DRASATOR.HartLib.OCX
         /// </summary>
         private void UpdateUserInformationRights(bool accessAllowed)
         {
-            DTM.Kernel.UserInformation.Rights.Administrator = accessAllowed;
-            DTM.Kernel.UserInformation.Rights.OEMService = accessAllowed;
+            Ixmetia.DTMKit.FDT.AccessRights rights = ((DRASATOR.DTMLib.Parameter.DRASATORAccessRights)DTM.Kernel.UserInformation.Rights).ToFdtRights();
+            rights.Administrator = accessAllowed;
+            rights.OEMService = accessAllowed;
+            DTM.Kernel.UserInformation.Rights.FromFdtRights(rights);
         }
         #endregion // Support function
 

@@ -17,7 +17,7 @@ namespace DRASATOR.HartLib.Parameter
         /// </summary>
         protected override XMLParameterLoader CreateXmlParameterLoader(DTMBObase bo)
         {
-            return new DRASATOR.HartLib.Loader.XmlParameterLoader(bo);
+            return new DRASATOR.HartLib.Loader.XmlParameterLoader(bo, DoCompareDependenciesOffline, DoCompareDependenciesOnline);
         }
     }
 }

@@ -4,8 +4,6 @@ using DRASATOR.DTMLib.Loader;
 using DRASATOR.LevelControlLib.Parameter;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Error;
-using Ixmetia.DTMKit.Transaction;
 
 namespace DRASATOR.HartLib.Parameter
 {
@@ -21,7 +19,7 @@ namespace DRASATOR.HartLib.Parameter
         {
             if (p.FunctionStages.Count > 0)
             {
-                Form dialog = new DRASATOR.HartLib.Controls.GenericFunctionDialog(BO, ds, p);
+                Form dialog = new DRASATOR.LevelControlLib.Controls.GenericFunctionDialog(BO, ds, p);
                 dialog.ShowDialog();
             }
             else

@@ -9,7 +9,7 @@ using Ixmetia.DTMKit.Util;
 using Ixmetia.DTMKit.XML;
 using Manager = DRASATOR.DTMLib.Parameter.Manager;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using ParameterValue = Ixmetia.DTMKit.DeviceDescription.ParameterValue;
 using DRASATOR.DTMLib;
 using Config = DRASATOR.DTMLib.Config;
@@ -383,7 +383,7 @@ namespace DRASATOR.HartLib.Parameter
       return request.XML;
     }
 
-    protected override DRASATOR.DTMLib.Xml.Communication CreateTransactionResponse(Ixmetia.DTMKit.XML.Manager xmlManager)
+    protected override DRASATOR.BusinessModel.Fdt.XML.Communication CreateTransactionResponse(Ixmetia.DTMKit.XML.Manager xmlManager)
     {
       return new TransactionResponseXml(xmlManager);
     }
@@ -453,13 +453,13 @@ namespace DRASATOR.HartLib.Parameter
     /// HART requests are built per command by CreateReadRequest and CreateWriteRequest, so this
     /// generic factory must never be reached.
     /// </summary>
-    protected override DRASATOR.DTMLib.Xml.Communication CreateTransactionRequest(Ixmetia.DTMKit.XML.Manager xmlManager)
+    protected override DRASATOR.BusinessModel.Fdt.XML.Communication CreateTransactionRequest(Ixmetia.DTMKit.XML.Manager xmlManager)
     {
       string message = "XmlRequest is not required by Hart OnlineManager.";
       throw new NotImplementedException(message);
     }
 
-    protected override bool IsConnectSucceeded(DRASATOR.DTMLib.Xml.Communication connectResponseDocument)
+    protected override bool IsConnectSucceeded(DRASATOR.BusinessModel.Fdt.XML.Communication connectResponseDocument)
     {
       // An empty error string counts as success, the same as null.
       if (connectResponseDocument.CommunicationError != null && connectResponseDocument.CommunicationError.Length > 0)
@@ -646,11 +646,11 @@ namespace DRASATOR.HartLib.Parameter
                                            Parameter parameter, object value)
     {
       // Bit extraction is defined only for single bytes. Other types throw.
-      if (parameter.DeviceDataType != Ixmetia.ProtocolContract.ParameterDataType.Uint8)
+      if (parameter.DeviceDataType != Ixmetia.ProtocolContract.ParameterDataType.UInt8)
       {
         var error =
           string.Format(Ixmetia.DTMKit.Localisation.Manager.GetResString(Ixmetia.DTMKit.Config.DefaultResource+"ERR_TEXT_PARAMETER_NOT_OF_TYPE_UINT8"),
-                       parameter.ID, parameter.SlotAddress.ToString("x"), Ixmetia.ProtocolContract.ParameterDataType.Uint8);
+                       parameter.ID, parameter.SlotAddress.ToString("x"), Ixmetia.ProtocolContract.ParameterDataType.UInt8);
         LogAssertAndThrowNewException(error);
       }
 

@@ -1,6 +1,6 @@
 using System.Text;
 using Ixmetia.DTMKit.XML;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 
 namespace DRASATOR.HartLib.Xml.Communication
 {

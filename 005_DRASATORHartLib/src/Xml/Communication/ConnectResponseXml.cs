@@ -1,5 +1,5 @@
 using System;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using Ixmetia.DTMKit.XML;
 
 namespace DRASATOR.HartLib.Xml.Communication
@@ -19,7 +19,7 @@ namespace DRASATOR.HartLib.Xml.Communication
         private string mTag = "";
 
         public ConnectResponseXml(Manager manager)
-            : base(manager, XMLNms, CommunicationSchema)
+            : base(manager, Communication.XMLNms, Communication.CommunicationSchema)
         {
         }
 

@@ -1,4 +1,4 @@
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using Ixmetia.DTMKit.XML;
 
 namespace DRASATOR.HartLib.Xml.Communication
@@ -10,7 +10,7 @@ namespace DRASATOR.HartLib.Xml.Communication
     public class DisconnectRequestXml : DRASATORDisconnectRequest
     {
         public DisconnectRequestXml(Manager manager)
-            : base(manager, XMLNms, CommunicationSchema)
+            : base(manager, Communication.XMLNms, Communication.CommunicationSchema)
         {
         }
 

@@ -1,4 +1,4 @@
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using Ixmetia.DTMKit.XML;
 
 namespace DRASATOR.HartLib.Xml.Communication
@@ -12,7 +12,7 @@ namespace DRASATOR.HartLib.Xml.Communication
         /// Parses and builds the reply to a disconnect request.
         /// </summary>
         public DisconnectResponseXml(Manager manager)
-            : base(manager, XMLNms, CommunicationSchema)
+            : base(manager, Communication.XMLNms, Communication.CommunicationSchema)
         {
         }
 

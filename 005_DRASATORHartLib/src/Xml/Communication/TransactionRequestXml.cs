@@ -1,5 +1,5 @@
 using System.Collections;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using DRASATOR.HartLib.DeviceDescription;
 using Ixmetia.DTMKit.XML;
 
@@ -8,7 +8,7 @@ namespace DRASATOR.HartLib.Xml.Communication
     /// <summary>
     /// General commands xml
     /// </summary>
-    public class TransactionRequestXml : DTMLib.Xml.Communication
+    public class TransactionRequestXml : DRASATOR.BusinessModel.Fdt.XML.Communication
     {
         /// <summary>
         /// The command description supplies the command number and, per parameter, the string
@@ -21,7 +21,7 @@ namespace DRASATOR.HartLib.Xml.Communication
         /// Without parameter values the request carries no data bytes and acts as a read.
         /// </summary>
         public TransactionRequestXml(HartCommandDescription hartCommand, string communicationReference, Manager manager)
-            : base(manager, XMLNms, CommunicationSchema)
+            : base(manager, Communication.XMLNms, Communication.CommunicationSchema)
         {
             mHartCommandDescription = hartCommand;
             CommunicationReference = communicationReference;

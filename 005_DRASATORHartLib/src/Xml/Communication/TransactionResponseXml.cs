@@ -1,5 +1,5 @@
 using System;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using Ixmetia.DTMKit.XML;
 
 namespace DRASATOR.HartLib.Xml.Communication
@@ -7,7 +7,7 @@ namespace DRASATOR.HartLib.Xml.Communication
     /// <summary>
     /// General commands xml
     /// </summary>
-    public class TransactionResponseXml : DTMLib.Xml.Communication
+    public class TransactionResponseXml : DRASATOR.BusinessModel.Fdt.XML.Communication
     {
         /// <summary>
         /// Numeric fields fall back to zero when the reply omits them, because OnLoaded resets them
@@ -26,7 +26,7 @@ namespace DRASATOR.HartLib.Xml.Communication
         private string mResponseData = "";
 
         public TransactionResponseXml(Manager xmlManager)
-            : base(xmlManager, XMLNms, CommunicationSchema)
+            : base(xmlManager, Communication.XMLNms, Communication.CommunicationSchema)
         {
         }
 

@@ -10,7 +10,6 @@ using Ixmetia.DTMKit.Engine;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.LevelControlLib.Engine;
-using DRASATOR.DTMLib.DeviceConnection;
 using DRASATOR.DTMLib.Login;
 using DRASATOR.DTMLib.Configuration;
 using DRASATOR.LevelControlLib;
@@ -33,13 +32,13 @@ namespace DRASATOR.HartPositioner.DTM
 	[ClassInterface(ClassInterfaceType.AutoDual)]
 	[ComVisible(true)]
     [DtmIdentification(0xEEEE1)]
-	public class DTM : HartLib.DTMBO
+	public class DTM : LevelControlLib.DTMBO
 	{
 		public DTM()
 		{		
 		}
 
-		protected override Kernel MakeKernel()
+		protected override Ixmetia.DTMKit.Engine.Kernel MakeKernel()
 		{
 			KernelConfiguration config = new KernelConfiguration();
 			
@@ -53,7 +52,7 @@ namespace DRASATOR.HartPositioner.DTM
 			//* SetUserRights to False Only for Demo Purposes to allow easy parameter 
 			//* change for customer (which normaly not allowed) !!!!!!!!
 			//************************************************************************
-			HartLib.Login.UserRights userRights = new HartLib.Login.UserRights((Functions)config.Functions, false);
+			UserRights userRights = new UserRights(false);
 			return new DRASATOR.HartLib.Engine.Kernel(this, config, dtmInformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, userRights);
 			//************************************************************************
 		}

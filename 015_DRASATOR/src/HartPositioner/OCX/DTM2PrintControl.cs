@@ -3,12 +3,10 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Forms;
 using Ixmetia.DTMKit.Controls.BasicControls;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.Logging;
 
 using DRASATOR.DTMLib.Login;
 

@@ -5,11 +5,7 @@ using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Controls.BasicControls;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Forms;
-using Ixmetia.DTMKit.LongTermMemory;
-using Ixmetia.DTMKit.Logging;
 using DRASATOR.DTMLib.Login;
-using DRASATOR.IDTMLib.IPositioner;
 
 namespace DRASATOR.HartPositioner.OCX
 {

@@ -1,19 +1,13 @@
 using System;
 using System.Runtime.InteropServices;
 
-using DRASATOR.LevelControlLib.Datalogging;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Controls.BasicControls;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Forms;
-using Ixmetia.DTMKit.LongTermMemory;
-using Ixmetia.DTMKit.Logging;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.Login;
-using DRASATOR.IDTMLib.IPositioner;
-using DRASATOR.DeviceControlsLib.Datalogging;
 using DRASATOR.HartLib;
 using DRASATOR.LevelControlLib.Engine;
 using DRASATOR.LevelControlLib.Parameter;

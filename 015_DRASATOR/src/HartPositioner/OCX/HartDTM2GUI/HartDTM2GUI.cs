@@ -6,19 +6,14 @@ using Microsoft.Win32;
 using DevExpress.XtraBars;
 
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Forms;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using DRASATOR.DeviceControlsLib.ControlComponents;
 
 using DRASATOR.DTMLib;
-using DRASATOR.DTMLib.Datalogging;
 using DRASATOR.DTMLib.Login;
-using DRASATOR.DTMLib.Data;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.DeviceConnection;
 
 namespace DRASATOR.HartPositioner.OCX.HartDTM2GUI
 {

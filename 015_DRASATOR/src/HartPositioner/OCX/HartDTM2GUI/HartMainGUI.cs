@@ -1,30 +1,21 @@
 using System;
 using System.Windows.Forms;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Forms;
-using Ixmetia.DTMKit.LongTermMemory;
 using Ixmetia.DTMKit.Controls.BasicControls;
-using Ixmetia.DTMKit.Controls.Links;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.Logging;
 
 using DRASATOR.DeviceControlsLib.ApplicationView;
-using DRASATOR.DeviceControlsLib.ControlComponents;
 
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.DeviceConnection;
-using DRASATOR.DTMLib.Scripting;
 using DRASATOR.DTMLib.Login;
-using DRASATOR.DTMLib.Datalogging;
 
 using DRASATOR.HartLib;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Engine;
-using DRASATOR.LevelControlLib.ApplicationView;
 using DRASATOR.LevelControlLib.Parameter;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.PumpControlDeviceControlsLib;

@@ -4,18 +4,13 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using DRASATOR.DTMLib;
-using DRASATOR.DTMLib.Datalogging;
 using DRASATOR.DTMLib.Login;
 using DRASATOR.DeviceControlsLib;
 using DRASATOR.DeviceControlsLib.ApplicationView;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DeviceControlsLib.ControlComponents;
-using DRASATOR.DeviceControlsLib.Datalogging;
 using DRASATOR.HartLib;
 using DRASATOR.LevelControlLib;
-using DRASATOR.LevelControlLib.Datalogging;
 using DRASATOR.LevelControlLib.Engine;
-using DRASATOR.LevelControlLib.ApplicationView;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.PumpControlDeviceControlsLib;
 using System.Drawing.Drawing2D;
