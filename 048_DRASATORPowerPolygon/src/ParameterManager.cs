@@ -3,6 +3,7 @@ using DRASATOR.DeviceControlsLib.Dtm3Gui;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit.DeviceDescription;
+using Manager = DRASATOR.DTMLib.Parameter.Manager;
 
 
 namespace DRASATOR.PowerPolygon {
@@ -22,7 +23,7 @@ namespace DRASATOR.PowerPolygon {
 
     #region Constructor/Destructor
 
-    public ParameterManager(Parameters parameters, IDtmGuiManager dtmGuiManager) {
+    public ParameterManager(Ixmetia.DTMKit.DeviceDescription.Parameters parameters, IDtmGuiManagerNew dtmGuiManager) {
       mManager = (Manager)parameters.Manager;
       mDtmGuiManager = dtmGuiManager;
     }
@@ -33,7 +34,7 @@ namespace DRASATOR.PowerPolygon {
     #region private Fields
 
     private Manager mManager;
-    private IDtmGuiManager mDtmGuiManager;
+    private IDtmGuiManagerNew mDtmGuiManager;
 
     #endregion private Fields
 
@@ -41,7 +42,7 @@ namespace DRASATOR.PowerPolygon {
 
     private object getParameterValue(StandardRegisters standardRegisters) {
       Parameter parameter = mManager.GetParameter(standardRegisters);
-      return mDtmGuiManager.Dtm2DataSet.Read(parameter).Value;
+      return ((ParameterDataSet)mDtmGuiManager.Dtm2DataSet).Read(parameter).Value;
     }
 
     #endregion private Methods
@@ -69,7 +70,7 @@ namespace DRASATOR.PowerPolygon {
 
     public double NumberOfPumps {
       get {
-        return (double)getParameterValue(StandardRegisters.NumberOfActivePumps);
+        return (double)getParameterValue(StandardRegisters.NumberOfPumps);
       }
     }
         #endregion public Properties
@@ -98,7 +99,7 @@ namespace DRASATOR.PowerPolygon {
         }
 
     public void SaveParameterValue(Parameter parameter, double value) {
-      var parameterValue = mDtmGuiManager.Dtm2DataSet.Read(parameter);
+      var parameterValue = ((ParameterDataSet)mDtmGuiManager.Dtm2DataSet).Read(parameter);
       // Marked modified before the value is set, so the change is flagged even when the setter
       // leaves it unchanged.
       parameterValue.Modified = true;

@@ -17,6 +17,7 @@ using Ixmetia.DTMKit.Misc;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST;
 
 using DRASATOR.DTMLib.Firmware;
+using Manager = Ixmetia.DTMKit.Localisation.Manager;
 
 #endregion
 
@@ -347,7 +348,7 @@ namespace DRASATOR.PowerPolygon
         {
             // The pump count is not looked up in the database. It comes from the device parameters
             // and is shown in a read-only text box.
-            int numberOfPumps = this.ParameterManager.NumberOfPumps;
+            int numberOfPumps = (int)this.ParameterManager.NumberOfPumps;
             tbAnzahlPumpen.Text = numberOfPumps.ToString();
         }
 
@@ -577,7 +578,8 @@ namespace DRASATOR.PowerPolygon
         /// Must run before Load, which uses mBO and mDbDataprovider. ParameterManager must already
         /// be set, since the firmware directories and prefix are read from it.
         /// </summary>
-        void IDtm2Component.InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+        private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
         {
             mBO = bo;
             mEditDataSet = dataSet;

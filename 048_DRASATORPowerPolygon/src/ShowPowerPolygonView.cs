@@ -4,6 +4,7 @@ namespace DRASATOR.PowerPolygon
    using DeviceControlsLib.Dtm3Gui.Views;
    using Ixmetia.DTMKit;
    using Ixmetia.GUILib;
+   using Ixmetia.GUILib.Command;
    using Ixmetia.GUILib.Common;
    using Ixmetia.GUILib.GuiDescription.Command;
 
@@ -20,7 +21,7 @@ namespace DRASATOR.PowerPolygon
       {
          // One manager is built per command and handed to every view instance this command
          // creates.
-         mParameterManager = new ParameterManager(DtmGuiManager.Bo.Kernel.Configuration.Parameters, this.DtmGuiManager);
+         mParameterManager = new ParameterManager((Ixmetia.DTMKit.DeviceDescription.Parameters)DtmGuiManager.Bo.Kernel.Configuration.Parameters, this.DtmGuiManager);
       }
 
       public override Visibility CheckVisibility()
@@ -33,7 +34,7 @@ namespace DRASATOR.PowerPolygon
          return new Visibility(false, false);
       }
 
-      protected override IDtm2Component GetOrInstantiateView()
+      protected override IDtm2Component GetOrInstantiateView(CommandInfo commandInfo = null)
       {
          return new PumpCtrl { ParameterManager = mParameterManager };
       }

@@ -41,9 +41,9 @@ namespace DRASATOR.PumpAnalyis
         private ParameterDataSet mEditDataSet = null;
         private CsvDataUploader mCsvDataUploader = null;
 
-        public IDtmGuiManager mDtmGuiManager { get; set; }
+        public IDtmGuiManagerNew mDtmGuiManager { get; set; }
 
-        public PumpAnalysisCtrl(IDtmGuiManager DtmGuiManager)
+        public PumpAnalysisCtrl(IDtmGuiManagerNew DtmGuiManager)
             : base()
         {
             this.mDtmGuiManager = DtmGuiManager;
@@ -513,10 +513,11 @@ namespace DRASATOR.PumpAnalyis
         /// The edit data set comes from the GUI manager, and the uploader is created here. This
         /// must therefore run before Finish can start an upload.
         /// </summary>
-        void IDtm2Component.InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+        private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
         {
             mBO = (LevelControlLib.DTMBO)bo;
-            mEditDataSet = mDtmGuiManager.Dtm2DataSet;
+            mEditDataSet = (ParameterDataSet)mDtmGuiManager.Dtm2DataSet;
             mManager = (DRASATOR.LevelControlLib.Parameter.Manager)mBO.Kernel.Parameters.Manager;
             InitCsvDataUploader();
         }

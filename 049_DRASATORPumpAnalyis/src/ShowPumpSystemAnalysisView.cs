@@ -4,6 +4,7 @@ using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Views;
 using Ixmetia.GUILib.GuiDescription.Command;
 using Ixmetia.GUILib;
+using Ixmetia.GUILib.Command;
 
 namespace DRASATOR.PumpAnalyis
 {
@@ -21,7 +22,7 @@ namespace DRASATOR.PumpAnalyis
         /// <summary>
         /// Creates a new PumpAnalysisCtrl on every call; no instance is cached here.
         /// </summary>
-        protected override Ixmetia.DTMKit.IDtm2Component GetOrInstantiateView()
+        protected override Ixmetia.DTMKit.IDtm2Component GetOrInstantiateView(CommandInfo commandInfo = null)
         {
             return new PumpAnalysisCtrl(DtmGuiManager);
         }

@@ -1,11 +1,8 @@
 using System;
 using DRASATOR.VdmaImport.Resources;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Description.Gui;
 using Ixmetia.DTMKit.Helper;
-using DRASATOR.DlStKit.PumpWare.Lib.Equations;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.SeedStores;
 
 namespace DRASATOR.VdmaImport
 {

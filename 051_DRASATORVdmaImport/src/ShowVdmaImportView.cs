@@ -3,6 +3,7 @@ using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Views;
 using Ixmetia.DTMKit;
 using Ixmetia.GUILib;
+using Ixmetia.GUILib.Command;
 using Ixmetia.GUILib.GuiDescription.Command;
 
 namespace DRASATOR.VdmaImport
@@ -15,7 +16,7 @@ namespace DRASATOR.VdmaImport
     {
         public ShowVdmaImportView(IGUI gui, CommandDescriptor commandDescription) : base(gui, commandDescription) { }
 
-        protected override IDtm2Component GetOrInstantiateView()
+        protected override IDtm2Component GetOrInstantiateView(CommandInfo commandInfo = null)
         {
             // Despite the method name, a new control is created on every call and nothing is
             // cached here.

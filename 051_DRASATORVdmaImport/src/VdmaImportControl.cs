@@ -15,6 +15,7 @@ using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.XML;
 using OnlineManager = DRASATOR.DTMLib.Parameter.OnlineManager;
 using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
+using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
 using Resource = DRASATOR.VdmaImport.Resources.Resource;
 
 namespace DRASATOR.VdmaImport
@@ -39,7 +40,7 @@ namespace DRASATOR.VdmaImport
     private OnlineManager mOnlineManager;
     private Manager mManager;
     private string mDownloadGuid;
-    public IDtmGuiManager DtmGuiManager { get; set; }
+    public IDtmGuiManagerNew DtmGuiManager { get; set; }
 
     public VdmaImportControl()
     {
@@ -49,7 +50,8 @@ namespace DRASATOR.VdmaImport
       this.dgvParameters.CellValidating += this.DgvParametersOnCellValidating;
     }
 
-    void IDtm2Component.InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+    void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
+    private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
     {
       try
       {

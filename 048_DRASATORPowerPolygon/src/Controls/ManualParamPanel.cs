@@ -89,7 +89,7 @@ namespace DRASATOR.PowerPolygon.Controls
             mEditDataSet = editDataSet;
             mBO = bo;
 
-            RatedMotorPower = InitParameterControl(DRASATOR.DTMLib.StandardRegisters.RatedMotorPower, "pcRatedMotorPower", new Point(12, 21), 0);
+            RatedMotorPower = InitParameterControl(DRASATOR.DTMLib.StandardRegisters.RatedMotorPowerParam, "pcRatedMotorPower", new Point(12, 21), 0);
             RatedPumpSpeed = InitParameterControl(DRASATOR.DTMLib.StandardRegisters.RatedPumpSpeed, "pcRatedPumpSpeed", new Point(12, 48), 0);
         }
     }

@@ -49,9 +49,9 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 
 					// Values are passed as text via ToString with the current culture; null points
 					// are skipped and keep whatever Init set.
-					if (paramIdCalculatedValue[qId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.KSBHEADCURVECORRECTOR_FLOW, i, paramIdCalculatedValue[qId].Value.ToString()); //flow
-					if (paramIdCalculatedValue[hId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.KSBHEADCURVECORRECTOR_HEAD, i, paramIdCalculatedValue[hId].Value.ToString()); //head
-					if (paramIdCalculatedValue[pId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.KSBHEADCURVECORRECTOR_POWER, i, paramIdCalculatedValue[pId].Value.ToString()); //power
+					if (paramIdCalculatedValue[qId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, i, paramIdCalculatedValue[qId].Value.ToString()); //flow
+					if (paramIdCalculatedValue[hId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, i, paramIdCalculatedValue[hId].Value.ToString()); //head
+					if (paramIdCalculatedValue[pId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, i, paramIdCalculatedValue[pId].Value.ToString()); //power
 
 				}
 

@@ -54,7 +54,7 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 
 					try
 					{
-						return formulaInstance.CalculateParamValue(vdmaParametersValues);
+						return (double)formulaInstance.CalculateParamValue(vdmaParametersValues);
 					}
 					catch (Exception exception)
 					{
