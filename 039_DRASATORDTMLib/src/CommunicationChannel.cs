@@ -259,7 +259,7 @@ namespace DRASATOR.DTMLib
 					{
 						return true;
 					}
-					if (activeChannel != this && activeChannel.Kernel.State != DTMState.Operational)
+					if (activeChannel != this && activeChannel.Kernel.State != DTMState.Online)
 					{
 						if (activeChannel.DtmChildList == null || activeChannel.DtmChildList.Length == 0)
 						{
@@ -636,7 +636,7 @@ namespace DRASATOR.DTMLib
 						{
 							int channelIndex = this.GetActiveChannelIndex();
 							string systemTag;
-							IDTM childDtm = mKernel.TopologyManager.CreateChild(dtmDeviceType, channelIndex,
+							Jigfdt.Fdt100.IDtm childDtm = mKernel.TopologyManager.CreateChild(dtmDeviceType, channelIndex,
 									out systemTag);
 							// Returns true only when the child was created; a missing type or a
 							// failed creation ends in false.
@@ -720,7 +720,7 @@ namespace DRASATOR.DTMLib
 				if (deviceTable.HmiExists)
 				{
 					// HMI 4.2 must be detected as PumpDrive DTM
-					if (deviceTable.ProtocolType == DRASATOR.IDTMLib.DeviceInformation.DeviceProtocolType.MotorBusHd41 ||
+					if (deviceTable.ProtocolType == DRASATOR.IDTMLib.DeviceInformation.DeviceProtocolType.ReelModbus ||
 							deviceTable.GetDeviceId() == 131074)
 					{
 						dtmDeviceType = this.GetDtmDeviceTypePumpDriveDtm();
@@ -735,7 +735,7 @@ namespace DRASATOR.DTMLib
 						possibleErrorMessage = Localization.GetResString(Config.DefaultResource + "ERR_TEXT_DTM_NOT_CREATED", deviceId, productId);
 					}
 				}
-				else if (deviceTable.ProtocolType == DRASATOR.IDTMLib.DeviceInformation.DeviceProtocolType.MotorBusHd41)
+				else if (deviceTable.ProtocolType == DRASATOR.IDTMLib.DeviceInformation.DeviceProtocolType.ReelModbus)
 				{
 					dtmDeviceType = this.GetDtmDeviceTypePumpDriveDtm();
 					possibleErrorMessage = Localization.GetResString(Config.DefaultResource + "ERR_TEXT_PUMPDRIVE_DTM_NOT_CREATED");

@@ -148,7 +148,7 @@ namespace DRASATOR.DTMLib
 			catch (Exception ex)
 			{
 				mKernel.ErrorLogger.Error("IDtmInformation2.GetDeviceIdentificationInformation()", ex);
-				Ixmetia.DTMKit.ErrorHandling.Handler.Error(Ixmetia.DTMKit.ErrorHandling.ErrorNumber.GetDeviceIdentificationInformationFailed, "GetDeviceIdentificationInformation failed", ex);
+				Ixmetia.DTMKit.ErrorHandling.Handler.Error(Ixmetia.DTMKit.ErrorHandling.ErrorNumber.FDT_Call, "GetDeviceIdentificationInformation failed", ex);
 				throw new COMException(ex.Message);
 			}
 		}
@@ -257,7 +257,7 @@ namespace DRASATOR.DTMLib
 		{
 			// The parameterless overload always builds a READ command for device address 247
 			// without a global data set.
-			return CreateHighLevelCommand<TCommand>(247, Ixmetia.ProtocolContract.IORequest.READ, null);
+			return CreateHighLevelCommand<TCommand>(247, Ixmetia.ProtocolContract.IORequest.FromDevice, null);
 		}
 		System.Collections.Generic.List<Ixmetia.ProtocolContract.Parameter> Ixmetia.ProtocolContract.IHighLevelCommandFactory.CreateHighLevelParameters(int deviceAddress, int[] internalIds)
 		{
@@ -345,7 +345,7 @@ namespace DRASATOR.DTMLib
 		}
 		/// <summary>
 		/// Other states are ignored. Configured opens the remoting endpoint, Operating attaches
-		/// telemetry and pushes device addresses, and Closing tears down the endpoint if one was
+		/// telemetry and pushes device addresses, and Zombie tears down the endpoint if one was
 		/// created.
 		/// </summary>
 		private void OnDtmStateChanged(Ixmetia.DTMKit.FDT.DTMState newState)
@@ -355,11 +355,11 @@ namespace DRASATOR.DTMLib
 				case Ixmetia.DTMKit.FDT.DTMState.Configured:
 					CreateRemotingEndPoint();
 					break;
-				case Ixmetia.DTMKit.FDT.DTMState.Operating:
+				case Ixmetia.DTMKit.FDT.DTMState.Online:
 					SetTelemetryTracker(true);
 					SetDeviceAddresses();
 					break;
-				case Ixmetia.DTMKit.FDT.DTMState.Closing:
+				case Ixmetia.DTMKit.FDT.DTMState.Zombie:
 					mRemoteService?.Dispose();
 					break;
 			}

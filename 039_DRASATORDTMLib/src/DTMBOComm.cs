@@ -41,7 +41,7 @@ namespace DRASATOR.DTMLib
 	{
 		/// <summary>
 		/// Disposed when the DTM reaches the Unloaded state; it is created again each time the
-		/// state becomes ActiveHmiModule.
+		/// state becomes Configured.
 		/// </summary>
 		private IDisposable mRemoteService; // The remote service for DevComm
 		private IAutomaticScan3 mAutomaticScan;
@@ -84,11 +84,11 @@ namespace DRASATOR.DTMLib
 		{
 			switch (newState)
 			{
-				case DTMState.ActiveHmiModule:
+				case DTMState.Configured:
 					CreateRemoteService();
 					break;
-				case DTMState.Unloaded:
-					// The field is left set after Dispose, so a later ActiveHmiModule replaces it
+				case DTMState.Zombie:
+					// The field is left set after Dispose, so a later Configured replaces it
 					// with a fresh endpoint.
 					if (mRemoteService != null)
 					{

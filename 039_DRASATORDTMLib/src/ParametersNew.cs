@@ -174,7 +174,7 @@ namespace DRASATOR.DTMLib
 		public override bool UploadRequest(string invokeId, string paramPath)
 		{
 			if (this.OnlineManager.Connect())
-				return this.OnlineManager.UploadAllFromAllDevices(ParameterManager.GlobalInstanceDataSet, ProgressDisplay.DeviceComm, UploadType.Startup,
+				return this.OnlineManager.UploadAllFromAllDevices(ParameterManager.GlobalInstanceDataSet, ProgressDisplay.WithProgressNoWindow, UploadType.Normal,
 					null, invokeId);
 
 			return false;
@@ -198,7 +198,7 @@ namespace DRASATOR.DTMLib
 		public override bool DownloadRequest(string invokeId, string paramPath)
 		{
 			if (this.OnlineManager.Connect())
-				return this.OnlineManager.DownloadAllToAllDevices(ParameterManager.GlobalInstanceDataSet, ProgressDisplay.DeviceComm, null, invokeId);
+				return this.OnlineManager.DownloadAllToAllDevices(ParameterManager.GlobalInstanceDataSet, ProgressDisplay.WithProgressNoWindow, null, invokeId);
 
 			return false;
 		}

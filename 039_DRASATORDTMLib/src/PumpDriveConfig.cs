@@ -158,7 +158,7 @@ namespace DRASATOR.DTMLib
             {
                 // All data, firmware, flash and manual paths below derive from this registry
                 // value, so a change to the key name moves every one of them.
-                return Registry.GetString("FDT", "InstallPathPumpDrive2");
+                return Config.Registry.GetString("FDT", "InstallPathPumpDrive2");
             }
         }
 
@@ -275,7 +275,7 @@ namespace DRASATOR.DTMLib
         {
             get
             {
-                return Registry.GetString("FDT", "VersionNumberPumpDrive2");
+                return Config.Registry.GetString("FDT", "VersionNumberPumpDrive2");
             }
         }
 
@@ -289,7 +289,7 @@ namespace DRASATOR.DTMLib
                 // The current time is the fallback when the registry value is empty or cannot be
                 // parsed, so the reported release date can change between calls.
                 DateTime version = DateTime.Now;
-                string versionDate = Registry.GetString("FDT", "VersionDatePumpDrive2");
+                string versionDate = Config.Registry.GetString("FDT", "VersionDatePumpDrive2");
 
                 try
                 {

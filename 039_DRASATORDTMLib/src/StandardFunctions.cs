@@ -54,7 +54,7 @@ namespace DRASATOR.DTMLib
                 RequiresOnlineAccess = true,
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = OCXProgIdAlertsDialog,
-                ApplicationId = ApplicationID.OfflineConfiguration
+                ApplicationId = ApplicationID.fdtConfiguration
             };
             base.List.Add(devicealerts);
 
@@ -68,7 +68,7 @@ namespace DRASATOR.DTMLib
                 Label = { Text = { ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_COMPAREDEFAULTPARAMS" } },
                 Rights = new DRASATORAccessRights(0),
                 OCXProgId = OCXProgIdParameterComparer,
-                ApplicationId = ApplicationID.Offline,
+                ApplicationId = ApplicationID.fdtConfiguration,
                 DirectDeviceAccess = false,
                 DirectMode = false,
                 ContextMenuIndex = 20
@@ -87,7 +87,7 @@ namespace DRASATOR.DTMLib
                 RequiresOnlineAccess = false,
                 Rights = new DRASATORAccessRights(0),
                 OCXProgId = OCXProgIdParameterComparer,
-                ApplicationId = ApplicationID.OfflineComparison,
+                ApplicationId = ApplicationID.fdtOfflineCompare,
                 DirectDeviceAccess = true,
                 DirectMode = true,
                 ContextMenuIndex = ContextMenuStartIndex
@@ -104,7 +104,7 @@ namespace DRASATOR.DTMLib
                 RequiresOnlineAccess = true,
                 Rights = new DRASATORAccessRights(0),
                 OCXProgId = OCXProgIdParameterComparer,
-                ApplicationId = ApplicationID.OfflineComparison,
+                ApplicationId = ApplicationID.fdtOfflineCompare,
                 DirectDeviceAccess = true,
                 DirectMode = true,
                 ContextMenuIndex = 30
@@ -123,7 +123,7 @@ namespace DRASATOR.DTMLib
                 Label = { Text = { ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_HMI" } },
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = OCXProgIdHMIControl,
-                ApplicationId = ApplicationID.OfflineConfiguration
+                ApplicationId = ApplicationID.fdtConfiguration
             };
             base.List.Add(hmitree);
 
@@ -138,7 +138,7 @@ namespace DRASATOR.DTMLib
                 RequiresOnlineAccess = true,
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = OCXProgIdHMIControl,
-                ApplicationId = ApplicationID.OnlineAccess
+                ApplicationId = ApplicationID.fdtOnlineParameterize
             };
             base.List.Add(onlinehmitree);
 
@@ -154,7 +154,7 @@ namespace DRASATOR.DTMLib
                 DirectMode = true,
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = OCXDTM2PrintControl,
-                ApplicationId = ApplicationID.OnlineNotification,
+                ApplicationId = ApplicationID.fdtObserve,
                 IsValid = false
 
             };
@@ -174,7 +174,7 @@ namespace DRASATOR.DTMLib
                 DirectDeviceAccess = true,
                 PeriodicUpdate = true,
                 Rights = new DRASATORAccessRights(AccessRights.All),
-                ApplicationId = ApplicationID.OfflineConfiguration,
+                ApplicationId = ApplicationID.fdtConfiguration,
                 IsValid = false
             };
             base.List.Add(onlineTrendview);
@@ -261,7 +261,7 @@ namespace DRASATOR.DTMLib
                 DirectMode = true,
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = OCXProgIdParameterDialog,
-                ApplicationId = ApplicationID.OnlineAccess,
+                ApplicationId = ApplicationID.fdtOnlineParameterize,
                 PeriodicUpdate = false
             };
         }
@@ -281,7 +281,7 @@ namespace DRASATOR.DTMLib
                 Label = { Text = { ResourceID = Config.DefaultResource + "LBL_FUNCTIONS_CONFIGURATION" } },
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = OCXProgIdParameterDialog,
-                ApplicationId = ApplicationID.OfflineConfiguration
+                ApplicationId = ApplicationID.fdtConfiguration
             };
         }
 
@@ -307,7 +307,7 @@ namespace DRASATOR.DTMLib
                 IsStandard = true,
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = dtm2GuiProgId,
-                ApplicationId = ApplicationID.OnlineNotification
+                ApplicationId = ApplicationID.fdtObserve
             };
             base.List.Add(controlOuterView);
 
@@ -338,13 +338,13 @@ namespace DRASATOR.DTMLib
             if (control != null)
             {
                 control.ApplicationId = onoff 
-                    ? ApplicationID.OnlineAccess 
-                    : ApplicationID.OnlineNotification;
+                    ? ApplicationID.fdtOnlineParameterize 
+                    : ApplicationID.fdtObserve;
                 control.RequiresOnlineAccess = onoff;
                 control.DirectDeviceAccess = onoff;
 
                 // Subscribes on every switch to online, so repeated switches can attach the
-                // handler more than once; each state change to Measuring removes one subscription.
+                // handler more than once; each state change to Online removes one subscription.
                 if (onoff)
                 {
                     mBO.Kernel.DTMStateChanged += new DTMStateChangedDelegate(Kernel_DTMStateChanged);
@@ -355,12 +355,12 @@ namespace DRASATOR.DTMLib
         }
 
         /// <summary>
-        /// On entering Measuring, drops function 20 back to notification mode and tells the kernel
+        /// On entering Online, drops function 20 back to notification mode and tells the kernel
         /// its function list has changed.
         /// </summary>
         void Kernel_DTMStateChanged(DTMState newState)
         {
-            if (newState == DTMState.Measuring)
+            if (newState == DTMState.Online)
             {
                 Function control = base.List.Get(20);
                 if (control != null)
@@ -368,7 +368,7 @@ namespace DRASATOR.DTMLib
                     // Unsubscribing takes effect because delegate equality compares target and
                     // method, not the delegate instance.
                     mBO.Kernel.DTMStateChanged -= new DTMStateChangedDelegate(Kernel_DTMStateChanged);
-                    control.ApplicationId = ApplicationID.OnlineNotification;
+                    control.ApplicationId = ApplicationID.fdtObserve;
                     control.RequiresOnlineAccess = false;
                     control.DirectDeviceAccess = false;
                     mBO.Kernel.Functions.Changed();

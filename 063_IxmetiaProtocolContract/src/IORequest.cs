@@ -16,6 +16,9 @@ namespace Ixmetia.ProtocolContract
         [EnumMember]
         FromDevice,
         [EnumMember]
-        ToDevice
+        ToDevice,
+        /// <summary>For commands that go to no specific device (HighLevelCommandFactory).</summary>
+        [EnumMember]
+        Undefined
     }
 }

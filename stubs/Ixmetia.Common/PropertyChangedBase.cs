@@ -25,6 +25,14 @@ namespace Ixmetia.Common
             NotifyPropertyChanged(propertyName);
         }
 
+        /// <summary>As above; a change also notifies the property that derives from this one.</summary>
+        protected void SetPropertyValue<T>(T value, string propertyName, string dependentPropertyName)
+        {
+            if (EqualityComparer<T>.Default.Equals(GetPropertyValue<T>(propertyName), value)) return;
+            SetPropertyValue(value, propertyName);
+            NotifyPropertyChanged(dependentPropertyName);
+        }
+
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

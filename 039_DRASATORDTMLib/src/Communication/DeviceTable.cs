@@ -630,7 +630,7 @@ namespace DRASATOR.DTMLib.Communication
             }
 
             //  Fieldbus
-            if (fieldbusModuleType != FieldbusModuleType.Undefined)
+            if (fieldbusModuleType != FieldbusModuleType.NoFieldbus)
             {
                 DeviceTableEntryFieldbus fieldbusEntry = entrySubDevice as DeviceTableEntryFieldbus;
                 if (fieldbusEntry == null)
@@ -865,7 +865,7 @@ namespace DRASATOR.DTMLib.Communication
             // Suche nach Fieldbus
             if (moduleType == ModuleType.Fieldbus)
             {
-                if (fieldbusModuleType == FieldbusModuleType.Undefined)
+                if (fieldbusModuleType == FieldbusModuleType.NoFieldbus)
                     return true;
 
                 // The cast holds because the caller has already checked that ModuleType is
@@ -882,14 +882,14 @@ namespace DRASATOR.DTMLib.Communication
         {
             get
             {
-                return this.GetNumberOfModulesInBootloadMode(ModuleType.Drive, FieldbusModuleType.Undefined);
+                return this.GetNumberOfModulesInBootloadMode(ModuleType.Drive, FieldbusModuleType.NoFieldbus);
             }
         }
         public int NumberOfFieldbussesInBootloadMode
         {
             get
             {
-                return this.GetNumberOfModulesInBootloadMode(ModuleType.Fieldbus, FieldbusModuleType.Undefined);
+                return this.GetNumberOfModulesInBootloadMode(ModuleType.Fieldbus, FieldbusModuleType.NoFieldbus);
             }
         }
 
@@ -1052,13 +1052,13 @@ namespace DRASATOR.DTMLib.Communication
                     {
                         // Returns the first defined type found; the other cards are not checked
                         // against it (see HasSameFieldbusses).
-                        if (entryFieldbus.FieldbusType != FieldbusModuleType.Undefined)
+                        if (entryFieldbus.FieldbusType != FieldbusModuleType.NoFieldbus)
                         {
                             return entryFieldbus.FieldbusType;
                         }
                     }
                 }
-                return FieldbusModuleType.Undefined;
+                return FieldbusModuleType.NoFieldbus;
             }
         }
 

@@ -105,7 +105,7 @@ namespace DRASATOR.DTMLib.Communication
             ModuleType = ModuleType.Fieldbus;
         }
 
-        public FieldbusModuleType FieldbusType { get; set; } = FieldbusModuleType.Undefined;
+        public FieldbusModuleType FieldbusType { get; set; } = FieldbusModuleType.NoFieldbus;
 
         protected override DeviceTableEntry OnCloneDeviceTableEntry()
         {

@@ -647,7 +647,7 @@ namespace DRASATOR.DTMLib.Communication
             {
                 // When the DDF does not define the parameter set, the fixed internal id
                 // PARAMETERSET_ID is used as an unsigned value scaled by PARAMETERSET_FACTOR.
-                parameterSetAddressInfo.SetAddressInformation((uint)PARAMETERSET_ID, ParameterDataType.UInt, PARAMETERSET_FACTOR);
+                parameterSetAddressInfo.SetAddressInformation((uint)PARAMETERSET_ID, ParameterDataType.UInt32, PARAMETERSET_FACTOR);
             }
 
             return parameterSetAddressInfo;

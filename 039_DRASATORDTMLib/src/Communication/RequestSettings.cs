@@ -27,8 +27,8 @@ namespace DRASATOR.DTMLib.Communication
             this.CrcCalculationMode = crcCalculationMode;
             this.NumberOfBytesUploadData = 0;
             this.MapToVariable = "";
-            // Requests that do not map to a variable fall back to PDT_0_Uign.
-            this.ParameterDataType = ParameterDataType.PDT_0_Uign;
+            // Requests that do not map to a variable fall back to NoType.
+            this.ParameterDataType = ParameterDataType.NoType;
             this.IsLastDownloadRequest = false;
             this.IsPing = false;
         }
@@ -43,7 +43,7 @@ namespace DRASATOR.DTMLib.Communication
             this.CrcCalculationMode = crcCalculationMode;
             this.NumberOfBytesUploadData = numberOfBytesUploadData;
             this.MapToVariable = "";
-            this.ParameterDataType = ParameterDataType.PDT_0_Uign;
+            this.ParameterDataType = ParameterDataType.NoType;
             this.IsLastDownloadRequest = isLastDownloadRequest;
             this.IsPing = false;
         }

@@ -243,7 +243,7 @@ namespace DRASATOR.DTMLib.Controls
 			arrayList.Sort();
 			foreach (long key in arrayList)
 			{
-				Ixmetia.DTMKit.Localisation.Label label = enumeration[key];
+				Ixmetia.Common.Localization.Label label = enumeration[key];
 				if (label != null)
 				{
 					text = text + "|" + label.Text.Value;

@@ -36,7 +36,7 @@ namespace DRASATOR.DTMLib.DeviceTypes
 		/// Used when a constructor without a protocol argument is called; only the three-argument
 		/// constructor overrides it.
 		/// </summary>
-		private DeviceProtocolType mDeviceProtocol = DeviceProtocolType.Unifieldbus;
+		private DeviceProtocolType mDeviceProtocol = DeviceProtocolType.DrasatorService;
 
 		/// <summary>
 		/// Custom constructor.
@@ -240,17 +240,17 @@ namespace DRASATOR.DTMLib.DeviceTypes
                 if (subDevice.IsEnabled)
                 {
                     FieldbusModuleType fieldbusModule = DRASATOR.DTMLib.Engine.Kernel.GetFieldbusType(subDevice.DeviceTypesId);
-                    if (fieldbusModule != FieldbusModuleType.UnknownFieldbus)
+                    if (fieldbusModule != FieldbusModuleType.NoFieldbus)
                         return fieldbusModule;
                 }
             }
-            return FieldbusModuleType.UnknownFieldbus;
+            return FieldbusModuleType.NoFieldbus;
         }
 
         /// <summary>
         /// Returns the HMI module which is included in this device (A device can encompass 0 to n subdevices, from which 0 to n can be HMIs.
         /// In this case the first HMI type is returned.)
-        /// If no HMI is included in this device, HMIType.NoHMI is returned.
+        /// If no HMI is included in this device, HMIType.None is returned.
         /// </summary>
         public HMIType GetContainingHmiType()
         {
@@ -261,11 +261,11 @@ namespace DRASATOR.DTMLib.DeviceTypes
                 if (subDevice.IsEnabled)
                 {
                     HMIType hmiType = DRASATOR.DTMLib.Engine.Kernel.GetHMIType(subDevice.DeviceTypesId);
-                    if (hmiType != HMIType.NoHMI)
+                    if (hmiType != HMIType.None)
                         return hmiType;
                 }
             }
-            return HMIType.NoHMI;
+            return HMIType.None;
         }
 
         public string DeviceFamilyDisplayedName

@@ -36,8 +36,8 @@ namespace DRASATOR.DTMLib.DeviceTypes
         private string mDisplayedName = String.Empty;
         private string mProductId = "";
         private ModuleType mModuleType = ModuleType.HMI;
-        protected HMIType mHmiType = HMIType.UnknownHMI;
-        private FieldbusModuleType mFieldbusModuleType = FieldbusModuleType.UnknownFieldbus;
+        protected HMIType mHmiType = HMIType.None;
+        private FieldbusModuleType mFieldbusModuleType = FieldbusModuleType.NoFieldbus;
 
         public DRASATORSubDevice(string typeIdentifier, string typeName, DeviceTypesId devTypeId, DeviceAddress address, int nSubDev, DTMFirmware firmWare, bool isEnabled)
         {
@@ -95,10 +95,10 @@ namespace DRASATOR.DTMLib.DeviceTypes
                 // always follows the current module and HMI types.
                 switch (ModuleType)
                 {
-                    case ModuleType.PumpDrive:
+                    case ModuleType.Drive:
                         mDisplayedName = "Pump Drive";
                         break;
-                    case ModuleType.FieldBus:
+                    case ModuleType.Fieldbus:
                         SetFieldBusDisplayName();
                         break;
                     case ModuleType.HMI:
@@ -117,20 +117,20 @@ namespace DRASATOR.DTMLib.DeviceTypes
         }
 
         /// <summary>
-        /// Only Lon and Profibus have names; UnknownFieldbus gives an empty string and any other
+        /// Only Lon and Profibus have names; NoFieldbus gives an empty string and any other
         /// enum value throws.
         /// </summary>
         private void SetFieldBusDisplayName()
         {
             switch (FieldbusModuleType)
             {
-                case FieldbusModuleType.Lon:
+                case FieldbusModuleType.LON:
                     mDisplayedName = "Lon";
                     break;
-                case FieldbusModuleType.Profi:
+                case FieldbusModuleType.Profibus:
                     mDisplayedName = "Profibus";
                     break;
-                case FieldbusModuleType.UnknownFieldbus:
+                case FieldbusModuleType.NoFieldbus:
                     mDisplayedName = String.Empty;
                     break;
                 default:
@@ -139,23 +139,22 @@ namespace DRASATOR.DTMLib.DeviceTypes
         }
 
         /// <summary>
-        /// UnknownHMI and NoHMI both give an empty string; enum values not listed here throw.
+        /// None gives an empty string; enum values not listed here throw.
         /// </summary>
         private void SetHmiDisplayName()
         {
             switch (HmiType)
             {
-                case HMIType.UnknownHMI:
-                case HMIType.NoHMI:
+                case HMIType.None:
                     mDisplayedName = String.Empty;
                     break;
-                case HMIType.BasicHMI:
+                case HMIType.Basic:
                     mDisplayedName = "Basic HMI";
                     break;
-                case HMIType.AdvHMI:
+                case HMIType.Advanced:
                     mDisplayedName = "Advanced HMI";
                     break;
-                case HMIType.DPMHMI:
+                case HMIType.Dpm:
                     mDisplayedName = "DPM HMI";
                     break;
                 default:

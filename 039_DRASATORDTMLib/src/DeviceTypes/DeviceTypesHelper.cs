@@ -13,7 +13,7 @@ namespace DRASATOR.DTMLib.DeviceTypes
     public static class DeviceTypesHelper
     {
         /// <summary>An HMI type is one the kernel maps to an HMI (see Kernel.GetHMIType).</summary>
-        public static bool IsHmi(DeviceTypesId deviceTypesId) => Kernel.GetHMIType(deviceTypesId) != HMIType.NoDevice;
+        public static bool IsHmi(DeviceTypesId deviceTypesId) => Kernel.GetHMIType(deviceTypesId) != HMIType.None;
 
         public static bool ContainsHmiDeviceType(ArrayList deviceTypes) => deviceTypes.Cast<DeviceTypesId>().Any(IsHmi);
     }

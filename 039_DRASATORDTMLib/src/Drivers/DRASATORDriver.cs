@@ -58,8 +58,8 @@ namespace DRASATOR.DTMLib.Drivers
             Settings.RxFlowX = false;
             Settings.UseRTS = CommBase.HSOutput.None;
             Settings.UseDTR = CommBase.HSOutput.None;
-            Settings.XoffChar = CommBase.ASCII.StartOfHeading;
-            Settings.XonChar = CommBase.ASCII.StartOfText;
+            Settings.XoffChar = CommBase.ASCII.SOH;
+            Settings.XonChar = CommBase.ASCII.STX;
             Settings.TxWhenRxXoff = true;
             Settings.RxGateDSR = false;
             Settings.Overlapped = false;

@@ -311,10 +311,10 @@ namespace DRASATOR.DTMLib.Drivers
         {
             switch (parameterDataType)
             {
-                case ParameterDataType.INTEGER32:
-                    return ParameterDataType.INTEGER16;
-                case ParameterDataType.INTEGER32_UNSIGNED:
-                    return ParameterDataType.INTEGER16_UNSIGNED;
+                case ParameterDataType.Int32:
+                    return ParameterDataType.Int16;
+                case ParameterDataType.UInt32:
+                    return ParameterDataType.UInt16;
                 default:
                     return parameterDataType;
             }

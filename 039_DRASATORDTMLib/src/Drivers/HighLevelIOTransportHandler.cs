@@ -56,7 +56,7 @@ namespace DRASATOR.DTMLib.Drivers
                 // Unmapped commands are reported as errors on the command instead of throwing, so
                 // the caller still gets a response.
                 command.Errors.Add(new Error {
-                    ErrorCode = Error.ErrorCodes.UnsupportedHighLevelCommand,
+                    ErrorCode = Error.ErrorCodes.NotSupported,
                     ErrorMessage = string.Format("Command not supported by {0} protocol.", ProtocolName)
                 });
                 return;

@@ -422,7 +422,7 @@ namespace DRASATOR.DTMLib.Engine
                     if (subDevice.IsEnabled)
                     {
                         int busId = subDevice.Address.BusId;
-                        GetFailures command = ((IHighLevelCommandFactory)this.BO).CreateHighLevelCommand<GetFailures>(busId, IORequest.FromDTM);
+                        GetFailures command = ((IHighLevelCommandFactory)this.BO).CreateHighLevelCommand<GetFailures>(busId, IORequest.FromDevice);
                         readFailureCommands.Add(command);
                     }
                 });
@@ -611,10 +611,10 @@ namespace DRASATOR.DTMLib.Engine
         {
             switch (devType)
             {
-                case DeviceTypesId.PumpDriveHMI: return HMIType.PumpDriveHMI;
-                case DeviceTypesId.PumpDriveAdvancedHMI: return HMIType.PumpDriveAdvancedHMI;
-                case DeviceTypesId.PumpDriveDPM: return HMIType.PumpDriveDPM;
-                default: return HMIType.NoDevice;
+                case DeviceTypesId.PumpDriveHMI: return HMIType.Basic;
+                case DeviceTypesId.PumpDriveAdvancedHMI: return HMIType.Advanced;
+                case DeviceTypesId.PumpDriveDPM: return HMIType.Dpm;
+                default: return HMIType.None;
             }
         }
 
@@ -624,11 +624,11 @@ namespace DRASATOR.DTMLib.Engine
             {
                 case DeviceTypesId.PumpDriveLON:
                     {
-                        return FieldbusModuleType.PumpDriveLON;
+                        return FieldbusModuleType.LON;
                     }
                 case DeviceTypesId.PumpDrivePROFI:
                     {
-                        return FieldbusModuleType.PumpDrivePROFIBUS;
+                        return FieldbusModuleType.Profibus;
                     }
                 default:
                     {
@@ -776,7 +776,7 @@ namespace DRASATOR.DTMLib.Engine
                             return subDevice;
                         }
 
-                        if (subDevice.ModuleType == ModuleType.Hmi && hmiType != null && hmiType == subDevice.HmiType)
+                        if (subDevice.ModuleType == ModuleType.HMI && hmiType != null && hmiType == subDevice.HmiType)
                         {
                             return subDevice;
                         }

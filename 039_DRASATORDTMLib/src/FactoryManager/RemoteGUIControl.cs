@@ -286,9 +286,9 @@ namespace DRASATOR.DTMLib.FactoryManager
             String error = String.Empty;
             // When the online manager does not implement IOnlineManagerInternal, nothing is
             // downloaded and an empty string is returned.
-            if (this.mBO.OnlineManager is IOnlineManagerInternal)
+            if (((IBO)this.mBO).OnlineManager is IOnlineManagerInternal)
             {
-                return ((IOnlineManagerInternal)this.mBO.OnlineManager).Download(deviceIndex, internalIds, waitUntilFinished, onlyModified, saveAfterRequest, this.mEditDeviceDataSet);
+                return ((IOnlineManagerInternal)((IBO)this.mBO).OnlineManager).Download(deviceIndex, internalIds, waitUntilFinished, onlyModified, saveAfterRequest, this.mEditDeviceDataSet);
             }
 
             return error;

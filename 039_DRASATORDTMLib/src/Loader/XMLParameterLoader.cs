@@ -893,7 +893,7 @@ namespace DRASATOR.DTMLib.Loader
     {
       XmlNode node = _node.SelectSingleNode("accessChannel/accessInternal");
       // Parameters are device-scoped unless accessInternal has global="true" (case-insensitive).
-      return node == null || string.Compare(XML.Util.Attr(node, "global"), "true", true) != 0 ? DomainEnum.Device : DomainEnum.App;
+      return node == null || string.Compare(XML.Util.Attr(node, "global"), "true", true) != 0 ? DomainEnum.Device : DomainEnum.Global;
     }
 
     private ParameterDataType LoadParameterDataType(XmlNode _node)
@@ -901,7 +901,7 @@ namespace DRASATOR.DTMLib.Loader
       // A function returning a string is typed as a string regardless of cType.
       XmlNode node1 = _node.SelectSingleNode("function/@returnType");
       if (node1 != null && string.Compare(node1.Value, "string", true) == 0)
-        return ParameterDataType.tString;
+        return ParameterDataType.String;
       XmlNode node2 = _node.SelectSingleNode("accessChannel/accessInternal");
       if (node2 != null)
       {
@@ -911,25 +911,25 @@ namespace DRASATOR.DTMLib.Loader
           try
           {
             if (string.Compare(cType, "BYTE", true) == 0)
-              return ParameterDataType.tChar;
+              return ParameterDataType.Int8;
             if (string.Compare(cType, "UBYTE", true) == 0)
-              return ParameterDataType.tByte;
+              return ParameterDataType.UInt8;
             if (string.Compare(cType, "SHORT", true) == 0)
-              return ParameterDataType.tInt16;
+              return ParameterDataType.Int16;
             if (string.Compare(cType, "USHORT", true) == 0)
-              return ParameterDataType.tUInt16;
+              return ParameterDataType.UInt16;
             if (string.Compare(cType, "INT", true) == 0)
-              return ParameterDataType.tInt32;
+              return ParameterDataType.Int32;
             if (string.Compare(cType, "UINT", true) == 0)
-              return ParameterDataType.tUInt32;
+              return ParameterDataType.UInt32;
             if (string.Compare(cType, "LONG", true) == 0)
-              return ParameterDataType.tInt64;
+              return ParameterDataType.Int64;
             if (string.Compare(cType, "ULONG", true) == 0)
-              return ParameterDataType.tUInt64;
+              return ParameterDataType.UInt64;
             if (string.Compare(cType, "FLOAT", true) == 0)
-              return ParameterDataType.tFloat;
+              return ParameterDataType.Float;
             // Other cType names must match a ParameterDataType member case-insensitively; unknown
-            // names are reported and give tUndefined.
+            // names are reported and give NoType.
             return (ParameterDataType) Enum.Parse(typeof (ParameterDataType), cType, true);
           }
           catch (Exception ex)
@@ -939,9 +939,9 @@ namespace DRASATOR.DTMLib.Loader
             this.mBO.Kernel.OnError(msg, ex);
           }
         }
-        return ParameterDataType.tUndefined;
+        return ParameterDataType.NoType;
       }
-      return ParameterDataType.tUndefined;
+      return ParameterDataType.NoType;
     }
 
     private void LoadParameter(string _identifier, Manager _paramManager, DeviceView view, ParameterGroup _group, XmlDocument _xmlfile, XmlNode _node, DRASATORAccessRights accessReadRightsMenu)
@@ -1439,12 +1439,12 @@ namespace DRASATOR.DTMLib.Loader
                 _isParameter = XML.Util.AttrToBool(_node, "isParameter");
               if (_isParameter)
               {
-                ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.ParameterInterface;
+                ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
               }
               else
               {
                 ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ReadOnly = true;
-                ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.FunctionInterface;
+                ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Function;
               }
               _pVal = new ParameterValue(this.mLocalization, (Ixmetia.DTMKit.DeviceDescription.Parameter) p2, _paramManager.InstanceDataSet);
               return (Ixmetia.DTMKit.DeviceDescription.Parameter) p2;
@@ -1537,7 +1537,7 @@ namespace DRASATOR.DTMLib.Loader
       ParameterString p = new ParameterString(this.mLocalization, maxlen, dependency);
       this.LoadDefaultValueOfParameterString(_n, p);
       _pVal = new ParameterValue(this.mLocalization, (Ixmetia.DTMKit.DeviceDescription.Parameter) p, _paramManager.InstanceDataSet);
-      ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.ParameterInterface;
+      ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
       return p;
     }
 

@@ -130,19 +130,19 @@ namespace DRASATOR.DTMLib.OCX
 			if(mEditDataSet.ExistsUnsavedParameters)
 			{
 				// Cancel is the default button, so confirming by accident keeps the dialog open.
-				ResultMessageEnum res = SaveModifiedParametersDialog(MessageButtonsEnum.YesNoCancel,
-					MessageDefaultEnum.Button3, mEditDataSet.IsOnlineData);
+				ResultMessageEnum res = SaveModifiedParametersDialog(MessageButtonsEnum.buttonsYesNoCancel,
+					MessageDefaultEnum.buttonCancel, mEditDataSet.IsOnlineData);
 				switch(res)
 				{
-					case ResultMessageEnum.Cancel:
+					case ResultMessageEnum.buttonCancel:
 					{
 						return false;	// Cancelt das schließen des Dialogs
 					}
-					case ResultMessageEnum.No:
+					case ResultMessageEnum.buttonNo:
 					{
 						break;
 					}
-					case ResultMessageEnum.Yes:
+					case ResultMessageEnum.buttonYes:
 					{
                         // Online data is written to the device instead of saved. Returning false
                         // keeps the dialog open, so closing has to be requested again.
@@ -263,7 +263,7 @@ namespace DRASATOR.DTMLib.OCX
                 resText = Localization.GetResString(Config.DefaultResource + "MSG_TEXT_SAVEMODPARAMETERS_OFFLINE_DIALOG");
             }
 			string resCaption = Localization.GetResString(Config.DefaultResource + "MSG_TITLE_SAVEMODPARAMETERS");
-			return mBO.Kernel.OnQuanevelDialog(resText, resCaption, MessageTypesEnum.QUESTION, buttons, defaultbutton);
+			return mBO.Kernel.OnQuanevelDialog(resText, resCaption, MessageTypesEnum.messageQuestion, buttons, defaultbutton);
 		}
 
 		/// <summary>

@@ -146,16 +146,16 @@ namespace DRASATOR.DTMLib.Parameter
             this.AccessLevel = AccessRights.None;
             // At most one of these three conditions can hold, so their order does not matter. Any
             // other combination, such as OEM service without administrator or a user level other
-            // than All, leaves the level at None.
-            if (fdtRights.Administrator && fdtRights.OEMService && fdtRights.UserLevel == UserLevel.All)
+            // than PlanningEngineer, leaves the level at None.
+            if (fdtRights.Administrator && fdtRights.OEMService && fdtRights.UserLevel == UserLevel.PlanningEngineer)
             {
                 this.AccessLevel = AccessRights.OEMService;
             }
-            if (fdtRights.Administrator && !fdtRights.OEMService && fdtRights.UserLevel == UserLevel.All)
+            if (fdtRights.Administrator && !fdtRights.OEMService && fdtRights.UserLevel == UserLevel.PlanningEngineer)
             {
                 this.AccessLevel = AccessRights.Admin;
             }
-            if (!fdtRights.Administrator && !fdtRights.OEMService && fdtRights.UserLevel == UserLevel.All)
+            if (!fdtRights.Administrator && !fdtRights.OEMService && fdtRights.UserLevel == UserLevel.PlanningEngineer)
             {
                 this.AccessLevel = AccessRights.User;
             }
@@ -179,12 +179,12 @@ namespace DRASATOR.DTMLib.Parameter
                 case AccessRights.User:
                     rights.OEMService = false;
                     rights.Administrator = false;
-                    rights.UserLevel = UserLevel.All;
+                    rights.UserLevel = UserLevel.PlanningEngineer;
                     break;
                 case AccessRights.Admin:
                     rights.OEMService = false;
                     rights.Administrator = true;
-                    rights.UserLevel = UserLevel.All;
+                    rights.UserLevel = UserLevel.PlanningEngineer;
                     break;
                 // Both levels map to full OEM service rights, so converting back with
                 // FromFdtRights yields OEMService.
@@ -192,13 +192,13 @@ namespace DRASATOR.DTMLib.Parameter
                 case AccessRights.Siemens:
                     rights.OEMService = true;
                     rights.Administrator = true;
-                    rights.UserLevel = UserLevel.All;
+                    rights.UserLevel = UserLevel.PlanningEngineer;
                     break;
                 // None, Everybody and any other value get no FDT rights at all.
                 default:
                     rights.OEMService = false;
                     rights.Administrator = false;
-                    rights.UserLevel = UserLevel.None;
+                    rights.UserLevel = UserLevel.Observer;
                     break;
             }
 

@@ -14,6 +14,7 @@ namespace DRASATOR.DTMLib.Parameter
 	using IOnlineManager = DRASATOR.DTMLib.Communication.IOnlineManager;
 	using HighLevelCommandFactory = DRASATOR.DTMLib.Communication.HighLevelCommandFactory.HighLevelCommandFactory;
 	using Kernel = DRASATOR.DTMLib.Engine.Kernel;
+	using DTMBO = DRASATOR.DTMLib.DTMBO;
 	using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
 	using ResManager = Ixmetia.DTMKit.Localisation.Manager;
 	using Function = Ixmetia.ProtocolContract.Function;
@@ -120,7 +121,7 @@ namespace DRASATOR.DTMLib.Parameter
 		{
 			// Uploads are sent with device address 0. The address of each parameter travels inside
 			// its own high-level parameter.
-			UploadParameter highLevelCommand = bo.CreateHighLevelCommand<UploadParameter>(0, IORequest.Receive, dataSet);
+			UploadParameter highLevelCommand = bo.CreateHighLevelCommand<UploadParameter>(0, IORequest.FromDevice, null); // the creators read the global data set; the values come from dataSet below
 			CreateUploadHighLevelParameters((Kernel)((DTMBObase)bo).Kernel, uploadParameters, highLevelCommand, dataSet);
 			highLevelCommand.WaitAfter = waitAfter;
 			highLevelCommand.ShowProgress = showProgress;
@@ -229,7 +230,7 @@ namespace DRASATOR.DTMLib.Parameter
 			// The slave address comes from the function's device address index and is used both to
 			// create the command and as its DeviceAddress.
 			int deviceAddress = Kernel.DRASATORDeviceType.GetSlaveAddressByDeviceAddressIndex(function.DeviceAddressIndex);
-			Function functionCommand = ((DTMBO)mBO).CreateHighLevelCommand<Function>(deviceAddress, IORequest.Send, dataSet);
+			Function functionCommand = ((DTMBO)mBO).CreateHighLevelCommand<Function>(deviceAddress, IORequest.ToDevice, null); // the creators read the global data set; the values come from dataSet below
 
 			functionCommand.Func = HighLevelCommandFactory.CreateHighLevelParameter(Kernel.DRASATORDeviceType, function);
 			functionCommand.InParameters = CreateHighLevelFunctionInParameters(function, dataSet);
@@ -356,7 +357,7 @@ namespace DRASATOR.DTMLib.Parameter
 		{
 			// Like uploads, downloads are sent with device address 0, and each parameter carries
 			// its own address.
-			DownloadParameter highLevelCommand = ((DTMBO)mBO).CreateHighLevelCommand<DownloadParameter>(0, IORequest.Send, dataSet);
+			DownloadParameter highLevelCommand = ((DTMBO)mBO).CreateHighLevelCommand<DownloadParameter>(0, IORequest.ToDevice, null); // the creators read the global data set; the values come from dataSet below
 			CreateDownloadHighLevelParameters(downloadParameters, highLevelCommand, dataSet);
 			// This is evaluated over the full downloadParameters list, which also includes the
 			// entries left out above for having an empty value.
@@ -715,7 +716,7 @@ namespace DRASATOR.DTMLib.Parameter
 		
 		private void CreateAcknowledgeJob(Action<AcknowledgeFailure> acknowledgeCommandDelegate, int deviceAddress, string description, ArrayList failures)
 		{
-			AcknowledgeFailure highLevelCommand = ((IHighLevelCommandFactory)mBO).CreateHighLevelCommand<AcknowledgeFailure>(deviceAddress, IORequest.Send);
+			AcknowledgeFailure highLevelCommand = ((IHighLevelCommandFactory)mBO).CreateHighLevelCommand<AcknowledgeFailure>(deviceAddress, IORequest.ToDevice);
 			// This acknowledges every failure unless a non-empty list of IDs is given. A null or
 			// empty list therefore acknowledges all failures.
 			highLevelCommand.AllFailures = true;
@@ -735,7 +736,7 @@ namespace DRASATOR.DTMLib.Parameter
 			{
 				// Every ID must be convertible to Int32, or Convert throws. Duplicate IDs are
 				// passed through as they are.
-				Failure failure = new Failure { Id = Convert.ToInt32(list[i]), Status = Failure.State.Acknowledge };
+				Failure failure = new Failure { Id = Convert.ToInt32(list[i]), Status = Failure.State.Acknowledged };
 				retList.Add(failure);
 			}
 			return retList;

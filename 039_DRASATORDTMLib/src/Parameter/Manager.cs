@@ -303,7 +303,7 @@ namespace DRASATOR.DTMLib.Parameter
                     }
                     catch (Exception ex)
                     {
-                        Ixmetia.DTMKit.ErrorHandling.Handler.Error(ErrorNumber.E_DEVICEDESCRIPTION_PARSE_ERROR, "'" + ex.Message + "' at node '" + failureNode.Name + "': " + failureNode.InnerXml);
+                        Ixmetia.DTMKit.ErrorHandling.Handler.Error(ErrorNumber.FileFormatNotFit, "'" + ex.Message + "' at node '" + failureNode.Name + "': " + failureNode.InnerXml);
                     }
                 }
             }

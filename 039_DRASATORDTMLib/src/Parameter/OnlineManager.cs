@@ -169,11 +169,11 @@ namespace DRASATOR.DTMLib.Parameter
                     }
                     // OK in this dialog answers "cancel going online", so only a result other than
                     // OK lets the connection go ahead.
-                    return this.AskUserForSetCommunicationCancelDueToDescriptionIsNotUpToDate() != ResultMessageEnum.OK;
+                    return this.AskUserForSetCommunicationCancelDueToDescriptionIsNotUpToDate() != ResultMessageEnum.buttonOk;
                 }
                 // In the Yes/No/Cancel dialog only Cancel stops going online; Yes and No both
                 // continue with the inconsistent description.
-                return this.AskUserForSetCommunicationCancelDueToDescriptionIsNotConsistent() != ResultMessageEnum.Cancel;
+                return this.AskUserForSetCommunicationCancelDueToDescriptionIsNotConsistent() != ResultMessageEnum.buttonCancel;
             }
             return false;
         }
@@ -233,13 +233,13 @@ namespace DRASATOR.DTMLib.Parameter
         {
             string resString = this.Localization.GetResString(Config.DefaultResource + "MSG_TEXT_CANCEL_GOING_ONLINE_DUE_DESCRIPTION_NOT_UPTODATE");
             string resString2 = this.Localization.GetResString(Config.DefaultResource + "MSG_TITLE_CANCEL_GOING_ONLINE");
-            return this.Kernel.OnQuanevelDialog(resString, resString2, MessageTypesEnum.Information, MessageButtonsEnum.OKCancel, MessageDefaultEnum.First);
+            return this.Kernel.OnQuanevelDialog(resString, resString2, MessageTypesEnum.messageInformation, MessageButtonsEnum.buttonsOkCancel, MessageDefaultEnum.buttonOk);
         }
         private ResultMessageEnum AskUserForSetCommunicationCancelDueToDescriptionIsNotConsistent()
         {
             string resString = this.Localization.GetResString(Config.DefaultResource + "MSG_TEXT_CANCEL_GOING_ONLINE_DUE_DESCRIPTION_INCONSISTENT");
             string resString2 = this.Localization.GetResString(Config.DefaultResource + "MSG_TITLE_CANCEL_GOING_ONLINE");
-            return this.Kernel.OnQuanevelDialog(resString, resString2, MessageTypesEnum.Warning, MessageButtonsEnum.YesNo3, MessageDefaultEnum.Third);
+            return this.Kernel.OnQuanevelDialog(resString, resString2, MessageTypesEnum.messageExclamation, MessageButtonsEnum.buttonsYesNoCancel, MessageDefaultEnum.buttonCancel);
         }
 
         protected override Job OnUpload(ArrayList parameterList, ParameterDataSet dataSet, bool showProgressBar, bool showProgressWindow, string requestId)
@@ -520,7 +520,7 @@ namespace DRASATOR.DTMLib.Parameter
             string text = message.ToString();
             string caption = this.Localization.GetResString(Config.DefaultResource + "MSG_TITLE_DOWNLOAD_START");
             // The second button is the default, so pressing Enter answers No.
-            if (this.mBO.Kernel.OnQuanevelDialog(text, caption, MessageTypesEnum.Warning, MessageButtonsEnum.YesNo3, MessageDefaultEnum.Second) == ResultMessageEnum.No)
+            if (this.mBO.Kernel.OnQuanevelDialog(text, caption, MessageTypesEnum.messageExclamation, MessageButtonsEnum.buttonsYesNoCancel, MessageDefaultEnum.buttonNo) == ResultMessageEnum.buttonNo)
             {
                 doUploadOfAllParameters = true;
             }
@@ -767,7 +767,7 @@ namespace DRASATOR.DTMLib.Parameter
             this.ShowUpDownloadErrorMessage(label, isUpload, errorInfo);
             if (isUpload)
             {
-                this.mBO.Kernel.Configuration.Parameters.DataSetState = DataSetState.Invalid;
+                this.mBO.Kernel.Configuration.Parameters.DataSetState = DataSetState.InvalidModified;
             }
         }
         private void ShowUpDownloadErrorMessage(string label, bool isUpload, string errorInfo)
@@ -799,7 +799,7 @@ namespace DRASATOR.DTMLib.Parameter
         {
             if (parameterValue.DataSetRef.DataSourceState == DataSourceState.ModifiedValue)
             {
-                parameterValue.OnInstanceParameterChanged(new ParameterChangedEventArgs(ChangeElement.ValueModifiedDataSetModified, parameterValue.ParameterRef, parameterValue.Value));
+                parameterValue.OnInstanceParameterChanged(new ParameterChangedEventArgs(ChangeElement.InstanceValueChanged, parameterValue.ParameterRef, parameterValue.Value));
             }
         }
         protected void LogAndAssertObjectOfJobCastingError()
@@ -1064,7 +1064,7 @@ namespace DRASATOR.DTMLib.Parameter
                     // string leaves it out of the match.
                     string productId = (subDevice.CheckAlsoProductIdForIdentification ? subDevice.ProductId : "");
                     int deviceId = (int)subDevice.DeviceTypesId;
-                    if (Kernel.DRASATORDeviceType.DeviceProtocol == IDTMLib.DeviceInformation.DeviceProtocolType.MODBUS)
+                    if (Kernel.DRASATORDeviceType.DeviceProtocol == IDTMLib.DeviceInformation.DeviceProtocolType.DrasatorModbus)
                     {
                         deviceId = -1;
                     }
@@ -1137,10 +1137,10 @@ namespace DRASATOR.DTMLib.Parameter
         {
             switch (dtmId)
             {
-                case (int)DeviceTypesId.PCP:
-                    return (int)DeviceTypesId.PCP_HMI;
-                case (int)DeviceTypesId.PCD:
-                    return (int)DeviceTypesId.PCD_HMI;
+                case (int)DeviceTypesId.LevelControlDrive:
+                    return (int)DeviceTypesId.LevelControlHMI;
+                case (int)DeviceTypesId.HebeanlageAdvancedDrive:
+                    return (int)DeviceTypesId.HebeanlageAdvancedHMI;
                 default:
                     return -2;
             }
@@ -1221,7 +1221,7 @@ namespace DRASATOR.DTMLib.Parameter
             if (this.mBO.Kernel as DRASATOR.DTMLib.Engine.Kernel != null &&
                 (callbackExtensionPlugInDeviceDtm = (this.mBO.Kernel as DRASATOR.DTMLib.Engine.Kernel).ExtensionPlugInCallback) != null)
             {
-                this.mBO.Kernel.SetDTMStateExternal(DTMState.ConnectionFailed);
+                this.mBO.Kernel.SetDTMStateExternal(DTMState.CommunicationSet);
                 // At 1000 ms the dialog opens about one second after the failure is reported.
                 this.mDelayTimer.Interval = 1000.0;
                 this.mDelayTimer.Elapsed += new ElapsedEventHandler(this.DelayTimerTimeElapsedEventhandler);
@@ -1258,7 +1258,7 @@ namespace DRASATOR.DTMLib.Parameter
             callbackExtensionPlugInDeviceDtm.Disconnect();
             string caption = this.Localization.GetResString(Config.DefaultResource + "MSG_TITLE_HANDLE_CONNECT_FAILURE");
             string text = this.Localization.GetResString(Config.DefaultResource + "MSG_TEXT_HANDLE_CONNECT_FAILURE");
-            if (this.mBO.Kernel.OnQuanevelDialog(text, caption, MessageTypesEnum.Warning, MessageButtonsEnum.CheckYesCancel, MessageDefaultEnum.First) == ResultMessageEnum.Yes)
+            if (this.mBO.Kernel.OnQuanevelDialog(text, caption, MessageTypesEnum.messageExclamation, MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonYes) == ResultMessageEnum.buttonYes)
             {
                 callbackExtensionPlugInDeviceDtm.Connect();
             }
@@ -1311,7 +1311,7 @@ namespace DRASATOR.DTMLib.Parameter
                 switch (job.Type)
                 {
                     case Job.JobType.UploadReadCyclical:
-                    case Job.JobType.Download:
+                    case Job.JobType.Down:
                         {
                             ParameterValue paramValue = job.Object as ParameterValue;
                             if (paramValue != null)

@@ -1,5 +1,6 @@
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Localisation;
+using Label = Ixmetia.Common.Localization.Label;
 
 namespace DRASATOR.DTMLib.Parameter
 {

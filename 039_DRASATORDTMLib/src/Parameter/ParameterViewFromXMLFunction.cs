@@ -124,7 +124,7 @@ namespace DRASATOR.DTMLib.Parameter
 
             Ixmetia.DTMKit.DeviceDescription.Manager parameterManager = ( mBO.Kernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters ).Manager;
 
-            ParameterView fView = new FunctionView( base.Name, Label, new Label( "", "" ) );
+            ParameterView fView = new FunctionView( base.Name, Label, new Ixmetia.Common.Localization.Label( mBO.Kernel.Localization, "", "" ) );
             views.Add(base.Name, fView);
 
             XmlAttribute attr = node.Attributes["updateDelay"];

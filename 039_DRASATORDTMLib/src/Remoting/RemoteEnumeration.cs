@@ -27,7 +27,7 @@ namespace DRASATOR.DTMLib.Remoting
 
             // Dictionary.Add throws on a repeated ordinal, so the descriptor's items must have
             // unique ordinals.
-            foreach (var enumerationItem in mEnumParameterDescriptor.DataObject.Enumeration.Items)
+            foreach (var enumerationItem in ((DRASATOR.DeviceDescription.DataObjectDescriptors.EnumDataObjectDescriptor)mEnumParameterDescriptor.DataObject).Enumeration.Items)
             {
                 mOrdinal2ItemId.Add(enumerationItem.Ordinal, enumerationItem.ItemId);
             }

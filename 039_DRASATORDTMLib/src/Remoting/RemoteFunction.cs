@@ -161,7 +161,7 @@ namespace DRASATOR.DTMLib.Remoting
 
             // Waits only when the executer accepted the stage; false means nothing was started and
             // no callback will fire.
-            if (mOnlineManager.FunctionExecuter.ExecuteFunctionStage(mFunctionParameterDescriptor, stageNumber, mInstanceDeviceDataSet, ProgressDisplay.MicroChart, new Action<Command, IParameterDataSet>[] { localCallback }))
+            if (mOnlineManager.FunctionExecuter.ExecuteFunctionStage(mFunctionParameterDescriptor, stageNumber, mInstanceDeviceDataSet, ProgressDisplay.WithProgressNoWindow, new Action<Command, IParameterDataSet>[] { localCallback }))
             {
                 // Waits with no timeout, so a callback that never fires blocks this call
                 // indefinitely. The single AutoResetEvent means concurrent calls on one instance
@@ -189,7 +189,7 @@ namespace DRASATOR.DTMLib.Remoting
 
             // Reads the stage's inputs from the device first so the visibility check uses current
             // values.
-            var uploaded = mOnlineManager.FunctionExecuter.UploadInParameters(functionStageDescriptor, mInstanceDeviceDataSet, ProgressDisplay.MicroChart, new Action<Command, IParameterDataSet>[] { mFinishedCallback });
+            var uploaded = mOnlineManager.FunctionExecuter.UploadInParameters(functionStageDescriptor, mInstanceDeviceDataSet, ProgressDisplay.WithProgressNoWindow, new Action<Command, IParameterDataSet>[] { mFinishedCallback });
 
             if (uploaded)
             {
@@ -211,7 +211,7 @@ namespace DRASATOR.DTMLib.Remoting
             }
 
             // Same as the input case, but for the stage's output parameters.
-            var uploaded = mOnlineManager.FunctionExecuter.UploadOutParameters(functionStageDescriptor, mInstanceDeviceDataSet, ProgressDisplay.MicroChart, new Action<Command, IParameterDataSet>[] { mFinishedCallback });
+            var uploaded = mOnlineManager.FunctionExecuter.UploadOutParameters(functionStageDescriptor, mInstanceDeviceDataSet, ProgressDisplay.WithProgressNoWindow, new Action<Command, IParameterDataSet>[] { mFinishedCallback });
 
             if (uploaded)
             {

@@ -125,13 +125,13 @@ namespace DRASATOR.DTMLib.Remoting
             if (direction == UpDownloadDirection.Download)
             {
                 transferAction = "Download";
-                if (!mOnlineManager.Download(dataObjects, editDataSet, ProgressDisplay.Normal, new Action<Command, IParameterDataSet>[] { callbackHolder.FinishedCallback }))
+                if (!mOnlineManager.Download(dataObjects, editDataSet, ProgressDisplay.WithProgress, new Action<Command, IParameterDataSet>[] { callbackHolder.FinishedCallback }))
                     return string.Empty;
             }
             else if (direction == UpDownloadDirection.Upload)
             {
                 transferAction = "Upload";
-                if (!mOnlineManager.Upload(dataObjects, editDataSet, ProgressDisplay.Normal, UploadType.PARAMETERS, new Action<Command, IParameterDataSet>[] { callbackHolder.FinishedCallback }))
+                if (!mOnlineManager.Upload(dataObjects, editDataSet, ProgressDisplay.WithProgress, UploadType.Normal, new Action<Command, IParameterDataSet>[] { callbackHolder.FinishedCallback }))
                     return string.Empty;
             }
             else

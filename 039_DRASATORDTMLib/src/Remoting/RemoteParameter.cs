@@ -277,7 +277,7 @@ namespace DRASATOR.DTMLib.Remoting
             {
                 // Both reading and writing the device value require the DTM to be in the
                 // process-data-active state; otherwise no upload or download is attempted.
-                if (mKernel.State != DTMState.DTMProcessDataActive)
+                if (mKernel.State != DTMState.Online)
                 {
                     throw new NoConnectToDeviceException("No connection to device available, DTM is not online!");
                 }
@@ -287,7 +287,7 @@ namespace DRASATOR.DTMLib.Remoting
                 // Uploads only this one data object into the instance data set. A false return
                 // means the upload was never started, and the callback will not fire, so waiting
                 // would block forever; this throws instead.
-                if (!mOnlineManager.Upload(new[] { mParameterDescriptor.DataObject }, mInstanceDeviceDataSet, ProgressDisplay.Modal, UploadType.UploadChanged, new Action<Command, IParameterDataSet>[] { (_, __) => evt.Set() }))
+                if (!mOnlineManager.Upload(new[] { mParameterDescriptor.DataObject }, mInstanceDeviceDataSet, ProgressDisplay.WithProgress, UploadType.Normal, new Action<Command, IParameterDataSet>[] { (_, __) => evt.Set() }))
                 {
                     throw new UploadFailedException("Unable to start upload process...");
                 }
@@ -302,7 +302,7 @@ namespace DRASATOR.DTMLib.Remoting
             }
             set
             {
-                if (mKernel.State != DTMState.DTMProcessDataActive)
+                if (mKernel.State != DTMState.Online)
                 {
                     throw new NoConnectToDeviceException("No connection to device available, DTM is not online!");
                 }
@@ -338,7 +338,7 @@ namespace DRASATOR.DTMLib.Remoting
                 // The download writes to the edit data set of the directly connected device, which
                 // may differ from the instance data set chosen in the constructor when a nonzero
                 // device index was given.
-                if (!mOnlineManager.Download(new[] { mParameterDescriptor.DataObject }, GetEditDataSet(), ProgressDisplay.Modal, new[] { endDownload }))
+                if (!mOnlineManager.Download(new[] { mParameterDescriptor.DataObject }, GetEditDataSet(), ProgressDisplay.WithProgress, new[] { endDownload }))
                 {
                     // Restore correct value:
                     this.ProjectValue = currentValue;

@@ -137,7 +137,7 @@ namespace DRASATOR.DTMLib.Tracking
 		/// <summary>
 		/// Throws if the localised string has no "en" value.
 		/// </summary>
-		private static string GetCultureInvariantText( Ixmetia.DTMKit.Localisation.String localizedString )
+		private static string GetCultureInvariantText( Ixmetia.Common.Localization.String localizedString )
 		{
 			return localizedString.Values["en"];
 		}

@@ -57,6 +57,9 @@ namespace DRASATOR.IDTMLib.BinaryLoading
         /// </summary>
         [EnumMember]
         Profibus = 5,
+        /// <summary>Ethernet card (DeviceTable.HasSameFieldbusses); no part here names its id, 6 follows Profibus.</summary>
+        [EnumMember]
+        EtherNet = 6,
     }
 
     /// <summary>

@@ -22,6 +22,8 @@ namespace DRASATOR.IDTMLib.DeviceInformation
         Unknown         = 5,
         DrasatorModbusNew    = 6,
         CalioModbus     = 7,
+        /// <summary>A device entered by hand, not read from a bus: no device description is loaded for it.</summary>
+        LocalEntryDevice = 8,
     }
     /// <summary>
     /// Interface representing result of automatic scan on device bus.

@@ -57,5 +57,10 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public bool HighPriority { get; set; }
         public bool Failed { get; set; }
         public string RequestId { get; set; }
+
+        /// <summary>Called with the reply when a high level command of this job has finished.</summary>
+        public System.Collections.Generic.List<Ixmetia.ProtocolContract.ICommandFinished> CommandFinishedCallbacks { get; } = new System.Collections.Generic.List<Ixmetia.ProtocolContract.ICommandFinished>();
+
+        public void AddCommandFinishedCallback(Ixmetia.ProtocolContract.ICommandFinished callback) => CommandFinishedCallbacks.Add(callback);
     }
 }

@@ -142,20 +142,30 @@ namespace Ixmetia.DTMKit.DeviceDescription
             lock (mIOLock)
             {
                 if (CommunicationReference == null)
-                {
-                    if (mConnectInvokeId != null)
-                        return true;
-                    mConnectInvokeId = mRequests.NewInvokeId;
-                    if (!communication.ConnectRequest(this, mConnectInvokeId, ProtocolId, ConnectDocument))
-                    {
-                        mConnectInvokeId = null;
-                        return false;
-                    }
-                    return true;
-                }
+                    return Connect();
             }
             SendNextJob();
             return true;
+        }
+
+        /// <summary>Connects to the device; true when connected, connecting or the request went out.</summary>
+        public bool Connect()
+        {
+            IFdtCommunication communication = mBO.Kernel.IFdtCommunication;
+            if (communication == null)
+                return false;
+            lock (mIOLock)
+            {
+                if (CommunicationReference != null || mConnectInvokeId != null)
+                    return true;
+                mConnectInvokeId = mRequests.NewInvokeId;
+                if (!communication.ConnectRequest(this, mConnectInvokeId, ProtocolId, ConnectDocument))
+                {
+                    mConnectInvokeId = null;
+                    return false;
+                }
+                return true;
+            }
         }
 
         private void SendNextJob()

@@ -59,6 +59,24 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public bool CheckCanBeChanged { get; set; }
         public bool UploadDataAfterDownload { get; set; }
         public bool ResetAfterChange { get; set; }
+        public DomainEnum Domain { get; set; }
+        public string MapToVariable { get; set; }
+        public Ixmetia.ProtocolContract.ParameterTypeUsedInProtocol ParameterTypeUsedInProtocol { get; set; }
+        public List<object> DefaultValues => mDefaultValues;
+        public bool IsVisibleInFunctionStage { get; set; }
+        public bool DoFunctionParamUpload { get; set; }
+        public bool ExcludeUpDownload { get; set; }
+        public bool ResetAfterExecute { get; set; }
+        public bool DoUploadAfterFunctionExecuted { get; set; }
+        public bool DoCompleteUploadAfterDownload { get; set; }
+        public bool NumeralValue { get; set; }
+        public bool IORights { get; set; }
+        public bool IsMessageSettingsFunctionParameter { get; set; }
+        public int RootMenuIndex { get; set; }
+        public int CurrentStageNumberToExecute { get; set; }
+        public ParameterGroup Group { get; set; }
+        public enum DirectModeInformation { None, FunctionStageSelection }
+        public DirectModeInformation DirectMode { get; set; }
         public int InternalMenuId { get; set; }
         public string MenuNumber { get; set; }
         public uint? MaximumCollectionSize { get; set; }
@@ -302,6 +320,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public ArrayList FunctionOutputParameters { get; } = new ArrayList();
         public bool IsEnabled { get; set; } = true;
 
+        public void AddFunctionInputParameter(Parameter p) => FunctionInputParameters.Add(p);
+        public void AddFunctionOutputParameter(Parameter p) => FunctionOutputParameters.Add(p);
+
         int[] IFunctionStage.InParameters() => Ids(FunctionInputParameters);
         int[] IFunctionStage.OutParameters() => Ids(FunctionOutputParameters);
 
@@ -357,6 +378,41 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 if (group.Name == id)
                     return group;
             return null;
+        }
+
+        public int ParameterCount => Parameters.Count;
+
+        public bool IsAvailable(ParameterDataSet dataSet)
+        {
+            return Dependency == null || Dependency.CompareDependencyValue(dataSet);
+        }
+
+        /// <summary>Position of the parameter with this ID in Parameters; 0 when there is none.</summary>
+        public int ParameterArrayIndex(string id)
+        {
+            for (int i = 0; i < Parameters.Count; i++)
+                if (((Parameter)Parameters[i]).ID == id)
+                    return i;
+            return 0;
+        }
+
+        /// <summary>Position of the sub group with this identifier in Groups; 0 when there is none.</summary>
+        public int GroupArrayIndex(string id)
+        {
+            for (int i = 0; i < Groups.Count; i++)
+                if (((IParameterMenu)Groups[i]).Id == id)
+                    return i;
+            return 0;
+        }
+
+        /// <summary>A copy sharing the parameters; the sub groups are cloned too when deep.</summary>
+        public ParameterGroup Clone(bool deep)
+        {
+            var clone = new ParameterGroup(Name, Label, Identifier, Dependency, DataSet) { ReadRights = ReadRights, WriteRights = WriteRights };
+            clone.Parameters.AddRange(Parameters);
+            foreach (ParameterGroup group in Groups)
+                clone.Groups.Add(deep ? group.Clone(true) : group);
+            return clone;
         }
 
         /// <summary>Visible to a user with these rights (every dialog shows by the read rights).</summary>

@@ -62,7 +62,9 @@ namespace Ixmetia.DTMKit.FDT
     {
         fdtConfiguration,
         fdtOnlineParameterize,
-        fdtOnlineCompare
+        fdtOnlineCompare,
+        fdtOfflineCompare,
+        fdtObserve
     }
 }
 
@@ -138,7 +140,8 @@ namespace Ixmetia.DTMKit.ErrorHandling
     {
         Assertment,
         FDT_Call,
-        FDT_Persist
+        FDT_Persist,
+        FileFormatNotFit
     }
 }
 
@@ -171,6 +174,13 @@ namespace Ixmetia.DTMKit.DeviceDescription
         UploadValueChanged,
         GlobalSiblingValueChanged,
         ValueOfHintParameterChanged
+    }
+
+    /// <summary>Whether a parameter belongs to one device or is shared by all (global).</summary>
+    public enum DomainEnum
+    {
+        Device,
+        Global
     }
 
     public delegate void DataSetStateChangedEventHandler(object sender, DataSetChangedEventArgs e);

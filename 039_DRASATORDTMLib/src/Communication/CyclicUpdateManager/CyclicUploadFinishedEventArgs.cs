@@ -12,7 +12,7 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
 		/// <summary>
 		/// Copies the id and both flags from a general finish event into the cyclic form.
 		/// </summary>
-		public CyclicUploadFinishedEventArgs(UpDownloadFinishedEventArgs args) : this(args.Uuid, args.IsUpload, args.IsCyclicalUpload)
+		public CyclicUploadFinishedEventArgs(UpDownloadFinishedEventArgs args) : this(args.Uuid, args.IsUpload, args.IsCyclic)
 		{
 		}
 	}

@@ -19,7 +19,7 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
     public class CyclicUploadManager : ICyclicUpdater, IDisposable
     {
         public const string StopCyclicUploadServiceHandlerName = "DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.OnlineServices.ExecuteStopCyclicUpload, DRASATOR.DeviceControlsLib";
-        private readonly IOnlineManager mOnlineManager;
+        private readonly DRASATOR.BusinessModel.IOnlineManager mOnlineManager;
         private readonly IGlobalParameterDataSet mGlobalParameterDataSet;
         private readonly IHighLevelCommandFactory mHighLevelCommandFactory;
         private readonly IKernel mKernel;
@@ -40,7 +40,7 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
         /// </summary>
         public Int32 UpdateInterval { get; set; } = 100;
 
-        public CyclicUploadManager(IOnlineManager onlineManager, IGlobalParameterDataSet globalParameterDataSet, IHighLevelCommandFactory highLevelCommandFactory, IKernel kernel, IGUI gui)
+        public CyclicUploadManager(DRASATOR.BusinessModel.IOnlineManager onlineManager, IGlobalParameterDataSet globalParameterDataSet, IHighLevelCommandFactory highLevelCommandFactory, IKernel kernel, IGUI gui)
         {
             mOnlineManager = onlineManager ?? throw new ArgumentNullException("onlineManager");
             mGlobalParameterDataSet = globalParameterDataSet ?? throw new ArgumentNullException("globalParameterDataSet");
@@ -69,8 +69,8 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
 
         private void DTMStateChangedEventHandler(DTMState newstate)
         {
-            // Every state other than ECommunicationStarted stops the loop.
-            if (DTMState.ECommunicationStarted == newstate)
+            // Every state other than Online stops the loop.
+            if (DTMState.Online == newstate)
             {
                 TryStartCyclicUpload();
             }
@@ -82,7 +82,7 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
 
         private void SerialPortsChangedEventHandler(Object sender, SerialPortsChangedEventArgs serialPortsChangedEventArgs)
         {
-            if (SerialPortsChangedEventType.SerialPortRemoved == serialPortsChangedEventArgs.SerialPortsChangedEventType)
+            if (SerialPortsChangedEventType.Removed == serialPortsChangedEventArgs.SerialPortsChangedEventType)
             {
                 // A non-null list marks the port as removed. Any other change event clears it,
                 // which re-allows uploads.
@@ -102,7 +102,7 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
         {
             if (mUploadDeviceDataObjects.Any() || mCommandEntryByCommandType.Any())
             {
-                if (DTMState.ECommunicationStarted == mKernel.State)
+                if (DTMState.Online == mKernel.State)
                 {
                     return IsSerialPortRemoved() == false;
                 }
@@ -343,8 +343,8 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
                 mCurrentUploadInvokeId = Guid.NewGuid().ToString();
                 if (mOnlineManager.Upload(mUploadDeviceDataObjects,
                                           mGlobalParameterDataSet,
-                                          ProgressDisplay.None,
-                                          UploadType.ValueUpload,
+                                          ProgressDisplay.NoProgress,
+                                          UploadType.Cyclic,
                                           new List<Action<Command, IGlobalParameterDataSet>>
                                               {
                                                   //  Add regular upload to wrap call for event invocation               
@@ -384,7 +384,7 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
                 // This is appended to each view's callbacks so the command type is taken out of
                 // mEnquedCommands and the next cycle can start.
                 actions.Add(HighLevelCallback);
-                if (mOnlineManager.ExecuteHighLevelCommand(commandEntry.Command, mGlobalParameterDataSet, ProgressDisplay.None, actions))
+                if (mOnlineManager.ExecuteHighLevelCommand(commandEntry.Command, mGlobalParameterDataSet, ProgressDisplay.NoProgress, actions))
                 {
                     mEnquedCommands.Add(commandEntry.Command.GetType());
                     commandStarted = true;

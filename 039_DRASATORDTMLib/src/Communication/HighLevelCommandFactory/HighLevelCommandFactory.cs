@@ -122,8 +122,10 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
     {
       Assembly commandFactoryAssembly;
       HighLevelCommandCreatorBase<TCommand> commandCreator = GetCommandCreator<TCommand>(out commandFactoryAssembly);
+      // The creators build from the new parameter stack (ParametersNew), which the kernel holds.
+      var parameterManager = (Kernel.Configuration.Parameters as ParametersNew)?.ParameterManager;
       TCommand command = commandCreator != null
-        ? commandCreator.CreateCommand(deviceAddress, direction, Manager, dataSet ?? Manager.InstanceDataSet, Kernel)
+        ? commandCreator.CreateCommand(deviceAddress, direction, parameterManager, parameterManager?.GlobalInstanceDataSet, Kernel)
         : (TCommand)Activator.CreateInstance(typeof(TCommand));
       // Address and direction are set after the builder runs, so these values override whatever
       // the builder assigned.
@@ -241,12 +243,12 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
       param.SubDeviceIndex = parameter.DeviceAddressIndex;
 
       //direction of protocol?
-      param.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Undefined;
+      param.ParameterTypeUsedInProtocol = default(ParameterTypeUsedInProtocol);
 
       //required for sensor range mapping
       param.ParameterDataType = parameter.DeviceDataType;
       param.MapToVariable = parameter.MapToVariable;
-      // Overwrites the Undefined set above, so the final value always comes from the low-level
+      // Overwrites the default set above, so the final value always comes from the low-level
       // parameter.
       param.ParameterTypeUsedInProtocol = parameter.ParameterTypeUsedInProtocol;
 

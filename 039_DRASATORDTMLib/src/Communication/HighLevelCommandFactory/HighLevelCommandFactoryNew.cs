@@ -189,7 +189,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         public TCommand CreateHighLevelCommand<TCommand>() where TCommand : Command
         {
             // Defaults: address 0 and a read request.
-            return CreateHighLevelCommand<TCommand>(0, IORequest.Read);
+            return CreateHighLevelCommand<TCommand>(0, IORequest.FromDevice);
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
                 InternalId = (uint)dataObject.InternalId,
                 Name = dataObject.Name,
                 SubDeviceIndex = 0,
-                ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.StaticLocalParameter,
+                ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter,
                 ParameterDataType = dataObject.DataObjectType,
                 MapToVariable = string.Empty
             };

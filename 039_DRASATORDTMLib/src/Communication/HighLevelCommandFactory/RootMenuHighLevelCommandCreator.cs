@@ -15,7 +15,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         public override RootMenu CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet globalDataSet, Kernel kernel)
         {
             // Any direction other than Read gets the write label.
-            string commandName = (direction == IORequest.Read)
+            string commandName = (direction == IORequest.FromDevice)
                                    ? kernel.Localization.GetResString(Config.DefaultResource + "LBL_COMMAND_ROOTMENU_READ")
                                    : kernel.Localization.GetResString(Config.DefaultResource + "LBL_COMMAND_ROOTMENU_WRITE");
 

@@ -17,7 +17,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
             var command = new RTC();
             // For a read the time is set to tick zero and is filled in by the device; for a write
             // the caller sets the time to send.
-            if (direction == IORequest.Read)
+            if (direction == IORequest.FromDevice)
             {
                 command.Name = "Get date and time from device";
                 command.DateTime = new DateTime(0);

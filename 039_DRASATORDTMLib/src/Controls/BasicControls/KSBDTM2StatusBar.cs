@@ -96,7 +96,7 @@ namespace DRASATOR.DTMLib.Controls.BasicControls
         	// Online-state changes may arrive on a non-UI thread; BeginInvoke moves the update to
         	// the UI thread without blocking the caller.
         	if (InvokeRequired)
-        		BeginInvoke(new OnlineStateChangedDelegate(UpdateOnlineOfflineStatus), isOnline);
+        		BeginInvoke(new Action<bool>(UpdateOnlineOfflineStatus), isOnline);
         	else
 	        	UpdateOnlineOfflineStatus(isOnline);
         }

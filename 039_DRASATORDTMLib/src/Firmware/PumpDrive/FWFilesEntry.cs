@@ -58,7 +58,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
       {
         case ModuleType.Drive:
           return GetDriveFile(firmwareFileType);
-        case ModuleType.Hmi:
+        case ModuleType.HMI:
           return GetHmiFile(firmwareFileType, hmiType);
         case ModuleType.Fieldbus:
           return GetFieldbusFile(firmwareFileType, fieldbusModuleType);
@@ -94,7 +94,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
       {
         switch (fieldbusModuleType)
         {
-          case FieldbusModuleType.Lon:
+          case FieldbusModuleType.LON:
           {
             switch (firmwareFileType)
             {
@@ -142,9 +142,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
     {
       switch (hmiType)
       {
-        case HMIType.Unknown:
-        case HMIType.NoHmi:
-        case HMIType.RemoteHmi:
+        case HMIType.None:
           // These HMI kinds have no files in the row, so asking for one is treated as an invalid
           // argument.
           throw new System.ArgumentOutOfRangeException("hmiType");
@@ -152,7 +150,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
           return GetHmiBasicFile(firmwareFileType);
         case HMIType.Advanced:
           return GetHmiAdvancedFile(firmwareFileType);
-        case HMIType.DPM:
+        case HMIType.Dpm:
           return GetHmiDpmFile(firmwareFileType);
         default:
           throw new System.ArgumentOutOfRangeException("hmiType");
@@ -228,7 +226,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
       // Fieldbus
       if (mHasFieldbusColumns)
       {
-        if (fieldbusType == FieldbusModuleType.Lon)
+        if (fieldbusType == FieldbusModuleType.LON)
         {
           firmwareFiles.FieldbusFirmwareFile = LONFirmwareFile;
           firmwareFiles.FieldbusParameterFile = LONParameterFile;
@@ -247,9 +245,9 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
 
         // With a LON or Profibus fieldbus the help file is fieldbus-specific; any other fieldbus
         // value leaves it null rather than using the general help.
-        if (mHasFieldbusColumns && fieldbusType != FieldbusModuleType.None)
+        if (mHasFieldbusColumns && fieldbusType != FieldbusModuleType.NoFieldbus)
         {
-          if (fieldbusType == FieldbusModuleType.Lon)
+          if (fieldbusType == FieldbusModuleType.LON)
           {
             firmwareFiles.HMIHelpFile = AdvancedHMILONHelpFile;
           }
@@ -270,9 +268,9 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
       {
         firmwareFiles.HMIParameterFile = BasicHMIParameterFile;
 
-        if (mHasFieldbusColumns && fieldbusType != FieldbusModuleType.None)
+        if (mHasFieldbusColumns && fieldbusType != FieldbusModuleType.NoFieldbus)
         {
-          if (fieldbusType == FieldbusModuleType.Lon)
+          if (fieldbusType == FieldbusModuleType.LON)
           {
             firmwareFiles.HMIHelpFile = BasicHMILONHelpFile;
           }
@@ -289,7 +287,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
         firmwareFiles.HMIUnitFile = BasicHMIUnitFile;
         firmwareFiles.HMIFirmwareFile = BasicHMIFirmwareFile;
       }
-      else if (hmiType == HMIType.DPM && mHasFieldbusColumns)
+      else if (hmiType == HMIType.Dpm && mHasFieldbusColumns)
       {
         firmwareFiles.HMIFirmwareFile = DpmFirmwareFile;
         firmwareFiles.HMIParameterFile = DpmParameterFile;

@@ -222,9 +222,9 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
 
                 if (fwFilesSelectionEntries != null)
                 {
-                    // For DPM200 the candidates found by version are narrowed further by motor
+                    // For the drive (DPM200) the candidates found by version are narrowed further by motor
                     // parameters.
-                    if (moduleType == ModuleType.DPM200)
+                    if (moduleType == ModuleType.Drive)
                     {
                         // search for matching parameters
                         fwFilesEntries = GetFwFilesEntriesWithMatchingMotorParameters(fwFilesSelectionEntries, motorParameters);

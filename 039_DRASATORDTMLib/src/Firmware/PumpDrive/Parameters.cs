@@ -13,7 +13,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
         /// Starts as NONE, so a new instance has no fieldbus module until one is set; the other
         /// fields keep their type defaults.
         /// </summary>
-        private FieldbusModuleType mFieldbusType = FieldbusModuleType.NONE;
+        private FieldbusModuleType mFieldbusType = FieldbusModuleType.NoFieldbus;
         private double mCapacity;
         private double mCosPi;
         private double mCurrent;

@@ -126,8 +126,8 @@ namespace DRASATOR.DTMLib.OCX.HMI
 				State.Mode mode = mState.GetMode();
 				string s = GetLine(mState.GetFooterLeft(), mState.GetFooterRight(), mCfg.mColumns);
 				drawString(g, mCfg.mRows - 1, s, false, 0);
-				// In Init mode only the frame and footer are shown.
-				if (mode == State.Mode.Init)
+				// In None mode (before init) only the frame and footer are shown.
+				if (mode == State.Mode.None)
 				{
 					return;
 				}

@@ -28,6 +28,7 @@ namespace DRASATOR.DTMLib.OCX.HMI
 		private ParameterDataSet 		mCurrentDataset;
 		private string            		mTransferUUid = "";
 		private ArrayList				mEnumKeys;		// enumeration key cache
+		private DateTime				mTimeValue;		// time of the last value request
 
 		/// <summary>
 		/// Picks the view either from a sub-device container in embedded mode or the first visible
@@ -55,7 +56,7 @@ namespace DRASATOR.DTMLib.OCX.HMI
 
 			mCurrentRights = bo.Kernel.UserInformation.Rights;
 
-			Function function = bo.Kernel.Configuration.Functions.List.Get(functionId);
+			Ixmetia.DTMKit.Engine.Function function = bo.Kernel.Configuration.Functions.List.Get(functionId);
 
 			if (po.IsEmbeddedControl && deviceContainerId != -1)
 			{
@@ -106,7 +107,7 @@ namespace DRASATOR.DTMLib.OCX.HMI
 
 		private bool IsVisible(ParameterGroup group)
 		{
-			if (!group.Visible(this.mCurrentRights, ParameterGroup.CallingDialog.Editor))
+			if (!group.Visible(this.mCurrentRights, ParameterGroup.CallingDialog.ParameterDialog))
 			{
 				return false;
 			}
@@ -437,6 +438,14 @@ namespace DRASATOR.DTMLib.OCX.HMI
 			paramArr.Add(param);
 			mOnlineManager.Upload(mTransferUUid , paramArr , mCurrentDataset , true );
 			Unmodified();
+		}
+
+		/// <summary>
+		/// The data set now holds the device's values, not edited ones.
+		/// </summary>
+		private void Unmodified()
+		{
+			mCurrentDataset.DataSourceState = Ixmetia.DTMKit.FDT.DataSourceState.Online;
 		}
 
 		/// <summary>
