@@ -2,7 +2,6 @@ using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.EasyKit.Communication;
 using DRASATOR.LevelControlLib.Communication;
-using DRASATOR.LevelControlLib.Communication.DataAccess;
 using System;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Trace;
@@ -69,7 +68,7 @@ namespace DRASATOR.EasyKit.Command
                 {
                     // The resource text is used as a format string with the request's internal id
                     // as argument {0}.
-                    string frameWithoutMapToVariableMessage = mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_EASYKIT_COMMAND_PARAMETER_WITHOUT_MAPTOVARIABLE");
+                    string frameWithoutMapToVariableMessage = mLocalization.GetResString(LevelControlLib.Config.DefaultResource + "ERR_TEXT_EASYKIT_COMMAND_PARAMETER_WITHOUT_MAPTOVARIABLE");
                     // Only an error is logged here; the reply data stays empty and Error stays
                     // empty, so the caller sees no error in the frame.
                     IsNotSupportedRequestFrameExecution(protocolRequestFrame.Data, frameWithoutMapToVariableMessage);
@@ -82,7 +81,7 @@ namespace DRASATOR.EasyKit.Command
             }
             catch (Exception ex)
             {
-                KitLogger.GetErrorLogger().Error(mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_EASYKIT_COMMAND_UNEXPECTED_ERROR"), ex);
+                KitLogger.GetErrorLogger().Error(mLocalization.GetResString(LevelControlLib.Config.DefaultResource + "ERR_TEXT_EASYKIT_COMMAND_UNEXPECTED_ERROR"), ex);
                 errorMessage = ex.Message;
                 // The reply data carries a fixed marker while Error carries the exception message.
                 easykitReplyData = "EasyKit response error";
@@ -155,7 +154,7 @@ namespace DRASATOR.EasyKit.Command
             // The internal id is extracted from the raw frame data and fills the message's {0}
             // placeholder.
             string idCode = ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(frameData);
-            KitLogger.GetErrorLogger().Error(String.Format(errorMessage, idCode)); 
+            KitLogger.GetErrorLogger().Error(string.Format(errorMessage, idCode)); 
         }
 
 

@@ -3,10 +3,8 @@ using DRASATOR.DTMLib.Engine;
 using DRASATOR.EasyKit.Configuration;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.LevelControlLib.Communication;
-using Ixmetia.DTMKit.Narrow.DSO;
 using Ixmetia.DTMKit.Trace;
 using Ixmetia.ProtocolContract;
-using Ixmetia.IDTMKitRemote.DSO;
 
 namespace DRASATOR.EasyKit.Communication
 {
@@ -92,8 +90,8 @@ namespace DRASATOR.EasyKit.Communication
             }
 
             ProtocolRequestFrame requestFrame = CreateRequestFrame(busId, internalId);
-            // The request asks for an EasyKit CRC check on the response.
-            RequestSettings requestSettings = new RequestSettings(true, CRCEnum.EasyKit);
+            // The native EasyKit library does its own framing, so no CRC of this protocol is used.
+            RequestSettings requestSettings = new RequestSettings(true, CRCEnum.CRC_None);
             var responseFrame = mIOTransportHandler.TransmitJobToDevice(requestFrame, requestSettings);
             nackErrorCode = responseFrame.NackErrorCode;
 
@@ -132,12 +130,12 @@ namespace DRASATOR.EasyKit.Communication
 
             switch (deviceIdentificationCode)
             {
-                case (byte)AlternateDeviceIdentificationType.SerialNumber:
+                case (byte)DeviceIdentificationCode.DeviceId:
                     // "X" gives uppercase hex with no prefix.
                     return EasyKitConfig.EASYKIT_DEVICE_ID.ToString("X");
-                case (byte)AlternateDeviceIdentificationType.SoftwareVersion:
+                case (byte)DeviceIdentificationCode.DeviceFirmwareVersion:
                     return EasyKitConfig.EASYKIT_FIRMWARE_VERSION;
-                case (byte)AlternateDeviceIdentificationType.Variant:
+                case (byte)DeviceIdentificationCode.VariantCode:
                     return EasyKitConfig.EASYKIT_VARIANT_CODE;
                 default:
                     return "";

@@ -2,7 +2,6 @@ using DRASATOR.DTMLib.Drivers;
 using DRASATOR.EasyKit.ParameterMapper;
 using Ixmetia.IDTMKitRemote.Kernel;
 using Ixmetia.DTMKit.Trace;
-using Ixmetia.DTMKit.Narrow.Kernel;
 
 namespace DRASATOR.EasyKit.Communication
 {

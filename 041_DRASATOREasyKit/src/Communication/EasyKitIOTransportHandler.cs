@@ -5,10 +5,8 @@ using DRASATOR.EasyKit.ParameterMapper;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.LevelControlLib.Communication;
 using DRASATOR.LevelControlLib.Communication.Commands;
-using DRASATOR.LevelControlLib.Communication.DataAccess;
-using DRASATOR.LevelControlLib.Communication.Diagnostics;
+using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Configuration;
-using Ixmetia.DTMKit.Communication.Diagnostics;
 using Ixmetia.DTMKit.Trace;
 
 namespace DRASATOR.EasyKit.Communication
@@ -17,7 +15,7 @@ namespace DRASATOR.EasyKit.Communication
     /// Transport handler for the EasyKit protocol: it wires a dedicated driver and the get, put and
     /// NAck commands into the base handler's command manager.
     /// </summary>
-    public class EasyKitIOTransportHandler : IOTransportHandler
+    public class EasyKitIOTransportHandler : DRASATOR.LevelControlLib.Communication.IOTransportHandler
     {
         #region Attributes
 
@@ -28,14 +26,14 @@ namespace DRASATOR.EasyKit.Communication
 
         #region Constructor
 
-        public EasyKitIOTransportHandler(IIOJobManager ioJobManager, ConfigurationManager configurationManager, KitLogger kitLogger, Ixmetia.DTMKit.Engine.Kernel kernel, DeviceDriverType driverType, string namedPipeName, string uniqueName) : base(ioJobManager, kitLogger, kernel, driverType, namedPipeName, uniqueName)
+        public EasyKitIOTransportHandler(IIOJobManager ioJobManager, KitLogger kitLogger, Ixmetia.DTMKit.Engine.Kernel kernel, DeviceDriverType driverType, string namedPipeName, string uniqueName) : base(ioJobManager, kitLogger, kernel, driverType, namedPipeName, uniqueName)
         {
             // Pings leave the driver open; the base handler does not open and close it around each
             // ping.
             DoOpenCloseDriverDuringPing = false;
 
             // Created before the driver, which is handed this manager in the next step.
-            mEasyKitCommunicationManager = new EasyKitCommunicationManager(configurationManager, kitLogger);
+            mEasyKitCommunicationManager = new EasyKitCommunicationManager((ConfigurationManager)((DRASATOR.LevelControlLib.Engine.KernelCommDtm)kernel).ConfigurationManager, kitLogger);
             
             // The driver must exist before InitCommandManager, because both commands cast mDriver
             // to EasyKitDriver and keep that reference.
@@ -52,7 +50,7 @@ namespace DRASATOR.EasyKit.Communication
 
         public override DeviceProtocolType ProtocolType
         {
-            get { return DeviceProtocolType.EasyKitProtocol; }
+            get { return DeviceProtocolType.EasyKit; }
         }
        
 
@@ -67,10 +65,10 @@ namespace DRASATOR.EasyKit.Communication
 
             // The function code is the key the command manager uses to pick the command for an
             // incoming frame.
-            mCommandManager.AddCommand((int)FunctionCode.EasyKitGetParameterUsingId, getParameterCommand);
-            mCommandManager.AddCommand((int)FunctionCode.EasyKitPutParameterUsingId, putParameterCommand);
+            mCommandManager.AddCommand((int)FunctionCodes.GET_PARAMETER_USING_ID, getParameterCommand);
+            mCommandManager.AddCommand((int)FunctionCodes.PUT_PARAMETER_USING_ID, putParameterCommand);
             // NAck has no driver dependency and takes no localization.
-            mCommandManager.AddCommand((int)FunctionCode.NAck, new NAckCommand());  
+            mCommandManager.AddCommand((int)FunctionCodes.NACK, new NAckCommand());  
         }
 
         protected override DeviceTableManager OnCreateDeviceTableManager()

@@ -8,7 +8,7 @@ namespace DRASATOR.EasyKit.Configuration
     public abstract class EasyKitConfig
     {
         /// <summary>
-        /// Also used as the key for the install path and the DTM settings lookup. SerialNumber
+        /// Also used as the key for the install path and the DTM settings lookup. Device id
         /// identification reports it as hex, which is "E0001".
         /// </summary>
         public const int EASYKIT_DEVICE_ID = 917505;

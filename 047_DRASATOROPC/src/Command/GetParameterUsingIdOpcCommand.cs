@@ -1,11 +1,8 @@
 using DRASATOR.LevelControlLib.Communication;
-using Ixmetia.Common.Dispatcher;
 using DRASATOR.DTMLib.Communication;
 using Ixmetia.DTMKit.Trace;
-using Ixmetia.IDTMKitRemote.Kernel;
 using DRASATOR.DTMLib.Drivers;
 using Ixmetia.Common.Localization;
-using DRASATOR.DTMLib.Protocol;
 using Ixmetia.ProtocolContract;
 using DRASATOR.OPC.Communication;
 

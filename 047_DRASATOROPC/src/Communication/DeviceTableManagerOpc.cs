@@ -62,7 +62,7 @@ namespace DRASATOR.OPC.Communication
         protected override string OnReadParameter(int busId, int internalId, ParameterDataType parameterDataType, ProtocolSettings protocolSettings,
             bool usedForPing, out bool commandSuccessfull, out byte[] hdrInfo, out NACKErrorCode nackErrorCode)
         {
-            nackErrorCode = NACKErrorCode.UNASSIGNED;
+            nackErrorCode = NACKErrorCode.NO_NACK;
             hdrInfo = new byte[0];
             commandSuccessfull = true;
             return "";
@@ -78,7 +78,7 @@ namespace DRASATOR.OPC.Communication
         {
             commandSuccessfull = true;
             hasBytesReceived = true;
-            nackErrorCode = NACKErrorCode.UNASSIGNED;
+            nackErrorCode = NACKErrorCode.NO_NACK;
 
             // Codes other than 5, 130 and 133 give an empty string and still count as successful.
             switch (deviceIdentificationCode)

@@ -9,7 +9,7 @@ namespace DRASATOR.OPC.Communication
     /// </summary>
     public class DeviceTableOpc : DeviceTable, IDevices5, IDevices4, IDevices3, IDevices2, IDevices
     {
-        public DeviceTableOpc() : base(DeviceProtocolType.OPC)
+        public DeviceTableOpc() : base(DeviceProtocolType.Opc)
         {
            
         }

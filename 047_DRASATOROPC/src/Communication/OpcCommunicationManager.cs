@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Text;
-using Ixmetia.Common.Dispatcher;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.Trace;
 

@@ -18,7 +18,7 @@ namespace DRASATOR.OPC.Communication
     /// <summary>
     /// Sets up the OPC driver, the command table and the server selection parameter for the tool.
     /// </summary>
-    public class OpcIOTransportHandler : IOTransportHandler
+    public class OpcIOTransportHandler : DRASATOR.LevelControlLib.Communication.IOTransportHandler
     {
         public OpcDriver mOpcDriver;
         public OpcCommunicationManager mOpcCommunicationManager;
@@ -55,7 +55,7 @@ namespace DRASATOR.OPC.Communication
 
         public override DeviceProtocolType ProtocolType
         {
-            get { return DeviceProtocolType.OPC; }
+            get { return DeviceProtocolType.Opc; }
         }
 
         /// <summary>
