@@ -3,21 +3,10 @@ using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.DeviceTypes;
-using DRASATOR.DTMLib.HTML;
-using DRASATOR.DTMLib.Protocol.DRASATORProtocol;
-using DRASATOR.DTMLib.Topology;
-using DRASATOR.IDTMLib.ModuleInformation;
-using DRASATOR.IDTMLib.StructureGraph;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Parameters;
-using Ixmetia.DTMKit.Physics;
-using Ixmetia.DTMKit.Commands;
-using Ixmetia.DTMKit.Dir.ResourceProvider;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.ProtocolContract.ProtocolExceptions;
 using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using System.Reflection;
-using Ixmetia.DTMKit.ModuleInfo;
 
 namespace DRASATOR.PumpDriveLib
 {
@@ -36,9 +25,14 @@ namespace DRASATOR.PumpDriveLib
 		/// The executing assembly is this pump-drive library, so its command types are found before
 		/// those of the second assembly.
 		/// </summary>
-		protected override HighLevelCommandFactory CreateHighLevelCommandFactory(Manager manager, Assembly secondFactoryAssembly)
+		protected override HighLevelCommandFactoryNew CreateHighLevelCommandFactory(DRASATOR.BusinessModel.Parameter.IParameterManager parameterManager, Assembly secondFactoryAssembly)
 		{
-			return new HighLevelCommandFactory(Assembly.GetExecutingAssembly(), secondFactoryAssembly, manager, mKernel);
+			return new HighLevelCommandFactoryNew(Assembly.GetExecutingAssembly(), secondFactoryAssembly, parameterManager, (DRASATOR.DTMLib.Engine.Kernel)mKernel);
+		}
+
+		protected override System.IO.DirectoryInfo GetDataPath()
+		{
+			return new System.IO.DirectoryInfo(PumpDriveConfig.DataDirectory);
 		}
 	}
 }

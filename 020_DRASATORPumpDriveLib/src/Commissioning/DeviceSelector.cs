@@ -208,7 +208,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
             // mRadioButtonDrasatorModbus is already checked by InitializeComponent, so setting
             // Checked again raises no CheckedChanged. That is why the protocol is written to the
             // kernel directly.
-            mKernel.DRASATORDeviceType.DeviceProtocol = DeviceProtocolType.DRASATORModbus;
+            mKernel.DRASATORDeviceType.DeviceProtocol = DeviceProtocolType.DrasatorModbus;
             mRadioButtonDrasatorModbus.Checked = true;
 
             mRadioButtonDPM.Enabled     = true;
@@ -238,7 +238,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                         case DeviceProtocolType.ReelModbus:
                             mRadioButtonReelModbus.Checked = true;
                             break;
-                        case DeviceProtocolType.DRASATORModbus:
+                        case DeviceProtocolType.DrasatorModbus:
                             mRadioButtonDrasatorModbus.Checked = true;
                             break;
                         default:
@@ -264,7 +264,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                 {
                     mRadioButtonBasic.Checked = true;
                 }
-                if (hmi.HmiType == HMIType.DPM)
+                if (hmi.HmiType == HMIType.Dpm)
                 {
                     mRadioButtonDPM.Checked = true;
                 }
@@ -991,7 +991,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                 }
                 if (mRadioButtonDPM.Checked)
                 {
-                    hmiSubDevice.ChangeHmiDeviceType(HMIType.DPM);
+                    hmiSubDevice.ChangeHmiDeviceType(HMIType.Dpm);
                     hmiSubDevice.SetDeviceTypesId(9);
                 }
                 if (mRadioButtonBasic.Checked)
@@ -1001,7 +1001,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                 }
                 if (mRadioButtonNoHmi.Checked)
                 {
-                    hmiSubDevice.ChangeHmiDeviceType(HMIType.NoHmi);
+                    hmiSubDevice.ChangeHmiDeviceType(HMIType.None);
                     hmiSubDevice.SetDeviceTypesId(-1);
                 }
                 // This runs after the HMI-type branches, so with DRASATOR Modbus this device types
@@ -1534,7 +1534,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                     PumpDriveConfig.FirmwareDirectory,
                     PumpDriveConfig.UnpackedFirmwareDirectory,
                     DeviceFamily.PumpDrive,
-                    removeOldZipfileDirectories : true,
+                    isPumpDriveReel             : true,
                     zipfilePrefix               : PumpDriveConfig.FirmwareZipfilePrefix)
                                     .LatestFirmwareZipfile;
                 FileInfo fwDescriptionListFileInformation = firmwareDirectory.GetFile(PumpDriveConfig.FirmwareDescriptionFileShortName);
@@ -1602,7 +1602,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
         {
             if ((sender as System.Windows.Forms.RadioButton).Checked)
             {
-                mKernel.DRASATORDeviceType.DeviceProtocol = DeviceProtocolType.DRASATORModbus;
+                mKernel.DRASATORDeviceType.DeviceProtocol = DeviceProtocolType.DrasatorModbus;
                 // DRASATOR Modbus forces the Advanced HMI. If Advanced was not checked yet, its
                 // handler resets the pump and module selection.
                 mRadioButtonAdvanced.Checked = true;

@@ -6,7 +6,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
 {
 	public class Documentation : DTMLib.Parameter.Documentation
 	{
-		public Documentation(DTMBObase bo) : base(bo, PumpDriveConfig.XSLDocumentationFile)
+		public Documentation(Ixmetia.DTMKit.DTMBObase bo) : base(bo, PumpDriveConfig.XSLDocumentationFile)
 		{
 			// The stylesheet refers to its data through the $(DATADIRECTORY) placeholder, replaced
 			// once at construction.

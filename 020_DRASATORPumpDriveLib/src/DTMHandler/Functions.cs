@@ -8,7 +8,6 @@ using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.PumpDriveLib.Commissioning;
-using DRASATOR.PumpDriveLib.Commissioning.CommissioningStates;
 using DRASATOR.PumpDriveLib.Devices;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
@@ -17,6 +16,7 @@ using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Localisation;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.IDTMKitRemote;
+using AccessRights = Ixmetia.IDTMKitRemote.AccessRights;
 
 namespace DRASATOR.PumpDriveLib.DTMHandler
 {
@@ -34,7 +34,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             get
             {
                 // A new manager is created on every read of this property.
-                return new FirmwareZipfileManager(PumpDriveConfig.FirmwareDirectory, PumpDriveConfig.UnpackedFirmwareDirectory, DeviceFamily.PUMP_DRIVE, false, PumpDriveConfig.FirmwareZipfilePrefix);
+                return new FirmwareZipfileManager(PumpDriveConfig.FirmwareDirectory, PumpDriveConfig.UnpackedFirmwareDirectory, DeviceFamily.PumpDrive, false, PumpDriveConfig.FirmwareZipfilePrefix);
             }
         }
 
@@ -125,7 +125,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             base.OnSetDevice(devicetype);
 
             var pumpDriveKernel = BO.Kernel as DRASATOR.DTMLib.Engine.Kernel;
-            var fluxReductionFunction = new Function();
+            var fluxReductionFunction = new Function(BO.Kernel.Localization);
 
             // FLUX REDUCTION FUNCTION
             fluxReductionFunction.HasGUI = true;
@@ -138,17 +138,17 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             // -1 sets every access right bit, so no access right restricts these functions.
             fluxReductionFunction.Rights = new DRASATORAccessRights(unchecked((AccessRights)(-1)));
             fluxReductionFunction.OCXProgId = OCXProgIdFluxReduction;
-            fluxReductionFunction.ApplicationId = ApplicationID.FLOW;
+            fluxReductionFunction.ApplicationId = ApplicationID.fdtOnlineParameterize;
             List.Add(fluxReductionFunction);
             // Set after adding to the list: flux reduction stays listed but is valid only for
             // service, factory or developer dongle levels.
-            fluxReductionFunction.IsValid = (pumpDriveKernel.DongleUserRights.ServiceLevel(DeviceFamily.PUMP_DRIVE)) ||
-                                                (pumpDriveKernel.DongleUserRights.FactoryLevel(DeviceFamily.PUMP_DRIVE)) ||
-                                                (pumpDriveKernel.DongleUserRights.DeveloperLevel(DeviceFamily.PUMP_DRIVE));
+            fluxReductionFunction.IsValid = (pumpDriveKernel.DongleUserRights.ServiceLevel(DeviceFamily.PumpDrive)) ||
+                                                (pumpDriveKernel.DongleUserRights.FactoryLevel(DeviceFamily.PumpDrive)) ||
+                                                (pumpDriveKernel.DongleUserRights.DeveloperLevel(DeviceFamily.PumpDrive));
 
 
             // DIGITAL INPUTS MONITOR FUNCTION
-            var digitalInputsMonitorFunction = new Function();
+            var digitalInputsMonitorFunction = new Function(BO.Kernel.Localization);
             digitalInputsMonitorFunction.HasGUI = true;
             digitalInputsMonitorFunction.Name = "DigitalInputsMonitor";
             digitalInputsMonitorFunction.IsValid = true;
@@ -158,7 +158,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             digitalInputsMonitorFunction.IsStandard = false;
             digitalInputsMonitorFunction.Rights = new DRASATORAccessRights(unchecked((AccessRights)(-1)));
             digitalInputsMonitorFunction.OCXProgId = this.OCXProgIdDigitalInputsMonitor;
-            digitalInputsMonitorFunction.ApplicationId = ApplicationID.FLOW;
+            digitalInputsMonitorFunction.ApplicationId = ApplicationID.fdtOnlineParameterize;
             List.Add(digitalInputsMonitorFunction);
 
             // TREND VIEW FUNCTION
@@ -171,14 +171,14 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             TrendViewFunction.Label.Text.ResourceID = PumpDriveConfig.DefaultResource + "LBL_FUNCTIONS_TRENDVIEW";
             TrendViewFunction.Rights = new DRASATORAccessRights(unchecked((AccessRights)(-1)));
             TrendViewFunction.OCXProgId = this.OCXProgIdTrendViewer;
-            TrendViewFunction.ApplicationId = ApplicationID.FLOW;
+            TrendViewFunction.ApplicationId = ApplicationID.fdtOnlineParameterize;
             TrendViewFunction.DirectDeviceAccess = true;
             TrendViewFunction.PeriodicUpdate = true;
             base.List.Add(TrendViewFunction);
 
             // Service level alone is not enough to see the password functions.
-            if (!pumpDriveKernel.DongleUserRights.FactoryLevel(DeviceFamily.PUMP_DRIVE) &&
-                !pumpDriveKernel.DongleUserRights.DeveloperLevel(DeviceFamily.PUMP_DRIVE))
+            if (!pumpDriveKernel.DongleUserRights.FactoryLevel(DeviceFamily.PumpDrive) &&
+                !pumpDriveKernel.DongleUserRights.DeveloperLevel(DeviceFamily.PumpDrive))
             {
                 // Hide the user password and user flux password functions for non-factory users
                 base.HideFunction((int)FunctionID.USER_PASSWORD);

@@ -37,14 +37,14 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
                 // An HMI sub-device's type and device type id are read back from the elements
                 // written by OnSaveSubDeviceSpecificInformation; missing elements leave them
                 // unchanged.
-                int? hmiTypeValue = subDeviceNode.ElementToInt32("HmiType");
+                int? hmiTypeValue = Util.ElementToInt32(subDeviceNode, "HmiType");
                 if (hmiTypeValue != null)
                 {
                     subDevice.ChangeHmiDeviceType((HMIType)hmiTypeValue);
                     UpdateParameterViews(subDevice, kernel);
                 }
 
-                int? devTypesId = subDeviceNode.ElementToInt32("DevicesTypesId");
+                int? devTypesId = Util.ElementToInt32(subDeviceNode, "DevicesTypesId");
                 if (devTypesId != null)
                 {
                     subDevice.SetDeviceTypesId((int)devTypesId);
@@ -104,7 +104,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
                 {
                     // The subDeviceIndex attribute selects which device view receives the binary
                     // and the firmware version.
-                    int subDeviceIndex = binaryNode.AttrToInt("subDeviceIndex");
+                    int subDeviceIndex = Util.AttrToInt(binaryNode, "subDeviceIndex");
 
                     LoadDeviceBinary(binaryNode, subDeviceIndex);
                     LoadReelZipVersion(binaryNode, subDeviceIndex);
@@ -139,7 +139,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             {
                 if (((Ixmetia.DTMKit.DeviceDescription.Manager)parameters.DRASATORManager).Views[subDeviceIndex] is DeviceView deviceView && deviceView.SubDevice.IsEnabled)
                 {
-                    deviceView.DeviceFirmwareVersion = binaryNode.Attr("version");
+                    deviceView.DeviceFirmwareVersion = Util.Attr(binaryNode, "version");
                 }
             }
         }
@@ -153,10 +153,10 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
                     // Both elements are expected in the project file; a missing node is passed on
                     // as null to AttrToBool.
                     XmlNode sensorOn = doc.SelectSingleNode("/drasator/isSensorEnabled");
-                    kernel.IsSensorEnabled = sensorOn.AttrToBool("value");
+                    kernel.IsSensorEnabled = Util.AttrToBool(sensorOn, "value");
 
                     XmlNode commDone = doc.SelectSingleNode("/drasator/isCommissioningDone");
-                    kernel.IsCommissioningDone = commDone.AttrToBool("value");
+                    kernel.IsCommissioningDone = Util.AttrToBool(commDone, "value");
 
                     LoadReelSubDeviceSpecificInformation(kernel, doc);
                 }
@@ -175,7 +175,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
         {
             // Software and binfile versions are only stored for reel devices, matching the save
             // side.
-            if (kernel.DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.REEL)
+            if (kernel.DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.ReelModbus)
             {
                 XmlNodeList deviceContainers = doc.SelectNodes("/drasator/deviceContainers/deviceContainer");
                 foreach (XmlNode deviceContainer in deviceContainers)
@@ -186,7 +186,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
                     {
                         foreach (XmlNode subDevice in subDevices)
                         {
-                            int subDeviceIndex = subDevice.AttrToInt("subDeviceIndex");
+                            int subDeviceIndex = Util.AttrToInt(subDevice, "subDeviceIndex");
                             // The first container holding a pump drive sub-device with that index
                             // takes the versions; the rest are not searched.
                             foreach (var container in kernel.DeviceContainers)
@@ -266,7 +266,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             var subDevice = drasatorSubDevice as PumpDriveSubDevice;
             if (kernel != null
                 && subDevice != null
-                && kernel.DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.REEL)
+                && kernel.DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.ReelModbus)
             {
                 // Empty versions and binfile versions of 0 or less are not written, so loading
                 // reports them as invalid.

@@ -57,7 +57,7 @@ namespace DRASATOR.PumpDriveLib.Devices
         {
           // Only enabled pumps are counted, so disabling an earlier pump shifts the numbers of
           // later containers down by one.
-          if (currentDevice.IsEnabled && currentDevice.DeviceTypesId == DeviceTypesId.pump)
+          if (currentDevice.IsEnabled && currentDevice.DeviceTypesId == DeviceTypesId.PumpDrive)
           {
             pumpCounter++;
             // Matched by sub device number, not by reference, so the first pump with that number
@@ -86,7 +86,7 @@ namespace DRASATOR.PumpDriveLib.Devices
       // Returns the first pump found; any further pump in the same container is ignored.
       foreach (DRASATORSubDevice subDevice in mContainedSubDevices)
       {
-        if (subDevice.DeviceTypesId == DeviceTypesId.pump)
+        if (subDevice.DeviceTypesId == DeviceTypesId.PumpDrive)
         {
           return subDevice;
         }

@@ -44,22 +44,22 @@ namespace DRASATOR.PumpDriveLib.Devices
             mHmiType = hmiType;
             switch (hmiType)
             {
-                case HMIType.AdvancedHmi:
+                case HMIType.Advanced:
                     mTypeIdentifierString = DeviceTypeIdentifierString.AdvancedHmi;
                     mTypeName = A_HMI_F;
                     mFirmware = new BasicDTMFirmware();
                     break;
-                case HMIType.BasicHmi:
+                case HMIType.Basic:
                     mTypeIdentifierString = DeviceTypeIdentifierString.BasicHmi;
                     mTypeName = HMI_F;
                     mFirmware = new BasicDTMFirmware();
                     break;
-                case HMIType.DrivePumpModule:
+                case HMIType.Dpm:
                     mTypeIdentifierString = DeviceTypeIdentifierString.DpmHmi;
                     mTypeName = DPM;
                     mFirmware = new DpmDTMFirmware();
                     break;
-                case HMIType.NoHMI:
+                case HMIType.None:
                     // With no HMI, the identifier and the name both become "NoHMI" and the
                     // firmware becomes null, so callers must check the firmware for null.
                     mTypeIdentifierString = mTypeName = "NoHMI";

@@ -48,9 +48,17 @@ namespace DRASATOR.PumpDriveLib.Engine
 			return PumpDriveConfig.DRASATORLogoIconFile;
 		}
 
+		/// <summary>
+		/// The pump drive has no settings file, so the defaults apply.
+		/// </summary>
+		protected override Ixmetia.DTMKit.Configuration.ParameterSettings GetParameterSettings()
+		{
+			return new Ixmetia.DTMKit.Configuration.ParameterSettings();
+		}
+
 		public Kernel(DTMBObase bo, KernelConfiguration configuration,
-				DTMInformation information, DRASATORDevice drasatorType, bool isBetaVersion)
-			: base(bo, configuration, information, drasatorType, isBetaVersion)
+				DTMInformation information, DRASATORDevice drasatorType, bool isBetaVersion, Ixmetia.Common.Localization.ILocalizationManager localization)
+			: base(bo, configuration, information, drasatorType, isBetaVersion, localization)
 		{
 			// Runs inside the base constructor chain's aftermath, so mDRASATORDeviceType is already
 			// set by the base class when the default container is built.
@@ -201,7 +209,7 @@ namespace DRASATOR.PumpDriveLib.Engine
 					if (ibo != null)
 					{
 						// Also use the users culture in the commissioning dialog when this is a child dtm
-						Manager.Current = new CultureInfo(ibo.UserLanguage).TwoLetterISOLanguageName;
+						Ixmetia.DTMKit.Localisation.Manager.Current = new CultureInfo(ibo.UserLanguage).TwoLetterISOLanguageName;
 
 						var dtm = ibo as IDtm;
 
@@ -356,10 +364,26 @@ namespace DRASATOR.PumpDriveLib.Engine
 			return deviceInformation;
 		}
 
+		/// <summary>
+		/// The comm DTM's high level channel, which serves the pump drive (device information and
+		/// binaries); null when there is none.
+		/// </summary>
+		public static IFdtChannel GetPumpDriveChannel(IDtmChannel dtmChannel)
+		{
+			IFdtChannelCollection channels = dtmChannel?.GetChannels();
+			if (channels == null)
+			{
+				return null;
+			}
+			// get_Item counts channels from 1.
+			object index = DRASATOR.DTMLib.Config.HIGHLEVEL_CHANNEL_INDEX + 1;
+			return channels.get_Item(ref index);
+		}
+
 		private void ShowErrorMessagePumpDriveDtmNotCompatibleToCommDtm()
 		{
-			string errorHeader = Manager.GetResString(Config.DefaultResource + "ERR_TEXT_HEADER_DTM_NOT_INITIALIZABLE");
-			string errorContent = Manager.GetResString(Config.DefaultResource + "ERR_TEXT_MESSAGE_DTM_NOT_COMPATIBLE_TO_COMMDTM");
+			string errorHeader = Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TEXT_HEADER_DTM_NOT_INITIALIZABLE");
+			string errorContent = Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TEXT_MESSAGE_DTM_NOT_COMPATIBLE_TO_COMMDTM");
 
 			BO.Kernel.OnError(errorHeader + " " + errorContent);
 		}
@@ -372,7 +396,7 @@ namespace DRASATOR.PumpDriveLib.Engine
 			var currentDtmNode = TopologyManager.GetRootDtmNode();
 			if (currentDtmNode != null)
 			{
-				var binaryload2 = currentDtmNode.GetChannel(Config.HIGHLEVEL_CHANNEL_INDEX) as IBinaryload2;
+				var binaryload2 = GetPumpDriveChannel(currentDtmNode.Dtm as IDtmChannel) as IBinaryload2;
 				if (binaryload2 != null)
 				{
 					return true;
@@ -427,7 +451,7 @@ namespace DRASATOR.PumpDriveLib.Engine
 
 			if (userId != -1)
 			{
-				return XMLBuilder.BuildDeviceIdentificationInstance(userId.ToString(), protocolID);
+				return XMLBuilder.BuildDeviceIdentificationInstance(userId.ToString(), protocolID, null, null);
 			}
 
 			return string.Empty;
@@ -439,18 +463,18 @@ namespace DRASATOR.PumpDriveLib.Engine
 		#region ModuleType to DeviceFamily Conversion
 
 		/// <summary>
-		/// Throws for any device type other than the base drive and its input and output modules.
+		/// Throws for any device type other than the drive and its fieldbus option modules.
 		/// </summary>
 		public static ModuleType GetModuleType(DeviceTypesId devType)
 		{
-			if (devType == DeviceTypesId.PUMP_DRIVE)
+			if (devType == DeviceTypesId.PumpDrive)
 			{
-				return ModuleType.BASE_MODULE;
+				return ModuleType.Drive;
 			}
-			if (devType == DeviceTypesId.PUMP_DRIVE_INPUT_MODULE
-				|| devType == DeviceTypesId.PUMP_DRIVE_OUTPUT_MODULE)
+			if (devType == DeviceTypesId.PumpDriveLON
+				|| devType == DeviceTypesId.PumpDrivePROFI)
 			{
-				return ModuleType.OPTION_MODULE;
+				return ModuleType.Fieldbus;
 			}
 			throw new Exception(string.Format("DeviceType with the value '{0}' is no ModuleType.", (int)devType));
 		}

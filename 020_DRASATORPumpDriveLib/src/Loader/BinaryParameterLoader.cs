@@ -3,13 +3,8 @@ using System.IO ;
 using System.Text ;
 using DRASATOR.DTMLib ;
 using DRASATOR.DTMLib.Parameter ;
-using DRASATOR.DTMLib.Device ;
-using DRASATOR.DTMLib.Interface ;
-using DRASATOR.DTMLib.Trace ;
 using DRASATOR.DTMLib.Loader;
 using DRASATOR.DTMLib.Communication;
-using DRASATOR.DTMLib.StateMachine;
-using DRASATOR.DTMLib.IOSI;
 using System.Collections;
 using System.Collections.Specialized ;
 using System.Windows.Forms;
@@ -33,6 +28,7 @@ namespace DRASATOR.PumpDriveLib.Loader
     private readonly HashSet<int> mMenuPath = new HashSet<int>();
     private const int MAXALARMS = 32;
     private const int MAXWARNINGS = 32;
+    private Ixmetia.Common.Localization.ILocalizationManager mLocalization;
 
     public enum ParameterTypes
     {
@@ -68,6 +64,7 @@ namespace DRASATOR.PumpDriveLib.Loader
 
     public void Parse(Manager paramManager, DeviceView view)
     {
+      mLocalization = paramManager.BO.Kernel.Localization;
       byte[] rUnitBin = view.Binary.UnitFile;
       if ((rUnitBin != null) && (rUnitBin.Length != 0))
       {
@@ -79,7 +76,7 @@ namespace DRASATOR.PumpDriveLib.Loader
           string strUnit = IOFrame.GetString(rUnitBin, i * 8, 8);
           int id = i;
           mUnits.Add(id.ToString(), strUnit);
-          mUnitEnum.Add(id, new Ixmetia.DTMKit.Localisation.Label(strUnit, ""));
+          mUnitEnum.Add(id, new Ixmetia.Common.Localization.Label(mLocalization, strUnit, ""));
         }
       }
 
@@ -117,7 +114,11 @@ namespace DRASATOR.PumpDriveLib.Loader
       // A file whose root has only one top menu would show an extra level. Lifting that menu's
       // groups up removes the level.
       if (view.Group.Groups.Count == 1)
-        view.Group.Groups = (view.Group.Groups[0] as ParameterGroup).Groups;
+      {
+        ParameterGroup topMenu = (ParameterGroup)view.Group.Groups[0];
+        view.Group.Groups.Clear();
+        view.Group.Groups.AddRange(topMenu.Groups);
+      }
 
       base.Build(paramManager);
     }
@@ -131,9 +132,9 @@ namespace DRASATOR.PumpDriveLib.Loader
       Enumeration tmpEnum = new Enumeration();
       for (int i = 0; i < max; ++i)
       {
-        Ixmetia.DTMKit.Localisation.String str = Text(paramManager, view, hdr, pointer, i + startNr, BinFileSettings.StringLength) ;
+        Ixmetia.Common.Localization.String str = Text(paramManager, view, hdr, pointer, i + startNr, BinFileSettings.StringLength) ;
 
-        Ixmetia.DTMKit.Localisation.Label lbl = new Ixmetia.DTMKit.Localisation.Label(str.Value, "");
+        Ixmetia.Common.Localization.Label lbl = new Ixmetia.Common.Localization.Label(mLocalization, str.Value, "");
         lbl.Text = str;
 
         tmpEnum.Add(i, lbl);
@@ -164,8 +165,8 @@ namespace DRASATOR.PumpDriveLib.Loader
       byte text_id = view.Binary.ParameterFile[ptr + 2];
       byte flags   = view.Binary.ParameterFile[ptr + 3];
 
-      Ixmetia.DTMKit.Localisation.String lblStr = Text(paramManager, view, hdr, (int)hdr.MenuTextPointer, text_id, 16);
-      Ixmetia.DTMKit.Localisation.Label lbl = new Ixmetia.DTMKit.Localisation.Label(lblStr.Value, lblStr.Value);
+      Ixmetia.Common.Localization.String lblStr = Text(paramManager, view, hdr, (int)hdr.MenuTextPointer, text_id, 16);
+      Ixmetia.Common.Localization.Label lbl = new Ixmetia.Common.Localization.Label(mLocalization, lblStr.Value, lblStr.Value);
       lbl.Text = lblStr;
       lbl.Help = lblStr;
 
@@ -181,7 +182,7 @@ namespace DRASATOR.PumpDriveLib.Loader
         strGroupID += (parent.Groups.Count + 1).ToString();
       }
 
-      Ixmetia.DTMKit.Localisation.Label grpLabel = new Ixmetia.DTMKit.Localisation.Label(strGroupID, strGroupID);
+      Ixmetia.Common.Localization.Label grpLabel = new Ixmetia.Common.Localization.Label(mLocalization, strGroupID, strGroupID);
       ParameterGroup grp = new ParameterGroup(lblStr.Value, lbl, grpLabel, paramManager.InstanceDataSet);
       grp.ReadRights = new DRASATORAccessRights((AccessRights)(-1));
       grp.WriteRights = new DRASATORAccessRights((AccessRights)(-1));
@@ -218,7 +219,7 @@ namespace DRASATOR.PumpDriveLib.Loader
     {
       while (true)
       {
-        Ixmetia.DTMKit.Localisation.String lblStr = Text(paramManager, view, hdr, (int)hdr.ParameterTextPointer, paramId, 16);
+        Ixmetia.Common.Localization.String lblStr = Text(paramManager, view, hdr, (int)hdr.ParameterTextPointer, paramId, 16);
         byte[] desc = new byte[24];
 
         int paramDescPtr = (int)hdr.ParameterPointer + (paramId * 24);
@@ -238,7 +239,7 @@ namespace DRASATOR.PumpDriveLib.Loader
         byte partype = (byte)(type >> 4);
         if (bUsed)
         {
-          Parameter par = null;
+          Ixmetia.DTMKit.DeviceDescription.Parameter par = null;
 
           if ((partype == (int)ParameterTypes.par_item_string) || (partype == (int)ParameterTypes.par_item_factory_string))
             par = LoadParamString(paramManager, partype, desc);
@@ -248,7 +249,7 @@ namespace DRASATOR.PumpDriveLib.Loader
           if (par != null)
           {
             par.DeviceAddressIndex = (uint)view.SubDevice.NSubDev;
-            par.Label = new Ixmetia.DTMKit.Localisation.Label(lblStr.Value, lblStr.Value);
+            par.Label = new Ixmetia.Common.Localization.Label(mLocalization, lblStr.Value, lblStr.Value);
             par.Label.Text = lblStr;
 
             if (helpHdr != null)
@@ -263,7 +264,7 @@ namespace DRASATOR.PumpDriveLib.Loader
             bool bGlobalFunction = (flags & 0x02) != 0 ;
 
             if(bGlobalFunction)
-              par.Domain = DomainEnum.General;
+              par.Domain = DomainEnum.Global;
 
             par.SlotAddress = (uint)IOFrame.GetHighLow(desc, 20);
 
@@ -316,13 +317,13 @@ namespace DRASATOR.PumpDriveLib.Loader
     /// </summary>
     private ParameterNumber LoadParamValue(Manager paramManager, DeviceView view, MapHeader hdr, byte type, byte[] paramdesc)
     {
-      FactorValueParameter par = new FactorValueParameter();
+      FactorValueParameter par = new FactorValueParameter(mLocalization);
       par.ReadRights = new DRASATORAccessRights(~AccessRights.DRASATORService);
       par.WriteRights = new DRASATORAccessRights(~AccessRights.DRASATORService);
 
-      mParameterValue = new ParameterValue(par, paramManager.InstanceDataSet);
+      mParameterValue = new ParameterValue(mLocalization, par, paramManager.InstanceDataSet);
 
-      Dimension dim = new Dimension();
+      Dimension dim = new Dimension(mLocalization);
       par.Dimension = dim;
       int defaultValue = (int)IOFrame.GetValueBINFILE(paramdesc, 4);
       int min = (int)IOFrame.GetValueBINFILE(paramdesc, 12);
@@ -443,7 +444,7 @@ namespace DRASATOR.PumpDriveLib.Loader
           par.SetUnit((string)mUnits[strUnit], "" ) ;
         else
           par.SetUnit(strUnit, "");
-        Unit unit = new Unit();
+        Unit unit = new Unit(mLocalization);
         unit.ID = strUnit;
         unit.Factor = FactorValueParameter.DEFAULT_UNIT_FACTOR;
         unit.Format = par.Format;
@@ -483,7 +484,7 @@ namespace DRASATOR.PumpDriveLib.Loader
         par.Enum = mUnitEnum;
         foreach(long i in mUnitEnum.Keys)
         {
-          Unit unit = new Unit();
+          Unit unit = new Unit(mLocalization);
           unit.ID = Convert.ToString(i);
           unit.Factor = FactorValueParameter.DEFAULT_UNIT_FACTOR;
           dim.Units.Add(Convert.ToInt32(i), unit);
@@ -541,14 +542,14 @@ namespace DRASATOR.PumpDriveLib.Loader
     /// </summary>
     private Ixmetia.DTMKit.DeviceDescription.ParameterString LoadParamString(Manager paramManager, byte type, byte[] paramdesc)
     {
-      DRASATOR.DTMLib.Parameter.ParameterString par = new DRASATOR.DTMLib.Parameter.ParameterString(BinFileSettings.StringLength);
+      DRASATOR.DTMLib.Parameter.ParameterString par = new DRASATOR.DTMLib.Parameter.ParameterString(mLocalization, BinFileSettings.StringLength);
       par.ReadRights = new DRASATORAccessRights(~AccessRights.DRASATORService);
       par.WriteRights = new DRASATORAccessRights(~AccessRights.DRASATORService);
 
-      par.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.General; // was rd_global()
+      par.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.StringParameter; // was rd_global()
       par.DeviceDataType = Ixmetia.ProtocolContract.ParameterDataType.String;
 
-      mParameterValue = new ParameterValue(par, paramManager.InstanceDataSet);
+      mParameterValue = new ParameterValue(mLocalization, par, paramManager.InstanceDataSet);
       switch (type)
       {
         case (int)ParameterTypes.par_item_string:
@@ -567,8 +568,8 @@ namespace DRASATOR.PumpDriveLib.Loader
 
       for (long i = 0; i < nelem; ++i)
       {
-        Ixmetia.DTMKit.Localisation.String lstr = Text(paramManager, view, hdr, (int)hdr.ComboTextPointer, (int)i + startid, BinFileSettings.StringLength);
-        Ixmetia.DTMKit.Localisation.Label lbl = new Ixmetia.DTMKit.Localisation.Label(lstr.Value, "");
+        Ixmetia.Common.Localization.String lstr = Text(paramManager, view, hdr, (int)hdr.ComboTextPointer, (int)i + startid, BinFileSettings.StringLength);
+        Ixmetia.Common.Localization.Label lbl = new Ixmetia.Common.Localization.Label(mLocalization, lstr.Value, "");
         lbl.Text = lstr;
         lenum.Add(i, lbl);
       }
@@ -584,7 +585,7 @@ namespace DRASATOR.PumpDriveLib.Loader
     /// then lies at offset + textID*length. Entries with an unknown code are skipped, and for a
     /// repeated code the first one wins.
     /// </summary>
-    private Ixmetia.DTMKit.Localisation.String Text(Manager paramManager, DeviceView view, MapHeader hdr, int textblockPointer, int textID, int length)
+    private Ixmetia.Common.Localization.String Text(Manager paramManager, DeviceView view, MapHeader hdr, int textblockPointer, int textID, int length)
     {
       ListDictionary dic = new ListDictionary();
 
@@ -602,7 +603,7 @@ namespace DRASATOR.PumpDriveLib.Loader
         }
       }
 
-      Ixmetia.DTMKit.Localisation.String outputStr = new Ixmetia.DTMKit.Localisation.String("");
+      Ixmetia.Common.Localization.String outputStr = new Ixmetia.Common.Localization.String("");
       foreach (string langKey in dic.Keys)
       {
         int dicPointer = (int)dic[langKey] + (textID * length);
@@ -617,9 +618,9 @@ namespace DRASATOR.PumpDriveLib.Loader
       return outputStr;
     }
 
-    private Ixmetia.DTMKit.Localisation.String Help(DeviceView view, HelpHeader helphdr, int paramID)
+    private Ixmetia.Common.Localization.String Help(DeviceView view, HelpHeader helphdr, int paramID)
     {
-      Ixmetia.DTMKit.Localisation.String lstr = new Ixmetia.DTMKit.Localisation.String("");
+      Ixmetia.Common.Localization.String lstr = new Ixmetia.Common.Localization.String("");
       
       int languagePos = 1;
       // Help section pointers are relative to BaseOffset, which is the end of the two fixed help
@@ -627,15 +628,14 @@ namespace DRASATOR.PumpDriveLib.Loader
       int indexer = (int)helphdr.BaseOffset;
       switch (view.SubDevice.DeviceTypesId)
       {
-        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.IMonS:
-        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.SystemControlHMI:
+        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.PumpDriveHMI:
+        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.PumpDriveAdvancedHMI:
           indexer += (int)helphdr.AdvHMIHelpPointer;
           break;
-        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.Pump:
+        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.PumpDrive:
           indexer += (int)helphdr.PumpHelpPointer;
           break;
-        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.LON:
-        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.LON_NJET:
+        case DRASATOR.DTMLib.DeviceTypes.DeviceTypesId.PumpDriveLON:
           indexer += (int)helphdr.LONHelpPointer;
           break;
         default:
@@ -698,7 +698,7 @@ namespace DRASATOR.PumpDriveLib.Loader
     {
       if (parameter.Dimension != null && pUnitRef != null)
       {
-        parameter.Dimension.UnitParameter = (Parameter)pUnitRef;
+        parameter.Dimension.UnitParameter = (Ixmetia.DTMKit.DeviceDescription.Parameter)pUnitRef;
         pUnitRef.Dimension.DependentUnitParameters.Add(parameter);
 
         System.Collections.Hashtable aUnits = new System.Collections.Hashtable(pUnitRef.Dimension.Units.Count);

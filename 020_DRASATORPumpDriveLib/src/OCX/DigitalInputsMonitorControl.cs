@@ -21,7 +21,7 @@ namespace DRASATOR.PumpDriveLib.OCX
     public class DigitalInputsMonitorControl : DTMPO
     {
         private const int COL_INDEX_DIGITAL_DESCRIPTION = 0;
-        private Label label1;
+        private System.Windows.Forms.Label label1;
         private C1.Win.C1FlexGrid.C1FlexGrid c1FlexGridDigitalInputs;
         private Button btnClose;
         private DRASATORSubDevice[] mDriveSubdevices;
@@ -71,7 +71,7 @@ namespace DRASATOR.PumpDriveLib.OCX
             // subscription below would then throw.
             mOnlineManager = mKernel.DRASATORParameters.DRASATOROnlineManager as DRASATOR.PumpDriveLib.Parameter.OnlineManager;
             // Get all pump drives
-            mDriveSubdevices = mKernel.GetAllSubDeviceForModuleType(DRASATOR.IDTMLib.DeviceInformation.ModuleType.PumpDrive);
+            mDriveSubdevices = mKernel.GetAllSubDeviceForModuleType(DRASATOR.IDTMLib.DeviceInformation.ModuleType.Drive);
             Ixmetia.DTMKit.DeviceDescription.Manager manager = mKernel.DRASATORParameters.Manager;
             // Uploaded values are read back from this copy, so reading them does not go through
             // the instance data set directly.
@@ -220,7 +220,7 @@ namespace DRASATOR.PumpDriveLib.OCX
             {
                 // The list order matches mDriveSubdevices, which lets the finished handler map
                 // list position i to grid column i + 1.
-                Ixmetia.DTMKit.DeviceDescription.Parameter uploadParam = manager.GetParameter(driveInfo.NSubDev, Registers.DIGITALINPUTSANDDIGITALOUTPUTS);
+                Ixmetia.DTMKit.DeviceDescription.Parameter uploadParam = manager.GetParameter((uint)driveInfo.NSubDev, Registers.DigitalInputs);
                 // Add to list
                 mUploadParamList.Add(uploadParam);
             }
@@ -232,7 +232,7 @@ namespace DRASATOR.PumpDriveLib.OCX
         private void Upload()
         {
             // Upload with multiple subdevices
-            if (mKernel.State == Ixmetia.DTMKit.FDT.DTMState.Connected)
+            if (mKernel.State == Ixmetia.DTMKit.FDT.DTMState.Online)
             {
                 // Block upload cycle if a last upload is not complete
                 if (mUploadUUid != "") { return; }

@@ -18,11 +18,17 @@ namespace DRASATOR.PumpDriveLib.OCX
                     UnpackedFirmwareDirectory = DTMLib.PumpDriveConfig.UnpackedFirmwareDirectory,
                     XSLPrintStyleFile = DTMLib.PumpDriveConfig.XSLPrintStyleFile,
                     XSLParameterComparisonFile = DTMLib.PumpDriveConfig.XSLParameterComparisonFile,
-                    ManualFile = DTMLib.PumpDriveConfig.ManualFile,
                     DRASATORLogoIconFile = DTMLib.PumpDriveConfig.DRASATORLogoIconFile
                 }
             )
         { 
+        }
+
+        protected override void OnInit(int functionId)
+        {
+            // The manual follows the kernel's language, so it is chosen once the DTM is known.
+            Config.ManualFile = DTMLib.PumpDriveConfig.GetManual(DTM.Kernel.Localization);
+            base.OnInit(functionId);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace DRASATOR.PumpDriveLib.OCX
         private RadioButton radioBtnOn;
         private GroupBox groupBoxDelayTime;
         private TextBox delayTimeInputBox;
-        private Label lblDelayTime;
+        private System.Windows.Forms.Label lblDelayTime;
         private FlowLayoutPanel panelButtons;
         private Button btnClose;
         private Button btnSave;
@@ -402,7 +402,7 @@ namespace DRASATOR.PumpDriveLib.OCX
         {
             // When not connected, no write is sent and no error is reported, but the caller has
             // already reset its pending flags.
-            if (mKernel.State == Ixmetia.DTMKit.FDT.DTMState.Connected)
+            if (mKernel.State == Ixmetia.DTMKit.FDT.DTMState.Online)
             {
                 mOnlineManager.WriteRegister(null, address, parameter, value, description, showProgress);
             }

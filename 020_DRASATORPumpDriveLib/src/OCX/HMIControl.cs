@@ -67,43 +67,43 @@ namespace DRASATOR.PumpDriveLib.OCX
 
       switch (key)
       {
-        case HMIKeyCode.OPERATIONAL:
+        case HMIKeyCode.KeyOperational:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyOperational;
           break;
-        case HMIKeyCode.DIAGNOSTIC_INFO:
+        case HMIKeyCode.KeyDiagnostic:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyDiagnostic;
           break;
-        case HMIKeyCode.SETTINGS:
+        case HMIKeyCode.KeySettings:
           keypadValue = Devices.Fieldbus.CoilAddress.KeySettings;
           break;
-        case HMIKeyCode.SYSTEM_INFORMATION:
+        case HMIKeyCode.KeyInformation:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyInformation;
           break;
-        case HMIKeyCode.UP:
+        case HMIKeyCode.KeyUp:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyUp;
           break;
-        case HMIKeyCode.ESCAPE:
+        case HMIKeyCode.KeyEsc:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyEsc;
           break;
-        case HMIKeyCode.ENTER:
+        case HMIKeyCode.KeyOk:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyOk;
           break;
-        case HMIKeyCode.HELP:
+        case HMIKeyCode.KeyHelp:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyHelp;
           break;
-        case HMIKeyCode.DOWN:
+        case HMIKeyCode.KeyDown:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyDown;
           break;
-        case HMIKeyCode.MANUAL:
+        case HMIKeyCode.KeyManual:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyManual;
           break;
-        case HMIKeyCode.OFF:
+        case HMIKeyCode.KeyOff:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyOff;
           break;
-        case HMIKeyCode.AUTO:
+        case HMIKeyCode.KeyAuto:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyAuto;
           break;
-        case HMIKeyCode.FUNCTION:
+        case HMIKeyCode.KeyFunction:
           keypadValue = Devices.Fieldbus.CoilAddress.KeyFunction;
           break;
       }

@@ -8,17 +8,24 @@ namespace DRASATOR.PumpDriveLib.OCX
     /// </summary>
     public class ParameterComparer : DTMLib.OCX.ParameterComparer
     {
-        protected override string XSLFile
+        /// <summary>
+        /// Created by the frame through its ProgId, so the localization is made here.
+        /// </summary>
+        public ParameterComparer() : base(new Ixmetia.Common.Localization.LocalizationManager())
         {
-            get
+        }
+
+        public override string XSLFile
+        {
+            protected get
             {
                 return PumpDriveConfig.XSLParameterComparisonFile;
             }
         }
 
-        protected override string DataDirectory
+        public override string DataDirectory
         {
-            get
+            protected get
             {
                 return PumpDriveConfig.DataDirectory;
             }

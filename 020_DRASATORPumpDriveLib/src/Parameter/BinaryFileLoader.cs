@@ -1,15 +1,11 @@
-using DRASATOR.DTMLib.BinaryFileLoading;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.IDTMLib.BinaryLoading;
-using DRASATOR.IDTMLib.Engine;
 using DRASATOR.PumpDriveLib.Devices;
 using System;
 using System.Collections;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Dir;
-using Ixmetia.DTMKit.LoggerInfo;
 
 namespace DRASATOR.PumpDriveLib.Parameter
 {
@@ -101,7 +97,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			// The HMI type comes from the sub-device's own type id; NoHMI selects the per-fieldbus
 			// path, anything else the HMI path.
 			var subDevHmiType = DRASATOR.DTMLib.Engine.Kernel.GetHMIType(subDev.DeviceTypesId);
-			if (subDevHmiType == HMIType.NoHMI)
+			if (subDevHmiType == HMIType.None)
 			{
 				FieldbusModuleType	subDevFieldbusType		= DRASATOR.DTMLib.Engine.Kernel.GetFieldbusType(subDev.DeviceTypesId);
 				// The offline fieldbus path also needs the sub-device's fieldbus type and module
@@ -121,7 +117,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
 		private DeviceBinary2 LoadDeviceBinary(IBinaryload2 binaryLoad, DRASATORSubDevice subDev)
 		{
-			if (DRASATOR.DTMLib.Engine.Kernel.GetHMIType(subDev.DeviceTypesId) == HMIType.NoHMI)
+			if (DRASATOR.DTMLib.Engine.Kernel.GetHMIType(subDev.DeviceTypesId) == HMIType.None)
 			{
 				// Online, a non-HMI sub-device is addressed by its UserId; the HMI call takes no
 				// device number.

@@ -1,10 +1,8 @@
-using DRASATOR.DeviceControlsLib.ModuleWithPassword;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.Loader;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Services;
 using DRASATOR.IDTMLib.BinaryLoading;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.PumpDriveLib.Devices;
@@ -16,21 +14,23 @@ using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Localisation;
 using Ixmetia.DTMKit.Trace;
-using DeviceDescription = Ixmetia.DTMKit.DeviceDescription;
 
 // ReSharper disable once CheckNamespace
 namespace DRASATOR.PumpDriveLib.Parameter
 {
+    using DeviceDescription = Ixmetia.DTMKit.DeviceDescription;
+    using Label = Ixmetia.Common.Localization.Label;
+
     public class DeviceDescriptionManager : DTMLib.Parameter.DeviceDescriptionManager
     {
-        public DeviceDescriptionManager(DTMBO bo, ParameterLoaderType loaderType)
-            : base(bo, PumpDriveConfig.FirmwareDirectory, PumpDriveConfig.UnpackedFirmwareDirectory, DeviceFamily.PumpDrivePump, loaderType)
+        public DeviceDescriptionManager(DTMLib.DTMBO bo, ParameterLoaderType loaderType)
+            : base(bo, PumpDriveConfig.FirmwareDirectory, PumpDriveConfig.UnpackedFirmwareDirectory, DeviceFamily.PumpDrive, loaderType)
         {
             // The binary loader is the only case that builds the archive manager in PumpDriveReel
             // mode; XML loading uses the plain archive layout.
             bool isPumpDriveReel = loaderType == ParameterLoaderType.Binary;
             mFirmwareZipfileManager = CreateFirmwareZipfileManager(PumpDriveConfig.FirmwareDirectory, PumpDriveConfig.UnpackedFirmwareDirectory,
-                                                                   DeviceFamily.PumpDrivePump, isPumpDriveReel, PumpDriveConfig.FirmwareZipfilePrefix);
+                                                                   DeviceFamily.PumpDrive, isPumpDriveReel, PumpDriveConfig.FirmwareZipfilePrefix);
 
               DoCompareDependenciesOffline=true;
               DoCompareDependenciesOnline = true;
@@ -51,42 +51,36 @@ namespace DRASATOR.PumpDriveLib.Parameter
             {
                 switch (subdevice.DeviceTypesId)
                 {
-                    case DeviceTypesId.LocalHMI:
+                    case DeviceTypesId.PumpDriveHMI:
                         HideParameterLanguage(manager, subdevice);
                         HideParameterWithIncorrectFunctions(manager, subdevice);
                         DisablePrintoutAndDownloadOfPasswordParameters(manager, subdevice);
                         AvoidDownloadOfAlarmAndWarningParameters(manager, subdevice);
                         break;
-                    case DeviceTypesId.RemoteHMI:
+                    case DeviceTypesId.PumpDriveAdvancedHMI:
                         HideParameterLanguage(manager, subdevice);
                         HideParameterWithIncorrectFunctions(manager, subdevice);
                         DisablePrintoutAndDownloadOfPasswordParameters(manager, subdevice);
                         AvoidDownloadOfAlarmAndWarningParameters(manager, subdevice);
                         HideParameterTeachProfile(manager, subdevice);
                         break;
-                    case DeviceTypesId.Converter:
-                        // The factory-reset group is added only when the converter's container
-                        // holds no dedicated factory-reset module, so the function does not appear
-                        // twice.
-                        if (!manager.DRASATORKernel.GetDeviceContainerBySubdeviceIndex(subdevice.NSubDev).ContainedSubDevices.Exists(
-                            s => s.ModuleType == ModuleType.BackFactorySettingsForPumpDrive))
-                        {
-                            AddParameterAndGroupBackFactorySettings(manager, subdevice);
-                        } 
+                    case DeviceTypesId.PumpDrive:
+                        // No module of this device set carries the factory reset, so the drive gets the group.
+                        AddParameterAndGroupBackFactorySettings(manager, subdevice);
                         HideControlModeParameterInOfflineDialogs(manager);
                         break;
-                    case DeviceTypesId.LON:
+                    case DeviceTypesId.PumpDriveLON:
                         SetAlarmWarningDeviceParametersReadOnly(manager, subdevice);
                         MoveInfoGroup(manager, subdevice);
                         break;
-                    case DeviceTypesId.Profibus:
+                    case DeviceTypesId.PumpDrivePROFI:
                         AddParametersAndGroupForAlarmAndWarning(manager, subdevice);
                         // The alarm and warning entries are added first so that the read-only step
                         // that follows also catches the entries just created.
                         SetAlarmWarningDeviceParametersReadOnly(manager, subdevice);
                         MoveInfoGroup(manager, subdevice);
                         break;
-                    case DeviceTypesId.RemoteIO:
+                    case DeviceTypesId.PumpDriveDPM:
                         AddParametersAndGroupForAlarmAndWarning(manager, subdevice);
                         AvoidDownloadOfAlarmAndWarningParameters(manager, subdevice);
                         // RemoteIO always gets the factory-reset entry; GetRegisterForFactoryReset
@@ -102,7 +96,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
         /// before the subclass constructor body has run, so an override must not rely on the
         /// subclass's own fields.
         /// </summary>
-        protected virtual DTMLib.Firmware.FirmwareZipfileManager CreateFirmwareZipfileManager(string firmwareDirectory, string unzipDirectory, DeviceFamily deviceFamily, bool isPumpDriveReel, string firmwareZipfilePrefix)
+        protected override DTMLib.Firmware.FirmwareZipfileManager CreateFirmwareZipfileManager(string firmwareDirectory, string unzipDirectory, DeviceFamily deviceFamily, bool isPumpDriveReel, string firmwareZipfilePrefix)
         {
             return new DTMLib.Firmware.FirmwareZipfileManager(firmwareDirectory, unzipDirectory, deviceFamily, isPumpDriveReel, firmwareZipfilePrefix);
         }
@@ -111,7 +105,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
         {
             switch (mParameterLoaderType)
             {
-                case ParameterLoaderType.Xml:
+                case ParameterLoaderType.XML:
                     base.LoadLatestDeviceDecription(manager);
                     break;
                 case ParameterLoaderType.Binary:
@@ -120,7 +114,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
                     // This assumes LatestFirmwareZipfile is not null; with no archive present,
                     // reading Version throws NullReferenceException. The manager is also passed as
                     // its own old manager.
-                    LoadDeviceDecription(manager, firmwareZipfile.Version, String.Empty, false, manager);
+                    LoadDeviceDecription(manager, firmwareZipfile.Version, string.Empty, false, manager);
                     break;
                 default:
                     ThrowParameterLoaderTypeNotSupportedException();
@@ -132,11 +126,11 @@ namespace DRASATOR.PumpDriveLib.Parameter
         {
             switch (mParameterLoaderType)
             {
-                case ParameterLoaderType.Xml:
+                case ParameterLoaderType.XML:
                     base.LoadDeviceDecriptionForConnectedDevice(manager, firmwareVersion, isDeviceTableInformationAvailable, parameterSet, variantCode, oldManager);
                     break;
                 case ParameterLoaderType.Binary:
-                    LoadDeviceDecription(manager, firmwareVersion, String.Empty, isDeviceTableInformationAvailable, oldManager);
+                    LoadDeviceDecription(manager, firmwareVersion, string.Empty, isDeviceTableInformationAvailable, oldManager);
                     break;
                 default:
                     ThrowParameterLoaderTypeNotSupportedException();
@@ -148,14 +142,14 @@ namespace DRASATOR.PumpDriveLib.Parameter
         {
             // Only the XML loader is checked for consistency; any other loader type is always
             // reported as consistent.
-            return mParameterLoaderType != ParameterLoaderType.Xml || base.DeviceDescriptionIsConsistent(firmwareVersion, variantCode, parameterSet);
+            return mParameterLoaderType != ParameterLoaderType.XML || base.DeviceDescriptionIsConsistent(firmwareVersion, variantCode, parameterSet);
         }
 
         public override bool CheckIsDeviceDescriptionUpToDate(DTMLib.Parameter.Manager manager, DeviceDescriptionLoadParameters descriptionLoadParameters)
         {
             switch (mParameterLoaderType)
             {
-                case ParameterLoaderType.Xml:
+                case ParameterLoaderType.XML:
                     return base.CheckIsDeviceDescriptionUpToDate(manager, descriptionLoadParameters);
                 case ParameterLoaderType.Binary:
                     return CheckIsDeviceDescriptionUpToDateBinary(manager);
@@ -185,13 +179,13 @@ namespace DRASATOR.PumpDriveLib.Parameter
                         // outdated description.
                         IDevice2 connectedDevice = (IDevice2)deviceTable.GetDevice(subdevice.Address.BusId);
                         if (connectedDevice == null)
-                            throw new Exception(String.Format("No device with bus ID={0} found in device table. Could not complete the 'device description up to date check'.", subdevice.Address.BusId));
+                            throw new Exception(string.Format("No device with bus ID={0} found in device table. Could not complete the 'device description up to date check'.", subdevice.Address.BusId));
 
                         // The first binfile version mismatch makes the whole description out of
                         // date; disabled subdevices are never compared.
                         if (connectedDevice.BinfileVersion != subdevice.BinfileVersion)
                         {
-                            mBO.Kernel.ErrorLogger.Info(String.Format("Device description for at least one subdevice (bus ID={0}, ddf version of projected subdevice={1}, ddf version of connected subdevice={2}) is not up to date. ", connectedDevice.BusId, subdevice.BinfileVersion, connectedDevice.BinfileVersion));
+                            mBO.Kernel.ErrorLogger.Info(string.Format("Device description for at least one subdevice (bus ID={0}, ddf version of projected subdevice={1}, ddf version of connected subdevice={2}) is not up to date. ", connectedDevice.BusId, subdevice.BinfileVersion, connectedDevice.BinfileVersion));
                             return false;
                         }
                     }
@@ -304,7 +298,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
         private void ThrowParameterLoaderTypeNotSupportedException()
         {
-            string message = String.Format("The parameter loader type '{0}' is not supported.", mParameterLoaderType);
+            string message = string.Format("The parameter loader type '{0}' is not supported.", mParameterLoaderType);
             throw new ArgumentOutOfRangeException("mParameterLoaderType", mParameterLoaderType, message);
         }
 
@@ -335,10 +329,10 @@ namespace DRASATOR.PumpDriveLib.Parameter
                             DeviceDescription.Parameter siblingParameter = manager.GetParameter((uint)subDevice.NSubDev, parameter.SlotAddress);
 
                             if (siblingParameter == null)
-                                throw new Exception(String.Format("Global sibling parameter for internalId={0} and sub deivce index={1} (userId={2}) not found!"
+                                throw new Exception(string.Format("Global sibling parameter for internalId={0} and sub deivce index={1} (userId={2}) not found!"
                                 ,parameter.SlotAddress.ToString("x"), subDevice.NSubDev, subDevice.Address.BusId));
 
-                            parameter.AddGlobalSiblingParameter(siblingParameter);
+                            parameter.GlobalSiblingParameters.Add(siblingParameter);
                         }
                     }
                  }
@@ -353,13 +347,13 @@ namespace DRASATOR.PumpDriveLib.Parameter
         {
             switch (deviceTypesId)
             {
-                case DeviceTypesId.Converter:
+                case DeviceTypesId.PumpDrive:
                    return Registers.FactoryResetDrive;
-                case DeviceTypesId.LocalHMI:
-                case DeviceTypesId.RemoteHMI:
-                case DeviceTypesId.LON:
-                case DeviceTypesId.Profibus:
-                case DeviceTypesId.RemoteIO:
+                case DeviceTypesId.PumpDriveHMI:
+                case DeviceTypesId.PumpDriveAdvancedHMI:
+                case DeviceTypesId.PumpDriveLON:
+                case DeviceTypesId.PumpDrivePROFI:
+                case DeviceTypesId.PumpDriveDPM:
                     return Registers.FactoryResetHMI;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -383,9 +377,9 @@ namespace DRASATOR.PumpDriveLib.Parameter
                         DeviceDescription.ParameterGroup button = p.Views[deviceAddressIndex].Group.GetGroupByID("3").GetGroupByID("3-1");
                         if (button != null)
                         {
-                            Label label = new Label("Functions", "Functions");
+                            Label label = new Label(mBO.Kernel.Localization, "Functions", "Functions");
                             label.Text.ResourceID = DTMLib.PumpDriveConfig.DefaultResource + "LBL_TEXT_PARAMETERS_PANELCOMMANDS";
-                            Label helpText = new Label("3-1-5", "3-1-5");
+                            Label helpText = new Label(mBO.Kernel.Localization, "3-1-5", "3-1-5");
 
                             DeviceDescription.ParameterGroup paraGroupBackFactory = new DeviceDescription.ParameterGroup("Functions", label, helpText, p.InstanceDataSet);
                             button.Groups.Add(paraGroupBackFactory);
@@ -393,13 +387,13 @@ namespace DRASATOR.PumpDriveLib.Parameter
                             // The reset is a function, not a value. It is excluded from upload and
                             // download and read directly, so a parameter transfer never triggers a
                             // factory reset.
-                            FactorValueParameter paraBackFactory = new FactorValueParameter
+                            FactorValueParameter paraBackFactory = new FactorValueParameter(mBO.Kernel.Localization)
                             {
                                 IsFunction = true,
                                 ExcludeUpDownload = true,
                                 DirectMode = DeviceDescription.Parameter.DirectModeInformation.Read,
                                 ID = "3-1-5-5",
-                                Label =
+                                Label = new Label(mBO.Kernel.Localization, "", "")
                                 {
                                     Text =
                                     {
@@ -420,7 +414,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
                             // It must be registered with the manager as well as placed in the
                             // group, or it is shown but cannot be resolved by address.
-                            p.Add(paraBackFactory);
+                            p.Add(paraBackFactory, new ParameterValue(mBO.Kernel.Localization, paraBackFactory, p.InstanceDataSet));
                             paraGroupBackFactory.Parameters.Add(paraBackFactory);
                         }
                         else
@@ -445,14 +439,14 @@ namespace DRASATOR.PumpDriveLib.Parameter
             var parent = manager.Views[(int)deviceAddressIndex].GroupByID("3-14");
             if (parent != null)
             {
-                var helpText = new Label("3-14-3", "");
+                var helpText = new Label(mBO.Kernel.Localization, "3-14-3", "");
 
-                var label = new Label("", "");
+                var label = new Label(mBO.Kernel.Localization, "", "");
                 label.Text.ResourceID = DTMLib.PumpDriveConfig.DefaultResource + "LBL_GROUP_ALARM_WARNING";
 
                 var group = new DeviceDescription.ParameterGroup(label.Text.Value, label, helpText, manager.InstanceDataSet);
 
-                var paraAlarm = new DRASATOR.DTMLib.Parameter.FactorValueParameter();
+                var paraAlarm = new DRASATOR.DTMLib.Parameter.FactorValueParameter(mBO.Kernel.Localization);
                 paraAlarm.ID = "3-14-3-1";
                 // Slots 0x4442 and 0x4444 are the same two registers that the read-only and hide
                 // steps look up, so those steps find these entries too.
@@ -460,21 +454,21 @@ namespace DRASATOR.PumpDriveLib.Parameter
                 paraAlarm.Factor = 1;
                 paraAlarm.ReadOnly = true;
                 paraAlarm.DeviceAddressIndex = deviceAddressIndex;
-                paraAlarm.Label.Text.ResourceID = DTMLib.PumpDriveConfig.DefaultResource + "LBL_PARAMETER_ALARM";
+                paraAlarm.Label = new Label(mBO.Kernel.Localization, "", "") { Text = { ResourceID = DTMLib.PumpDriveConfig.DefaultResource + "LBL_PARAMETER_ALARM" } };
 
-                var valueAlarm = new ParameterValue(paraAlarm, manager.InstanceDataSet);
+                var valueAlarm = new ParameterValue(mBO.Kernel.Localization, paraAlarm, manager.InstanceDataSet);
                 manager.Add(paraAlarm, valueAlarm);
                 group.Parameters.Add(paraAlarm);
 
-                var paraWarning = new DRASATOR.DTMLib.Parameter.FactorValueParameter();
+                var paraWarning = new DRASATOR.DTMLib.Parameter.FactorValueParameter(mBO.Kernel.Localization);
                 paraWarning.ID = "3-14-3-2";
                 paraWarning.SlotAddress = 0x4444;
                 paraWarning.Factor = 1;
                 paraWarning.ReadOnly = true;
                 paraWarning.DeviceAddressIndex = deviceAddressIndex;
-                paraWarning.Label.Text.ResourceID = DTMLib.PumpDriveConfig.DefaultResource + "LBL_PARAMETER_WARNING";
+                paraWarning.Label = new Label(mBO.Kernel.Localization, "", "") { Text = { ResourceID = DTMLib.PumpDriveConfig.DefaultResource + "LBL_PARAMETER_WARNING" } };
 
-                var valueWarning = new ParameterValue(paraWarning, manager.InstanceDataSet);
+                var valueWarning = new ParameterValue(mBO.Kernel.Localization, paraWarning, manager.InstanceDataSet);
                 manager.Add(paraWarning, valueWarning);
                 group.Parameters.Add(paraWarning);
 
@@ -526,7 +520,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
         private void HideParameterLanguage(DeviceDescription.Manager manager, DRASATORSubDevice subDevice)
         {
             // Only developer-level dongle rights keep the language parameter visible.
-            if (!(mBO.Kernel as DTMLib.Engine.Kernel).DongleUserRights.DeveloperLevel(DeviceFamily.PumpDrivePump))
+            if (!(mBO.Kernel as DTMLib.Engine.Kernel).DongleUserRights.DeveloperLevel(DeviceFamily.PumpDrive))
             {
                 DeviceDescription.Parameter parameter = ((Manager)manager).GetParameter((uint)subDevice.NSubDev, (Registers)0x4000);
 
@@ -549,7 +543,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
             // These entries are hidden only when the dongle grants none of service, factory or
             // developer level. If the kernel is not the engine kernel, nothing is hidden.
-            if (kernel != null && (!kernel.DongleUserRights.ServiceLevel(DeviceFamily.PumpDrivePump) && !kernel.DongleUserRights.FactoryLevel(DeviceFamily.PumpDrivePump) && !kernel.DongleUserRights.DeveloperLevel(DeviceFamily.PumpDrivePump)))
+            if (kernel != null && (!kernel.DongleUserRights.ServiceLevel(DeviceFamily.PumpDrive) && !kernel.DongleUserRights.FactoryLevel(DeviceFamily.PumpDrive) && !kernel.DongleUserRights.DeveloperLevel(DeviceFamily.PumpDrive)))
             {
                 UInt32[] parameterIdsToExclude = { 0x4432, 0x4442, 0x4444 };
 
@@ -568,7 +562,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
             int deviceIndex =subDevice.NSubDev;
 
             string infoDevicePrefix = "";
-            if (subDevice.DeviceTypesId == DeviceTypesId.LON)
+            if (subDevice.DeviceTypesId == DeviceTypesId.PumpDriveLON)
                 infoDevicePrefix = "LON";
             else
                 infoDevicePrefix = "Profibus";
@@ -582,12 +576,12 @@ namespace DRASATOR.PumpDriveLib.Parameter
                 DeviceDescription.ParameterGroup osiInfoDevice = parameterView.GroupByID("4-1-1");
                 DeviceDescription.ParameterGroup info = parameterView.GroupByID("4");
 
-                Label label = new Label(infoDevicePrefix + " Info", "");
-                Label helpText = new Label("4-3", "");
+                Label label = new Label(mBO.Kernel.Localization, infoDevicePrefix + " Info", "");
+                Label helpText = new Label(mBO.Kernel.Localization, "4-3", "");
                 DeviceDescription.ParameterGroup infoIpgModule = new DeviceDescription.ParameterGroup(label.Text.Value, label, helpText, manager.InstanceDataSet);
 
-                Label label2 = new Label(infoDevicePrefix + " DeviceId", "");
-                Label helpText2 = new Label("4-3-1", "");
+                Label label2 = new Label(mBO.Kernel.Localization, infoDevicePrefix + " DeviceId", "");
+                Label helpText2 = new Label(mBO.Kernel.Localization, "4-3-1", "");
                 DeviceDescription.ParameterGroup infoIpgModuleDeviceId = new DeviceDescription.ParameterGroup(label2.Text.Value, label2, helpText2, manager.InstanceDataSet);
                 if (osiInfoDevice != null)
                 {

@@ -15,7 +15,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 		private static Hashtable mList;
 		private static ArrayList mValidationErrors;
 
-		private static void LoadLocalizedParameters(string pathToXMLFile, string pathToSchemaFile)
+		private static void LoadLocalizedParameters(string pathToXMLFile, string pathToSchemaFile, Ixmetia.Common.Localization.ILocalizationManager localization)
 		{
 			mList = new Hashtable();
 			mValidationErrors = new ArrayList();
@@ -44,7 +44,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 						// keeps its existing label.
 						if(node.ChildNodes.Count > 0)
 						{
-							Label l = new Label("","");
+							Ixmetia.Common.Localization.Label l = new Ixmetia.Common.Localization.Label(localization, "","");
                     
 							foreach(XmlNode textNode in node.ChildNodes)
 							{
@@ -98,7 +98,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			// nothing was loaded, so a failed load is not retried.
 			if (mList == null)
 			{
-				LoadLocalizedParameters(DRASATOR.DTMLib.PumpDriveConfig.LocalizedParametersFile, DRASATOR.DTMLib.PumpDriveConfig.LocalizedParemetersSchemaFile);
+				LoadLocalizedParameters(DRASATOR.DTMLib.PumpDriveConfig.LocalizedParametersFile, DRASATOR.DTMLib.PumpDriveConfig.LocalizedParemetersSchemaFile, pKernel.Localization);
 			}
 
 			if (mList.Count > 0)
@@ -107,7 +107,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				{
 					if (mList.ContainsKey (p.ID))
 					{
-						p.Label = mList[p.ID] as Ixmetia.DTMKit.Localisation.Label;
+						p.Label = mList[p.ID] as Ixmetia.Common.Localization.Label;
 						iResult ++;
 					}
 				}

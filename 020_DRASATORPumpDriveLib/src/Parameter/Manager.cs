@@ -8,7 +8,6 @@ using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit;
-using Ixmetia.IDTMKitRemote.Kernel;
 
 
 namespace DRASATOR.PumpDriveLib.Parameter
@@ -19,7 +18,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 		/// Erstellt ein neues Manager-Objekt
 		/// </summary>
 		/// <param name="bo"></param>
-		public Manager(Ixmetia.DTMKit.DTMBObase bo) : base(bo)
+		public Manager(Ixmetia.DTMKit.DTMBObase bo, Ixmetia.Common.Localization.ILocalizationManager localization) : base(bo, localization)
 		{
 		}
 
@@ -27,7 +26,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
         {
             get
             {
-                return new Manager(BO);
+                return new Manager(BO, Localization);
             }
         }
 
@@ -96,12 +95,12 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			}
 			else
 			{
-                DTMLib.DeviceTypes.DRASATORSubDevice s = DRASATORKernel.DRASATORDeviceType.GetDRASATORSubDevice(DTMLib.DeviceTypes.DeviceTypesId.FieldbusANYBUS);
-                // The ANYBUS fieldbus is preferred; BACNET is used only when no ANYBUS sub-device
+                DTMLib.DeviceTypes.DRASATORSubDevice s = DRASATORKernel.DRASATORDeviceType.GetDRASATORSubDevice(DTMLib.DeviceTypes.DeviceTypesId.PumpDriveLON);
+                // The LON fieldbus is preferred; Profibus is used only when no LON sub-device
                 // exists.
                 if (s == null)
                 {
-					s = DRASATORKernel.DRASATORDeviceType.GetDRASATORSubDevice(DTMLib.DeviceTypes.DeviceTypesId.BACNET);
+					s = DRASATORKernel.DRASATORDeviceType.GetDRASATORSubDevice(DTMLib.DeviceTypes.DeviceTypesId.PumpDrivePROFI);
                 }
                 
 				if (s != null)
@@ -186,7 +185,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				// motor settings register.
 				for (uint i=0; i<DRASATORKernel.DRASATORDeviceType.Addresses.Length;i++ )
 				{
-					p = GetParameter(i, Registers.MotorSettingsCommunicationAndHardware) as ValueParameter;
+					p = GetParameter(i, Registers.StatusRegister) as ValueParameter;
 					if (p!=null) break;
 				}
 

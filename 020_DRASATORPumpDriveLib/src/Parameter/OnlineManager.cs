@@ -9,13 +9,14 @@ using System.Diagnostics;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using DRASATOR.DTMLib.Firmware;
 
 using Ixmetia.DTMKit.Localisation;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.DTMKit.FDT;
+using ParameterString = Ixmetia.DTMKit.DeviceDescription.ParameterString;
 
 using DRASATOR.PumpDriveLib.Devices.Fieldbus;
 
@@ -55,12 +56,12 @@ namespace DRASATOR.PumpDriveLib.Parameter
             }
         }
 
-        protected override DTMLib.Xml.Communication CreateTransactionResponse(Ixmetia.DTMKit.XML.Manager xmlManager)
+        protected override DRASATOR.BusinessModel.Fdt.XML.Communication CreateTransactionResponse(Ixmetia.DTMKit.XML.Manager xmlManager)
         {
             return new DRASATOR.PumpDriveLib.Communication.XML.TransactionResponse(xmlManager);
         }
 
-        protected override DTMLib.Xml.Communication CreateTransactionRequest(Ixmetia.DTMKit.XML.Manager xmlManager)
+        protected override DRASATOR.BusinessModel.Fdt.XML.Communication CreateTransactionRequest(Ixmetia.DTMKit.XML.Manager xmlManager)
         {
             return new DRASATOR.PumpDriveLib.Communication.XML.TransactionRequest(xmlManager);
         }
@@ -93,7 +94,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 		protected override bool OnBeforeIsParameterAllowedToDownload(Ixmetia.DTMKit.DeviceDescription.Parameter parameter)
 		{
 			// Is this a standalone device?
-			if (((Kernel)mBO.Kernel).DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.ModbusUartSerialLine)
+			if (((Kernel)mBO.Kernel).DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.ReelModbus)
 			{
 				if (parameter.ReadOnly)
 				{
@@ -114,7 +115,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 		protected override System.Collections.Generic.List<Ixmetia.ProtocolContract.Parameter> GetHighLevelUploadParametersForAfterDownload(ArrayList downloadParameters, bool doUploadOfAllParameters, ParameterDataSet dataSet)
 		{
 			// Is this a standalone device?
-			if (((Kernel)mBO.Kernel).DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.ModbusUartSerialLine)
+			if (((Kernel)mBO.Kernel).DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.ReelModbus)
 			{
 				// standalone device, no (real) high level upload after download.
 				return new System.Collections.Generic.List<Ixmetia.ProtocolContract.Parameter>();
@@ -162,7 +163,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				// The serial number is shown as hex text rather than decoded characters. Each byte
 				// becomes two characters, so bytes 0x1A, 0x05 give "1A05". Only SerialNumberlength
 				// - 2 bytes are used, so data must hold at least that many bytes.
-				if (newParamValue.ParameterRef.SlotAddress == (uint)Devices.Fieldbus.Registers.SERIAL_NUMBER_REGISTER)
+				if (newParamValue.ParameterRef.SlotAddress == (uint)Devices.Fieldbus.Registers.SerialNumber)
 				{
 					string serialNumber = "";
 					for (int i = 0; i < Devices.Fieldbus.Settings.SerialNumberlength - 2; i++)
@@ -262,7 +263,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				// DeviceAddressIndex is used directly as an index into AllSubDevices, so it must
 				// lie within that list's range. An empty list returns true.
 				DRASATORSubDevice subDevice = this.Kernel.AllSubDevices[(int)parameter.DeviceAddressIndex];
-				if ((subDevice.IsEnabled) && (subDevice.DeviceTypesId == DeviceTypesId.DriveSubDevice))
+				if ((subDevice.IsEnabled) && (subDevice.DeviceTypesId == DeviceTypesId.PumpDrive))
 				{
 					// There is at least one subdevice which is not fieldbus module or hmi 
 					return false;
@@ -319,7 +320,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
 		private void StatusWordUpload(ParameterDataSet dataSet, uint subDeviceIndex)
 		{
-			ValueParameter statusParameter = ((Manager)mManager).GetParameter(subDeviceIndex, Devices.Fieldbus.Registers.STATUSWORD) as ValueParameter;
+			ValueParameter statusParameter = ((Manager)mManager).GetParameter(subDeviceIndex, Devices.Fieldbus.Registers.StatusRegister) as ValueParameter;
 			if (statusParameter != null)
 			{
 				Upload(statusParameter, dataSet, false, Guid.NewGuid().ToString());
@@ -328,7 +329,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
 		protected override DTMLib.Parameter.Manager CreateNewManager()
 		{
-			return new Manager(mBO);
+			return new Manager(mBO, mBO.Kernel.Localization);
 		}
 
 		protected override void ShowIncorrectDevicesProjected()
@@ -368,7 +369,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
 		private string GetLatestZipFileVersion()
 		{
-			var firmwareZipFileManager = new FirmwareZipfileManager(DTMLib.PumpDriveConfig.FirmwareDirectory, DTMLib.PumpDriveConfig.UnpackedFirmwareDirectory, DeviceFamily.Unknown, true, DTMLib.PumpDriveConfig.FirmwareZipfilePrefix);
+			var firmwareZipFileManager = new FirmwareZipfileManager(DTMLib.PumpDriveConfig.FirmwareDirectory, DTMLib.PumpDriveConfig.UnpackedFirmwareDirectory, DeviceFamily.NoFamily, true, DTMLib.PumpDriveConfig.FirmwareZipfilePrefix);
 			if (firmwareZipFileManager.LatestFirmwareZipfile != null)
 				return firmwareZipFileManager.LatestFirmwareZipfile.Version;
 			else
@@ -429,7 +430,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			// use only parameters of enabled subdevices
 			foreach (DRASATORSubDevice subDevice in Kernel.AllSubDevices)
 			{
-				if ((subDevice.IsEnabled) && (subDevice.DeviceTypesId == DeviceTypesId.DriveSubDevice))
+				if ((subDevice.IsEnabled) && (subDevice.DeviceTypesId == DeviceTypesId.PumpDrive))
 				{
 					foreach (Ixmetia.DTMKit.DeviceDescription.Parameter p in downloadParameters)
 					{
@@ -469,7 +470,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				{
 					// The value is converted to a 32-bit int, so a stored value outside the Int32
 					// range throws here.
-					string req = WriteRequest(p, FunctionCodes.WRITE_MULTIPLE_REGISTERS, p.SlotAddress, Convert.ToInt32(oldParamValue.Value));
+					string req = WriteRequest(p, FunctionCodes.WriteMultipleRegisters, p.SlotAddress, Convert.ToInt32(oldParamValue.Value));
 					job = mRequests.Add(false, false, req, oldParamValue, p.Name, requestId);
 				}
 			}
@@ -488,7 +489,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 		{
 			// Every value parameter is read as two 16-bit registers, which is 4 bytes, the size
 			// OnParamUploadFinished expects.
-			string req = ReadRequest(p, FunctionCodes.READ_HOLDING_REGISTERS, p.SlotAddress, 2);
+			string req = ReadRequest(p, FunctionCodes.ReadHoldingRegisters, p.SlotAddress, 2);
 			return mRequests.Add(true, false, req, dataSet.Read(p), p.Label.Text.Value, showProgressBar, requestId);
 		}
 
@@ -499,21 +500,21 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			int length = Devices.Fieldbus.Settings.StringLength;
 			switch (p.SlotAddress)
 			{
-				case (uint)Devices.Fieldbus.Registers.SERIAL_NUMBER_REGISTER:
+				case (uint)Devices.Fieldbus.Registers.SerialNumber:
 					length = Devices.Fieldbus.Settings.SerialNumberlength;
 					break;
-				case (uint)Devices.Fieldbus.Registers.DEVICETYPE_REGISTER:
+				case (uint)Devices.Fieldbus.Registers.DeviceType:
 					length = Devices.Fieldbus.Settings.DevicetypeStringLength;
 					break;
-				case (uint)Devices.Fieldbus.Registers.SOFTWAREVERSION_REGISTER:
+				case (uint)Devices.Fieldbus.Registers.SoftwareVersion:
 					length = Devices.Fieldbus.Settings.SoftwareversionStringLength;
 					break;
-				case (uint)DRASATOR.PumpDriveLib.Devices.Fieldbus.Filetype.CONTROL_FILE: // these are dummies
-				case (uint)DRASATOR.PumpDriveLib.Devices.Fieldbus.Filetype.FREE_PROGRAMMING_FILE:
+				case (uint)Devices.Fieldbus.Registers.Progr1:
+				case (uint)Devices.Fieldbus.Registers.Progr2:
 					length = Devices.Fieldbus.Settings.FreeprogrammingStringLength;
 					break;
 			}
-			string req = ReadRequest(p, FunctionCodes.READ_HOLDING_REGISTERS, p.SlotAddress, length / 2);
+			string req = ReadRequest(p, FunctionCodes.ReadHoldingRegisters, p.SlotAddress, length / 2);
 			return mRequests.Add(true, false, req, dataSet.Read(p), p.Name, showProgressBar, requestId);
 		}
 
@@ -536,7 +537,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			// XmlRequest is a shared object that is changed in place. The lock keeps concurrent
 			// callers from mixing function code, slave address and data, and the XML is taken
 			// while the lock is still held.
-			using (mReadRequestProtector.Protect()) // allow unique access
+			using (mReadRequestProtector.Protect) // allow unique access
 			{
 				this.XmlRequest.CommunicationReference = this.CommunicationReference;
 				((DRASATORTransaction)this.XmlRequest as Communication.XML.TransactionRequest).FunctionCode = (int)fc;
@@ -583,7 +584,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 		private Ixmetia.DTMKit.DeviceDescription.Parameter GetStatusWordParameter(uint driveSubDeviceIndex)
 		{
 			Ixmetia.DTMKit.DeviceDescription.Parameter statusWord =
-					((Manager)mManager).GetParameter(driveSubDeviceIndex, Registers.STATUSWORD) as ValueParameter;
+					((Manager)mManager).GetParameter(driveSubDeviceIndex, Registers.StatusRegister) as ValueParameter;
 
 			return statusWord;
 		}
@@ -633,7 +634,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			DRASATOR.PumpDriveLib.Communication.XML.TransactionRequest req =
 				new DRASATOR.PumpDriveLib.Communication.XML.TransactionRequest(mBO.Kernel.XMLManager)
 				{
-					FunctionCode = (int)FunctionCodes.WRITE_SINGLE_COIL,
+					FunctionCode = (int)FunctionCodes.WriteSingleCoil,
 					SlaveAddress = _driveaddress,
 					CommunicationReference = CommunicationReference,
 					Data = data
@@ -673,7 +674,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			base.JobFinishedEventHandler(job, dataSet, xmlResponseDoc);
 
 			// additional handling:
-			if ((job.Type == Ixmetia.DTMKit.DeviceDescription.Job.JobType.UploadHighLevel) && (dataSet != null))
+			if ((job.Type == Ixmetia.DTMKit.DeviceDescription.Job.JobType.Up) && (dataSet != null))
 			{
 				StatusWordJob statusWordJob = job as StatusWordJob;
 				if (statusWordJob != null) // maybe not null
@@ -722,10 +723,10 @@ namespace DRASATOR.PumpDriveLib.Parameter
 						{
 							string title = Ixmetia.DTMKit.Localisation.Manager.GetResString(DTMLib.Config.DefaultResource + "MSG_TITLE_DOWNLOAD_CONFIRMATION");
 							string body = Ixmetia.DTMKit.Localisation.Manager.GetResString(DTMLib.Config.DefaultResource + "MSG_TEXT_DOWNLOAD_CONFIRMATION");
-							// ButtonTwo makes Cancel the default. On Cancel, the download is
+							// Cancel is the default button. On Cancel, the download is
 							// reported as finished with the flag set to true and nothing is
 							// written.
-							if (mBO.Kernel.OnQuanevelDialog(body, title, MessageTypesEnum.Question, MessageButtonsEnum.OKCancel, MessageDefaultEnum.ButtonTwo) == ResultMessageEnum.Cancel)
+							if (mBO.Kernel.OnQuanevelDialog(body, title, MessageTypesEnum.messageQuestion, MessageButtonsEnum.buttonsOkCancel, MessageDefaultEnum.buttonCancel) == ResultMessageEnum.buttonCancel)
 							{
 								mBO.Kernel.IDtmEvents.OnDownloadFinished(statusWordJob.CacheInvokeID, true);
 								return;
@@ -745,7 +746,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 		}
 
 		/// <summary>
-		/// Raises a PropRaw change for every changeable parameter that has a value, so that
+		/// Raises a value change for every changeable parameter that has a value, so that
 		/// dependent views re-evaluate after the status words change. Parameters without a value
 		/// are skipped.
 		/// </summary>
@@ -757,7 +758,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				{
 					ParameterValue value = statusWordJob.CacheDataSet.Read(p);
 					if (value !=null)
-						value.OnParameterChanged(new ParameterChangedEventArgs(ChangeElement.PropRaw, p, value.Value));
+						value.OnParameterChanged(new ParameterChangedEventArgs(ChangeElement.ValueChanged, p, value.Value));
 				}
 			}
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Ixmetia.DTMKit.Communication;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Localisation;
 using DRASATOR.DTMLib.DeviceTypes;

@@ -15,7 +15,6 @@ using DRASATOR.IDTMLib.DeviceInformation;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.COMUtil;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Enums;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Trace;
 using ParameterHandler = DRASATOR.PumpDriveLib.DTMHandler;
@@ -27,7 +26,7 @@ namespace DRASATOR.PumpDrive.PumpDriveDTM2
 	/// </summary>
 	[Guid("6BE4A514-C7DC-47cb-9870-DED674304871"), ComVisible(true), ClassInterface(ClassInterfaceType.AutoDual), ProgId("DRASATOR.PumpDrive2")]
 	[DtmIdentification(131074, true)]
-	public class DTM: DTMBO, PumpDriveDtmIdentification
+	public class DTM: PumpDriveLib.DTMBO, PumpDriveDtmIdentification
 	{
 		public DTM()
 		{
@@ -43,14 +42,16 @@ namespace DRASATOR.PumpDrive.PumpDriveDTM2
 			// Only the first device type of this information entry is used; the array must not be
 			// empty.
 			config.DeviceType = deviceInfo.DtmDeviceTypes[0];
+			var localization = new Ixmetia.Common.Localization.LocalizationManager(
+				Path.GetDirectoryName(typeof(DTM).Assembly.Location), DRASATOR.DTMLib.PumpDriveConfig.DataDirectory);
 
 			// The parameter, function, persistence and documentation handlers all get this object,
 			// so they share one owner.
-			config.Parameters = new ParameterHandler.Parameters(this);
+			config.Parameters = new ParameterHandler.Parameters(this, localization);
 			config.Functions = new Functions(this);
 			config.Persistence = new ParameterHandler.Persistence(this);
 			config.Documentation = new ParameterHandler.Documentation(this);
-			return new PumpDriveLib.Engine.Kernel(this, config, deviceInfo, PumpDriveLib.Devices.Devices.CreatePumpDriveDRASATORDevice(), false);
+			return new PumpDriveLib.Engine.Kernel(this, config, deviceInfo, PumpDriveLib.Devices.Devices.CreatePumpDriveDRASATORDevice(), false, localization);
 		}
 
 		protected override Guid MyGuid()
@@ -89,7 +90,7 @@ namespace DRASATOR.PumpDrive.PumpDriveDTM2
 			// The cast only holds if MakeKernel built a kernel derived from
 			// DRASATOR.DTMLib.Engine.Kernel.
 			DRASATORDevice kernelDRASATORDevice = ((DRASATOR.DTMLib.Engine.Kernel)this.Kernel).DRASATORDeviceType;
-			return kernelDRASATORDevice.DeviceProtocol == DeviceProtocolType.Insourcing;
+			return kernelDRASATORDevice.DeviceProtocol == DeviceProtocolType.DrasatorModbus;
 		}
 	}
 }

@@ -1,11 +1,9 @@
 using System.Collections;
 
-using DRASATOR.DTMLib.DeviceFunction;
 using DRASATOR.PumpDriveLib.DTMHandler;
 
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Enums;
 using Ixmetia.DTMKit.FDT;
 
 namespace DRASATOR.PumpDrive.PumpDriveDTM2

@@ -1,7 +1,7 @@
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using DRASATOR.DTMLib.Engine;
-using DRASATOR.DTMLib.Parameter;
+using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.IDTMLib.DeviceInformation;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.ProtocolContract;
@@ -26,8 +26,8 @@ namespace DRASATOR.PumpDriveLib.Communication.HighLevelCommandFactory
     public static int GetWaitAfterResetTimeInSeconds(Kernel kernel)
     {
       int resetWaitTime = 0;
-      // Only the POC protocol gets a delay after a reset; every other protocol gets zero.
-      if (kernel.DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.POC)
+      // Only the DRASATOR Modbus protocol (pump drive with level sensor) gets a delay after a reset.
+      if (kernel.DRASATORDeviceType.DeviceProtocol == DeviceProtocolType.DrasatorModbus)
       {
         resetWaitTime = 5;
       }
@@ -49,7 +49,7 @@ namespace DRASATOR.PumpDriveLib.Communication.HighLevelCommandFactory
   [HighLevelCommandFactoryInfo(HighLevelCommandType = typeof(GetFailures))]
   public class GetFailuresHighLevelCommandCreatorPumpDrive : HighLevelCommandCreatorBase<GetFailures>
   {
-    public override GetFailures CreateCommand(int deviceAddress, IORequest direction, Manager manager, ParameterDataSet dataset, Kernel kernel)
+    public override GetFailures CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet globalDataSet, Kernel kernel)
     {
       GetFailures command = new GetFailures();
       // The name is read from the resources so progress displays show localised text.
@@ -62,11 +62,11 @@ namespace DRASATOR.PumpDriveLib.Communication.HighLevelCommandFactory
   [HighLevelCommandFactoryInfo(HighLevelCommandType = typeof(Reset))]
   public class ResetHighLevelCommandCreatorPumpDrive : HighLevelCommandCreatorBase<Reset>
   {
-    public override Reset CreateCommand(int deviceAddress, IORequest direction, Manager manager, ParameterDataSet dataset, Kernel kernel)
+    public override Reset CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet globalDataSet, Kernel kernel)
     {
       Reset command = new Reset();
       command.WaitAfterReset
-        = DownloadParameterHighLevelCommandCreatorPumpDrive.GetWaitAfterResetTimeInSeconds(manager.DRASATORKernel);
+        = DownloadParameterHighLevelCommandCreatorPumpDrive.GetWaitAfterResetTimeInSeconds(kernel);
       command.Name = "Reset";
       return command;
     }

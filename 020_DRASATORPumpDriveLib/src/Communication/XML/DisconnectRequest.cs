@@ -10,7 +10,7 @@ namespace DRASATOR.PumpDriveLib.Communication.XML
     {
         #region Construction
         public DisconnectRequest(Manager manager)
-            : base(manager, XML.XMLNms, XML.CommunicationSchema) { }
+            : base(manager, global::DRASATOR.PumpDriveLib.Communication.XML.XML.XMLNms, global::DRASATOR.PumpDriveLib.Communication.XML.XML.CommunicationSchema) { }
         #endregion
     }
 }

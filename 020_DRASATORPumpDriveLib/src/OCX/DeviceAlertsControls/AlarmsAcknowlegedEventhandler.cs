@@ -1,4 +1,3 @@
-using DRASATOR.PumpDriveLib.OCX.DeviceParameterConfigCtrl.Parameter.ValueConfigInput;
 
 namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
 {

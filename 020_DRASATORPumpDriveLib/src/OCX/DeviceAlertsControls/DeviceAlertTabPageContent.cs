@@ -8,7 +8,6 @@ using Ixmetia.DTMKit.Localisation;
 using DRASATOR.PumpDriveLib.Parameter;
 using System.Security.Permissions;
 using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Localisation.Text;
 
 
 using DRASATOR.DTMLib.DeviceTypes;
@@ -63,8 +62,8 @@ namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
 
   private void InitParams()
   {
-   this.pAlarms = mParamManager.GetParameter((uint)mSubDevice.NSubDev, Registers.DRASATOR_Alarm);
-   this.pWarnings = mParamManager.GetParameter((uint)mSubDevice.NSubDev, Registers.DRASATOR_Warnings);
+   this.pAlarms = mParamManager.GetParameter((uint)mSubDevice.NSubDev, Registers.Alarm);
+   this.pWarnings = mParamManager.GetParameter((uint)mSubDevice.NSubDev, Registers.Warning);
 
    this.mAllAlertParameters.Add(pAlarms);
    this.mAllAlertParameters.Add(pWarnings);

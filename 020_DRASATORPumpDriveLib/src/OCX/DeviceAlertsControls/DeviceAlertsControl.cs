@@ -95,10 +95,8 @@ namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
             {
                 if (subDevice.IsEnabled)
                 {
-                    // Only drives and SPB modules with no HMI get a tab; disabled sub-devices are
-                    // skipped.
-                    if (subDevice.ModuleType == ModuleType.SPB &&  subDevice.HmiType == HMIType.No ||
-                        subDevice.ModuleType == ModuleType.Drive)
+                    // Only drives get a tab; disabled sub-devices are skipped.
+                    if (subDevice.ModuleType == ModuleType.Drive)
                     {
                         TabPage page = new TabPage(subDevice.TypeName);
 

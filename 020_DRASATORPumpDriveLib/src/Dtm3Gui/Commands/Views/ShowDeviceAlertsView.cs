@@ -22,7 +22,7 @@ namespace DRASATOR.PumpDriveLib.Dtm3Gui.Commands.Views
 		/// <summary>
 		/// A new control is created each time the command shows the view.
 		/// </summary>
-		protected override IDtm2Component GetOrInstantiateView()
+		protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
 		{
 			return new DeviceAlertsControl()
 			{

@@ -14,7 +14,7 @@ namespace DRASATOR.PumpDriveLib.Dtm3Gui.Commands.Views
     {
     }
 
-    protected override Ixmetia.DTMKit.IDtm2Component GetOrInstantiateView()
+    protected override Ixmetia.DTMKit.IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
     {
       // A new control is built on every call; nothing here caches or reuses an earlier instance.
       return new FluxReductionMultiplePumpsControl();

@@ -14,7 +14,7 @@ namespace DRASATOR.PumpDriveLib.Dtm3Gui.Commands.Views
     {
     }
 
-    protected override Ixmetia.DTMKit.IDtm2Component GetOrInstantiateView()
+    protected override Ixmetia.DTMKit.IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
     {
       // Each call returns a fresh panel control; no instance is kept by this command.
       return new HMIControl();
