@@ -20,11 +20,13 @@ using DRASATOR.DeviceControlsLib.ToolView;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Controls;
 using DRASATOR.DTMLib.Controls.BasicControls;
-using DRASATOR.DTMLib.Controls.Communication;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.OCX;
 using DRASATOR.DTMLib.Parameter;
+using OnlineManager = DRASATOR.DTMLib.Parameter.OnlineManager;
+using DTMBO = DRASATOR.DTMLib.DTMBO;
+using Config = DRASATOR.DTMLib.Config;
 using DRASATOR.IDTMLib.AbstractMainGUI;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Controls;
@@ -232,7 +234,7 @@ namespace DRASATOR.DeviceControlsLib
                 toolbarIconWizard.ImageIndex = imageIndex;
                 bitmap = null;
             }
-            bitmap = Ixmetia.DTMKit.Localisation.Manager.GetResImage(FDTStateIcon.DATALOGGER_START);
+            bitmap = Ixmetia.DTMKit.Localisation.Manager.GetResImage(FDTStateIcon.Datalogger_record);
             if (bitmap != null)
             {
                 imageCollection.AddImage(bitmap);
@@ -248,7 +250,7 @@ namespace DRASATOR.DeviceControlsLib
                 subMenuDataloggerButtonStop.ImageIndex = imageIndex;
                 bitmap = null;
             }
-            bitmap = Ixmetia.DTMKit.Localisation.Manager.GetResImage(FDTStateIcon.DATALOGGER_PLAY);
+            bitmap = Ixmetia.DTMKit.Localisation.Manager.GetResImage(FDTStateIcon.Datalogger_play);
             if (bitmap != null)
             {
                 imageCollection.AddImage(bitmap);
@@ -1268,7 +1270,7 @@ namespace DRASATOR.DeviceControlsLib
             string showDialogMessage = Ixmetia.DTMKit.Localisation.Manager.GetResString(
                     Config.DefaultResource + "MSG_TEXT_SAVE_DTM2_TO_INSTANCEDATASET");
             this.ShowModifiedParametersDialog(mDTM2DataSet, showDialogMessage, true, false);
-            this.ExecuteFunction((int)DTMFunction.Compare_DTM2xDS);
+            this.ExecuteFunction((int)StandardFunctionIds.CompareToDefaultValues);
         }
 
         private void OnDtmVsDevice_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
@@ -1276,23 +1278,23 @@ namespace DRASATOR.DeviceControlsLib
             string showDialogMessage = Ixmetia.DTMKit.Localisation.Manager.GetResString(
                     Config.DefaultResource + "MSG_TEXT_SAVE_DTM2_TO_INSTANCEDATASET");
             this.ShowModifiedParametersDialog(mDTM2DataSet, showDialogMessage, true, false);
-            this.ExecuteFunction((int)DTMFunction.Compare_DTM2xSDS);
+            this.ExecuteFunction((int)StandardFunctionIds.CompareToDeviceValues);
         }
 
         private void OnDeviceVsDefault_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            this.ExecuteFunction((int)DTMFunction.Compare_SDSxDS);
+            this.ExecuteFunction((int)StandardFunctionIds.CompareDefaultToDeviceValues);
         }
 
         private void OnPrint_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            this.ExecuteFunction((int)DTMFunction.Print);
+            this.ExecuteFunction((int)StandardFunctionIds.DTM2PrintControl);
         }
 
         private void OnExit_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             this.CloseRequest();
-            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Active;
+            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Record;
         }
 
         protected virtual void OnAlerts_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
@@ -1522,7 +1524,7 @@ namespace DRASATOR.DeviceControlsLib
                 DRASATOR.DTMLib.OCX.TrendControl trendView = null;
                 if (mDevContainerTrendViews.ContainsKey(mActiveDeviceContainerId) == false)
                 {
-                    ArrayList devicesOnViewFilters = mKernel.GetDeviceContainerById(mActiveDeviceContainerId).ViewsOnSubDevices;
+                    var devicesOnViewFilters = mKernel.GetDeviceContainerById(mActiveDeviceContainerId).ViewsOnSubDevices;
                     trendView = new DRASATOR.DTMLib.OCX.TrendControl();
                     trendView.InitDtm2(mDTM2DataSet, mBO);
                     this.mViewManager.AddInstantiatedControl(trendView);
@@ -1611,7 +1613,7 @@ namespace DRASATOR.DeviceControlsLib
         private void OnStart_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             this.mHistoryManager.Recording = true;
-            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Active;
+            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Record;
 
             this.subMenuDataloggerButtonStop.Enabled = true;
             this.subMenuDataloggerButtonStart.Enabled = false;
@@ -1620,7 +1622,7 @@ namespace DRASATOR.DeviceControlsLib
         private void OnStop_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             this.mHistoryManager.Recording = false;
-            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Inactive;
+            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Off;
 
             this.subMenuDataloggerButtonStop.Enabled = false;
             mRecSessionIsDone = true;
@@ -1635,7 +1637,7 @@ namespace DRASATOR.DeviceControlsLib
         {
             this.mAbstractDTMLifeView.EnableConfigParameters(false);
             this.mHistoryManager.Playing = true;
-            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Replaying;
+            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Play;
             this.mHistoryControl = new HistoryControl(this.mHistoryManager, mDRASATORLogoIconFile);
 
             this.mViewManager.AddInstantiatedControl(this.mHistoryControl);
@@ -1762,7 +1764,7 @@ namespace DRASATOR.DeviceControlsLib
 
         private void OnToolbarIconPrint_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
-            this.ExecuteFunction((int)DTMFunction.Print);
+            this.ExecuteFunction((int)StandardFunctionIds.DTM2PrintControl);
         }
 
         private void Cancel_Click(object sender, System.EventArgs e)
@@ -1824,7 +1826,7 @@ namespace DRASATOR.DeviceControlsLib
             this.mHistoryControl.Closed -= this.OnHistoryControlClosed;
             this.mHistoryManager.Playing = false;
             this.mHistoryManager.RestoreBackup();
-            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Inactive;
+            this.mDTM2StatusBar.DataLoggerState = DataLoggerState.Off;
             mApplicationView.AbstractDTMLifeView.RedrawSystemConfiguration();
             this.mAbstractDTMLifeView.EnableConfigParameters(true);
         }
@@ -1839,7 +1841,7 @@ namespace DRASATOR.DeviceControlsLib
             if (func != null)
             {
                 func.DataSet = mDTM2DataSet;
-                this.mBO.Kernel.OpenRequestActiveXThreadFunction(funcId);
+                this.mBO.Kernel.OpenActiveXControlRequest(funcId);
             }
         }
 
@@ -1892,9 +1894,9 @@ namespace DRASATOR.DeviceControlsLib
                 {
                     ResultMessageEnum msgResult = SaveModifiedParametersDialog(
                         dialogText,
-                        MessageButtonsEnum.YESNO,
-                        MessageDefaultEnum.SECONDBUTTON);
-                    if (msgResult != ResultMessageEnum.YESNO_YES)
+                        MessageButtonsEnum.buttonsYesNo,
+                        MessageDefaultEnum.buttonNo);
+                    if (msgResult != ResultMessageEnum.buttonYes)
                     {
                         return;
                     }
@@ -1913,7 +1915,7 @@ namespace DRASATOR.DeviceControlsLib
 
             return this.mBO.Kernel.OnQuanevelDialog(dialogText,
                                                     caption,
-                                                    MessageTypesEnum.QUESTION,
+                                                    MessageTypesEnum.messageQuestion,
                                                     buttons,
                                                     defaultbutton);
         }
@@ -1949,14 +1951,14 @@ namespace DRASATOR.DeviceControlsLib
                 if (mHistoryManager.Playing && isOnline == true)
                 {
                     mHistoryManager.Playing = false;
-                    mDTM2StatusBar.DataLoggerState = DataLoggerState.Inactive;
+                    mDTM2StatusBar.DataLoggerState = DataLoggerState.Off;
                 }
 
                 if (mHistoryManager.Recording && isOnline == false)
                 {
                     mHistoryManager.Recording = false;
                     mRecSessionIsDone = true;
-                    mDTM2StatusBar.DataLoggerState = DataLoggerState.Inactive;
+                    mDTM2StatusBar.DataLoggerState = DataLoggerState.Off;
                 }
             }
 
@@ -2028,7 +2030,7 @@ namespace DRASATOR.DeviceControlsLib
         {
             get
             {
-                if (this.mBO.Kernel.State == DTMState.ONLINE)
+                if (this.mBO.Kernel.State == DTMState.Online)
                 {
                     return true;
                 }
@@ -2057,7 +2059,7 @@ namespace DRASATOR.DeviceControlsLib
             if (this.InvokeRequired)
             {
                 BeginInvoke(
-                    new OnlineStateChangedDelegate(OnOnlineStateChangedHandler),
+                    new ParameterDataSet.OnlineStateChangedEventHandler(OnOnlineStateChangedHandler),
                     new object[] { isOnline });
             }
             else

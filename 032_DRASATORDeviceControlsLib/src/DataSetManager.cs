@@ -7,6 +7,9 @@ using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Localisation;
 using DRASATOR.DTMLib;
+using DTMBO = DRASATOR.DTMLib.DTMBO;
+using Config = DRASATOR.DTMLib.Config;
+using Parameters = DRASATOR.DTMLib.Parameters;
 
 namespace DRASATOR.DeviceControlsLib
 {
@@ -50,7 +53,7 @@ namespace DRASATOR.DeviceControlsLib
 
             // Setup working dataset
             Ixmetia.DTMKit.DeviceDescription.Manager manager = (mKernel.Configuration.Parameters as Parameters).Manager;
-            if(mKernel.State == DTMState.DsOnline)
+            if(mKernel.State == DTMState.Online)
             {
                 mIsOnline = true;
             }
@@ -108,7 +111,7 @@ namespace DRASATOR.DeviceControlsLib
         {
             switch(newDTMState)
             {
-                case DTMState.Online:     // Just went offline          
+                case DTMState.CommunicationSet:     // Just went offline          
                     mIsOnline = false;
                     mDTM2DataSet.IsOnlineData = mIsOnline;
                     // The snapshot is taken after the flag is cleared, so it is marked as offline
@@ -118,7 +121,7 @@ namespace DRASATOR.DeviceControlsLib
                     UpdateControls();
                     break;
 
-                case DTMState.DsOnline:   // Just went online
+                case DTMState.Online:   // Just went online
                     mIsOnline = true;
                     mDTM2DataSet.IsOnlineData = mIsOnline;
                     // The download or upload runs before the controls are told about the new

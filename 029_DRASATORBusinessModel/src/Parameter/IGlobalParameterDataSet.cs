@@ -13,7 +13,7 @@ using Ixmetia.DTMKit.Util;
 
 namespace DRASATOR.BusinessModel.Parameter
 {
-    public interface IGlobalParameterDataSet
+    public interface IGlobalParameterDataSet : IParameterDataSetBase
     {
         event Ixmetia.DTMKit.DeviceDescription.DataSetStateChangedEventHandler DataSetStateChangedEvent;
         event EventHandler BeforeModifiedParametersWereUndone;

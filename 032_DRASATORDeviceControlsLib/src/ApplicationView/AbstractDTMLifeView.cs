@@ -151,7 +151,7 @@ namespace DRASATOR.DeviceControlsLib.ApplicationView
 			{
 				// Called from a non-UI thread, so the call is posted back to the UI thread and the
 				// timer runs there.
-				this.BeginInvoke(new OnlineStateChangedDelegate(OnlineStateChanged), new object[] { isOnline });
+				this.BeginInvoke(new Ixmetia.DTMKit.DeviceDescription.ParameterDataSet.OnlineStateChangedEventHandler(OnlineStateChanged), new object[] { isOnline });
 			}
 			else
 			{
@@ -295,7 +295,7 @@ namespace DRASATOR.DeviceControlsLib.ApplicationView
 		protected virtual bool StartCyclicalUpdate(ArrayList onlineParams)
 		{
 			// Only uploads while online; the return value is always false.
-			if (mBo.Kernel.State == DTMState.STATE_ONLINE)
+			if (mBo.Kernel.State == DTMState.Online)
 			{
 				ParameterDataSet parentDataSet = mDTM2DataSet.Parent as ParameterDataSet;
 				// Uploads into the parent data set with a new request id each time.
@@ -367,7 +367,7 @@ namespace DRASATOR.DeviceControlsLib.ApplicationView
 		{
 			get
 			{
-				if (mBo.Kernel.State == DTMState.STATE_ONLINE)
+				if (mBo.Kernel.State == DTMState.Online)
 				{
 					return true;
 				}

@@ -7,6 +7,7 @@ using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
+using DTMBO = DRASATOR.DTMLib.DTMBO;
 
 namespace DRASATOR.DeviceControlsLib.ApplicationView
 {

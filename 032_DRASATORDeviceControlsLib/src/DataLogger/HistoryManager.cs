@@ -4,6 +4,7 @@ using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.Communication;
 using Ixmetia.DTMKit.FDT;
 using DRASATOR.DeviceControlsLib.ApplicationView;
+using OnlineManager = DRASATOR.DTMLib.Parameter.OnlineManager;
 namespace DRASATOR.DeviceControlsLib.DataLogger
 {
     public class HistoryManager

@@ -8,6 +8,7 @@ using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.XML;
+using Config = DRASATOR.DTMLib.Config;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
     /// <summary>
@@ -60,16 +61,16 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
             if (askUser || deviceConfigurationChanged) {
                 string sMessage = mKernel.Localization.GetResString(Config.DefaultResource + "MSG_TEXT_DTM2_DOWNORUPLOAD_DATA");
                 string sTitel = mKernel.Localization.GetResString(Config.DefaultResource + "MSG_TITLE_DTM2_DOWNORUPLOAD_DATA");
-                // The retry button stands for download and the cancel button for upload. Any other
+                // The yes button stands for download and the no button for upload. Any other
                 // result returns false.
-                ResultMessageEnum askUserResult = mKernel.OnQuanevelDialog(sMessage, sTitel, MessageTypesEnum.Question, MessageButtonsEnum.RetryCancel, MessageDefaultEnum.DefaultButton1);
+                ResultMessageEnum askUserResult = mKernel.OnQuanevelDialog(sMessage, sTitel, MessageTypesEnum.messageQuestion, MessageButtonsEnum.buttonsYesNoCancel, MessageDefaultEnum.buttonYes);
                 switch (askUserResult)
                 {
-                    case ResultMessageEnum.MsgRetry:
-                        mOnlineManager.ActionAfterOnline = ActionAfterOnline.DownloadAfterOnline;
+                    case ResultMessageEnum.buttonYes:
+                        mOnlineManager.ActionAfterOnline = ActionAfterOnline.Download;
                         return true;  
-                    case ResultMessageEnum.MsgCancel:
-                        mOnlineManager.ActionAfterOnline = ActionAfterOnline.UploadAfterOnline;
+                    case ResultMessageEnum.buttonNo:
+                        mOnlineManager.ActionAfterOnline = ActionAfterOnline.Upload;
                         return true;
                     default:
                         return false;

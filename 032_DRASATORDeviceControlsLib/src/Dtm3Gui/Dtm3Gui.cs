@@ -12,6 +12,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui
     using DRASATOR.DTMLib.Controls.BasicControls;
     using DRASATOR.DTMLib.Engine;
     using DRASATOR.GUILib;
+    using DTMBO = DRASATOR.DTMLib.DTMBO;
     using DRASATOR.BusinessModel;
 
     /// <summary>
@@ -224,7 +225,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui
                 Font = KSBUIStyles.BodyFont
             };
 
-            statusBar.InitDtm2(mGuiManager.Dtm2DataSet, mBO);
+            ((IDtm2Component)statusBar).InitDtm2(mGuiManager.Dtm2DataSet, mBO);
 
             // The panel is as wide as this control when it is created and as tall as the status
             // bar. It is docked to the bottom inside mPanelBottom.

@@ -21,13 +21,14 @@ using Ixmetia.DTMKit.FDT;
 using Ixmetia.GUILib;
 using Ixmetia.GUILib.Menu;
 using Kernel = DRASATOR.DTMLib.Engine.Kernel;
+using DTMBO = DRASATOR.DTMLib.DTMBO;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
     /// <summary>
     /// Owns the GUI components as a tree of children and passes online changes and release calls to
     /// each of them.
     /// </summary>
-    public class GuiManagerNew : IDtmGuiManagerNew {
+    public class GuiManagerNew : IDtmGuiManagerNew, IDtm2Component {
         private IDtm2Component mDtm3Gui;
         private DataSetManagerNew mDataSetManager;
         public DataSetManagerNew DataSetManager { get { return mDataSetManager; } }
@@ -216,10 +217,10 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
         private FirmwareZipfileManager GetFirmwareZipfileManager() {
             var kernel = (Kernel)Bo.Kernel;
             DRASATORDevice drasatorDevice = kernel.DRASATORDeviceType;
-            // The HART flag is true only for the HART protocol; every other protocol passes false.
+            // The Reel flag is true only for the Reel protocol; every other protocol passes false.
             return new FirmwareZipfileManager(GuiConfigurations.FirmwareDirectory, GuiConfigurations.UnpackedFirmwareDirectory,
                 drasatorDevice.DeviceFamily,
-                (drasatorDevice.DeviceProtocol == IDTMLib.DeviceInformation.DeviceProtocolType.Hart),
+                (drasatorDevice.DeviceProtocol == IDTMLib.DeviceInformation.DeviceProtocolType.ReelModbus),
                 GuiConfigurations.FirmwareZipfilePrefix);
         }
 

@@ -5,6 +5,7 @@ using DRASATOR.DTMLib.Firmware;
 using Ixmetia.Common.Dispatching;
 using Ixmetia.DTMKit;
 using Ixmetia.GUILib;
+using DTMBO = DRASATOR.DTMLib.DTMBO;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui
 {

@@ -11,6 +11,9 @@ using Ixmetia.DTMKit.Controls;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.ErrorHandling;
 using Ixmetia.DTMKit.XML;
+using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
+using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
+using ListControl = Ixmetia.DTMKit.Controls.Parameter.ListControl;
 
 namespace DRASATOR.DeviceControlsLib.GUI2ParameterView
 {
@@ -245,7 +248,7 @@ namespace DRASATOR.DeviceControlsLib.GUI2ParameterView
                 if (mListControl != null)
                 {
                     ParameterSearch refParameterSearch = mListControl.ParameterSearch;
-                    if (ParameterSearch.ProcessPressedParameterSearchKeys(keyData, refParameterSearch, ref this.mParameterSearchDialog))
+                    if (ParameterSearch.ProcessPressedParameterSearchKeys(mKernel.Localization, keyData, refParameterSearch, ref this.mParameterSearchDialog))
                     {
                         // if key press handled return true
                         return true;

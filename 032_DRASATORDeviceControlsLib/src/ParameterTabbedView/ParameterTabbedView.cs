@@ -250,7 +250,7 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
 				}
 				catch (System.Exception ex)
 				{
-					String message = Manager.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TEXT_ON_LOADING_EMBEDDED_CONTROL");
+					String message = Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TEXT_ON_LOADING_EMBEDDED_CONTROL");
 					mBO.Kernel.OnError(String.Format(message, ex.GetType().ToString()), ex);
 				}
 
@@ -392,7 +392,7 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
 				// Editors are enabled only while the kernel is online; later changes come through
 				// OnlineStateChanged.
 				bool enable = false;
-				if (mBO.Kernel.State == DTMState.DTMStateOnline)
+				if (mBO.Kernel.State == DTMState.Online)
 				{
 					enable = true;
 				}
@@ -545,7 +545,7 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
 		{
 			if (this.InvokeRequired)
 			{
-				BeginInvoke(new OnlineStateChangedDelegate(this.AdjustParameterControlsVisibility), new object[]{isOnline});
+				BeginInvoke(new Ixmetia.DTMKit.DeviceDescription.ParameterDataSet.OnlineStateChangedEventHandler(this.AdjustParameterControlsVisibility), new object[]{isOnline});
 				return;
 			}
 			this.AdjustParameterControlsVisibility(isOnline);

@@ -68,7 +68,7 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
             }
             catch (Exception ex)
             {
-                Handler.Error(ErrorNumber.DTMNET_CANNOT_PARSE_TABBED_VIEW_XML, "Error on parsing TabbedView.xml\n" + ex.Message);
+                Handler.Error(ErrorNumber.FileFormatNotFit, "Error on parsing TabbedView.xml\n" + ex.Message);
             }
 
             string deviceFamily = ReadDeviceFamilyInfo(mXmlDocument);
@@ -241,7 +241,7 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
                 foreach (DRASATOR.DTMLib.DeviceTypes.DRASATORSubDevice subDevice in deviceContainer.ContainedSubDevices)
                 {
                     string attributeName;
-                    if (subDevice.ModuleType == IDTMLib.DeviceInformation.ModuleType.Hmi)
+                    if (subDevice.ModuleType == IDTMLib.DeviceInformation.ModuleType.HMI)
                     {
                         attributeName = DeviceTypeIdentifierString.GetMappedHmiTypeIdentifierString(subDevice.HmiType);
                     }

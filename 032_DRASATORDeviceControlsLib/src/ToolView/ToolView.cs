@@ -6,6 +6,7 @@ using Ixmetia.DTMKit.FDT;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib;
 using Ixmetia.DTMKit;
+using Config = DRASATOR.DTMLib.Config;
 
 namespace DRASATOR.DeviceControlsLib.ToolView
 {
@@ -45,7 +46,7 @@ namespace DRASATOR.DeviceControlsLib.ToolView
             mBO = bo as DRASATOR.DTMLib.DTMBO;
             mKernel = mBO.Kernel as DRASATOR.DTMLib.Engine.Kernel;
 			// The online state is read once here; later changes arrive through OnlineStateChanged.
-			if (mKernel.State == DTMState.DTMState_Online)
+			if (mKernel.State == DTMState.Online)
 			{
 				IsDTMOnline = true;
 			}

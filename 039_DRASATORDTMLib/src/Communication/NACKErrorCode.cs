@@ -15,6 +15,8 @@ namespace DRASATOR.DTMLib.Communication
         BIN_WRITE_FAILED = 0x7,
         BIN_READ_FAILED = 0x8,
         INTERNAL_ERROR = 0x9,
-        ID_NOT_FOUND = 0x0a
+        ID_NOT_FOUND = 0x0a,
+        // Device is in its configuration level; the code is this project's own, no device data in the tree gives it.
+        NACK_DevInCfgLvl = 0x0b
     }
 }

@@ -12,5 +12,23 @@ namespace DRASATOR.DTMLib.DeviceTypes
         public const string DpmHmi = "DpmHmi";
         public const string Lon = "Lon";
         public const string Profibus = "Profibus";
+
+        /// <summary>The type identifier an HMI of this type carries (TabbedView.xml names its attribute so).</summary>
+        public static string GetMappedHmiTypeIdentifierString(DRASATOR.IDTMLib.BinaryLoading.HMIType hmiType)
+        {
+            switch (hmiType)
+            {
+                case DRASATOR.IDTMLib.BinaryLoading.HMIType.Basic: return BasicHmi;
+                case DRASATOR.IDTMLib.BinaryLoading.HMIType.Advanced: return AdvancedHmi;
+                case DRASATOR.IDTMLib.BinaryLoading.HMIType.Dpm: return DpmHmi;
+                default: return "NoHMI";
+            }
+        }
+
+        /// <summary>The TabbedView.xml attribute of a sub device: its type identifier.</summary>
+        public static string GetMappedSubdeviceTypeAttributeName(string typeIdentifierString)
+        {
+            return typeIdentifierString;
+        }
     }
 }

@@ -834,5 +834,93 @@ namespace DRASATOR.DTMLib.Engine
             : base(bo)
         {            
         }       
+
+        /// <summary>
+        /// Writes the /drasator record: device family data, the device containers with their
+        /// sub-devices, and the binaries of the device views.
+        /// </summary>
+        protected override bool OnSave(System.Runtime.InteropServices.UCOMIStream pb)
+        {
+            Kernel kernel = (Kernel)BO.Kernel;
+            StringBuilder sb = new StringBuilder("<drasator>");
+            OnSaveDeviceFamilySpecificInformation(sb);
+            sb.Append("<deviceContainers>");
+            foreach (DeviceContainer container in kernel.DeviceContainers)
+            {
+                sb.Append("<deviceContainer><subDevices>");
+                foreach (DRASATORSubDevice subDevice in container.ContainedSubDevices)
+                {
+                    sb.Append("<subDevice subDeviceIndex=\"" + subDevice.NSubDev + "\">");
+                    OnSaveSubDeviceSpecificInformation(sb, subDevice);
+                    sb.Append("</subDevice>");
+                }
+                sb.Append("</subDevices></deviceContainer>");
+            }
+            sb.Append("</deviceContainers>");
+            if (kernel.Configuration.Parameters is DRASATOR.DTMLib.Parameters parameters)
+            {
+                foreach (DRASATORSubDevice subDevice in kernel.AllSubDevices)
+                {
+                    if (subDevice.IsEnabled && ((Ixmetia.DTMKit.DeviceDescription.Manager)parameters.DRASATORManager).Views[subDevice.NSubDev] is DeviceView view && view.Binary != null)
+                    {
+                        sb.Append("<Binary subDeviceIndex=\"" + subDevice.NSubDev + "\" version=\"" + view.DeviceFirmwareVersion + "\">");
+                        sb.Append("<parameter>" + Ixmetia.DTMKit.XML.Util.ToString(view.Binary.ParameterFile) + "</parameter>");
+                        sb.Append("<help>" + Ixmetia.DTMKit.XML.Util.ToString(view.Binary.HelpFile) + "</help>");
+                        sb.Append("<unit>" + Ixmetia.DTMKit.XML.Util.ToString(view.Binary.UnitFile) + "</unit></Binary>");
+                    }
+                }
+            }
+            sb.Append("</drasator>");
+            return Save(pb, sb.ToString());
+        }
+
+        /// <summary>
+        /// Reads the /drasator record written by OnSave. Stored containers replace the default
+        /// device configuration.
+        /// </summary>
+        protected override bool OnLoad(System.Runtime.InteropServices.UCOMIStream pb)
+        {
+            string xml = "";
+            Load(pb, ref xml);
+            if (xml.Length == 0)
+                return true;
+            Kernel kernel = (Kernel)BO.Kernel;
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            XmlNodeList containerNodes = doc.SelectNodes("/drasator/deviceContainers/deviceContainer");
+            if (containerNodes.Count > 0)
+            {
+                kernel.DeleteDefaultDeviceConfiguration();
+                foreach (XmlNode containerNode in containerNodes)
+                {
+                    DeviceContainer container = CreateDeviceContainer(kernel);
+                    foreach (XmlNode subDeviceNode in containerNode.SelectNodes("subDevices/subDevice"))
+                    {
+                        DRASATORSubDevice subDevice = kernel.DRASATORDeviceType.GetDRASATORSubDevice(Ixmetia.DTMKit.XML.Util.AttrToInt(subDeviceNode, "subDeviceIndex"));
+                        subDevice.IsEnabled = true;
+                        container.AddSubDevice(subDevice);
+                        LoadSubDeviceSpecificToDeviceFamily(kernel, subDeviceNode, subDevice);
+                    }
+                    kernel.DeviceContainers.Add(container);
+                }
+            }
+            OnLoadDeviceFamilySpecificInformation(doc);
+            LoadReelDeviceDescription(doc);
+            return true;
+        }
+
+        /// <summary>The bytes stored as hex text in the child element name of a Binary node; null if empty.</summary>
+        protected byte[] GetBinary(XmlNode binaryNode, string name)
+        {
+            XmlNode node = binaryNode.SelectSingleNode(name);
+            return node == null || node.InnerText.Length == 0 ? null : Ixmetia.DTMKit.XML.Util.FromString(node.InnerText);
+        }
+
+        protected virtual DeviceContainer CreateDeviceContainer(Kernel kernel) => new DeviceContainer(kernel);
+        protected virtual void LoadSubDeviceSpecificToDeviceFamily(Kernel kernel, XmlNode subDeviceNode, DRASATORSubDevice subDevice) { }
+        protected virtual void LoadReelDeviceDescription(XmlDocument document) { }
+        protected virtual void OnLoadDeviceFamilySpecificInformation(XmlDocument doc) { }
+        protected virtual void OnSaveDeviceFamilySpecificInformation(StringBuilder sb) { }
+        protected virtual void OnSaveSubDeviceSpecificInformation(StringBuilder sb, DRASATORSubDevice subDevice) { }
     }
 }

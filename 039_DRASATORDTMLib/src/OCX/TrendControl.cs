@@ -47,6 +47,11 @@ namespace DRASATOR.DTMLib.OCX
 			}
 		}
 
+		/// <summary>For the classic main GUI: the trend without a cyclic updater (it shows what arrives in the data set).</summary>
+		public TrendControl() : this(null, null)
+		{
+		}
+
 		public override void InitDtm2(Ixmetia.DTMKit.DeviceDescription.IParameterDataSetBase dataSet, DTMBObase bo)
 		{
 			DTMUI.InitDtm2(dataSet, bo);

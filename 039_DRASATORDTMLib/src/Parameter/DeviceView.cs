@@ -73,6 +73,9 @@ namespace DRASATOR.DTMLib.Parameter
 			mSubDevice = dev;
 		}
 
+		/// <summary>Parameter, unit and help binaries of the sub-device (binary loaded devices).</summary>
+		public DRASATOR.IDTMLib.BinaryLoading.DeviceBinary Binary { get; set; }
+
 		public Enumeration Alarms
 		{
 			get { return mAlarms; }

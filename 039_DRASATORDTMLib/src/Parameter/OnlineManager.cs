@@ -348,6 +348,7 @@ namespace DRASATOR.DTMLib.Parameter
             }
             if (!doDownload)
             {
+                GatherDownloadTrackingInformation(dataSet, validParameters, requestId);
                 lastDownloadJob = CreateDownloadJobs(validParameters, dataSet, doUploadOfAllParameters, isFunctionsOnlyDownload, showProgress, showProgressWindow, ref downloadJobCreated,requestId);
             }
             else
@@ -365,6 +366,13 @@ namespace DRASATOR.DTMLib.Parameter
                 SetFunctionsToUnmodified(validParameters, dataSet);
             }
             return lastDownloadJob;
+        }
+
+        /// <summary>
+        /// Lets a derived manager note the parameters of a download before its jobs are queued.
+        /// </summary>
+        protected virtual void GatherDownloadTrackingInformation(ParameterDataSet editDataSet, ArrayList validDownloadParameters, string requestId)
+        {
         }
 
         /// <summary>
@@ -729,8 +737,11 @@ namespace DRASATOR.DTMLib.Parameter
             {
                 this.OnParamDownloadFinished(job);
             }
+            this.OnAfterTransactionResponse(job, xmldoc);
             return retVal;
         }
+        /// <summary>Called after each download response, e.g. to run the follow-up of its DRASATORJob.</summary>
+        protected virtual void OnAfterTransactionResponse(Job job, string xmldoc) { }
         /// <summary>
         /// Any non-empty ErrorInfo counts as a failure and is shown to the user with the
         /// parameter's ID, its slot address in hex and its name.

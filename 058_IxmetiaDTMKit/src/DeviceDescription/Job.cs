@@ -57,6 +57,8 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public bool HighPriority { get; set; }
         public bool Failed { get; set; }
         public string RequestId { get; set; }
+        /// <summary>Job reported finished, with this job's response, right after this job.</summary>
+        public Job SubJob { get; set; }
 
         /// <summary>Called with the reply when a high level command of this job has finished.</summary>
         public System.Collections.Generic.List<Ixmetia.ProtocolContract.ICommandFinished> CommandFinishedCallbacks { get; } = new System.Collections.Generic.List<Ixmetia.ProtocolContract.ICommandFinished>();

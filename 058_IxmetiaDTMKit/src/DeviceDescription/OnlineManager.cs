@@ -86,7 +86,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             return Upload(requestId, new ArrayList(manager.Parameters), dataSet, showProgressBar) != null;
         }
 
-        public bool Download(string requestId, ArrayList parameters, ParameterDataSet dataSet, bool onlyModified, bool showProgressWindow, bool showProgressBar, bool isCyclical)
+        public virtual bool Download(string requestId, ArrayList parameters, ParameterDataSet dataSet, bool onlyModified, bool showProgressWindow, bool showProgressBar, bool isCyclical)
         {
             Job job = OnDownload(mRequests.NewInvokeId, parameters, dataSet, onlyModified, showProgressBar, showProgressWindow, requestId);
             if (job == null)
@@ -149,7 +149,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         }
 
         /// <summary>Connects to the device; true when connected, connecting or the request went out.</summary>
-        public bool Connect()
+        public virtual bool Connect()
         {
             IFdtCommunication communication = mBO.Kernel.IFdtCommunication;
             if (communication == null)
@@ -206,6 +206,8 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     OnCommandFinished(response, job);
             }
             JobFinishedEvent?.Invoke(job, job.DataSet, response);
+            if (job.SubJob != null)
+                JobFinishedEvent?.Invoke(job.SubJob, job.DataSet, response);
             if (last)
             {
                 if (job.DataSet != null)
@@ -223,7 +225,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         }
 
         /// <summary>Disconnects from the device; true when nothing is connected or the request went out.</summary>
-        public bool Disconnect()
+        public virtual bool Disconnect()
         {
             Cancel();
             if (CommunicationReference == null || mBO.Kernel.IFdtCommunication == null)

@@ -75,7 +75,8 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public int RootMenuIndex { get; set; }
         public int CurrentStageNumberToExecute { get; set; }
         public ParameterGroup Group { get; set; }
-        public enum DirectModeInformation { None, FunctionStageSelection }
+        public enum DirectModeInformation { None, FunctionStageSelection, Read, ParameterGroupInMMI }
+        public bool DirectDeviceAccessRequired { get; set; }
         public DirectModeInformation DirectMode { get; set; }
         public int InternalMenuId { get; set; }
         public string MenuNumber { get; set; }

@@ -64,7 +64,10 @@ namespace Ixmetia.DTMKit.FDT
         fdtOnlineParameterize,
         fdtOnlineCompare,
         fdtOfflineCompare,
-        fdtObserve
+        fdtObserve,
+        // Functions the level-control DTMs offer only in the communication DTM, or in every DTM.
+        CommunicationDTM,
+        AllDTM
     }
 }
 
@@ -130,7 +133,14 @@ namespace Ixmetia.DTMKit.Localisation
         ALERT,
         Datalogger_off,
         Datalogger_play,
-        Datalogger_record
+        Datalogger_record,
+        PING,
+        DISCONNECT_1,
+        IMPORT,
+        EXPORT,
+        CONFIG_PARAMS,
+        LIVE_SERVICES,
+        WIZARDS
     }
 }
 

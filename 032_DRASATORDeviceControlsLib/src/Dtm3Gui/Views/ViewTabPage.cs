@@ -2,7 +2,6 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views
 {
     using Crownwood.DotNetMagic.Controls;
     using DRASATOR.DTMLib;
-    using DRASATOR.DTMLib.Controls.Views.ParameterView;
     using DRASATOR.DeviceDescription;
     using Ixmetia.DTMKit;
 

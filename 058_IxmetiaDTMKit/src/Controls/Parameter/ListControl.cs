@@ -677,6 +677,15 @@ namespace Ixmetia.DTMKit.Controls.Parameter
             return false; // do not display
         }
 
+        public void AdjustWidthOfParameterControls()
+        {
+            // Each entry was built DisplayedWidth wide; it now spans the panel's width.
+            foreach (Control control in Panel.Controls)
+            {
+                control.Width = Math.Max(0, Panel.ClientSize.Width - control.Margin.Horizontal);
+            }
+        }
+
         /// <summary>
         /// Moves every sub-control except the name label to the right by the computed difference,
         /// so input fields line up after the widest label. The shift is added to the current

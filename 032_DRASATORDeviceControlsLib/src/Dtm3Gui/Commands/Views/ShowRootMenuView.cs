@@ -45,7 +45,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views
                         DtmGuiManager.GuiConfigurations.UnpackedFirmwareDirectory,
                         DtmGuiManager.GuiConfigurations.FirmwareZipfilePrefix,
                         firmwareZipfile.Version)
-                    .LoadDeviceTableParameter(DeviceTableParameterType.DTP_ROOT_MENU_SETTINGS).InternalId;
+                    .LoadDeviceTableParameter(DeviceTableParameterType.RootMenuSettings).InternalId;
 
                 rootMenuDescriptor = parameterManager.GetParameter((int) internalId) as DeviceDescription.ParameterDescriptors.MultipleListViewNodeDescriptor;
                 // A missing or wrongly typed root-menu entry in the device config is logged and
@@ -53,7 +53,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views
                 if (null == rootMenuDescriptor)
                 {
                     DtmGuiManager.Bo.Kernel.ErrorLogger.Error($"Please check your 'DeviceConfig.xml' if the device table parameter 'RootMenuSettings' is defined properly.");
-                    throw new DeviceConfigParamterNotFoundException(DeviceTableParameterType.DTP_ROOT_MENU_SETTINGS);
+                    throw new DeviceConfigParamterNotFoundException(DeviceTableParameterType.RootMenuSettings);
                 }
             }
             else

@@ -9,6 +9,7 @@ using Ixmetia.GUILib;
 using Ixmetia.GUILib.Command;
 using Ixmetia.GUILib.Common;
 using Ixmetia.GUILib.GuiDescription.Command;
+using Config = DRASATOR.DTMLib.Config;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views
 {
@@ -56,7 +57,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views
         {
             // The decimal cast keeps the fraction that integer division would drop.
             decimal cyclicDelayInSec = (decimal)mDtmGuiManagerNew.Bo.UserSettingsManager.UserDeviceSettings.CyclicUploadDelayInMs / 1000;
-            var key = mDtmGuiManagerNew.Bo.Kernel.Localization.GetResString("TEXT_GUIPARAM_TIMER_INTERVAL_TEXT");
+            var key = mDtmGuiManagerNew.Bo.Kernel.Localization.GetResString(Config.DefaultResource + "TEXT_GUIPARAM_TIMER_INTERVAL_TEXT");
             var guiParameterDescriptor = Services.Online.OnlineServices.FindParameterDescriptor(guiParamsDescriptor, key);
             // The direct cast assumes the lookup found a numeric up-down descriptor. A null result
             // or another descriptor type throws.

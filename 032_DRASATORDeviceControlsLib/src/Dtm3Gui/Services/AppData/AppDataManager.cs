@@ -3,6 +3,7 @@ using System.Text;
 using System.Threading.Tasks;
 using DRASATOR.BusinessModel.Parameter;
 using Ixmetia.DTMKit.Engine;
+using Persistence = DRASATOR.BusinessModel.Parameter.Persistence;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.GuiActions
 {

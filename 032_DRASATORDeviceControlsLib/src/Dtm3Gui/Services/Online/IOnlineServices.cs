@@ -6,7 +6,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
     /// The online services that the command classes use, together with the connection state and the
     /// shared cyclic updater.
     /// </summary>
-    public interface IOnlineServices {
+    public interface IOnlineServices : Ixmetia.DTMKit.IDtm2Component {
 		ConnectService ConnectService { get; }
 		DisconnectService DisconnectService { get; }
 		UploadService UploadService { get; }

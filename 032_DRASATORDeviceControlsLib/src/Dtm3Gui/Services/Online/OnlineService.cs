@@ -17,6 +17,8 @@ using DRASATOR.DTMLib.Engine;
 using Ixmetia.GUILib;
 using System.Linq;
 using Ixmetia.DTMKit.Engine;
+using Kernel = DRASATOR.DTMLib.Engine.Kernel;
+using OnlineManager = DRASATOR.BusinessModel.OnlineManager;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
 {
@@ -202,7 +204,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
             if (IsEnabled)
             {
                 OnlineManager.DownloadAllToAllDevices(GlobalEditDataSet,
-                    ProgressDisplay.StatusBar);
+                    ProgressDisplay.WithProgressNoWindow);
                 return true;
             }
 

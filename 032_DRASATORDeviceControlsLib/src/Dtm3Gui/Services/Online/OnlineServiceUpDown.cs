@@ -42,7 +42,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
                 // Reads from all devices into the parameter manager's instance data set, not into
                 // the edit data set used by download.
                 OnlineManager.UploadAllFromAllDevices(ParameterManager.GlobalInstanceDataSet,
-                    ProgressDisplay.StatusBar);
+                    ProgressDisplay.WithProgressNoWindow);
                 return true;
             }
 

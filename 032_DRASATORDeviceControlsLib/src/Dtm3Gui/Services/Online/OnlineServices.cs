@@ -14,6 +14,8 @@ using DRASATOR.DeviceControlsLib.GuiDescription.GuiParameters;
 using DRASATOR.DTMLib.Engine;
 using Ixmetia.GUILib;
 using Ixmetia.ProtocolContract;
+using Kernel = DRASATOR.DTMLib.Engine.Kernel;
+using DTMBO = DRASATOR.DTMLib.DTMBO;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
 {
@@ -56,7 +58,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
         {
             mDTM2GlobalEditDataSet = (IGlobalParameterDataSet)dataSet;
             mKernel = bo.Kernel as Kernel;
-            IsOnline = bo.Kernel.State == Ixmetia.DTMKit.FDT.DTMState.dtmsOnline;
+            IsOnline = bo.Kernel.State == Ixmetia.DTMKit.FDT.DTMState.Online;
             ParametersNew parameters = bo.Kernel.Configuration.Parameters as ParametersNew;
             IParameterManager parameterManager = parameters.ParameterManager;
             IOnlineManager onlineManager = parameters.OnlineManager;

@@ -12,6 +12,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView
     using Ixmetia.DTMKit;
     using Ixmetia.DTMKit.DeviceDescription;
     using AppletDeviceParameterDescriptor = DRASATOR.DeviceControlsLib.GuiDescription.AppView.Applet.DeviceParameterDescriptor;
+    using DTMBO = DRASATOR.DTMLib.DTMBO;
 
     /// <summary>
     /// The AppView is a GUI element which can be applied to an IGuiManager instance. AppView is the main element of a DTM which are connected to a specific device and thus do not have to deal with this problem.

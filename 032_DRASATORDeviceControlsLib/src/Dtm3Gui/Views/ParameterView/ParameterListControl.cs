@@ -14,6 +14,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
   using Ixmetia.DTMKit.DeviceDescription;
   using Ixmetia.GUILib;
   using ListControl = Ixmetia.DTMKit.Controls.Parameter.ListControl;
+  using Config = DRASATOR.DTMLib.Config;
 
   /// <summary>
   /// This class represents the list of all parameters within a device container.
@@ -50,7 +51,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
     /// <summary>
     /// A reference to the current device container's parameter view.
     /// </summary>
-    private ParameterView mCurrentDeviceContainerView;
+    private Ixmetia.DTMKit.DeviceDescription.ParameterView mCurrentDeviceContainerView;
 
     /// <summary>
     /// A collection of all groups available within the selected parameter view.
@@ -140,12 +141,12 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
     /// Get the parameter view of the device container identified by "mCurrentDeviceContainerId".
     /// </summary>
     /// <returns>The parameter view of the selected device container.</returns>
-    private ParameterView GetDeviceContainerView()
+    private Ixmetia.DTMKit.DeviceDescription.ParameterView GetDeviceContainerView()
     {
       // Returns null for an unknown ID, including the initial int.MinValue.
       if (mDeviceContainerParamView.ContainsKey(mCurrentDeviceContainerID))
       {
-        return mDeviceContainerParamView[mCurrentDeviceContainerID] as ParameterView;
+        return mDeviceContainerParamView[mCurrentDeviceContainerID] as Ixmetia.DTMKit.DeviceDescription.ParameterView;
       }
       else
       {
@@ -379,7 +380,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
 
           // A key consumed by the parameter search returns true so it is not passed on to base
           // processing.
-          if (ParameterSearch.ProcessPressedParameterSearchKeys(keyData, search, ref mParameterSearchDialog))
+          if (ParameterSearch.ProcessPressedParameterSearchKeys(mKernel.Localization, keyData, search, ref mParameterSearchDialog))
           {
             return true;
           }

@@ -10,6 +10,8 @@ using DRASATOR.IDTMLib.GUI2ParameterView;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.FDT;
+using DTMBO = DRASATOR.DTMLib.DTMBO;
+using Config = DRASATOR.DTMLib.Config;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView {
     public class ParameterTreeControl : UserControl, IDtm2Component, IParameterTreeControl {
@@ -244,7 +246,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView {
             if (container != null) {
                 DRASATORSubDevice firstSubDevice = container.ContainedSubDevices[0];
                 if (firstSubDevice != null) {
-                    if (firstSubDevice.HmiType == HMIDeviceType.Standard) {
+                    if (firstSubDevice.HmiType == DRASATOR.IDTMLib.BinaryLoading.HMIType.StandardPumpControlHmi) {
                         return true;
                     }
                 }

@@ -14,7 +14,6 @@ using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.DTMLib;
 using DRASATOR.GUILib;
-using DRASATOR.GUILib.Dialogs;
 using DRASATOR.GUILib.ListControl;
 using DRASATOR.GUILib.Parameter.DerivedParameterControls;
 using DRASATOR.GUILib.Search;

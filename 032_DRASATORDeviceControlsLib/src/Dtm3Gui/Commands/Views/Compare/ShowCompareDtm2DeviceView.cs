@@ -16,7 +16,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views.Compare {
 		/// base rules for visibility apply.
 		/// </summary>
 		public override Visibility CheckVisibility() {
-		    if (DtmGuiManager.Bo.Kernel.State == DTMState.CommunicationOnline)
+		    if (DtmGuiManager.Bo.Kernel.State == DTMState.Online)
 		    {
 		        return new Visibility(false, false);
 		    }

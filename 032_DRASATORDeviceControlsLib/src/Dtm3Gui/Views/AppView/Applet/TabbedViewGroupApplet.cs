@@ -87,7 +87,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet
         {
             if (InvokeRequired)
             {
-                BeginInvoke(new OnlineStateChangedDelegate(AdjustParameterControlsVisibility), new object[] { isOnline });
+                BeginInvoke(new Ixmetia.DTMKit.DeviceDescription.ParameterDataSet.OnlineStateChangedEventHandler(AdjustParameterControlsVisibility), new object[] { isOnline });
                 return;
             }
 
@@ -386,8 +386,8 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet
                 return false;
             }
 
-            // NotDefined counts as unspecified, just like null.
-            if (parameterDescriptor.AssociatedToDeviceType.FieldbusModuleType != null && parameterDescriptor.AssociatedToDeviceType.FieldbusModuleType != DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.NotDefined && !AssociatedDeviceContainer.ContainsFieldbusModuleType((DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType)parameterDescriptor.AssociatedToDeviceType.FieldbusModuleType))
+            // NoFieldbus counts as unspecified, just like null.
+            if (parameterDescriptor.AssociatedToDeviceType.FieldbusModuleType != null && parameterDescriptor.AssociatedToDeviceType.FieldbusModuleType != DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.NoFieldbus && !AssociatedDeviceContainer.ContainsFieldbusModuleType((DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType)parameterDescriptor.AssociatedToDeviceType.FieldbusModuleType))
             {
                 return false;
             }

@@ -13,6 +13,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.TreeView
     using DRASATOR.IDTMLib.DeviceInformation;
     using Ixmetia.DTMKit;
     using Ixmetia.DTMKit.DeviceDescription;
+    using Config = DRASATOR.DTMLib.Config;
 
     /// <summary>
     /// This class is a Tree visualization of the AppView Level 1 + 3 configuration.
@@ -142,11 +143,10 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.TreeView
                         //create pump node
                         switch (level1.DeviceTypeDescription.ModuleType.Value)
                         {
-                            case ModuleType.Pump:
-                            case ModuleType.Hybrid:
+                            case ModuleType.Drive:
                                 showNode = true;
                                 break;
-                            case ModuleType.Hmi:
+                            case ModuleType.HMI:
                                 // HMI nodes need an HmiType in the description and that type in
                                 // the container; otherwise no node is made.
                                 if (level1.DeviceTypeDescription.HmiType.HasValue && container.ContainsHmiType(level1.DeviceTypeDescription.HmiType.Value))

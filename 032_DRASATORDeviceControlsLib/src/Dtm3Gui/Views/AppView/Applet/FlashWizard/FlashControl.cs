@@ -13,6 +13,7 @@ using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.Localisation;
 using DRASATOR.DeviceControlsLib.GuiDescription.AppView.Applet;
+using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
 {

@@ -24,6 +24,12 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
 
         public ArrayList CurveList { get; set; } = new ArrayList();
 
+        /// <summary>The X range the pages lay their points on: percent of the rated flow.</summary>
+        protected double mXScaleMax = 100;
+
+        /// <summary>Labels written under the points of the curve that has DrawXAxisLabels.</summary>
+        public ArrayList XAxisScaleText { get; set; } = new ArrayList();
+
         public TrendViewControl(ParameterDataSet ds, DTMBObase bo, DeviceContainer associatedDeviceContainer)
         {
             DataSet = ds;
@@ -93,6 +99,9 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
                 }
                 using (var brush = new SolidBrush(curve.Color))
                     e.Graphics.DrawString(curve.Text, Font, brush, area.Left + 4, area.Top + 4 + 14 * curve.Index);
+                if (curve.DrawXAxisLabels)
+                    for (int i = 0; i < points.Length && i < XAxisScaleText.Count; i++)
+                        e.Graphics.DrawString(Convert.ToString(XAxisScaleText[i]), Font, Brushes.Black, points[i].X - 10, area.Bottom + 4);
             }
         }
 

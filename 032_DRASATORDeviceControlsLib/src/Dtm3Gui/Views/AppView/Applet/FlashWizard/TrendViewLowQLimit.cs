@@ -6,6 +6,8 @@ using Ixmetia.DTMKit.Localisation;
 using Ixmetia.DTMKit.DeviceDescription;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.DeviceTypes;
+using String = System.String;
+using Manager = Ixmetia.DTMKit.Localisation.Manager;
 
 namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
 {

@@ -46,8 +46,8 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
             get
             {
                 string devType = "HMI";
-                // Only Control modules count as the pump; every other module type reports as HMI.
-                if (mWizardParameter.AssociatedToDeviceType.ModuleType == DRASATOR.IDTMLib.DeviceInformation.ModuleType.Control)
+                // Only Drive modules count as the pump; every other module type reports as HMI.
+                if (mWizardParameter.AssociatedToDeviceType.ModuleType == DRASATOR.IDTMLib.DeviceInformation.ModuleType.Drive)
                 {
                     devType = "pump";
                 }

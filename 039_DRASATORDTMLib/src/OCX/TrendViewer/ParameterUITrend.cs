@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.DeviceDescription;
+using DRASATOR.DTMLib.Communication.CyclicUpdateManager;
+using Ixmetia.DTMKit;
+using Ixmetia.DTMKit.DeviceDescription;
+
+namespace DRASATOR.DTMLib.OCX.TrendViewer
+{
+    /// <summary>
+    /// The process-value trend: while online, every numeric value that arrives in the data set
+    /// (the cyclic upload writes them) is added to its curve; the chart is redrawn after each
+    /// cyclic upload. Curves keep the last MaxPoints readings.
+    /// </summary>
+    public class ParameterUITrend : UserControl
+    {
+        private const int MaxPoints = 300;
+        private readonly DTMPO mOwner;
+        private readonly Dictionary<string, ChartSeriesViewModel> mSeries = new Dictionary<string, ChartSeriesViewModel>();
+        private IGlobalParameterDataSet mDataSet;
+        private ICyclicUpdater mCyclicUpdater;
+        private bool mIsOnline;
+
+        public ParameterUITrend(DTMPO owner)
+        {
+            mOwner = owner;
+            BackColor = Color.White;
+            DoubleBuffered = true;
+        }
+
+        public ICyclicUpdater CyclicUpdater
+        {
+            get { return mCyclicUpdater; }
+            set
+            {
+                if (mCyclicUpdater != null) mCyclicUpdater.CyclicUploadFinished -= OnCyclicUploadFinished;
+                mCyclicUpdater = value;
+                if (mCyclicUpdater != null) mCyclicUpdater.CyclicUploadFinished += OnCyclicUploadFinished;
+            }
+        }
+
+        public IEnumerable<ChartSeriesViewModel> Series => mSeries.Values;
+
+        public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo)
+        {
+            var ds = dataSet as IGlobalParameterDataSet;
+            mDataSet = ds?.Parent ?? ds;
+            mIsOnline = bo != null && bo.Kernel.State == Ixmetia.DTMKit.FDT.DTMState.Online;
+            mDataSet?.RegisterForChange(this, (d, i) => mIsOnline, AddReading);
+        }
+
+        /// <summary>Adds the value that just changed to its curve when it is a number.</summary>
+        public void AddReading(DataObjectDescriptor dataObject, DRASATOR.BusinessModel.DeviceInstance deviceInstance)
+        {
+            double value;
+            if (!double.TryParse(Convert.ToString(mDataSet.GetValue(dataObject, deviceInstance), System.Globalization.CultureInfo.InvariantCulture),
+                    System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+                return;
+            string key = deviceInstance + "/" + dataObject.InternalId;
+            lock (mSeries)
+            {
+                ChartSeriesViewModel series;
+                if (!mSeries.TryGetValue(key, out series))
+                {
+                    series = new ChartSeriesViewModel(mSeries.Count, key, value, value, 2, ToColor(ChartPalette.GetOpaqueColorByIndex(mSeries.Count)), key, key);
+                    mSeries.Add(key, series);
+                }
+                series.ProcessValueData.Add(new TimeValueDataModel(DateTime.Now, value));
+                if (series.ProcessValueData.Count > MaxPoints) series.ProcessValueData.RemoveAt(0);
+                series.YAxis.Minimum = Math.Min(series.YAxis.Minimum, value);
+                series.YAxis.Maximum = Math.Max(series.YAxis.Maximum, value);
+            }
+        }
+
+        private static Color ToColor(System.Windows.Media.Color c) => Color.FromArgb(c.A, c.R, c.G, c.B);
+
+        private void OnCyclicUploadFinished(object sender, UpDownloadFinishedEventArgs e)
+        {
+            if (IsHandleCreated) BeginInvoke((Action)Invalidate);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            var area = new Rectangle(10, 10, Math.Max(1, Width - 20), Math.Max(1, Height - 20));
+            e.Graphics.DrawRectangle(Pens.Gray, area);
+            lock (mSeries)
+            {
+                var all = mSeries.Values.Where(s => s.IsVisible && s.ProcessValueData.Count > 1).ToList();
+                if (all.Count == 0) return;
+                DateTime start = all.Min(s => s.ProcessValueData[0].DateTime), end = all.Max(s => s.ProcessValueData.Last().DateTime);
+                double span = Math.Max(1, (end - start).TotalSeconds);
+                foreach (var s in all)
+                {
+                    double range = Math.Max(1e-9, s.YAxis.Maximum - s.YAxis.Minimum);
+                    var points = s.ProcessValueData.Select(p => new PointF(area.Left + (float)((p.DateTime - start).TotalSeconds / span * area.Width),
+                        area.Bottom - (float)((p.Value - s.YAxis.Minimum) / range * area.Height))).ToArray();
+                    using (var pen = new Pen(s.Color)) e.Graphics.DrawLines(pen, points);
+                    using (var brush = new SolidBrush(s.Color)) e.Graphics.DrawString(s.LegendTitle, Font, brush, area.Left + 4, area.Top + 4 + 14 * s.Index);
+                }
+            }
+        }
+
+        public void OnlineStateChanged(bool isOnline)
+        {
+            mIsOnline = isOnline;
+        }
+
+        public void PrepareToRelease()
+        {
+            CyclicUpdater = null;
+        }
+
+        public void PrepareToReleaseDTM2()
+        {
+            mDataSet?.UnregisterForChange(this);
+            mDataSet = null;
+        }
+    }
+}
