@@ -13,11 +13,11 @@ using Ixmetia.DTMKit.Controls;
 using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Localisation;
-using Ixmetia.DTMKit.Misc;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST;
 
 using DRASATOR.DTMLib.Firmware;
 using Manager = Ixmetia.DTMKit.Localisation.Manager;
+using String = System.String;
 
 #endregion
 

@@ -62,7 +62,7 @@ namespace DRASATOR.VdmaImport
         this.mManager = parameters.Manager;
         this.mOnlineManager.UpDownloadFinishedEvent += this.OnlineManagerOnDownloadFinishedEvent;
 
-        this.UpdateButtonState(this.mBo.Kernel.State == DTMState.DTM_Online);
+        this.UpdateButtonState(this.mBo.Kernel.State == DTMState.Online);
 
         this.mSpecProvider = new SpecProvider(this.mSerializationHelper);
         this.mVdmaProvider = new VdmaProvider();
@@ -190,7 +190,7 @@ namespace DRASATOR.VdmaImport
       if (this.AreEmptyImportValuesAvailable() || this.AreInvalidImportValuesAvailable())
       {
         // Yes cancels the apply. Any other answer goes on with the empty or invalid values.
-        if (this.mBo.Kernel.OnQuanevelDialog(Resource.MSG_TEXT_CANCEL_IMPORT_DUE_SOURCE_INCOMPLETE, Resource.MSG_TITLE_CANCEL_IMPORT, MessageTypesEnum.Question, MessageButtonsEnum.YesNo, MessageDefaultEnum.Second) == ResultMessageEnum.Yes)
+        if (this.mBo.Kernel.OnQuanevelDialog(Resource.MSG_TEXT_CANCEL_IMPORT_DUE_SOURCE_INCOMPLETE, Resource.MSG_TITLE_CANCEL_IMPORT, MessageTypesEnum.messageQuestion, MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonNo) == ResultMessageEnum.buttonYes)
         {
           return;
         }
@@ -360,7 +360,7 @@ namespace DRASATOR.VdmaImport
 
     private void SaveOrDownload()
     {
-      if (this.mBo.Kernel.State == DTMState.DTM_Online)
+      if (this.mBo.Kernel.State == DTMState.Online)
       {
         // A new ID for each download, so the finished event of an earlier download cannot match.
         this.mDownloadGuid = Guid.NewGuid().ToString();

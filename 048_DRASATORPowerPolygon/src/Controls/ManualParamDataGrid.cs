@@ -4,6 +4,7 @@ namespace DRASATOR.PowerPolygon.Controls
    using System.Linq;
    using System.Windows.Forms;
    using Ixmetia.DTMKit.Localisation;
+   using String = System.String;
 
    /// <summary>
    /// Fixed grid of seven rows by three columns (Q, H, P). Users cannot add, delete, resize or

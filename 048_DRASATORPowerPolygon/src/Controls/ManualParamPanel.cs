@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Controls.DevParam;
 using Ixmetia.DTMKit.DeviceDescription;
 
 using Ixmetia.DTMKit.Controls.Parameter;
@@ -49,7 +48,7 @@ namespace DRASATOR.PowerPolygon.Controls
             result.OnAcceptChangedParameter += OnAcceptChangedParameterEventhandler;
             result.ConfirmAction = true;
             result.ShowGroupIdentifier = false;
-            result.ShowInteralID = false;
+            result.ShowInternalId = false;
             result.BuildContent();
             this.SuspendLayout();
 
