@@ -50,17 +50,28 @@ namespace DRASATOR.ExtensionPlugIn.ComInterfaces.Helper
                 using (var curProcess = Process.GetCurrentProcess())
                 using (var curModule = curProcess.MainModule)
                 {
-                    var moduleHandle = NativeMethods.GetModuleHandle(curModule.ModuleName);
-                    // Thread id 0 hooks mouse input for the whole desktop, so clicks in other
-                    // processes arrive too.
-                    MouseHook = NativeMethods.SetWindowsHookEx(HookType.LowLevelMouse, mMouseProc, moduleHandle, 0);
+                    try
+                    {
+                        var moduleHandle = NativeMethods.GetModuleHandle(curModule.ModuleName);
+                        // Thread id 0 hooks mouse input for the whole desktop, so clicks in other
+                        // processes arrive too.
+                        MouseHook = NativeMethods.SetWindowsHookEx(HookType.LowLevelMouse, mMouseProc, moduleHandle, 0);
+                    }
+                    catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+                    {
+                        // No Windows hook API on this platform (Mono): the control still gets its own
+                        // clicks through WndProc, only the outside clicks are not reported.
+                    }
                 }
             }
         }
 
         public void UninstallHooks()
         {
-            NativeMethods.UnhookWindowsHookEx(MouseHook);
+            if (MouseHook != IntPtr.Zero)
+            {
+                NativeMethods.UnhookWindowsHookEx(MouseHook);
+            }
             MouseHook = IntPtr.Zero;
         }
 
