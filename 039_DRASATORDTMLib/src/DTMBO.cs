@@ -246,8 +246,8 @@ namespace DRASATOR.DTMLib
 		}
 		private HighLevelCommandFactoryNew CreateHighLevelCommandFactory()
 		{
-			ParametersNew parameters = (ParametersNew)mKernel.Configuration.Parameters;
-			return CreateHighLevelCommandFactory(parameters.ParameterManager, Assembly.GetExecutingAssembly());
+			// The older DTMLib.Parameters has no parameter manager; its creators get null.
+			return CreateHighLevelCommandFactory((mKernel.Configuration.Parameters as ParametersNew)?.ParameterManager, Assembly.GetExecutingAssembly());
 		}
 		TCommand Ixmetia.ProtocolContract.IHighLevelCommandFactory.CreateHighLevelCommand<TCommand>(int deviceAddress, Ixmetia.ProtocolContract.IORequest direction)
 		{
@@ -305,12 +305,16 @@ namespace DRASATOR.DTMLib
 		protected override void OnAfterMakeKernel()
 		{
 			base.OnAfterMakeKernel();
-			var onlineManager = ((ParametersNew)this.Kernel.Parameters).OnlineManager;
-			mTrackingOnlineManager = onlineManager as BusinessModel.Tracking.TrackingOnlineManager;
-			var parameterManager = ((ParametersNew)this.Kernel.Parameters).ParameterManager;
-			Parameter.Documentation documentation = (Parameter.Documentation)this.Kernel.Documentation;
-			mRemoteParameterManager = new RemoteParameterManager(Kernel, onlineManager, parameterManager, new ParameterLogicFactory(Kernel, parameterManager), documentation);
-			mRemoteOnlineManager = new RemoteOnlineManager(this, onlineManager, mRemoteParameterManager, parameterManager);
+			// The remote managers work on the new parameter stack only (not on DTMLib.Parameters).
+			if (this.Kernel.Parameters is ParametersNew parameters)
+			{
+				var onlineManager = parameters.OnlineManager;
+				mTrackingOnlineManager = onlineManager as BusinessModel.Tracking.TrackingOnlineManager;
+				var parameterManager = parameters.ParameterManager;
+				Parameter.Documentation documentation = (Parameter.Documentation)this.Kernel.Documentation;
+				mRemoteParameterManager = new RemoteParameterManager(Kernel, onlineManager, parameterManager, new ParameterLogicFactory(Kernel, parameterManager), documentation);
+				mRemoteOnlineManager = new RemoteOnlineManager(this, onlineManager, mRemoteParameterManager, parameterManager);
+			}
 			InitUserSettingsManager();
 			Kernel.DTMStateChanged += OnDtmStateChanged;
 		}
@@ -385,7 +389,9 @@ namespace DRASATOR.DTMLib
 		}
 		private void SetDeviceAddresses()
 		{
-			var deviceAddresses = ((ParametersNew)Kernel.Parameters).ParameterManager.DeviceInstances.Select(instance => instance.DeviceAddress);
+			if (!(Kernel.Parameters is ParametersNew parameters))
+				return;
+			var deviceAddresses = parameters.ParameterManager.DeviceInstances.Select(instance => instance.DeviceAddress);
 			UserSettingsManager.SetDeviceAddresses(deviceAddresses);
 		}
 		/// <summary>
@@ -415,7 +421,7 @@ namespace DRASATOR.DTMLib
 			}
 			catch (Exception e)
 			{
-				System.Windows.MessageBox.Show(e.ToString());
+				System.Windows.Forms.MessageBox.Show(e.ToString());
 				mKernel.ErrorLogger.Error(e.ToString());
 			}
 		}

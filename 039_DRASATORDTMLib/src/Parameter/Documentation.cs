@@ -74,7 +74,8 @@ namespace DRASATOR.DTMLib.Parameter
         /// </summary>
         public override void OnAfterMakeKernel()
         {
-            mParameterManager = ((ParametersNew)mBObase.Kernel.Parameters).ParameterManager;
+            // Null for the older DTMLib.Parameters, whose documentation the kit's base class builds.
+            mParameterManager = (mBObase.Kernel.Parameters as ParametersNew)?.ParameterManager;
             mLocalization = mBObase.Kernel.Localization;
         }
         /// <summary>
@@ -98,6 +99,8 @@ namespace DRASATOR.DTMLib.Parameter
             string customerName = string.Empty;
             string customerPhone = string.Empty;
             string languageKey = string.Empty;
+            if (mParameterManager == null)
+                return base.GetDocumentation(funcdoc);
             return GetDocumentation(project, pumpName, customerName, customerPhone, languageKey, false, mParameterManager.DeviceDescription.RootMenus, false);
         }
         /// <summary>

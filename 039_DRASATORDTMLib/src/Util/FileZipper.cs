@@ -275,5 +275,16 @@ namespace DRASATOR.DTMLib.Util
         {
             Unzip(zipfilePath, destinationDirectoryName, true, null);
         }
+
+        /// <summary>Writes the stream as the one entry of a password-protected archive at zipfilePath; the entry takes the archive's name with .csv.</summary>
+        public static void ZipFile(Stream content, string zipfilePath, string password)
+        {
+            using (ZipOutputStream zipOutStream = new ZipOutputStream(File.Create(zipfilePath)))
+            {
+                zipOutStream.Password = password;
+                zipOutStream.PutNextEntry(new ZipEntry(Path.GetFileNameWithoutExtension(zipfilePath) + ".csv"));
+                content.CopyTo(zipOutStream);
+            }
+        }
     }
 }

@@ -815,7 +815,7 @@ namespace DRASATOR.DTMPumpDrive2Views
             mRootMenuParametersAvailable = false;
             try
             {
-                RootMenu rootmenucommand = mHighLevelCommandFactory.CreateHighLevelCommand<RootMenu>(deviceInstance.DeviceAddress, IORequest.Read);
+                RootMenu rootmenucommand = mHighLevelCommandFactory.CreateHighLevelCommand<RootMenu>(deviceInstance.DeviceAddress, IORequest.FromDevice);
                 LogInfo(LogInfoType.Info, "ReadRootMenuParametersFromDevice(MultipleListViewNodeDescriptor mMultipleListViewNodeDescriptor) - CreateHighLevelCommand ok for device " + deviceInstance.SerialNumber);
 
                 rootmenucommand.InternalIdOfListDataObject = mMultipleListViewNodeDescriptor.DataObject.InternalId;
@@ -825,7 +825,7 @@ namespace DRASATOR.DTMPumpDrive2Views
                 finishedCallbacks.Add(ReadRootMenuParametersFinishedCallback);
                 LogInfo(LogInfoType.Info, "ReadRootMenuParametersFromDevice(MultipleListViewNodeDescriptor mMultipleListViewNodeDescriptor) - finishedCallbacks.Add ok");
 
-                if (!mOnlineManager.ExecuteHighLevelCommand<RootMenu>(rootmenucommand, mGlobalParameterDataSet, ProgressDisplay.Standard, finishedCallbacks.AsEnumerable()))
+                if (!mOnlineManager.ExecuteHighLevelCommand<RootMenu>(rootmenucommand, mGlobalParameterDataSet, ProgressDisplay.WithProgress, finishedCallbacks.AsEnumerable()))
                 {
                     LogInfo(LogInfoType.Error, "ExecuteHighLevelCommand == false");
                 }
@@ -900,7 +900,7 @@ namespace DRASATOR.DTMPumpDrive2Views
             bool WriteLog = LogActive;
             // Messages at or above LogLevel are always written; LogActive additionally writes
             // those below it.
-            if (Type >= LogLevel)
+            if ((int)Type >= (int)LogLevel)
             {
                 WriteLog = true;
             }
@@ -982,12 +982,12 @@ namespace DRASATOR.DTMPumpDrive2Views
             // Mutex is reentrant for its owner.
             if (ParametersetMutex.WaitOne(1000) == true)
             {
-                // In the Off state modified values are downloaded through the online manager; in
+                // Online, modified values are downloaded through the online manager; in
                 // any other state they are saved from the DTM data set into the global data set
                 // for the selected device.
-                if (BO.Kernel.State == DTMState.Off)
+                if (BO.Kernel.State == DTMState.Online)
                 {
-                    OnlineManager.DownloadModified(mGlobalParameterDataSet, ProgressDisplay.None);
+                    OnlineManager.DownloadModified(mGlobalParameterDataSet, ProgressDisplay.NoProgress);
                 }
                 else
                 {

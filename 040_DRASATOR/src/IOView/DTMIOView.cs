@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DRASATOR.DTMPumpDrive2Views.Properties;
 using Ixmetia.DTMKit;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 using Ixmetia.DTMKit.DeviceDescription;
 using DRASATOR.DTMPumpDrive2Views;
 using System.Runtime.CompilerServices;

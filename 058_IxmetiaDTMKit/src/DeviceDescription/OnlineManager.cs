@@ -117,6 +117,18 @@ namespace Ixmetia.DTMKit.DeviceDescription
             return job;
         }
 
+        /// <summary>Queues the function's request; the response is handed to the function.</summary>
+        public Job Command(DeviceFunction function, string description) => Command(function, description, true, true);
+
+        public Job Command(DeviceFunction function, string description, bool startIO, bool showProgressBar)
+        {
+            Job job = new Job(Job.JobType.ExecuteFunction, function.ToXML, function, description, showProgressBar, mRequests.NewInvokeId);
+            mRequests.Add(job);
+            if (startIO)
+                StartIO(showProgressBar, false);
+            return job;
+        }
+
         /// <summary>Drops every queued job.</summary>
         public void Cancel()
         {
@@ -202,6 +214,11 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     OnUploadFinished(response, job);
                 else if (job.Type == Job.JobType.Down)
                     OnDownloadFinished(response, job);
+                else if (job.Type == Job.JobType.ExecuteFunction && job.Object is DeviceFunction function)
+                {
+                    function.FromXML(response);
+                    function.OnExecuted();
+                }
                 else
                     OnCommandFinished(response, job);
             }

@@ -110,16 +110,22 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public virtual string Convert(object val, ParameterDataSet ds) => ConvertToDisplayValueInternal(val, ds, null);
         public virtual object Convert(string val, ParameterDataSet ds) => ConvertToValueInternal(val, ds, null);
 
+        public delegate object OnConvertFromString(string value, ParameterDataSet ds, Unit unit);
+        public delegate string OnConvertToString(object value, ParameterDataSet ds, Unit unit);
+        /// <summary>When set, these replace the parameter's own text/value conversion (e.g. time dimensions).</summary>
+        public event OnConvertFromString ConvertFromString;
+        public event OnConvertToString ConvertToString;
+
         /// <summary>Display text of a raw value; empty for no value.</summary>
         protected string ConvertToDisplayValueInternal(object val, ParameterDataSet ds, Unit unit)
         {
-            return val == null ? string.Empty : OnConvert(val, ds, unit);
+            return val == null ? string.Empty : ConvertToString != null ? ConvertToString(val, ds, unit) : OnConvert(val, ds, unit);
         }
 
         /// <summary>Raw value of a display text; null for no text.</summary>
         protected object ConvertToValueInternal(string val, ParameterDataSet ds, Unit unit)
         {
-            return val == null ? null : OnConvert(val, ds, unit);
+            return val == null ? null : ConvertFromString != null ? ConvertFromString(val, ds, unit) : OnConvert(val, ds, unit);
         }
 
         /// <summary>Value of default set index; without such a set the parameter's own default.</summary>

@@ -22,7 +22,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         /// </summary>
         /// <param name="firstFactoryAssembly">The first command factory assembly.</param>
         /// <param name="secondFactoryAssembly">The second command factory assembly.</param>
-        /// <param name="parameterManager">The service m parameter manager.</param>
+        /// <param name="parameterManager">The service m parameter manager; null for the older DTMLib.Parameters.</param>
         /// <param name="kernel">The kernel.</param>
         public HighLevelCommandFactoryNew(Assembly firstFactoryAssembly, Assembly secondFactoryAssembly, IParameterManager parameterManager, Kernel kernel)
         {
@@ -33,10 +33,6 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
             if (secondFactoryAssembly == null)
             {
                 throw new ArgumentNullException("secondFactoryAssembly");
-            }
-            if (parameterManager == null)
-            {
-                throw new ArgumentNullException("parameterManager");
             }
             if (kernel == null)
             {
@@ -158,7 +154,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
             if (commandCreator != null)
             {
                 // An explicit data set overrides the parameter manager's global one.
-                var globalDataSet = globalParameterDataSet ?? ParameterManager.GlobalInstanceDataSet;
+                var globalDataSet = globalParameterDataSet ?? ParameterManager?.GlobalInstanceDataSet;
                 command = commandCreator.CreateCommand(deviceAddress, direction, ParameterManager, globalDataSet, mKernel);
             }
             else
