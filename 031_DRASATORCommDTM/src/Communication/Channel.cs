@@ -22,7 +22,7 @@ namespace DRASATOR.CommDTM.Communication
     [ComVisible(true)]
 	abstract public class Channel : CommunicationChannel, IProgressBar, IFirmwareUpdater2, IFirmwareUpdater, IChannelCommDtm, IChannel, IChannelServices
 	{
-        private readonly Channels            mChannels;
+        private readonly DRASATOR.CommDTM.DTM.Channels mChannels;
 		private readonly KernelCommDtm         mKernelCommDtm;
 
         private DtmSettingsNewDeviceType mDtmSettings;
@@ -32,7 +32,7 @@ namespace DRASATOR.CommDTM.Communication
         /// The kernel passed in must be a KernelCommDtm; the cast throws InvalidCastException
         /// otherwise.
         /// </summary>
-        public Channel(Ixmetia.DTMKit.Engine.Kernel kernel, Channels channels)
+        public Channel(Ixmetia.DTMKit.Engine.Kernel kernel, DRASATOR.CommDTM.DTM.Channels channels)
 			: base(kernel)
 		{
 			mChannels	=	channels;

@@ -10,6 +10,7 @@ using DRASATOR.LevelControlLib.Communication;
 using Ixmetia.DTMKit.Trace;
 using Ixmetia.ProtocolContract;
 using IDriver = DRASATOR.DTMLib.Drivers.IDriver;
+using DRASATOR.IDTMLib.DeviceInformation;
 
 namespace DRASATOR.CommDTM.Communication
 {
@@ -78,7 +79,7 @@ namespace DRASATOR.CommDTM.Communication
         private ProtocolResponseFrame ExecuteFunctionOnce(uint internalId, ParameterDataType parameterDataType, ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived)
         {
             string data = string.Format("{0};", internalId);
-            return TransmitFdtJobToDeviceOnce(FunctionCodes.FC_exec, data, parameterDataType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
+            return TransmitFdtJobToDeviceOnce(FunctionCodes.EXECUTE_FUNCTION, data, parameterDataType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
         }
 
         /// <summary>
@@ -92,7 +93,7 @@ namespace DRASATOR.CommDTM.Communication
             {
                 data += value + ";";
             }
-            return TransmitFdtJobToDevice(FunctionCodes.FC_exec, data, protocolSettings, requestSettings, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(FunctionCodes.EXECUTE_FUNCTION, data, protocolSettings, requestSettings, deviceAddressOfCurrentRequest);
         }
 
         /// <summary>
@@ -104,7 +105,7 @@ namespace DRASATOR.CommDTM.Communication
             string data = string.Format("{0};{1};", internalId, value);
             bool commandSuccessfull;
 
-            return TransmitFdtJobToDevice(FunctionCodes.FC_exec_arg, data, protocolSettings, ParameterDataType.Unknown, out commandSuccessfull, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(FunctionCodes.EXECUTE_FUNCTION_STAGE, data, protocolSettings, ParameterDataType.NoType, out commandSuccessfull, deviceAddressOfCurrentRequest);
         }
 
         /// <summary>
@@ -159,7 +160,7 @@ namespace DRASATOR.CommDTM.Communication
             string errorMessage = "";
             string data = string.Format("{0};", internalId);
             
-            ProtocolResponseFrame responseFrame = TransmitFdtJobToDeviceOnce(FunctionCodes.FC_id_read, data, parameterDataType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
+            ProtocolResponseFrame responseFrame = TransmitFdtJobToDeviceOnce(FunctionCodes.GET_PARAMETER_USING_ID, data, parameterDataType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
             nackErrorCode = responseFrame.NackErrorCode;
             if (responseFrame.Error == null)
             {
@@ -182,7 +183,7 @@ namespace DRASATOR.CommDTM.Communication
         /// </summary>
         public ProtocolResponseFrame UploadParameter(uint internalId, RequestSettings requestSettings, ProtocolSettings protocolSettings, ParameterTypeUsedInProtocol parameterTypeUsedInProtocol, int deviceAddressOfCurrentRequest)
         {
-            FunctionCodes functionCodeToUse = FunctionCodes.FC_id_read;
+            FunctionCodes functionCodeToUse = FunctionCodes.GET_PARAMETER_USING_ID;
 
             string data = string.Format("{0};", internalId);
             DeviceProtocolType protocolType = mIOTransporthandler.ProtocolType;
@@ -240,14 +241,14 @@ namespace DRASATOR.CommDTM.Communication
             {
                 if (parameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Parameter)
                 {
-                    functionCodeToUse = FunctionCodes.FC_slot_read;
+                    functionCodeToUse = FunctionCodes.SLOT_READ;
                     // Slot read arguments are "id;0;;". The 0 here stands where the write path
                     // puts its write access key of "1".
                     data += "0;;";
                 }
                 else if (parameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Function)
                 {
-                    functionCodeToUse = FunctionCodes.FC_exec;
+                    functionCodeToUse = FunctionCodes.EXECUTE_FUNCTION;
                 }
             }
             return data;
@@ -268,7 +269,7 @@ namespace DRASATOR.CommDTM.Communication
                 return frame;
             }
 
-            FunctionCodes functionCodeToUse = FunctionCodes.FC_id_write;
+            FunctionCodes functionCodeToUse = FunctionCodes.PUT_PARAMETER_USING_ID;
             string data = string.Format("{0};{1};", internalId, value);
 
             DeviceProtocolType protocolType = mIOTransporthandler.ProtocolType;
@@ -280,14 +281,14 @@ namespace DRASATOR.CommDTM.Communication
                 {
                     // FDT 1.0 writes also use FC_slot_read, told apart from reads by the write
                     // access key. For example id 12 with value 5 gives "12;1;5;".
-                    functionCodeToUse = FunctionCodes.FC_slot_read;
+                    functionCodeToUse = FunctionCodes.SLOT_READ;
                     const string writeAccessKey = "1";
                     data = string.Format("{0};{1};{2};", internalId, writeAccessKey, value);
                 }
                 else if (parameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Function)
                 {
                     // This branch cannot be reached, because Function was already rejected above.
-                    functionCodeToUse = FunctionCodes.FC_exec;
+                    functionCodeToUse = FunctionCodes.EXECUTE_FUNCTION;
                 }
             }
 
@@ -303,7 +304,7 @@ namespace DRASATOR.CommDTM.Communication
         {
             string data = string.Format("{0};{1};", internalid, value);
             bool commandSuccessfull, hasBytesReceived;
-            return TransmitFdtJobToDeviceOnce(FunctionCodes.FC_id_write, data, requestSettings.ParameterDataType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
+            return TransmitFdtJobToDeviceOnce(FunctionCodes.PUT_PARAMETER_USING_ID, data, requestSettings.ParameterDataType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
         }
         
         private RequestSettings CreateRequestSettings(bool expectReponse, ParameterDataType parameterDataType, CRCEnum crcCalcMode)
@@ -324,7 +325,7 @@ namespace DRASATOR.CommDTM.Communication
             mDeviceIdentificationModbusCommand.SetDeviceIdentificationCode((byte)deviceIdentificationCode);
 
             ProtocolRequestFrame request = CreateProtocolRequestFrame(0, "");
-            RequestSettings settings = CreateRequestSettings(true, ParameterDataType.UnsignedInt8, CRCEnum.Unknown);
+            RequestSettings settings = CreateRequestSettings(true, ParameterDataType.UInt8, CRCEnum.CRC_None);
             ProtocolResponseFrame frame = mDeviceIdentificationModbusCommand.Execute(request, settings, protocolSettings);
 
             // Fails on a non-empty error or a short response. Here an empty error string counts as
@@ -408,7 +409,7 @@ namespace DRASATOR.CommDTM.Communication
                                             ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived)
         {
             ProtocolRequestFrame request = CreateProtocolRequestFrame((int)functionCode, data);
-            RequestSettings settings = CreateRequestSettings(true, parameterDataType, CRCEnum.Unknown);
+            RequestSettings settings = CreateRequestSettings(true, parameterDataType, CRCEnum.CRC_None);
 
             ProtocolResponseFrame frame = mIOTransporthandler.TransmitJobToDeviceOnce(request, settings, protocolSettings, out hasBytesReceived);
             if (frame.Error == null || frame.Error.Length == 0)
@@ -425,39 +426,39 @@ namespace DRASATOR.CommDTM.Communication
         public ProtocolResponseFrame ExecuteReset(ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
             bool commandSuccessfull;
-            return TransmitFdtJobToDevice(FunctionCodes.FC_reset, "", protocolSettings, ParameterDataType.Unknown, out commandSuccessfull, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(FunctionCodes.RESET, "", protocolSettings, ParameterDataType.NoType, out commandSuccessfull, deviceAddressOfCurrentRequest);
         }
 
         public ProtocolResponseFrame SaveParameters(ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
             mIOResultLogger.Info("Trying to execute 'save parameters' command");
             bool commandSuccessfull;
-            return TransmitFdtJobToDevice(FunctionCodes.FC_save_parameters, "", protocolSettings, ParameterDataType.Unknown, out commandSuccessfull, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(FunctionCodes.SAVE_PARAMETERS, "", protocolSettings, ParameterDataType.NoType, out commandSuccessfull, deviceAddressOfCurrentRequest);
         }
 
         public ProtocolResponseFrame ExecuteAcknowledgeAll(ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
             bool commandSuccessfull;
-            return TransmitFdtJobToDevice(FunctionCodes.FC_ack_all, "", protocolSettings, ParameterDataType.Unknown, out commandSuccessfull, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(FunctionCodes.ACKNOWLEDGE_ALL_FAILURES, "", protocolSettings, ParameterDataType.NoType, out commandSuccessfull, deviceAddressOfCurrentRequest);
         }
 
         public ProtocolResponseFrame ExecutePoll(ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
             bool commandSuccessfull;
-            return TransmitFdtJobToDevice(FunctionCodes.FC_failure_read, "", protocolSettings, ParameterDataType.Unknown, out commandSuccessfull, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(FunctionCodes.GET_ACTIVE_FAILURES, "", protocolSettings, ParameterDataType.NoType, out commandSuccessfull, deviceAddressOfCurrentRequest);
         }
 
         public ProtocolResponseFrame ExecuteAcknowledgeSingleFailure(int failureId, ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
             string data = string.Format("{0};", failureId);
             bool commandSuccessfull;
-            return TransmitFdtJobToDevice(FunctionCodes.FC_ack_single, data, protocolSettings, ParameterDataType.Unknown, out commandSuccessfull, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(FunctionCodes.ACKNOWLEDGE_SINGLE_FAILURE, data, protocolSettings, ParameterDataType.NoType, out commandSuccessfull, deviceAddressOfCurrentRequest);
         }
 
         public ProtocolResponseFrame ExecuteCommand(FunctionCodes _functionCode, string _data, ProtocolSettings _protocolSettings, int deviceAddressOfCurrentRequest)
         {
             bool commandSuccessfull;
-            return TransmitFdtJobToDevice(_functionCode, _data, _protocolSettings, ParameterDataType.Unknown, out commandSuccessfull, deviceAddressOfCurrentRequest);
+            return TransmitFdtJobToDevice(_functionCode, _data, _protocolSettings, ParameterDataType.NoType, out commandSuccessfull, deviceAddressOfCurrentRequest);
         }
 
         public CRCEnum GetCrcCalcMode()

@@ -3,6 +3,7 @@ namespace DRASATOR.CommDTM.Controls
     using System.ComponentModel;
     using System.Windows.Forms;
     using Ixmetia.Common.Localization;
+    using Label = System.Windows.Forms.Label;
 
     partial class AddCOMPortForm
     {

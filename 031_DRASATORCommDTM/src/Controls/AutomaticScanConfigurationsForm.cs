@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 
 namespace DRASATOR.CommDTM.Controls
 {

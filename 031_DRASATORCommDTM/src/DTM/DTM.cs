@@ -56,7 +56,7 @@ namespace DRASATOR.CommDTM.DTM
         /// <summary>
         /// The device type info shows the assembly product version with a leading v.
         /// </summary>
-        protected override Kernel MakeKernel()
+        protected override Ixmetia.DTMKit.Engine.Kernel MakeKernel()
         {
             Ixmetia.DTMKit.Engine.KernelConfiguration kernelconfiguration = new Ixmetia.DTMKit.Engine.KernelConfiguration();
             var dtmInformation = mDTMConfig.DTMInfo;

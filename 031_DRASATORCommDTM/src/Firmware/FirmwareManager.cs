@@ -18,7 +18,8 @@ using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.IDTMKitRemote.Exceptions.FirmwareUpdate;
-using ParameterSettings = DRASATOR.LevelControlLib.Configuration.ParameterSettings;
+using ParameterSettings = Ixmetia.DTMKit.Configuration.ParameterSettings;
+using FirmwareJob = DRASATOR.DTMLib.Firmware.FirmwareJob;
 
 namespace DRASATOR.CommDTM.Firmware
 {

@@ -97,7 +97,7 @@ namespace DRASATOR.CommDTM.Firmware
                 mIsRunning = false;
 				if (!userActivated)
 				{
-					bool successed = String.IsNullOrEmpty(job.Error);
+					bool successed = string.IsNullOrEmpty(job.Error);
 					if (null != FirmwareDownloadFinishedEvent)
 					{
 						FirmwareDownloadFinishedEvent(job, successed);
@@ -177,7 +177,7 @@ namespace DRASATOR.CommDTM.Firmware
 
 				// A non-ignored error counts toward NErrors and cancels the whole queue, so Start
 				// below then finds it empty.
-				if (!String.IsNullOrEmpty(job.Error) && !job.IgnoreErrors)
+				if (!string.IsNullOrEmpty(job.Error) && !job.IgnoreErrors)
 				{
 					//Fehleranzahl
 					mnErrors++;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using DRASATOR.DTMLib;
 using Ixmetia.Common.Localization;
+using String = System.String;
 
 namespace DRASATOR.CommDTM.Firmware
 {

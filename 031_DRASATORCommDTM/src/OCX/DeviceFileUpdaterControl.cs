@@ -9,6 +9,7 @@ namespace DRASATOR.CommDTM.OCX
   using Ixmetia.DTMKit;
   using DTMLib;
   using Ixmetia.Common.Localization;
+  using Label = System.Windows.Forms.Label;
   using System.Runtime.InteropServices;
   using DRASATOR.CommDTM.ServiceM.Firmware;
   

@@ -15,6 +15,7 @@ using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.LevelControlLib;
 using Ixmetia.Common.Dispatching;
 using Ixmetia.Common.Localization;
+using String = System.String;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.XML;
@@ -286,21 +287,21 @@ namespace DRASATOR.CommDTM.ViewModels
             // The steps are ordered: close device DTM functions, get consent to disconnect an
             // online device DTM, go online, then check the device DTM is installed. Each failure
             // shows its own dialog and returns false.
-            String msgTitleWarning = mLocalization.GetResString(Config.DefaultResource + "MSG_TITLE_WARNING");
+            String msgTitleWarning = mLocalization.GetResString(DTMLib.Config.DefaultResource + "MSG_TITLE_WARNING");
             if (!mFirmwareUpdateServices.CloseAllDeviceDtmFunctions())
             {
                 String warnTitleNotAllFunctionsClosed =
-                    mLocalization.GetResString(Config.DefaultResource + "WARN_TITLE_FIRMWARE_NOTALLDTMFUNCTIONS_CLOSED");
+                    mLocalization.GetResString(DTMLib.Config.DefaultResource + "WARN_TITLE_FIRMWARE_NOTALLDTMFUNCTIONS_CLOSED");
                 String warnTextNotAllFunctionsClosed =
-                    mLocalization.GetResString(Config.DefaultResource + "WARN_TEXT_FIRMWARE_NOTALLDTMFUNCTIONS_CLOSED");
+                    mLocalization.GetResString(DTMLib.Config.DefaultResource + "WARN_TEXT_FIRMWARE_NOTALLDTMFUNCTIONS_CLOSED");
                 mKernel.OnQuanevelWarningDialog(warnTextNotAllFunctionsClosed, warnTitleNotAllFunctionsClosed);
                 return false;
             }
 
             if (mFirmwareUpdateServices.IsDeviceDtmConnected())
             {
-                String msgTitleDtmOnline = mLocalization.GetResString(Config.DefaultResource + "MSG_TITLE_DEVICE_DTM_ONLINE");
-                String msgTextDtmOnline = mLocalization.GetResString(Config.DefaultResource + "MSG_TEXT_DEVICE_DTM_ONLINE");
+                String msgTitleDtmOnline = mLocalization.GetResString(DTMLib.Config.DefaultResource + "MSG_TITLE_DEVICE_DTM_ONLINE");
+                String msgTextDtmOnline = mLocalization.GetResString(DTMLib.Config.DefaultResource + "MSG_TEXT_DEVICE_DTM_ONLINE");
                 // Any answer other than Yes aborts the preparation and leaves the device DTM
                 // connected.
                 if (mKernel.OnQuanevelDialog(msgTextDtmOnline,
@@ -311,7 +312,7 @@ namespace DRASATOR.CommDTM.ViewModels
                 {
                     if (!mFirmwareUpdateServices.DisconnectDeviceDtm())
                     {
-                        msgTextDtmOnline = mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_FIRMWARE_DTM_DISCONNECT_FAILED");
+                        msgTextDtmOnline = mLocalization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_FIRMWARE_DTM_DISCONNECT_FAILED");
                         mKernel.OnQuanevelInfoDialog(msgTextDtmOnline, msgTitleWarning);
                         return false;
                     }
@@ -329,12 +330,12 @@ namespace DRASATOR.CommDTM.ViewModels
                 {
                     return true;
                 }
-                String errTextDtmNotInstalled = mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_FIRMWARE_DTM_NOT_INSTALLED");
+                String errTextDtmNotInstalled = mLocalization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_FIRMWARE_DTM_NOT_INSTALLED");
                 mKernel.OnQuanevelInfoDialog(errTextDtmNotInstalled, msgTitleWarning);
                 return false;
             }
 
-            String errTextNoDeviceFound = mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_FIRMWARE_NO_DEVICE_FOUND");
+            String errTextNoDeviceFound = mLocalization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_FIRMWARE_NO_DEVICE_FOUND");
             mKernel.OnQuanevelInfoDialog(errTextNoDeviceFound, msgTitleWarning);
             return false;
         }
@@ -735,7 +736,7 @@ namespace DRASATOR.CommDTM.ViewModels
                 {
                     // FilenamePath is assigned before every write in
                     // StartUpdateInIndependentThread, so it is set for any file reported here.
-                    mKernel.OnError(mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_FIRMWARE_FILE_UPDATE_FAILED",
+                    mKernel.OnError(mLocalization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_FIRMWARE_FILE_UPDATE_FAILED",
                                                                 deviceFileInfo.FilenamePath.FullName));
                 }
             }

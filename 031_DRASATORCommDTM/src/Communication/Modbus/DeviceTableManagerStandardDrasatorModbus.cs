@@ -22,7 +22,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
 
         private LowLevelIOWrapper mLowLevelIOWrapper;
 
-        public DeviceTableManagerStandardDrasatorModbus(DeviceProtocolType deviceProtocolType, KitLogger ioLogger, Kernel kernel, LowLevelIOWrapper lowLevelIOWrapper, IDriver driver)
+        public DeviceTableManagerStandardDrasatorModbus(DeviceProtocolType deviceProtocolType, KitLogger ioLogger, DRASATOR.DTMLib.Engine.Kernel kernel, LowLevelIOWrapper lowLevelIOWrapper, IDriver driver)
                                                     : base(deviceProtocolType, ioLogger, kernel, driver)
         {
             mLowLevelIOWrapper = lowLevelIOWrapper;
@@ -82,7 +82,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
             if (!activeDevice.AddressAvailable && ((KernelCommDtm)Kernel).IsRunningInFirmwareUpdaterExe)
             {
                 //for firmware updated-dtm it should be working, but in this case PROTOCOL::PLEASE_WAIT_FOR_RESET_DEVICES parameter address 0x5074 is required
-                activeDevice.SetAddressInformation(ActiveDeviceParameterAddress, ParameterDataType.CHAR, 1);
+                activeDevice.SetAddressInformation(ActiveDeviceParameterAddress, ParameterDataType.UInt8, 1);
             }
             return activeDevice;
         }
@@ -119,7 +119,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
             if (!parameterAddressInfo.AddressAvailable && ((KernelCommDtm)Kernel).IsRunningInFirmwareUpdaterExe)
             {
                 //for firmware updated-dtm it should be working, but in this case PROTOCOL::PLEASE_WAIT_NUMOF_DEVICES parameter address 0x5070 is required
-                parameterAddressInfo.SetAddressInformation(FoundDevicesParameterAddress, ParameterDataType.UnsignedInt16, 1);
+                parameterAddressInfo.SetAddressInformation(FoundDevicesParameterAddress, ParameterDataType.UInt16, 1);
             }
 
             return parameterAddressInfo;

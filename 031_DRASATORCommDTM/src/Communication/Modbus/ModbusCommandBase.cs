@@ -149,7 +149,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
             }
 
             // Write CRC
-            if (requestSettings.CrcCalculationMode != CRCEnum.NONE)
+            if (requestSettings.CrcCalculationMode != CRCEnum.CRC_None)
             {
                 // The CRC covers the UTF-8 bytes of Reply, so it must run after Reply has been
                 // filled in by the conversion above.

@@ -12,7 +12,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
     /// <summary>
     /// Handles the transport of modbus commands. This class is an transport base class for derived IoT classes.
     /// </summary>
-    public abstract class ModbusIOTransportHandlerBase : IOTransportHandler
+    public abstract class ModbusIOTransportHandlerBase : DRASATOR.LevelControlLib.Communication.IOTransportHandler
     {
         /// <summary>
         /// Handler base for Modbus transport; derived classes register their commands in

@@ -400,7 +400,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
 
                 var modbusResponseCrc = ReceiveModbusResponseCRC(protocolSettings);
                 // The reply CRC always uses XOR, whatever CRC mode the request settings name.
-                var calculatedResponseCrc = CalculateCRC(modbusResponseFrame.Response, CRCEnum.XOR);
+                var calculatedResponseCrc = CalculateCRC(modbusResponseFrame.Response, CRCEnum.Modbus);
                 if (!IsEqual(modbusResponseCrc, calculatedResponseCrc))
                 {
                     logExceptionMessage = BuildCrcErrorMessage(modbusResponseCrc, calculatedResponseCrc);
@@ -515,7 +515,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
                 crcTool.Init(CRCTool.CRCCode.CRC_CCITT);
                 return crcTool.CalculateCRCFast(data);
             }
-            else if (crcCalc == CRCEnum.XOR)
+            else if (crcCalc == CRCEnum.Modbus)
             {
                 return IOFrame.CalculateCRC(data);
             }

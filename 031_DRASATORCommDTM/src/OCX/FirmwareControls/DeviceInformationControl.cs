@@ -9,6 +9,7 @@ using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.IDTMLib.BinaryLoading;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 using HMIType = DRASATOR.IDTMLib.BinaryLoading.HMIType;
 
 namespace DRASATOR.CommDTM.OCX.FirmwareControls

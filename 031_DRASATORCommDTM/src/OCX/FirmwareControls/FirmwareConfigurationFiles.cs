@@ -8,6 +8,8 @@ using System.IO;
 using System.Data;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
+using String = System.String;
 using DRASATOR.CommDTM.Firmware;
 using DRASATOR.CommDTM.Firmware.Worksteps;
 using DRASATOR.CommDTM.PumpControl.Firmware;

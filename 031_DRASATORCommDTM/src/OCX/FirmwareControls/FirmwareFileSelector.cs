@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 using Ixmetia.DTMKit.Controls.BasicControls;
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.CommDTM.Firmware.Worksteps;

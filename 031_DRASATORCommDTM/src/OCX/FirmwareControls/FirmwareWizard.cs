@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 
 using DRASATOR.DTMLib;
 

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 using DRASATOR.DTMLib.Firmware;
 using DRASATOR.DTMLib.DeviceTypes;
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Collections.Generic;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Firmware;
 
@@ -82,12 +83,12 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
             // Both sides are lowercased, so "FW.BIN" preselects "fw.bin". Only the first match is
             // used.
             fileToSelect                     = fileToSelect.ToLower();
-            string currentFile               = String.Empty;
+            string currentFile               = string.Empty;
 
             for(int i=0; i < filenames.Length; i++)
             {
                 currentFile = filenames[i].ToLower();
-                if(String.Compare(fileToSelect, currentFile) == 0)
+                if(string.Compare(fileToSelect, currentFile) == 0)
                 {
                     indexOfFileToSelect = i;
                     break;

@@ -310,7 +310,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareView {
             // The icon resource name is built from the enum member name, e.g. a member Done gives
             // "UpdateStateDone.ico"; each member needs a matching icon resource.
             var iconFilename = $"UpdateState{Enum.GetName(typeof(IconUpdateState), iconUpdateState)}.ico";
-            var resourceFullName = $"{Config.DefaultIconResource}{iconFilename}";
+            var resourceFullName = $"{DTMLib.Config.DefaultIconResource}{iconFilename}";
 
             System.Drawing.Icon iconResource;
             try

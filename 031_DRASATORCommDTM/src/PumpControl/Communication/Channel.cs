@@ -31,7 +31,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
     [ComVisibleAttribute(true)]
     public class Channel : DRASATOR.CommDTM.Communication.Channel, IServiceProtocol
     {
-        public Channel(Kernel kernel, Channels channels) : base(kernel, channels)
+        public Channel(Ixmetia.DTMKit.Engine.Kernel kernel, DRASATOR.CommDTM.DTM.Channels channels) : base(kernel, channels)
         {
         }
 
@@ -40,7 +40,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             return new IOJobManager((KernelCommDtm)kernel);
         }
 
-        protected override Connection NewConnection(IFdtCommunicationEvents cb, string invokeId, string uuid)
+        protected override Ixmetia.DTMKit.Engine.Channel.Connection NewConnection(IFdtCommunicationEvents cb, string invokeId, string uuid)
         {
             return new DRASATOR.DTMLib.Communication.Connection(cb, invokeId, uuid);
         }
@@ -49,7 +49,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
         /// Disconnect always succeeds here; the response only echoes the connection's communication
         /// reference.
         /// </summary>
-        protected override bool OnDisconnect(Connection _con, DocumentHandler _doc, ref string responseDoc)
+        protected override bool OnDisconnect(Ixmetia.DTMKit.Engine.Channel.Connection _con, DocumentHandler _doc, ref string responseDoc)
         {
             DisconnectResponse response = new DisconnectResponse(mKernel.XMLManager);
             response.CommunicationReference = _con.CommunicationReference;
@@ -128,7 +128,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                         mKernel.OnError(String.Format("Can't find device with bus-DeviceId '{0}' in device-table!", 247));
                 }
                 else
-                    mKernel.OnError(mKernel.Localization.GetResString(Config.DefaultResource + "ERR_TEXT_DETECT_CHILDS"));
+                    mKernel.OnError(mKernel.Localization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_DETECT_CHILDS"));
             }
             catch (Exception ex)
             {

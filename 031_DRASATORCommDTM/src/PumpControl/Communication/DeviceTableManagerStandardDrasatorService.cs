@@ -90,7 +90,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             if (!mSvnCommandExecuted)
             {
                 mSvnInfo = "";
-                string svnInfo = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(FunctionCodes.GetFirmwareRev, "", Ixmetia.ProtocolContract.ParameterDataType.None, protocolSettings, out commandSuccessfull, out hasBytesReceived);
+                string svnInfo = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(FunctionCodes.GET_SVN, "", Ixmetia.ProtocolContract.ParameterDataType.NoType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
                 mSvnCommandExecuted = true;
                 if (commandSuccessfull)
                 {
@@ -159,7 +159,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 
         private string ReadProductId(ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived)
         {
-            string productId = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(FunctionCodes.GetProductId, "", Ixmetia.ProtocolContract.ParameterDataType.None, protocolSettings, out commandSuccessfull, out hasBytesReceived);
+            string productId = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(FunctionCodes.GETPRODUCTID, "", Ixmetia.ProtocolContract.ParameterDataType.NoType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
             if (commandSuccessfull)
             {
                 return GetData(productId, 1);
@@ -193,8 +193,8 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 
         private string ReadDeviceId(ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived)
         {
-            FunctionCodes functionCode = FunctionCodes.GetDeviceId;
-            string response = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(functionCode, "", Ixmetia.ProtocolContract.ParameterDataType.None, protocolSettings, out commandSuccessfull, out hasBytesReceived);
+            FunctionCodes functionCode = FunctionCodes.CMD_GET_DEVICE_ID;
+            string response = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(functionCode, "", Ixmetia.ProtocolContract.ParameterDataType.NoType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
             if (commandSuccessfull)
             {
                 string realCommand = GetData(response, 0);
@@ -225,7 +225,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 
         private string ReadVariantCode(ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived)
         {
-            string variantCode = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(FunctionCodes.GetVariantCode, "", Ixmetia.ProtocolContract.ParameterDataType.None, protocolSettings, out commandSuccessfull, out hasBytesReceived);
+            string variantCode = mLowLevelIOWrapper.TransmitFdtJobToDeviceStringOnce(FunctionCodes.GET_VARIANT_CODE, "", Ixmetia.ProtocolContract.ParameterDataType.NoType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
             if (commandSuccessfull)
             {
                 return GetData(variantCode, 1);

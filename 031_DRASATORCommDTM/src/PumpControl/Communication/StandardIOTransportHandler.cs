@@ -206,7 +206,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             byte[] array = null;
             error = null;
             nackErrorCode = NACKErrorCode.NONE;
-            if (crcCalcMode != CRCEnum.Disabled)
+            if (crcCalcMode != CRCEnum.CRC_None)
             {
                 // The CRLF is stripped before the CRC is computed, so the CRC covers only "$"
                 // through the payload. The CRC is then appended as 4 uppercase hex digits,
@@ -257,7 +257,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 try
                 {
                     byte[] array2 = binaryDataToDevice;
-                    if (crcCalcMode != CRCEnum.Disabled)
+                    if (crcCalcMode != CRCEnum.CRC_None)
                     {
                         byte[] array3 = new byte[binaryDataToDevice.Length + 2];
                         binaryDataToDevice.CopyTo(array3, 0);
@@ -306,7 +306,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             // Without a CRC the header is a single "0", giving a frame like "$0;5;abc\r\n".
             int num = 1;
             int num2 = 0;
-            if (crcCalcMode != CRCEnum.Disabled)
+            if (crcCalcMode != CRCEnum.CRC_None)
             {
                 // The length header counts itself, so its width is fixed before the total is
                 // computed. For example, "5;abc" has length 5, giving a 3-digit header and a total
@@ -506,7 +506,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 error = "bad response";
             }
 
-            if (crcCalcMode != CRCEnum.Disabled)
+            if (crcCalcMode != CRCEnum.CRC_None)
             {
                 // The frame is rebuilt starting with "$" (36) and the header bytes, because the
                 // sender's CRC covers the whole frame from "$" onward, not just the body.
@@ -538,7 +538,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 error = "read binary data bad reponse length=" + num;
             }
 
-            if (crcCalcMode != CRCEnum.Disabled)
+            if (crcCalcMode != CRCEnum.CRC_None)
             {
                 ulong calcCRC = 0uL;
                 ulong gotCRC = 0uL;
@@ -617,14 +617,14 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
         {
             // A new CRCTool is initialised on each call, so concurrent or repeated calls share no
             // table state.
-            if (crcCalc == CRCEnum.CRCGenericTable)
+            if (crcCalc == CRCEnum.CRC_New)
             {
                 CRCTool cRCTool = new CRCTool();
                 cRCTool.Init(CRCTool.CRCCode.CRC16);
                 return (ushort)cRCTool.crctablefast(data);
             }
 
-            if (crcCalc == CRCEnum.CRCGenericCoded)
+            if (crcCalc == CRCEnum.CRC_DRASATOR)
             {
                 return IOFrame.CRC_ServiceProtocol(data, (ushort)data.Length);
             }

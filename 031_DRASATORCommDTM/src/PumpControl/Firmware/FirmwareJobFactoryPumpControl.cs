@@ -9,6 +9,7 @@ using DRASATOR.IDTMLib.Firmware;
 using DRASATOR.LevelControlLib;
 using DRASATOR.PumpDriveLib.Devices.Fieldbus;
 using DRASATOR.PumpDriveLib.Devices.Firmware;
+using FunctionCodes = DRASATOR.LevelControlLib.FunctionCodes;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Engine.Channel;
 
@@ -157,7 +158,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
 
         private FunctionCodes GetFunctionCode(bool isFirmwareUpdate)
         {
-            return isFirmwareUpdate ? FunctionCodes.FC_FIRMWARE_DOWNLOAD : FunctionCodes.FC_FILE_DOWNLOAD;
+            return isFirmwareUpdate ? FunctionCodes.DOWNLOAD_FIRMWARE : FunctionCodes.PUTFIXEDBINFILE;
         }
 
         public FirmwareJob CreateExecuteCommandJob(string description, int deviceAddress, SerialNumber serialNumber, FunctionCodes fc)
@@ -184,7 +185,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
                 throw new Exception(Localization.GetResString(Config.DefaultResource + "ERR_TEXT_BIN_FILE_CANT_LOAD", filename));
             }
             // Download-mode job goes first so the device accepts the following file packets.
-            var job0 = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.FC_SET_DOWNLOAD_MODE, "4711;", null, null);
+            var job0 = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.SET_DOWNLOAD_MODE, "4711;", null, null);
             firmwareJobs.Add(job0);
             var data = new byte[fs.Length];
             fs.Read(data, 0, (int)fs.Length);
@@ -197,7 +198,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
                 // Each packet's parameter string is "hmi;pageIndex;", with hmi 1 or 0.
                 var hmix = isHMI ? 1 : 0;
                 var fcpara = hmix + ";" + address + ";";
-                job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.FC_FILE_DOWNLOAD, fcpara, null, null);
+                job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.PUTFIXEDBINFILE, fcpara, null, null);
                 // Only the first packet announces the total file size.
                 if (address == 0)
                     job.DownloadFileSize = data.Length;
@@ -235,7 +236,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             // packet.
             if (doReset)
             {
-                var resetJob = (LevelControlLib.Firmware.FirmwareJob)CreateExecuteCommandJob(description, deviceAddress, serialNumber, FunctionCodes.FC_START_PROGRAM);
+                var resetJob = (LevelControlLib.Firmware.FirmwareJob)CreateExecuteCommandJob(description, deviceAddress, serialNumber, FunctionCodes.START_PROGRAM);
                 firmwareJobs.Add(resetJob);
                 resetJob.IsResetJob = true;
                 lastDownload = resetJob;
@@ -366,7 +367,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             // Data jobs use command 165 with processor address and length; start uses 85 and stop
             // 170.
             var parameters = string.Format("{0};{1};{2};", 165, processorAddress, packetLength);
-            var job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.FC_FIRMWARE_DOWNLOAD, parameters, null, null);
+            var job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.DOWNLOAD_FIRMWARE, parameters, null, null);
             job.Description += (":" + processorAddress);
             job.ToDevice = data;
             job.withCRC = withCRC;
@@ -480,7 +481,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
         private LevelControlLib.Firmware.FirmwareJob CreateDownloadFirmwareStopJob(string filename, string description, int deviceAddress, SerialNumber serialNumber, int waitSecondsAfterFirmwareUpdate)
         {
             var parameters = "170;0;0;";
-            var job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.FC_FIRMWARE_DOWNLOAD, parameters, null, null);
+            var job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.DOWNLOAD_FIRMWARE, parameters, null, null);
             job.NoReponse = true;
             job.WaitAfter = new TimeSpan(0, 0, waitSecondsAfterFirmwareUpdate);
             return job;
@@ -489,7 +490,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
         private LevelControlLib.Firmware.FirmwareJob CreateDownloadFirmwareStartJob(string filename, string description, int deviceAddress, SerialNumber serialNumber, int waitSecondsAfterFWStopCmd, int filesize, Filetype filetype)
         {
             var parameters = "85;0;0;";
-            var job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.FC_FIRMWARE_DOWNLOAD, parameters, null, filesize, (ushort)filetype);
+            var job = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.DOWNLOAD_FIRMWARE, parameters, null, filesize, (ushort)filetype);
             job.WaitAfter = new TimeSpan(0, 0, waitSecondsAfterFWStopCmd);
             job.Poll = true;
 

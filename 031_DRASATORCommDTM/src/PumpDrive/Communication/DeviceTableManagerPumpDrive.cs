@@ -24,7 +24,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
         protected DeviceTableParameters mDeviceTableParameters;
 
         protected DeviceTableManagerPumpDrive(DeviceProtocolType deviceProtocolType, KitLogger ioLogger,
-            Kernel kernel, DeviceTableParameters deviceTableParameters, IDriver driver) :
+            DRASATOR.DTMLib.Engine.Kernel kernel, DeviceTableParameters deviceTableParameters, IDriver driver) :
             base(deviceProtocolType, ioLogger, kernel, driver)
         {
             mDeviceTableParameters = deviceTableParameters;
@@ -271,7 +271,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                         else
                         {
                             var styledErrorMessage = Kernel.Localization.GetResString(
-                                Config.DefaultResource + "Error_while_trying_to_read_motor_parameter",
+                                DTMLib.Config.DefaultResource + "Error_while_trying_to_read_motor_parameter",
                                 motorParameter.InternalId, canId, softwareVersion, binfileVersion);
                             motorParameters.Valid = false;
                             Kernel.ErrorLogger.Warn(styledErrorMessage);
@@ -283,7 +283,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                 {
                     motorParameters.Valid = false;
                     var styledErrorMessage = Kernel.Localization.GetResString(
-                        Config.DefaultResource + "Error_while_trying_to_read_motor_parameters_for_first_drive",
+                        DTMLib.Config.DefaultResource + "Error_while_trying_to_read_motor_parameters_for_first_drive",
                         softwareVersion, binfileVersion);
                     Kernel.ErrorLogger.Warn(styledErrorMessage);
                 }
@@ -337,7 +337,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
             var moduleType = GetModuleType(canId);
             // The success flag of this read is overwritten by the later reads. A failed type read
             // is caught only through the bootload and NOT_VALID handling below.
-            DeviceTypes.DeviceTypesId deviceType = ReadDeviceType(canId, moduleType, out commandSuccessfull,
+            DTMLib.DeviceTypes.DeviceTypesId deviceType = ReadDeviceType(canId, moduleType, out commandSuccessfull,
                 out hdrInfo);
             var fieldbusType = GetFieldbusType(deviceType);
 
@@ -366,12 +366,12 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                 deviceTableEntry.IsInBootloadMode = true;
                 // A bootloading module may not report a valid type, so a default type is taken
                 // from the module type.
-                if (deviceType == DeviceTypes.DeviceTypesId.NOT_VALID)
+                if (deviceType == DTMLib.DeviceTypes.DeviceTypesId.NOT_VALID)
                 {
                     if (moduleType == ModuleType.Drive)
-                        deviceTableEntry.DeviceType = DeviceTypes.DeviceTypesId.PumpDrive;
+                        deviceTableEntry.DeviceType = DTMLib.DeviceTypes.DeviceTypesId.PumpDrive;
                     else if (moduleType == ModuleType.Fieldbus)
-                        deviceTableEntry.DeviceType = DeviceTypes.DeviceTypesId.Lon;
+                        deviceTableEntry.DeviceType = DTMLib.DeviceTypes.DeviceTypesId.Lon;
                 }
             }
             else
@@ -427,7 +427,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                 fieldbusModuleType, out commandSuccessfull);
         }
 
-        protected virtual DeviceTypes.DeviceTypesId ReadDeviceType(int canId, ModuleType moduleType,
+        protected virtual DTMLib.DeviceTypes.DeviceTypesId ReadDeviceType(int canId, ModuleType moduleType,
             ProtocolSettings protocolSettings, bool usedForPing, out bool commandSuccessfull, out byte[] hdrInfo)
         {
             var fieldbusModuleType = FieldbusModuleType.NoFieldbus;
@@ -436,12 +436,12 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
             if (moduleType == ModuleType.Fieldbus)
                 fieldbusModuleType = FieldbusModuleType.LON;
 
-            return (DeviceTypes.DeviceTypesId)ReadParameterInt(canId, mDeviceTableParameters.DeviceTypeCode,
+            return (DTMLib.DeviceTypes.DeviceTypesId)ReadParameterInt(canId, mDeviceTableParameters.DeviceTypeCode,
                 moduleType,
                 fieldbusModuleType, protocolSettings, usedForPing, out commandSuccessfull, out hdrInfo);
         }
 
-        protected DeviceTypes.DeviceTypesId ReadDeviceType(int canId, ModuleType moduleType,
+        protected DTMLib.DeviceTypes.DeviceTypesId ReadDeviceType(int canId, ModuleType moduleType,
             out bool commandSuccessfull, out byte[] hdrInfo)
         {
             return ReadDeviceType(canId, moduleType, ProtocolSettings, false, out commandSuccessfull, out hdrInfo);
@@ -464,13 +464,13 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
             throw new Exception(errorMessage);
         }
 
-        private FieldbusModuleType GetFieldbusType(DeviceTypes.DeviceTypesId deviceTypesId)
+        private FieldbusModuleType GetFieldbusType(DTMLib.DeviceTypes.DeviceTypesId deviceTypesId)
         {
             switch (deviceTypesId)
             {
-                case DeviceTypes.DeviceTypesId.Lon:
+                case DTMLib.DeviceTypes.DeviceTypesId.Lon:
                     return FieldbusModuleType.LON;
-                case DeviceTypes.DeviceTypesId.Profibus:
+                case DTMLib.DeviceTypes.DeviceTypesId.Profibus:
                     return FieldbusModuleType.PROFIBUS;
                 default:
                     return FieldbusModuleType.NoFieldbus;

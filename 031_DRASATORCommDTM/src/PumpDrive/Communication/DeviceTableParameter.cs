@@ -73,10 +73,10 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
             uint internalIdProfibus,
             uint internalIdLON)
         {
-            SetAddressInformation(internalIdHmi, ParameterDataType.Undefined,
-                internalIdDrive, ParameterDataType.Undefined,
-                internalIdProfibus, ParameterDataType.Undefined,
-                internalIdLON, ParameterDataType.Undefined);
+            SetAddressInformation(internalIdHmi, ParameterDataType.NoType,
+                internalIdDrive, ParameterDataType.NoType,
+                internalIdProfibus, ParameterDataType.NoType,
+                internalIdLON, ParameterDataType.NoType);
         }
 
         public void SetAddressInformationSameForAll(uint internalId)
@@ -106,14 +106,14 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
             uint internalIdProfibus,
             uint internalIdLON)
         {
-            SetAddressInformationSubdevices(internalIdDrive, ParameterDataType.Undefined,
-                internalIdProfibus, ParameterDataType.Undefined,
-                internalIdLON, ParameterDataType.Undefined);
+            SetAddressInformationSubdevices(internalIdDrive, ParameterDataType.NoType,
+                internalIdProfibus, ParameterDataType.NoType,
+                internalIdLON, ParameterDataType.NoType);
         }
 
         public void SetAddressInformationHmi(uint internalId)
         {
-            SetAddressInformationHmi(internalId, ParameterDataType.Undefined);
+            SetAddressInformationHmi(internalId, ParameterDataType.NoType);
         }
 
         public void SetAddressInformationHmi(uint internalId, ParameterDataType dataType)
@@ -123,7 +123,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
 
         public void SetAddressInformationDrive(uint internalId)
         {
-            SetAddressInformationDrive(internalId, ParameterDataType.Undefined);
+            SetAddressInformationDrive(internalId, ParameterDataType.NoType);
         }
 
         public void SetAddressInformationDrive(uint internalId, ParameterDataType dataType)
@@ -133,7 +133,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
 
         public void SetAddressInformationLON(uint internalId)
         {
-            SetAddressInformationLON(internalId, ParameterDataType.Undefined);
+            SetAddressInformationLON(internalId, ParameterDataType.NoType);
         }
 
         public void SetAddressInformationLON(uint internalId, ParameterDataType dataType)
@@ -143,7 +143,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
 
         public void SetAddressInformationProfibus(uint internalId)
         {
-            SetAddressInformationProfibus(internalId, ParameterDataType.Undefined);
+            SetAddressInformationProfibus(internalId, ParameterDataType.NoType);
         }
 
         public void SetAddressInformationProfibus(uint internalId, ParameterDataType dataType)
@@ -153,7 +153,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
 
         public void SetAddressInformationFieldbus(uint internalId)
         {
-            SetAddressInformationFieldbus(internalId, ParameterDataType.Undefined);
+            SetAddressInformationFieldbus(internalId, ParameterDataType.NoType);
         }
 
         /// <summary>

@@ -150,23 +150,23 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
          /// </summary>
          public DeviceTableParametersPDReel()
         {
-            HMIDriveCanId.SetAddressInformationHmi(0x443A, ParameterDataType.Byte);
+            HMIDriveCanId.SetAddressInformationHmi(0x443A, ParameterDataType.UInt32);
 
-            FoundDevices.SetAddressInformationHmi(0x443E, ParameterDataType.Byte);
+            FoundDevices.SetAddressInformationHmi(0x443E, ParameterDataType.UInt32);
 
-            ServerGuardTime.SetAddressInformationHmi(0x40e2, ParameterDataType.Byte);
+            ServerGuardTime.SetAddressInformationHmi(0x40e2, ParameterDataType.UInt32);
 
             // The user id has one address on the panel and one shared address for the other two
             // sub-device kinds.
-            UserId.SetAddressInformationSubdevices(0x412A, ParameterDataType.Byte, 0x40EA, ParameterDataType.Byte, 0x40EA, ParameterDataType.Byte);
+            UserId.SetAddressInformationSubdevices(0x412A, ParameterDataType.UInt32, 0x40EA, ParameterDataType.UInt32, 0x40EA, ParameterDataType.UInt32);
 
             // Serial number and software version use the string type, which the reader turns into
             // raw string reads at addresses 0 and 16.
-            SerialNumber.SetAddressInformationSameForAll(0x00, ParameterDataType.SinglePrecisionFloatingPoint);
-            DeviceTypeCode.SetAddressInformationSameForAll(0x50, ParameterDataType.Byte);
-            BinfileVersion.SetAddressInformationSameForAll(0x52, ParameterDataType.Byte);
-            SoftwareVersion.SetAddressInformationSameForAll(0x10, ParameterDataType.SinglePrecisionFloatingPoint);
-            StatusWord.SetAddressInformationDrive(0x4440, ParameterDataType.Byte);
+            SerialNumber.SetAddressInformationSameForAll(0x00, ParameterDataType.String);
+            DeviceTypeCode.SetAddressInformationSameForAll(0x50, ParameterDataType.UInt32);
+            BinfileVersion.SetAddressInformationSameForAll(0x52, ParameterDataType.UInt32);
+            SoftwareVersion.SetAddressInformationSameForAll(0x10, ParameterDataType.String);
+            StatusWord.SetAddressInformationDrive(0x4440, ParameterDataType.UInt32);
          }
     }
 }

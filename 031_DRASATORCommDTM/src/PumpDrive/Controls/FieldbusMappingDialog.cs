@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib;
 using DRASATOR.CommDTM.PumpDrive.Communication.Reel;
@@ -69,8 +70,8 @@ namespace DRASATOR.CommDTM.PumpDrive.Controls
             // not the grid cells.
             if (this.ValidateMappingInformation() == false)
             {
-				String lCaption = mLocalization.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TITLE_FIELDBUSMAPPING_VALIDATION_FAILED");
-                MessageBox.Show(mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_FIELDBUSMAPPING_VALIDATION_FAILED"), lCaption);
+				string lCaption = mLocalization.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TITLE_FIELDBUSMAPPING_VALIDATION_FAILED");
+                MessageBox.Show(mLocalization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_FIELDBUSMAPPING_VALIDATION_FAILED"), lCaption);
                 e.Cancel = true;
             }
             else
@@ -304,13 +305,13 @@ namespace DRASATOR.CommDTM.PumpDrive.Controls
             {
                 // The fieldbus being checked is skipped, so its own saved drive never counts as a
                 // clash.
-                if (String.Compare(lSerialNumberFieldbus.Number, serialNumberFieldbus.Number, true) != 0)
+                if (string.Compare(lSerialNumberFieldbus.Number, serialNumberFieldbus.Number, true) != 0)
                 {
                     SerialNumber lSerialNumberDriveSaved = mFieldbusMappingManager.GetSerialNumberDrive(lSerialNumberFieldbus);
                     if (lSerialNumberDriveSaved != null)
                     {
                         // Check for multiple usages:
-                        if (serialNumberDrive != null && String.Compare(lSerialNumberDriveSaved.Number, serialNumberDrive.Number, true) == 0)
+                        if (serialNumberDrive != null && string.Compare(lSerialNumberDriveSaved.Number, serialNumberDrive.Number, true) == 0)
                         {
                             return false;
                         }

@@ -92,12 +92,12 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
         }
         else
         {
-          statusBarPanel_Status.Text = Localization.GetResString(Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
+          statusBarPanel_Status.Text = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
         }
       }
       else
       {
-        statusBarPanel_Status.Text = Localization.GetResString(Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
+        statusBarPanel_Status.Text = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
       }
 
     }
@@ -131,7 +131,7 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
       }
       else
       {
-        statusBarPanel_Status.Text = Localization.GetResString(Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
+        statusBarPanel_Status.Text = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
       }
     }
 
@@ -162,21 +162,21 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
 
         if (deviceEntry.ModuleType == ModuleType.Drive)
         {
-          strModuleType = Localization.GetResString(Config.DefaultResource + "LBL_MODULETYPE_DRIVE");
+          strModuleType = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULETYPE_DRIVE");
         }
         else if (deviceEntry.ModuleType == ModuleType.Communication)
         {
-          strModuleType = Localization.GetResString(Config.DefaultResource + "LBL_MODULETYPE_FIELDBUS");
+          strModuleType = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULETYPE_FIELDBUS");
         }
         // The suffix is appended even when the module type matched neither branch, giving a text
         // that starts with the parenthesis.
         switch (deviceEntry.DeviceType)
         {
           case DeviceTypesId.Profibus:
-            strModuleType += " (" + Localization.GetResString(Config.DefaultResource + "LBL_MODULE_PROFIBUS") + ")";
+            strModuleType += " (" + Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULE_PROFIBUS") + ")";
             break;
           case DeviceTypesId.LonWorks:
-            strModuleType += " (" + Localization.GetResString(Config.DefaultResource + "LBL_MODULE_LON") + ")";
+            strModuleType += " (" + Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULE_LON") + ")";
             break;
           case DeviceTypesId.UnknownDrive:
             strModuleType += " (Boot Mode)";
@@ -239,7 +239,7 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
     private void mSerialDriver_OnCloseSerialDriver(Object sender, EventArgs e)
     {
       listView_MappingTableNo1.Items.Clear();
-      statusBarPanel_Status.Text = Localization.GetResString(Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
+      statusBarPanel_Status.Text = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_SHOWMAPPINGTABLE_STATUS_NOMAPPING");
     }
 
     // ------------------------ UI STUFF ------------------------

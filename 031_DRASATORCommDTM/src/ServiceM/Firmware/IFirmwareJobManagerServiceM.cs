@@ -17,6 +17,6 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware
         /// <summary>
         /// Event for notifying we finished sending local firmware file to device.
         /// </summary>
-        event FirmwareDownloadFinishedDelegate FirmwareDownloadFinishedEvent;
+        event DRASATOR.CommDTM.Firmware.JobManager.FirmwareDownloadFinishedDelegate FirmwareDownloadFinishedEvent;
     }
 }

@@ -138,7 +138,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
         {
             Parameter deviceAddressParameter = new DRASATOR.DTMLib.Parameter.FactorValueParameter(Localization, CreateDependencyForCalioParameters())
             {
-                DeviceDataType = ParameterDataType.T_Unsigned8,
+                DeviceDataType = ParameterDataType.UInt8,
                 ID = Convert.ToString((int)DeviceParameterId.ModbusDeviceAddress),
                 Label = { Text = { { "de", "Geräteadresse" }, { "en", "Device Address" } } },
                 SlotAddress = (uint)DeviceParameterId.ModbusDeviceAddress,
@@ -167,7 +167,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
         {
             Parameter deviceAddressParameter = new DRASATOR.DTMLib.Parameter.FactorValueParameter(Localization, CreateDependencyForCalioParameters())
             {
-                DeviceDataType = ParameterDataType.T_Unsigned8,
+                DeviceDataType = ParameterDataType.UInt8,
                 ID = Convert.ToString((byte)DeviceParameterId.ModbusRtuBaudRate),
                 Label = { Text = { { "de", "Baudrate" }, { "en", "Baud Rate" } } },
                 SlotAddress = (uint)DeviceParameterId.ModbusRtuBaudRate,

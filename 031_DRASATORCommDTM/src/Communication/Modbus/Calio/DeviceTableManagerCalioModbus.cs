@@ -13,7 +13,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
     /// Device table manager for Calio. Identification is built from fixed values rather than read
     /// from the device.
     /// </summary>
-    public class DeviceTableManagerCalioModbus : DeviceTableManager
+    public class DeviceTableManagerCalioModbus : DRASATOR.LevelControlLib.Communication.DeviceTableManagerCommon
     {
         private readonly bool mIsCalioDTMProjected;
 
@@ -75,6 +75,20 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
                 ProductId = "Calio",
                 SerialNumber = {Number = "Calio"}
             };
+        }
+
+        // Calio's identification is fixed (above); nothing is read from the device.
+        protected override string OnReadParameter(int busId, int internalId, ParameterDataType parameterDataType, ProtocolSettings protocolSettings, bool usedForPing, out bool commandSuccessfull, out byte[] hdrInfo, out NACKErrorCode nackErrorCode)
+        {
+            hdrInfo = new byte[0];
+            return ReadDeviceIdentification(0, protocolSettings, out commandSuccessfull, out _, out nackErrorCode);
+        }
+
+        protected override string ReadDeviceIdentification(byte deviceIdentificationCode, ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived, out NACKErrorCode nackErrorCode)
+        {
+            commandSuccessfull = hasBytesReceived = false;
+            nackErrorCode = NACKErrorCode.COMMAND_NOT_YET_IMPLEMENTED;
+            return string.Empty;
         }
     }
 }

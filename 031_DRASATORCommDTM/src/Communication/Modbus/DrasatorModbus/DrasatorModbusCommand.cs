@@ -165,7 +165,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
 
         private static byte[] GetNumeralValueAsLittleEndianBytes(string valueAsString, ParameterDataType parameterDataType)
         {
-            if (parameterDataType == ParameterDataType.Uint32 && valueAsString.Contains(';'))
+            if (parameterDataType == ParameterDataType.UInt32 && valueAsString.Contains(';'))
             {
                 var uintValues = new System.Collections.Generic.List<uint>();
                 foreach (var token in valueAsString.Split(';'))

@@ -109,12 +109,12 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
             uint deviceId = (deviceValues == null) ? 0 : deviceValues.DeviceId;
 
             byte[] act1 = new byte[2];
-            byte[] deviceIdBytes = ParameterDataTypeUtil.GetNumeralValueAsLittleEndianBytes (deviceId, Ixmetia.ProtocolContract.ParameterDataType.Uint32);
+            byte[] deviceIdBytes = ParameterDataTypeUtil.GetNumeralValueAsLittleEndianBytes (deviceId, Ixmetia.ProtocolContract.ParameterDataType.UInt32);
             Ixmetia.DTMKit.Drivers.RS232.CRCTool ctDeviceId = new Ixmetia.DTMKit.Drivers.RS232.CRCTool ();
             ctDeviceId.Init (Ixmetia.DTMKit.Drivers.RS232.CRCTool.CRCCode.CRC16);
             byte[] deviceIdCrc = ctDeviceId.CalculateCRCFast (deviceIdBytes);
 
-            if (!String.IsNullOrEmpty (serialNumber))
+            if (!string.IsNullOrEmpty (serialNumber))
             {
                 byte[] serialNumberBytes = Ixmetia.DTMKit.Util.Encoding.IsoLatin1.GetBytes (serialNumber);
                 Ixmetia.DTMKit.Drivers.RS232.CRCTool ctSerialNumber = new Ixmetia.DTMKit.Drivers.RS232.CRCTool ();

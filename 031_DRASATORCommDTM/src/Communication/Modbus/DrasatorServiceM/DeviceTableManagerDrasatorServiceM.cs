@@ -195,7 +195,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
             // commandSuccessfull first.
             nackErrorCode = DTMLib.Communication.NACKErrorCode.IllegalResponse;
 
-            DTMLib.Communication.RequestSettings requestSettings = new DTMLib.Communication.RequestSettings(true, DTMLib.Communication.CRCEnum.LOW_HIGH);
+            DTMLib.Communication.RequestSettings requestSettings = new DTMLib.Communication.RequestSettings(true, DTMLib.Communication.CRCEnum.Modbus);
             PumpControl.Communication.ModbusCommands.CustomerModbusResponseFrame response = mReadDeviceIdentificationCommand.ReadDeviceIdentifictionInformation(requestSettings, protocolSettings, deviceIdentificationCode);
             hasBytesReceived = response.HasBytesReceived;
 

@@ -33,7 +33,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands
             ExtendedDeviceIdentificationReponse answer = new ExtendedDeviceIdentificationReponse();
 
             // Reads always use CRC16, whatever the caller's settings are.
-            RequestSettings requestSettings = new RequestSettings(true, CRCEnum.Crc16);
+            RequestSettings requestSettings = new RequestSettings(true, CRCEnum.Modbus);
             byte objectId = 0x00;
             int readRequestCounter = 1;
             byte moreFollows = (byte)MoreFollows.MoreObjects;

@@ -44,7 +44,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
                         {
                             return ExecuteAcknowledgeAllFailuresCommand(protocolRequestFrame, requestSettings, protocolSettings);
                         }
-                        else if (requestSettings.ParameterDataType == Ixmetia.ProtocolContract.ParameterDataType.IDENTIFICATION)
+                        else if (requestSettings.ParameterDataType == Ixmetia.ProtocolContract.ParameterDataType.Identification)
                         {
                             return ReadDeviceIdentificationParameter((ushort)address, requestSettings, protocolSettings);
                         }
@@ -52,7 +52,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
                         // The default path writes the value 0 to the address, truncated to 16
                         // bits. For example, 0x00012345 becomes 0x2345. The request data is
                         // overwritten, so its original value is not used.
-                        requestSettings.ParameterDataType = Ixmetia.ProtocolContract.ParameterDataType.Integer;
+                        requestSettings.ParameterDataType = Ixmetia.ProtocolContract.ParameterDataType.UInt16;
                         protocolRequestFrame.Data = string.Format("{0};{1};", (UInt16)address, (UInt16)0);
                         return base.OnExecute(protocolRequestFrame, requestSettings, protocolSettings);
                     case 0x4E:
@@ -75,7 +75,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 
         private ProtocolResponseFrame ExecuteExecuteFunctionStageCommand(ProtocolRequestFrame protocolRequestFrame, ushort address, RequestSettings requestSettings, ProtocolSettings protocolSettings)
         {
-            requestSettings.ParameterDataType = Ixmetia.ProtocolContract.ParameterDataType.Integer;
+            requestSettings.ParameterDataType = Ixmetia.ProtocolContract.ParameterDataType.UInt16;
 
             string valueOfParameter = CommandHelpers.GetValueFromRequestData(protocolRequestFrame.Data);
 

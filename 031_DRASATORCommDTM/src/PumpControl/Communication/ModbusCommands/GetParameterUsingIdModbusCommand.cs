@@ -61,13 +61,12 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 			{
 				// Only these data types are decoded; any other type is rejected before a request
 				// is sent.
-				case ParameterDataType.UnsignedInteger:
-				case ParameterDataType.SignedInteger:
-				case ParameterDataType.DoubleInteger:
-				case ParameterDataType.FloatingPoint:
-				case ParameterDataType.NotDecodedByteString:
-				case ParameterDataType.StatusWord16:
-				case ParameterDataType.OctetString8:
+				case ParameterDataType.UInt16:
+				case ParameterDataType.Int16:
+				case ParameterDataType.Int32:
+				case ParameterDataType.Float:
+				case ParameterDataType.Binary:
+				case ParameterDataType.String:
 					// Requests always go to device address 247, whatever the frame's address.
 					responseFrameModbus = mReadHoldingRegisterSubcommand.ReadHoldingRegisterValue(requestSettings,
 																								  protocolSettings, 

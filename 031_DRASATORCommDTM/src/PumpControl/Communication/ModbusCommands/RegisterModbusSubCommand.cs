@@ -106,16 +106,14 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
                 case ParameterDataType.UInt64:
                 case ParameterDataType.Int64:
                     return 8;
-                case ParameterDataType.Bit:
+                case ParameterDataType.Bool:
                 case ParameterDataType.Enum:
                     return 2;
                 case ParameterDataType.String:
-                case ParameterDataType.Float32:
-                case ParameterDataType.Time:
-                case ParameterDataType.Bitset:
-                case ParameterDataType.Blob:
+                case ParameterDataType.Float:
+                case ParameterDataType.Binary:
                     throw new Exception(string.Format("Data type '{0}' not possible for this command.", dataType.ToString()));
-                case ParameterDataType.NoDataType:
+                case ParameterDataType.NoType:
                     throw new Exception("No data type specified.");
                 default:
                     throw new ArgumentOutOfRangeException("dataType", "Unknown data type for this command.");
@@ -260,14 +258,11 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 
                     return new byte[] { dataInByteFormat[7], dataInByteFormat[6], dataInByteFormat[5], dataInByteFormat[4],
                                         dataInByteFormat[3], dataInByteFormat[2], dataInByteFormat[1], dataInByteFormat[0] };
-                case ParameterDataType.NoDataType:
-                case ParameterDataType.Time:
-                case ParameterDataType.Float32:
-                case ParameterDataType.Bit:
-                case ParameterDataType.Bitset:
+                case ParameterDataType.NoType:
+                case ParameterDataType.Float:
+                case ParameterDataType.Bool:
                 case ParameterDataType.String:
-                case ParameterDataType.Unknown:
-                case ParameterDataType.Blob:
+                case ParameterDataType.Binary:
                 default:
                     throw new ArgumentOutOfRangeException("parameterDataType", "No valid data type for this method.");
             }

@@ -24,7 +24,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware.Worksteps
             {
                 // This cast assumes the workflow's firmware manager is FirmwareManagerPumpControl;
                 // any other type throws and lands in the catch below.
-                return ((FirmwareManagerPumpControl)FirmwareManager).ExecuteCommand(BusId, SerialNumber, Description, FunctionCodes.ResetDevice);
+                return ((FirmwareManagerPumpControl)FirmwareManager).ExecuteCommand(BusId, SerialNumber, Description, FunctionCodes.RESET);
             }
             catch (Exception ex)
             {

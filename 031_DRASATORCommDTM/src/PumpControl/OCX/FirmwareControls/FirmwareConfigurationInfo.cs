@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Ixmetia.Common.Localization;
+using Label = System.Windows.Forms.Label;
 
 namespace DRASATOR.CommDTM.PumpControl.OCX.FirmwareControls
 {

@@ -28,7 +28,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
         public DeviceTableManagerPumpDriveDrasatorModbus(
             DeviceProtocolType deviceProtocolType,
             KitLogger ioLogger,
-            Kernel kernel,
+            DRASATOR.DTMLib.Engine.Kernel kernel,
             LowLevelIOWrapper lowLevelIOWrapper,
             IDriver driver)
             : base(deviceProtocolType, ioLogger, kernel, new DeviceTableParametersPDDrasatorModbus(), driver)
@@ -173,7 +173,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
             {
                 // The drive is made the active device first, so that the write goes to it.
                 this.mLowLevelIOWrapper.SetActiveDeviceByCanId(canId, this.ProtocolSettings,false);
-                DRASATOR.DTMLib.Communication.RequestSettings requestSettings = new DRASATOR.DTMLib.Communication.RequestSettings(true, CRCEnum.NONE, "", userIdAddressInfo.ParameterDataType);
+                DRASATOR.DTMLib.Communication.RequestSettings requestSettings = new DRASATOR.DTMLib.Communication.RequestSettings(true, CRCEnum.CRC_None, "", userIdAddressInfo.ParameterDataType);
                 this.mLowLevelIOWrapper.DownloadParameterOnce(
                     userIdAddressInfo.InternalId,
                     userId.ToString(),
@@ -274,20 +274,20 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
         {
             // The found devices and active device parameters are read and written through the HMI
             // address table.
-            this.ActiveDevice.SetAddressInformationHmi(20596, ParameterDataType.UINT16);
-            this.FoundDevices.SetAddressInformationHmi(20592, ParameterDataType.UINT32);
-            this.ServerGuardTime.SetAddressInformationHmi(0x30E2, ParameterDataType.UINT16);
+            this.ActiveDevice.SetAddressInformationHmi(20596, ParameterDataType.UInt16);
+            this.FoundDevices.SetAddressInformationHmi(20592, ParameterDataType.UInt32);
+            this.ServerGuardTime.SetAddressInformationHmi(0x30E2, ParameterDataType.UInt16);
 
             // Sub-device addresses are given in pairs of address and data type, in a fixed order
             // that the base class defines.
-            this.UserId.SetAddressInformationSubdevices(16682, ParameterDataType.UINT32,32786, ParameterDataType.UINT32, 28688, ParameterDataType.UINT32);
-            this.SerialNumber.SetAddressInformation(14592, ParameterDataType.ARR8,1, ParameterDataType.ARR8, 33281, ParameterDataType.ARR8, 28928, ParameterDataType.ARR8);
-            this.DeviceTypeCode.SetAddressInformation(20594, ParameterDataType.INT32, 81, ParameterDataType.UINT32, 33284, ParameterDataType.UINT8, 28931, ParameterDataType.UINT8);
-            this.BinfileVersion.SetAddressInformationSubdevices(82, ParameterDataType.UINT32, 33285, ParameterDataType.UINT8, 28932, ParameterDataType.UINT8);
-            this.SoftwareVersion.SetAddressInformationSubdevices(16, ParameterDataType.ARR8, 33282, ParameterDataType.ARR8, 28929, ParameterDataType.ARR8);
+            this.UserId.SetAddressInformationSubdevices(16682, ParameterDataType.UInt32,32786, ParameterDataType.UInt32, 28688, ParameterDataType.UInt32);
+            this.SerialNumber.SetAddressInformation(14592, ParameterDataType.Binary,1, ParameterDataType.Binary, 33281, ParameterDataType.Binary, 28928, ParameterDataType.Binary);
+            this.DeviceTypeCode.SetAddressInformation(20594, ParameterDataType.Int32, 81, ParameterDataType.UInt32, 33284, ParameterDataType.UInt8, 28931, ParameterDataType.UInt8);
+            this.BinfileVersion.SetAddressInformationSubdevices(82, ParameterDataType.UInt32, 33285, ParameterDataType.UInt8, 28932, ParameterDataType.UInt8);
+            this.SoftwareVersion.SetAddressInformationSubdevices(16, ParameterDataType.Binary, 33282, ParameterDataType.Binary, 28929, ParameterDataType.Binary);
 
             // DriveIndependent
-            this.StatusWord.SetAddressInformationDrive(17472, ParameterDataType.UINT32);
+            this.StatusWord.SetAddressInformationDrive(17472, ParameterDataType.UInt32);
         }
     }
 }

@@ -106,21 +106,21 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
             switch (_fc)
             {
                 //6.1 Des READ Holding Registers Response (functioncod 3)
-                case FunctionCodes.F03READHOLDINGREGISTER:
+                case FunctionCodes.ReadHoldingRegisters:
                     rxhdrlen = 3;
                     modbusExLen = 5;
                     modbusExCode = 0x83;
                     modbusExBytes = 2;
                     break;
                 //6.12 WRITE MULTIPLE REGISTERS Response (functioncod 10h)
-                case FunctionCodes.F16WRITEMULTIPLEREGISTERS:
+                case FunctionCodes.WriteMultipleRegisters:
                     rxhdrlen = 6;
                     modbusExLen = 5;
                     modbusExCode = 0x90;
                     modbusExBytes = 2;
                     break;
                 // 6.6 WRITE SINGLE COIL Response (functioncod 05)
-                case FunctionCodes.F05WRITESINGLECOIL:
+                case FunctionCodes.WriteSingleCoil:
                     rxhdrlen = 6;
                     break;
                 // 6.15 Slotkennung 0x4402   1.: Slave-ID-Address 2. Functioncode 3
@@ -211,15 +211,15 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
             {
                 switch (_fc)
                 {
-                    case FunctionCodes.F03READHOLDINGREGISTER:
+                    case FunctionCodes.ReadHoldingRegisters:
                         // For read holding registers the third header byte is the byte count; 2
                         // registers give 4 bytes.
                         rlen = hdr[2];
                         break;
-                    case FunctionCodes.F16WRITEMULTIPLEREGISTERS:
+                    case FunctionCodes.WriteMultipleRegisters:
                         rlen = 0;
                         break;
-                    case FunctionCodes.F05WRITESINGLECOIL:
+                    case FunctionCodes.WriteSingleCoil:
                         rlen = 0;
                         break;
                     case FunctionCodes.CURRENTWEIGHTREQUEST:
@@ -298,7 +298,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
             System.Buffer.BlockCopy(hdr, 0, responseHeaderAndData, 0, hdr.Length);
             System.Buffer.BlockCopy(dataReply, 0, responseHeaderAndData, hdr.Length, dataReply.Length - 2);
 
-            const CRCEnum crcType = CRCEnum.CRC16;
+            const CRCEnum crcType = CRCEnum.Modbus;
             byte[] crcResult = ModbusSubCommandBase.CalculateCRC(responseHeaderAndData, crcType);
 
             if (!ModbusSubCommandBase.IsEqual(crcFromResponse, crcResult))

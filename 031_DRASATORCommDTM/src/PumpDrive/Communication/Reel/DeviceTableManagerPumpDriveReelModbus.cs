@@ -339,7 +339,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
         /// </summary>
         private int GetLength(int internalId, ParameterDataType parameterDataType)
         {
-            if (parameterDataType == ParameterDataType.SinglePrecisionFloatingPoint)
+            if (parameterDataType == ParameterDataType.String)
             {
                 switch (internalId)
                 {
@@ -358,7 +358,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
 
         private string ConvertValue(int internalId, byte[] valueAsByteArray, ParameterDataType parameterDataType)
         {
-            if (parameterDataType == ParameterDataType.SinglePrecisionFloatingPoint)
+            if (parameterDataType == ParameterDataType.String)
             {
                 switch (internalId)
                 {

@@ -263,7 +263,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
             int adress = 1;
             string error = null;
             byte[] hdr = null;
-            mDeviceIOHandler.IO(adress, FunctionCodes.F03READHOLDINGREGISTER, mDataForHmiDetectJob, false, ref error, ref hdr);
+            mDeviceIOHandler.IO(adress, FunctionCodes.ReadHoldingRegisters, mDataForHmiDetectJob, false, ref error, ref hdr);
         }
 
         /// <summary>

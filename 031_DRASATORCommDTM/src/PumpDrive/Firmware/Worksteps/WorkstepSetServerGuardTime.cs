@@ -38,7 +38,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware.Worksteps
             mServerGuardTime = serverGuardTime;
             // The success text embeds the guard time, so it is built once here from the
             // constructor value.
-            SuccessMessage = localization.GetResString(Config.DefaultResource + "MSG_WORKSTEP_SERVERGUARDTIME_SUCCEEDED", serverGuardTime); ;
+            SuccessMessage = localization.GetResString(DTMLib.Config.DefaultResource + "MSG_WORKSTEP_SERVERGUARDTIME_SUCCEEDED", serverGuardTime); ;
             // Active is set explicitly so the step is always part of the run, unlike the other
             // hidden steps that keep the base default.
             Active = true;

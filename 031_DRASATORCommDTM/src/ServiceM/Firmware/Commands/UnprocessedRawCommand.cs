@@ -141,7 +141,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
 
                 // No CRC is added here, because the tunnel frame already ends with the CRC
                 // computed when the job was created.
-                var requestSettings = new RequestSettings { ExpectResponse = true, CrcCalculationMode = CRCEnum.NoCRC };
+                var requestSettings = new RequestSettings { ExpectResponse = true, CrcCalculationMode = CRCEnum.CRC_None };
 
                 var response = this.Execute(null, job.Data, requestSettings, protocolSettings, null);
                 job.Success = job.IsResponseSuccessfulDelegate(response.ResponseDataBody);

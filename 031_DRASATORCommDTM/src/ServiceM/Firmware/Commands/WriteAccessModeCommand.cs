@@ -115,7 +115,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
             try
             {
                 var requestData = this.CreateRequestData(frmJobServiceM.FileNumber, frmJobServiceM.Data);
-                var requestSettings = new RequestSettings { ExpectResponse = true, CrcCalculationMode = CRCEnum.NoCRC };
+                var requestSettings = new RequestSettings { ExpectResponse = true, CrcCalculationMode = CRCEnum.CRC_None };
 
                 // Sent to address 0; the request body is the file number in two bytes followed by
                 // the job data.

@@ -84,7 +84,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
                     RequestSettings requestSettings = new RequestSettings
                     {
                         ExpectResponse        = true,
-                        CrcCalculationMode    = CRCEnum.CRC_ON_BODY_ONLY,
+                        CrcCalculationMode    = CRCEnum.Modbus,
                     };
 
                     // The command is sent to address 0.

@@ -129,7 +129,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             // Text is encoded as ISO Latin-1 and numbers big-endian. With UInt8 forced, the
             // numeric path gives one byte, while a string passes the stage check only if it has a
             // single character.
-            if (parameterDataType == ParameterDataType.StringWithStaticLength)
+            if (parameterDataType == ParameterDataType.String)
             {
                 return ParameterDataTypeUtil.GetStringAsBytes(value, Ixmetia.DTMKit.Util.Encoding.IsoLatin1);
             }

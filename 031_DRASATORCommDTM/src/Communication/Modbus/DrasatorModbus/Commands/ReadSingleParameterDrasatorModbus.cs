@@ -121,7 +121,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
         {
             // This stays empty when the data type does not match or the body is null or empty, so
             // callers get "" rather than an exception.
-            string valueString = String.Empty;
+            string valueString = string.Empty;
             var dataType = modbusResponseFrame.Response[dataTypeIndexInResponse];
 
             // A mismatch is only logged, never thrown.
@@ -135,7 +135,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             }
             else if (modbusResponseFrame.ResponseDataBody != null && modbusResponseFrame.ResponseDataBody.Length > 0)
             {
-                if (expectedDataType == ParameterDataType.StringWithStaticLength)
+                if (expectedDataType == ParameterDataType.String)
                 {
                     byte[] valueFromResponse = modbusResponseFrame.ResponseDataBody;
                     if (useEncryption == true)

@@ -32,7 +32,7 @@ public class DeleteAllHistoricalMessagesDrasatorServiceMCommand(DTMLib.Drivers.I
         RequestSettings requestSettings = new()
         {
             ExpectResponse = true,
-            CrcCalculationMode = CRCEnum.Disable
+            CrcCalculationMode = CRCEnum.CRC_None
         };
 
         //Default, a rs485 infok miatt kell.

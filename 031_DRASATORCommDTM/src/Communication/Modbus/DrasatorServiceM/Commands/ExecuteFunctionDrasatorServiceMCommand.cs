@@ -40,7 +40,7 @@ public class ExecuteFunctionDrasatorServiceMCommand : DrasatorServiceMCommand
         RequestSettings requestSettings = new()
         {
             ExpectResponse = true,
-            CrcCalculationMode = CRCEnum.Disable
+            CrcCalculationMode = CRCEnum.CRC_None
         };
 
         //Default, a rs485 infok miatt kell.

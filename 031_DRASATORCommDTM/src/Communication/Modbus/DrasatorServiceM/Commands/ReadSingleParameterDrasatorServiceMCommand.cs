@@ -61,7 +61,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
             var info = new RequestSettings
             {
                 ExpectResponse = true,
-                CrcCalculationMode = CRCEnum.OnFrameAndData
+                CrcCalculationMode = CRCEnum.Modbus
             };
             var responseFrame = Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
             var result = new CommandResultDrasatorServiceM

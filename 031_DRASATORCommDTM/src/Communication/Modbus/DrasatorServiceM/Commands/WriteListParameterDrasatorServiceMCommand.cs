@@ -31,11 +31,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
             
             listWithCount.AddRange(parameterIds);
 
-            var requestData = CreateRequestData(ParameterDataType.ParameterIdList, internalId, GetBytes(listWithCount));
+            var requestData = CreateRequestData(ParameterDataType.ListOfParameters, internalId, GetBytes(listWithCount));
             var info = new RequestSettings
             {
                 ExpectResponse = true,
-                CrcCalculationMode = CRCEnum.OnFrameAndData
+                CrcCalculationMode = CRCEnum.Modbus
             };
             
             var responseFrame = Execute(deviceNumber: (byte) deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);

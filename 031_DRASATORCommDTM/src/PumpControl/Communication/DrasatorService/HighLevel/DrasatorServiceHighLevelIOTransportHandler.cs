@@ -13,7 +13,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel
     /// Service-protocol high-level handler that relies on a standard low-level handler for the
     /// actual frame exchange.
     /// </summary>
-    public class DrasatorServiceHighLevelIOTransporthandler : HighLevelIOTransportHandler
+    public class DrasatorServiceHighLevelIOTransporthandler : DRASATOR.CommDTM.Communication.HighLevelIOTransportHandler
     {
         public DrasatorServiceHighLevelIOTransporthandler(IIOJobManager ioJobManager, KitLogger ioResultLogger, KernelCommDtm kernel, DeviceDriverType driverType, string namedPipeName, string uniqueName)
             : base(ioJobManager, ioResultLogger, kernel, uniqueName)

@@ -1,3 +1,4 @@
+using DRASATOR.DTMLib.Configuration;
 using DRASATOR.CommDTM.Communication.Modbus;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Engine;
@@ -13,7 +14,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
     public class AcknowledgeAlarmExecuterReel : HighLevelCommandExecuterReel
     {
         public AcknowledgeAlarmExecuterReel(DeviceIOHandlerReel deviceIOHandlerReel, DeviceTable deviceTable, Kernel kernel, SerialDriverSettings ioAndDriverSettings)
-            : base(deviceIOHandlerReel, (int)FunctionCodes.F05WRITESINGLECOIL, deviceTable, kernel)
+            : base(deviceIOHandlerReel, (int)FunctionCodes.WriteSingleCoil, deviceTable, kernel)
         {
         }
 

@@ -1,3 +1,4 @@
+using DRASATOR.DTMLib.Configuration;
 using DRASATOR.CommDTM.Communication.Modbus;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Communication.IOResponse;
@@ -17,7 +18,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
         private readonly SerialDriverSettings mSerialDriverSettings;
 
         public DownloadExecuterReel(DeviceIOHandlerReel deviceIOHandlerReel, DeviceTable deviceTable, Kernel kernel, SerialDriverSettings ioAndDriverSettings)
-            : base(deviceIOHandlerReel, (int)FunctionCodes.F16WRITEMULTIPLEREGISTERS, deviceTable, kernel)
+            : base(deviceIOHandlerReel, (int)FunctionCodes.WriteMultipleRegisters, deviceTable, kernel)
         {
             mSerialDriverSettings = ioAndDriverSettings;
             mIOResponseManager.Init(ioAndDriverSettings);
@@ -41,7 +42,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
                     foreach (Parameter highLevelParameter in dlParameterCmd.DownloadParameters)
                     {
                         numParam++;
-                        IOResponseCode ioResponseCode = IOResponseCode.NO_ERROR;
+                        IOResponseCode ioResponseCode = IOResponseCode.NoError;
                         if (highLevelParameter.IsFunction)
                         {
                             ExecuteWriteSingleCoil(highLevelParameter, protocolSettings);
@@ -55,7 +56,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
 
                             if (reelResponseFrameCommand.IsError)
                             {
-                                ioResponseCode = IOResponseCode.FAIL_NO_RESPONSE;
+                                ioResponseCode = IOResponseCode.Error;
                             }
                             mIOResponseManager.HandleResponse(ioResponseCode);
                         }

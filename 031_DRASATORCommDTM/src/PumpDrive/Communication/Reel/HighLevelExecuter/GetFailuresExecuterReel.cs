@@ -78,7 +78,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
         {
             Parameter parameter = new Parameter();
             parameter.DeviceAddress = highLevelCommand.DeviceAddress;
-            parameter.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.ID;
+            parameter.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
             parameter.InternalId = internalId;
             ReelResponseFrame responseFrame = UploadParameter(highLevelCommand, parameter, protocolSettings);
             // A failed read gives null, so callers add no failures for that word.

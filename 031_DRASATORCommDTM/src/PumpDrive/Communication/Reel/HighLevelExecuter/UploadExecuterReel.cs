@@ -46,7 +46,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
                     {
                         insertNumber++;
 
-                        IOResponseCode ioResponseAction = IOResponseCode.SUCCESS;
+                        IOResponseCode ioResponseAction = IOResponseCode.NoError;
 
                         // An error reply does not stop the loop. The parameter keeps its old value
                         // and the failure is reported to the response manager.
@@ -54,7 +54,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
 
                         if (reelResponseFrame.IsError)
                         {
-                            ioResponseAction = IOResponseCode.FAILURE;
+                            ioResponseAction = IOResponseCode.Error;
                         }
                         else
                         {
@@ -95,14 +95,14 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
 
             switch (highLevelParameter.ParameterTypeUsedInProtocol)
             {
-                case ParameterTypeUsedInProtocol.Value:
-                    if (highLevelParameter.ParameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Value && 
+                case ParameterTypeUsedInProtocol.Parameter:
+                    if (highLevelParameter.ParameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Parameter && 
                         replyBytes.Length == 4)
                     {
                         value = Convert.ToString(IOFrame.GetValue(replyBytes, 0));
                     }
                     break;
-                case ParameterTypeUsedInProtocol.StringOrByteArray:
+                case ParameterTypeUsedInProtocol.StringParameter:
                     // Internal id 0 is the serial number, shown as hex pairs, e.g. bytes 0x12 0xAB
                     // give "12AB". The last two bytes of its length are not shown.
                     if (highLevelParameter.InternalId == 0)
@@ -138,10 +138,10 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
             int length;
             switch (highLevelParameter.ParameterTypeUsedInProtocol)
             {
-                case ParameterTypeUsedInProtocol.Value:
+                case ParameterTypeUsedInProtocol.Parameter:
                     length = 2;
                     break;
-                case ParameterTypeUsedInProtocol.StringOrByteArray:
+                case ParameterTypeUsedInProtocol.StringParameter:
                     length = GetStringParameterLength(highLevelParameter.InternalId);
                     break;
                 default:

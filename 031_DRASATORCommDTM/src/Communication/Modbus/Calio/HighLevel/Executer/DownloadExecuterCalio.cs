@@ -37,7 +37,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio.HighLevel.Executer
                     // Converts 32-bit integer types to their 16-bit equivalent before the request
                     // settings are built.
                     var paramDataType16Bit = Map32BitIntegerDataTypeToIts16BitEquivalent(param.ParameterDataType);
-                    RequestSettings requestSettings = new RequestSettings(true, CRCEnum.MODBUS_CRC_WO_SLAVE, param.MapToVariable, paramDataType16Bit);
+                    RequestSettings requestSettings = new RequestSettings(true, CRCEnum.Modbus, param.MapToVariable, paramDataType16Bit);
 
                     // The server guard time is read again for every parameter, from group 0 and
                     // slot 4.

@@ -35,7 +35,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio.HighLevel.Executer
                 foreach (var param in upParam.UploadParameters)
                 {
                     var paramDataType16Bit = Map32BitIntegerDataTypeToIts16BitEquivalent(param.ParameterDataType);
-                    RequestSettings requestSettings = new RequestSettings(true, CRCEnum.MODBUS_CRC_WO_SLAVE, param.MapToVariable, paramDataType16Bit);
+                    RequestSettings requestSettings = new RequestSettings(true, CRCEnum.Modbus, param.MapToVariable, paramDataType16Bit);
 
                     // The server guard time comes from group 0 and slot 4, and is read for every
                     // parameter.

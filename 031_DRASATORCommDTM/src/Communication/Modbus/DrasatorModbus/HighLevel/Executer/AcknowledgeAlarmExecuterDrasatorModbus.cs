@@ -22,7 +22,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
         public AcknowledgeAlarmExecuterDrasatorModbus(
             LowLevelIOWrapper lowLevelIOWrapper,
             SerialDriverSettings ioAndDriverSettings,
-            Kernel kernel) : base(lowLevelIOWrapper, kernel) { }
+            DRASATOR.DTMLib.Engine.Kernel kernel) : base(lowLevelIOWrapper, kernel) { }
 
         /// <summary>
         /// Execute command and add error command, if needed.

@@ -8,13 +8,12 @@ using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.ProtocolContract;
 using Error = Ixmetia.ProtocolContract.Error;
-using BusMessage = Ixmetia.ProtocolContract.BusMessage;
 
 namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Executer
 {
     public class DownloadExecuterDrasatorModbus : HighLevelCommandExecuterDrasatorModbus
     {
-        public DownloadExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper, SerialDriverSettings ioAndDriverSettings, Kernel kernel) : base(lowLevelIOWrapper, kernel)
+        public DownloadExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper, SerialDriverSettings ioAndDriverSettings, DRASATOR.DTMLib.Engine.Kernel kernel) : base(lowLevelIOWrapper, kernel)
         {
             // The response manager is initialised with the driver settings before any download can
             // run.

@@ -4,10 +4,7 @@ using DRASATOR.DTMLib.Configuration;
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Loader;
 using Ixmetia.ProtocolContract;
-using FunctionDtm = Ixmetia.ProtocolContract.Dtm.Function;
 using DRASATOR.GUILib;
-using static DRASATOR.CommDTM.Enums;
-using ParameterDRASATOR = DRASATOR.DTMLib.Engine.Items.Parameter;
 
 namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Executer
 {

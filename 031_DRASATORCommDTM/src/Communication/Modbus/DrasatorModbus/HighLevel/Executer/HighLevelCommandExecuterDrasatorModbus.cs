@@ -11,7 +11,9 @@ using DRASATOR.DTMLib.Parameter;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.ProtocolContract;
 using Error = Ixmetia.ProtocolContract.Error;
-using BusMessage = Ixmetia.ProtocolContract.BusMessage;
+using Function = Ixmetia.ProtocolContract.Function;
+using IOResponse = DRASATOR.DTMLib.Communication.IOResponse;
+using DRASATOR.DTMLib;
 using DRASATOR.BusinessModel;
 
 namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Executer
@@ -29,12 +31,12 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 
         #region Constructor
 
-        protected HighLevelCommandExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper, Kernel kernel) : base(kernel)
+        protected HighLevelCommandExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper, DRASATOR.DTMLib.Engine.Kernel kernel) : base(kernel)
         {
             mLowLevelIOWrapper = lowLevelIOWrapper;
         }
 
-        protected HighLevelCommandExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper, Kernel kernel, IDeviceConfigLoaderCommDtm deviceConfigLoader) : base(kernel)
+        protected HighLevelCommandExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper, DRASATOR.DTMLib.Engine.Kernel kernel, IDeviceConfigLoaderCommDtm deviceConfigLoader) : base(kernel)
         {
             DeviceConfigLoader = deviceConfigLoader;
             mLowLevelIOWrapper = lowLevelIOWrapper;
@@ -187,7 +189,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             if (ErrorOccurred(responseFrame))
             {
                 highLevelCommand.Errors.Add(CreateErrorParameter(highLevelParameter, responseFrame));
-                responseCode = IOResponse.IOResponseCode.FAILED;
+                responseCode = IOResponse.IOResponseCode.Error;
             }
         }
 
@@ -198,7 +200,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             if (ErrorOccurred(responseFrame))
             {
                 highLevelCommand.Errors.Add(CreateErrorParameter(highLevelParameter, responseFrame));
-                responseCode = IOResponse.IOResponseCode.FAILED;
+                responseCode = IOResponse.IOResponseCode.Error;
                 return;
             }
             // The raw Data string is stored unchanged; conversion to numbers is left to the

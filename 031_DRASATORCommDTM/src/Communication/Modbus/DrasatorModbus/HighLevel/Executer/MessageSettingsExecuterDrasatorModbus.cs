@@ -44,7 +44,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 					// A download with no modified config returns here, before the address info is
 					// loaded and before progress starts; the finally block below still runs on
 					// this return.
-					if (messageSettingsCommand.Direction == IORequest.Download && !IsAtLeastOneFailureConfigModified(messageSettingsCommand))
+					if (messageSettingsCommand.Direction == IORequest.ToDevice && !IsAtLeastOneFailureConfigModified(messageSettingsCommand))
 					{
 						// no need to download anything as nothing was modified
 						return;
@@ -53,16 +53,16 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 					// Kept in fields because UpdateFailures matches upload out-parameters by these
 					// InternalIds, so both must be loaded before any upload runs.
 					mFaultOnHoldParameterAdressInformation = DeviceConfigLoader.GetParameterAdressInformation(
-						StandardRegisters.StdParam_FaultOnHoldParameterReadIndex, ParameterDataType.Signed32, 1);
+						StandardRegisters.StdParam_FaultOnHoldParameterReadIndex, ParameterDataType.Int32, 1);
 					mTrafficLightParameterAdressInformation = DeviceConfigLoader.GetParameterAdressInformation(
-						StandardRegisters.StdParam_TrafficLightParameterReadIndex, ParameterDataType.Signed32, 1);
+						StandardRegisters.StdParam_TrafficLightParameterReadIndex, ParameterDataType.Int32, 1);
 
 					// Handles configs in ascending Id order without reordering the caller's list.
 					// List.Sort is unstable, so configs with equal Ids may come in any order.
 					List<FailureConfig> failureConfigs = CreateSortedCopyOfConfigsCollection(messageSettingsCommand.Configs);
 
 					int progress = 0;
-					TransferAction direction = (messageSettingsCommand.Direction == IORequest.Download)
+					TransferAction direction = (messageSettingsCommand.Direction == IORequest.ToDevice)
 						? TransferAction.Download
 						: TransferAction.Upload;
                     
@@ -89,7 +89,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 							// The explicit cast keeps only the low 16 bits in an unchecked
 							// context, so Ids outside the short range reach the device altered.
 							failurID = (short)failure.Id;
-							if (messageSettingsCommand.Direction == IORequest.Upload)
+							if (messageSettingsCommand.Direction == IORequest.FromDevice)
 							{
 								UploadMessageSettings(highLevelCommand, messageSettingsCommand, failure, failurID, protocolSettings);
 							}
@@ -191,7 +191,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			messageSettingsFunction.InParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress,
 				StandardRegisters.CoreParam_CorruptedFaultMessageReset, failureId.ToString()));
 
-			if (messageSettingsCommand.Direction == IORequest.Upload)
+			if (messageSettingsCommand.Direction == IORequest.FromDevice)
 			{
 				messageSettingsFunction.OutParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress,
 					StandardRegisters.StdParam_TrafficLightParameterReadIndex));
@@ -298,7 +298,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 		/// </summary>
 		private static bool FailureIsToBeHandled(FailureConfig failure, MessageSettings messageSettingsCommand)
 		{
-			return (messageSettingsCommand.Direction == IORequest.Upload) || failure.Modified;
+			return (messageSettingsCommand.Direction == IORequest.FromDevice) || failure.Modified;
 		}
 	}
 }

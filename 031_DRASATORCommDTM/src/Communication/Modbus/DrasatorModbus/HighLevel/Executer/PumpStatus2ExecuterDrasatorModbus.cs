@@ -60,7 +60,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
         /// <value>The iologger.</value>
         private KitLogger Iologger { get; set; }
 
-        public PumpStatus2ExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper,SerialDriverSettings ioAndDriverSettings, Kernel kernel, IDriver driver, KitLogger iologger)
+        public PumpStatus2ExecuterDrasatorModbus(LowLevelIOWrapper lowLevelIOWrapper,SerialDriverSettings ioAndDriverSettings, DRASATOR.DTMLib.Engine.Kernel kernel, IDriver driver, KitLogger iologger)
             : base(lowLevelIOWrapper,  kernel)
         {
             Driver = driver;

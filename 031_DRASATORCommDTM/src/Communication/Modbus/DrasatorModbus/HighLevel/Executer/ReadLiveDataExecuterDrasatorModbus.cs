@@ -24,7 +24,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
         public ReadLiveDataExecuterDrasatorModbus(
             LowLevelIOWrapper lowLevelIOWrapper,
             SerialDriverSettings ioAndSerialDriverSettings,
-            Kernel kernel) : base(lowLevelIOWrapper, kernel)
+            DRASATOR.DTMLib.Engine.Kernel kernel) : base(lowLevelIOWrapper, kernel)
         {
             // The inner upload executer gets no DeviceConfigLoader here, so any use of it that
             // needs one relies on it being set afterwards.
@@ -64,7 +64,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
                             // loader resolving the same id used when building the request.
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
                                 StandardRegisters.REG_20601_FREQUENCY,
-                                ParameterDataType.CHAR8, 1).InternalId)
+                                ParameterDataType.String, 1).InternalId)
                             {
                                 // Convert.ToInt32 throws on text that is not an integer, and that
                                 // lands in the catch below, skipping any parameters not yet
@@ -74,28 +74,28 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
                                 StandardRegisters.REG_4216_SETPOINT,
-                                ParameterDataType.CHAR8, 1).InternalId)
+                                ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.Setpoint = Convert.ToInt32(uploadParameter.Value);
                             }
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
                                 StandardRegisters.REG_20608_ANALOG_PENDENT_0,
-                                ParameterDataType.CHAR8, 1).InternalId)
+                                ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.WsdChannel0Pulses = Convert.ToInt32(uploadParameter.Value);
                             }
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
                                 StandardRegisters.REG_20609_ANALOG_PENDENT_1,
-                                ParameterDataType.CHAR8, 1).InternalId)
+                                ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.WsdChannel1Pulses = Convert.ToInt32(uploadParameter.Value);
                             }
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
                                 StandardRegisters.REG_20610_ANALOG_PENDENT_2,
-                                ParameterDataType.CHAR8, 1).InternalId)
+                                ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.WsdChannel2Pulses = Convert.ToInt32(uploadParameter.Value);
                             }
@@ -139,11 +139,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             uploadCommand.Name = "ReadLiveData";
             // Frequency is requested as DOUBLE and the others as FLOAT; these types only apply
             // when the loader has no address for the register.
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20601_FREQUENCY, null, ParameterDataType.DOUBLE));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_4216_SETPOINT, null, ParameterDataType.FLOAT));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20608_ANALOG_PENDENT_0, null, ParameterDataType.FLOAT));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20609_ANALOG_PENDENT_1, null, ParameterDataType.FLOAT));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20610_ANALOG_PENDENT_2, null, ParameterDataType.FLOAT));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20601_FREQUENCY, null, ParameterDataType.Float64));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_4216_SETPOINT, null, ParameterDataType.Float));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20608_ANALOG_PENDENT_0, null, ParameterDataType.Float));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20609_ANALOG_PENDENT_1, null, ParameterDataType.Float));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20610_ANALOG_PENDENT_2, null, ParameterDataType.Float));
             // Progress flags are copied so the inner upload reports progress the same way as the
             // outer command.
             uploadCommand.ShowProgressWindow = readLiveDataCommand.ShowProgressWindow;

@@ -52,7 +52,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 							PerformProgressBarValue(++progress, stepsCount, progressTitle);
 						}
 
-						if (rootMenuCommand.Direction == IORequest.Upload)
+						if (rootMenuCommand.Direction == IORequest.FromDevice)
 						{
 							UploadRootMenuEntry(entry, rootMenuCommand, protocolSettings);
 						}

@@ -32,7 +32,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 				try
 				{
 					// Any direction other than Write reads the clock.
-					if (rtcCommand.Direction == IORequest.Write)
+					if (rtcCommand.Direction == IORequest.ToDevice)
 					{
 						// Time is written before date, and each is a separate device function.
 						PutTimeToDevice(rtcCommand, protocolSettings);
@@ -91,22 +91,22 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			{
                 if (!string.IsNullOrEmpty(parameter.Value))
 				{
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcYears, ParameterDataType.Uint32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcYears, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddYears((Convert.ToInt32(parameter.Value) - 1));
                     }
 
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcMonths, ParameterDataType.Uint32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcMonths, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddMonths((Convert.ToInt32(parameter.Value) - 1));
                     }
 
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcDays, ParameterDataType.Uint32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcDays, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddDays((Convert.ToInt32(parameter.Value) - 1));
                     }
 
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcSeconds, ParameterDataType.Uint32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcSeconds, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddSeconds(Convert.ToDouble(parameter.Value));
                     }

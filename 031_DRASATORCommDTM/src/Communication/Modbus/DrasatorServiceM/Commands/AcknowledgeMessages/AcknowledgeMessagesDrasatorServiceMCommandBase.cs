@@ -37,7 +37,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands.Acknow
             var info = new RequestSettings
             {
                 ExpectResponse = true,
-                CrcCalculationMode = CRCEnum.OnFrameAndData
+                CrcCalculationMode = CRCEnum.Modbus
             };
             var responseFrame = Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
 

@@ -62,7 +62,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands.RTC
             var info = new RequestSettings
             {
                 ExpectResponse = true,
-                CrcCalculationMode = CRCEnum.OnFrameAndData
+                CrcCalculationMode = CRCEnum.Modbus
             };
             return Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
         }

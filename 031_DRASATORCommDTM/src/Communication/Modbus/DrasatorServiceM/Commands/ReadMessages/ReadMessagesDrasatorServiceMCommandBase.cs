@@ -81,7 +81,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands.ReadMe
 			RequestSettings reqSets = new RequestSettings()
 			{
 				ExpectResponse = true,
-				CrcCalculationMode = CRCEnum.PlusMinusOne
+				CrcCalculationMode = CRCEnum.Modbus
 			};
 
 			// Send the request

@@ -91,17 +91,17 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
                     UpdateProgress(highLevelCommand, 1, 1001, string.Format("Execute function 0x{0:X}", functionCommand.Func.InternalId));
 
                     int count = 0;
-                    var responseCode = DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.Success;
+                    var responseCode = DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.NoError;
                     while (true)
                     {
-                        responseCode = DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.Success;
+                        responseCode = DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.NoError;
                         // The function value is read as unsigned so that it can be compared
                         // against zero below.
-                        functionCommand.Func.ParameterDataType = ParameterDataType.Unsigned;
+                        functionCommand.Func.ParameterDataType = ParameterDataType.UInt32;
                         UploadParameter(functionCommand, functionCommand.Func, protocolSettings, ref responseCode);
                         count++;
                         UpdateProgress(highLevelCommand, count + 1, 1001, "Execute function polling");
-                        if (responseCode != DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.Success)
+                        if (responseCode != DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.NoError)
                             break;
 
                         // A value of zero means the function has finished. A value that is not an
@@ -121,7 +121,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
                         Thread.Sleep(CSLEEPPOLLING);
                     }
 
-                    if (responseCode != DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.Success)
+                    if (responseCode != DRASATOR.DTMLib.Communication.IOResponse.IOResponseCode.NoError)
                     {
                         functionCommand.Errors.Add(new Error { ErrorMessage = string.Format("({0}) {1} - Error while uploading parameter.", (ushort)functionCommand.Func.InternalId, functionCommand.Func.Name) });
                         return;

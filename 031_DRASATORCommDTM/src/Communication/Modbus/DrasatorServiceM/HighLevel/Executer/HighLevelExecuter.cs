@@ -92,7 +92,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
             {
                 // Only a failure changes responseCode. A success leaves the caller's value
                 // unchanged, so callers must reset it before each call.
-                responseCode = IOResponseCode.IncorrectDataReceived;
+                responseCode = IOResponseCode.Error;
                 highLevelCommand.Errors.Add(new Error
                 {
                     ErrorMessage = string.Format("({0}) {1} - {2}",

@@ -57,7 +57,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
                 try
                 {
                     int deviceNumber = MapDeviceAddress(rtcCommand.DeviceAddress);
-                    if (rtcCommand.Direction == IORequest.Read)
+                    if (rtcCommand.Direction == IORequest.FromDevice)
                     {
                         CommandResultDrasatorServiceM readResult = mReadDateAndTimeDrasatorServiceMCommand.ReadDataAndTime(deviceNumber, protocolSettings);
 

@@ -55,7 +55,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
                 {
                     int deviceNumber = MapDeviceAddress(rootMenuCommand.DeviceAddress);
 
-                    if (rootMenuCommand.Direction == IORequest.Read)
+                    if (rootMenuCommand.Direction == IORequest.FromDevice)
                     {
                         ListCommandResultDrasatorServiceM readRootMenuResult = mReadListParameterDrasatorServiceMCommand.ReadListParameter(deviceNumber, (ushort)rootMenuCommand.InternalIdOfListDataObject, protocolSettings);
 

@@ -29,7 +29,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     // Request data is the register id followed by a separator, e.g. id 12 gives
                     // "12;".
                     var data = string.Format("{0};", clearHistoryCommand.Register.InternalId);
-                    FunctionCodes functionCode = FunctionCodes.RecoverLiveDataValueChangeLogEntries;
+                    FunctionCodes functionCode = FunctionCodes.CLEAR_LIVE_DATA_HISTORY;
                     ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(functionCode, data, protocolSettings, highLevelCommand.DeviceAddress);
 
                     // A device error is stored as a command error instead of being thrown.

@@ -70,7 +70,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             // [number of failures];[id of failure1] [id of failure2] ....
             // e.g. 1;7  -> there is one Active failure with the id 7
             string data = "";
-            FunctionCodes functionCode = FunctionCodes.RecoverActiveFailures;
+            FunctionCodes functionCode = FunctionCodes.GET_ACTIVE_FAILURES;
             ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(functionCode, data, protocolSettings, getFailuresCommand.DeviceAddress);
 
             if (this.ErrorOccurred(protocolResponseFrame))
@@ -100,7 +100,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
         {
             //response format full status: status;occuredHours;acknowledgedHours;clearedHours;occured;acknowledged;cleared;count
             //response format partial status: occured;acknowledged;cleared;count
-            FunctionCodes functionCode = getFailuresCommand.FullStatus ? FunctionCodes.RecoverActiveFailureState : FunctionCodes.RecoverActiveFailureCount;
+            FunctionCodes functionCode = getFailuresCommand.FullStatus ? FunctionCodes.GET_FAILURE_STATE_FULL : FunctionCodes.GET_FAILURE_STATE;
 
             foreach (Failure activeFailure in getFailuresCommand.ActiveFailures)
             {
@@ -136,7 +136,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             // [number of failures]
             // e.g. 1 -> there was one failure (as there is no id in the response we set it index 0)
             string data = "";
-            FunctionCodes functionCode = FunctionCodes.RestoreSavedFailures;
+            FunctionCodes functionCode = FunctionCodes.GET_NR_FAILURES;
             ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(functionCode, data, protocolSettings, getFailuresCommand.DeviceAddress);
 
             if (this.ErrorOccurred(protocolResponseFrame))
@@ -176,7 +176,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
         {
             // response format: 
             // [id];[occuredHours];[acknowledgedHours];[clearedHours];[occured];[acknowledged];[cleared];[count]
-            FunctionCodes functionCode = getFailuresCommand.FullStatus ? FunctionCodes.RestoreSavedFailureState : FunctionCodes.RestoreSavedFailure;
+            FunctionCodes functionCode = getFailuresCommand.FullStatus ? FunctionCodes.GET_FAILURE_LOG_FULL : FunctionCodes.GET_FAILURE_LOG;
 
             // Saved failures are asked for by position, counting from 0 in list order.
             int failureId = 0;

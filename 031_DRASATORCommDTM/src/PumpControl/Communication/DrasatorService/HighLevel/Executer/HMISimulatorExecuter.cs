@@ -77,7 +77,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
         private void GetActiveFailures(ref HMISimulator hmiSimulatorCommand, ProtocolSettings protocolSettings)
         {
             string paramString = "";
-            FunctionCodes readActiveFailures = FunctionCodes.CommandCodeReadActiveFaults;
+            FunctionCodes readActiveFailures = FunctionCodes.GET_ACTIVE_FAILURES;
             ProtocolResponseFrame readActiveFailuresResponse = LowLevelIOWrapper.ExecuteCommand(readActiveFailures, paramString, protocolSettings, hmiSimulatorCommand.DeviceAddress);
             if (ErrorOccurred(readActiveFailuresResponse))
             {
@@ -99,7 +99,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
         private void GetDisplayContent(ref HMISimulator hmiSimulatorCommand, ProtocolSettings protocolSettings)
         {
             string paramString = "";
-            FunctionCodes readDisplayContent = FunctionCodes.CommandCodeReadDisplayContent;
+            FunctionCodes readDisplayContent = FunctionCodes.GET_DISPLAY_CONTENT;
             ProtocolResponseFrame displayContentResponse = LowLevelIOWrapper.ExecuteCommand(readDisplayContent, paramString, protocolSettings, hmiSimulatorCommand.DeviceAddress);
             if (ErrorOccurred(displayContentResponse))
             {

@@ -87,7 +87,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     ReadHistogramData(mHistogramMatrix[0] as HistogramDimension, mDimensionsCount.ToString() + ";", protocolSettings, highLevelCommand.DeviceAddress);
                     if (mHistogramData == null)
                     {
-                        string errorMessage = string.Format(mKernel.Localization.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA"));
+                        string errorMessage = string.Format(mKernel.Localization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA"));
                         ErrorLoco error = new ErrorLoco();
                         error.ErrorMessage = errorMessage;
                         highLevelCommand.Errors.Add(error);
@@ -179,7 +179,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
         /// </summary>
         private int ReadDimensionCount(ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
-            ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(FunctionCodes.GetHistogrammeDimension, string.Empty, protocolSettings, deviceAddressOfCurrentRequest);
+            ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(FunctionCodes.GET_HISTOGRAM_DIMENSION, string.Empty, protocolSettings, deviceAddressOfCurrentRequest);
             string[] dimensionResult = null;
             if (String.IsNullOrEmpty(protocolResponseFrame.Error))
             {
@@ -187,7 +187,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             }
             else
             {
-                string errorMessage = string.Format(mKernel.Localization.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DIMENSION"));
+                string errorMessage = string.Format(mKernel.Localization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DIMENSION"));
                 throw new HighLevelExecuterException(protocolResponseFrame, errorMessage);
             }
             int dimensionsCount = Convert.ToInt32(dimensionResult[0]);
@@ -200,7 +200,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
         /// </summary>
         private List<int> ReadBoundaries(ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
-            ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(FunctionCodes.GetHistogrammeBoundaries, string.Empty, protocolSettings, deviceAddressOfCurrentRequest);
+            ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(FunctionCodes.GET_HISTOGRAM_BOUNDARIES, string.Empty, protocolSettings, deviceAddressOfCurrentRequest);
             string[] boundariesResult = null;
             if (String.IsNullOrEmpty(protocolResponseFrame.Error))
             {
@@ -216,7 +216,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             }
             else
             {
-                string errorMessage = string.Format( mKernel.Localization.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_BOUNDARIES"));
+                string errorMessage = string.Format( mKernel.Localization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_BOUNDARIES"));
                 throw new HighLevelExecuterException(protocolResponseFrame, errorMessage);
             }
             return boundaries;
@@ -294,7 +294,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                 for (int i = 0; i < dim.Max; i++)
                 {
                     string valueReadingCommand = frameToSend + dim.CurrentLoopPosition.ToString() + ";";
-                    ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(FunctionCodes.GetHistogrammeValue, 
+                    ProtocolResponseFrame protocolResponseFrame = this.LowLevelIOWrapper.ExecuteCommand(FunctionCodes.GET_HISTOGRAM_DATA, 
                         valueReadingCommand, protocolSettings, deviceAddressOfCurrentRequest);
                     dim.CurrentLoopPosition += 1;
                     // The reply data is split before the error check, so it must not be null even
@@ -306,7 +306,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     }
                     else
                     {
-                        string errorMessage = string.Format(mKernel.Localization.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA"));
+                        string errorMessage = string.Format(mKernel.Localization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA"));
                         throw new HighLevelExecuterException(protocolResponseFrame, errorMessage);
                     }
                 }

@@ -44,7 +44,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                 {
                     // Upload reads each config from the device, and any other direction writes it.
                     // The function code is chosen once for every entry.
-                    FunctionCodes functionCode = messageSettingsCommand.Direction == IORequest.Upload ? FunctionCodes.CommandCodeReadMessageSettings : FunctionCodes.CommandCodeWriteMessageSettings;
+                    FunctionCodes functionCode = messageSettingsCommand.Direction == IORequest.FromDevice ? FunctionCodes.GETMESSAGESETTINGS : FunctionCodes.SETMESSAGESETTINGS;
                     int numberOfJobs = messageSettingsCommand.Configs.Count;
                     var jobsCompleted = 0;
                     foreach (FailureConfig fc in messageSettingsCommand.Configs)
@@ -60,7 +60,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                         // An upload sends only the config id. A download sends seven fields:
                         // parameter id, config id, priority, light as a number, hold flag as 0 or
                         // 1, pumps on, pumps off.
-                        var paramString = messageSettingsCommand.Direction == IORequest.Upload ?
+                        var paramString = messageSettingsCommand.Direction == IORequest.FromDevice ?
                             string.Format("{0};", fc.Id) :
                             string.Format("{0};{1};{2};{3};{4};{5};{6}", messageSettingsCommand.MessageSettingsParameter.InternalId,
                                 fc.Id, fc.Priority, (uint)fc.Light, Convert.ToUInt16(fc.FaultOnHold), fc.PumpsOn, fc.PumpsOff);
@@ -73,7 +73,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                             // collect several errors.
                             continue;
                         }
-                        if (messageSettingsCommand.Direction == IORequest.Upload)
+                        if (messageSettingsCommand.Direction == IORequest.FromDevice)
                         {
                             // Field 0 of the reply is not read. Pumps off comes from field 4 and
                             // pumps on from field 5, the reverse of their order in the download

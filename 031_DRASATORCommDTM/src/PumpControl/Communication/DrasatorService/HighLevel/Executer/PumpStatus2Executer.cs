@@ -38,12 +38,12 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     // If the first count register gives a non-Ok response, Upload returns null and
                     // the second register is tried.
                     Parameter numberOfPumps = Upload(highLevelCommand, StandardRegisters.uNumberOfPumps_2,
-                        protocolSettings, ParameterDataType.Integer16);
+                        protocolSettings, ParameterDataType.Int16);
 
                     if (numberOfPumps == null)
                     {
                         numberOfPumps = Upload(highLevelCommand, StandardRegisters.uNumberOfPumps,
-                            protocolSettings, ParameterDataType.Integer16);
+                            protocolSettings, ParameterDataType.Int16);
                     }
                     if (numberOfPumps != null)
                     {
@@ -74,7 +74,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                             if (pumpStateEnum != null)
                             {
                                 Parameter pumpState = Upload(highLevelCommand, pumpStateEnum.Value,
-                                    protocolSettings, ParameterDataType.UnsignedInteger16);
+                                    protocolSettings, ParameterDataType.UInt16);
 
                                 if (pumpState != null)
                                 {
@@ -150,7 +150,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             var registerId = $"{(uint)internalId};";
 
             ProtocolResponseFrame response = LowLevelIOWrapper.ExecuteCommand(
-                DRASATOR.LevelControlLib.FunctionCodes.MainProcessData, registerId, protocolSettings,
+                DRASATOR.LevelControlLib.FunctionCodes.MAIN_PROCESS_DATA, registerId, protocolSettings,
                 highLevelCommand.DeviceAddress);
 
             if (ErrorOccurred(response))
@@ -184,7 +184,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             StandardRegisters register, ProtocolSettings protocolSettings, 
             ParameterDataType? parameterDataType = null)
         {
-            IOResponseCode ioResponseCode = IOResponseCode.Ok;
+            IOResponseCode ioResponseCode = IOResponseCode.NoError;
 
             var parameter = CreateParameter(highLevelCommand.DeviceAddress, register,
                 parameterDatatype: parameterDataType);
@@ -194,7 +194,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             UploadParameter(highLevelCommand, parameter, protocolSettings, ref ioResponseCode);
 
             // Any response code other than Ok is reported to callers as null.
-            if (ioResponseCode == IOResponseCode.Ok)
+            if (ioResponseCode == IOResponseCode.NoError)
             {
                 return parameter;
             }

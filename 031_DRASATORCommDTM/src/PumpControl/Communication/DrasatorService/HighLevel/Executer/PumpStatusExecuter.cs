@@ -50,7 +50,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     ExecuteFunction(highLevelCommand, pumpStatus.DigitalInputs, protocolSettings);
                     // The response code starts as Success and is passed by reference. Its value
                     // after the call is never checked here.
-                    var ersp = IOResponseCode.Success;
+                    var ersp = IOResponseCode.NoError;
                     // The pump count is read through the base class upload path rather than the
                     // pump info code.
                     UploadParameter(highLevelCommand, pumpStatus.NumberOfPumps, protocolSettings, ref ersp);
@@ -83,7 +83,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             // example "7;".
             var paramString = string.Format("{0};", param.InternalId);
 
-            ProtocolResponseFrame response = LowLevelIOWrapper.ExecuteCommand(FunctionCodes.CommandCodeReadPumpInfo, paramString, protocolSettings, highLevelCommand.DeviceAddress);
+            ProtocolResponseFrame response = LowLevelIOWrapper.ExecuteCommand(FunctionCodes.GET_PUMP_INFO, paramString, protocolSettings, highLevelCommand.DeviceAddress);
             if (ErrorOccurred(response))
             {
                 highLevelCommand.Errors.Add(CreateErrorCommand(highLevelCommand, response));

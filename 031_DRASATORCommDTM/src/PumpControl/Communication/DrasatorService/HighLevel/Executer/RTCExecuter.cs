@@ -40,17 +40,17 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                 try
                 {
                     //Get direction of the command
-                    FunctionCodes currentFunctionCodes = FunctionCodes.GetRTC;
+                    FunctionCodes currentFunctionCodes = FunctionCodes.GET_RTC;
                     // Left empty for a read. It carries the formatted date and time only when the
                     // clock is written.
                     string rtcToBeSendenThrough = "";
                     char[] separator = new char[] { ';' };
                     
                     // Any direction other than Output falls through to a read with GetRTC.
-                    if(rtcCommand.Direction == IORequest.Output)
+                    if(rtcCommand.Direction == IORequest.ToDevice)
                     {
                         //Convert date and time to be send to the DRASATOR-Pump
-                        currentFunctionCodes = FunctionCodes.PutRTC;
+                        currentFunctionCodes = FunctionCodes.PUT_RTC;
                         rtcToBeSendenThrough = DateTimeConverter.ConvertToFrameData(rtcCommand.DateTime, separator);
                     }
                     ProtocolResponseFrame protocolResponseFrame = LowLevelIOWrapper.ExecuteCommand(currentFunctionCodes, rtcToBeSendenThrough, protocolSettings, highLevelCommand.DeviceAddress);
@@ -62,7 +62,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     {
                         // A successful write leaves the command's DateTime unchanged. Only a read
                         // replaces it with the device time.
-                        if (rtcCommand.Direction == IORequest.Input)
+                        if (rtcCommand.Direction == IORequest.FromDevice)
                         {
                             //Convert date and time to be send to the DTM
                             rtcCommand.DateTime = DateTimeConverter.ConvertToDateTime(protocolResponseFrame.Data, separator);

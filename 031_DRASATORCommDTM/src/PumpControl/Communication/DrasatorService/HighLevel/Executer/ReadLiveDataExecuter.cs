@@ -43,7 +43,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                 try
                 {
                     // No parameters are sent; the device address comes from the command itself.
-                    ProtocolResponseFrame liveDataResponse = LowLevelIOWrapper.ExecuteCommand(FunctionCodes.CommandCodeReadLiveData, "", protocolSettings, highLevelCommand.DeviceAddress);
+                    ProtocolResponseFrame liveDataResponse = LowLevelIOWrapper.ExecuteCommand(FunctionCodes.READ_LIVE_DATA, "", protocolSettings, highLevelCommand.DeviceAddress);
 
                     if (ErrorOccurred(liveDataResponse))
                     {

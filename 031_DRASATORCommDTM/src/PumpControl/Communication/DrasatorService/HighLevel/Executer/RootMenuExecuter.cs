@@ -44,7 +44,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                 {
                     // Upload reads each menu entry and any other direction writes it. The code is
                     // chosen once for all entries.
-                    FunctionCodes functionCode = rootMenuCommand.Direction == IORequest.Upload ? FunctionCodes.CommandCodeReadRootMenu : FunctionCodes.CommandCodeWriteRootMenu;
+                    FunctionCodes functionCode = rootMenuCommand.Direction == IORequest.FromDevice ? FunctionCodes.GET_ROOTMENU_VALUE : FunctionCodes.SET_ROOTMENU_VALUE;
                     int numberOfJobs = rootMenuCommand.Entries.Count;
                     var jobsCompleted = 0;
                     foreach (RootMenu.RootMenuEntry rm in rootMenuCommand.Entries)
@@ -58,7 +58,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                         }
                         // An upload sends the menu index. A download also sends the on flag as 1
                         // or 0, for example "4;1;".
-                        string paramString = rootMenuCommand.Direction == IORequest.Upload ? string.Format("{0};", rm.MenuIndex) : string.Format("{0};{1};", rm.MenuIndex, Convert.ToInt32(rm.IsOn));
+                        string paramString = rootMenuCommand.Direction == IORequest.FromDevice ? string.Format("{0};", rm.MenuIndex) : string.Format("{0};{1};", rm.MenuIndex, Convert.ToInt32(rm.IsOn));
                         ProtocolResponseFrame response = LowLevelIOWrapper.ExecuteCommand(functionCode, paramString, protocolSettings, highLevelCommand.DeviceAddress);
                         if (ErrorOccurred(response))
                         {
@@ -66,7 +66,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                             // A failed entry is recorded and the rest still run.
                             continue;
                         }
-                        if (rootMenuCommand.Direction == IORequest.Upload)
+                        if (rootMenuCommand.Direction == IORequest.FromDevice)
                         {
                             // Only an exact "1" reply counts as on; any other text, including
                             // "1;", reads as off.
