@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRATEREX.MC15, " + DRATEREX.MC15.VersionInfo.VersionNumber + ", " + DRATEREX.MC15.VersionInfo.VersionDate)]
+
 namespace DRATEREX.MC15
 {
 	/// <summary>

@@ -10,7 +10,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
     /// </summary>
     public class PumpControlDataSetManager : DataSetManager
     {
-        public PumpControlDataSetManager(DTMBO bo, ViewManager viewManager)
+        public PumpControlDataSetManager(DTMLib.DTMBO bo, ViewManager viewManager)
             : base(bo, viewManager)
 		{
 		}

@@ -9,6 +9,8 @@ using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Controls;
 using Ixmetia.DTMKit.Engine;
 using DRASATOR.DTMLib.Parameter;
+using OnlineManager = DRASATOR.DTMLib.Parameter.OnlineManager;
+using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
 
 namespace DRASATOR.PumpControlDeviceControlsLib
 {
@@ -38,7 +40,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
                 Parameters paraHandler = Kernel.Configuration.Parameters as Parameters;
                 DTMLib.Parameter.Manager deviceVariablesManager = paraHandler.Manager as DTMLib.Parameter.Manager;
 
-                mDTM2StatusBar = new DTMLib.Controls.BasicControls.KSBDTM2StatusBar();
+                mDTM2StatusBar = new DTMLib.Controls.BasicControls.KSBDTM2StatusBar(dtmBO.Kernel.Localization);
                 // Controls are registered with the view manager so they take part in its
                 // notifications; this object itself is registered before the data set manager is
                 // created.
@@ -63,7 +65,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
                     dtmBO.Settings.DtmFileSettings.FirmwareDirectory.FullName,
                     dtmBO.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName).FullName;
                 mDTMAssemblyFile = dtmBO.Settings.DtmFileSettings.DTMAssemblyFile.FullName;
-                mManualFile = dtmBO.Settings.DtmFileSettings.ManualFile.FullName;
+                mManualFile = dtmBO.Settings.DtmFileSettings.GetManualFile(dtmBO.Kernel.Localization).FullName;
                 mDRASATORLogoIconFile = dtmBO.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
 
                 // The base initialisation runs last, after all file paths and managers it may use
@@ -263,7 +265,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
                         editParameterValue = mApplicationView.ParameterTabbedView.EditDataSet.Read(parameter);
                         if (editParameterValue != null)
                         {
-                            editParameterValue.OnUnitChanged(new ParameterChangedEventArgs(ChangeElement.Unit, parameter, editParameterValue.Value));
+                            editParameterValue.OnUnitChanged(new ParameterChangedEventArgs(ChangeElement.UnitChanged, parameter, editParameterValue.Value));
                         }
 
                         if (mParameterView != null)
@@ -271,7 +273,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
                             parameterValue = mParameterView.EditDataSet.Read(parameter);
                             if (parameterValue != null)
                             {
-                                parameterValue.OnUnitChanged(new ParameterChangedEventArgs(ChangeElement.Unit, parameter, parameterValue.Value));
+                                parameterValue.OnUnitChanged(new ParameterChangedEventArgs(ChangeElement.UnitChanged, parameter, parameterValue.Value));
                             }
                         }
                     }

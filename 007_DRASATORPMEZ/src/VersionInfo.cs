@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.PMEZ, " + DRASATOR.PMEZ.VersionInfo.VersionNumber + ", " + DRASATOR.PMEZ.VersionInfo.VersionDate)]
+
 namespace DRASATOR.PMEZ
 {
     /// <summary>

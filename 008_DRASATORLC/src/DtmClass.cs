@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.LC, " + DRASATOR.LC.VersionInfo.VersionNumber + ", " + DRASATOR.LC.VersionInfo.VersionDate)]
+
 namespace DRASATOR.LC
 {
     public class ResourceConfig

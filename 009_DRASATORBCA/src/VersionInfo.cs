@@ -1,6 +1,9 @@
 using System;
 
 
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.BCA, " + DRASATOR.BCA.VersionInfo.VersionNumber + ", " + DRASATOR.BCA.VersionInfo.VersionDate)]
+
 namespace DRASATOR.BCA
 {
 	/// <summary>

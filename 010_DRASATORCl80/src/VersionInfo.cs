@@ -1,5 +1,8 @@
 using System;
 
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.Cl80, " + DRASATOR.Cl80.VersionInfo.VersionNumber + ", " + DRASATOR.Cl80.VersionInfo.VersionDate)]
+
 namespace DRASATOR.Cl80
 {
 	#region Version Info Class

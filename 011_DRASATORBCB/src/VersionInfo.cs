@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.BCB, " + DRASATOR.BCB.VersionInfo.VersionNumber + ", " + DRASATOR.BCB.VersionInfo.VersionDate)]
+
 namespace DRASATOR.BCB
 {
     /// <summary>

@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.LCB, " + DRASATOR.LCB.VersionInfo.VersionNumber + ", " + DRASATOR.LCB.VersionInfo.VersionDate)]
+
 namespace DRASATOR.LCB
 {
     /// <summary> functions to interact with the Version Info of DRASATOR.LCB assembly</summary>

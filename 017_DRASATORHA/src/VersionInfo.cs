@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.HA, " + DRASATOR.HA.VersionInfo.VersionNumber + ", " + DRASATOR.HA.VersionInfo.VersionDate)]
+
 namespace DRASATOR.HA
 {
     /// <summary>    

@@ -1,5 +1,8 @@
 using System;
 
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.BCA15, " + DRASATOR.BCA15.VersionInfo.VersionNumber + ", " + DRASATOR.BCA15.VersionInfo.VersionDate)]
+
 namespace DRASATOR.BCA15
 {
     public class ResourceConfig

@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.PD20E, " + DRASATOR.PD20E.VersionInfo.VersionNumber + ", " + DRASATOR.PD20E.VersionInfo.VersionDate)]
+
 namespace DRASATOR.PD20E
 {
     /// <summary>

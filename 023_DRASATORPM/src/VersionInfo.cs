@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.PM, " + DRASATOR.PM.VersionInfo.VersionNumber + ", " + DRASATOR.PM.VersionInfo.VersionDate)]
+
 namespace DRASATOR.PM
 {
     /// <summary>

@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.CL30, " + DRASATOR.CL30.VersionInfo.VersionNumber + ", " + DRASATOR.CL30.VersionInfo.VersionDate)]
+
 namespace DRASATOR.CL30
 {
     public class VersionInfo

@@ -1,3 +1,6 @@
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.IFSE, " + DRASATOR.IFSE.VersionInfo.VersionNumber + ", " + DRASATOR.IFSE.VersionInfo.VersionDate)]
+
 namespace DRASATOR.IFSE
 {
   /// <summary>

@@ -1,5 +1,8 @@
 using System;
 
+// ComReg -rv registers this as "name, version, date".
+[assembly: System.Reflection.AssemblyProduct("DRASATOR.CoESM, " + DRASATOR.CoESM.VersionInfo.VersionNumber + ", " + DRASATOR.CoESM.VersionInfo.VersionDate)]
+
 namespace DRASATOR.CoESM
 {
     /// <summary>

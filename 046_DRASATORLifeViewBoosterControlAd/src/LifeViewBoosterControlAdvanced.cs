@@ -11,6 +11,7 @@ using DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet;
 using DRASATOR.DeviceControlsLib.GuiDescription.AppView.Applet;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Parameter;
+using Config = DRASATOR.DTMLib.Config;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Parameter;
 using Ixmetia.DTMKit;
@@ -151,7 +152,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
 
             if (CyclicUpdater != null)
             {
-                CyclicUpdater.UnregisterViewFromParametersAndHighLevelCommandUpload(GetType());
+                CyclicUpdater.UnregisterView(GetType());
             }
 
             if (mTankLimitsControl != null)
@@ -207,7 +208,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                     pump.Error = isOnline;
                     pump.ManualOff = isOnline;
                     pump.WorkingLoad = iZero;
-                    pump.Runntime = String.Empty;
+                    pump.Runntime = string.Empty;
                     pump.NumberOfStarts = iZero;
                     pump.NumberOfFailures = iZero;
                     pump.Pumptype = Pump.Type.FixSpeed;
@@ -224,9 +225,9 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                 {
                     mSuction.Pressure = zero;
                     if (mInletPressureSwitch)
-                        mSuction.Inlet = Suction.Symbol.Switch;
+                        mSuction.Inlet = Suction.Symbol.PressureSwitch;
                     if (mInletPressureSensor)
-                        mSuction.Inlet = Suction.Symbol.Sensor;
+                        mSuction.Inlet = Suction.Symbol.PressureSensor;
                 }
 
                 if (mPressure.Temperature)
@@ -266,22 +267,22 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             // The config list is filled by Insert at fixed positions, with mNumPum left at 0; the
             // order of inserts matters because each insert shifts later items.
             mConfigParameters.Insert(mNumPum, GetParameterObject(StandardRegisters.NumberOfPumps));
-            mConfigParameters.Insert(mWsdMod, GetParameterObject(StandardRegisters.WSDMode));
-            mConfigParameters.Insert(mInlSuc, GetParameterObject(StandardRegisters.Inlet));
-            mConfigParameters.Insert(mPreNom, GetParameterObject(StandardRegisters.PressureNominalValue));
-            mConfigParameters.Insert(mLowLim, GetParameterObject(StandardRegisters.LowLevelSuction));
-            mConfigParameters.Insert(mHigLim, GetParameterObject(StandardRegisters.HighLevelSuction));
+            mConfigParameters.Insert(mWsdMod, GetParameterObject(StandardRegisters.WsdMode));
+            mConfigParameters.Insert(mInlSuc, GetParameterObject(StandardRegisters.InletSuctionSide));
+            mConfigParameters.Insert(mPreNom, GetParameterObject(StandardRegisters.PressureNominal));
+            mConfigParameters.Insert(mLowLim, GetParameterObject(StandardRegisters.SuctionLowLimit));
+            mConfigParameters.Insert(mHigLim, GetParameterObject(StandardRegisters.SuctionHighLimit));
             mConfigParameters.Insert(mDisMod, GetParameterObject(StandardRegisters.DischargeMode));
             mConfigParameters.Insert(mPreUnt, GetParameterObject(StandardRegisters.PressureUnit));
             mConfigParameters.Insert(mTemUni, GetParameterObject(StandardRegisters.TemperatureUnit));
-            mConfigParameters.Insert(mWatUni, GetParameterObject(StandardRegisters.WaterUnit));
+            mConfigParameters.Insert(mWatUni, GetParameterObject(StandardRegisters.WaterHeightUnit));
         }
 
         protected override void OnConfigParameterChanged(ParameterChangedEventArgs e)
         {
             // Online, only device value changes count; offline, only offline pipe values count.
             // The redraw then runs on the UI thread, and only once the handle exists.
-            if ((DTMIsOnline && e.ChangedElement == ChangeElement.ParameterValue) || (!DTMIsOnline && e.ChangedElement == ChangeElement.OfflinePipeValue))
+            if ((DTMIsOnline && e.ChangedElement == ChangeElement.UploadValueChanged) || (!DTMIsOnline && e.ChangedElement == ChangeElement.ValueChanged))
             {
                 if (IsHandleCreated)
                 {
@@ -294,7 +295,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
         {
             // The protector guards this redraw while it runs, so UI updates made by the redraw are
             // not taken for user edits.
-            using (mProtector.Protect())
+            using (mProtector.Protect)
             {
                 RedrawSystemConfiguration();
             }
@@ -346,7 +347,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             Ixmetia.DTMKit.DeviceDescription.Parameter parameter = null;
             ParameterValue parameterValue = null;
             ParameterNumber parameterValueNumber = null;
-            Ixmetia.DTMKit.Localisation.Label label = null;
+            Ixmetia.Common.Localization.Label label = null;
 
             #region Temperature
 
@@ -376,7 +377,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
 
             try
             {
-                parameter = mLCLibManager.GetParameter(StandardRegisters.ActualPressure);
+                parameter = mLCLibManager.GetParameter(StandardRegisters.SystemPressure);
                 mPressure.PressureActualText = parameter.Label.Text.Value;
                 parameterValue = mDTM2DataSet.Read(parameter);
                 mPressure.PressureActual = parameterValue.DisplayValue;
@@ -392,7 +393,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
 
             try
             {
-                parameter = mLCLibManager.GetParameter(StandardRegisters.Pressure);
+                parameter = mLCLibManager.GetParameter(StandardRegisters.InletPressure);
                 parameterValue = mDTM2DataSet.Read(parameter);
                 mSuction.Pressure = parameterValue.DisplayValue;
             }
@@ -409,7 +410,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             {
                 if (mInletSupplyValve)
                 {
-                    parameter = mLCLibManager.GetParameter(StandardRegisters.StateSupplyValveDigitalOutput1);
+                    parameter = mLCLibManager.GetParameter(StandardRegisters.PosSupplySelection);
                     parameterValue = mDTM2DataSet.Read(parameter);
                     tmp = Convert.ToInt32(parameterValue.Value);
                     mSuction.SupplyValve = tmp;
@@ -428,7 +429,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             {
                 if (mInletPropValve)
                 {
-                    parameter = mLCLibManager.GetParameter(StandardRegisters.StateAnalogueOutput1);
+                    parameter = mLCLibManager.GetParameter(StandardRegisters.PosSupplySelPercent);
                     parameterValue = mDTM2DataSet.Read(parameter);
                     // int.Parse throws on non-integer display text; the catch reports it and
                     // leaves the previous valve value shown.
@@ -447,7 +448,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
 
             try
             {
-                parameter = mLCLibManager.GetParameter(StandardRegisters.ConnectedSensorValueAnalogueInput1);
+                parameter = mLCLibManager.GetParameter(StandardRegisters.TankLevel);
                 parameterValue = mDTM2DataSet.Read(parameter);
                 tmp = int.Parse(parameterValue.DisplayValue);
                 mSuction.LiquidLevel = tmp;
@@ -463,7 +464,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
 
             try
             {
-                parameter = mLCLibManager.GetParameter(StandardRegisters.SuctionSideTankLevel);
+                parameter = mLCLibManager.GetParameter(StandardRegisters.ActInletCondition);
                 parameterValue = mDTM2DataSet.Read(parameter);
                 mSuction.LevelHeight = parameterValue.DisplayValue;
             }
@@ -817,13 +818,13 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                     {
                         case 1:
                             mInletPressureSwitch = true;
-                            mSuction.Inlet = Suction.Symbol.Switch;
+                            mSuction.Inlet = Suction.Symbol.PressureSwitch;
                             mSuction.Manometer = false;
                             mSuction.ReceiverTank = false;
                             break;
                         case 2:
                             mInletPressureSensor = true;
-                            mSuction.Inlet = Suction.Symbol.Sensor;
+                            mSuction.Inlet = Suction.Symbol.PressureSensor;
                             mSuction.Manometer = true;
                             mSuction.ReceiverTank = false;
                             break;
@@ -871,7 +872,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                     ParameterNumber parameterValueNumber = parameter as ParameterNumber;
                     if (parameterValueNumber != null)
                     {
-                        Ixmetia.DTMKit.Localisation.Label label = parameterValueNumber.GetUnit(mDTM2DataSet);
+                        Ixmetia.Common.Localization.Label label = parameterValueNumber.GetUnit(mDTM2DataSet);
                         if (label != null)
                         {
                             mPressure.PressureUnit = label.Text.Value;
@@ -988,11 +989,11 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             mSuction.TankHighlevel = false;
             if (mInletPressureSwitch)
             {
-                mSuction.Inlet = Suction.Symbol.Switch;
+                mSuction.Inlet = Suction.Symbol.PressureSwitch;
             }
             if (mInletPressureSensor)
             {
-                mSuction.Inlet = Suction.Symbol.Sensor;
+                mSuction.Inlet = Suction.Symbol.PressureSensor;
             }
 
             mPressure.PressureSensorError = false;
@@ -1016,11 +1017,11 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                             case (0x4000004F):
                                 if (mInletPressureSwitch)
                                 {
-                                    mSuction.Inlet = Suction.Symbol.SwitchWithFailure;
+                                    mSuction.Inlet = Suction.Symbol.PressureSwitchError;
                                 }
                                 if (mInletPressureSensor)
                                 {
-                                    mSuction.Inlet = Suction.Symbol.SensorWithFailure;
+                                    mSuction.Inlet = Suction.Symbol.PressureSensorError;
                                 }
                                 break;
                             case (0x4000002E):
@@ -1095,7 +1096,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             }
             else
             {
-                using (mProtector.Protect())
+                using (mProtector.Protect)
                 {
                     // The full layout is rebuilt only on the first update after going online;
                     // OnlineStateChanged clears this flag when the device goes offline, so the
@@ -1145,7 +1146,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
         {
             try
             {
-                Ixmetia.DTMKit.DeviceDescription.Parameter parameter = mLCLibManager.GetParameter(StandardRegisters.LowLevelSuction);
+                Ixmetia.DTMKit.DeviceDescription.Parameter parameter = mLCLibManager.GetParameter(StandardRegisters.SuctionLowLimit);
                 ParameterValue lePara = mDTM2DataSet.Read(parameter);
                 int iTemp = mTankLimitsControl.LowLimitValue;
                 mSuction.LowLimit = iTemp;
@@ -1164,7 +1165,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
         {
             try
             {
-                Ixmetia.DTMKit.DeviceDescription.Parameter parameter = mLCLibManager.GetParameter(StandardRegisters.HighLevelSuction);
+                Ixmetia.DTMKit.DeviceDescription.Parameter parameter = mLCLibManager.GetParameter(StandardRegisters.SuctionHighLimit);
                 ParameterValue lePara = mDTM2DataSet.Read(parameter);
                 int iTemp = mTankLimitsControl.HighLimitValue;
                 mSuction.HighLimit = iTemp;
@@ -1182,7 +1183,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
         {
             string val = string.Empty;
             ParameterValue para = null;
-            Ixmetia.DTMKit.DeviceDescription.Parameter parameter = mLCLibManager.GetParameter(StandardRegisters.PressureNominalValue);
+            Ixmetia.DTMKit.DeviceDescription.Parameter parameter = mLCLibManager.GetParameter(StandardRegisters.PressureNominal);
 
             // lets check
             para = mDTM2DataSet.Read(parameter);
@@ -1224,7 +1225,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
 
                             try
                             {
-                                mPumpOperatingModeFunction = mLCLibManager.GetParameter(StandardRegisters.StartStopPump);
+                                mPumpOperatingModeFunction = mLCLibManager.GetParameter(StandardRegisters.StartStopDrive);
 
                                 if (mPumpOperatingModeFunction.CheckVisibility(true, true, mAccessRights, true))
                                 {
@@ -1312,8 +1313,8 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
         /// </summary>
         private void SetFunctionInputParameter(string pumpModeValue)
         {
-            Ixmetia.DTMKit.DeviceDescription.Parameter pumpNumberValueParameter = mLCLibManager.GetParameter(StandardRegisters.PumpNumberValueFunctionPumpOperatingMode);
-            Ixmetia.DTMKit.DeviceDescription.Parameter pumpModeValueParameter = mLCLibManager.GetParameter(StandardRegisters.PumpModeValueFunctionPumpOperatingMode);
+            Ixmetia.DTMKit.DeviceDescription.Parameter pumpNumberValueParameter = mLCLibManager.GetParameter(StandardRegisters.PumpNumber);
+            Ixmetia.DTMKit.DeviceDescription.Parameter pumpModeValueParameter = mLCLibManager.GetParameter(StandardRegisters.PumpMode);
 
             ArrayList functionInputParameter = GetFunctionParameter(mPumpOperatingModeFunction);
             ParameterValue parameterValue = null;
@@ -1383,7 +1384,12 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                 mUploadParameters = GetUploadParameter(appletDescription.DeviceParametersDescription);
                 // The pump status is hooked to the end of each upload only when the upload
                 // parameters are registered; high-level commands are registered in either case.
-                if (CyclicUpdater.RegisterUploadParameters(GetType(), mUploadParameters.Cast<Ixmetia.DTMKit.DeviceDescription.Parameter>().ToList()))
+                // The cyclic updater takes data objects: each parameter's slot address is its data
+                // object's internal id and its device index the device instance's address.
+                var parameterManager = ((DTMLib.ParametersNew)dtmGuiManager.Bo.Kernel.Configuration.Parameters).ParameterManager;
+                var deviceDataObjects = mUploadParameters.Cast<Ixmetia.DTMKit.DeviceDescription.Parameter>().Select(p => new DRASATOR.BusinessModel.DeviceDataObject(
+                    parameterManager.GetDataObject(p.SlotAddress), parameterManager.DeviceInstances.First(d => d.DeviceAddress == p.DeviceAddressIndex))).ToList();
+                if (CyclicUpdater.RegisterUploadDeviceDataObjects(deviceDataObjects, GetType()))
                 {
                     CyclicUpdater.CyclicUploadFinished += mPumpStatus.UploadPumpStatusFinishedEvent;
                 }

@@ -9,6 +9,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Ixmetia.DTMKit.DeviceDescription;
+using DTMBO = DRASATOR.LevelControlLib.DTMBO;
+using OnlineManager = DRASATOR.LevelControlLib.Parameter.OnlineManager;
+using Manager = DRASATOR.LevelControlLib.Parameter.Manager;
+using Parameters = DRASATOR.LevelControlLib.Parameter.Parameters;
 
 namespace DRASATOR.PumpAnalyis
 {
@@ -94,7 +98,7 @@ namespace DRASATOR.PumpAnalyis
 
             ArrayList uploadParameters = GetUploadParameters();
 
-            mDeviceDataLoaderFlowVolume = CreateDeviceDataLoader(HistogramType.HFlowVolume, uploadParameters);
+            mDeviceDataLoaderFlowVolume = CreateDeviceDataLoader(HistogramType.FlowVolume, uploadParameters);
             // The handler is removed before it is added so that a reused loader never calls it
             // twice.
             mDeviceDataLoaderFlowVolume.UploadCompleteHistogramDataFinished -= UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler;
@@ -115,11 +119,11 @@ namespace DRASATOR.PumpAnalyis
                 // classes is always taken from the configuration here.
                 int operatingPumpClasses = mHistogramConfig.HasFixedNumberOfOperatingPumpClasses ? mHistogramConfig.NumberOfOperatingPumpClasses : 0;
                 return new DeviceDataLoader(mHistogramConfig.ParameterHistogramSelection, histogramType, mOnlineManager, (DRASATOR.DTMLib.Engine.Kernel)mBO.Kernel, mManager, mEditDataSet, uploadParameters,
-                                            mHistogramConfig.IndexOfFirstOperatingPumpClass, operatingPumpClasses, mHistogramConfig.ChartType == ChartType.HVolumeFlowExtended);
+                                            mHistogramConfig.IndexOfFirstOperatingPumpClass, operatingPumpClasses, mHistogramConfig.ChartType == ChartType.Chart3D);
             }
 
             return new DeviceDataLoader(mHistogramConfig.ParameterHistogramSelection, histogramType, mOnlineManager, (DRASATOR.DTMLib.Engine.Kernel)mBO.Kernel, mManager, mEditDataSet, uploadParameters,
-                                        mHistogramConfig.IndexOfFirstOperatingPumpClass, mHistogramConfig.ChartType == ChartType.HVolumeFlowExtended);
+                                        mHistogramConfig.IndexOfFirstOperatingPumpClass, mHistogramConfig.ChartType == ChartType.Chart3D);
         }
 
         private ArrayList GetUploadParameters()
@@ -171,7 +175,7 @@ namespace DRASATOR.PumpAnalyis
         {
             // No parameters are passed here, because the device parameters were already read
             // together with the flow/volume histogram.
-            mDeviceDataLoaderPressureHead = CreateDeviceDataLoader(HistogramType.HHead);
+            mDeviceDataLoaderPressureHead = CreateDeviceDataLoader(HistogramType.PressureHead);
             mDeviceDataLoaderPressureHead.UploadCompleteHistogramDataFinished -= UploadPressureHeadHistogramDataFinishedEventhandler;
             mDeviceDataLoaderPressureHead.UploadCompleteHistogramDataFinished += UploadPressureHeadHistogramDataFinishedEventhandler;
             return mDeviceDataLoaderPressureHead.UploadCompleteHistogramData(mHistogramConfig.IsSelectHistogramTypeRequired);

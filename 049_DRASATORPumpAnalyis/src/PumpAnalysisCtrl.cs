@@ -19,6 +19,8 @@ using DRASATOR.DTMLib.Util;
 using System.Linq;
 using Ixmetia.GUILib;
 using Manager = Ixmetia.DTMKit.Localisation.Manager;
+using Label = System.Windows.Forms.Label;
+using String = System.String;
 
 namespace DRASATOR.PumpAnalyis
 {
@@ -366,10 +368,10 @@ namespace DRASATOR.PumpAnalyis
                 // display value read from the edit data set.
                 StandardRegisters reg = mCsvDataUploader.ParameterRegisters[name];
                 Parameter p = mManager.GetParameter(reg);
-                ParameterValue param = mEditDataSet.Read(p);
+                ParameterValue value = mEditDataSet.Read(p);
 
                 resultValues.Name.Add(name);
-                resultValues.Value.Add(param.DisplayValue.ToString());
+                resultValues.Value.Add(value.DisplayValue.ToString());
             }
 
             foreach (WizardPage wp in wizardControl1.WizardPages)
@@ -518,7 +520,7 @@ namespace DRASATOR.PumpAnalyis
         {
             mBO = (LevelControlLib.DTMBO)bo;
             mEditDataSet = (ParameterDataSet)mDtmGuiManager.Dtm2DataSet;
-            mManager = (DRASATOR.LevelControlLib.Parameter.Manager)mBO.Kernel.Parameters.Manager;
+            mManager = (DRASATOR.LevelControlLib.Parameter.Manager)((DRASATOR.LevelControlLib.Parameter.Parameters)mBO.Kernel.Parameters).Manager;
             InitCsvDataUploader();
         }
 

@@ -77,5 +77,14 @@ namespace DRASATOR.LevelControlLib
         /// Written in hex, but this is 80 and must stay distinct from every other code here.
         /// </summary>
         SAVE_PARAMETERS = 0x50,
+        // The codes below are named by the comm DTM but given no number anywhere in the tree;
+        // the values are this project's own assignment (the device stand-in answers them with NACK).
+        SLOT_READ = 81,
+        SET_DOWNLOAD_MODE = 82,
+        START_PROGRAM = 83,
+        SETMESSAGESETTINGS = 84,
+        GET_PUMP_INFO = 85,
+        MAIN_PROCESS_DATA = 86,
+        CLEAR_LIVE_DATA_HISTORY = 87,
     }
 }

@@ -28,6 +28,8 @@ namespace Ixmetia.ProtocolContract
         Int64,
         UInt64,
         /// <summary>A list of parameter ids (uint16 each).</summary>
-        ListOfParameters
+        ListOfParameters,
+        /// <summary>A Modbus device identification object (read with 0x2B/0x0E) rather than a register.</summary>
+        Identification
     }
 }

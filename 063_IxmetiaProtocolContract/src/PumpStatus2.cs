@@ -8,6 +8,19 @@ namespace Ixmetia.ProtocolContract
     [DataContract]
     public class PumpStatus2 : Command
     {
+        /// <summary>
+        /// Values of PumpStateEntry.State; the numbers are this project's own assignment, no device
+        /// data in the tree gives them.
+        /// </summary>
+        public enum PumpState
+        {
+            PMP_STATE_OFFLINE = 1,
+            PMP_STATE_MANU_ON,
+            PMP_STATE_MANU_OFF,
+            PMP_STATE_FAULT,
+            PMP_STATE_EXTF
+        }
+
         [DataMember]
         public List<PumpStateEntry> PumpEntries;
 

@@ -188,6 +188,7 @@ namespace C1.Win.C1FlexGrid
         public HighLightEnum HighLight { get; set; } = HighLightEnum.Always;
         public bool AutoClipboard { get; set; }
         public bool ExtendLastCol { get => mExtendLastCol; set { mExtendLastCol = value; Invalidate(); } }
+        public ScrollBars ScrollBars { get; set; } = ScrollBars.Both;
         public Color GridColor { get; set; } = SystemColors.ControlDark;
 
         /// <summary>The current cell.</summary>

@@ -53,7 +53,6 @@ namespace C1.Win.C1FlexGrid.Classic
         public AllowUserResizeSettings AllowUserResizing { get; set; }
         public bool AllowSelection { get; set; } = true;
         public bool AllowBigSelection { get; set; } = true;
-        public ScrollBars ScrollBars { get; set; } = ScrollBars.Both;
         public Color GridColorFixed { get; set; } = SystemColors.ControlDark;
         public Color TreeColor { get; set; } = Color.DarkGray;
         public int OutlineCol { get; set; }

@@ -21,7 +21,7 @@ namespace DRATEREX.MC15.DTM
 	[Guid("a57b7ba4-2f64-4b57-89ba-cd08b7a649b6")]
 	[ComVisible(true)]
 	[ClassInterface(ClassInterfaceType.AutoDual)]
-	public class DTM : DTMBO
+	public class DTM : DRASATOR.LevelControlLib.DTMBO
 	{
 		/// <summary>
 		/// c'tor
@@ -52,7 +52,7 @@ namespace DRATEREX.MC15.DTM
 			configuration2.Persistence = new DRASATOR.LevelControlLib.Engine.Persistence(this);
 			configuration2.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
 
-			// The final false argument turns the web feature off for this kernel; the settings are
+			// The false argument turns the web feature off for this kernel; the settings are
 			// cast to DtmSettingsDtmGenerator, so other settings types throw here.
 			Ixmetia.DTMKit.Engine.Kernel kernel2 =
 				new DRASATOR.LevelControlLib.Engine.Kernel(
@@ -60,7 +60,8 @@ namespace DRATEREX.MC15.DTM
 					configuration2,			// FDT
 					head2,				// DTM
 					((DtmSettingsDtmGenerator)Settings).DRASATORDevice,	// device
-					false				// no web
+					false,				// no web
+					new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName)
 					);
 
 			return kernel2;
@@ -301,7 +302,7 @@ namespace DRATEREX.MC15.DTM
 	/// <summary>
 	///	Parameters of PumpControl Device
 	/// </summary>
-	public class Parameters : DRASATOR.LevelControlLib.Parameter.Parameters
+	public class Parameters : DRASATOR.LevelControlLib.Parameter.ParametersNew
 	{
 
 		/// <summary>
@@ -318,10 +319,6 @@ namespace DRATEREX.MC15.DTM
 		/// 
 		public override bool OnSetDevice(DTMDeviceType devicetype)
 		{
-			// dsc and pm are fetched before the base call, and the two casts throw if the kernel
-			// configuration holds other types.
-			Ixmetia.DTMKit.DeviceDescription.Parameters dsc=(Ixmetia.DTMKit.DeviceDescription.Parameters)BO.Kernel.Configuration.Parameters;
-			Manager pm=(Manager) dsc.Manager;
 			bool ok = base.OnSetDevice(devicetype);
 			return ok;
 		}

@@ -19,7 +19,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib.ToolView
     {
         public DeviceContainer mDeviceContainer;
 
-        public PumpControlToolView(ViewManager viewManager, DTMBO bo, ParameterDataSet editDataSet)
+        public PumpControlToolView(ViewManager viewManager, DTMLib.DTMBO bo, ParameterDataSet editDataSet)
             : base(viewManager, bo, editDataSet)
         {
             // Only the first device container of the kernel is used.

@@ -21,7 +21,7 @@ namespace DRASATOR.PMEZ.DTM
     [ProgId("DRASATOR.PM.ETLZ.DTM")]
     [ClassInterface(ClassInterfaceType.AutoDual)]
     [DtmIdentification(196613)]
-    public class DTM : DTMBO
+    public class DTM : DRASATOR.LevelControlLib.DTMBO
     {
         /// <inheritdoc/>
         public DTM()
@@ -46,7 +46,7 @@ namespace DRASATOR.PMEZ.DTM
             kernelConfiguration.Documentation = new LevelControlLib.Parameter.Documentation(this);
             // The device parameters, functions, persistence and documentation all receive this DTM
             // instance, so they share one business object.
-            var kernel = new LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtminformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false);
+            var kernel = new LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtminformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
             return kernel;
         }
 

@@ -46,9 +46,9 @@ namespace DRASATOR.LC.DTM
             // Functions are the local subclasses that turn off unsupported features.
             configuration.Persistence = new LevelControlLib.Engine.Persistence(this);
             configuration.Documentation = new LevelControlLib.Parameter.Documentation(this);
-            // The final false argument is handed to the kernel unchanged.
+            // The false argument is handed to the kernel unchanged.
             return new LevelControlLib.Engine.Kernel(this, configuration, ((DtmSettingsDtmGenerator) Settings).DTMInformation,
-                ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false);
+                ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
         /// <summary>
@@ -74,10 +74,9 @@ namespace DRASATOR.LC.DTM
         {
             // This registers the class under the DTM and Device component categories so the frame
             // software can find it. It always uses the DTM GUID, whatever type t is passed.
-            Util.COMRegister(
-            GUID, 
-                UUId.CatDTM,
-                UUId.CatDevice
+            Util.COMRegister(GUID, 
+                new[] { UUId.CatDTM,
+                UUId.CatDevice }
             );
         }
 
@@ -149,7 +148,7 @@ namespace DRASATOR.LC.OCX
                 Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtm.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
-                Config.ManualFile = dtm.Settings.DtmFileSettings.ManualFile.FullName;
+                Config.ManualFile = dtm.Settings.DtmFileSettings.GetManualFile(dtm.Kernel.Localization).FullName;
                 Config.DRASATORLogoIconFile = dtm.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }
 
@@ -169,7 +168,9 @@ namespace DRASATOR.LC.OCX
     [ComVisible(true)]
     public class DTM2PrintControl : LevelControlLib.OCX.EnhancedDTMGUI.DTM2PrintControl
     {
-
+        public DTM2PrintControl(Ixmetia.Common.Localization.ILocalizationManager localization) : base(localization)
+        {
+        }
     }
 
     /// <summary>

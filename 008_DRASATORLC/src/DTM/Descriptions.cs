@@ -6,6 +6,8 @@ using Ixmetia.DTMKit.COMUtil;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
+using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
+using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 
 
 namespace DRASATOR.LC.DTM
@@ -126,19 +128,19 @@ namespace DRASATOR.LC.DTM
             {
                 switch (function.FunctionId)
                 {
-                    case (int)FunctionIdentifier.ScopeOfFunctions.Download: // download file
+                    case (int)PumpControlFunctionIds.LoadSpectrum: // download file
                         function.IsValid = false;
                         break;
-                    case (int)FunctionIdentifier.ScopeOfFunctions.UploadCommissioning:
+                    case (int)PumpControlFunctionIds.OperationHistory:
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.DownloadLast:
+                    case (int) PumpControlFunctionIds.MessageSettings:
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.CompareData:
+                    case (int) PumpControlFunctionIds.PumpStatus:
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.CopyToDevice:
+                    case (int) PumpControlFunctionIds.SetDateTime:
                         function.IsValid = false;
                         break;
                     // Numeric IDs sit beside enum values here. A number that matches an enum case
@@ -158,30 +160,30 @@ namespace DRASATOR.LC.DTM
                     case 14: // log operation data
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.PrintSettings:
+                    case (int) PumpControlFunctionIds.SaveAsFactorySettings:
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.CompareCommissioningData:
+                    case (int) PumpControlFunctionIds.AlternativeSetpoint:
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.ManageHistory:
+                    case (int) PumpControlFunctionIds.RootmenuSettings:
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.PrintHistory:
+                    case (int) StandardFunctionIds.CyclicalParameterUpload:
                         function.IsValid = false;
                         break;
                     // The service function stays valid and becomes standard, while factory reset
                     // and installation-error adjustment lose their standard flag. These two calls
                     // run only if an entry with ID 20 is in the list.
                     case 20: // drasator service functions
-                        SetFunctionToStandard((int)FunctionIdentifier.ScopeOfFunctions.ResetToFactorySettings, false);
-                        SetFunctionToStandard((int)FunctionIdentifier.ScopeOfFunctions.AdjustToActualInstallationError, false);
+                        SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
+                        SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
                         function.IsStandard = true;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.ShowHistograms: // show histograms
+                    case (int) PumpControlFunctionIds.HMISimulator: // show histograms
                         function.IsValid = false;
                         break;
-                    case (int) FunctionIdentifier.ScopeOfFunctions.ManageEventLog:
+                    case (int) PumpControlFunctionIds.ExportHistograms:
                         function.IsValid = false;
                         break;
                     // ID 19, like any ID that is not listed, keeps the state the base set.
@@ -196,7 +198,7 @@ namespace DRASATOR.LC.DTM
     /// <summary>
     /// Changes in the parameters
     /// </summary>
-    public class Parameters : DRASATOR.LevelControlLib.Parameter.Parameters
+    public class Parameters : DRASATOR.LevelControlLib.Parameter.ParametersNew
     {
         #region construction
 
@@ -206,10 +208,6 @@ namespace DRASATOR.LC.DTM
 
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
-            // The parameters and manager are only cast and never used. A wrong runtime type throws
-            // InvalidCastException before the base runs.
-            Ixmetia.DTMKit.DeviceDescription.Parameters parameters = (Ixmetia.DTMKit.DeviceDescription.Parameters)BO.Kernel.Configuration.Parameters;
-            DRASATOR.LevelControlLib.Parameter.Manager manager = (DRASATOR.LevelControlLib.Parameter.Manager)parameters.Manager;
             bool result = base.OnSetDevice(devicetype);
             return result;
         }

@@ -9,7 +9,6 @@ using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.COMUtil;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Function;
 
 namespace DRASATOR.BCA.DTM
 {
@@ -47,7 +46,7 @@ namespace DRASATOR.BCA.DTM
 			configuration.Persistence = new DRASATOR.LevelControlLib.Engine.Persistence(this);
 			configuration.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
 
-			Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, configuration, info, settings.DRASATORDevice, false);
+			Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, configuration, info, settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
 			return kernel;
 		}
 
@@ -67,7 +66,7 @@ namespace DRASATOR.BCA.DTM
 		[ComRegisterFunction]
 		public static void RegisterServer(Type t)
 		{
-			Util.COMRegister(GUID, UUId.CatDTM, UUId.CatDevice);
+			Util.COMRegister(GUID, new[] { UUId.CatDTM, UUId.CatDevice });
 		}
 
 		[ComUnregisterFunction]

@@ -45,7 +45,7 @@ namespace DRASATOR.BCA.OCX
                 Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtm.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
 
-                Config.ManualFile = dtm.Settings.DtmFileSettings.ManualFile.FullName;
+                Config.ManualFile = dtm.Settings.DtmFileSettings.GetManualFile(dtm.Kernel.Localization).FullName;
                 Config.DRASATORLogoIconFile = dtm.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }
             // Runs after the paths are set, so the base init can use them.

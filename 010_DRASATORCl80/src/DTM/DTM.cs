@@ -13,7 +13,6 @@ using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Trace;
 using Ixmetia.DTMKit.COMUtil;
 
-using DRASATOR.IDTMLib.FDT12;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.LevelControlLib.Parameter;
@@ -32,7 +31,7 @@ namespace DRASATOR.Cl80.DTM
     [DtmIdentification(327682)]
     [ClassInterface(ClassInterfaceType.AutoDual)]
     [Guid("7a79c156-76c2-4ee7-a04e-ecca779a659f")]
-    public class DTM : DTMBO
+    public class DTM : DRASATOR.LevelControlLib.DTMBO
     {
         /// <summary>
         /// Names of assemblies already passed to the resolver. A second request for the same name

@@ -1,14 +1,10 @@
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Ixmetia.Common.GUI2Toolkit;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.Parameter;
 using DRASATOR.LevelControlLib.Parameter;
 using DRASATOR.LevelControlLib.OCX;
-using Ixmetia.DTMKit.Exception;
-using Ixmetia.DTMKit.Parameter.MenuItem;
 
 namespace DRASATOR.Cl80.OCX
 {

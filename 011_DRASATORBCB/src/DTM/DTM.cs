@@ -5,12 +5,6 @@ using System.Runtime.InteropServices;
 using Ixmetia.DTMKit.COMUtil;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Data;
-using Ixmetia.DTMKit.Converter;
-using Ixmetia.DTMKit.Graphic;
-using Ixmetia.DTMKit.Algorithm;
-using Ixmetia.DTMKit.OCX;
-using Ixmetia.DTMKit.Parameterframe;
 using DRASATOR.IDTMLib.DtmInformation;
 
 using DRASATOR.LevelControlLib.Configuration;
@@ -87,7 +81,7 @@ namespace DRASATOR.BCB.DTM
             //
             // Create Kernel
             //
-            Ixmetia.DTMKit.Engine.Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelconfiguration, dtminformation, dtmsettings.DRASATORDevice, false);
+            Ixmetia.DTMKit.Engine.Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelconfiguration, dtminformation, dtmsettings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
 
             // The kernel receives the same settings object's device and DTMInformation, so the
             // device type above and the kernel's information always come from one source.

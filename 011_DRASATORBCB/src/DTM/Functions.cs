@@ -7,7 +7,6 @@ using System.Collections;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.LevelControlLib.Engine;
 using DRASATOR.LevelControlLib.Parameter;
-using DRASATOR.LevelControlLib.Graphic;
 
 namespace DRASATOR.BCB.DTM
 {

@@ -9,7 +9,7 @@ namespace DRASATOR.BCB.DTM
     /// <summary>
     /// Summary description for Parameters.
     /// </summary>
-    public class Parameters : DRASATOR.LevelControlLib.Parameter.Parameters
+    public class Parameters : DRASATOR.LevelControlLib.Parameter.ParametersNew
     {
 
         #region constructor
@@ -26,11 +26,6 @@ namespace DRASATOR.BCB.DTM
         /// </summary>
         public override bool OnSetDevice(Ixmetia.DTMKit.FDT.DTMDeviceType devicetype)
         {
-            // The description parameters and their manager are fetched but not used; the cast
-            // throws if the kernel holds another Parameters type.
-            Ixmetia.DTMKit.DeviceDescription.Parameters dp= (Ixmetia.DTMKit.DeviceDescription.Parameters)this.BO.Kernel.Configuration.Parameters;
-            Manager dm =( (Manager)(dp.Manager));
-
             // Everything device-specific is left to the base implementation.
             bool returnValue = base.OnSetDevice(devicetype);
 

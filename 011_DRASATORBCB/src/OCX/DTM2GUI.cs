@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 
-using Ixmetia.DTMKit.OCX;
 using DRASATOR.LevelControlLib;
 
 namespace DRASATOR.BCB.OCX
@@ -44,7 +43,7 @@ namespace DRASATOR.BCB.OCX
                 this.Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 this.Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 this.Config.XSLParameterComparisonFile = dtm.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
-                this.Config.ManualFile = dtm.Settings.DtmFileSettings.ManualFile.FullName;
+                this.Config.ManualFile = dtm.Settings.DtmFileSettings.GetManualFile(dtm.Kernel.Localization).FullName;
                 this.Config.DRASATORLogoIconFile = dtm.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }
 

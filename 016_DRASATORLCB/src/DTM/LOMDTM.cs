@@ -7,7 +7,6 @@ using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.COMUtil;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.DTMfile;
 using Ixmetia.DTMKit.DeviceDescription;
 
 namespace DRASATOR.LCB.DTM
@@ -18,7 +17,7 @@ namespace DRASATOR.LCB.DTM
     [ComVisible(true)]
     [ClassInterface(ClassInterfaceType.AutoDual)]
     [Guid("2FDF0763-45AC-4888-BDBA-6B6F7FCC2439")]
-    public class DTM : DTMBO
+    public class DTM : DRASATOR.LevelControlLib.DTMBO
     {
         /// <summary>
         /// Must match the Guid attribute on this class, because COM registration and MyGuid both
@@ -57,7 +56,7 @@ namespace DRASATOR.LCB.DTM
             Config.Persistence = new LevelControlLib.Engine.Persistence(this);
             Config.Documentation = new LevelControlLib.Parameter.Documentation(this);
 
-            return new LevelControlLib.Engine.Kernel(this, Config, DtmInfo, ((LevelControlLib.Configuration.DtmSettingsDtmGenerator)Settings).DRASATORDevice, false);
+            return new LevelControlLib.Engine.Kernel(this, Config, DtmInfo, ((LevelControlLib.Configuration.DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
 
         }
 
@@ -179,7 +178,6 @@ namespace DRASATOR.LCB.DTM
         }
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
-
             // The base call runs first so that List already holds the device's functions before
             // they are adjusted; its return value is ignored.
             base.OnSetDevice(devicetype);
@@ -288,7 +286,7 @@ namespace DRASATOR.LCB.DTM
     }
 
     /// <summary> Class providing the parameters for the DRASATOR LevelControl DTM </summary>
-    public class Parameters : LevelControlLib.Parameter.Parameters
+    public class Parameters : LevelControlLib.Parameter.ParametersNew
     {
         /// <summary>Creates new parameters</summary>
         public Parameters(DTMBObase bo)
@@ -298,9 +296,6 @@ namespace DRASATOR.LCB.DTM
 
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
-            Ixmetia.DTMKit.DeviceDescription.Parameters parameters = (Ixmetia.DTMKit.DeviceDescription.Parameters)(base.BO.Kernel.Configuration.Parameters);
-            Ixmetia.DTMKit.DeviceDescription.Manager manager = (Ixmetia.DTMKit.DeviceDescription.Manager)parameters.Manager;
-
             // The result is decided only by the base implementation.
             bool parameterStatus = base.OnSetDevice(devicetype);
             return parameterStatus;

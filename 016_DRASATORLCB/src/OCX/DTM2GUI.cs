@@ -36,7 +36,7 @@ namespace DRASATOR.LCB.OCX
                 Config.UnpackedFirmwareDirectory = dtmbo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = dtmbo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtmbo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
-                Config.ManualFile = dtmbo.Settings.DtmFileSettings.ManualFile.FullName;
+                Config.ManualFile = dtmbo.Settings.DtmFileSettings.GetManualFile(dtmbo.Kernel.Localization).FullName;
                 Config.DRASATORLogoIconFile = dtmbo.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }
             base.OnInit(functionId);

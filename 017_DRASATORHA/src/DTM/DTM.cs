@@ -2,18 +2,14 @@ using System;
 using System.Windows.Forms;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.COMUtil;
-using Ixmetia.DTMKit.DataTypes;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.Engine.Functions;
 using Ixmetia.DTMKit.FDT;
 using System.Runtime.InteropServices;
-using Ixmetia.DTMKit.GUIControls;
 using Ixmetia.DTMKit.DeviceDescription;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Engine;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.LevelControlLib.Parameter;
-using Ixmetia.DTMKit.Parameter;
 using DRASATOR.IDTMLib;
 
 namespace DRASATOR.HA.DTM
@@ -27,7 +23,7 @@ namespace DRASATOR.HA.DTM
     [ClassInterface(ClassInterfaceType.AutoDual)]
     [DRASATOR.IDTMLib.DtmInformation.DtmIdentification(65542)]
     [Guid("24A9B7B3-0CF8-4a9d-B335-E8949E567D99")]
-    public class DTM : DTMBO
+    public class DTM : DRASATOR.LevelControlLib.DTMBO
     {
         #region Construktor
 
@@ -54,7 +50,7 @@ namespace DRASATOR.HA.DTM
             kc.Persistence = new DRASATOR.LevelControlLib.Engine.Persistence(this);
             kc.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
             // The cast to DtmSettingsDtmGenerator fails if Settings is of another settings type.
-            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kc, di, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false);
+            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kc, di, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
         #endregion
@@ -83,7 +79,7 @@ namespace DRASATOR.HA.DTM
         public static void RegisterServer(Type t)
         {
             // Registers the class under the DTM and device categories so the frame can list it.
-            Util.COMRegister(GUID, UUId.CatDTM, UUId.CatDevice);
+            Util.COMRegister(GUID, new[] { UUId.CatDTM, UUId.CatDevice });
         }
         /// <summary>
         /// Unregister the component in the GAC of FDT.

@@ -1,13 +1,12 @@
 using System.Collections;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.DataTypes;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using DRASATOR.LevelControlLib.Parameter;
-using Ixmetia.DTMKit.Engine.Functions;
-using DRASATOR.LevelControlLib.Hardware;
 using System.Collections.Generic;
 using DRASATOR.HA;
+using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
+using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 
 namespace DRASATOR.HA.DTM
 {
@@ -60,62 +59,62 @@ namespace DRASATOR.HA.DTM
             {
                 switch (f.FunctionId)
                 {
-                    case (int)FunctionIds.SetClock:
+                    case (int)PumpControlFunctionIds.LoadSpectrum:
                         // Invalid functions are not offered for this controller.
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.ReadDeviceLimitData:
+                    case (int)PumpControlFunctionIds.OperationHistory:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.Modulation:
+                    case (int)PumpControlFunctionIds.MessageSettings:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.Obiswerte:
+                    case (int)PumpControlFunctionIds.PumpStatus:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.Diagboard:
+                    case (int)PumpControlFunctionIds.SetDateTime:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.Eastron:
+                    case (int)StandardFunctionIds.DeviceAlerts:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.EKMStandard:
-                    case (int)FunctionIds.EKMZaehlung:
-                    case (int)FunctionIds.EKMRealtime:
+                    case (int)StandardFunctionIds.CompareToDefaultValues:
+                    case (int)StandardFunctionIds.CompareToDeviceValues:
+                    case (int)StandardFunctionIds.CompareDefaultToDeviceValues:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.Diagnose:
-                    case (int)FunctionIds.ShowIODiagnosis:
+                    case (int)StandardFunctionIds.HMIOnline:
+                    case (int)StandardFunctionIds.HMI:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.MeasuredValue:
+                    case (int)StandardFunctionIds.TrendView:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.ReadFromINITextfile:
+                    case (int)PumpControlFunctionIds.SaveAsFactorySettings:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.ReadDevicedata:
+                    case (int)PumpControlFunctionIds.AlternativeSetpoint:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.LevelFunction:
+                    case (int)PumpControlFunctionIds.RootmenuSettings:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.PrintSetpoints:
+                    case (int)StandardFunctionIds.EnhancedDTMGUI:
                         // Clears the standard flag on SetLevels and Run so that printing the
                         // setpoints is the only default action.
-                        SetFunctionToStandard((int)FunctionIds.SetLevels, false);
-                        SetFunctionToStandard((int)FunctionIds.Run, false);
+                        SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
+                        SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
                         f.IsStandard = true;
                         break;
-                    case (int)FunctionIds.MasterslaveConfig:
+                    case (int)PumpControlFunctionIds.HMISimulator:
                         f.IsValid = false;
                         break;
-                    case (int)FunctionIds.AnalogAusgang:
+                    case (int)PumpControlFunctionIds.ExportHistograms:
                         f.IsValid = false;
                         break;
                     // Listed without changes, so this function keeps the state the base class gave
                     // it.
-                    case (int)FunctionIds.MotorstartCounter:
+                    case (int)StandardFunctionIds.DTM2PrintControl:
                         break;
                 }                
             }

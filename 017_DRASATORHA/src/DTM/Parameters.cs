@@ -1,12 +1,10 @@
 using Ixmetia.DTMKit;
 using DRASATOR.LevelControlLib.Configuration;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.DTMKit.Parameter;
-using Ixmetia.DTMKit.DataTypes;
 
 namespace DRASATOR.HA.DTM
 {
-    public class Parameters : DRASATOR.LevelControlLib.Parameter.Parameters
+    public class Parameters : DRASATOR.LevelControlLib.Parameter.ParametersNew
     {
         public Parameters(DTMBObase bo) : base(bo){ }
 
@@ -16,8 +14,6 @@ namespace DRASATOR.HA.DTM
         /// </summary>
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {            
-            Ixmetia.DTMKit.DeviceDescription.Parameters param = (Ixmetia.DTMKit.DeviceDescription.Parameters)BO.Kernel.Configuration.Parameters;
-            DRASATOR.LevelControlLib.Parameter.Manager manager = (DRASATOR.LevelControlLib.Parameter.Manager)param.Manager;
             // The base result is passed on unchanged.
             bool b = base.OnSetDevice(devicetype);
 

@@ -1,11 +1,7 @@
 using System;
 using System.Windows.Forms;
-using Ixmetia.DTMKit.GUIControls;
 using Ixmetia.DTMKit;
 using System.Runtime.InteropServices;
-using Ixmetia.DTMKit.IOControls.COMUtil;
-using Ixmetia.DTMKit.IOControls.Dialogs;
-using Ixmetia.DTMKit.IOControls.Interface;
 using DRASATOR.LevelControlLib;
 using DRASATOR.DeviceControlsLib.Dtm3Gui;
 using DRASATOR.LevelControlLib.Configuration;
@@ -31,7 +27,7 @@ namespace DRASATOR.HA.OCX
         {
             // Without a DTMBO, no paths are set and the base init runs with the existing Config
             // values.
-            DTMBO bo = DTM as DTMBO;
+            DRASATOR.LevelControlLib.DTMBO bo = DTM as DRASATOR.LevelControlLib.DTMBO;
             if (bo != null)
             {
                 Config.Installpath = bo.Settings.InstallPath.FullName;
@@ -42,7 +38,7 @@ namespace DRASATOR.HA.OCX
                 Config.UnpackedFirmwareDirectory = bo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = bo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = bo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
-                Config.ManualFile = bo.Settings.DtmFileSettings.ManualFile.FullName;
+                Config.ManualFile = bo.Settings.DtmFileSettings.GetManualFile(bo.Kernel.Localization).FullName;
                 Config.DRASATORLogoIconFile = bo.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }
             base.OnInit(functionId);

@@ -52,7 +52,7 @@ namespace DRASATOR.BCA15.DTM
 
             // Settings is cast to DtmSettingsDtmGenerator here and above, so this DTM only works
             // with settings of that type.
-            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, DTMInfo, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, autenticationOnStartup);
+            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, DTMInfo, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, autenticationOnStartup, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
 

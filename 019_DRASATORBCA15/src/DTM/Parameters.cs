@@ -10,7 +10,7 @@ namespace DRASATOR.BCA15.DTM
     /// <summary>
     /// Parameters
     /// </summary>
-    public class Parameters : DRASATOR.LevelControlLib.Parameter.Parameters
+    public class Parameters : DRASATOR.LevelControlLib.Parameter.ParametersNew
     {
         /// <summary>
         /// Construstor
@@ -26,15 +26,6 @@ namespace DRASATOR.BCA15.DTM
         /// </summary>
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
-            // Gets the manager through the kernel configuration, so the kernel must already be
-            // built with a parameter set of the DeviceDescription type.
-            Ixmetia.DTMKit.DeviceDescription.Parameters paraParameters = (Ixmetia.DTMKit.DeviceDescription.Parameters)BO.Kernel.Configuration.Parameters;
-            ParaManager manager = (ParaManager)paraParameters.Manager;
-
-            // New parameter instances are created before the base call, so the base works with a
-            // fresh set each time the device is set.
-            manager.CreateNewParameters();
-
             return base.OnSetDevice(devicetype);
         }
         #endregion

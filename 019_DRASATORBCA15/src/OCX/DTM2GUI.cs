@@ -49,7 +49,7 @@ namespace DRASATOR.BCA15.OCX
                 Config.UnpackedFirmwareDirectory = parent.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
               Config.XSLPrintStyleFile = parent.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
       Config.XSLParameterComparisonFile = parent.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
-                Config.ManualFile = parent.Settings.DtmFileSettings.ManualFile.FullName;
+                Config.ManualFile = parent.Settings.DtmFileSettings.GetManualFile(parent.Kernel.Localization).FullName;
                 Config.DRASATORLogoIconFile = parent.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }
 

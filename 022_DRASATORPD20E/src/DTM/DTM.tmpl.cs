@@ -24,6 +24,8 @@ namespace DRASATOR.PD20E.DTM
     using Ixmetia.DTMKit.Engine;
     using Ixmetia.DTMKit.FDT;
     using Ixmetia.DTMKit.Trace;
+    using Documentation = DRASATOR.LevelControlLib.Parameter.Documentation;
+    using Persistence = DRASATOR.LevelControlLib.Engine.Persistence;
 
     /// <summary>
     /// The DTM component that implements our DTMBO base.

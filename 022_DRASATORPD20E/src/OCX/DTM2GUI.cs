@@ -25,7 +25,7 @@ namespace DRASATOR.PD20E.OCX
         {
             // Paths are set only when the host DTM is a DTMBO; otherwise the base initialises with
             // the configuration left unchanged.
-            var levelControlDTM = this.DTM as DTMBO;
+            var levelControlDTM = this.DTM as DRASATOR.LevelControlLib.DTMBO;
             if (levelControlDTM != null)
             {
                 this.Config.Installpath = levelControlDTM.Settings.InstallPath.FullName;

@@ -41,7 +41,7 @@ namespace DRASATOR.PM.DTM
 
             // The same DTMInformation and the configured device are passed in, keeping the kernel
             // consistent with the registered identity.
-            Ixmetia.DTMKit.Engine.Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtmInformation, settings.DRASATORDevice, false);
+            Ixmetia.DTMKit.Engine.Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtmInformation, settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
             return kernel;
         }
 

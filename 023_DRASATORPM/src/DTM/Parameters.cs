@@ -10,7 +10,7 @@ namespace DRASATOR.PM.DTM
     /// <summary>
     /// Defines the device parameters of the PumpMeter.
     /// </summary>
-    public class Parameters : DRASATOR.LevelControlLib.Parameter.Parameters
+    public class Parameters : DRASATOR.LevelControlLib.Parameter.ParametersNew
     {
         /// <summary>
         /// Creates a new instance.
@@ -25,14 +25,6 @@ namespace DRASATOR.PM.DTM
         /// <returns>true if the support of the new device type is ok</returns>
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
-            // The manager is fetched from the kernel's parameters but not otherwise used here.
-            Ixmetia.DTMKit.DeviceDescription.Parameters myParametersGeneric;
-            DRASATOR.LevelControlLib.Parameter.Manager myManager;
-            // Assumes the kernel has been built and its parameters are the generic
-            // DeviceDescription type; otherwise the cast throws.
-            myParametersGeneric = (Ixmetia.DTMKit.DeviceDescription.Parameters)BO.Kernel.Configuration.Parameters;
-            myManager = (DRASATOR.LevelControlLib.Parameter.Manager)myParametersGeneric.Manager;
-
             // The result of the base is passed through unchanged.
             bool setDeviceSuccess = base.OnSetDevice(devicetype);
 

@@ -36,7 +36,7 @@ namespace DRASATOR.PM.OCX
                 this.Config.UnpackedFirmwareDirectory = dtmbo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 this.Config.XSLPrintStyleFile = dtmbo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 this.Config.XSLParameterComparisonFile = dtmbo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
-                this.Config.ManualFile = dtmbo.Settings.DtmFileSettings.ManualFile.FullName;
+                this.Config.ManualFile = dtmbo.Settings.DtmFileSettings.GetManualFile(dtmbo.Kernel.Localization).FullName;
                 this.Config.DRASATORLogoIconFile = dtmbo.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }
             // Runs after the paths are set so that the base GUI starts with them.

@@ -8,35 +8,22 @@ using System.Runtime.InteropServices;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceControlsLib.Dtm3Gui;
 using DRASATOR.DeviceDescription;
-using DRASATOR.DeviceDescription.DcSchema.Dc10Schema;
-using DRASATOR.DeviceDescription.StandardEnums;
 using DRASATOR.IDTMLib.DtmInformation;
 using DRASATOR.LevelControlLib;
-using DRASATOR.LevelControlLib.Adapters;
-using DRASATOR.LevelControlLib.Alarms;
-using DRASATOR.LevelControlLib.Communication.CommandFactory;
-using DRASATOR.LevelControlLib.Communication.CommandPool;
 using DRASATOR.LevelControlLib.Communication.Commands;
-using DRASATOR.LevelControlLib.Communication.Commands.Base;
 using DRASATOR.LevelControlLib.Configuration;
-using DRASATOR.LevelControlLib.Diagnosis.Aquireing;
 using DRASATOR.LevelControlLib.Engine;
 using DRASATOR.LevelControlLib.OCX;
 using DRASATOR.LevelControlLib.Parameter;
-using DRASATOR.LevelControlLib.Parameter.HandlerBase;
-using DRASATOR.LevelControlLib.PDF;
 using Ixmetia.Common.Localization;
-using Ixmetia.Common.Logger;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.COMUtil;
-using Ixmetia.DTMKit.Device;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using Ixmetia.Common;
 using Ixmetia.DTMKit.Trace;
 using Parameters = DRASATOR.CL30.DTM.Parameters;
-using Requirements = DRASATOR.LevelControlLib.Alarms.Requirements;
-using SpectrumLE = DRASATOR.LevelControlLib.Diagnosis.SpectrumLE;
+using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
+using Documentation = DRASATOR.LevelControlLib.Parameter.Documentation;
 
 // ReSharper disable once CheckNamespace
 namespace DRASATOR.CL30.DTM
@@ -48,7 +35,7 @@ namespace DRASATOR.CL30.DTM
     [ComVisible(true)]
     [Guid("f5d20224-2c65-4b35-a58e-978cbc6e1f09"), ClassInterface(ClassInterfaceType.AutoDual), ProgId("DRASATOR.CL30-DTM")]
     [DtmIdentification((int)DtmDeviceTypes.Calio30En30Dtm)]
-    public class DTM : DTMBO
+    public class DTM : DRASATOR.LevelControlLib.DTMBO
     {
         /// <summary>
         /// Tries to find an assembly reference. 
@@ -175,7 +162,7 @@ namespace DRASATOR.CL30.DTM
 
             // Settings must already be populated here; MakeKernel relies on startup having set it
             // before the kernel is built.
-            String pathToLocalizationFiles = Settings.LocalizationFilesPath.FullName;
+            string pathToLocalizationFiles = Settings.LocalizationFilesPath.FullName;
 
             // Resources are looked up in two places: the folder of this assembly and the
             // configured localization path.
@@ -185,7 +172,7 @@ namespace DRASATOR.CL30.DTM
             // InvalidCastException here. Only the first entry of DtmDeviceTypes is used as the
             // device type.
             return new LevelControlLib.Engine.Kernel(this, kernelConfiguration, ((DtmSettingsDtmGenerator)Settings).DTMInformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice,
-                isInMoni: false, localization: localizationManager);
+                isBetaVersion: false, localization: localizationManager);
         }
 
         /// <summary>
@@ -208,8 +195,8 @@ namespace DRASATOR.CL30.DTM
         public static void RegisterServer(Type t)
         {
             Util.COMRegister(GUID,
-                UUId.CatDTM,
-                UUId.CatDevice);
+                new[] { UUId.CatDTM,
+                UUId.CatDevice });
         }
 
         /// <summary>
@@ -301,55 +288,55 @@ namespace DRASATOR.CL30.DTM
                       {
                           #region Functions
 
-                          case (int)RootMenuFunctions.HistoryFunc:
+                          case (int)StandardFunctionIds.HMIOnline:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.SystemFailureHistoryFunc:
+                          case (int)StandardFunctionIds.CompareToDefaultValues:
                               function.IsValid = false;
                               break;
                               
-                          case (int)RootMenuFunctions.ToggleUnitLineFunc:
+                          case (int)StandardFunctionIds.CompareDefaultToDeviceValues:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.DateTimeFunc:
+                          case (int)PumpControlFunctionIds.SetDateTime:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.ConfigureSDFunc:
+                          case (int)PumpControlFunctionIds.SaveAsFactorySettings:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.ParameterComparerFunc:
+                          case (int)StandardFunctionIds.CompareToDeviceValues:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.ExportHistograms:
+                          case (int)PumpControlFunctionIds.ExportHistograms:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.HMIControlFunc:
+                          case (int)StandardFunctionIds.HMI:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.OperationHistoryFunc:
+                          case (int)PumpControlFunctionIds.OperationHistory:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.PumpStatusFunc:
-                          case (int)RootMenuFunctions.TrendViewFunc:
+                          case (int)PumpControlFunctionIds.PumpStatus:
+                          case (int)StandardFunctionIds.TrendView:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.LoadSpectrumFunc:
+                          case (int)PumpControlFunctionIds.LoadSpectrum:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.MessagesFunc:
+                          case (int)PumpControlFunctionIds.MessageSettings:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.AlertsFunc:
+                          case (int)StandardFunctionIds.DeviceAlerts:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.AlternativeSetpointFunc:
+                          case (int)PumpControlFunctionIds.AlternativeSetpoint:
                               function.IsValid = false;
                               break;
-                          case (int)RootMenuFunctions.HMISimulatorFunc:
+                          case (int)PumpControlFunctionIds.HMISimulator:
                               function.IsValid = false;
                               break;
 
-                          case (int)RootMenuFunctions.FlowDimensionsFunc:
+                          case (int)PumpControlFunctionIds.RootmenuSettings:
                               // since not available described since version 1.1.1/1.2.1 of the manual (not (yet) in interactive main menu)
                               function.IsValid = false;
                               break;
@@ -359,14 +346,14 @@ namespace DRASATOR.CL30.DTM
                           #region Menu Entries
 
                           // Print submenu is set to Standard function and the child functions are set to false.
-                          case (int)RootMenuFunctions.PrintConfigSubMenu:
+                          case (int)StandardFunctionIds.EnhancedDTMGUI:
                               // The two report children are taken out of the standard set while
                               // the print submenu itself is made standard.
-                              SetFunctionToStandard((int)RootMenuFunctions.CreateMonitoringReportFunc, false);
-                              SetFunctionToStandard((int)RootMenuFunctions.CreateShortProtocolFunc, false);
+                              SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
+                              SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
                               function.IsStandard = true;
                               break;
-                          case (int)RootMenuFunctions.RootMenu:
+                          case (int)StandardFunctionIds.DTM2PrintControl:
                               //Always shown
                               break;
                           #endregion
@@ -435,7 +422,7 @@ namespace DRASATOR.CL30.OCX
     {
         protected override void OnInit(int functionId)
         {
-            var bo = DTM as DTMBO;
+            var bo = DTM as DRASATOR.LevelControlLib.DTMBO;
             if (bo != null)
             {
                 // These Config paths are filled only when DTM is a DTMBO, and they must be set

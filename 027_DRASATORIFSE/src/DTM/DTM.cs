@@ -11,6 +11,7 @@ using DRASATOR.IDTMLib.DtmInformation;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Configuration;
 using DRASATOR.LevelControlLib.Parameter;
+using Documentation = DRASATOR.LevelControlLib.Parameter.Documentation;
 
 namespace DRASATOR.IFSE.DTM
 {

@@ -2,6 +2,8 @@ using DRASATOR.DeviceDescription;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Engine;
 using DRASATOR.LevelControlLib.Parameter;
+using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
+using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 //
 // IMPORTANT NOTE: This code has been generated during the DTM Generation process 
 // and only contain the calling structure to the corresponding OCX controls. 
@@ -187,91 +189,91 @@ namespace DRASATOR.IFSE.DTM
 		  {
 			  switch (f.FunctionId)
 			  {
-				  case /* 1005 */ (int)FunctionIds.fuIdForceIO:
+				  case /* 1005 */ (int)PumpControlFunctionIds.LoadSpectrum:
 					  {
 						  // Disabled because this device has no ForceIO support.
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1009 */ (int)FunctionIds.fuIdOpHistory:
+				  case /* 1009 */ (int)PumpControlFunctionIds.OperationHistory:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1001 */ (int)FunctionIds.fuIdHmi:
+				  case /* 1001 */ (int)PumpControlFunctionIds.MessageSettings:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1003 */ (int)FunctionIds.fuIdLoadSpectrum:
+				  case /* 1003 */ (int)PumpControlFunctionIds.PumpStatus:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1002 */ (int)FunctionIds.fuIdMessages:
+				  case /* 1002 */ (int)PumpControlFunctionIds.SetDateTime:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 15 */ (int)FunctionIds.fuIdAlertDialog:
+				  case /* 15 */ (int)StandardFunctionIds.DeviceAlerts:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
 				  // The three plot functions are handled together.
-				  case /* 16 */ (int)FunctionIds.fuIdShowPlot0:
-				  case /* 17 */ (int)FunctionIds.fuIdShowPlot1:
-				  case /* 18 */ (int)FunctionIds.fuIdShowPlot2:
+				  case /* 16 */ (int)StandardFunctionIds.CompareToDefaultValues:
+				  case /* 17 */ (int)StandardFunctionIds.CompareToDeviceValues:
+				  case /* 18 */ (int)StandardFunctionIds.CompareDefaultToDeviceValues:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 12 */ (int)FunctionIds.fuIdDateTimeSelector:
-				  case /* 13 */ (int)FunctionIds.fuIdDateTimeSelectorNew:
+				  case /* 12 */ (int)StandardFunctionIds.HMIOnline:
+				  case /* 13 */ (int)StandardFunctionIds.HMI:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 14 */ (int)FunctionIds.fuIdAlternativeSetpoint:
+				  case /* 14 */ (int)StandardFunctionIds.TrendView:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1004 */ (int)FunctionIds.fuIdParameterComparison:
+				  case /* 1004 */ (int)PumpControlFunctionIds.SaveAsFactorySettings:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1007 */ (int)FunctionIds.fuIdPumpStatus:
+				  case /* 1007 */ (int)PumpControlFunctionIds.AlternativeSetpoint:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1008 */ (int)FunctionIds.fuIdTrendView:
+				  case /* 1008 */ (int)PumpControlFunctionIds.RootmenuSettings:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
 				  // Print becomes the standard print entry in place of print preview and print
 				  // page.
-				  case /* 20 */ (int)FunctionIds.fuIdPrint:
+				  case /* 20 */ (int)StandardFunctionIds.EnhancedDTMGUI:
 					  {
-						  SetFunctionToStandard((int)FunctionIds.fuIdPrintPreview, false);
-						  SetFunctionToStandard((int)FunctionIds.fuIdPrintPage, false);
+						  SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
+						  SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
 						  f.IsStandard = true;
 						  break;
 					  }
-				  case /* 1006 */ (int)FunctionIds.fuIdHMISimulator:
+				  case /* 1006 */ (int)PumpControlFunctionIds.HMISimulator:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1010 */ (int)FunctionIds.fuIdExportVarHisto:
+				  case /* 1010 */ (int)PumpControlFunctionIds.ExportHistograms:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 19 */ (int)FunctionIds.fuIdLoadDefaults:
+				  case /* 19 */ (int)StandardFunctionIds.DTM2PrintControl:
 					  {
 						  /* Do not disable fufId19 */
 						  break;

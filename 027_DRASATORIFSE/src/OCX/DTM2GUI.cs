@@ -23,7 +23,7 @@ namespace DRASATOR.IFSE.OCX
     {
       // When the host object is not a DTMBO, Config is left unchanged and only the base
       // initialisation runs.
-      DTMBO dtm = DTM as DTMBO;
+      DRASATOR.LevelControlLib.DTMBO dtm = DTM as DRASATOR.LevelControlLib.DTMBO;
       if (dtm != null)
       {
         Config.Installpath = dtm.Settings.InstallPath.FullName;

@@ -42,7 +42,7 @@ namespace DRASATOR.CoESM.OCX
                 base.Config.UnpackedFirmwareDirectory = dtmbo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 base.Config.XSLPrintStyleFile = dtmbo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 base.Config.XSLParameterComparisonFile = dtmbo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
-                base.Config.ManualFile = dtmbo.Settings.DtmFileSettings.ManualFile.FullName;
+                base.Config.ManualFile = dtmbo.Settings.DtmFileSettings.GetManualFile(dtmbo.Kernel.Localization).FullName;
                 // Each FullName call throws if that file or directory setting is null, so all of
                 // these settings must exist.
                 base.Config.DRASATORLogoIconFile = dtmbo.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;

@@ -53,10 +53,9 @@ namespace DRASATOR.CommDTM.Communication
         private void DeviceInformationCompletedEventhandler(DRASATOR.DTMLib.Drivers.IOJobManager ioJobManager)
         {
             //load dtmsettings
-            if (DeviceTable.ProtocolType != DeviceProtocolType.Undefined && DeviceTable.ProtocolType != DeviceProtocolType.CommDTM)
+            if (DeviceTable.ProtocolType != DeviceProtocolType.Unknown)
             {
-                // Settings are loaded only for a concrete device protocol. For Undefined or
-                // CommDTM the previous mDtmSettings value is kept.
+                // Settings are loaded only for a concrete device protocol. For Unknown the previous mDtmSettings value is kept.
                 int deviceId = DeviceTable.GetDeviceId();
                 string productId = (string)DeviceTable.GetProductId();
 

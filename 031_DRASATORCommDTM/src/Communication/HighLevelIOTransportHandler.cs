@@ -101,7 +101,7 @@ namespace DRASATOR.CommDTM.Communication
             // This relies on LoadDtmSettings having already run for the current device. If it has
             // not, mDeviceDtmSettings is null and an empty loader results unless the device is
             // 131074.
-            return CreateDeviceConfigLoader(mDeviceDtmSettings, deviceTable.HmiEntry.DeviceId, deviceTable.HmiEntry.FirmwareVersion);
+            return CreateDeviceConfigLoader(mDeviceDtmSettings as DtmSettings, deviceTable.HmiEntry.DeviceId, deviceTable.HmiEntry.FirmwareVersion);
         }
 
         public static IDeviceConfigLoaderCommDtm CreateDeviceConfigLoader(DtmSettings dtmSettings, int deviceId, string firmwareVersion)

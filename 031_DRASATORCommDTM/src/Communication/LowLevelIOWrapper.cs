@@ -117,7 +117,7 @@ namespace DRASATOR.CommDTM.Communication
             ProtocolResponseFrame response = ExecuteFunctionOnce(internalId, parameterDataType, protocolSettings, out commandSuccessfull, out hasBytesReceived);
             if (commandSuccessfull)
             {
-                nackErrorCode = NACKErrorCode.None;
+                nackErrorCode = NACKErrorCode.NO_NACK;
                 // Already true at this point; kept so success is explicit alongside
                 // NackErrorCode.None.
                 commandSuccessfull = true;
@@ -192,7 +192,7 @@ namespace DRASATOR.CommDTM.Communication
             ProtocolResponseFrame frame = new ProtocolResponseFrame();
             // A function read on DRASATOR Modbus is refused locally and never sent. The returned
             // frame carries only the error, and its Data stays as the new frame has it.
-            if (protocolType == DeviceProtocolType.DRASATOR_MODBUS && parameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Function)
+            if (protocolType == DeviceProtocolType.DrasatorModbus && parameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Function)
             {
                 string errorMessage = string.Format("Error on uploading parameter {0}. Uploading a parameter which is declared as a function is not expected for DRASATOR Modbus protocol.", internalId.ToString("x"));
                 mKernel.ErrorLogger.Error(errorMessage);

@@ -72,23 +72,14 @@ namespace DRASATOR.CommDTM.DTM
         private void OpenActiveXControl()
         {
             DeviceProtocolType deviceProtocolType = ChannelSelectionManager.DetectedDeviceProtocolType;
-            // Older protocols use the old dialog, checksum and plain protocols reject the update,
-            // and any other known protocol uses the new dialog.
+            // The service protocol uses the old dialog, any other known protocol the new one.
             switch (deviceProtocolType)
             {
                 case DeviceProtocolType.Unknown:
                     mKernel.OnError("Firmware update not possible! Protocol unknown.");
                     break;
 
-                case DeviceProtocolType.ChecksumOver8Bit:
-                case DeviceProtocolType.ChecksumOver16Bit:
-                case DeviceProtocolType.NoChecksum:
-                    mKernel.OnError("Protocol type '" + System.Enum.GetName(typeof(DeviceProtocolType), deviceProtocolType) + "' does not support a firmware update.");
-                    break;
-
-                case DeviceProtocolType.PumpControlStandard:
-                case DeviceProtocolType.DLS:
-                case DeviceProtocolType.Hartmann:
+                case DeviceProtocolType.DrasatorService:
                     mKernel.OpenActiveXControlRequest(mOldFirmwareDialogFunction.FunctionId);
                     break;
 

@@ -55,7 +55,7 @@ namespace DRASATOR.CommDTM.DTM
             func.FunctionId = 10;
             func.IsStandard = true;
             func.OCXProgId = "DRASATOR.CommDTM-ParameterOCX";
-            func.ApplicationId = ApplicationID.ConfigParDevice;
+            func.ApplicationId = ApplicationID.fdtConfiguration;
             List.Add(func);
 
             // ##############################################################
@@ -72,8 +72,8 @@ namespace DRASATOR.CommDTM.DTM
             firmwareUpdateCCFunction.OCXProgId = "DRASATOR.CommDTM-FirmwareUpdateOCX";
             firmwareUpdateCCFunction.Label.Text.Value = "Firmware Update";
             firmwareUpdateCCFunction.IsStandard = false;
-            firmwareUpdateCCFunction.Rights = new DRASATORAccessRights();
-            firmwareUpdateCCFunction.ApplicationId = ApplicationID.ServiceDevice;
+            firmwareUpdateCCFunction.Rights = new DRASATORAccessRights(Ixmetia.IDTMKitRemote.AccessRights.All);
+            firmwareUpdateCCFunction.ApplicationId = ApplicationID.CommunicationDTM;
             List.Add(firmwareUpdateCCFunction);
 
             // ##############################################################
@@ -88,8 +88,8 @@ namespace DRASATOR.CommDTM.DTM
             firmwareUpdateServiceMFunction.OCXProgId = "DRASATOR.CommDTM-FirmwareUpdateServiceMOCX";
             firmwareUpdateServiceMFunction.Label.Text.Value = "Firmware Update";
             firmwareUpdateServiceMFunction.IsStandard = false;
-            firmwareUpdateServiceMFunction.Rights = new DRASATORAccessRights();
-            firmwareUpdateServiceMFunction.ApplicationId = ApplicationID.ServiceDevice;
+            firmwareUpdateServiceMFunction.Rights = new DRASATORAccessRights(Ixmetia.IDTMKitRemote.AccessRights.All);
+            firmwareUpdateServiceMFunction.ApplicationId = ApplicationID.CommunicationDTM;
             List.Add(firmwareUpdateServiceMFunction);
 
             // ##############################################################
@@ -101,8 +101,8 @@ namespace DRASATOR.CommDTM.DTM
             firmwareDialogUpdateFunction.Name = "FirmwareDialogSelection";
             firmwareDialogUpdateFunction.FunctionId = 1004;
             firmwareDialogUpdateFunction.Label.Text.Value = "Firmware Update";
-            firmwareDialogUpdateFunction.Rights = new DRASATORAccessRights();
-            firmwareDialogUpdateFunction.ApplicationId = ApplicationID.ServiceDevice;
+            firmwareDialogUpdateFunction.Rights = new DRASATORAccessRights(Ixmetia.IDTMKitRemote.AccessRights.All);
+            firmwareDialogUpdateFunction.ApplicationId = ApplicationID.CommunicationDTM;
             List.Add(firmwareDialogUpdateFunction);
 
             // ##############################################################
@@ -116,11 +116,11 @@ namespace DRASATOR.CommDTM.DTM
             func_sm.FunctionId = 1005;
             func_sm.IsStandard = false;
             func_sm.OCXProgId = "DRASATOR.ShowMappingTableOCX2";
-            func_sm.ApplicationId = ApplicationID.ServiceDevice;
+            func_sm.ApplicationId = ApplicationID.CommunicationDTM;
             List.Add(func_sm);
 
-            if (kernel.DongleUserRights.FirmwareFileSelection(DRASATOR.DTMLib.DeviceTypes.DeviceFamily.CC) ||
-                kernel.DongleUserRights.FirmwareFileSelection(DRASATOR.DTMLib.DeviceTypes.DeviceFamily.ServiceCenter))
+            if (kernel.DongleUserRights.FirmwareFileSelection(DRASATOR.DTMLib.DeviceTypes.DeviceFamily.LevelControl) ||
+                kernel.DongleUserRights.FirmwareFileSelection(DRASATOR.DTMLib.DeviceTypes.DeviceFamily.PumpDrive))
             {
                 Ixmetia.DTMKit.Engine.Function func_su = new Ixmetia.DTMKit.Engine.Function(mBO.Kernel.Localization);
                 func_su.HasGUI = true;
@@ -129,8 +129,8 @@ namespace DRASATOR.CommDTM.DTM
                 func_su.OCXProgId = "DRASATOR.CommDTM-DeviceFileUpdater";
                 func_su.Label.Text.Value = "Device File Updater";
                 func_su.IsStandard = false;
-                func_su.Rights = new DRASATORAccessRights();
-                func_su.ApplicationId = ApplicationID.ServiceDevice;
+                func_su.Rights = new DRASATORAccessRights(Ixmetia.IDTMKitRemote.AccessRights.All);
+                func_su.ApplicationId = ApplicationID.CommunicationDTM;
                 List.Add(func_su);
 
             }
@@ -141,7 +141,7 @@ namespace DRASATOR.CommDTM.DTM
             if (f.FunctionId == 1005)
             {
                 Ixmetia.DTMKit.FDT.DTMState state = mBO.Kernel.State;
-                if (state == Ixmetia.DTMKit.FDT.DTMState.Connected)
+                if (state == Ixmetia.DTMKit.FDT.DTMState.Online)
                 {
                     CommunicationChannel channel = ((DRASATOR.DTMLib.Channels)mBO.Kernel.Channels).ChannelSelectionManager.GetActiveChannel();
 

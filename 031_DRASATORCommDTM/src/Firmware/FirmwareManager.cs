@@ -74,7 +74,7 @@ namespace DRASATOR.CommDTM.Firmware
                 {
                     return typeof(FirmwareManagerPumpDrive);
                 }
-                else if (deviceFamily == DeviceFamily.PumpControl || (deviceFamily == DeviceFamily.PumpDrive && isPumpDriveInsourcing))
+                else if (deviceFamily == DeviceFamily.LevelControl || (deviceFamily == DeviceFamily.PumpDrive && isPumpDriveInsourcing))
                 {
                     return typeof(FirmwareManagerPumpControl);
                 }
@@ -163,7 +163,7 @@ namespace DRASATOR.CommDTM.Firmware
                 {
                     return DeviceFamily.PumpDrive;
                 }
-                return DeviceFamily.PumpControl;
+                return DeviceFamily.LevelControl;
             }
             return DeviceFamily.PumpDrive;
         }
@@ -282,7 +282,7 @@ namespace DRASATOR.CommDTM.Firmware
 
         private int GetFirmwareDownloadPacketSize(IDevice2 entry)
         {
-            SerialDriverSettings serialDriverSettings = LoadSerialDriverSettings(entry);
+            var serialDriverSettings = LoadSerialDriverSettings(entry);
             return serialDriverSettings.FirmwareDownloadPacketSize;
         }
 
@@ -501,7 +501,7 @@ namespace DRASATOR.CommDTM.Firmware
 
             // A reset after a binary update is requested only for pump controllers and insourced
             // pump drives. A plain pump drive never gets one.
-            if (deviceFamily == DeviceFamily.PumpControl || isPumpDriveInsourcing)
+            if (deviceFamily == DeviceFamily.LevelControl || isPumpDriveInsourcing)
             {
                 return true;
             }
@@ -521,12 +521,12 @@ namespace DRASATOR.CommDTM.Firmware
                 {
                     return true;
                 }
-                else if (binaryFileType == BinaryFileType.Binary)
+                else if (binaryFileType == BinaryFileType.Parameter)
                 {
                     return true;
                 }
             }
-            else if (binaryFileType == BinaryFileType.Binary)
+            else if (binaryFileType == BinaryFileType.Parameter)
             {
                 return true;
             }
@@ -843,6 +843,59 @@ namespace DRASATOR.CommDTM.Firmware
             }
             standard.FirmwareFilename = fullFilename;
             standard.ParameterFilename = fullFilename;
+        }
+
+        // A device's family and insourcing follow the device table it belongs to.
+        private DeviceFamily GetDeviceFamily(IDevice2 device)
+        {
+            return GetDeviceFamily(DeviceTable);
+        }
+
+        private bool IsPumpDriveInsourcing(IDevice2 device)
+        {
+            return IsPumpDriveInsourcing(DeviceTable);
+        }
+
+        // An HMI entry carries its own device id (GetDeviceTableEntry may have set it); other entries use the table's.
+        private int GetDeviceId(IDevice2 device)
+        {
+            IDeviceHmi4 hmi = device as IDeviceHmi4;
+            return hmi != null ? hmi.DeviceId : DeviceTable.GetDeviceId();
+        }
+
+        private DtmSettings GetDtmSettings(IDevice2 device, DeviceFamily deviceFamily, bool isPumpDriveInsourcing)
+        {
+            // A plain pump drive has no DTM settings: it uses the pump drive settings.
+            if (deviceFamily == DeviceFamily.PumpDrive && !isPumpDriveInsourcing)
+            {
+                return null;
+            }
+            IDeviceHmi hmi = device as IDeviceHmi;
+            return ConfigurationManager.LoadDtmSettings(GetDeviceId(device), hmi != null ? hmi.ProductId : "");
+        }
+
+        private DRASATOR.DTMLib.Configuration.SerialDriverSettings LoadSerialDriverSettings(IDevice2 device)
+        {
+            return ConfigurationManager.LoadSerialDriverSettings(GetDeviceId(device));
+        }
+
+        private DTMFirmware GetFirmwareInformation(IDevice2 device, string fullFilename, string version)
+        {
+            DTMFirmware firmwareInformation;
+            if (GetDeviceFamily(device) == DeviceFamily.PumpDrive && !IsPumpDriveInsourcing(device))
+            {
+                firmwareInformation = new DRASATOR.PumpDriveLib.Devices.Firmware.DTMFirmware();
+            }
+            else if (device is IDeviceHmi4)
+            {
+                firmwareInformation = LoadFirmwareInformation((IDeviceHmi4)device, version);
+            }
+            else
+            {
+                firmwareInformation = ((DtmSettingsNewDeviceType)GetDtmSettings(device)).FirmwareInformation;
+            }
+            AssignFilenamesToFirmwareInformation(firmwareInformation, fullFilename);
+            return firmwareInformation;
         }
 
         private string GetFirmwareZipfilePrefix(IDevice2 device)

@@ -306,7 +306,7 @@ namespace DRASATOR.CommDTM.Firmware
         private FirmwareWorkstep[] CreateFirmwareWorkstepsForDeviceUnit(WorkstepId workstepIdFirmware, DeviceTableEntryUnit deviceTableEntryUnit)
         {
             int deviceTypeCode = deviceTableEntryUnit.DeviceTypeCode;
-            bool isHmi = mChannel.DtmSettings == null ? false : mChannel.DtmSettings.FirmwareInformation.IsHMI;
+            bool isHmi = mChannel.DtmSettings == null ? false : ((DTMFirmwareStandard)mChannel.DtmSettings.FirmwareInformation).IsHMI;
             DTMFirmwareStandard fi = mDeviceConfigLoader.LoadFirmwareInformation(deviceTypeCode, null);
             // The device unit's own firmware information decides whether it is HMI-like. If none
             // can be loaded, the channel settings value is used.
@@ -329,7 +329,7 @@ namespace DRASATOR.CommDTM.Firmware
             return new WorkstepSystemReboot(Localization, 
                 InvokeControl, 
                 "System Reboot", 
-                (int)WorkstepId.HMISystemReboot, 
+                (int)WorkstepId.Reset, 
                 this, 
                 mChannel, 
                 serialNumber, 
@@ -452,7 +452,7 @@ namespace DRASATOR.CommDTM.Firmware
                 RootWorkstep.Add(BuildWorkstepSetServerGuardTime(hmiCanId, hmiSerialNumber, 3.5));
             }
 
-            WorkstepDevice workstepHmi = new WorkstepDevice(Localization, "HMI", (int)WorkstepId.WorkstepIdDevice, this, hmiSerialNumber, hmiCanId);
+            WorkstepDevice workstepHmi = new WorkstepDevice(Localization, "HMI", (int)WorkstepId.HMI, this, hmiSerialNumber, hmiCanId);
             if (mDeviceTable.CheckIsHmiInBootmode())
             {
                 workstepHmi.Label = "HMI (Boot Mode)";
@@ -464,7 +464,7 @@ namespace DRASATOR.CommDTM.Firmware
 
             // A parameter step is added for TopControl, for insourced pump drives, and for reel
             // drives whose HMI isn't in boot mode. Only the first two also reset after download.
-            if (deviceFamily == DeviceFamily.TopControl || isPumpDriveInsourcing
+            if (deviceFamily == DeviceFamily.LevelControl || isPumpDriveInsourcing
                     || (isPumpDriveReel && !mDeviceTable.CheckIsHmiInBootmode()))
             {
                 string filterExtension = isPumpDriveReel ? "*.ddf" : "*.bin";
@@ -474,7 +474,7 @@ namespace DRASATOR.CommDTM.Firmware
                 workstepParameter.DeviceTypeCode = deviceTypeCode;
                 workstepHmi.Add(workstepParameter);
 
-                if (deviceFamily == DeviceFamily.TopControl || isPumpDriveInsourcing)
+                if (deviceFamily == DeviceFamily.LevelControl || isPumpDriveInsourcing)
                 {
                     workstepParameter.DoReset = true;
                 }
@@ -483,10 +483,10 @@ namespace DRASATOR.CommDTM.Firmware
                 if (isPumpDriveReel && mDeviceTable.HmiEntry.HmiType != HMIType.HMi1300)
                 {
                     workstepHmi.Add(BuildWorkstepBinary("Help",
-                                    WorkstepId.HMIHelp, BinaryFileType.HelpLanguagePackage,
+                                    WorkstepId.HMIHelp, BinaryFileType.Help,
                                     hmiCanId, hmiSerialNumber, "*.phf"));
                     workstepHmi.Add(BuildWorkstepBinary("Unit",
-                                    WorkstepId.HMIUnit, BinaryFileType.UnitFile,
+                                    WorkstepId.HMIUnit, BinaryFileType.Unit,
                                     hmiCanId, hmiSerialNumber, "*.rrf"));
                 }
             }
@@ -503,7 +503,7 @@ namespace DRASATOR.CommDTM.Firmware
 
         private bool IsHmi()
         {
-            return mChannel.DtmSettings == null ? false : mChannel.DtmSettings.FirmwareInformation.IsHMI;
+            return mChannel.DtmSettings == null ? false : ((DTMFirmwareStandard)mChannel.DtmSettings.FirmwareInformation).IsHMI;
         }
 
         /// <summary>
@@ -512,14 +512,14 @@ namespace DRASATOR.CommDTM.Firmware
         /// </summary>
         private FirmwareWorkstep BuildWorkstepSafeModeAllDrives(RegisterOnOff onOff)
         {
-            FirmwareWorkstep wssafe = new FirmwareWorkstep(Localization, "SafeMode for all Drives", (int)WorkstepId.WorkstepDriveSaveMode, this);
+            FirmwareWorkstep wssafe = new FirmwareWorkstep(Localization, "SafeMode for all Drives", (int)WorkstepId.SafeModeAll, this);
             wssafe.Visible = false;
 
             if (mDeviceTable.NumberOfDrives > 0)
             {
                 foreach (DeviceTableEntrySubDevice entrySubDevice in mDeviceTable.SubdeviceEntries)
                 {
-                    if (entrySubDevice.ModuleType == ModuleType.Pump)
+                    if (entrySubDevice.ModuleType == ModuleType.Drive)
                     {
                         int driveCanId = entrySubDevice.BusId;
                         wssafe.Add(BuildWorkstepSafeMode(driveCanId, entrySubDevice.SerialNumber, onOff));
@@ -537,7 +537,7 @@ namespace DRASATOR.CommDTM.Firmware
         private WorkstepSetServerGuardTime BuildWorkstepSetServerGuardTime(int busId, SerialNumber serialNumber, double value)
         {
             return new WorkstepSetServerGuardTime(Localization, InvokeControl,
-                "Set Server Guard Time", (int)WorkstepId.WorkstepServerGuardTime, this,
+                "Set Server Guard Time", (int)WorkstepId.SetServerGuardTime, this,
                 mChannel, serialNumber, busId, "", value);
         }
 

@@ -51,6 +51,8 @@ namespace DRASATOR.CommDTM.Firmware
 
         SafeMode                = 0x00000300, // Obsolete for WIN 7        
 
+        BootMode                = 0x00000400,
+
         Fieldbus                = 0x00000500,
 
         SetServerGuardTime      = 0x00000600,

@@ -124,7 +124,7 @@ namespace DRASATOR.CommDTM.OCX
       cbIsSRecordFile.Checked = false;
       rbServiceM_File.Checked = true;
       this.mDeviceFileInfo.FileType = DeviceFileType.ServicemV1;
-      this.mDeviceFileInfo.FirmwareUpdateProtocol = FirmwareUpdateProtocol.ServiceM;
+      this.mDeviceFileInfo.FirmwareUpdateProtocol = FirmwareUpdateProtocol.ServiceM_File;
       this.mDeviceFileInfo.IsSRecordFile = false;
       this.mDeviceFileInfo.FileNumber = (short)1;
       this.mDeviceFileInfo.UpdateDeviceTable = false;
@@ -133,7 +133,7 @@ namespace DRASATOR.CommDTM.OCX
       this.mFirmwareInformation.ProcessorBaseAddress = 134348800L;
       this.mFirmwareInformation.ProcessorEndAddress = 135266303U;
 
-      Channels channels = (Channels)this.DTM.Kernel.Channels;
+      DTMLib.Channels channels = (DTMLib.Channels)this.DTM.Kernel.Channels;
       this.mChannelSelectionManager = channels.ChannelSelectionManager;
       // The channel is forced offline first so the following call performs a fresh transition to
       // online.
@@ -185,7 +185,7 @@ namespace DRASATOR.CommDTM.OCX
     {
       if (this.cbIsSRecordFile.Checked)
       {
-        return DeviceFileType.SRecord;
+        return DeviceFileType.SRecordFile;
       }
       else
       {
@@ -220,7 +220,7 @@ namespace DRASATOR.CommDTM.OCX
       }
       else
       {
-        this.DTM.Kernel.OnQuanevelDialog(message, "Update " + str, MessageTypesEnum.Info, MessageButtonsEnum.OK, MessageDefaultEnum.Button3);
+        this.DTM.Kernel.OnQuanevelDialog(message, "Update " + str, MessageTypesEnum.messageInformation, MessageButtonsEnum.buttonsOk, MessageDefaultEnum.buttonOk);
       }
     }
 
@@ -230,12 +230,12 @@ namespace DRASATOR.CommDTM.OCX
       {
         if (rbServiceM_File.Checked)
         {
-          this.mDeviceFileInfo.FirmwareUpdateProtocol = FirmwareUpdateProtocol.ServiceM;
+          this.mDeviceFileInfo.FirmwareUpdateProtocol = FirmwareUpdateProtocol.ServiceM_File;
         }
         else
         {
           // Every route other than the ServiceM file route maps to the tunneled protocol.
-          this.mDeviceFileInfo.FirmwareUpdateProtocol = FirmwareUpdateProtocol.TunneledThroughServiceMCommDTM;
+          this.mDeviceFileInfo.FirmwareUpdateProtocol = FirmwareUpdateProtocol.Tunnel_ReelModbus_MotionControl;
         }
       }
       catch (Exception ex)

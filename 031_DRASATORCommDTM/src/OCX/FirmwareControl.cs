@@ -132,7 +132,7 @@ namespace DRASATOR.CommDTM.OCX
 					// has already returned false, so the wizard sits in RetrySearchNoDevice until
 					// the info dialog is shown and the control asks to close.
 					if ((this.mChannel != null) && (this.mChannel.DeviceTable != null)
-														&& this.mChannel.DeviceTable.ProtocolType == DeviceProtocolType.CommSMModbusServiceM)
+														&& this.mChannel.DeviceTable.ProtocolType == DeviceProtocolType.ServiceM)
 					{
 						string messageTitle = Localization.GetResString(DRASATOR.LevelControlLib.Config.DefaultResource + "MSG_TITLE_WARNING");
 						string protocolName = this.GetProtocolName(this.mChannel.DeviceTable.ProtocolType);
@@ -163,7 +163,7 @@ namespace DRASATOR.CommDTM.OCX
 
 		private string GetProtocolName(DeviceProtocolType protocolType)
 		{
-			if (protocolType == DeviceProtocolType.CommSMModbusServiceM)
+			if (protocolType == DeviceProtocolType.ServiceM)
 			{
 				return "DrasatorModbusServiceM";
 			}
@@ -290,8 +290,8 @@ namespace DRASATOR.CommDTM.OCX
 				{
 					string message = this.Localization.GetResString (DRASATOR.LevelControlLib.Config.DefaultResource + ("MSG_TEXT_DEVICE_DTM_ONLINE"));
 					string caption = this.Localization.GetResString (DRASATOR.LevelControlLib.Config.DefaultResource + ("MSG_TITLE_DEVICE_DTM_ONLINE"));
-					ResultMessageEnum val = this.Kernel.OnQuanevelDialog (message, caption, MessageTypesEnum.mtQuestion, MessageButtonsEnum.mbYesNo, MessageDefaultEnum.mdButton2);
-					if (val == ResultMessageEnum.mrYes && ((KernelCommDtm) this.Kernel).ExtensionPlugInCallback.Disconnect ())
+					ResultMessageEnum val = this.Kernel.OnQuanevelDialog (message, caption, MessageTypesEnum.messageQuestion, MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonNo);
+					if (val == ResultMessageEnum.buttonYes && ((KernelCommDtm) this.Kernel).ExtensionPlugInCallback.Disconnect ())
 					{
 						return true;
 					}
@@ -389,7 +389,7 @@ namespace DRASATOR.CommDTM.OCX
 
 					// Returning false here makes the caller show RetrySearchNoDevice. The
 					// explanatory dialog comes later, from TryPrepareFirmwareUpdateWorkflow.
-					if (mChannel.DeviceTable.ProtocolType == DeviceProtocolType.CommSMModbusServiceM)
+					if (mChannel.DeviceTable.ProtocolType == DeviceProtocolType.ServiceM)
 					{
 						return false;
 					}
@@ -431,10 +431,10 @@ namespace DRASATOR.CommDTM.OCX
 
 			// A Pump-family DTM accepts any detected family. Any other family needs the detected
 			// family to match exactly.
-			if ((dtmDeviceFamily == DeviceFamily.Pump) || (dtmDeviceFamily != DeviceFamily.Pump && detectedDeviceFamily == dtmDeviceFamily))
+			if ((dtmDeviceFamily == DeviceFamily.NoFamily) || (dtmDeviceFamily != DeviceFamily.NoFamily && detectedDeviceFamily == dtmDeviceFamily))
 			{
 				// check for installed device DTMs (MPA, DPA, ...)
-				if (detectedDeviceFamily == DeviceFamily.PumpControl && ((DeviceTable) this.DeviceTable).HmiExists && !((DeviceTableEntry) this.DeviceTable.HmiEntry).IsInBootloadMode)
+				if (detectedDeviceFamily == DeviceFamily.LevelControl && ((DeviceTable) this.DeviceTable).HmiExists && !((DeviceTableEntry) this.DeviceTable.HmiEntry).IsInBootloadMode)
 				{
 					int deviceId = this.DeviceTable.HmiEntry.DeviceId;
 					string productID = this.DeviceTable.HmiEntry.ProductID;

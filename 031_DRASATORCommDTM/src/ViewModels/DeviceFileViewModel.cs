@@ -39,7 +39,7 @@ namespace DRASATOR.CommDTM.ViewModels
             // the device content. firmwareUpdateServices is only used on this path.
             if (DeviceFileInfo.IsFileMappingSupported)
             {
-                if (DeviceFileInfo.FileType == DeviceFileType.ConfigUpdate)
+                if (DeviceFileInfo.FileType == DeviceFileType.Configuration)
                 {
                     IsFileSelectionEnabled = firmwareUpdateServices.IsFirmwareSelectionAllowed();
                 }

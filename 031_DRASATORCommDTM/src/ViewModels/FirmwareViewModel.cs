@@ -10,6 +10,7 @@ using DRASATOR.BusinessModel.ViewModels;
 using DRASATOR.BusinessModel.Firmware;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Firmware.ServiceM;
+using DRASATOR.DTMLib.Loader;
 using DRASATOR.CommDTM.ServiceM.Firmware;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.LevelControlLib;
@@ -30,12 +31,7 @@ namespace DRASATOR.CommDTM.ViewModels
         //List to manage if the device protocol type is applicable for firmware update, e.g. not ToolType as protocol
         private readonly List<DeviceProtocolType> _notSupporteDeviceProtocolTypes =
             new List<DeviceProtocolType>
-            {   DeviceProtocolType.ToolType,
-                DeviceProtocolType.ProxyOld,
-                DeviceProtocolType.Proxy,
-                DeviceProtocolType.T01,
-                DeviceProtocolType.T02,
-                DeviceProtocolType.unknown
+            {   DeviceProtocolType.Unknown
             };
 
         private readonly IChannelSelectionManager mChannelSelectionManager;
@@ -306,9 +302,9 @@ namespace DRASATOR.CommDTM.ViewModels
                 // connected.
                 if (mKernel.OnQuanevelDialog(msgTextDtmOnline,
                                              msgTitleDtmOnline,
-                                             MessageTypesEnum.Question,
-                                             MessageButtonsEnum.YesNo,
-                                             MessageDefaultEnum.Second) == ResultMessageEnum.Yes)
+                                             MessageTypesEnum.messageQuestion,
+                                             MessageButtonsEnum.buttonsYesNo,
+                                             MessageDefaultEnum.buttonNo) == ResultMessageEnum.buttonYes)
                 {
                     if (!mFirmwareUpdateServices.DisconnectDeviceDtm())
                     {

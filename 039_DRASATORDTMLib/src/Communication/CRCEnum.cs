@@ -16,6 +16,10 @@ namespace DRASATOR.DTMLib.Communication
         /// <summary>
         /// The CRC is calculated based on new CRC calculation method
         /// </summary>
-        CRC_New
+        CRC_New,
+        /// <summary>CRC-CCITT (polynomial 0x1021, start 0xFFFF), high byte first.</summary>
+        CCITT,
+        /// <summary>Modbus RTU CRC (polynomial 0xA001 reflected, start 0xFFFF), low byte first.</summary>
+        Modbus
     }
 }

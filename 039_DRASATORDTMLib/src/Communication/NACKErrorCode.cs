@@ -17,6 +17,12 @@ namespace DRASATOR.DTMLib.Communication
         INTERNAL_ERROR = 0x9,
         ID_NOT_FOUND = 0x0a,
         // Device is in its configuration level; the code is this project's own, no device data in the tree gives it.
-        NACK_DevInCfgLvl = 0x0b
+        NACK_DevInCfgLvl = 0x0b,
+        // The Modbus-based protocols map their exception codes onto these (also this project's own codes).
+        ACCESS_DENIED = 0x0c, // read-only, interlocked or refused while the pump runs
+        TIMEOUT = 0x0d,
+        UNDEFINED = 0x0e, // an exception code without a mapping
+        // The request failed without a NACK (no or bad answer); comm DTM, this project's own code.
+        UNKOWN_IO_ERROR = 0x0f
     }
 }

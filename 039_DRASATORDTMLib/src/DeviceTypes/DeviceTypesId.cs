@@ -29,6 +29,13 @@ namespace DRASATOR.DTMLib.DeviceTypes
         /// 0x7fffffff is int.MaxValue. Only NoDeviceType and Error are negative, -1 and -3.
         /// </summary>
         DeviceBootMode = 0x7fffffff,
-        Error = -3
+        Error = -3,
+        // Modules of the pump drive on DRASATOR Modbus (comm DTM's DeviceTableManagerPumpDriveDrasatorModbus);
+        // no part gives their ids, these are this project's own (high word 0x5).
+        DRASATORModbus = 0x50001,
+        DRASATORModbusDRQ = 0x50002,
+        DRASATORModbusCoolerExt = 0x50003,
+        DRASATORModbusHMI = 0x50004,
+        DRASATORModbusMeasModule = 0x50005
     }
 }

@@ -34,6 +34,16 @@ namespace DRASATOR.IDTMLib.BinaryLoading
         /// </summary>
         [EnumMember]
         StandardPumpControlHmi = -1,
+        // The comm DTM's further HMI kinds; no device data in the tree gives their codes, these are this project's own.
+        /// <summary>HMI of the pump drive on DRASATOR Modbus (thermal exchanger with splash coolers).</summary>
+        [EnumMember]
+        ThermalExchangerWithSplashcoolersBurkert = 10,
+        /// <summary>HMi 1300 touch panel: no help and unit files.</summary>
+        [EnumMember]
+        HMi1300 = 11,
+        /// <summary>Backup/restore single unit: no help file.</summary>
+        [EnumMember]
+        Backup_Restore_Single = 12,
     }
 
     /// <summary>
@@ -60,6 +70,13 @@ namespace DRASATOR.IDTMLib.BinaryLoading
         /// <summary>Ethernet card (DeviceTable.HasSameFieldbusses); no part here names its id, 6 follows Profibus.</summary>
         [EnumMember]
         EtherNet = 6,
+        // Further modules named by the comm DTM; no part gives their ids, these follow EtherNet.
+        [EnumMember]
+        BacnetMsTp = 7,
+        [EnumMember]
+        Modbus = 8,
+        [EnumMember]
+        HMiTouch1300_Base11 = 9,
     }
 
     /// <summary>

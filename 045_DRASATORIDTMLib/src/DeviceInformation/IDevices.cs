@@ -24,6 +24,11 @@ namespace DRASATOR.IDTMLib.DeviceInformation
         CalioModbus     = 7,
         /// <summary>A device entered by hand, not read from a bus: no device description is loaded for it.</summary>
         LocalEntryDevice = 8,
+        ServiceM = 9,
+        /// <summary>FDT 1.0 devices: parameters read and written by slot read, functions executed.</summary>
+        FDT_1_0_MFI_xx = 10,
+        FDT_1_0_Ixmetia_RS485 = 11,
+        FDT_1_0_Ixmetia_Ethernet = 12,
     }
     /// <summary>
     /// Interface representing result of automatic scan on device bus.

@@ -113,6 +113,12 @@ namespace DRASATOR.IDTMLib.Firmware
         /// numbers rather than reuse these.
         /// </summary>
         SSPTable = 5,
-        Batch = 6
+        Batch = 6,
+        /// <summary>
+        /// The comm DTM's device file updater sends a file either as a Service/M V1 file or as an
+        /// S-record file (tunnelled to the pump drive).
+        /// </summary>
+        ServicemV1 = 7,
+        SRecordFile = 8
     }
 }

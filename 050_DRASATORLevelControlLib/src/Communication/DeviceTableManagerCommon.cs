@@ -17,7 +17,7 @@ namespace DRASATOR.LevelControlLib.Communication
         protected DeviceTableManagerCommon(
             DeviceProtocolType deviceProtocolType,
             Ixmetia.DTMKit.Trace.KitLogger ioLogger,
-            Kernel kernel) : base(deviceProtocolType, ioLogger, kernel)
+            DRASATOR.DTMLib.Engine.Kernel kernel) : base(deviceProtocolType, ioLogger, kernel)
         {
             mKernelCommDtm = (KernelCommDtm)kernel;
         }

@@ -125,8 +125,8 @@ namespace DRASATOR.LevelControlLib.Communication {
     /// loaded, and the list must not be empty then.
     /// </summary>
     public CRCEnum GetCrcCalcMode() {
-      if (mDeviceDtmSettings != null) {
-        DRASATORSubDevice subDevice = mDeviceDtmSettings.DRASATORDevice.SubDevices[0];
+      if (mDeviceDtmSettings is DtmSettingsDtmGenerator generatedSettings) {
+        DRASATOR.DTMLib.DeviceTypes.DRASATORSubDevice subDevice = generatedSettings.DRASATORDevice.SubDevices[0];
 
         if (subDevice.OverwriteCrcCalcMode) {
           return subDevice.CrcCalcMode;
@@ -140,7 +140,7 @@ namespace DRASATOR.LevelControlLib.Communication {
           return hmiEntry.CRCCalcMode;
         }
       }
-      return CRCEnum.CRC_Disabled;
+      return CRCEnum.CRC_None;
     }
 
     #region settings
@@ -263,7 +263,7 @@ namespace DRASATOR.LevelControlLib.Communication {
           break;
         }
 
-        if ((responseFrame.NackErrorCode == NACKErrorCode.NACK_DevBusy) || (responseFrame.Reply.Length == 0)) {
+        if ((responseFrame.NackErrorCode == NACKErrorCode.BUSY) || (responseFrame.Reply.Length == 0)) {
           waitForRetryCounter++;
           if (waitForRetryCounter > CurrentIOSettings.MaxNumberOfRetries) {
             break;
@@ -343,7 +343,7 @@ namespace DRASATOR.LevelControlLib.Communication {
     /// reply string is returned and the error text goes back by ref.
     /// </summary>
     protected string TransmitFdtJobToDevice(int address, int functionCode, string data, ref string error) {
-      return TransmitFdtJobToDevice(address, functionCode, data, ParameterDataType.VALUE, "", ref error);
+      return TransmitFdtJobToDevice(address, functionCode, data, ParameterDataType.NoType, "", ref error);
     }
 
     private string TransmitFdtJobToDevice(int address, int functionCode, string data,
@@ -352,7 +352,7 @@ namespace DRASATOR.LevelControlLib.Communication {
       ref string error) {
       ProtocolRequestFrame request = new ProtocolRequestFrame(address, null, functionCode, data);
       RequestSettings settings =
-        new RequestSettings(true, CRCEnum.CRC_Disabled, mapToVariable, parameterDataType);
+        new RequestSettings(true, CRCEnum.CRC_None, mapToVariable, parameterDataType);
       ProtocolResponseFrame response = TransmitJobToDevice(request, settings);
       error = response.Error;
       return response.Reply;
@@ -384,7 +384,7 @@ namespace DRASATOR.LevelControlLib.Communication {
     protected virtual RemoteErrorCodes OnPWRemoteIO(string frame, out string response, out int nackErrorCodes,
       bool responseExpected) {
       ProtocolRequestFrame request = ParseRequestFrame(frame);
-      CRCEnum crcCalcMode = CRCEnum.CRC_Disabled;
+      CRCEnum crcCalcMode = CRCEnum.CRC_None;
       RequestSettings settings =
         new RequestSettings(responseExpected, crcCalcMode);
 
@@ -394,10 +394,10 @@ namespace DRASATOR.LevelControlLib.Communication {
       nackErrorCodes = (int)resp.NackErrorCode;
 
       if ((resp.Error != null) && (resp.Error.Length > 0)) {
-        return RemoteErrorCodes.NotConnected;
+        return RemoteErrorCodes.CommunicationFailed;
       }
 
-      return RemoteErrorCodes.Ok;
+      return RemoteErrorCodes.NoError;
     }
 
     /// <summary>
@@ -533,7 +533,7 @@ namespace DRASATOR.LevelControlLib.Communication {
     /// </summary>
     private DRASATOR.LevelControlLib.Firmware.FirmwareJob TransmitFirmwareJobToDevice(DRASATOR.LevelControlLib.Firmware.FirmwareJob fwJob) {
 
-      CRCEnum crcCalcMode = CRCEnum.CRC_Disabled;
+      CRCEnum crcCalcMode = CRCEnum.CRC_None;
 
       if (fwJob.withCRC) {
         crcCalcMode = GetCrcCalcMode();
@@ -558,6 +558,10 @@ namespace DRASATOR.LevelControlLib.Communication {
       fwJob.Error = string.IsNullOrEmpty(resp.Error) ? null : resp.Error;
 
       return fwJob;
+    }
+
+    private void Wait(DRASATOR.LevelControlLib.Firmware.FirmwareJob fwJob) {
+      System.Threading.Thread.Sleep(fwJob.WaitAfter);
     }
 
     /// <summary>
@@ -626,7 +630,7 @@ namespace DRASATOR.LevelControlLib.Communication {
     /// acknowledge.
     /// </summary>
     private bool PollDevice(int address, SerialNumber serialNumber, bool withCRC) {
-      var crcCalcMode = CRCEnum.CRC_Disabled;
+      var crcCalcMode = CRCEnum.CRC_None;
 
       ProtocolRequestFrame request = new ProtocolRequestFrame(address, serialNumber, (int)FunctionCodes.POLL, "");
       RequestSettings settings = new RequestSettings(true, crcCalcMode);

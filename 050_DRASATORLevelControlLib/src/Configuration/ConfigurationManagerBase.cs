@@ -226,7 +226,7 @@ namespace DRASATOR.LevelControlLib.Configuration
         {
             // The device id attribute is required and is written as hex with optional "0x", e.g.
             // "0x1F" gives 31.
-            string id = XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, @"DRASATOR/Setup/DeviceInfo/Device/@deviceID", bRaiseExceptionIfNoMatch: true);
+            string id = XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, @"DRASATOR/Setup/DeviceInfo/Device/@deviceID", assertOnFail: true);
             //Convert the hex id to integer
             return Convert.ToInt32(id.Replace("0x", ""), 16);
         }
@@ -248,7 +248,7 @@ namespace DRASATOR.LevelControlLib.Configuration
         private string GetFilenameManual(XmlDocument xmlDocumentDtmConfig)
         {
             string xpath = @"DRASATOR/DTMGeneration/Manual/@source";
-            return (new FileInfo(XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, xpath, bRaiseExceptionIfNoMatch: true))).Name;
+            return (new FileInfo(XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, xpath, assertOnFail: true))).Name;
         }
 
         private int GetMappedDeviceIdOldDtms(int deviceId, string productId)
@@ -260,7 +260,7 @@ namespace DRASATOR.LevelControlLib.Configuration
             if (deviceId == -1 && productId != null && productId.Length > 0)
             {
                 if (productId.ToUpper().IndexOf(DeviceIdentifications.HMIDeviceId.ToUpper()) != -1)
-                    deviceId = (int)DeviceTypesId.HMI1;
+                    deviceId = (int)DeviceTypesId.LevelControlHMI;
                 else if (productId.ToUpper().IndexOf(DeviceIdentifications.LevelControlDeviceId.ToUpper()) != -1)
                     deviceId = (int)DeviceTypesId.LevelControl;
                 else if (productId.ToUpper().IndexOf(DeviceIdentifications.BoosterControlBasicDeviceId.ToUpper()) != -1)
@@ -273,13 +273,13 @@ namespace DRASATOR.LevelControlLib.Configuration
         private DateTime GetDtmVersionDate(XmlDocument xmlDocumentDtmConfig)
         {
             string xpath = @"DRASATOR/Setup/DTMInfo/Version/@date";
-            return DateTime.Parse(XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, xpath, bRaiseExceptionIfNoMatch: true));
+            return DateTime.Parse(XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, xpath, assertOnFail: true));
         }
 
         private string GetDtmVersionNumber(XmlDocument xmlDocumentDtmConfig)
         {
             string xpath = @"DRASATOR/Setup/DTMInfo/Version/@number";
-            return XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, xpath, bRaiseExceptionIfNoMatch: true);
+            return XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, xpath, assertOnFail: true);
         }
 
         /// <summary>
@@ -383,7 +383,7 @@ namespace DRASATOR.LevelControlLib.Configuration
 
         private bool CheckIsHMI(int deviceId)
         {
-            if (deviceId == (int)DeviceTypesId.HMI1 || deviceId == (int)DeviceTypesId.HMI2)
+            if (deviceId == (int)DeviceTypesId.LevelControlHMI || deviceId == (int)DeviceTypesId.HebeanlageAdvancedHMI)
                 return true;
             else
                 return false;
@@ -719,19 +719,19 @@ namespace DRASATOR.LevelControlLib.Configuration
             // Hart DTMs always have device address 0. Otherwise
             // the long address is addressed, which is always 247.
             DeviceAddress address = new DeviceAddress(deviceAddress);
-            DRASATORSubDevice subdevice = new DRASATORSubDevice(typeName, longName, (DeviceTypesId)deviceType, address, 0, firmwareInformation, true, productId, isCheckProductIdForIdentificationActive);
+            DRASATORSubDevice subdevice = new DRASATORSubDevice(typeName, longName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)deviceType, address, 0, firmwareInformation, true, productId, isCheckProductIdForIdentificationActive);
             // An empty or unknown crcMode leaves the sub device's default CRC mode unchanged;
             // parse errors are swallowed.
             CRCEnum? crcCalcMode = GetCrcCalcMode(xmlDocumentDtmConfig);
             if (crcCalcMode.HasValue)
                 subdevice.SetCrcCalcMode(crcCalcMode.Value);
-            DRASATORDevice dtmDevice = new DRASATORDevice(DeviceFamily.Comfortline, new DRASATORSubDevice[] { subdevice }, deviceFamilyName, deviceProductName);
+            DRASATORDevice dtmDevice = new DRASATORDevice(DeviceFamily.LevelControl, new DRASATORSubDevice[] { subdevice }, deviceFamilyName, deviceProductName);
             return dtmDevice;
         }
 
         private CRCEnum? GetCrcCalcMode(XmlDocument xmlDocumentDtmConfig)
         {
-            string crcCalcModeString = XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, @"//DeviceInfo/Device/@crcMode", bRaiseExceptionIfNoMatch: false);
+            string crcCalcModeString = XmlDocumentParser.LoadXmlStringValue(xmlDocumentDtmConfig, @"//DeviceInfo/Device/@crcMode", assertOnFail: false);
             if (crcCalcModeString.Length > 0)
             {
                 try
@@ -963,11 +963,11 @@ namespace DRASATOR.LevelControlLib.Configuration
                     switch (driverType)
                     {
                         case "NAMEDPIPE":
-                            ioTransportHandlerSettings.DriverType = DeviceDriverType.NamedPipe;
+                            ioTransportHandlerSettings.DriverType = DeviceDriverType.NAMEDPIPE;
                             ioTransportHandlerSettings.NamedPipeName = Util.Attr(xmlNodeDriver, "name");
                             break;
                         case "RS232":
-                            ioTransportHandlerSettings.DriverType = DeviceDriverType.Serial;
+                            ioTransportHandlerSettings.DriverType = DeviceDriverType.RS232;
                             break;
                         case "OPC":
                             ioTransportHandlerSettings.DriverType = DeviceDriverType.OPC;
@@ -978,7 +978,7 @@ namespace DRASATOR.LevelControlLib.Configuration
                         // An unknown driver type is still kept as Unknown after the user is shown
                         // an error.
                         default:
-                            ioTransportHandlerSettings.DriverType = DeviceDriverType.Unknown;
+                            ioTransportHandlerSettings.DriverType = DeviceDriverType.NONE;
                             string message = Localization.GetResString(Config.DefaultResource + "ERR_TITLE_UNKNOWN_DRIVER_TYPE");
                             MessageBox.Show(string.Format(Localization.GetResString(Config.DefaultResource + "ERR_TEXT_UNKNOWN_DRIVER_TYPE"), driverType), message,
                                 MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1252,10 +1252,10 @@ namespace DRASATOR.LevelControlLib.Configuration
             /// <summary>
             /// CommDTM uses device type -1 and no firmware information.
             /// </summary>
-            internal static DRASATORDevice COMMDTM = new DRASATORDevice(DeviceFamily.Comfortline,
-                                                                new DRASATORSubDevice[] { new DRASATORSubDevice("comm-dtm", "Service-Interface", (DeviceTypesId)(-1), new DeviceAddress(0), 0, null, true) });
-            internal static DRASATORDevice LEVELCONTROLDTM = new DRASATORDevice(DeviceFamily.Comfortline,
-                                                                new DRASATORSubDevice[] {new DRASATORSubDevice(LevelControlName, LevelControlName, DeviceTypesId.LevelControl, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true)});
+            internal static DRASATORDevice COMMDTM = new DRASATORDevice(DeviceFamily.LevelControl,
+                                                                new DRASATORSubDevice[] { new DRASATORSubDevice("comm-dtm", "Service-Interface", (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)(-1), new DeviceAddress(0), 0, null, true) });
+            internal static DRASATORDevice LEVELCONTROLDTM = new DRASATORDevice(DeviceFamily.LevelControl,
+                                                                new DRASATORSubDevice[] {new DRASATORSubDevice(LevelControlName, LevelControlName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)DeviceTypesId.LevelControl, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true)});
             
             // DTM Info (from InformationManager.cs)
             private static string LevelControlInstallPath = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "InstallPathLevelControlDTM");
@@ -1331,8 +1331,8 @@ namespace DRASATOR.LevelControlLib.Configuration
             private static string BoosterControlAdvancedDTMVersionDate = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionDateBoosterControlAdvancedDTM");
             private static string BoosterControlAdvancedDTMVersionNumber = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionNumberBoosterControlAdvancedDTM");
 
-            internal static DRASATORDevice BOOSTERCONTROL_ADVANCED_DTM = new DRASATORDevice(DeviceFamily.Comfortline,
-                                                                    new DRASATORSubDevice[] { new DRASATORSubDevice(BoosterControlAdvancedDTMName, BoosterControlAdvancedDTMName, DeviceTypesId.BoosterControlAdvanced, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true) });
+            internal static DRASATORDevice BOOSTERCONTROL_ADVANCED_DTM = new DRASATORDevice(DeviceFamily.LevelControl,
+                                                                    new DRASATORSubDevice[] { new DRASATORSubDevice(BoosterControlAdvancedDTMName, BoosterControlAdvancedDTMName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)DeviceTypesId.BoosterControlAdvanced, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true) });
 
             internal static Ixmetia.DTMKit.FDT.DTMInformation DTMInfoBoosterControlAdvancedDTM
             {
@@ -1392,8 +1392,8 @@ namespace DRASATOR.LevelControlLib.Configuration
             private static string BoosterControlBasicDTMVersionDate = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionDateBoosterControlBasicDTM");
             private static string BoosterControlBasicDTMVersionNumber = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionNumberBoosterControlBasicDTM");
 
-            internal static DRASATORDevice BOOSTERCONTROL_BASIC_DTM =  new DRASATORDevice(DeviceFamily.Comfortline,
-                                                                    new DRASATORSubDevice[] { new DRASATORSubDevice(BoosterControlBasicDTMName, BoosterControlBasicDTMName, DeviceTypesId.BoosterControlBasic, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFF0000, false, true), true) });
+            internal static DRASATORDevice BOOSTERCONTROL_BASIC_DTM =  new DRASATORDevice(DeviceFamily.LevelControl,
+                                                                    new DRASATORSubDevice[] { new DRASATORSubDevice(BoosterControlBasicDTMName, BoosterControlBasicDTMName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)DeviceTypesId.BoosterControlBasic, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFF0000, false, true), true) });
 
             internal static Ixmetia.DTMKit.FDT.DTMInformation DTMInfoBoosterControlBasicDTM
             {
@@ -1454,8 +1454,8 @@ namespace DRASATOR.LevelControlLib.Configuration
             private static string MFPumpDTMVersionDate = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionDateMFPumpDTM");
             private static string MFPumpDTMVersionNumber = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionNumberMFPumpDTM");
 
-            internal static DRASATORDevice MF_PUMP_DTM = new DRASATORDevice(DeviceFamily.Comfortline,
-                                                                    new DRASATORSubDevice[] { new DRASATORSubDevice(MFPumpDTMName, MFPumpDTMName, DeviceTypesId.MFPump, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true) });
+            internal static DRASATORDevice MF_PUMP_DTM = new DRASATORDevice(DeviceFamily.LevelControl,
+                                                                    new DRASATORSubDevice[] { new DRASATORSubDevice(MFPumpDTMName, MFPumpDTMName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)DeviceTypesId.MFPump, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true) });
 
             internal static Ixmetia.DTMKit.FDT.DTMInformation DTMInfoMFPumpDTM
             {
@@ -1515,8 +1515,8 @@ namespace DRASATOR.LevelControlLib.Configuration
             private static string HebeanlageAdvancedVersionDate = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionDateHebeanlageAdvancedDTM");
             private static string HebeanlageAdvancedVersionNumber = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionNumberHebeanlageAdvancedDTM");
 
-            internal static DRASATORDevice HEBEANLAGE_DTM = new DRASATORDevice(DeviceFamily.Comfortline,
-                                                                 new DRASATORSubDevice[] { new DRASATORSubDevice(HebeanlageAdvancedName, HebeanlageAdvancedName, DeviceTypesId.HebeanlageAdvanced, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true) });
+            internal static DRASATORDevice HEBEANLAGE_DTM = new DRASATORDevice(DeviceFamily.LevelControl,
+                                                                 new DRASATORSubDevice[] { new DRASATORSubDevice(HebeanlageAdvancedName, HebeanlageAdvancedName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)DeviceTypesId.HebeanlageAdvanced, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFC0000, false, true), true) });
             
             internal static Ixmetia.DTMKit.FDT.DTMInformation DTMHebeanlageAdvancedDTM
             {
@@ -1575,7 +1575,7 @@ namespace DRASATOR.LevelControlLib.Configuration
             private static string PumpensensorDTMVersionDate = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionDatePumpensensorDTM");
             private static string PumpensensorDTMVersionNumber = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionNumberPumpensensorDTM");
 
-            internal static DRASATORDevice PUMPENSENSOR_DTM = new DRASATORDevice(DeviceFamily.Comfortline, new DRASATORSubDevice[] { new DRASATORSubDevice(PumpensensorDTMName, PumpensensorDTMName, DeviceTypesId.Pumpensensor, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFD0000, false, true), true) });
+            internal static DRASATORDevice PUMPENSENSOR_DTM = new DRASATORDevice(DeviceFamily.LevelControl, new DRASATORSubDevice[] { new DRASATORSubDevice(PumpensensorDTMName, PumpensensorDTMName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)DeviceTypesId.Pumpensensor, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFD0000, false, true), true) });
             
             internal static Ixmetia.DTMKit.FDT.DTMInformation DTMInfoPumpensensorDTM
             {
@@ -1646,7 +1646,7 @@ namespace DRASATOR.LevelControlLib.Configuration
             private static string LevelControlBasic2DTMVersionDate = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionDateLevelControlBasic2DTM");
             private static string LevelControlBasic2DTMVersionNumber = DRASATOR.DTMLib.Config.Registry.GetString("FDT", "VersionNumberLevelControlBasic2DTM");
 
-            internal static DRASATORDevice LEVELCONTROLBASIC2DTM = new DRASATORDevice(DeviceFamily.Comfortline, new DRASATORSubDevice[] { new DRASATORSubDevice(LevelControlBasic2DTMName, LevelControlBasic2DTMName, DeviceTypesId.LevelControlBasic2, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFD0000, false, true), true) });
+            internal static DRASATORDevice LEVELCONTROLBASIC2DTM = new DRASATORDevice(DeviceFamily.LevelControl, new DRASATORSubDevice[] { new DRASATORSubDevice(LevelControlBasic2DTMName, LevelControlBasic2DTMName, (DRASATOR.DTMLib.DeviceTypes.DeviceTypesId)DeviceTypesId.LevelControlBasic2, new DeviceAddress(247), 0, new DTMFirmwareStandard(0xFD0000, false, true), true) });
 
             internal static Ixmetia.DTMKit.FDT.DTMInformation DTMInfoLevelControlBasic2DTM
             {
@@ -1697,14 +1697,14 @@ namespace DRASATOR.LevelControlLib.Configuration
                 // as TypeInitializationException on the first use of KnownDevices. HMI1 shares the
                 // LevelControl configuration, and HMI2 shares the HebeanlageAdvanced
                 // configuration.
-                mDTMConfigurations.Add((int)DeviceTypesId.CommDTM, mCommDTM);
+                mDTMConfigurations.Add((int)DeviceTypesId.Unknown, mCommDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.LevelControl, mLevelControlDTM);
-                mDTMConfigurations.Add((int)DeviceTypesId.HMI1, mLevelControlDTM);
+                mDTMConfigurations.Add((int)DeviceTypesId.LevelControlHMI, mLevelControlDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.BoosterControlBasic, mBoosterBasicControlDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.BoosterControlAdvanced, mBoosterAdvancedControlDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.MFPump, mMFPumpControlDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.HebeanlageAdvanced, mHebeanlageAdvancedDTM);
-                mDTMConfigurations.Add((int)DeviceTypesId.HMI2, mHebeanlageAdvancedDTM);
+                mDTMConfigurations.Add((int)DeviceTypesId.HebeanlageAdvancedHMI, mHebeanlageAdvancedDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.Pumpensensor, mPumpensensorDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.LevelControlBasic2, mLevelControlBasic2DTM);
             }

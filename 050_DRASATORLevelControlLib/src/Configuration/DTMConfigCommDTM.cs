@@ -28,9 +28,9 @@ namespace DRASATOR.LevelControlLib.Configuration
             DTMInfo.VersionInformation.vendor = vendor;
             DTMInfo.DtmDeviceTypes[0].VersionInformation.vendor = vendor;
 
-            if (!DTMInfo.VersionInformation.vendor.Equals(Config.Vendor))
+            if (!DTMInfo.VersionInformation.vendor.Equals(DRASATOR.DTMLib.Config.Vendor))
             {
-                var dtmName = DTMInfo.VersionInformation.name.Replace(Config.Vendor, DTMInfo.VersionInformation.vendor);
+                var dtmName = DTMInfo.VersionInformation.name.Replace(DRASATOR.DTMLib.Config.Vendor, DTMInfo.VersionInformation.vendor);
                 DTMInfo.VersionInformation.name = dtmName;
                 DTMInfo.DtmDeviceTypes[0].VersionInformation.name = dtmName;
             }
@@ -47,7 +47,7 @@ namespace DRASATOR.LevelControlLib.Configuration
                     return parser.GetStringValue(xPath);
                 }
             }
-            return Config.Vendor;
+            return DRASATOR.DTMLib.Config.Vendor;
         }
 
         public void EnableReadingConfigFiles(bool enable)

@@ -36,7 +36,7 @@ namespace DRASATOR.LevelControlLib.Controls
             if (mFunction.ResetAfterExecute || mFunction.ResetAfterChange)
             {
                 reset = true;
-                onlineManager.ExecuteReset(mFunction.DoUploadAfterFunctionExecuted, mOnlineDataset, mFunction.DeviceAddressIndex);
+                onlineManager.ExecuteReset(mFunction.DoUploadAfterFunctionExecuted, mOnlineDataset, mFunction.DeviceAddressIndex, null);
             }
 
             if (mFunction.DoUploadAfterFunctionExecuted && !reset)

@@ -12,6 +12,7 @@ using C1.Win.C1FlexGrid;
 
 namespace DRASATOR.LevelControlLib.Diagnose
 {
+    using String = System.String;
     /// <summary> 
     /// DeviceAlerts part: Reader class
     /// </summary>

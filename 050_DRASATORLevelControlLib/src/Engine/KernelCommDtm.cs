@@ -81,7 +81,7 @@ namespace DRASATOR.LevelControlLib.Engine
         int activeChannelIndex = mChannelsSelectionManager.GetActiveChannelIndex();
         DeviceFamily deviceFamily = GetDeviceFamily(activeChannelIndex);
         // An unknown family leaves the current user rights unchanged.
-        if (deviceFamily != DeviceFamily.Unknown)
+        if (deviceFamily != DeviceFamily.NoFamily)
         {
           SetUserRights(deviceFamily);
         }
@@ -92,7 +92,7 @@ namespace DRASATOR.LevelControlLib.Engine
     protected override bool OnInitNew(DTMDeviceType _devtyp)
     {
       // Initialisation fails unless the dongle grants beta rights for BL or for PD.
-      if (mDtmHasBetaVersion && !mDongleUserRights.CheckBetaVersion(DeviceFamily.BL) && !mDongleUserRights.CheckBetaVersion(DeviceFamily.PD))
+      if (mDtmHasBetaVersion && !mDongleUserRights.CheckBetaVersion(DeviceFamily.LevelControl) && !mDongleUserRights.CheckBetaVersion(DeviceFamily.PumpDrive))
         {
         // Beta Version wird nur freigeschaltet, wenn Beta freigeschaltet ist für 
         //BL (BL-DTM) oder für PD (HitterDTM)
@@ -112,7 +112,7 @@ namespace DRASATOR.LevelControlLib.Engine
 
     protected override bool OnBeforePrepareToReleaseCommunication()
     {
-      this.SetDTMStateExternal(DTMState.PreparetoRelease);
+      this.SetDTMStateExternal(DTMState.GoingOffline);
       return true;
     }
 
@@ -186,7 +186,7 @@ namespace DRASATOR.LevelControlLib.Engine
       if (sender is ChannelSelectionManager)
       {
         DeviceFamily deviceFamily = GetDeviceFamily(e.ActiveChannelIndex);
-        if (deviceFamily != DeviceFamily.Unknown)
+        if (deviceFamily != DeviceFamily.NoFamily)
         {
           SetUserRights(deviceFamily);
         }

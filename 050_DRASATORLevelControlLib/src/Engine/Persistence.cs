@@ -27,7 +27,7 @@ namespace DRASATOR.LevelControlLib.Engine
       // assumes Parameters is a ParametersNew.
       string dtmInitInfo = "";
       
-      Load(pb, out dtmInitInfo);
+      Load(pb, ref dtmInitInfo);
 
       // set the dtmInitInfo in parameter's XMLDocument
       ((ParametersNew)BO.Kernel.Configuration.Parameters).Persistence.DeserializeDtmInitInfo(dtmInitInfo);

@@ -12,6 +12,7 @@ using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit;
 using DRASATOR.LevelControlLib.Parameter;
 using Ixmetia.DTMKit.Localisation;
+using Label = System.Windows.Forms.Label;
 
 namespace DRASATOR.LevelControlLib.OCX
 {
@@ -64,7 +65,7 @@ namespace DRASATOR.LevelControlLib.OCX
 		private const int mColumnTimeToOff = 3;
 
 		private AdaptionMode mAdaptMode = AdaptionMode.None;
-		private string mSetpointCurveTitle = String.Empty;
+		private string mSetpointCurveTitle = string.Empty;
 		private int mDownloadCounter = 0;
 		private Panel panelTrendView;
 		private AxTRENDVIEWERLib.AxTrendViewer mTrendViewer1;
@@ -114,7 +115,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			mBO = this.DTM;
 			mKernel = mBO.Kernel as Kernel;
 
-			Parameters params0 = ((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters;
+			Ixmetia.DTMKit.DeviceDescription.Parameters params0 = ((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters;
 
 			this.mManager = params0.Manager as DRASATOR.LevelControlLib.Parameter.Manager;
 			this.mOnlineManager = params0.OnlineManager as DRASATOR.LevelControlLib.Parameter.OnlineManager;
@@ -197,17 +198,17 @@ namespace DRASATOR.LevelControlLib.OCX
 
 			if(includeSetpointAndPressureParameter)
 			{
-				Parameter param = this.mManager.GetParameter(StandardRegisters.NominalPressure1);
+				Parameter param = this.mManager.GetParameter(StandardRegisters.PressureUnit);
 				if (param != null)
 				{
 					paramList.Add(param);
 				}
-				param = this.mManager.GetParameter(StandardRegisters.NominalSetpoint);
+				param = this.mManager.GetParameter(StandardRegisters.PressureNominal);
 				if (param != null)
 				{
 					paramList.Add(param);
 				}
-				param = this.mManager.GetParameter(StandardRegisters.AdaptionSetpoint);
+				param = this.mManager.GetParameter(StandardRegisters.AlternativeSetpoint);
 				if (param != null)
 				{
 					paramList.Add(param);
@@ -224,7 +225,7 @@ namespace DRASATOR.LevelControlLib.OCX
 		{
 			List<Parameter> uploadList = new List<Parameter>();
 
-			Parameter functionParam = mManager.GetParameter(StandardRegisters.BE_GO);
+			Parameter functionParam = mManager.GetParameter(StandardRegisters.FunctionSameAdaptEveryDay);
 			if(functionParam != null)
 			{
 				foreach(Parameter funcInput in this.GetFunctionParameter(functionParam))
@@ -240,78 +241,78 @@ namespace DRASATOR.LevelControlLib.OCX
 		{
 			List<Parameter> uploadList = new List<Parameter>();
 
-			Parameter param = this.mManager.GetParameter(StandardRegisters.TimeToOn_SunH);
+			Parameter param = this.mManager.GetParameter(StandardRegisters.SunAdaptSetpOn);
 			if (param != null)
 			{
 				uploadList.Add(param);
 			}
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_SunM);
-			if (param != null)
-			{
-				uploadList.Add(param);
-			}
-
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_MonH);
-			if (param != null)
-			{
-				uploadList.Add(param);
-			}
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_MonM);
+			param = this.mManager.GetParameter(StandardRegisters.SunAdaptSetpOff);
 			if (param != null)
 			{
 				uploadList.Add(param);
 			}
 
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_TueH);
+			param = this.mManager.GetParameter(StandardRegisters.MonAdaptSetpOn);
 			if (param != null)
 			{
 				uploadList.Add(param);
 			}
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_TueM);
-			if (param != null)
-			{
-				uploadList.Add(param);
-			}
-
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_WedH);
-			if (param != null)
-			{
-				uploadList.Add(param);
-			}
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_WedM);
+			param = this.mManager.GetParameter(StandardRegisters.MonAdaptSetpOff);
 			if (param != null)
 			{
 				uploadList.Add(param);
 			}
 
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_ThuH);
+			param = this.mManager.GetParameter(StandardRegisters.TueAdaptSetpOn);
 			if (param != null)
 			{
 				uploadList.Add(param);
 			}
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_ThuM);
-			if (param != null)
-			{
-				uploadList.Add(param);
-			}
-
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_FriH);
-			if (param != null)
-			{
-				uploadList.Add(param);
-			}
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_FriM);
+			param = this.mManager.GetParameter(StandardRegisters.TueAdaptSetpOff);
 			if (param != null)
 			{
 				uploadList.Add(param);
 			}
 
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_SatH);
+			param = this.mManager.GetParameter(StandardRegisters.WedAdaptSetpOn);
 			if (param != null)
 			{
 				uploadList.Add(param);
 			}
-			param = this.mManager.GetParameter(StandardRegisters.TimeToOn_SatM);
+			param = this.mManager.GetParameter(StandardRegisters.WedAdaptSetpOff);
+			if (param != null)
+			{
+				uploadList.Add(param);
+			}
+
+			param = this.mManager.GetParameter(StandardRegisters.ThuAdaptSetpOn);
+			if (param != null)
+			{
+				uploadList.Add(param);
+			}
+			param = this.mManager.GetParameter(StandardRegisters.ThuAdaptSetpOff);
+			if (param != null)
+			{
+				uploadList.Add(param);
+			}
+
+			param = this.mManager.GetParameter(StandardRegisters.FriAdaptSetpOn);
+			if (param != null)
+			{
+				uploadList.Add(param);
+			}
+			param = this.mManager.GetParameter(StandardRegisters.FriAdaptSetpOff);
+			if (param != null)
+			{
+				uploadList.Add(param);
+			}
+
+			param = this.mManager.GetParameter(StandardRegisters.SatAdaptSetpOn);
+			if (param != null)
+			{
+				uploadList.Add(param);
+			}
+			param = this.mManager.GetParameter(StandardRegisters.SatAdaptSetpOff);
 			if (param != null)
 			{
 				uploadList.Add(param);
@@ -525,24 +526,24 @@ namespace DRASATOR.LevelControlLib.OCX
 
 			if(mAdaptMode == AdaptionMode.Each_Day)
 			{
-				mFunction = this.mManager.GetParameter(StandardRegisters.BE_Go_Day);
-				param0 = this.mManager.GetParameter(StandardRegisters.BE0_H);
-				param1 = this.mManager.GetParameter(StandardRegisters.BE0_M);
-				param2 = this.mManager.GetParameter(StandardRegisters.STOP0_H);
-				param3 = this.mManager.GetParameter(StandardRegisters.STOP0_M);
+				mFunction = this.mManager.GetParameter(StandardRegisters.FunctionDiffAdaptEveryDay);
+				param0 = this.mManager.GetParameter(StandardRegisters.HourOnAdaptModeDiffEachDay);
+				param1 = this.mManager.GetParameter(StandardRegisters.MinuteOnAdaptModeDiffEachDay);
+				param2 = this.mManager.GetParameter(StandardRegisters.HourOffAdaptModeDiffEachDay);
+				param3 = this.mManager.GetParameter(StandardRegisters.MinuteOffAdaptModeDiffEachDay);
 
-				Parameter weekDayParam = this.mManager.GetParameter(StandardRegisters.Weekday);
+				Parameter weekDayParam = this.mManager.GetParameter(StandardRegisters.SelectedDayOfWeek);
 				ParameterValue weekDayValue = this.mOnlineDataset.Read(weekDayParam);
 				weekDayValue.SetValue(dayIndex);
 				weekDayValue.Modified = true;
 			}
 			else
 			{
-				mFunction = this.mManager.GetParameter(StandardRegisters.BE_GO);
-				param0 = this.mManager.GetParameter(StandardRegisters.BE1_H);
-				param1 = this.mManager.GetParameter(StandardRegisters.BE1_M);
-				param2 = this.mManager.GetParameter(StandardRegisters.STOP1_H);
-				param3 = this.mManager.GetParameter(StandardRegisters.STOP1_M);
+				mFunction = this.mManager.GetParameter(StandardRegisters.FunctionSameAdaptEveryDay);
+				param0 = this.mManager.GetParameter(StandardRegisters.HourOnAdaptModeSameEachDay);
+				param1 = this.mManager.GetParameter(StandardRegisters.MinuteOnAdaptModeSameEachDay);
+				param2 = this.mManager.GetParameter(StandardRegisters.HourOffAdaptModeSameEachDay);
+				param3 = this.mManager.GetParameter(StandardRegisters.MinuteOffAdaptModeSameEachDay);
 			}
 
 			ParameterValue paramValue = null;
@@ -618,32 +619,32 @@ namespace DRASATOR.LevelControlLib.OCX
 			switch (day)
 			{
 				case DayOfWeek.Mon:
-					hourParam = StandardRegisters.TimeToOn_MonH;
-					minutesParam = StandardRegisters.TimeToOn_MonM;
+					hourParam = StandardRegisters.MonAdaptSetpOn;
+					minutesParam = StandardRegisters.MonAdaptSetpOff;
 					break;
 				case DayOfWeek.Tue:
-					hourParam = StandardRegisters.TimeToOn_TueH;
-					minutesParam = StandardRegisters.TimeToOn_TueM;
+					hourParam = StandardRegisters.TueAdaptSetpOn;
+					minutesParam = StandardRegisters.TueAdaptSetpOff;
 					break;
 				case DayOfWeek.Wed:
-					hourParam = StandardRegisters.TimeToOn_WedH;
-					minutesParam = StandardRegisters.TimeToOn_WedM;
+					hourParam = StandardRegisters.WedAdaptSetpOn;
+					minutesParam = StandardRegisters.WedAdaptSetpOff;
 					break;
 				case DayOfWeek.Thu:
-					hourParam = StandardRegisters.TimeToOn_ThuH;
-					minutesParam = StandardRegisters.TimeToOn_ThuM;
+					hourParam = StandardRegisters.ThuAdaptSetpOn;
+					minutesParam = StandardRegisters.ThuAdaptSetpOff;
 					break;
 				case DayOfWeek.Fri:
-					hourParam = StandardRegisters.TimeToOn_FriH;
-					minutesParam = StandardRegisters.TimeToOn_FriM;
+					hourParam = StandardRegisters.FriAdaptSetpOn;
+					minutesParam = StandardRegisters.FriAdaptSetpOff;
 					break;
 				case DayOfWeek.Sat:
-					hourParam = StandardRegisters.TimeToOn_SatH;
-					minutesParam = StandardRegisters.TimeToOn_SatM;
+					hourParam = StandardRegisters.SatAdaptSetpOn;
+					minutesParam = StandardRegisters.SatAdaptSetpOff;
 					break;
 				case DayOfWeek.Sun:
-					hourParam = StandardRegisters.TimeToOn_SunH;
-					minutesParam = StandardRegisters.TimeToOn_SunM;
+					hourParam = StandardRegisters.SunAdaptSetpOn;
+					minutesParam = StandardRegisters.SunAdaptSetpOff;
 					break;
 			}
 
@@ -717,9 +718,9 @@ namespace DRASATOR.LevelControlLib.OCX
 
 		private void InitSetpoitAndAlternativeSetpointPanels()
 		{
-			this.mSetpoint = Convert.ToDouble(GetParameterDisplayValue(StandardRegisters.NominalSetpoint));
-			this.mAlternativeSetpoint = Convert.ToDouble(GetParameterDisplayValue(StandardRegisters.AdaptionSetpoint));
-			string pressureUnit = GetParameterDisplayValue(StandardRegisters.NominalPressure1);
+			this.mSetpoint = Convert.ToDouble(GetParameterDisplayValue(StandardRegisters.PressureNominal));
+			this.mAlternativeSetpoint = Convert.ToDouble(GetParameterDisplayValue(StandardRegisters.AlternativeSetpoint));
+			string pressureUnit = GetParameterDisplayValue(StandardRegisters.PressureUnit);
 			this.mYScaleMax = GetSetpointMaxValue() * mYScaleFactor;
 
 			UpdateSetpointControl();
@@ -1813,12 +1814,12 @@ namespace DRASATOR.LevelControlLib.OCX
 		{
 			// The setpoint values are always staged, whatever the mode. In the Off branch,
 			// however, only the AdaptionMode parameter is passed to Download.
-			Parameter param = this.mManager.GetParameter(StandardRegisters.NominalSetpoint);
+			Parameter param = this.mManager.GetParameter(StandardRegisters.PressureNominal);
 			ParameterValue paramValue = this.mOnlineDataset.Read(param);
 			paramValue.SetDisplayValue(mSetpoint.ToString(), false);
 			paramValue.Modified = true;
 
-			param = this.mManager.GetParameter(StandardRegisters.AdaptionSetpoint);
+			param = this.mManager.GetParameter(StandardRegisters.AlternativeSetpoint);
 			paramValue = this.mOnlineDataset.Read(param);
 			paramValue.SetDisplayValue(mAlternativeSetpoint.ToString(), false);
 			paramValue.Modified = true;
@@ -1895,12 +1896,12 @@ namespace DRASATOR.LevelControlLib.OCX
 
 		private void TextBoxAlternativeSetpointLeaveEventhandler(object sender, EventArgs e)
 		{
-			HandleTextBoxNewValue((TextBox)sender, StandardRegisters.AdaptionSetpoint, true);
+			HandleTextBoxNewValue((TextBox)sender, StandardRegisters.AlternativeSetpoint, true);
 		}
 
 		private void TextBoxSetpointLeaveEventhandler(object sender, EventArgs e)
 		{
-			HandleTextBoxNewValue((TextBox)sender, StandardRegisters.NominalSetpoint, false);
+			HandleTextBoxNewValue((TextBox)sender, StandardRegisters.PressureNominal, false);
 		}
 
 		private void TextBoxAlternativeSetpointKeyDownEventhandler(object sender, KeyEventArgs e)

@@ -18,6 +18,7 @@ using DRASATOR.DTMLib.Engine;
 
 namespace DRASATOR.LevelControlLib.OCX
 {
+    using String = System.String;
     /// <summary>
     /// Panel that reads the device real-time clock into an editor, lets the user change it or take
     /// the local time, and writes it back. The modified marker shows only while the edited value
@@ -92,10 +93,10 @@ namespace DRASATOR.LevelControlLib.OCX
             {
                 // Reads the clock through the high-level RTC command; the same command id is used
                 // for the write.
-                var rtcCommand = ((IHighLevelCommandFactory)DTM).CreateHighLevelCommand<RTC>(247, IORequest.Read);               
+                var rtcCommand = ((IHighLevelCommandFactory)DTM).CreateHighLevelCommand<RTC>(247, IORequest.FromDevice);               
                 // The callback runs when the command completes and may arrive off the GUI thread;
                 // the handler marshals itself.
-                mOnlineManager.ExecuteHighLevelCommand<RTC>(rtcCommand, mParameterManager.GlobalEditDataSet, ProgressDisplay.Show,
+                mOnlineManager.ExecuteHighLevelCommand<RTC>(rtcCommand, mParameterManager.GlobalEditDataSet, ProgressDisplay.WithProgress,
                    new List<Action<Command, IGlobalParameterDataSet>>()
                         {
                             (cmd, gds) => GetSetRtcDelegateHandler(cmd as RTC) ,
@@ -284,9 +285,9 @@ namespace DRASATOR.LevelControlLib.OCX
         {
             try
             {
-                var rtcCommand = ((IHighLevelCommandFactory)DTM).CreateHighLevelCommand<RTC>(247, IORequest.Write);
+                var rtcCommand = ((IHighLevelCommandFactory)DTM).CreateHighLevelCommand<RTC>(247, IORequest.ToDevice);
                 rtcCommand.DateTime = dateTime;
-                mOnlineManager.ExecuteHighLevelCommand<RTC>(rtcCommand, mParameterManager.GlobalEditDataSet, ProgressDisplay.Show,
+                mOnlineManager.ExecuteHighLevelCommand<RTC>(rtcCommand, mParameterManager.GlobalEditDataSet, ProgressDisplay.WithProgress,
                                                      new List<Action<Command, IGlobalParameterDataSet>>()
                         {
                             (cmd, gds) => GetSetRtcDelegateHandler(cmd as RTC),

@@ -22,7 +22,7 @@ namespace DRASATOR.LevelControlLib.OCX
     /// <summary>
     /// Panel with one tab per device instance, each listing that unit's alarms. The refresh,
     /// acknowledge-all and clear-all buttons act on every tab at once and are enabled only while
-    /// the DTM is in the Editing state or when a tab reports that they may be enabled again.
+    /// the DTM is online or when a tab reports that they may be enabled again.
     /// </summary>
     public class DeviceAlertsControl : DTMPO, IGUIView
     {
@@ -83,9 +83,8 @@ namespace DRASATOR.LevelControlLib.OCX
             {
                 mCloseButton.Visible = false;
 
-                // When the DTM goes to Editing state, but this form is already open, then get the DTMState and
-                // if it is Ideal, then deactivate the buttons.
-                if ( DTM.Kernel.State == DTMState.Ideal )
+                // If the form opens while the DTM is not online, the buttons start disabled.
+                if ( DTM.Kernel.State != DTMState.Online )
                 {
                     SetButtonsEnabled( false );
                 }
@@ -173,10 +172,10 @@ namespace DRASATOR.LevelControlLib.OCX
         {
             // The format string gives the resource name, for example the default image resource
             // followed by the icon name and ".ico".
-            string imageIdentifier = Config.DefaultImageResource + "{0}.ico";
-            Image mediumErrorImage = mLocalization.GetResImage( string.Format( imageIdentifier, Localisation.FDTStateIcon.MediumError ) );
-            Image cautionImage = mLocalization.GetResImage( string.Format( imageIdentifier, Localisation.FDTStateIcon.Caution ) );
-            Image errorAppliedImageImage = mLocalization.GetResImage( string.Format( imageIdentifier, Localisation.FDTStateIcon.ErrorApplied ) );
+            string imageIdentifier = Ixmetia.DTMKit.Config.DefaultImageResource + "{0}.ico";
+            Image mediumErrorImage = mLocalization.GetResImage( string.Format( imageIdentifier, Ixmetia.DTMKit.Localisation.FDTStateIcon.MediumError ) );
+            Image cautionImage = mLocalization.GetResImage( string.Format( imageIdentifier, Ixmetia.DTMKit.Localisation.FDTStateIcon.Caution ) );
+            Image errorAppliedImageImage = mLocalization.GetResImage( string.Format( imageIdentifier, Ixmetia.DTMKit.Localisation.FDTStateIcon.ErrorApplied ) );
 
             if ( mediumErrorImage != null )
             {
@@ -383,9 +382,9 @@ namespace DRASATOR.LevelControlLib.OCX
                 return;
             }
 
-            // Only uploads of the Run type refresh the alarm lists; other upload types are
+            // Only uploads of the Reload type refresh the alarm lists; other upload types are
             // ignored.
-            if ( e.UploadCommand.UploadType == UploadType.Run )
+            if ( e.UploadCommand.UploadType == UploadType.Reload )
             {
                 RefreshDeviceInstancesAlerts();
             }
@@ -400,8 +399,8 @@ namespace DRASATOR.LevelControlLib.OCX
                 return;
             }
 
-            // The buttons are enabled only in the Editing state and disabled in every other state.
-            var areEnabled = newState == DTMState.Editing;
+            // The buttons are enabled only in the Online state and disabled in every other state.
+            var areEnabled = newState == DTMState.Online;
             SetButtonsEnabled( areEnabled );
         }
 

@@ -18,6 +18,7 @@ using System.Globalization;
 
 namespace DRASATOR.LevelControlLib.OCX
 {
+    using DateTimeConverter = Ixmetia.Common.DateTimeHelper.DateTimeConverter;
     /// <summary>
     /// Control for showing and handling failures.
     /// </summary>
@@ -204,7 +205,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 OnButtonsEnabledChanged(false);
 
                 //execute high level command
-                var acknowldeFailuresCommand = mHighLevelCommandFactory.CreateHighLevelCommand<AcknowledgeFailure>(mDeviceInstance.DeviceAddress, IORequest.Write);
+                var acknowldeFailuresCommand = mHighLevelCommandFactory.CreateHighLevelCommand<AcknowledgeFailure>(mDeviceInstance.DeviceAddress, IORequest.ToDevice);
                 // With AllFailures set, no individual entries need to be added to Failures.
                 acknowldeFailuresCommand.AllFailures = true;
                 var dataSetToFill = mParameterManager.GlobalEditDataSet.GetDeviceDataSet(mDeviceInstance);
@@ -215,7 +216,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
                 // The results come back through the callback, which runs the matching Callback
                 // method. The buttons remain disabled until then.
-                mOnlineManager.ExecuteHighLevelCommand(acknowldeFailuresCommand, dataSetToFill, ProgressDisplay.Shown, callback);
+                mOnlineManager.ExecuteHighLevelCommand(acknowldeFailuresCommand, dataSetToFill, ProgressDisplay.WithProgress, callback);
             }
             catch (Exception ex)
             {
@@ -235,7 +236,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 OnButtonsEnabledChanged(false);
 
                 //execute high level command
-                var acknowldeFailuresCommand = mHighLevelCommandFactory.CreateHighLevelCommand<AcknowledgeFailure>(mDeviceInstance.DeviceAddress, IORequest.Write);
+                var acknowldeFailuresCommand = mHighLevelCommandFactory.CreateHighLevelCommand<AcknowledgeFailure>(mDeviceInstance.DeviceAddress, IORequest.ToDevice);
                 acknowldeFailuresCommand.AllFailures = false;
                 // Only the id is filled in, because the id is all that identifies the failure to
                 // acknowledge.
@@ -246,7 +247,7 @@ namespace DRASATOR.LevelControlLib.OCX
 						(cmd, ds) => AcknowledgeFailuresCallback(cmd as AcknowledgeFailure)
 					};
 
-                mOnlineManager.ExecuteHighLevelCommand(acknowldeFailuresCommand, dataSetToFill, ProgressDisplay.Shown, callback);
+                mOnlineManager.ExecuteHighLevelCommand(acknowldeFailuresCommand, dataSetToFill, ProgressDisplay.WithProgress, callback);
             }
             catch (Exception ex)
             {
@@ -265,14 +266,14 @@ namespace DRASATOR.LevelControlLib.OCX
                 OnButtonsEnabledChanged(false);
 
                 //execute high level command
-                var clearHistoryCommand =mHighLevelCommandFactory.CreateHighLevelCommand<ClearHistory>(mDeviceInstance.DeviceAddress, IORequest.Write);
+                var clearHistoryCommand =mHighLevelCommandFactory.CreateHighLevelCommand<ClearHistory>(mDeviceInstance.DeviceAddress, IORequest.ToDevice);
                 var dataSetToFill = mParameterManager.GlobalEditDataSet.GetDeviceDataSet(mDeviceInstance);
                 var callback = new List<Action<Command, IParameterDataSet>>
                 {
                     (cmd, ds) => ClearSavedFailuresHistoryCallback(cmd as ClearHistory)
                 };
 
-                mOnlineManager.ExecuteHighLevelCommand(clearHistoryCommand, dataSetToFill, ProgressDisplay.Shown, callback);
+                mOnlineManager.ExecuteHighLevelCommand(clearHistoryCommand, dataSetToFill, ProgressDisplay.WithProgress, callback);
             }
             catch (Exception ex)
             {
@@ -491,14 +492,14 @@ namespace DRASATOR.LevelControlLib.OCX
                 OnButtonsEnabledChanged(false);
 
                 //execute high level command
-                var getFailuresCommand =mHighLevelCommandFactory.CreateHighLevelCommand<GetFailures>(mDeviceInstance.DeviceAddress, IORequest.Read);
+                var getFailuresCommand =mHighLevelCommandFactory.CreateHighLevelCommand<GetFailures>(mDeviceInstance.DeviceAddress, IORequest.FromDevice);
                 var dataSetToFill = mParameterManager.GlobalEditDataSet.GetDeviceDataSet(mDeviceInstance);
                 var callback = new List<Action<Command, IParameterDataSet>>
 					{
 						(cmd, ds) => GetFailuresCallback(cmd as GetFailures)
 					};
 
-                mOnlineManager.ExecuteHighLevelCommand(getFailuresCommand, dataSetToFill, ProgressDisplay.Shown, callback);
+                mOnlineManager.ExecuteHighLevelCommand(getFailuresCommand, dataSetToFill, ProgressDisplay.WithProgress, callback);
             }
             catch (Exception ex)
             {
@@ -737,7 +738,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 case Failure.State.Acknowledged:
                     index = 1;
                     break;
-                case Failure.State.Active:
+                case Failure.State.Occured:
                     index = 2;
                     break;
                 default:
@@ -884,7 +885,7 @@ namespace DRASATOR.LevelControlLib.OCX
             }
 
             // Clearing possibility is only given when device is online. Otherwise device history maybe not fully up to date
-            var areButtonsEnabled = newState == Ixmetia.DTMKit.FDT.DTMState.dsConnected;
+            var areButtonsEnabled = newState == Ixmetia.DTMKit.FDT.DTMState.Online;
 
             // Acknowledge and clear are allowed only while the device is connected.
             SetButtonsEnabled(areButtonsEnabled);
@@ -947,7 +948,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
             // Only failures that are still active can be acknowledged one by one. Double-clicking
             // a failure in any other state does nothing.
-            if (selectedItem.Tag is Failure failure && failure.Status.Equals(Failure.State.Active))
+            if (selectedItem.Tag is Failure failure && failure.Status.Equals(Failure.State.Occured))
             {
                 // We are only allowed to acknowledge single error if status is active!
                 AcknowledgeSingleFailure(failure.Id);

@@ -452,7 +452,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 HMIWrapper.Instance.AckFailures += new CallBackAckFailures(Instance_AckFailures);
 
                 //if online start the simulation loop
-                if (mBo.Kernel.State == DTMState.Online_Idle)
+                if (mBo.Kernel.State == DTMState.Online)
                 {
                     mTimerSimulationLoop.Start();
                 }
@@ -530,7 +530,7 @@ namespace DRASATOR.LevelControlLib.OCX
         /// </summary>
         private void UpdatePump1BlinkState(Ixmetia.ProtocolContract.HMISimulator.State blinkState)
         {
-            if (blinkState == Ixmetia.ProtocolContract.HMISimulator.State.On)
+            if (blinkState == Ixmetia.ProtocolContract.HMISimulator.State.Blink)
             {
                 mTimerBlinkStatePump1.Start();
             }
@@ -539,7 +539,7 @@ namespace DRASATOR.LevelControlLib.OCX
         }
         private void UpdatePump2BlinkState(Ixmetia.ProtocolContract.HMISimulator.State blinkState)
         {
-            if (blinkState == Ixmetia.ProtocolContract.HMISimulator.State.On)
+            if (blinkState == Ixmetia.ProtocolContract.HMISimulator.State.Blink)
             {
                 mTimerBlinkStatePump2.Start();
             }
@@ -572,7 +572,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 // Online, the simulator is initialised only after the upload completes, in
                 // OnOnlineManager_UploadFinished. Offline, it is initialised at once with the
                 // values already in the instance data set.
-                if (mBo.Kernel.State == DTMState.Online_Idle)
+                if (mBo.Kernel.State == DTMState.Online)
                 {
                     ExecuteDeviceFunctions();
                     UploadAllParameters();
@@ -635,11 +635,11 @@ namespace DRASATOR.LevelControlLib.OCX
 
                 switch (value)
                 {
-                    case Ixmetia.ProtocolContract.HMISimulator.State.Off:
+                    case Ixmetia.ProtocolContract.HMISimulator.State.StaticOn:
                         mResourceBitmap = GetResourceImage("PumpStatus1Green.bmp");
                         break;
 
-                    case Ixmetia.ProtocolContract.HMISimulator.State.On:
+                    case Ixmetia.ProtocolContract.HMISimulator.State.Blink:
                         mResourceBitmap = GetResourceImage("PumpStatus1Red.bmp");
                         break;
 
@@ -747,7 +747,7 @@ namespace DRASATOR.LevelControlLib.OCX
         /// </summary>
         private void On_DTMStateChanged(DTMState newState)
         {
-            if (newState == DTMState.Online_Idle)
+            if (newState == DTMState.Online)
             {
                 mTimerSimulationLoop.Start();
             }
@@ -872,7 +872,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 parameterValue.Modified = true;
 
                 //if online send the parameter also to the device
-                if (mBo.Kernel.State == DTMState.Online_Idle)
+                if (mBo.Kernel.State == DTMState.Online)
                 {
                     // Only the most recently changed parameter is kept. If a download is still
                     // pending, DownloadParameterToDevice returns immediately, and that pending

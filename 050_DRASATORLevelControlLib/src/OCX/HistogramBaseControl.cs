@@ -106,7 +106,7 @@ namespace DRASATOR.LevelControlLib.OCX
         /// </summary>
         private void ConfigureUploadButton()
         {
-            this.buttonUpload.Enabled = mKernel.State == DTMState.online ? true : false;
+            this.buttonUpload.Enabled = mKernel.State == DTMState.Online ? true : false;
         }
 
         private void ConfigureButtons()
@@ -148,7 +148,7 @@ namespace DRASATOR.LevelControlLib.OCX
         /// </summary>
         protected virtual void Start()
         {
-            if (mKernel.State == DTMState.online)
+            if (mKernel.State == DTMState.Online)
             {
                 UploadHistogramData();
             }

@@ -86,7 +86,7 @@ namespace DRASATOR.LevelControlLib.OCX
             mHistogram2DControl.CreateChart2DHistogramCurve(
                 mHistogramData.NumberOfOperatingClasses,
                 chartHistogramDataTable,
-                GetParameterValue(StandardRegisters.SumOperationTime),
+                GetParameterValue(StandardRegisters.OperationTimeTotal),
                 GetParameterValue(StandardRegisters.PumpReleased));
         }
 
@@ -127,6 +127,15 @@ namespace DRASATOR.LevelControlLib.OCX
 
             if (HistogramConfiguration.ChartType == ChartType.Chart3D)
                 mHistogram3DControl.Print();
+        }
+
+        protected override void OnSaveAsImage(System.Drawing.Imaging.ImageFormat format, string fileName)
+        {
+            if (HistogramConfiguration.ChartType == ChartType.Chart2D)
+                mHistogram2DControl.SaveImage(fileName, format, GetHistogramSize());
+
+            if (HistogramConfiguration.ChartType == ChartType.Chart3D)
+                mHistogram3DControl.SaveImage(fileName, format, GetHistogramSize());
         }
     }
 }

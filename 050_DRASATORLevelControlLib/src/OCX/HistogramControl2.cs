@@ -15,9 +15,12 @@ using Ixmetia.DTMKit.Trace;
 using DRASATOR.DTMLib;
 using DRASATOR.IDTMLib.DtmFunctions.Histogram;
 using DRASATOR.LevelControlLib.OCX.Histogram;
+using String = System.String;
 
 namespace DRASATOR.LevelControlLib.OCX
 {
+    using Manager = Ixmetia.DTMKit.Localisation.Manager;
+    using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
     /// <summary>
     /// HistogramControl class for displaying chart
     /// </summary>
@@ -243,7 +246,7 @@ namespace DRASATOR.LevelControlLib.OCX
         private bool IsFlatCurve()
         {
             bool isFlatCurve = false;
-            Parameter curveFormParameter = mManager.GetParameter(StandardRegisters.CurveForm);
+            Parameter curveFormParameter = mManager.GetParameter(StandardRegisters.FlatCurveForm);
             if (curveFormParameter != null)
             {
                 ParameterValue curveFormParameterValue = mOnlineDataset.Read(curveFormParameter);
@@ -332,7 +335,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 float QMaxBase = 0;
 
                 // Get needed data
-                StandardRegisters paraRatedVolumeFlow = StandardRegisters.NominalVolumeFlow;
+                StandardRegisters paraRatedVolumeFlow = StandardRegisters.RATED_FLOW_RATE;
                 StandardRegisters paraQR = StandardRegisters.MinimumFlowRate;
                 StandardRegisters paraQOpt = StandardRegisters.OptimalVolumeFlow;
 
@@ -345,7 +348,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 if (IsFlatCurve() && mPowerHistogramData != null)
                 {
                     // Get total hours of operation
-                    StandardRegisters paraTotalTime = StandardRegisters.TotalOperatingTime;
+                    StandardRegisters paraTotalTime = StandardRegisters.OperationTimePump;
                     double totalTime = CalculateOperationHoursFromParameter(paraTotalTime);
 
                     // Get time in area 1 of steep chart
@@ -480,7 +483,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
             histogram2DControl.Chart.ChartArea.AxisX.Min = 0;
             histogram2DControl.Chart.ChartArea.AxisX.Max =
-                GetParameterValue(StandardRegisters.NominalHead) + histogram2DControl.Chart.ChartArea.AxisX.GridMajor.Spacing;
+                GetParameterValue(StandardRegisters.RATED_HEAD) + histogram2DControl.Chart.ChartArea.AxisX.GridMajor.Spacing;
             // Set after the interval was computed from the previous YMaximum. Moving it earlier
             // changes the grid spacing.
             mCharacteristicCurve.YMaximum = mHistogramData.QMax;
@@ -559,8 +562,8 @@ namespace DRASATOR.LevelControlLib.OCX
             const int INDEX_OF_GREEN_SEGMENT = 2;
 
             // Show the request point
-            double requestPointX = GetParameterValue(StandardRegisters.RequestedFlowRate);
-            double requestPointY = GetParameterValue(StandardRegisters.OperatingPointRequestedHead);
+            double requestPointX = GetParameterValue(StandardRegisters.RequestPointQ);
+            double requestPointY = GetParameterValue(StandardRegisters.RequestPointH);
             PointF pointRequestPoint = new PointF((float)requestPointX, (float)requestPointY);
 
             HistogramSegment greenSegment = mHistogramData.GetHistogramSegment(INDEX_OF_GREEN_SEGMENT);
@@ -586,8 +589,8 @@ namespace DRASATOR.LevelControlLib.OCX
                 pointStyleRequestPoint.SymbolStyle.Color = Color.MistyRose;
 
                 // Get the parameters
-                Parameter paramFlowRate = mManager.GetParameter(StandardRegisters.RequestedFlowRate);
-                Parameter paramHead = mManager.GetParameter(StandardRegisters.OperatingPointRequestedHead);
+                Parameter paramFlowRate = mManager.GetParameter(StandardRegisters.RequestPointQ);
+                Parameter paramHead = mManager.GetParameter(StandardRegisters.RequestPointH);
 
                 // Show the tooltip
                 C1.Win.C1Chart.Label labelRequestPointTooltip = characteristicCurveChart.ChartLabels.LabelsCollection.AddNewLabel();
@@ -624,10 +627,10 @@ namespace DRASATOR.LevelControlLib.OCX
             }
 
             // Get the total hours of operation:
-            int hoursOfOperationOverall = Convert.ToInt32(Math.Round(CalculateOperationHoursFromParameter(StandardRegisters.OperationHours)));
+            int hoursOfOperationOverall = Convert.ToInt32(Math.Round(CalculateOperationHoursFromParameter(StandardRegisters.OperationTimeTotal)));
 
             // Get the number of switching cycles:
-            int numberSwitchingCycles = Convert.ToInt32(GetParameterValue(StandardRegisters.StartUpsOverall));
+            int numberSwitchingCycles = Convert.ToInt32(GetParameterValue(StandardRegisters.PumpStarts));
 
             // Get the parameter value for effIcon parameter from the dataset.
             Parameter effIconParameter = mManager.GetParameter(StandardRegisters.EffIcon);
@@ -786,11 +789,11 @@ namespace DRASATOR.LevelControlLib.OCX
             {
                 // In 2D only the characteristic curve chart is saved, not the operation history
                 // chart. The save button is re-enabled in every case.
-                if (HistogramConfiguration.ChartType == ChartType.chart2D)
+                if (HistogramConfiguration.ChartType == ChartType.Chart2D)
                 {
                     mCharacteristicCurveControl2D.SaveImage(fileName, format, GetHistogramSize());
                 }
-                if (HistogramConfiguration.ChartType == ChartType.chart3D)
+                if (HistogramConfiguration.ChartType == ChartType.Chart3D)
                 {
                     mHistogram3DControl.SaveImage(fileName, format, GetHistogramSize());
                 }

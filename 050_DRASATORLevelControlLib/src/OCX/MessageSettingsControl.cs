@@ -1,5 +1,7 @@
 namespace DRASATOR.LevelControlLib.OCX
 {
+   using Config = DRASATOR.LevelControlLib.Config;
+   using Function = Ixmetia.DTMKit.Engine.Function;
    using C1.Win.C1FlexGrid;
    using DRASATOR.DTMLib;
    using DRASATOR.DTMLib.Engine;
@@ -15,6 +17,8 @@ namespace DRASATOR.LevelControlLib.OCX
    using Ixmetia.DTMKit.Trace;
    using Ixmetia.DTMKit.XML;
    using Ixmetia.ProtocolContract;
+   using Label = System.Windows.Forms.Label;
+   using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
 
    /// <summary>
    /// Summary description for MessageSettingsControl.
@@ -143,7 +147,7 @@ namespace DRASATOR.LevelControlLib.OCX
             // An embedded control always checks write rights against function 1001, whatever ID
             // was passed in.
             functionId = 1001;
-            this.mInstanceDataset = this.DTM2DataSet;
+            this.mInstanceDataset = (ParameterDataSet)this.DTM2DataSet;
             // An embedded control uses the view's dataset and its parent. A standalone control
             // works on a copy of the instance dataset for online values.
             this.mOnlineDataset = this.mInstanceDataset.Parent;
@@ -154,7 +158,7 @@ namespace DRASATOR.LevelControlLib.OCX
             this.mOnlineDataset = this.mInstanceDataset.GetCopy(true, true);
          }
 
-         this.mParameterMessageSettings = mManager.GetParameter(DRASATOR.DTMLib.StandardRegisters.HMI_FUNCTION_MESSAGE_SETTINGS);
+         this.mParameterMessageSettings = mManager.GetParameter(DRASATOR.DTMLib.StandardRegisters.MessageSettings);
 
          if (this.mParameterMessageSettings != null)
          {
@@ -172,7 +176,7 @@ namespace DRASATOR.LevelControlLib.OCX
             this.mKernel.DTMStateChanged += new DTMStateChangedDelegate(this.OnStateChangedEventHandler);
             AssignWriteAccess(functionId);
             InitMessageSettingsCommand();
-            this.IsOnlineDtmState = this.mKernel.State == DTMState.DTMState_Online;
+            this.IsOnlineDtmState = this.mKernel.State == DTMState.Online;
 
             this.InitNumberOfPumpParameter();
          }
@@ -220,21 +224,30 @@ namespace DRASATOR.LevelControlLib.OCX
       {
          // First stage holds parameter for message settings
          // Priority is first index
-         this.mParameterPriority = this.mParameterMessageSettings.GetFunctionParameterByIndex(0);
+         this.mParameterPriority = GetFunctionParameterByIndex(this.mParameterMessageSettings, 0);
 
          // TrafficLight is second index
-         this.mParameterTrafficLight = this.mParameterMessageSettings.GetFunctionParameterByIndex(1);
+         this.mParameterTrafficLight = GetFunctionParameterByIndex(this.mParameterMessageSettings, 1);
 
          // Fault on hold is third index
-         this.mParameterFaultOnHold = this.mParameterMessageSettings.GetFunctionParameterByIndex(2);
+         this.mParameterFaultOnHold = GetFunctionParameterByIndex(this.mParameterMessageSettings, 2);
 
          // We expect the first pump parameter to be the 4. functionparameter
-         this.mFirstPumpParameter = this.mParameterMessageSettings.GetFunctionParameterByIndex(3);
+         this.mFirstPumpParameter = GetFunctionParameterByIndex(this.mParameterMessageSettings, 3);
          
          if (this.mFirstPumpParameter == null)
          {
             this.mKernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(Ixmetia.DTMKit.Config.DefaultResource + "ERR_TEXT_NO_BASE_PUMP_PARAMETER"));
          }
+      }
+
+      /// <summary>
+      /// The input parameter at index in the function's first stage, or null when there is none.
+      /// </summary>
+      private static Parameter GetFunctionParameterByIndex(Parameter function, int index)
+      {
+         ArrayList inputs = function.FunctionStages.Count > 0 ? ((FunctionStage)function.FunctionStages[0]).FunctionInputParameters : null;
+         return inputs != null && index < inputs.Count ? (Parameter)inputs[index] : null;
       }
 
       /// <summary>
@@ -244,7 +257,7 @@ namespace DRASATOR.LevelControlLib.OCX
       {
          // check protocol version, pass 11 doesn't support bitwise stopping of pumps
          // only Start Stop feature is supported, which also means no NumberOfPumps
-         if (this.mManager.ProtocolVersion == DRASATOR.DTMLib.Parameter.Manager.ProtocolVersions.ProtocolVersions_11)
+         if (this.mManager.ProtocolVersion == DRASATOR.DTMLib.Parameter.Manager.ProtocolVersions.DRASATOR_OLD)
          {
             // NumberOfPumps not supported:
             // Only one pump will be supported
@@ -261,7 +274,7 @@ namespace DRASATOR.LevelControlLib.OCX
          else
          {
             // get parameter for number of pumps
-            this.mParameterNumberOfPumps = this.mManager.GetParameter(DRASATOR.DTMLib.StandardRegisters.HMI_STAT_NUM_PUMPS);
+            this.mParameterNumberOfPumps = this.mManager.GetParameter(DRASATOR.DTMLib.StandardRegisters.NumberOfPumps);
             this.mHasNumberOfPumps = true;
 
             if (this.mParameterNumberOfPumps != null)
@@ -418,19 +431,19 @@ namespace DRASATOR.LevelControlLib.OCX
       private bool ShowApplyChangesDialog()
       {
          // If there is an embedded control, it should not be possible to close the dialog :)
-         MessageButtonsEnum buttonType = this.IsEmbeddedControl ? MessageButtonsEnum.ok : MessageButtonsEnum.yesNoCancel;
+         MessageButtonsEnum buttonType = this.IsEmbeddedControl ? MessageButtonsEnum.buttonsOk : MessageButtonsEnum.buttonsYesNoCancel;
 
          // Buttontype can be MessageButtonsEnum_OkCancel or MessageButtonsEnum_YesNoCancel
          string messageText = Ixmetia.DTMKit.Localisation.Manager.GetResString(Config.DefaultResource + "MSG_TEXT_OK_MESSAGESETTINGS");
          string messageTitle = Ixmetia.DTMKit.Localisation.Manager.GetResString(Config.DefaultResource + "MSG_TITLE_OK_MESSAGESETTINGS");
-         ResultMessageEnum dialogResult = this.mKernel.OnQuanevelDialog(messageText, messageTitle, MessageTypesEnum.Question, buttonType, MessageDefaultEnum.Default3);
+         ResultMessageEnum dialogResult = this.mKernel.OnQuanevelDialog(messageText, messageTitle, MessageTypesEnum.messageQuestion, buttonType, MessageDefaultEnum.buttonCancel);
 
          switch (dialogResult)
          {
-            case ResultMessageEnum.yes:
+            case ResultMessageEnum.buttonYes:
                this.WriteMessageSettingsToObjects();
                return true;
-            case ResultMessageEnum.no:
+            case ResultMessageEnum.buttonNo:
                // User decides not to save the changes. But the dialog can be closed.
                return true;
             // Cancel, or any other result, keeps the dialog open.
@@ -635,7 +648,7 @@ namespace DRASATOR.LevelControlLib.OCX
       {
          // The settings command is created once and reused for both reading and writing. Its
          // Direction is switched before every execution.
-         this.mMessageSettingsCommand = ((IHighLevelCommandFactory)this.DTM).CreateHighLevelCommand<MessageSettings>(247, IORequest.Read);
+         this.mMessageSettingsCommand = ((IHighLevelCommandFactory)this.DTM).CreateHighLevelCommand<MessageSettings>(247, IORequest.FromDevice);
 
          //// progress window
          this.mMessageSettingsCommand.ShowProgressWindow = true;
@@ -650,7 +663,7 @@ namespace DRASATOR.LevelControlLib.OCX
       /// <returns></returns>
       protected string GetDisplayValue(Parameter parameter, object value)
       {
-         ParameterValue paramValue = new ParameterValue(parameter, null, value);
+         ParameterValue paramValue = new ParameterValue(this.mKernel.Localization, parameter, null, value);
          if (paramValue != null)
             return paramValue.DisplayValue;
          else
@@ -665,7 +678,7 @@ namespace DRASATOR.LevelControlLib.OCX
       /// <returns></returns>
       private string GetValue(Parameter parameter, string value)
       {
-         ParameterValue paramValue = new ParameterValue(parameter, null, value);
+         ParameterValue paramValue = new ParameterValue(this.mKernel.Localization, parameter, null, value);
          if (paramValue != null)
             return paramValue.Value.ToString();
          else
@@ -680,7 +693,7 @@ namespace DRASATOR.LevelControlLib.OCX
       /// <returns></returns>
       protected object ConvertDisplayvalueToValue(Parameter parameter, string value)
       {
-         ParameterValue paramValue = new ParameterValue(parameter, null, value);
+         ParameterValue paramValue = new ParameterValue(this.mKernel.Localization, parameter, null, value);
          if (paramValue != null)
             return paramValue.Value;
          else
@@ -815,7 +828,7 @@ namespace DRASATOR.LevelControlLib.OCX
       {
          try
          {
-            this.mMessageSettingsCommand.Direction = IORequest.Read;
+            this.mMessageSettingsCommand.Direction = IORequest.FromDevice;
             this.mOnlineManager.ExecuteHighLevelCommand(
                              this.mMessageSettingsCommand,
                              this.mOnlineDataset,
@@ -835,7 +848,7 @@ namespace DRASATOR.LevelControlLib.OCX
       {
          try
          {
-            this.mMessageSettingsCommand.Direction = IORequest.Write;
+            this.mMessageSettingsCommand.Direction = IORequest.ToDevice;
             this.mOnlineManager.ExecuteHighLevelCommand(
                              this.mMessageSettingsCommand,
                              this.mOnlineDataset,
@@ -1042,7 +1055,7 @@ namespace DRASATOR.LevelControlLib.OCX
             int I = 1;
             foreach (long key in keys)
             {
-               Ixmetia.DTMKit.Localisation.Label label = enumeration[key];
+               Ixmetia.Common.Localization.Label label = enumeration[key];
                if (label != null)
                {
                   if (I > 1)
@@ -1426,7 +1439,7 @@ namespace DRASATOR.LevelControlLib.OCX
       {
          // A state change re-reads the pump count, and in the online state this also starts the
          // device upload.
-         this.IsOnlineDtmState = newstate == DTMState.DTMState_Online;
+         this.IsOnlineDtmState = newstate == DTMState.Online;
 
          this.InitNumberOfPumpParameter();
       }

@@ -13,6 +13,8 @@ using Convert = System.Convert;
 
 namespace DRASATOR.LevelControlLib.OCX
 {
+    using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
+
     public class MessageSettingsControl2 : MessageSettingsControl
     {
         /// <summary>
@@ -47,8 +49,8 @@ namespace DRASATOR.LevelControlLib.OCX
 
         protected override void SetMessageSettingsParameters()
         {
-            mParameterFaultOnHold = mManager.GetParameter(StandardRegisters.Level_FaultOnHold);
-            mParameterTrafficLight = mManager.GetParameter(StandardRegisters.Level_TrafficLight);
+            mParameterFaultOnHold = mManager.GetParameter(StandardRegisters.MessageSettingsFaultOnHold);
+            mParameterTrafficLight = mManager.GetParameter(StandardRegisters.MessageSettingsTrafficLight);
         }
 
         protected override void UpdateModifiedFlagOfEditedFailure(int rowIndex)
@@ -201,7 +203,7 @@ namespace DRASATOR.LevelControlLib.OCX
             // sent.
             if (failureConfig.Modified)
             {
-                failureConfig.Light = failure.TrafficLight;
+                failureConfig.Light = (FailureConfig.TrafficLight)failure.TrafficLight;
                 failureConfig.FaultOnHold = failure.FailureHold;
             }
         }
@@ -228,14 +230,14 @@ namespace DRASATOR.LevelControlLib.OCX
         {
             // Offline states are ignored entirely, so the base handler and control update run only
             // when a device connection is present.
-            if (newstate == DTMState.Online || newstate == DTMState.OnlineConfig)
+            if (newstate == DTMState.Online)
             {
                 base.OnStateChangedEventHandler(newstate);
 
                 UpdateControls();
-                if (newstate == DTMState.OnlineConfig)
+                if (newstate == DTMState.Online)
                 {
-                    // Entering online configuration reads the current settings back from the
+                    // Going online reads the current settings back from the
                     // device, using the same path as the upload button.
                     this.cmdUpload.PerformClick();
                 }

@@ -6,18 +6,22 @@ namespace DRASATOR.LevelControlLib.OCX
 {
     public class ParameterComparer : DRASATOR.DTMLib.OCX.ParameterComparer
     {
+        // Created by the frame through its ProgId, so the localization is made here.
+        public ParameterComparer() : base(new Ixmetia.Common.Localization.LocalizationManager())
+        {
+        }
 
-        protected override string XSLFile
+        public override string XSLFile
         {
             // Cast to DTMBO to reach its settings; the comparison report is rendered with this XSL
             // file.
-            get { return (this.DTM as DTMBO).Settings.DtmFileSettings.XSLParameterComparisonFile.FullName; }
+            protected get { return (this.DTM as DTMBO).Settings.DtmFileSettings.XSLParameterComparisonFile.FullName; }
         }
 
-        protected override string DataDirectory
+        public override string DataDirectory
         {
             // Folder where the comparison data is stored.
-            get { return (this.DTM as DTMBO).Settings.DataPath.FullName; }
+            protected get { return (this.DTM as DTMBO).Settings.DataPath.FullName; }
         }
     }
 }

@@ -12,6 +12,7 @@ using Ixmetia.ProtocolContract;
 
 namespace DRASATOR.LevelControlLib.OCX
 {
+    using String = System.String;
     /// <summary>
     /// Device screen listing per-pump load, running time, starts and failures, plus digital inputs
     /// and pressures, refreshed from the cyclic PumpStatus2 upload.
@@ -117,11 +118,11 @@ namespace DRASATOR.LevelControlLib.OCX
             StartUpload();
         }
 
-        protected void StartUpload()
+        protected virtual void StartUpload()
         {
             // Registration is keyed by this control's type. OnPrepareToRelease unregisters the
             // same key.
-            CyclicUpdater.RegisterViewForHighLevelCommand<PumpStatus2>(this.GetType(), new Action<Command>(OnGetPumpStatusDelegateHandler<Command>));
+            CyclicUpdater.RegisterViewForHighLevelCommand<PumpStatus2>(this.GetType(), (command, dataSet) => OnGetPumpStatusDelegateHandler(command));
             CyclicUpdater.TryStartCyclicUpload();
         }
 
@@ -229,12 +230,12 @@ namespace DRASATOR.LevelControlLib.OCX
         private void InitializePressure()
         {
             mGridPressureParameters = new ArrayList();
-            mParameterPressureUnit = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.Unit);
+            mParameterPressureUnit = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.PressureUnit);
             mParameterSystemPressure = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.SystemPressure);
             mParameterInletPressure = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.InletPressure);
             mParameterUsedSetpoint = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.UsedSetpoint);
             mParameterAverageInletPressure = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.AverageInletPressure);
-            mParameterDepAverageInletPres = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.DepAverageInletPressure);
+            mParameterDepAverageInletPres = AddParameterToList(mGridPressureParameters, DRASATOR.DTMLib.StandardRegisters.DepAverageInletPres);
 
             ConfigurePressureGrid();
         }
@@ -394,7 +395,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 if (value != null)
                 {
                     gridPressure[rowIndex, this.colPressureText.Name] = param.Label.Text.Value;
-                    Ixmetia.DTMKit.Localisation.Label unitType = (param as ParameterNumber).GetUnit(OnlineDataSet);
+                    Ixmetia.Common.Localization.Label unitType = (param as ParameterNumber).GetUnit(OnlineDataSet);
                     gridPressure[rowIndex, this.colPressureValue.Name] = value.DisplayValue + " " + unitType.Text.Value;
                     // Restores the normal colour, which undoes an earlier gray whenever the
                     // dependency changes.
@@ -564,7 +565,7 @@ namespace DRASATOR.LevelControlLib.OCX
             {
                 // Unregisters before the base release so no further upload callbacks target this
                 // view.
-                CyclicUpdater.UnregisterViewFromParametersAndHighLevelCommandUpload(this.GetType());
+                CyclicUpdater.UnregisterView(this.GetType());
                 OnPrepareToReleaseInternal();
                 base.OnPrepareToRelease();
             }

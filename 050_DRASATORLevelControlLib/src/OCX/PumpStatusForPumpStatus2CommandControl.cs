@@ -58,8 +58,8 @@ namespace DRASATOR.LevelControlLib.OCX
                 // The command is sent asynchronously, and OnGetPumpStatusDelegateHandler receives
                 // the result. Errors raised while creating or sending it go to the kernel instead
                 // of propagating.
-                var PumpStatus2Command = DTM.CreateHighLevelCommand<PumpStatus2>();
-                mOnlineManager.ExecuteHighLevelCommand(PumpStatus2Command, "execute pumpstatus",
+                var PumpStatus2Command = ((IHighLevelCommandFactory)DTM).CreateHighLevelCommand<PumpStatus2>();
+                mOnlineManager.ExecuteHighLevelCommand(PumpStatus2Command, OnlineDataSet, "execute pumpstatus",
                                                        OnGetPumpStatusDelegateHandler);
             }
             catch (Exception e)

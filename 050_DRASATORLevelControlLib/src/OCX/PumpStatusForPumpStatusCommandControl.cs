@@ -37,8 +37,8 @@ namespace DRASATOR.LevelControlLib.OCX
         {
             try
             {
-                var PumpStatusCommand = DTM.CreateHighLevelCommand<PumpStatus>();
-                mOnlineManager.ExecuteHighLevelCommand(PumpStatusCommand, "execute pumpstatus",
+                var PumpStatusCommand = ((IHighLevelCommandFactory)DTM).CreateHighLevelCommand<PumpStatus>();
+                mOnlineManager.ExecuteHighLevelCommand(PumpStatusCommand, OnlineDataSet, "execute pumpstatus",
                                                        OnGetPumpStatusDelegateHandler);
             }
             catch (Exception e)
@@ -57,16 +57,16 @@ namespace DRASATOR.LevelControlLib.OCX
             // The GUID marks this upload, so the finished handler can ignore other uploads that
             // raise the same event.
             mPressureGridUploadGuid = Guid.NewGuid().ToString();
-            mOnlineManager.Upload(mPressureGridUploadGuid, mGridPressureParameters, mOnlineDataset, false, false);
+            mOnlineManager.Upload(mPressureGridUploadGuid, mGridPressureParameters, OnlineDataSet, false, false);
         }
 
         private void OnParameterUploadFinished(object sender, UpDownloadFinishedEventArgs e)
         {
-            using (mProtector.Protect())
+            using (mProtector.Protect)
             {
-                // The handler also checks that the status timer still exists, so a form being torn
+                // The handler also checks that the control is not disposed, so a form being torn
                 // down is not filled.
-                if (mTimerStatus != null && string.Compare(e.Uuid, mPressureGridUploadGuid) == 0)
+                if (!IsDisposed && string.Compare(e.Uuid, mPressureGridUploadGuid) == 0)
                 {
                     if (InvokeRequired)
                     {

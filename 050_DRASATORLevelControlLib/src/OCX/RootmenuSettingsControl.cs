@@ -104,13 +104,13 @@ namespace DRASATOR.LevelControlLib.OCX
         private void InitRootmenuParameterList()
         {
             //Init command
-            mRootMenuSettingsCommand = ((DTMBO)DTM).CreateHighLevelCommand<RootMenu>(247, IORequest.Get, EditDataSet);
+            mRootMenuSettingsCommand = ((DTMBO)DTM).CreateHighLevelCommand<RootMenu>(247, IORequest.FromDevice, null);
 
             // The list is rebuilt from scratch; items left over from an earlier upload would
             // otherwise be duplicated.
             ClearListViewRootmenuParameters();
 
-            ArrayList al = HighLevelCommandFactory.RootMenuHighLevelCommandCreator.GetRootMenuParameters(mParamManager, EditDataSet);
+            ArrayList al = GetRootMenuParameters();
             foreach (Ixmetia.DTMKit.DeviceDescription.Parameter p in al)
             {
                 AddListViewItem(p);
@@ -154,7 +154,7 @@ namespace DRASATOR.LevelControlLib.OCX
         {
             try
             {
-                mRootMenuSettingsCommand.Direction = IORequest.Get;
+                mRootMenuSettingsCommand.Direction = IORequest.FromDevice;
                 mOnlineManager.ExecuteHighLevelCommand(mRootMenuSettingsCommand, OnlineDataSet, "execute rootmenu", OnGetRootMenuSettingsDelegateHandler);
             }
             catch (Exception ex)
@@ -239,6 +239,23 @@ namespace DRASATOR.LevelControlLib.OCX
             mOnlineManager.UpDownloadFinishedEvent -= OnOnlineManager_UpDownloadFinishedEvent;
             mOnlineManager.UpDownloadFinishedEvent += OnOnlineManager_UpDownloadFinishedEvent;
             mOnlineManager.Upload(Guid.NewGuid().ToString(), alParamsForTransmit, EditDataSet, true, false);
+        }
+
+        /// <summary>
+        /// The parameters with a root menu index above zero whose dependency, if any, is met in the
+        /// edit data set.
+        /// </summary>
+        private ArrayList GetRootMenuParameters()
+        {
+            ArrayList al = new ArrayList();
+            foreach (Ixmetia.DTMKit.DeviceDescription.Parameter p in mParamManager.Parameters)
+            {
+                if (p.RootMenuIndex > 0 && (p.Dependency == null || p.Dependency.CompareDependencyValue(EditDataSet)))
+                {
+                    al.Add(p);
+                }
+            }
+            return al;
         }
 
         private ArrayList GetDependentParametersOfRootmenuParameters()
@@ -438,7 +455,7 @@ namespace DRASATOR.LevelControlLib.OCX
             // selection.
             buttonDownload.Enabled = false;
             UpdateRootMenuSettings();
-            mRootMenuSettingsCommand.Direction = IORequest.Set;
+            mRootMenuSettingsCommand.Direction = IORequest.ToDevice;
             mOnlineManager.ExecuteHighLevelCommand(mRootMenuSettingsCommand, OnlineDataSet, "execute rootmenu", SetRootmenuDelegate);
         }
 

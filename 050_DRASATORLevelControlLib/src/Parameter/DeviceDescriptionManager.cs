@@ -19,15 +19,15 @@ namespace DRASATOR.LevelControlLib.Parameter
             base(bo,
                         bo.Settings.FirmwarePath.FullName,
                         bo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName,
-                        DeviceFamily.PumpControl,
-                        ParameterLoaderType.BinThenXml)
+                        DeviceFamily.LevelControl,
+                        ParameterLoaderType.XML)
         {
             // Replaces the zip file manager built by the base class, with isPumpDriveReel always
             // false for this family.
             mFirmwareZipfileManager = CreateFirmwareZipfileManager(
                 bo.Settings.FirmwarePath.FullName, 
                 bo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName,
-                DeviceFamily.PumpControl, 
+                DeviceFamily.LevelControl, 
                 false,
                 bo.Settings.FirmwareZipfilePrefix);
 
@@ -198,7 +198,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
         private void DisablePrintingParametersHmiFunctionLogInDevelop(Ixmetia.DTMKit.DeviceDescription.Manager manager)
         {
-            Ixmetia.DTMKit.DeviceDescription.Parameter funcParam = ((Manager)manager).GetParameter(DRASATOR.DTMLib.StandardRegisters.DEVICE_IN_OUT);
+            Ixmetia.DTMKit.DeviceDescription.Parameter funcParam = ((Manager)manager).GetParameter(DRASATOR.DTMLib.StandardRegisters.LogInDevelop);
             if (funcParam != null)
             {
                 funcParam.Printable = false;
@@ -248,14 +248,14 @@ namespace DRASATOR.LevelControlLib.Parameter
                 {
                     // An empty unit label is used because the formatted hh:mm string already shows
                     // the unit.
-                    paramNum.SetUnit(new Ixmetia.DTMKit.Localisation.Label(string.Empty, string.Empty));
+                    paramNum.SetUnit(new Ixmetia.Common.Localization.Label(this.Localization, string.Empty, string.Empty));
                 }
             }
         }
 
         private void AvoidDownloadOfMessageSettingsFunctionChildParameters(Ixmetia.DTMKit.DeviceDescription.Manager manager)
         {
-            Ixmetia.DTMKit.DeviceDescription.Parameter funcParam = ((Manager)manager).GetParameter(StandardRegisters.MESSAGE_SETTINGS);
+            Ixmetia.DTMKit.DeviceDescription.Parameter funcParam = ((Manager)manager).GetParameter(StandardRegisters.MessageSettings);
             if (funcParam != null)
             {
                 if (funcParam.FunctionStages.Count > 0)

@@ -14,7 +14,7 @@ namespace DRASATOR.LevelControlLib.Parameter
         /// <summary>
         /// The function code doubles as the base function id.
         /// </summary>
-        public DeviceFunction(FunctionCodes fc, Manager manager)
+        public DeviceFunction(FunctionCodes fc, Ixmetia.DTMKit.XML.Manager manager)
             : base((int)fc)
         {
             mFc = fc;

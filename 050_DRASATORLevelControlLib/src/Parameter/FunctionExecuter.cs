@@ -3,7 +3,7 @@ using System.Collections;
 
 using DRASATOR.DTMLib.Engine;
 using DRASATOR.DTMLib.Parameter;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Localisation;
@@ -110,7 +110,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 			}			
 		}
 
-        private void Execute(Ixmetia.DTMKit.DeviceDescription.FunctionCodes functionCode)
+        private void Execute(FunctionCodes functionCode)
         {
             DeviceFunction func = new DeviceFunction(functionCode, mBO.Kernel.XMLManager);
 			
@@ -148,7 +148,7 @@ namespace DRASATOR.LevelControlLib.Parameter
                         isManOnDoingUploadAfterReset = true;
                         // The reset does the upload itself when one is requested, so the full
                         // upload below is skipped to avoid doing it twice.
-                        oManager.ExecuteReset(mFunction.DoUploadAfterFunctionExecuted, mOnlineDataset, mFunction.DeviceAddressIndex);
+                        oManager.ExecuteReset(mFunction.DoUploadAfterFunctionExecuted, mOnlineDataset, mFunction.DeviceAddressIndex, null);
                     }
                     if (mFunction.DoUploadAfterFunctionExecuted && !isManOnDoingUploadAfterReset)
                     {

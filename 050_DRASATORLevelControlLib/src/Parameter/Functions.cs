@@ -116,7 +116,7 @@ namespace DRASATOR.LevelControlLib.Parameter
                 if (probe.HmiExists)
                 {
                     DRASATOR.IDTMLib.DeviceInformation.IDeviceHmi device =
-                        probe.GetDevice((byte)DRASATOR.DTMLib.DeviceTypes.DeviceType.TFDH) as DRASATOR.IDTMLib.DeviceInformation.IDeviceHmi;
+                        probe.GetDevice(247) as DRASATOR.IDTMLib.DeviceInformation.IDeviceHmi;
                     if (device != null)
                     {
                         if (!string.IsNullOrEmpty(device.FirmwareVersion))
@@ -146,7 +146,7 @@ namespace DRASATOR.LevelControlLib.Parameter
                f.FunctionId == (int)PumpControlFunctionIds.AlternativeSetpoint)
             {
                 // Requires both a live connection and device firmware of at least 1.3.6.
-                return base.BO.Kernel.State == DTMState.Connected &&
+                return base.BO.Kernel.State == DTMState.Online &&
                     CheckIsFirmwareVersionGreaterThan(base.BO, "1.3.6");
             }
             return true;
@@ -323,8 +323,8 @@ namespace DRASATOR.LevelControlLib.Parameter
             base.List.Add(fHMISimu);
             // Added to the list first, then marked valid only for factory or developer dongle
             // rights on the Actuator family.
-            fHMISimu.IsValid = (kernel.DongleUserRights.FactoryLevel(DeviceFamily.Actuator) ||
-                kernel.DongleUserRights.DeveloperLevel(DeviceFamily.Actuator));
+            fHMISimu.IsValid = (kernel.DongleUserRights.FactoryLevel(DeviceFamily.LevelControl) ||
+                kernel.DongleUserRights.DeveloperLevel(DeviceFamily.LevelControl));
 
 
             // Always returns true, whatever the dongle rights.

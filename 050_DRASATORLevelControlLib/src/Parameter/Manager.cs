@@ -30,8 +30,9 @@ namespace DRASATOR.LevelControlLib.Parameter
 
         #region constructor
 
+        // The parameters are made before the kernel, so the kernel's localization is used only once it exists.
         public Manager(Ixmetia.DTMKit.DTMBObase bo)
-            : base(bo)
+            : base(bo, bo.Kernel?.Localization ?? new Ixmetia.Common.Localization.LocalizationManager())
         {
             mBO = bo;
         }

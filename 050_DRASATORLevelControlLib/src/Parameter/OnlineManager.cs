@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.DTMLib.Tracking;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using DRASATOR.IDTMLib.DeviceInformation;
 using DRASATOR.IDTMLib.Tracking;
 using DRASATOR.LevelControlLib.Xml;
@@ -19,9 +19,12 @@ using Ixmetia.DTMKit.Remoting;
 using Ixmetia.DTMKit.XML;
 using Ixmetia.ProtocolContract;
 using ParameterValue = Ixmetia.DTMKit.DeviceDescription.ParameterValue;
+using ParameterString = Ixmetia.DTMKit.DeviceDescription.ParameterString;
 
 namespace DRASATOR.LevelControlLib.Parameter
 {
+  using Communication = DRASATOR.BusinessModel.Fdt.XML.Communication;
+
   #region Class OnlineManager
 
   /// <summary>
@@ -107,7 +110,7 @@ namespace DRASATOR.LevelControlLib.Parameter
       }
 
       function.XMLRequest = ReadRequest((byte)slaveAddress, function.FC, function.Frame,
-        ParameterDataType.NUMERIC, "", waitAfterSeconds);
+        ParameterDataType.NoType, "", waitAfterSeconds);
     }
 
     /// <summary>
@@ -191,11 +194,9 @@ namespace DRASATOR.LevelControlLib.Parameter
           function.ExecutedEvent -= OnResetExecuted;
 
           // Waits for the configured reset time before anything is read, because the device may
-          // not answer while it restarts. ShowDialog blocks until the form closes.
-          var tmpWaitForm = new WaitForm(mBO.Kernel.LanguageId, Ixmetia.DTMKit.Localisation.Manager.GetResString
-                                                      (Config.DefaultResource + "MSG_TEXT_WAITAFTERRESET"),
+          // not answer while it restarts. The dialog blocks until the time is up.
+          WaitForm.ShowWaitAfterResetDialog(mBO.Kernel.Localization, mBO.Kernel.LanguageId,
             TimeSpan.FromSeconds((mBO as DTMBO).Settings.ParameterSettings.ResetAfterChangeVal));
-          tmpWaitForm.ShowDialog();
 
           var uploadNeeded = false;
           if (function.DoUploadOfAllParameters)
@@ -278,7 +279,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
       // String parameters marked as functions are read with the execute-function code instead of
       // the string code.
-      if (_p.ParameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.PARAMETER_TYPE_FUNCTION)
+      if (_p.ParameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Function)
       {
         functionCode = FunctionCodes.EXECUTE_FUNCTION;
       }
@@ -312,7 +313,7 @@ namespace DRASATOR.LevelControlLib.Parameter
     {
       // XmlRequest is one shared object. The lock keeps two callers from mixing their fields
       // before the XML text is taken.
-      using (mReadRequestProtector.Protect())
+      using (mReadRequestProtector.Protect)
       {
         TransactionRequest readRequest = (TransactionRequest)XmlRequest;
         readRequest.CommunicationReference = CommunicationReference;
@@ -444,7 +445,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
     private async Task TrackDeviceConnectedAsync()
     {
-      var deviceId = mBO.Kernel.DeviceId;
+      var deviceId = mBO.Kernel.GetDeviceId();
       // The session id is filled in only when the tracker answers. Events queued after this wait
       // for it through the active task.
       mDeviceSessionId = await TelemetryTracker.TrackDeviceConnectedAsync(deviceId, GetSerialNumberDevice(),

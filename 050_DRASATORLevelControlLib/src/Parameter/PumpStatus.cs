@@ -82,7 +82,7 @@ namespace DRASATOR.LevelControlLib.Parameter
         mOnlineManager.UpDownloadFinishedEvent -= UploadPumpStatusFinishedEvent;
 
         // Listeners are told only while the DTM is online.
-        if ((mOnlineManager.Kernel.State == Ixmetia.DTMKit.FDT.DTMState.STATE_ONLINE) && (UpdateRequestFinishedEvent != null))
+        if ((mOnlineManager.Kernel.State == Ixmetia.DTMKit.FDT.DTMState.Online) && (UpdateRequestFinishedEvent != null))
         {
           UpdateRequestFinishedEvent(this);
         }
@@ -151,17 +151,17 @@ namespace DRASATOR.LevelControlLib.Parameter
           // state leaves all flags false.
           switch (pumpEntry.State)
           {
-            case (uint) PumpStatus2.PumpState.PMP_STATE_OFFLINE:
+            case (int) PumpStatus2.PumpState.PMP_STATE_OFFLINE:
               tmpPump.Offline = true;
               break;
-            case (uint) PumpStatus2.PumpState.PMP_STATE_MANU_ON:
+            case (int) PumpStatus2.PumpState.PMP_STATE_MANU_ON:
               tmpPump.ManualOn = true;
               break;
-            case (uint) PumpStatus2.PumpState.PMP_STATE_MANU_OFF:
+            case (int) PumpStatus2.PumpState.PMP_STATE_MANU_OFF:
               tmpPump.ManualOff = true;
               break;
-            case (uint) PumpStatus2.PumpState.PMP_STATE_FAULT:
-            case (uint) PumpStatus2.PumpState.PMP_STATE_EXTF:
+            case (int) PumpStatus2.PumpState.PMP_STATE_FAULT:
+            case (int) PumpStatus2.PumpState.PMP_STATE_EXTF:
               tmpPump.Error = true;
               break;
           }
@@ -291,14 +291,14 @@ namespace DRASATOR.LevelControlLib.Parameter
     {
       // All three handlers are registered under this type, so UnregisterHighLevelCommands removes
       // them together with a single call.
-      cyclicUpdater.RegisterViewForHighLevelCommand<ReadLiveData>(GetType(), OnResponseLifeDataCommand);
-      cyclicUpdater.RegisterViewForHighLevelCommand<GetFailures>(GetType(), OnResponseActiveFailuresCommand);
-      cyclicUpdater.RegisterViewForHighLevelCommand<PumpStatus2>(GetType(), OnResponsePumpStatusCommand);
+      cyclicUpdater.RegisterViewForHighLevelCommand<ReadLiveData>(GetType(), (command, dataSet) => OnResponseLifeDataCommand(command));
+      cyclicUpdater.RegisterViewForHighLevelCommand<GetFailures>(GetType(), (command, dataSet) => OnResponseActiveFailuresCommand(command));
+      cyclicUpdater.RegisterViewForHighLevelCommand<PumpStatus2>(GetType(), (command, dataSet) => OnResponsePumpStatusCommand(command));
     }
 
     public void UnregisterHighLevelCommands(ICyclicUpdater cyclicUpdater)
     {
-      cyclicUpdater.UnregisterViewFromParametersAndHighLevelCommandUpload(GetType());
+      cyclicUpdater.UnregisterView(GetType());
     }
   }
 

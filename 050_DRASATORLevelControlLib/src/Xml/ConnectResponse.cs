@@ -1,5 +1,5 @@
 using Ixmetia.DTMKit.XML;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
 using Ixmetia.DTMKit;
 
 namespace DRASATOR.LevelControlLib.Xml

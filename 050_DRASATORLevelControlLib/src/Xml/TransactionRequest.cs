@@ -4,7 +4,8 @@ using Ixmetia.DTMKit.XML;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Trace;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
+using Manager = Ixmetia.DTMKit.XML.Manager;
 using Ixmetia.ProtocolContract;
 
 namespace DRASATOR.LevelControlLib.Xml

@@ -1,6 +1,7 @@
 using Ixmetia.DTMKit.XML;
 using Ixmetia.DTMKit.DeviceDescription;
-using DRASATOR.DTMLib.Xml;
+using DRASATOR.BusinessModel.Fdt.XML;
+using Manager = Ixmetia.DTMKit.XML.Manager;
 using Ixmetia.ProtocolContract;
 using Ixmetia.DTMKit;
 

@@ -369,7 +369,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public string Name { get; }
         public Label Label { get; set; }
         public Label Identifier { get; set; }
-        public Dependency Dependency { get; }
+        public Dependency Dependency { get; set; }
         public ParameterDataSet DataSet { get; }
         public IAccessRights ReadRights { get; set; }
         public IAccessRights WriteRights { get; set; }

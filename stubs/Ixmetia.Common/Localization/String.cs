@@ -1,5 +1,6 @@
 // Stands in for the DTM toolkit's common library (Ixmetia.Common): a localizable text.
 using System;
+using System.Collections;
 using System.Runtime.Serialization;
 
 namespace Ixmetia.Common.Localization
@@ -9,7 +10,7 @@ namespace Ixmetia.Common.Localization
     /// localization manager, or as a plain text.
     /// </summary>
     [Serializable]
-    public class String
+    public class String : System.Collections.IEnumerable
     {
         [NonSerialized] private ILocalizationManager mLocalization;
         private string mText;
@@ -51,6 +52,9 @@ namespace Ixmetia.Common.Localization
         }
 
         public void Add(string language, string value) => mValues[language] = value;
+
+        // Lets callers give the texts per language in a collection initializer.
+        IEnumerator System.Collections.IEnumerable.GetEnumerator() => mValues.Keys.GetEnumerator();
 
         public override string ToString() => Value;
 

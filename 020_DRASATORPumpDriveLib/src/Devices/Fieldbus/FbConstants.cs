@@ -110,6 +110,13 @@ namespace DRASATOR.PumpDriveLib.Devices.Fieldbus
         DownloadFile = 67,
         EndDownloadFile = 68,
         UploadFile = 69,
+
+        // Reel weighing requests (comm DTM's DeviceIOHandlerReel); no part gives their codes:
+        // this project's own, from Modbus's user-defined range.
+        NETWEIGHTREQUEST = 100,
+        DEVIATIONTORARED = 101,
+        CURRENTWEIGHTREQUEST = 102,
+        EXPERTTESTFORLINEARITY = 103,
     }
 
     /// <summary>

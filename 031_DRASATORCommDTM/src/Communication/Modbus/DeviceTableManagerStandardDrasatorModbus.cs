@@ -51,7 +51,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
             hasBytesReceived = commandSuccessfull;
             // Only success or TargetFailure can be reported, because the wrapper gives no NACK
             // detail.
-            nackErrorCode = commandSuccessfull ? NACKErrorCode.None : NACKErrorCode.TargetFailure;
+            nackErrorCode = commandSuccessfull ? NACKErrorCode.NO_NACK : NACKErrorCode.INTERNAL_ERROR;
             return data;
         }
 

@@ -495,7 +495,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
             if (response.Length != numRecieved)
             {
                 // A short read throws, so callers only ever get a fully filled array.
-                throw new NotAllBytesReceivedException(description, numRecieved);
+                throw new NotAllBytesReceivedException(description, numRecieved, expectedResponseBytes, response);
             }
             return response;
         }

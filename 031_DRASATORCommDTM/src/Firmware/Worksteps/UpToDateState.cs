@@ -18,6 +18,11 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
         /// <summary>
         /// file date is newer than that of the device software
         /// </summary>
-        FileIsNewer
+        FileIsNewer,
+
+        /// <summary>
+        /// no valid versions to compare (the update is recommended)
+        /// </summary>
+        FilesNoValidVersions
     }
 }

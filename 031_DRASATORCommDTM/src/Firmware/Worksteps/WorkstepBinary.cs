@@ -51,12 +51,12 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
 		        switch (WorkstepID)
 		        {
 		            case 16:
-		                return FirmwareManager.StartDownloadBinary(BinaryFileType.Application, BusId, SerialNumber, Description, Filename, DeviceId, false, FirmwareVersion);
+		                return FirmwareManager.StartDownloadBinary(BinaryFileType.Unit, BusId, SerialNumber, Description, Filename, DeviceId, false, FirmwareVersion);
 		            case 32:
-		                return FirmwareManager.StartDownloadBinary(BinaryFileType.CoreApplication, BusId, SerialNumber, Description, Filename, DeviceId, false, FirmwareVersion);
+		                return FirmwareManager.StartDownloadBinary(BinaryFileType.Help, BusId, SerialNumber, Description, Filename, DeviceId, false, FirmwareVersion);
 		            default:
 		                // Only the Boot download passes DoReset; the other two always pass false.
-		                return FirmwareManager.StartDownloadBinary(BinaryFileType.Boot, BusId, SerialNumber, Description, Filename, DeviceId, DoReset, FirmwareVersion);
+		                return FirmwareManager.StartDownloadBinary(BinaryFileType.Parameter, BusId, SerialNumber, Description, Filename, DeviceId, DoReset, FirmwareVersion);
 		        }
 		    }
 		    catch (Exception ex)
@@ -76,7 +76,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
             // a StandardHmi device.
             bool isCC = BusId == 247;
 
-            if (deviceType == DeviceFamily.StandardHmi || (pdCommOverCc && isCC))
+            if (deviceType == DeviceFamily.LevelControl || (pdCommOverCc && isCC))
                 return GetFileUpToDateStateStandardHmi(Filename, out fileversion);
 
 		    // Application and core binaries (0x10, 0x20) are not versioned by themselves: they

@@ -54,7 +54,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
 		    bool pdCommOverCc = FirmwareManager.IsPumpDriveInsourcing(DeviceTable);
 		    bool isCC = BusId == 247;
 
-            if (deviceType == DeviceFamily.StandardHmi || (pdCommOverCc && isCC))
+            if (deviceType == DeviceFamily.LevelControl || (pdCommOverCc && isCC))
                 return GetUpToDateStandardHmi(Filename, out fileversion);
 
             return GetFileUpToDateStateReel(Filename, out fileversion);

@@ -170,9 +170,9 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
         {
             switch (hmiType)
             {
-                case HMIType.ADVANCED_HMI: return "Advanced HMI";
-                case HMIType.DPM: return "DPM";
-                case HMIType.BASIC_HMI: return "Basic HMI";
+                case HMIType.Advanced: return "Advanced HMI";
+                case HMIType.Dpm: return "DPM";
+                case HMIType.Basic: return "Basic HMI";
                 // An unmapped HMI type shows as blank rather than failing.
                 default: return "";
             }
@@ -182,12 +182,12 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
         {
             switch (devId)
             {
-                case DeviceTypesId.Drive: return "Drive";
-                case DeviceTypesId.HmiAdvanced: return "Advanced HMI";
-                case DeviceTypesId.HmiDPM: return "DPM";
-                case DeviceTypesId.HmiBasic: return "Basic HMI";
-                case DeviceTypesId.Lon: return "LON";
-                case DeviceTypesId.Profibus: return "Profibus";
+                case DeviceTypesId.PumpDrive: return "Drive";
+                case DeviceTypesId.PumpDriveAdvancedHMI: return "Advanced HMI";
+                case DeviceTypesId.PumpDriveDPM: return "DPM";
+                case DeviceTypesId.PumpDriveHMI: return "Basic HMI";
+                case DeviceTypesId.PumpDriveLON: return "LON";
+                case DeviceTypesId.PumpDrivePROFI: return "Profibus";
                 // Device types not listed here show as blank.
                 default: return "";
             }
@@ -241,7 +241,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
             // insourcing table when the entry sits on bus ID 247. Any other entry gets the
             // PumpDrive layout. A null entry throws here, because entry.BusId is read whenever
             // insourcing is true.
-            if ((deviceFamily == DeviceFamily.PumpControl) || ((insourcing) && (entry.BusId == 247)))
+            if ((deviceFamily == DeviceFamily.LevelControl) || ((insourcing) && (entry.BusId == 247)))
             {
                 mPumpControlInfoControl.DeviceName = nameOfWorkstep;
 

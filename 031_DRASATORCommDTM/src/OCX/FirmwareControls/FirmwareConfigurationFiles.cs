@@ -548,11 +548,11 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
 
                 // Insourcing keeps the PumpDriveConfig prefix, because only PumpControl takes the
                 // prefix from the DTM settings.
-                if ((mDeviceFamily == DeviceFamily.PumpControl) ||
+                if ((mDeviceFamily == DeviceFamily.LevelControl) ||
                     (mIsPumpDriveInsourcing)
                    )
                 {
-                    if ((mDeviceFamily == DeviceFamily.PumpControl) &&
+                    if ((mDeviceFamily == DeviceFamily.LevelControl) &&
                         (dtmSettings != null))
                     {
                         firmwareZipfilePrefix = dtmSettings.FirmwareZipfilePrefix;
@@ -736,7 +736,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
 
         private void OnProfibus_Click(object sender, EventArgs e)
         {
-            mFirmwareMotorParameters.FieldbusType = DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.PROFIBUS;
+            mFirmwareMotorParameters.FieldbusType = DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.Profibus;
             GetFirmwarefiles(mCurrentZipfile);
         }
 
@@ -928,7 +928,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
                     StreamReader streamReader = new StreamReader(fileInfo.FullName);
                     if (streamReader != null)
                     {
-                        SRecordFile sRecordFile = new SRecordFile(fileInfo.FullName);
+                        PumpControl.Firmware.SRecordFile sRecordFile = new PumpControl.Firmware.SRecordFile(fileInfo.FullName);
                         if (sRecordFile.Load(streamReader))
                         {
                             firmwareFileInfo = sRecordFile.FirmwareFileInfo;
@@ -1055,7 +1055,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
 
         public void DesignControl(DRASATOR.CommDTM.Firmware.FirmwareWorkstep workstep)
         {
-            if (mDeviceFamily == DeviceFamily.PumpControl)
+            if (mDeviceFamily == DeviceFamily.LevelControl)
             {
                 DesignControlForPumpControl((WorkstepId)workstep.WorkstepID);
             }
@@ -1507,7 +1507,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
 
         public void EnableFileControls(bool onOff)
         {
-            if (mDeviceFamily == DeviceFamily.PumpControl)
+            if (mDeviceFamily == DeviceFamily.LevelControl)
             {
                 EnableFileControlsPumpControl(onOff);
             }
@@ -1566,7 +1566,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
         {
             if (onOff)
             {
-                bool enabled = mKernel.DongleUserRights.FirmwareFileSelection(DeviceFamily.PumpControl);
+                bool enabled = mKernel.DongleUserRights.FirmwareFileSelection(DeviceFamily.LevelControl);
 
                 if (mFirmwareZipfileSelector != null)
                 {
@@ -1582,7 +1582,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
                     rbDrive.Enabled = enabled && mDeviceIsConvertable;
                 }
 
-                bool enabledAsDeveloper = mKernel.DongleUserRights.DeveloperLevel(DeviceFamily.PumpControl);
+                bool enabledAsDeveloper = mKernel.DongleUserRights.DeveloperLevel(DeviceFamily.LevelControl);
                 if (mMappingFileSelectors.ContainsKey(128))
                 {
                     FirmwareFileSelector hmiFileSelector = (FirmwareFileSelector)mMappingFileSelectors[128];
@@ -1942,7 +1942,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
         /// If every file workstep is inactive, this returns false and sets noWorkstepActivated.
         /// This also happens for an empty list, because TrueForAll is true on an empty list. If all
         /// are active, it returns true. In a mix, it returns true only when every inactive step is
-        /// already OverThere.
+        /// already up to date.
         /// </summary>
         private bool CanKeepParameterValues(out bool noWorkstepActivated)
         {
@@ -1962,7 +1962,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
             else
             {
                 return (wsList.FindAll(ws => (!ws.Active) && (
-                                    ((WorkstepUpdateWithFile)ws).UpToDateState != UpToDateState.OverThere)).Count == 0);
+                                    ((WorkstepUpdateWithFile)ws).UpToDateState != UpToDateState.FileIsUpToDate)).Count == 0);
             }
         }
 
@@ -2338,7 +2338,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
                 itemList.Add(fwFiles.DriveFirmwareFile);
                 itemList.Add(fwFiles.DriveParameterFile);
 
-                if (mFirmwareMotorParameters.FieldbusType != DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.NONE)
+                if (mFirmwareMotorParameters.FieldbusType != DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.NoFieldbus)
                 {
                     itemList.Add(fwFiles.FieldbusFirmwareFile);
                     itemList.Add(fwFiles.FieldbusParameterFile);
@@ -2617,7 +2617,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
         {
             try
             {
-                if (mDeviceFamily != DeviceFamily.PumpControl)
+                if (mDeviceFamily != DeviceFamily.LevelControl)
                 {
                     if (mDeviceTable.HmiExists)
                     {
@@ -2628,7 +2628,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
                         SetFilename(WorkstepId.DriveFirmware, unzippingFiles[unzipIndex++].FullName);
                         SetFilename(WorkstepId.DriveParameter, unzippingFiles[unzipIndex++].FullName);
 
-                        if (mFirmwareMotorParameters.FieldbusType != DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.NONE)
+                        if (mFirmwareMotorParameters.FieldbusType != DRASATOR.IDTMLib.BinaryLoading.FieldbusModuleType.NoFieldbus)
                         {
                             SetFilename(WorkstepId.FieldbusFirmware, unzippingFiles[unzipIndex++].FullName);
                             SetFilename(WorkstepId.FieldbusParameter, unzippingFiles[unzipIndex++].FullName);

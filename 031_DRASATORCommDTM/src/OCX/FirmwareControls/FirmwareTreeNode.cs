@@ -34,16 +34,16 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
                 // state image list; any other state keeps the current icon.
                 switch (value)
                 {
-                    case WorkstepState.IDLE:
+                    case WorkstepState.Waiting:
                         this.ImageIndex = this.SelectedImageIndex = 0;
                         break;
-                    case WorkstepState.RUNNING:
+                    case WorkstepState.Running:
                         this.ImageIndex = this.SelectedImageIndex = 1;
                         break;
-                    case WorkstepState.SUCCESSFUL:
+                    case WorkstepState.DoneOK:
                         this.ImageIndex = this.SelectedImageIndex = 2;
                         break;
-                    case WorkstepState.FAILED:
+                    case WorkstepState.DoneFailed:
                         this.ImageIndex = this.SelectedImageIndex = 3;
                         break;
                     default: break;

@@ -155,7 +155,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 return ((IServiceProtocol)IOJobManager).IO(frame, out response, out nackErrorCode, responseExpected);
             }
 
-            return RemoteErrorCodes.Undefined;
+            return RemoteErrorCodes.UnspecifiedError;
         }
         #endregion
 

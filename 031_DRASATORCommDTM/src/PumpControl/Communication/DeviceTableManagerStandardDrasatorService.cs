@@ -43,7 +43,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 
         protected override string ReadDeviceIdentification(byte deviceIdentificationCode, ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived, out NACKErrorCode nackErrorCode)
         {
-            nackErrorCode = NACKErrorCode.None;
+            nackErrorCode = NACKErrorCode.NO_NACK;
             commandSuccessfull = false;
             switch (deviceIdentificationCode)
             {

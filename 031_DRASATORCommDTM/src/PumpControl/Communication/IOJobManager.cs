@@ -320,7 +320,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 // Nothing is sent unless device information reports a connected device.
                 if (base.DeviceInformation == null || !((IDevices)base.DeviceInformation).IsDeviceConnected)
                 {
-                    result = RemoteErrorCodes.DeviceNotConnected;
+                    result = RemoteErrorCodes.CommunicationFailed;
                 }
                 else
                 {
@@ -334,7 +334,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             }
             catch
             {
-                result = RemoteErrorCodes.CommunicationError;
+                result = RemoteErrorCodes.CommunicationFailed;
             }
             return result;
         }

@@ -61,7 +61,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 		{
 			get
 			{
-                return DeviceProtocolType.SERVICE;
+                return DeviceProtocolType.DrasatorService;
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             bool expectResponse = !requestSettings.ExpectResponse;
             CRCEnum crcCalcMode = requestSettings.CrcCalculationMode;
             string error = "";
-            NACKErrorCode nackErrorCode = NACKErrorCode.NONE;
+            NACKErrorCode nackErrorCode = NACKErrorCode.NO_NACK;
             ReceivedResponseType receivedResponseType = ReceivedResponseType.COMMAND;
             string reply = IOTransfer(address, fc, data, binaryDataToDevice, ref binaryDataFromDevice, ref error, ref nackErrorCode, expectResponse, crcCalcMode, ref receivedResponseType, out bool hasBytesReceived);
 
@@ -205,7 +205,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             hasBytesReceived = false;
             byte[] array = null;
             error = null;
-            nackErrorCode = NACKErrorCode.NONE;
+            nackErrorCode = NACKErrorCode.NO_NACK;
             if (crcCalcMode != CRCEnum.CRC_None)
             {
                 // The CRLF is stripped before the CRC is computed, so the CRC covers only "$"

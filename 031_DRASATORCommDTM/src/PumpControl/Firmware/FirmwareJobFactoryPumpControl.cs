@@ -39,7 +39,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             var firmwareInformationStandard = firmwareInformation as DTMFirmwareStandard;
             if (firmwareInformationStandard != null)
             {
-                return CreateFirmwareJobsForFirmwareUpdateForHmi(busId, serialNumber, description, firmwareInformationStandard.ProcessorBaseAddress, firmwareInformationStandard.IsS2RecordDirectMode, firmwareInformationStandard.IsHMI, firmwareInformationStandard.WithCRC, firmwareInformationStandard.WaitSecondsAfterFWUpdate, firmwareInformationStandard.WaitSecondsAfterFWStopCmd, firmwareInformationStandard.FirmwareFilename, firmwareInformationStandard.ProcessorEndAddress, firmwareDownloadPacketSize, Filetype.PumpFirmware);
+                return CreateFirmwareJobsForFirmwareUpdateForHmi(busId, serialNumber, description, firmwareInformationStandard.ProcessorBaseAddress, firmwareInformationStandard.IsS2RecordDirectMode, firmwareInformationStandard.IsHMI, firmwareInformationStandard.WithCRC, firmwareInformationStandard.WaitSecondsAfterFWUpdate, firmwareInformationStandard.WaitSecondsAfterFWStopCmd, firmwareInformationStandard.FirmwareFilename, firmwareInformationStandard.ProcessorEndAddress, firmwareDownloadPacketSize, Filetype.DeviceFW1);
             }
 
             var firmwareInformationReel = firmwareInformation as DRASATOR.PumpDriveLib.Devices.Firmware.DTMFirmware;
@@ -51,12 +51,12 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             var firmwareJobs = new ArrayList();
             // FW1 jobs come before FW2 jobs; only the FW2 stop job asks for a device-table
             // rebuild, so that rebuild happens after both images are sent.
-            FirmwareJob[] tmpJobs = CreateFirmwareJobsForFirmwareUpdateForSlave(busId, serialNumber, description, firmwareInformationReel, firmwareInformationReel.FW1, Filetype.PumpFirmware, false, firmwareDownloadPacketSize);
+            FirmwareJob[] tmpJobs = CreateFirmwareJobsForFirmwareUpdateForSlave(busId, serialNumber, description, firmwareInformationReel, firmwareInformationReel.FW1, Filetype.DeviceFW1, false, firmwareDownloadPacketSize);
             if (tmpJobs.Length != 0)
             {
                 firmwareJobs.AddRange(tmpJobs);
             }
-            tmpJobs = CreateFirmwareJobsForFirmwareUpdateForSlave(busId, serialNumber, description, firmwareInformationReel, firmwareInformationReel.FW2, Filetype.PumpFirmware2, false, firmwareDownloadPacketSize);
+            tmpJobs = CreateFirmwareJobsForFirmwareUpdateForSlave(busId, serialNumber, description, firmwareInformationReel, firmwareInformationReel.FW2, Filetype.DeviceFW2, false, firmwareDownloadPacketSize);
             if (tmpJobs.Length != 0)
             {
                 firmwareJobs.AddRange(tmpJobs);
@@ -103,7 +103,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             var downloadFirmwareStopJob = CreateDownloadFirmwareStopJob (filename, description, deviceAddress, serialNumber, 0);
             // Rebuild only after the second image, since FW1 is always followed by FW2 in this
             // factory.
-            downloadFirmwareStopJob.RebuildDevicetable = fileType == Filetype.PumpFirmware2;//FW2 auch nach Ende rebilden
+            downloadFirmwareStopJob.RebuildDevicetable = fileType == Filetype.DeviceFW2;//FW2 auch nach Ende rebilden
             firmwareJobs.Add(downloadFirmwareStopJob);
 
             return firmwareJobs.ToArray();
@@ -114,7 +114,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             var firmwareInformationStandard = firmwareInformation as DTMFirmwareStandard;
             if (firmwareInformationStandard != null)
             {
-                if (binaryFileType == BinaryFileType.Parameterbin)
+                if (binaryFileType == BinaryFileType.Parameter)
                 {
                     // Falls back to the firmware-update wait when no parameter-bin wait is
                     // specified.

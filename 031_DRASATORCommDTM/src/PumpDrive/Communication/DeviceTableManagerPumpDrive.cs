@@ -68,7 +68,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
             var errormsg = "Couldn't determine hmi type of Reel Modbus hmi.";
             IOLogger.Error(errormsg);
 
-            return HMIType.NoHmi;
+            return HMIType.None;
         }
 
         private void DetermineDriveInsideOfHmi(DeviceTable deviceTable)
@@ -230,7 +230,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
         private MotorParameters ReadMotorParameters(int canId, string softwareVersion, long binfileVersion)
         {
             var motorParameters = new MotorParameters();
-            motorParameters.HMIType = HMIType.NoHmi;
+            motorParameters.HMIType = HMIType.None;
             motorParameters.FieldbusType = FieldbusModuleType.NoFieldbus;
 
             var installDir = ((LevelControlLib.Engine.KernelCommDtm) Kernel).ConfigurationManager
@@ -249,7 +249,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                     new FWFilesSelectionManager(FirmwareZipfileManager.ListOfZipfiles,
                         PumpDriveConfig.FirmwareDescriptionFileShortName);
                 motorParameters = fwFileSelectionManager.GetMotorParameters(softwareVersion,
-                    binfileVersion, ModuleType.Drive, HMIType.NoHmi, FieldbusModuleType.NoFieldbus);
+                    binfileVersion, ModuleType.Drive, HMIType.None, FieldbusModuleType.NoFieldbus);
                 if (motorParameters != null && motorParameters.MotorParameterCollection != null &&
                     motorParameters.MotorParameterCollection.Count > 0)
                 {
@@ -366,12 +366,12 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                 deviceTableEntry.IsInBootloadMode = true;
                 // A bootloading module may not report a valid type, so a default type is taken
                 // from the module type.
-                if (deviceType == DTMLib.DeviceTypes.DeviceTypesId.NOT_VALID)
+                if (deviceType == DTMLib.DeviceTypes.DeviceTypesId.NoDeviceType)
                 {
                     if (moduleType == ModuleType.Drive)
                         deviceTableEntry.DeviceType = DTMLib.DeviceTypes.DeviceTypesId.PumpDrive;
                     else if (moduleType == ModuleType.Fieldbus)
-                        deviceTableEntry.DeviceType = DTMLib.DeviceTypes.DeviceTypesId.Lon;
+                        deviceTableEntry.DeviceType = DTMLib.DeviceTypes.DeviceTypesId.PumpDriveLON;
                 }
             }
             else
@@ -468,10 +468,10 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
         {
             switch (deviceTypesId)
             {
-                case DTMLib.DeviceTypes.DeviceTypesId.Lon:
+                case DTMLib.DeviceTypes.DeviceTypesId.PumpDriveLON:
                     return FieldbusModuleType.LON;
-                case DTMLib.DeviceTypes.DeviceTypesId.Profibus:
-                    return FieldbusModuleType.PROFIBUS;
+                case DTMLib.DeviceTypes.DeviceTypesId.PumpDrivePROFI:
+                    return FieldbusModuleType.Profibus;
                 default:
                     return FieldbusModuleType.NoFieldbus;
             }

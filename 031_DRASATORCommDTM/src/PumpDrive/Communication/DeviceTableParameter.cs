@@ -34,7 +34,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                     {
                         case FieldbusModuleType.LON:
                             return mAddressInformationLON;
-                        case FieldbusModuleType.PROFIBUS:
+                        case FieldbusModuleType.Profibus:
                             return mAddressInformationProfibus;
                         default:
                             throw new System.ArgumentOutOfRangeException("fieldbusModuleType");

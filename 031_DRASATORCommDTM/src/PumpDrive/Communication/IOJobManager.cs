@@ -58,19 +58,19 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
             KernelCommDtm kernelComDtm = (KernelCommDtm) mKernel;
 
             // Handlers are tried in the order they are added when a link is picked.
-            IOTransportHandlers.Add(new CalioIOTransportHandler(this, mIOLogger, kernelComDtm, DeviceDriverType.Serial,null, "Calio Modbus")); //CommandChannel
+            IOTransportHandlers.Add(new CalioIOTransportHandler(this, mIOLogger, kernelComDtm, DeviceDriverType.RS232,null, "Calio Modbus")); //CommandChannel
 
-            IOTransportHandlers.Add(new DrasatorServiceMTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.Serial, null, "DRASATOR Service/M"));
+            IOTransportHandlers.Add(new DrasatorServiceMTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.RS232, null, "DRASATOR Service/M"));
 
-            IOTransportHandlers.Add(new ReelIOTransportHandler(this, mIOLogger, kernelComDtm, DeviceDriverType.Serial, null, "PD Reel RS232"));
+            IOTransportHandlers.Add(new ReelIOTransportHandler(this, mIOLogger, kernelComDtm, DeviceDriverType.RS232, null, "PD Reel RS232"));
 
-            IOTransportHandlers.Add(new DrasatorModbusHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.NamedPipe, "\\\\.\\pipe\\ksbpipe", "PD HL-Modbus Pipe"));
+            IOTransportHandlers.Add(new DrasatorModbusHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.NAMEDPIPE, "\\\\.\\pipe\\ksbpipe", "PD HL-Modbus Pipe"));
 
-            IOTransportHandlers.Add(new DrasatorModbusHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.Serial, null, "PD HL-Modbus RS232"));
+            IOTransportHandlers.Add(new DrasatorModbusHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.RS232, null, "PD HL-Modbus RS232"));
 
-            IOTransportHandlers.Add(new DrasatorServiceHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.NamedPipe, "\\\\.\\pipe\\ksbpipe", "PC HL-Service Pipe"));
+            IOTransportHandlers.Add(new DrasatorServiceHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.NAMEDPIPE, "\\\\.\\pipe\\ksbpipe", "PC HL-Service Pipe"));
 
-            IOTransportHandlers.Add(new DrasatorServiceHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.Serial, null, "PC HL-Service RS232"));
+            IOTransportHandlers.Add(new DrasatorServiceHighLevelIOTransporthandler(this, mIOLogger, kernelComDtm, DeviceDriverType.RS232, null, "PC HL-Service RS232"));
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
                         {
                             // Polling for a panel is only needed when no panel is present and at
                             // least one drive is not in boot load mode.
-                            if (!mIOTransportHandler.DeviceTable.HmiExists && !mIOTransportHandler.DeviceTable.CheckAllDrivesInBootloadMode())
+                            if (!mIOTransportHandler.DeviceTable.HmiExists && !((DeviceTable)mIOTransportHandler.DeviceTable).CheckAllDrivesInBootloadMode())
                             {
                                 mDetectTimer.Change(mUpdatePeriod, mUpdatePeriod);
                                 if (HmiDetectJobStartPossible)
@@ -192,7 +192,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
 
         private void OnTimer(object stateInfo)
         {
-            using (mProtector.Protect())
+            using (mProtector.Protect)
             {
                 DateTime currentTime =  DateTime.Now;
 

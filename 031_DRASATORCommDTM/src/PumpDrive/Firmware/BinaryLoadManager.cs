@@ -97,7 +97,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
             // HMI type is Unknown here, which makes GetFirmwareUpdateFiles choose the drive or
             // fieldbus parameter file rather than the HMI one.
-            FirmwareUpdateFiles fwUpdateFiles = GetFwUpdateFilesForConnectedSubdevice(deviceTableEntry.SoftwareVersion, deviceTableEntry.BinfileVersion, deviceTableEntry.ModuleType, HMIType.Unknown, fieldbusType, userId);
+            FirmwareUpdateFiles fwUpdateFiles = GetFwUpdateFilesForConnectedSubdevice(deviceTableEntry.SoftwareVersion, deviceTableEntry.BinfileVersion, deviceTableEntry.ModuleType, HMIType.None, fieldbusType, userId);
             return CreateDeviceBinary(fwUpdateFiles, deviceTableEntry.SoftwareVersion, mDeviceTable.FirmwareMotorParameters.Valid);
         }
 
@@ -117,7 +117,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
             // The HMI entry's BusId is passed where the sub-device path passes a user id; it is
             // used only for logging and the error text.
-            FirmwareUpdateFiles fwUpdateFiles = GetFwUpdateFilesForConnectedSubdevice(mDeviceTable.HmiEntry.SoftwareVersion, mDeviceTable.HmiEntry.BinfileVersion, ModuleType.HMI, mDeviceTable.FirmwareMotorParameters.HMIType, FieldbusModuleType.Unknown, mDeviceTable.HmiEntry.BusId);
+            FirmwareUpdateFiles fwUpdateFiles = GetFwUpdateFilesForConnectedSubdevice(mDeviceTable.HmiEntry.SoftwareVersion, mDeviceTable.HmiEntry.BinfileVersion, ModuleType.HMI, mDeviceTable.FirmwareMotorParameters.HMIType, FieldbusModuleType.NoFieldbus, mDeviceTable.HmiEntry.BusId);
             return CreateDeviceBinary(fwUpdateFiles, mDeviceTable.HmiEntry.SoftwareVersion, mDeviceTable.FirmwareMotorParameters.Valid);
         }
 
@@ -126,7 +126,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             mKernel.ErrorLogger.Info(String.Format("Trying to detect and find binary ddf files in firmware zips for connected subdevice (busId={0}) with following search parameters: softwareVersion={1}, binfileVersion={2}, moduleType={3}, hmiType={4}, fieldbusModuleType={5}", busId, softwareVersion, binfileVersion, moduleType, hmiType, fieldbusModuleType));
 
             // check PumpDrive instances are online connected via bus
-            bool online = mDeviceTable.ProtocolType == IDTMLib.DeviceInformation.DeviceProtocolType.Online;
+            bool online = mDeviceTable.ProtocolType == IDTMLib.DeviceInformation.DeviceProtocolType.ReelModbus;
 
             // The online flag comes from the table's protocol type, so an offline table searches
             // the zip set with online set to false.
@@ -139,7 +139,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             DTMLib.Firmware.PumpDrive.FWFilesEntry fwFilesEntry = null;
 
             // detect ddf files (binaries) for sub device
-            if (moduleType == ModuleType.PumpDrive)
+            if (moduleType == ModuleType.Drive)
             {
                 // When motor parameters are valid they are the only strategy tried; a miss goes
                 // straight to the fallback and the bin file version alone is not retried.
@@ -241,7 +241,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             string softwareVersion = string.Empty;
             // The HMI's own fieldbus selection is passed as Unknown; internalFieldbusType instead
             // travels inside the selection parameters.
-            FirmwareUpdateFiles fwUpdateFiles = this.GetFwUpdateFilesOffline(internalHmiType, internalFieldbusType, motorParameterCollection, hmiType, FieldbusModuleType.Unknown, ModuleType.HMI, out softwareVersion);
+            FirmwareUpdateFiles fwUpdateFiles = this.GetFwUpdateFilesOffline(internalHmiType, internalFieldbusType, motorParameterCollection, hmiType, FieldbusModuleType.NoFieldbus, ModuleType.HMI, out softwareVersion);
 
             // Always passes true for loadedViaMotorParameters, because offline selection is done
             // only by motor parameters.
@@ -261,7 +261,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
         public DeviceBinary2 GetBinaryDdfDataOffline(HMIType internalHmiType, FieldbusModuleType internalFieldbusType,  FieldbusModuleType fieldbusType, List<IDTMLib.DeviceInformation.MotorParameter> motorParameterCollection, ModuleType moduleType)
         {
             string softwareVersion = string.Empty;
-            FirmwareUpdateFiles fwUpdateFiles = this.GetFwUpdateFilesOffline(internalHmiType, internalFieldbusType, motorParameterCollection, HMIType.Unknown, fieldbusType, moduleType, out softwareVersion);
+            FirmwareUpdateFiles fwUpdateFiles = this.GetFwUpdateFilesOffline(internalHmiType, internalFieldbusType, motorParameterCollection, HMIType.None, fieldbusType, moduleType, out softwareVersion);
 
             return this.CreateDeviceBinary(fwUpdateFiles, softwareVersion, true);
         }
@@ -281,7 +281,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             {
                 // The software version is the BIN file name without its extension, taken from the
                 // first matching entry only.
-                softwareVersion = DTMLib.Firmware.PumpDrive.FWFilesSelectionManager.RemoveFileExtension(result[0].GetFile(moduleType, hmiType, fieldbusType, DTMLib.Firmware.PumpDrive.FirmwareFileType.BIN));
+                softwareVersion = DTMLib.Firmware.PumpDrive.FWFilesSelectionManager.RemoveFileExtension(result[0].GetFile(moduleType, hmiType, fieldbusType, DTMLib.Firmware.PumpDrive.FirmwareFileType.Firmware));
             }
             else
             {
@@ -405,9 +405,9 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
         private FieldbusModuleType GetFieldbusType(DeviceTableEntrySubDevice entry)
         {
-            if (entry.ModuleType == ModuleType.PumpDrive)
+            if (entry.ModuleType == ModuleType.Drive)
             {
-                return FieldbusModuleType.Unknown;
+                return FieldbusModuleType.NoFieldbus;
             }
             else if (((DeviceTableEntryFieldbus)entry).FieldbusType == FieldbusModuleType.BacnetMsTp)
             {
@@ -455,9 +455,9 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
                 // Unknown HMI type means a drive or fieldbus module: the fieldbus type picks
                 // between the drive and fieldbus parameter files.
-                if (hmiType == HMIType.Unknown)
+                if (hmiType == HMIType.None)
                 {
-                    if (fieldbusType == FieldbusModuleType.Unknown)
+                    if (fieldbusType == FieldbusModuleType.NoFieldbus)
                     {
                         parameterFileShortName = firmwareFiles.DriveParameterFile;
                     }
@@ -544,7 +544,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
         {
             // The hmiType argument is not consulted; only the HMI type stored in the motor
             // parameters decides.
-            return motorParameters.HMIType != HMIType.Backup_Restore_Single && motorParameters.HMIType != HMIType.Unknown;
+            return motorParameters.HMIType != HMIType.Backup_Restore_Single && motorParameters.HMIType != HMIType.None;
         } 
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
                     // The lower bound is checked on the raw address but the upper bound on the
                     // scaled one. A record ending beyond the range is skipped whole, not clipped.
-                    if ((sr.Info == SRecord.InfoType.Record) && (sr.Address >= FromAddress))
+                    if ((sr.Info == SRecord.RecordInfo.Memory) && (sr.Address >= FromAddress))
                     {
                         if (addr + sr.Data.Length > to)
                         {

@@ -83,7 +83,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                 return (new DRASATOR.DTMLib.Firmware.FirmwareJob[] { });
             }
 
-            var mtjobs = BinaryDownload(description, address, null, firmware.HelpFile, Filetype.Help, DelayAfterHelp);
+            var mtjobs = BinaryDownload(description, address, null, firmware.HelpFile, Filetype.HelpFile, DelayAfterHelp);
             return (mtjobs);
         }
 
@@ -94,7 +94,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                 return (new DRASATOR.DTMLib.Firmware.FirmwareJob[] { });
             }
 
-            var mtjobs = BinaryDownload(description, address, null, firmware.UnitFile, Filetype.Unit, DelayAfterUnit);
+            var mtjobs = BinaryDownload(description, address, null, firmware.UnitFile, Filetype.UnitFile, DelayAfterUnit);
             return (mtjobs);
         }
 
@@ -105,7 +105,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                 return (new DRASATOR.DTMLib.Firmware.FirmwareJob[] { });
             }
 
-            var mtjobs = BinaryDownload(description, address, addressIsSerialNumber, firmware.ParameterFile, Filetype.Parameter, DelayAfterBin);
+            var mtjobs = BinaryDownload(description, address, addressIsSerialNumber, firmware.ParameterFile, Filetype.DeviceBinary, DelayAfterBin);
             return (mtjobs);
         }
 
@@ -185,7 +185,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                 int nrecords = 0;
                 foreach (SRecord sr in file)
                 {
-                    if (sr.Info == SRecord.InfoType.Record)
+                    if (sr.Info == SRecord.RecordInfo.Memory)
                     {
                         nrecords++;
                         // A record that fits neither the FW1 nor the FW2 range keeps a
@@ -214,13 +214,13 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
                 // FW1 is queued before FW2. Only the end job for FW2 sets RebuildMappingTable, so
                 // the device table is rebuilt once, after the last part.
-                var jobs = Download(description, address, addressIsSerialNumber, fw1, Filetype.Firmware01, file.Name, true, DelayAfterFW1);
+                var jobs = Download(description, address, addressIsSerialNumber, fw1, Filetype.DeviceFW1, file.Name, true, DelayAfterFW1);
                 if (jobs != null)
                 {
                     joblist.AddRange(jobs);
                 }
 
-                jobs = Download(description, address, addressIsSerialNumber, fw2, Filetype.Firmware02, file.Name, true, DelayAfterFW2);
+                jobs = Download(description, address, addressIsSerialNumber, fw2, Filetype.DeviceFW2, file.Name, true, DelayAfterFW2);
                 if (jobs != null)
                 {
                     joblist.AddRange(jobs);
@@ -309,10 +309,10 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
         /// </summary>
         public DRASATOR.DTMLib.Firmware.FirmwareJob[] CreateJobForServerGuardTime(string description, int address, SerialNumber addressIsSerialNumber, double value)
         {
-            int exponent = (int)FunctionBlocks.Server.GuardTimeExponent.MinusThree;
+            int exponent = -3; // the guard time register holds milliseconds
             uint intvalue = (uint)(value * Math.Pow(10, Math.Abs(exponent)));
 
-            var job = CreateWriteRegisterJob("", description, address, addressIsSerialNumber, Registers.ServerGuardTimer, intvalue);
+            var job = CreateWriteRegisterJob("", description, address, addressIsSerialNumber, Registers.ServerGuardTime, intvalue);
             return (new DRASATOR.DTMLib.Firmware.FirmwareJob[] { job });
         }
 
@@ -320,8 +320,8 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
         {
             // The two settings reads are queued before the reboot coil, so they run while the
             // device still answers.
-            var jobReadServerSettings = CreateReadRegisterJob("", "", address, addressIsSerialNumber, Registers.ServerConnectionTimer, 2);
-            var jobReadGuardTimeSettings = CreateReadRegisterJob("", "", address, addressIsSerialNumber, Registers.ServerGuardTimer, 2);
+            var jobReadServerSettings = CreateReadRegisterJob("", "", address, addressIsSerialNumber, Registers.NetworkManager, 2);
+            var jobReadGuardTimeSettings = CreateReadRegisterJob("", "", address, addressIsSerialNumber, Registers.ServerGuardTime, 2);
             var job = CreateCoilCommandJob("system reboot", address, addressIsSerialNumber, Registers.SystemReboot, RegisterOnOff.On);
             job.RebuildMappingTable = true;
             job.WaitAfter = new TimeSpan(0, 0, DelayAfterSystemReboot);
@@ -357,7 +357,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             IOFrame.Add(frame, ref p, (ushort)2);
             frame[p++] = 4;
             IOFrame.AddValue(frame, ref p, value);
-            return (new FirmwareJob(filename, description, address, addressIsSerialNumber, FunctionCodes.WriteHoldingRegisters, frame));
+            return (new FirmwareJob(filename, description, address, addressIsSerialNumber, FunctionCodes.WriteMultipleRegisters, frame));
         }
 
         /// <summary>

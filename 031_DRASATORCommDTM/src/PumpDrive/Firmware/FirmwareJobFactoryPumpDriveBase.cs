@@ -53,7 +53,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             }
             frame[p++] = 0;
 
-            var job = new FirmwareJob(fnm, description, address, addressIsSerialNumber, FunctionCodes.DownLoadInit, frame);
+            var job = new FirmwareJob(fnm, description, address, addressIsSerialNumber, FunctionCodes.StartDownloadFile, frame);
             return (new FirmwareJob[] { job });
         }
 
@@ -72,7 +72,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             frame[p++] = 4;
             IOFrame.AddValue(frame, ref p, 0u);
 
-            var fwjob = new FirmwareJob("", description, address, addressIsSerialNumber, FunctionCodes.WriteHoldingRegisters, frame)
+            var fwjob = new FirmwareJob("", description, address, addressIsSerialNumber, FunctionCodes.WriteMultipleRegisters, frame)
             {
                 WaitAfter = new TimeSpan(0, 0, DelayAfterBootMode)
             };
@@ -84,7 +84,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
         protected override DRASATOR.DTMLib.Firmware.FirmwareJob OnCreateFileDownloadJob(byte[] frame, string filename, string description, int address, SerialNumber addressIsSerialNumber, bool isFirmwareUpdate)
         {
-            return (new FirmwareJob(filename, description, address, addressIsSerialNumber, FunctionCodes.DownLoadContent, frame));
+            return (new FirmwareJob(filename, description, address, addressIsSerialNumber, FunctionCodes.DownloadFile, frame));
         }
 
         protected FirmwareJob[] StopDownload(string filename, string description, int address, SerialNumber addressIsSerialNumber, byte filetype, int delayAfter)
@@ -94,13 +94,13 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             frame[0] = 0;
             frame[1] = 1; //filecounter  !!! hard coded
             frame[2] = filetype;
-            var job = new FirmwareJob(filename, description, address, addressIsSerialNumber, FunctionCodes.DownLoadEnd, frame);
+            var job = new FirmwareJob(filename, description, address, addressIsSerialNumber, FunctionCodes.EndDownloadFile, frame);
             if (delayAfter > 0)
             {
                 job.WaitAfter = new TimeSpan(0, 0, delayAfter);
             }
             job.Noresponse = true;
-            if (filetype == (byte)Filetype.Firmware02)
+            if (filetype == (byte)Filetype.DeviceFW2)
             {
                 job.RebuildMappingTable = true;
             }

@@ -31,9 +31,9 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
             switch (fwjob.FunctionCode)
             {
-                case FunctionCodes.DownLoadInit:
-                case FunctionCodes.DownLoadContent:
-                case FunctionCodes.DownLoadEnd:
+                case FunctionCodes.StartDownloadFile:
+                case FunctionCodes.DownloadFile:
+                case FunctionCodes.EndDownloadFile:
                     if ((fwjob.Noresponse == false) && ((fwjob.Reply == null) || (fwjob.Reply.Length < 3) || (fwjob.Reply[2] != 0)))
                     {
                         if (fwjob.Reply == null)
@@ -59,7 +59,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                 {
                     // A failed start is resent up to two more times; on the third failure the
                     // whole sequence is stopped.
-                    case FunctionCodes.DownLoadInit:
+                    case FunctionCodes.StartDownloadFile:
                     {
                         fwjob.Retries++;
                         if (fwjob.Retries < 3)
@@ -73,7 +73,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                         break;
                     }
                     // An error on the end job is treated as success.
-                    case FunctionCodes.DownLoadEnd: //ignore break command error, SPLPD responss with error if success
+                    case FunctionCodes.EndDownloadFile: //ignore break command error, SPLPD responss with error if success
                     {
                         succ = true;
                         break;

@@ -114,7 +114,7 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
 
     private CommunicationChannel GetActiveChannel()
     {
-      Channels channels = (Channels) mKernel.Configuration.Channels;
+      DTMLib.Channels channels = (DTMLib.Channels) mKernel.Configuration.Channels;
       return channels.ChannelSelectionManager.GetActiveChannel();
     }
 
@@ -164,7 +164,7 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
         {
           strModuleType = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULETYPE_DRIVE");
         }
-        else if (deviceEntry.ModuleType == ModuleType.Communication)
+        else if (deviceEntry.ModuleType == ModuleType.Fieldbus)
         {
           strModuleType = Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULETYPE_FIELDBUS");
         }
@@ -172,13 +172,13 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
         // that starts with the parenthesis.
         switch (deviceEntry.DeviceType)
         {
-          case DeviceTypesId.Profibus:
+          case DeviceTypesId.PumpDrivePROFI:
             strModuleType += " (" + Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULE_PROFIBUS") + ")";
             break;
-          case DeviceTypesId.LonWorks:
+          case DeviceTypesId.PumpDriveLON:
             strModuleType += " (" + Localization.GetResString(DTMLib.Config.DefaultResource + "LBL_MODULE_LON") + ")";
             break;
-          case DeviceTypesId.UnknownDrive:
+          case DeviceTypesId.DeviceBootMode:
             strModuleType += " (Boot Mode)";
             break;
         }

@@ -22,10 +22,10 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware
         {
             switch (firmwareUpdateProtocol)
             {
-                case IDTMLibFirmware.FirmwareUpdateProtocol.ServiceM:
+                case IDTMLibFirmware.FirmwareUpdateProtocol.ServiceM_File:
                     return new SJobFactories.FirmwareJobFactoryServiceM(mKernel);
 
-                case IDTMLibFirmware.FirmwareUpdateProtocol.PumpDriveTunnel:
+                case IDTMLibFirmware.FirmwareUpdateProtocol.Tunnel_ReelModbus_MotionControl:
                     return new SJobFactories.FirmwareJobFactoryPumpDriveTunnel(mKernel);
 
                 // Any protocol other than ServiceM or PumpDriveTunnel returns null, not an

@@ -22,6 +22,11 @@ namespace DRASATOR.IDTMLib.DtmFunctions.Histogram
 
         /// <summary>If set, the DTM supports a flow volume histogram.</summary>
         [EnumMember]
-        FlowVolume = 2
+        FlowVolume = 2,
+
+        /// <summary>Level-control histograms; the names are written into the histogram XML.</summary>
+        [EnumMember] LevelHistogram = 3,
+        [EnumMember] Load_spectrum = 4,
+        [EnumMember] Power_consumption = 5
     }
 }

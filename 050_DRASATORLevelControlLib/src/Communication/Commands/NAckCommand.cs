@@ -33,10 +33,10 @@ namespace DRASATOR.LevelControlLib.Communication.Commands
             {
                 Address = 1,
                 FunctionCode = (int)mFunctionCodeServiceProtocol,
-                Data = "2;" + ((int)NACKErrorCode.LOGIN_NEEDED).ToString(),
+                Data = "2;" + ((int)NACKErrorCode.NOT_LOGGED_IN).ToString(),
                 Error = "NACK",
                 IsAcknowledge = false,
-                NackErrorCode = NACKErrorCode.LOGIN_NEEDED,
+                NackErrorCode = NACKErrorCode.NOT_LOGGED_IN,
             };
 
             // The request frame is read here, so a null frame throws after the response has

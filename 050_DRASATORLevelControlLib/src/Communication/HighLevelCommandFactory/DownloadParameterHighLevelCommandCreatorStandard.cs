@@ -11,7 +11,7 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory {
     /// The wait after reset comes from the global parameter setting, not from the device.
     /// </summary>
     protected override int GetWaitAfterReset(Kernel kernel) {
-      return kernel.BO.Settings.ParameterSettings.ResetAfterChangeVal;
+      return kernel.ParameterSettings.ResetAfterChangeVal;
     }
 
 

@@ -11,7 +11,7 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
     /// Uses the same reset wait setting as the download parameter creator.
     /// </summary>
     protected override int GetWaitAfterReset(Kernel kernel) {
-      return kernel.BO.Settings.ParameterSettings.ResetAfterChangeVal;
+      return kernel.ParameterSettings.ResetAfterChangeVal;
     }
   }
 }

@@ -14,7 +14,7 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
     /// Only the localized name and progress flag are set; the address, direction, parameter manager
     /// and dataset are not used.
     /// </summary>
-    public override GetFailures CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, Kernel kernel) {
+    public override GetFailures CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, DRASATOR.DTMLib.Engine.Kernel kernel) {
       GetFailures getFailures = new GetFailures();
       getFailures.Name = kernel.Localization.GetResString(Config.DefaultResource + "LBL_COMMAND_GET_FAILURES_READ");
       getFailures.ShowProgress = true;

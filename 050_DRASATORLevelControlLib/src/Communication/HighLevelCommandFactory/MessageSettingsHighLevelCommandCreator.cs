@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using DRASATOR.DTMLib.Engine;
@@ -30,13 +31,15 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
         /// The direction only selects the localized read or write label; the parameter and failure
         /// list are built the same way for both.
         /// </summary>
-        public override MessageSettings CreateCommand(int deviceAddress, IORequest direction, Manager manager, ParameterDataSet dataset, Kernel kernel)
+        public override MessageSettings CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, Kernel kernel)
         {
+            // These commands are built from the old parameter stack, which the kernel holds.
+            var manager = (kernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters)?.Manager as Manager;
             var command = new MessageSettings
             {
                 ShowProgress = true,
                 MessageSettingsParameter = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x10013),
-                Name = direction == IORequest.Read
+                Name = direction == IORequest.FromDevice
                     ? Ixmetia.DTMKit.Localisation.Manager.GetResString(Config.DefaultResource + "LBL_COMMAND_MESSAGE_SETTINGS_READ")
                     : Ixmetia.DTMKit.Localisation.Manager.GetResString(Config.DefaultResource + "LBL_COMMAND_MESSAGE_SETTINGS_WRITE"),
                 Configs = CreateFailureConfigs(manager)
@@ -86,14 +89,14 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
         {
             switch (trafficLight)
             {
-                case TrafficLightSettingsEnum.GreenLamp:
+                case TrafficLightSettingsEnum.TLE_GREEN:
                     return FailureConfig.TrafficLight.Green;
-                case TrafficLightSettingsEnum.YellowLamp:
-                    return FailureConfig.TrafficLight.Yellow;
-                case TrafficLightSettingsEnum.RedLamp:
+                case TrafficLightSettingsEnum.TLE_ORANGE:
+                    return FailureConfig.TrafficLight.Orange;
+                case TrafficLightSettingsEnum.TLE_RED:
                     return FailureConfig.TrafficLight.Red;
                 default:
-                    return FailureConfig.TrafficLight.NoLight;
+                    return FailureConfig.TrafficLight.None;
             }
         }
     }

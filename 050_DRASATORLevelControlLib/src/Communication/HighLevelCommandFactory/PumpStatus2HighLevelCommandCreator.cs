@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using DRASATOR.DTMLib.Engine;
@@ -10,6 +11,7 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
 {
     using HighLevelCommandFactory = DRASATOR.DTMLib.Communication.HighLevelCommandFactory.HighLevelCommandFactory;
     using Parameter = Ixmetia.ProtocolContract.Parameter;
+    using Manager = DRASATOR.DTMLib.Parameter.Manager;
 
     /// <summary>
     /// The attribute registers this creator for PumpStatus2 commands.
@@ -17,8 +19,10 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
     [HighLevelCommandFactoryInfo(HighLevelCommandType = typeof(PumpStatus2))]
     public class PumpStatus2HighLevelCommandCreator : HighLevelCommandCreatorBase<PumpStatus2>
     {
-        public override PumpStatus2 CreateCommand(int deviceAddress, IORequest direction, Manager manager, ParameterDataSet dataset, Kernel kernel)
+        public override PumpStatus2 CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, Kernel kernel)
         {
+            // These commands are built from the old parameter stack, which the kernel holds.
+            var manager = (kernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters)?.Manager as Manager;
             var command = new PumpStatus2
             {
                 Name = "Read pumpstatus",

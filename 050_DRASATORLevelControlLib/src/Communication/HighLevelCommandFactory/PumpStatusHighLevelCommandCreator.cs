@@ -1,3 +1,4 @@
+using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using DRASATOR.DTMLib.Engine;
@@ -9,6 +10,8 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
 {
     using HighLevelCommandFactory = DRASATOR.DTMLib.Communication.HighLevelCommandFactory.HighLevelCommandFactory;
     using Parameter = Ixmetia.ProtocolContract.Parameter;
+    using Manager = DRASATOR.DTMLib.Parameter.Manager;
+    using PumpStatus = Ixmetia.ProtocolContract.PumpStatus;
 
     [HighLevelCommandFactoryInfo(HighLevelCommandType = typeof(PumpStatus))]
     public class PumpStatusHighLevelCommandCreator : HighLevelCommandCreatorBase<PumpStatus>
@@ -16,8 +19,10 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
         /// <summary>
         /// The direction and dataset are ignored; this command is always a read.
         /// </summary>
-        public override PumpStatus CreateCommand(int deviceAddress, IORequest direction, Manager manager, ParameterDataSet dataset, Kernel kernel)
+        public override PumpStatus CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, Kernel kernel)
         {
+            // These commands are built from the old parameter stack, which the kernel holds.
+            var manager = (kernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters)?.Manager as Manager;
             var command = new PumpStatus
             {
                 Name = "Read pumpstatus",

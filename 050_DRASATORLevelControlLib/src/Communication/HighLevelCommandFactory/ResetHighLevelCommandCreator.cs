@@ -12,7 +12,7 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
       Reset reset = new Reset();
       // Takes its wait from the same setting as the download and function creators; the name is
       // fixed and not localized.
-      reset.WaitAfterReset = kernel.BO.Settings.ParameterSettings.ResetAfterChangeVal;
+      reset.WaitAfterReset = kernel.ParameterSettings.ResetAfterChangeVal;
       reset.Name = "Reset";
       return reset;
     }

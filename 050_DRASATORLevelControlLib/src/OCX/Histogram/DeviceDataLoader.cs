@@ -1,5 +1,6 @@
 namespace DRASATOR.LevelControlLib.OCX.Histogram
 {
+    using Parameter = Ixmetia.DTMKit.DeviceDescription.Parameter;
 
     using System;
 
@@ -13,9 +14,11 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
     using Ixmetia.ProtocolContract;
     using DeviceFunction = DRASATOR.LevelControlLib.Parameter.DeviceFunction;
     using HistogramType = DRASATOR.IDTMLib.DtmFunctions.Histogram.HistogramType;
+    using Kernel = DRASATOR.DTMLib.Engine.Kernel;
     using Manager = Ixmetia.DTMKit.Localisation.Manager;
     using OnlineManager = DRASATOR.LevelControlLib.Parameter.OnlineManager;
     using ParameterManager = DRASATOR.LevelControlLib.Parameter.Manager;
+    using StandardRegisters = DRASATOR.DTMLib.StandardRegisters;
 
     /// <summary> Loads the histogram data from the device.
     /// </summary>

@@ -65,7 +65,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Histogram3DControl));
             this.c1Chart3D1 = new C1.Win.C1Chart3D.C1Chart3D();
             this.resourceManagerSetter1 = new Ixmetia.Common.Localization.ResourceManagerSetter();
-            resources = Manager.GetResourceManager(typeof (Histogram3DControl));
+            resources = ResourceManagerProvider.GetResourceManager(typeof (Histogram3DControl));
             ((System.ComponentModel.ISupportInitialize)(this.c1Chart3D1)).BeginInit();
             this.SuspendLayout();
             // 

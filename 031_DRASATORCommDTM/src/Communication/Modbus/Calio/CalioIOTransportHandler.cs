@@ -26,7 +26,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
     /// </summary>
     public class CalioIOTransportHandler : HighLevelIOTransportHandler
     {
-        public CalioIOTransportHandler(IIOJobManager ioJobManager, KitLogger ioResultLogger, Kernel kernel, DeviceDriverType driverType, string namedPipeName, string uniqueName)
+        public CalioIOTransportHandler(IIOJobManager ioJobManager, KitLogger ioResultLogger, LevelControlLib.Engine.KernelCommDtm kernel, DeviceDriverType driverType, string namedPipeName, string uniqueName)
             : base(ioJobManager, ioResultLogger, kernel, driverType, namedPipeName, uniqueName)
         {
             // The cast result is used without a null check in both handlers below, so the kernel's
@@ -37,7 +37,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
             // driver settings.
             kernel.DTMStateChanged += dtmStateChangedEventArgs =>
             {
-                if (dtmStateChangedEventArgs == Ixmetia.DTMKit.FDT.DTMState.DTMStateDisposing)
+                if (dtmStateChangedEventArgs == Ixmetia.DTMKit.FDT.DTMState.Zombie)
                 {
                     SetCalioBaudRate(parametersHandler);
                 }
@@ -59,7 +59,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
 
         private void LoggingEventHandler(LoggingCommandEventArgs e)
         {
-            LogIOResult(IOResultLogger, e);
+            LevelControlLib.Communication.IOTransportHandler.LogIOResult(IOResultLogger, e);
         }
 
         public override string ProtocolName => "Calio Modbus";
@@ -119,7 +119,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
         {
             // This can be null, in which case the group is returned without being registered as
             // dependent on the selection.
-            Parameter transportHandlerEnumParameter = mParameterManager.GetParameter(DeviceParameterId.TransportHandlerEnum) as Parameter;
+            Parameter transportHandlerEnumParameter = mParameterManager.GetParameter((int)CommDtmInternalIds.TransportHandler) as Parameter;
             ParameterGroup calioGroup = base.OnCreateTransportHandlerGroup();
             calioGroup.Dependency = CreateDependencyForCalioParameters();
 
@@ -139,9 +139,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
             Parameter deviceAddressParameter = new DRASATOR.DTMLib.Parameter.FactorValueParameter(Localization, CreateDependencyForCalioParameters())
             {
                 DeviceDataType = ParameterDataType.UInt8,
-                ID = Convert.ToString((int)DeviceParameterId.ModbusDeviceAddress),
-                Label = { Text = { { "de", "Geräteadresse" }, { "en", "Device Address" } } },
-                SlotAddress = (uint)DeviceParameterId.ModbusDeviceAddress,
+                ID = Convert.ToString((int)CommDtmInternalIds.CalioDeviceAddress),
+                Label = new Label(Localization, "", "") { Text = { { "de", "Geräteadresse" }, { "en", "Device Address" } } },
+                SlotAddress = (uint)CommDtmInternalIds.CalioDeviceAddress,
                 ReadOnly = false,
                 CheckCanBeChanged = false,
                 ReadRights = new DRASATOR.DTMLib.Parameter.DRASATORAccessRights(AccessRights.All),
@@ -168,9 +168,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
             Parameter deviceAddressParameter = new DRASATOR.DTMLib.Parameter.FactorValueParameter(Localization, CreateDependencyForCalioParameters())
             {
                 DeviceDataType = ParameterDataType.UInt8,
-                ID = Convert.ToString((byte)DeviceParameterId.ModbusRtuBaudRate),
-                Label = { Text = { { "de", "Baudrate" }, { "en", "Baud Rate" } } },
-                SlotAddress = (uint)DeviceParameterId.ModbusRtuBaudRate,
+                ID = Convert.ToString((byte)CommDtmInternalIds.CalioBaudRate),
+                Label = new Label(Localization, "", "") { Text = { { "de", "Baudrate" }, { "en", "Baud Rate" } } },
+                SlotAddress = (uint)CommDtmInternalIds.CalioBaudRate,
                 ReadOnly = false,
                 CheckCanBeChanged = false,
                 ReadRights = new DRASATOR.DTMLib.Parameter.DRASATORAccessRights(AccessRights.All),
@@ -202,9 +202,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
         {
             Dependency dependency = new Dependency(true, true);
 
-            Parameter transportHandlerEnumParameter = mParameterManager.GetParameter(DeviceParameterId.TransportHandlerEnum) as Parameter;
+            Parameter transportHandlerEnumParameter = mParameterManager.GetParameter((int)CommDtmInternalIds.TransportHandler) as Parameter;
             dependency.DependencyOnParameter = transportHandlerEnumParameter;
-            dependency.DependencyOperator = DependencyType.Equals;
+            dependency.DependencyOperator = DependencyType.Equal;
             // If no entry text matches ProtocolName, the value is -1 and the condition never
             // holds.
             dependency.DependencyValue = GetCalioTransportHandlerIndex(transportHandlerEnumParameter.Enum);
@@ -236,7 +236,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
         {
             // The parameter is fetched by the numeric value of ModbusRtuBaudRate used as the slot
             // address.
-            var parameter = parametersHandler.Manager.GetParameter(0, (uint)DeviceParameterId.ModbusRtuBaudRate);
+            var parameter = parametersHandler.Manager.GetParameter(0, (uint)CommDtmInternalIds.CalioBaudRate);
             var parameterValue = parametersHandler.Manager.InstanceDataSet.Read(parameter);
 
             DRASATORDriver driver = Driver as DRASATORDriver;

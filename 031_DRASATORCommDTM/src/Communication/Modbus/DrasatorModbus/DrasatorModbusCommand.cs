@@ -142,18 +142,18 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
             switch (modbusExceptionType)
             {
                 case (byte) ExceptionCodes.GeneralExceptionCode.MalformedRequest:
-                    return DRASATOR.DTMLib.Communication.NACKErrorCode.InvalidParameterValues;
+                    return DRASATOR.DTMLib.Communication.NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte) ExceptionCodes.GeneralExceptionCode.FunctionOrSubCodeNotSupported:
-                    return DRASATOR.DTMLib.Communication.NACKErrorCode.CommandIsNotAvailable;
+                    return DRASATOR.DTMLib.Communication.NACKErrorCode.UNKNOWN_COMMAND;
                 case (byte) ExceptionCodes.GeneralExceptionCode.IllegalDataAddress:
-                    return DRASATOR.DTMLib.Communication.NACKErrorCode.FieldAddress;
+                    return DRASATOR.DTMLib.Communication.NACKErrorCode.ID_NOT_FOUND;
                 case (byte) ExceptionCodes.GeneralExceptionCode.GatewayCommandNotProcessed:
                 case (byte) ExceptionCodes.GeneralExceptionCode.GeneralPollingError:
-                    return DRASATOR.DTMLib.Communication.NACKErrorCode.Internal;
+                    return DRASATOR.DTMLib.Communication.NACKErrorCode.INTERNAL_ERROR;
                 default:
                     string message = string.Format ("Cannot map modbus exception code '{0}' to serviceprotocol NACK error code.", modbusExceptionType);
                     mLogMessage.Append (message);
-                    return DRASATOR.DTMLib.Communication.NACKErrorCode.Undefined;
+                    return DRASATOR.DTMLib.Communication.NACKErrorCode.UNDEFINED;
             }
         }
 

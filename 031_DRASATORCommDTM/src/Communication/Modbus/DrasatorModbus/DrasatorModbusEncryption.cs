@@ -90,7 +90,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
         {
             System.Collections.ArrayList temp = new System.Collections.ArrayList ();
             byte[] a2 = Get1 (driver);
-            Array.Reverse (a2);
+            System.Array.Reverse (a2);
             byte[] vs2 = Get2 (driver);
 
             for (int i = 0; i < value.Length; i++)
@@ -143,7 +143,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
 
             byte[] byValue = new byte[aValue.Length];
             aValue.CopyTo (byValue, 0);
-            Array.Reverse (byValue);
+            System.Array.Reverse (byValue);
           
             byte[] vValue = new byte[bValue.Length];
             bValue.CopyTo (vValue, 0);

@@ -52,7 +52,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
         {
             var response = base.OnTransmitJobToDevice (protocolRequestFrame, requestSettings, protocolSettings);
 
-            if (response.NackErrorCode == NACKErrorCode.CommandUnknownSubFunction && requestSettings.ParameterDataType == ParameterDataType.String)
+            if (response.NackErrorCode == NACKErrorCode.UNKNOWN_COMMAND && requestSettings.ParameterDataType == ParameterDataType.String)
             {
                 if (Commands.StringParameterDrasatorModbus.IsStringParameterUpload (protocolRequestFrame) ||
                     protocolRequestFrame.FunctionCode == 74)
@@ -116,7 +116,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
 
         protected virtual void OnLogging(LoggingCommandEventArgs e)
         {
-            IOTransportHandler.LogIOResult(IOResultLogger, e);
+            LevelControlLib.Communication.IOTransportHandler.LogIOResult(IOResultLogger, e);
         }
     }
 }

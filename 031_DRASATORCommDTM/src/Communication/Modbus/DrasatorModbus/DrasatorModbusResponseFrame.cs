@@ -1,5 +1,6 @@
 using System;
 using DRASATOR.DTMLib.Communication.Modbus;
+using static DRASATOR.DTMLib.Communication.Modbus.ModbusRequestFrameBase;
 using DRASATOR.DTMLib.Drivers;
 
 namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus

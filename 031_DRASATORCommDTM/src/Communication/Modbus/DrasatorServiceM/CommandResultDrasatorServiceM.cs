@@ -9,7 +9,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
         {
             // A new result starts as a failure with the base NACK code, so the caller must set
             // both on success.
-            this.NACKErrorCode = DRASATOR.DTMLib.Communication.NACKErrorCode.NACK_ERROR_CODE_BASE;
+            this.NACKErrorCode = DRASATOR.DTMLib.Communication.NACKErrorCode.UNDEFINED;
             this.Succeeded = false;
             this.Value = null;
             // HdrInfo starts as an empty array rather than null, so readers can check its length

@@ -193,7 +193,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
         {
             // The out value stays IllegalResponse on success; callers should look at
             // commandSuccessfull first.
-            nackErrorCode = DTMLib.Communication.NACKErrorCode.IllegalResponse;
+            nackErrorCode = DTMLib.Communication.NACKErrorCode.UNDEFINED;
 
             DTMLib.Communication.RequestSettings requestSettings = new DTMLib.Communication.RequestSettings(true, DTMLib.Communication.CRCEnum.Modbus);
             PumpControl.Communication.ModbusCommands.CustomerModbusResponseFrame response = mReadDeviceIdentificationCommand.ReadDeviceIdentifictionInformation(requestSettings, protocolSettings, deviceIdentificationCode);
@@ -203,7 +203,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
             {
                 commandSuccessfull = false;
                 // Every error response is reported as WriteReadOnly, whatever the device sent.
-                nackErrorCode = DTMLib.Communication.NACKErrorCode.WriteReadOnly;
+                nackErrorCode = DTMLib.Communication.NACKErrorCode.ACCESS_DENIED;
                 return "";
             }
             else
@@ -225,18 +225,14 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
             // trailing comments show; they match the ids read in OnCheckDeviceIdentification.
             switch (deviceIdentificationCode)
             {
-                case DTMLib.Communication.DeviceIdentificationCode.ModbusObjectVendorName:
+                case DTMLib.Communication.DeviceIdentificationCode.VendorName:
                     return 0x00;    // VendorName
-                case DTMLib.Communication.DeviceIdentificationCode.ModbusObjectVendorUrl:
-                    return 0x04;    // VendorUrl
-                case DTMLib.Communication.DeviceIdentificationCode.ModbusObjectProductName:
+                case DTMLib.Communication.DeviceIdentificationCode.ProductName:
                     return 0x81;    // ProductName
-                case DTMLib.Communication.DeviceIdentificationCode.ModbusObjectModelName:
+                case DTMLib.Communication.DeviceIdentificationCode.DeviceSerial:
                     return 0x82;     // Serial number 
-                case DTMLib.Communication.DeviceIdentificationCode.ModbusObjectApplicationName:
+                case DTMLib.Communication.DeviceIdentificationCode.DeviceFirmwareVersion:
                     return 0x84;     // Software version 
-                case DTMLib.Communication.DeviceIdentificationCode.StationList:
-                    return 0x05;     // Stationinformations
                 default:
                     throw new System.ArgumentOutOfRangeException("deviceIdentificationCode");
             }
@@ -385,7 +381,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
         {
             // An empty ModuleType value leads to a single placeholder main module instead of a
             // list read from the device.
-            string moduleTypeParameterValue = ReadParameterValue(deviceTableEntry.DeviceNumber, DTMLib.Parameter.DeviceTableParameterType.ModuleType, deviceConfigLoader);
+            string moduleTypeParameterValue = ReadParameterValue(deviceTableEntry.DeviceNumber, DTMLib.Parameter.DeviceTableParameterType.FoundModules, deviceConfigLoader);
             if (!string.IsNullOrEmpty(moduleTypeParameterValue))
             {
                 foreach (int moduleType in GetFoundModuleTypes(moduleTypeParameterValue))
@@ -521,7 +517,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
                 module.IsMainModule = deviceTypeMainModule.HasValue && deviceTypeMainModule.Value == moduleType;
 
                 module.FirmwareVersion = ReadParameterValue(deviceNumber, DTMLib.Parameter.DeviceTableParameterType.FirmwareVersion, deviceConfigLoader, moduleType);
-                module.CompatibilityVersion = ReadParameterValue(deviceNumber, DTMLib.Parameter.DeviceTableParameterType.CompatibilityVersion, deviceConfigLoader, moduleType);
+                module.CompatibilityVersion = ReadParameterValue(deviceNumber, DTMLib.Parameter.DeviceTableParameterType.CompatibleVersion, deviceConfigLoader, moduleType);
                 // A module whose firmware version starts with "Bootloader" (any case) is treated
                 // as being in bootload mode. A null version read here would throw.
                 module.IsInBootloadMode = module.FirmwareVersion.StartsWith(BOOTLOADER_LABEL, true, Thread.CurrentThread.CurrentCulture);

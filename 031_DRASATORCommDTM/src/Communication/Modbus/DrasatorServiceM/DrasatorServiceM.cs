@@ -363,7 +363,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
 
         protected override DeviceTableManager OnCreateDeviceTableManager()
         {
-            return new DeviceTableManagerDrasatorServiceM(DeviceProtocolType.ServiceM, IOResultLogger, mKernel, mDriver, mEncryptionActivated);
+            return new DeviceTableManagerDrasatorServiceM(DeviceProtocolType.ServiceM, IOResultLogger, (KernelCommDtm)mKernel, (IDriverTransaction2)mDriver, mEncryptionActivated);
         }
 
         protected override void OnPingSucceded(DeviceIdentificationInfo deviceIdentificationInfo)
@@ -450,7 +450,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
             // only through UpdateEncryptionInExecutern.
             mHighLevelCommandMapper.Add(typeof(UploadParameter), new HighLevel.Executer.UploadExecuterDrasatorServiceM(Driver, mKernel, IOResultLogger, mEncryptionActivated, OnLogCommunication));
             mHighLevelCommandMapper.Add(typeof(DownloadParameter), new HighLevel.Executer.DownloadExecuterDrasatorServiceM(Driver, mKernel, IOResultLogger, mEncryptionActivated, OnLogCommunication));
-            mHighLevelCommandMapper.Add(typeof(Function), new HighLevel.Executer.FunctionExecuterDrasatorServiceM(Driver, mKernel, IOResultLogger, mEncryptionActivated, OnLogCommunication));
+            mHighLevelCommandMapper.Add(typeof(Ixmetia.ProtocolContract.Function), new HighLevel.Executer.FunctionExecuterDrasatorServiceM(Driver, mKernel, IOResultLogger, mEncryptionActivated, OnLogCommunication));
             mHighLevelCommandMapper.Add(typeof(GetFailures), new HighLevel.Executer.GetFailuresExecuterDrasatorServiceM(Driver, mKernel, IOResultLogger, mEncryptionActivated, OnLogCommunication));
             mHighLevelCommandMapper.Add(typeof(AcknowledgeFailure), new HighLevel.Executer.AcknowledgeAlarmsExecuterDrasatorServiceM(Driver, mKernel, IOResultLogger, mEncryptionActivated, OnLogCommunication));
             mHighLevelCommandMapper.Add(typeof(ClearHistory), new HighLevel.Executer.ClearHistoryExecuterDrasatorServiceM(Driver, mKernel, IOResultLogger, mEncryptionActivated, OnLogCommunication));
@@ -460,7 +460,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
 
         private void OnLogCommunication(LoggingCommandEventArgs e)
         {
-            LogIOResult(IOResultLogger, e);
+            LevelControlLib.Communication.IOTransportHandler.LogIOResult(IOResultLogger, e);
         }
 
         /// <summary>
@@ -511,7 +511,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
 
                         // After a rebuild, OnDeviceTableBuildCompleted restores the main-module
                         // timings for normal traffic.
-                        BuildDeviceTable(rebuild: true);
+                        BuildDeviceTable(doDeviceIdentification: true);
                         if (DeviceTable == null || (DeviceTable.DeviceConnected == false))
                         {
                             mKernel.OnError(mKernel.Localization.GetResString((LevelControlLib.Config.DefaultResource + "ERR_TEXT_BUILD_DEVICTABLE_AFTER_FIRMWARE")));                            

@@ -70,23 +70,23 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
             switch (modbusExceptionType)
             {
                 case 0x00:
-                    return DTMLib.Communication.NACKErrorCode.IllegalResponse;
+                    return DTMLib.Communication.NACKErrorCode.UNDEFINED;
                 case 0x06:
-                    return DTMLib.Communication.NACKErrorCode.BusyPleaseRetry;
+                    return DTMLib.Communication.NACKErrorCode.BUSY;
                 case 0x01:
-                    return DTMLib.Communication.NACKErrorCode.UnregisteredCommand;
+                    return DTMLib.Communication.NACKErrorCode.UNKNOWN_COMMAND;
                 case 0x04:
-                    return DTMLib.Communication.NACKErrorCode.ProtocolError;
+                    return DTMLib.Communication.NACKErrorCode.UNDEFINED;
                 case 0x03:
-                    return DTMLib.Communication.NACKErrorCode.AccessDenied;
+                    return DTMLib.Communication.NACKErrorCode.NOT_LOGGED_IN;
                 case 0x02:
-                    return DTMLib.Communication.NACKErrorCode.ProtocolError;        // unmapped code that could be returned on write access to a DRASATOR controller
+                    return DTMLib.Communication.NACKErrorCode.UNDEFINED;        // unmapped code that could be returned on write access to a DRASATOR controller
                 case 0x10:
-                    return DTMLib.Communication.NACKErrorCode.WriteReadOnly;
+                    return DTMLib.Communication.NACKErrorCode.ACCESS_DENIED;
                 case 0x14:
-                    return DTMLib.Communication.NACKErrorCode.ProtocolError;    // unmapped code that could be returned on read access to a DRASATOR controller
+                    return DTMLib.Communication.NACKErrorCode.UNDEFINED;    // unmapped code that could be returned on read access to a DRASATOR controller
                 case 0x13:
-                    return DTMLib.Communication.NACKErrorCode.ProtocolError;    // unmapped code that could be returned on access to a DRASATOR controller
+                    return DTMLib.Communication.NACKErrorCode.UNDEFINED;    // unmapped code that could be returned on access to a DRASATOR controller
                 default:
                     throw new System.ArgumentOutOfRangeException("modbusExceptionType", string.Format("No mapping for exception code '{0:X}' defined", modbusExceptionType));
             }

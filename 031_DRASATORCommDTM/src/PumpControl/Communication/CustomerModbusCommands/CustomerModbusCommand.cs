@@ -70,22 +70,22 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands
         {
             switch (modbusExceptionType)
             {
-                case (byte)ModbusExceptionType.ServerDeviceBusy:
-                    return NACKErrorCode.DeviceBusy;
-                case (byte)ModbusExceptionType.IllegalFunctionCode:
-                    return NACKErrorCode.CommandStructureNotValid;
+                case (byte)ModbusExceptionType.SlaveDeviceBusy:
+                    return NACKErrorCode.BUSY;
+                case (byte)ModbusExceptionType.IllegalFunction:
+                    return NACKErrorCode.UNKNOWN_COMMAND;
                 case (byte)ModbusExceptionType.IllegalDataValue:
-                    return NACKErrorCode.Format;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte)ModbusExceptionType.IllegalDataAddress:
-                    return NACKErrorCode.DataPointNotSupported;
-                case (byte)ModbusExceptionType.Timeout:
-                    return NACKErrorCode.ReceiveTimeout;
+                    return NACKErrorCode.ID_NOT_FOUND;
+                case (byte)ModbusExceptionType.GatewayTargetDeviceFailedToRespond:
+                    return NACKErrorCode.TIMEOUT;
                 // Codes without a mapping are logged and reported as Unknown, including codes that
                 // do have a description above.
                 default:
                     string errorString = string.Format("Cannot map modbus exception code '{0}' to serviceprotocol NACK error code.", modbusExceptionType);
                     mLogMessage.Append(errorString);
-                    return NACKErrorCode.Unknown;
+                    return NACKErrorCode.UNDEFINED;
             }
         }
 

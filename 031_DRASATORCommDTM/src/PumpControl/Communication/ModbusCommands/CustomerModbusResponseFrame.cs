@@ -1,4 +1,5 @@
 using DRASATOR.DTMLib.Communication.Modbus;
+using static DRASATOR.DTMLib.Communication.Modbus.ModbusRequestFrameBase;
 using System;
 
 namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands

@@ -28,7 +28,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 				throw new ArgumentNullException("localization");
 			}
 
-			mHistogramCommandManager = new HistogramCommandManager(localization, driver, mLogMessage);
+			mHistogramCommandManager = new HistogramCommandManager(localization, (IDriverTransaction)driver, mLogMessage);
 		}
 
 		public HistogramInfo HistogramInfo { get; private set; }

@@ -24,7 +24,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 		public GetNumberOfFailuresLogModbusCommand(IDriver driver)
 			: base(driver)
 		{
-			mFailuresCommandManager = new FailuresCommandManager(driver, mLogMessage);
+			mFailuresCommandManager = new FailuresCommandManager((IDriverTransaction)driver, mLogMessage);
 		}
 
 

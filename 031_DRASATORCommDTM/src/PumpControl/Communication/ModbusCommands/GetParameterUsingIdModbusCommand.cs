@@ -18,7 +18,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 		public GetParameterUsingIdModbusCommand(IDriver driver)
 			: base(driver)
 		{
-			mReadHoldingRegisterSubcommand = new RegisterModbusSubCommand(driver, mLogMessage);
+			mReadHoldingRegisterSubcommand = new RegisterModbusSubCommand((IDriverTransaction)driver, mLogMessage);
 		}
 
 		protected override byte FunctionCodeModbusProtocol

@@ -18,7 +18,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 		public GetSvnModbusCommand(IDriver driver)
 			: base(driver)
 		{
-			mReadDeviceIdentificationSubCommand = new ReadDeviceIdentificationSubCommand(driver, mLogMessage);
+			mReadDeviceIdentificationSubCommand = new ReadDeviceIdentificationSubCommand((IDriverTransaction)driver, mLogMessage);
 		}
 
 		protected override byte FunctionCodeModbusProtocol

@@ -18,7 +18,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 		public PutParameterUsingIdModbusCommand(IDriver driver)
 			: base(driver)
 		{
-			mRegistersSubCommand = new RegisterModbusSubCommand(driver, mLogMessage);
+			mRegistersSubCommand = new RegisterModbusSubCommand((IDriverTransaction)driver, mLogMessage);
 		}
 
 		protected override byte FunctionCodeModbusProtocol

@@ -24,9 +24,9 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware.Worksteps
         /// <param name="serialNumber">Number of WetBridge to be updated</param>
         /// <param name="busId">BusId to be updated</param>
         /// <param name="description">Description of the workstep</param>
-        public WorkstepLogin(Control invokeControl, string label, int workstepID, FirmwareWorkflow workflow, 
+        public WorkstepLogin(Ixmetia.Common.Localization.ILocalizationManager localization, Control invokeControl, string label, int workstepID, FirmwareWorkflow workflow, 
                              Channel channel, SerialNumber serialNumber, int busId, string description) 
-            : base(invokeControl, label, workstepID, workflow, channel, serialNumber, busId, description)
+            : base(localization, invokeControl, label, workstepID, workflow, channel, serialNumber, busId, description)
         {
             // WorkstepLogin is not supposed to be displayed in the UI.
             Visible = false;

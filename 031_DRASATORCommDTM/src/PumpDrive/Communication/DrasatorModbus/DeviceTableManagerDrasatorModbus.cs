@@ -85,18 +85,18 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
                         canId,
                         DeviceTableParameters.DeviceTypeCode,
                         moduleType,
-                        FieldbusModuleType.UNKNOWN,
+                        FieldbusModuleType.NoFieldbus,
                         out commandSuccessfull,
                         out hdrInfo);
                     break;
-                case ModuleType.FieldbusModule:
+                case ModuleType.Fieldbus:
                     // For a fieldbus module only whether the read worked matters: success means
                     // DRASATORModbus, failure means the DRQ variant.
                     ReadParameterInt(
                         canId,
                         DeviceTableParameters.DeviceTypeCode,
                         moduleType,
-                        FieldbusModuleType.DRASATOR_MODBUS,
+                        FieldbusModuleType.Modbus,
                         out commandSuccessfull,
                         out hdrInfo);
 
@@ -109,12 +109,12 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
                         deviceType = (int)DeviceTypesId.DRASATORModbusDRQ;
                     }
                     break;
-                case ModuleType.FirstTimeUse:
+                case ModuleType.HMI:
                     deviceType = ReadParameterInt(
                         canId,
                         DeviceTableParameters.DeviceTypeCode,
                         moduleType,
-                        FieldbusModuleType.UNKNOWN,
+                        FieldbusModuleType.NoFieldbus,
                         out commandSuccessfull,
                         out hdrInfo);
                     // The raw code of a first-time-use module is mapped to a device type; unknown
@@ -144,7 +144,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
                 hmiType = this.ReadHmiType(out commandSuccessfull);
                 deviceTableEntryHmi.ServerGuardTime = this.ReadServerGuardTime(out commandSuccessfull);
             }
-            deviceTableEntryHmi.HmiType = hmiType == HMIType.Unknown ? HMIType.ThermalExchangerWithSplashcoolersBurkert : hmiType;
+            deviceTableEntryHmi.HmiType = hmiType == HMIType.None ? HMIType.ThermalExchangerWithSplashcoolersBurkert : hmiType;
 
             return deviceTableEntryHmi;
         }
@@ -216,7 +216,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
                 case 2:
                     return DeviceTypesId.DRASATORModbusMeasModule;
                 default:
-                    return DeviceTypesId.Unknown;
+                    return DeviceTypesId.NoDeviceType;
             }
         }
 
@@ -258,7 +258,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
 
         protected override ParameterAddressInfo GetDeviceTableParameterActiveDevice(IDeviceConfigLoaderCommDtm deviceConfigLoader)
         {
-            return this.DeviceTableParameters.ActiveDevice.GetAddressInformation(ModuleType.FirstTimeUse);
+            return this.DeviceTableParameters.ActiveDevice.GetAddressInformation(ModuleType.HMI);
         }
     }
 

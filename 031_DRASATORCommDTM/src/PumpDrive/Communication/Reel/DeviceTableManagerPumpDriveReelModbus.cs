@@ -72,7 +72,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
 
                 // deviceZipfileOnly restricts the manager to device zip files of the PD family
                 // that carry the configured prefix.
-                return new FirmwareZipfileManager(pumpDriveSettings.FirmwareDirectory, pumpDriveSettings.UnpackedFirmwareDirectory, DRASATOR.DTMLib.DeviceTypes.DeviceFamily.PD, deviceZipfileOnly: true, firmwareZipfilePrefix: pumpDriveSettings.FirmwareZipfilePrefix);
+                return new FirmwareZipfileManager(pumpDriveSettings.FirmwareDirectory, pumpDriveSettings.UnpackedFirmwareDirectory, DRASATOR.DTMLib.DeviceTypes.DeviceFamily.PumpDrive, isPumpDriveReel: true, zipfilePrefix: pumpDriveSettings.FirmwareZipfilePrefix);
             }
 
             Kernel.ErrorLogger.Info("DeviceTableManagerPumpDriveReelModbus couldn't initialize FirmwareZipfileManager, because no install directory defined.");
@@ -231,9 +231,9 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
                 var errorInfoAddressedDeviceType = false;
                 // The error flag is overwritten by each read, so only the last read's result would
                 // remain in it.
-                device.SerialNumber.Number = ReadSerialNumber(247, ModuleType.Hmi, FieldbusModuleType.None, out errorInfoAddressedDeviceType);
-                device.SoftwareVersion = ReadSoftwareVersion(247, ModuleType.Hmi, FieldbusModuleType.None, out errorInfoAddressedDeviceType);
-                device.BinfileVersion = ReadBinfileVersion(247, ModuleType.Hmi, FieldbusModuleType.None, out errorInfoAddressedDeviceType);
+                device.SerialNumber.Number = ReadSerialNumber(247, ModuleType.HMI, FieldbusModuleType.NoFieldbus, out errorInfoAddressedDeviceType);
+                device.SoftwareVersion = ReadSoftwareVersion(247, ModuleType.HMI, FieldbusModuleType.NoFieldbus, out errorInfoAddressedDeviceType);
+                device.BinfileVersion = ReadBinfileVersion(247, ModuleType.HMI, FieldbusModuleType.NoFieldbus, out errorInfoAddressedDeviceType);
                 device.ServerGuardTime = ReadServerGuardTime(out errorInfoAddressedDeviceType);
                 device.HmiType = ReadHmiType(out errorInfoAddressedDeviceType);
 
@@ -325,7 +325,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
             // Success is judged only by errorBuild being null; a null byte array with no error
             // gives an empty string that still counts as success.
             commandSuccessfull = (errorBuild == null);
-            nackErrorCode = commandSuccessfull ? NACKErrorCode.NoValidNack : NACKErrorCode.CommunicationError;
+            nackErrorCode = commandSuccessfull ? NACKErrorCode.NO_NACK : NACKErrorCode.UNKOWN_IO_ERROR;
             // The raw error block is handed back so callers can check its third byte for boot
             // mode.
             hdrInfo = errorInfoAddressedDeviceType;
@@ -440,7 +440,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
         {
             var errorInfoBuild = "";
             var errorInfoAddressedDeviceType = new byte[6];
-            const DRASATOR.PumpDriveLib.Devices.Fieldbus.FunctionCodes functionCode = DRASATOR.PumpDriveLib.Devices.Fieldbus.FunctionCodes.WriteMultipleRegisters16Bit;
+            const DRASATOR.PumpDriveLib.Devices.Fieldbus.FunctionCodes functionCode = DRASATOR.PumpDriveLib.Devices.Fieldbus.FunctionCodes.WriteMultipleRegisters;
             var registerData = GetRegisterDataUserId(userId);
             mDeviceIOHandlerReel.IO(canId, functionCode, registerData, false, ref errorInfoBuild, ref errorInfoAddressedDeviceType);
             // Any non-null error text means the write failed; an empty string with no error is not

@@ -104,7 +104,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
         {
             get
             {
-                return DeviceProtocolType.REELMODBUS;
+                return DeviceProtocolType.ReelModbus;
             }
         }
 

@@ -39,7 +39,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
         {
             this.AssignLoggingDelegate(logMethodDelegate);
             // Accounts for the one extra header byte that tunnelled frames carry.
-            mModbusSubCommand.AdditionalCommandHeaderLength = 1;
+            ((DrasatorServiceMSubCommand)mModbusSubCommand).AdditionalCommandHeaderLength = 1;
         }
 
         #endregion

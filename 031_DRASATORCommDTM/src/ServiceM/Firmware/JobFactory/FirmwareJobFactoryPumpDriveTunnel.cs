@@ -233,7 +233,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.JobFactory
                 {
                     // The image is cut to the processor address window from the firmware standard,
                     // and the data jobs count addresses from the image's start address.
-                    FWFile reelFile = new FWFile(reelSRecordFile
+                    PumpDrive.Firmware.FWFile reelFile = new PumpDrive.Firmware.FWFile(reelSRecordFile
                         , (int)dtmFirmwareStandard.ProcessorBaseAddress
                         , (int)dtmFirmwareStandard.ProcessorEndAddress
                         , true);

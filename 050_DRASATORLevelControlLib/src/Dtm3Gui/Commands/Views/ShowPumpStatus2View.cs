@@ -32,13 +32,13 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         }
 
         /// <summary>
-        /// Offered as "PumpState", like ShowPumpStatusView. The control gets the shared data set
-        /// and the cyclic updater from the GUI manager, so it shows values refreshed by the online
+        /// Offered as "PumpState", like ShowPumpStatusView. The control copies the instance data set
+        /// and gets the cyclic updater from the GUI manager, so it shows values refreshed by the online
         /// services.
         /// </summary>
         protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
-            return new PumpStatusControl(this.DtmGuiManager.Dtm2DataSet) { CyclicUpdater = this.DtmGuiManager.OnlineServices.CyclicUpdater };
+            return new PumpStatusControl() { CyclicUpdater = this.DtmGuiManager.OnlineServices.CyclicUpdater };
         }
     }
 }

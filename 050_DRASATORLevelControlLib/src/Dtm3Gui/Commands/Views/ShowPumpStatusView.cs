@@ -35,12 +35,12 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         }
 
         /// <summary>
-        /// Offered as "PumpState", like ShowPumpStatus2View. The new control is given the shared
-        /// data set and the online cyclic updater, so the pump status refreshes from the device.
+        /// Offered as "PumpState", like ShowPumpStatus2View. The new control makes its own copy of
+        /// the instance data set and is given the online cyclic updater, so the pump status refreshes from the device.
         /// </summary>
         protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
-            return new PumpStatusControl(this.DtmGuiManager.Dtm2DataSet) { CyclicUpdater = this.DtmGuiManager.OnlineServices.CyclicUpdater };
+            return new PumpStatusControl() { CyclicUpdater = this.DtmGuiManager.OnlineServices.CyclicUpdater };
         }
     }
 }

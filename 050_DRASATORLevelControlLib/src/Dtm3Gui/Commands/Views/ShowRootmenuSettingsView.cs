@@ -27,17 +27,17 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
             // The entry stays disabled unless the connected device reports firmware newer than
             // 1.3.6.
             if (visibility.Enabled)
-                visibility.Enabled = Parameter.Functions.CheckIsFirmwareVersionGreaterThan(DtmGuiManager.Bo, "1.3.6");
+                visibility = new Visibility(Parameter.Functions.CheckIsFirmwareVersionGreaterThan(DtmGuiManager.Bo, "1.3.6"), visibility.Visible);
             return visibility;
         }
 
         /// <summary>
-        /// A new control bound to the current data set is built on every call; no instance is
-        /// cached here.
+        /// A new control is built on every call (it edits its own copy of the instance data set);
+        /// no instance is cached here.
         /// </summary>
         protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
-            return new RootmenuSettingsControl(DtmGuiManager.Dtm2DataSet);
+            return new RootmenuSettingsControl();
         }
     }
 }

@@ -121,8 +121,8 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
 
         protected override byte[] GetRequestValue(string requestData, ParameterDataType parameterDataType)
         {
-            // there is value to take from request data for all the stages except a stage-requesting of 'download last data', hence it is hardcoded
-            string value = (this.FunctionCodeServiceProtocol == FunctionCodes.DownloadLastData)
+            // there is value to take from request data for all the stages except a stage-requesting of 'download last data' (a plain execute, FC 72), hence it is hardcoded
+            string value = (this.FunctionCodeServiceProtocol == FunctionCodes.EXECUTE_FUNCTION)
                 ? "0"
                 : CommandHelpers.GetValueFromRequestData(requestData);
 
@@ -178,11 +178,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             switch (modbusExceptionType)
             {
                 case (byte)ExceptionCodes.ExecuteFunctionExceptionCode.UnknownFunctionId:
-                    return NACKErrorCode.InvalidArgument;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte)ExceptionCodes.ExecuteFunctionExceptionCode.AccessRightsError:
-                    return NACKErrorCode.NotAvailable;
+                    return NACKErrorCode.NOT_LOGGED_IN;
                 case (byte)ExceptionCodes.ExecuteFunctionExceptionCode.AccessKeyInvalid:
-                    return NACKErrorCode.NotAvailable;
+                    return NACKErrorCode.NOT_LOGGED_IN;
                 default:
                     return base.GetMappedErrorCode(modbusExceptionType);
             }

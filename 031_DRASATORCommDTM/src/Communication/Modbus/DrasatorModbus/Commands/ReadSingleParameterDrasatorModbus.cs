@@ -220,11 +220,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             switch (modbusExceptionType)
             {
                 case (byte)ReadSingleParameterExceptionCode.MalformedRequest:
-                    return NACKErrorCode.InvalidArgument;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte)ReadSingleParameterExceptionCode.ResponseTooBig:
-                    return NACKErrorCode.InvalidArgument;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte)ReadSingleParameterExceptionCode.UnknownParameterId:
-                    return NACKErrorCode.ValueNotPermitted;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 default:
                     return base.GetMappedErrorCode(modbusExceptionType);
             }

@@ -104,13 +104,13 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             switch (modbusExceptionType)
             {
                 case (byte)WriteSingleParameterExceptionCode.UnknownParameterId:
-                    return NACKErrorCode.InvalidArgument;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte)WriteSingleParameterExceptionCode.ParameterNotChangeable:
-                    return NACKErrorCode.ValueNotPermitted;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte)WriteSingleParameterExceptionCode.WrongType:
-                    return NACKErrorCode.InvalidArgument;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 case (byte)WriteSingleParameterExceptionCode.AccessRightsError:
-                    return NACKErrorCode.InvalidArgument;
+                    return NACKErrorCode.PARAM_OUT_OF_RANGE;
                 default:
                     return base.GetMappedErrorCode(modbusExceptionType);
             }

@@ -34,7 +34,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel
 
             // Encryption is configured on the shared driver once at construction, before any
             // command can use it.
-            DrasatorModbusEncryption.SetEncryptionSettings(mDriver, PumpMeter.Settings.A, PumpMeter.Settings.B, PumpMeter.Settings.S, null, null);
+            DrasatorModbusEncryption.SetEncryptionSettings(mDriver, DeviceTypes.PumpMeter.Settings.A, DeviceTypes.PumpMeter.Settings.B, DeviceTypes.PumpMeter.Settings.S, null, null);
         }
 
         #region Properties

@@ -81,11 +81,11 @@ public class ExecuteFunctionDrasatorServiceMCommand : DrasatorServiceMCommand
     /// </summary>
     protected override NACKErrorCode GetMappedErrorCode(byte modbusExceptionType)
     {
-        return modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.FunctionReadOnly ? NACKErrorCode.ReadOnlyResource :
+        return modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.FunctionReadOnly ? NACKErrorCode.ACCESS_DENIED :
 
-           modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.SafetyFunctionErrorState ? NACKErrorCode.Interlocked :
+           modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.SafetyFunctionErrorState ? NACKErrorCode.ACCESS_DENIED :
 
-           modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.MessageFunctionErrorState ? NACKErrorCode.Interlocked :
+           modbusExceptionType == (byte)ExceptionCodes.ExecuteFunctionExceptionCode.MessageFunctionErrorState ? NACKErrorCode.ACCESS_DENIED :
            base.GetMappedErrorCode(modbusExceptionType);
     }
 

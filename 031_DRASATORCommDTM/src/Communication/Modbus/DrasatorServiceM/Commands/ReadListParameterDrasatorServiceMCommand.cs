@@ -28,7 +28,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
                 ExpectResponse = true,
                 CrcCalculationMode = CRCEnum.Modbus
             };
-            var responseFrame = Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
+            var responseFrame = Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, requestSettings: info, protocolSettings: protocolSettings);
             var result = new ListCommandResultDrasatorServiceM
             {
                 HdrInfo = responseFrame.CommandHeader,

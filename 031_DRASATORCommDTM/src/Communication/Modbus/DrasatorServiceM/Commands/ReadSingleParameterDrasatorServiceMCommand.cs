@@ -63,7 +63,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
                 ExpectResponse = true,
                 CrcCalculationMode = CRCEnum.Modbus
             };
-            var responseFrame = Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
+            var responseFrame = Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, requestSettings: info, protocolSettings: protocolSettings);
             var result = new CommandResultDrasatorServiceM
             {
                 HdrInfo = responseFrame.CommandHeader,
@@ -99,7 +99,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
             switch (modbusExceptionType)
             {
                 case 0x10:
-                    return NACKErrorCode.AccessDeniedDuringOperation;
+                    return NACKErrorCode.ACCESS_DENIED;
                 default:
                     return base.GetMappedErrorCode(modbusExceptionType);
             }

@@ -38,7 +38,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
                 CrcCalculationMode = CRCEnum.Modbus
             };
             
-            var responseFrame = Execute(deviceNumber: (byte) deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
+            var responseFrame = Execute(deviceNumber: (byte) deviceNumber, requestData: requestData, requestSettings: info, protocolSettings: protocolSettings);
 
             return new ListCommandResultDrasatorServiceM
             {

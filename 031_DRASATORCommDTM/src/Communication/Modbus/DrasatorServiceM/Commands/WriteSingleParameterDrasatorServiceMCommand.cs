@@ -63,7 +63,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
                 CrcCalculationMode = CRCEnum.Modbus
             };
             
-            var responseFrame = Execute(deviceNumber: (byte) deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
+            var responseFrame = Execute(deviceNumber: (byte) deviceNumber, requestData: requestData, requestSettings: info, protocolSettings: protocolSettings);
 
             return new CommandResultDrasatorServiceM
             {
@@ -118,11 +118,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands
             {
 
                 case 0x10:
-                    return NACKErrorCode.AccessDeniedDuringOperation;
+                    return NACKErrorCode.ACCESS_DENIED;
                 case 0x11:
-                    return NACKErrorCode.PasswordAccessLocked;
+                    return NACKErrorCode.NOT_LOGGED_IN;
                 case 0x12:
-                    return NACKErrorCode.PasswordAccessLocked;
+                    return NACKErrorCode.NOT_LOGGED_IN;
                 default:
                     return base.GetMappedErrorCode(modbusExceptionType);
             }

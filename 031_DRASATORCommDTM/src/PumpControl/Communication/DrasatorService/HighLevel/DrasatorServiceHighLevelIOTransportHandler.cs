@@ -44,7 +44,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel
         {
             get
             {
-                return DeviceProtocolType.DRASATORServiceHL;
+                return DeviceProtocolType.DrasatorService;
             }
         }
 

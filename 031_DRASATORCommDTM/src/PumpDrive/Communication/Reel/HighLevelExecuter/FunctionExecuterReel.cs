@@ -21,7 +21,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
             DeviceTable deviceTable,
             Kernel kernel,
             SerialDriverSettings ioAndDriverSettings) :
-            base(deviceIOHandlerReel, (int)FunctionCodes.ExecuteFunction, deviceTable, kernel)
+            base(deviceIOHandlerReel, (int)FunctionCodes.WriteSingleCoil, deviceTable, kernel)
         {
         }
 
@@ -50,7 +50,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
 
         private void ExecuteSpecialFunctionHacks(int canID, int fc, uint internalId, ProtocolSettings protocolSettings)
         {
-            if (fc == (int)FunctionCodes.ExecuteFunction)
+            if (fc == (int)FunctionCodes.WriteSingleCoil)
             {
                 // Keeps only the low byte of the id and forces the high byte to 0x46, e.g. 0x1219
                 // becomes 0x4619.
@@ -65,7 +65,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
                     }
                 }
                 else if ((1 <= canID) && (canID <= 7) &&
-                    (fc == (int)FunctionCodes.ExecuteFunction) && (calculateInternalId == 0x4619u))
+                    (fc == (int)FunctionCodes.WriteSingleCoil) && (calculateInternalId == 0x4619u))
                 {
                     // Only the fieldbus module linked to the drive is reset here, because the
                     // function request itself goes to the drive.
@@ -125,7 +125,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
             IOFrame.Add(valueBytes, ref startIndex, (ushort)(slotAddress & (0x00FF)));
             IOFrame.Add(valueBytes, ref startIndex, (ushort)0xFF00);
             mDeviceIOHandler.IO(canID,
-                                FunctionCodes.ExecuteFunction,
+                                FunctionCodes.WriteSingleCoil,
                                 valueBytes,
                                 false,
                                 ref InternalResponseMessage,

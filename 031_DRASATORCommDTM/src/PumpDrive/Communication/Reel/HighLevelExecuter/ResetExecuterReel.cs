@@ -24,7 +24,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
             DeviceTable deviceTable,
             Kernel kernel,
             SerialDriverSettings ioAndDriverSettings) :
-            base(deviceIOHandlerReel, (int)FunctionCodes.ExecuteFunction, deviceTable, kernel)
+            base(deviceIOHandlerReel, (int)FunctionCodes.WriteSingleCoil, deviceTable, kernel)
         {
         }
 
@@ -67,11 +67,11 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
             }
             else if (busId >= 9 && busId <= 14)
             {
-                moduleType = (IDTMLib.DeviceInformation.ModuleType.FieldbusModule);
+                moduleType = (IDTMLib.DeviceInformation.ModuleType.Fieldbus);
             }
             else if (busId == 247)
             {
-                moduleType = (IDTMLib.DeviceInformation.ModuleType.FirstTimeUse);
+                moduleType = (IDTMLib.DeviceInformation.ModuleType.HMI);
             }
             else
             {
@@ -91,11 +91,11 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
                 case IDTMLib.DeviceInformation.ModuleType.Drive:
                     return 0x1F;
 
-                case IDTMLib.DeviceInformation.ModuleType.FieldbusModule:
+                case IDTMLib.DeviceInformation.ModuleType.Fieldbus:
 
                     return 0x1F;
 
-                case IDTMLib.DeviceInformation.ModuleType.FirstTimeUse:
+                case IDTMLib.DeviceInformation.ModuleType.HMI:
                     return 0x10;
 
                 default:

@@ -25,7 +25,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
             DeviceTable deviceTable,
             Kernel kernel,
             SerialDriverSettings ioAndDriverSettings) :
-            base(deviceIOHandlerReel, (int)FunctionCodes.ReadParameter, deviceTable, kernel)
+            base(deviceIOHandlerReel, (int)FunctionCodes.ReadHoldingRegisters, deviceTable, kernel)
         {
 			// Init the IO Response Manager to handle all device IO "system-wide" 
 			mIOResponseManager.Init(ioAndDriverSettings);

@@ -51,7 +51,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio.HighLevel.Executer
                         // A missing acknowledge is recorded as an error for that parameter, and
                         // the loop goes on to the next one.
                         Error errCode = CreateErrorParameter("No acknowledgement received for 'WriteMultipleRegisters()'.", param);
-                        errCode.ErrorCode = Error.ErrorCodes.ProtocolLayer;
+                        errCode.ErrorCode = Error.ErrorCodes.NACK;
                         downParam.Errors.Add(errCode);
                     }
                 }

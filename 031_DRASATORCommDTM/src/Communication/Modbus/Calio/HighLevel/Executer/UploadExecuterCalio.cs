@@ -53,7 +53,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio.HighLevel.Executer
                     else
                     {
                         Error errCode = CreateErrorParameter("No response data received for 'ReadHoldingRegister()'.", param);
-                        errCode.ErrorCode = Error.ErrorCodes.ProtocolLayer;
+                        errCode.ErrorCode = Error.ErrorCodes.NACK;
                         upParam.Errors.Add(errCode);
                     }
                 }

@@ -105,26 +105,8 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 
         private Error.ErrorCodes GetErrorCode(ProtocolResponseFrame responseFrame)
         {
-            // Defaults to ERR_EXECUTE, so any NACK code not listed also maps to ERR_EXECUTE; only
-            // ERR_NACK keeps its own code.
-            var errCode = Error.ErrorCodes.ERR_EXECUTE;
-            switch (responseFrame.NackErrorCode)
-            {
-                case NACKErrorCode.ERR_NACK:
-                    errCode = Error.ErrorCodes.ERR_NACK;
-                    break;
-                case NACKErrorCode.ERR_NACK_OTHER:
-                case NACKErrorCode.ERR_NOT_ACTIVATED:
-                case NACKErrorCode.ERR_OUT_OF_RANGE:
-                case NACKErrorCode.ERR_READONLY:
-                case NACKErrorCode.ERR_SEMANTIC:
-                case NACKErrorCode.ERR_SYNTAX:
-                case NACKErrorCode.OUT_OF_MEMORY:
-                case NACKErrorCode.TIMEOUT:
-                    errCode = Error.ErrorCodes.ERR_EXECUTE;
-                    break;
-            }
-            return errCode;
+            // A NACK from the device keeps its own code; any other failure is an execution error.
+            return responseFrame.NackErrorCode != NACKErrorCode.NO_NACK ? Error.ErrorCodes.NACK : Error.ErrorCodes.BadCommand;
         }
 
         #endregion IO Methods (Execution)

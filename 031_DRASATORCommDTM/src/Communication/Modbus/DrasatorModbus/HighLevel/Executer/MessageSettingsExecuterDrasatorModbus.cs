@@ -53,9 +53,9 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 					// Kept in fields because UpdateFailures matches upload out-parameters by these
 					// InternalIds, so both must be loaded before any upload runs.
 					mFaultOnHoldParameterAdressInformation = DeviceConfigLoader.GetParameterAdressInformation(
-						StandardRegisters.StdParam_FaultOnHoldParameterReadIndex, ParameterDataType.Int32, 1);
+						StandardRegisters.MessageSettingsFaultOnHold, ParameterDataType.Int32, 1);
 					mTrafficLightParameterAdressInformation = DeviceConfigLoader.GetParameterAdressInformation(
-						StandardRegisters.StdParam_TrafficLightParameterReadIndex, ParameterDataType.Int32, 1);
+						StandardRegisters.MessageSettingsTrafficLight, ParameterDataType.Int32, 1);
 
 					// Handles configs in ascending Id order without reordering the caller's list.
 					// List.Sort is unstable, so configs with equal Ids may come in any order.
@@ -185,18 +185,18 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 
 			string functionName = $"Upload message settings for failure id {failureId}";
 			Function messageSettingsFunction = CreateFunction(functionName, messageSettingsCommand.DeviceAddress,
-				StandardRegisters.StdParam_FaultMessageSettingCommands, true, currentStage, totalStages,
+				StandardRegisters.MessageSettingsFunction, true, currentStage, totalStages,
 				false, false, createNewTransaction);
 
 			messageSettingsFunction.InParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress,
-				StandardRegisters.CoreParam_CorruptedFaultMessageReset, failureId.ToString()));
+				StandardRegisters.MessageSettings, failureId.ToString()));
 
 			if (messageSettingsCommand.Direction == IORequest.FromDevice)
 			{
 				messageSettingsFunction.OutParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress,
-					StandardRegisters.StdParam_TrafficLightParameterReadIndex));
+					StandardRegisters.MessageSettingsTrafficLight));
 				messageSettingsFunction.OutParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress,
-					StandardRegisters.StdParam_FaultOnHoldParameterReadIndex));
+					StandardRegisters.MessageSettingsFaultOnHold));
 			}
 
 			FunctionExecuterDrasatorModbus functionExecuter = new FunctionExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel, DeviceConfigLoader);
@@ -229,11 +229,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             
 			string functionName = $"Download message settings for failure id {failureId}";
 			Function messageSettingsFunction = CreateFunction(functionName, messageSettingsCommand.DeviceAddress, 
-				StandardRegisters.StdParam_FaultMessageSettingCommands, true, currentStage, totalStages, 
+				StandardRegisters.MessageSettingsFunction, true, currentStage, totalStages, 
 				false, false, createNewTransaction);
 
 			messageSettingsFunction.InParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress, 
-				StandardRegisters.CoreParam_CorruptedFaultMessageReset, failureId.ToString()));
+				StandardRegisters.MessageSettings, failureId.ToString()));
 
 			FunctionExecuterDrasatorModbus functionExecuter = new FunctionExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel, DeviceConfigLoader);
 			functionExecuter.Execute(messageSettingsFunction, protocolSettings);
@@ -248,13 +248,13 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 				createNewTransaction = true;
 				currentStage += 1;
 				messageSettingsFunction = CreateFunction(functionName, messageSettingsCommand.DeviceAddress,
-					StandardRegisters.StdParam_FaultMessageSettingCommands, true, currentStage, totalStages,
+					StandardRegisters.MessageSettingsFunction, true, currentStage, totalStages,
 					false, false, createNewTransaction);
 
 				messageSettingsFunction.InParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress,
-					StandardRegisters.StdParam_TrafficLightParameterReadIndex, ((int)failure.Light).ToString()));
+					StandardRegisters.MessageSettingsTrafficLight, ((int)failure.Light).ToString()));
 				messageSettingsFunction.InParameters.Add(CreateParameter(messageSettingsCommand.DeviceAddress,
-					StandardRegisters.StdParam_FaultOnHoldParameterReadIndex,
+					StandardRegisters.MessageSettingsFaultOnHold,
 					Convert.ToUInt16(failure.FaultOnHold).ToString()));
 			
 				functionExecuter.Execute(messageSettingsFunction, protocolSettings);

@@ -71,7 +71,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 
         private void OnLogging(LoggingCommandEventArgs e)
         {
-            IOTransportHandler.LogIOResult(Iologger, e);
+            LevelControlLib.Communication.IOTransportHandler.LogIOResult(Iologger, e);
         }
 
         protected override void ExecuteCore(Command highLevelCommand, ProtocolSettings protocolSettings)

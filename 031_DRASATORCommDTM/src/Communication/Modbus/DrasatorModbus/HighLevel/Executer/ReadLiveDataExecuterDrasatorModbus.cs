@@ -63,7 +63,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
                             // config loader gives for the register, so the match depends on the
                             // loader resolving the same id used when building the request.
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
-                                StandardRegisters.REG_20601_FREQUENCY,
+                                StandardRegisters.FrequencyPump,
                                 ParameterDataType.String, 1).InternalId)
                             {
                                 // Convert.ToInt32 throws on text that is not an integer, and that
@@ -73,28 +73,28 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
                             }
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
-                                StandardRegisters.REG_4216_SETPOINT,
+                                StandardRegisters.UsedSetpoint,
                                 ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.Setpoint = Convert.ToInt32(uploadParameter.Value);
                             }
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
-                                StandardRegisters.REG_20608_ANALOG_PENDENT_0,
+                                StandardRegisters.WsdChannel0Pulses,
                                 ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.WsdChannel0Pulses = Convert.ToInt32(uploadParameter.Value);
                             }
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
-                                StandardRegisters.REG_20609_ANALOG_PENDENT_1,
+                                StandardRegisters.WsdChannel1Pulses,
                                 ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.WsdChannel1Pulses = Convert.ToInt32(uploadParameter.Value);
                             }
 
                             if (uploadParameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(
-                                StandardRegisters.REG_20610_ANALOG_PENDENT_2,
+                                StandardRegisters.WsdChannel2Pulses,
                                 ParameterDataType.String, 1).InternalId)
                             {
                                 readLiveDataCommand.WsdChannel2Pulses = Convert.ToInt32(uploadParameter.Value);
@@ -139,11 +139,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             uploadCommand.Name = "ReadLiveData";
             // Frequency is requested as DOUBLE and the others as FLOAT; these types only apply
             // when the loader has no address for the register.
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20601_FREQUENCY, null, ParameterDataType.Float64));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_4216_SETPOINT, null, ParameterDataType.Float));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20608_ANALOG_PENDENT_0, null, ParameterDataType.Float));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20609_ANALOG_PENDENT_1, null, ParameterDataType.Float));
-            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.REG_20610_ANALOG_PENDENT_2, null, ParameterDataType.Float));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.FrequencyPump, null, ParameterDataType.Float64));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.UsedSetpoint, null, ParameterDataType.Float));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.WsdChannel0Pulses, null, ParameterDataType.Float));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.WsdChannel1Pulses, null, ParameterDataType.Float));
+            uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.WsdChannel2Pulses, null, ParameterDataType.Float));
             // Progress flags are copied so the inner upload reports progress the same way as the
             // outer command.
             uploadCommand.ShowProgressWindow = readLiveDataCommand.ShowProgressWindow;

@@ -100,11 +100,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			int totalStages = 2;
 			
 			Function rootMenuFunction = CreateFunction($"Download root menu entry for menu index {entry.MenuIndex} (stage 1/2)", rootMenuCommand.DeviceAddress, 
-				StandardRegisters.CoreParam_ExternalMenuControlRegister, true, currentStage, totalStages, false, false, false);
+				StandardRegisters.RootMenuFunctionService, true, currentStage, totalStages, false, false, false);
 
             // Menu Index to switch on or off
 			rootMenuFunction.InParameters.Add(CreateParameter(rootMenuCommand.DeviceAddress,
-				StandardRegisters.CoreParam_ExternalMenuSelection1,
+				StandardRegisters.RootMenuSelection,
 				entry.MenuIndex.ToString()));
 
 			FunctionExecuterDrasatorModbus functionExecuter = new FunctionExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel, DeviceConfigLoader);
@@ -117,7 +117,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			rootMenuFunction = CreateFunction(
 				$"Download root menu entry for menu index {entry.MenuIndex} (stage 2/2)", 
 				rootMenuCommand.DeviceAddress,
-				StandardRegisters.CoreParam_ExternalMenuControlRegister, 
+				StandardRegisters.RootMenuFunctionService, 
 				true, 
 				++currentStage, 
 				totalStages, 
@@ -126,7 +126,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 				true);
 
 		    rootMenuFunction.InParameters.Add(CreateParameter(rootMenuCommand.DeviceAddress, 
-				StandardRegisters.CoreParam_ExternalMenuSelection2,
+				StandardRegisters.RootMenuActive,
 				Convert.ToInt32(entry.IsOn).ToString()));
 
 		    functionExecuter.Execute(rootMenuFunction, protocolSettings);
@@ -140,17 +140,17 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			int totalStages = 1;
 
 			Function rootMenuFunction = CreateFunction($"Upload root menu entry for menu index: {entry.MenuIndex}", rootMenuCommand.DeviceAddress,
-				StandardRegisters.CoreParam_ExternalMenuControlRegister, true, 
+				StandardRegisters.RootMenuFunctionService, true, 
                 currentStage, totalStages, false, false, false);
 
 			// write menu index to disable/enable in parameter 
 			rootMenuFunction.InParameters.Add(CreateParameter(rootMenuCommand.DeviceAddress, 
-				StandardRegisters.CoreParam_ExternalMenuSelection1,
+				StandardRegisters.RootMenuSelection,
 				entry.MenuIndex.ToString()));
 
 			// parameter to read out activation status of menu index
 			Parameter statusParameter = CreateParameter(rootMenuCommand.DeviceAddress, 
-				StandardRegisters.CoreParam_ExternalMenuSelection2);
+				StandardRegisters.RootMenuActive);
 
 			rootMenuFunction.OutParameters.Add(statusParameter);
 

@@ -91,22 +91,22 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			{
                 if (!string.IsNullOrEmpty(parameter.Value))
 				{
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcYears, ParameterDataType.UInt32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcYear, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddYears((Convert.ToInt32(parameter.Value) - 1));
                     }
 
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcMonths, ParameterDataType.UInt32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcMonth, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddMonths((Convert.ToInt32(parameter.Value) - 1));
                     }
 
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcDays, ParameterDataType.UInt32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcDay, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddDays((Convert.ToInt32(parameter.Value) - 1));
                     }
 
-                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcSeconds, ParameterDataType.UInt32).InternalId)
+                    if (parameter.InternalId == DeviceConfigLoader.GetParameterAdressInformation(StandardRegisters.RtcSecondsOfDay, ParameterDataType.UInt32).InternalId)
                     {
                         rtcCommand.DateTime = rtcCommand.DateTime.AddSeconds(Convert.ToDouble(parameter.Value));
                     }
@@ -122,10 +122,10 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			uploadCommand.Name = commandName;
 			// This order matters when applied: years and months must be added before days.
 			// Otherwise day 31 followed by AddMonths(1) is clamped to the end of February.
-			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcSeconds));
-			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcYears));
-			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcMonths));
-			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcDays));
+			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcSecondsOfDay));
+			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcYear));
+			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcMonth));
+			uploadCommand.UploadParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcDay));
 			uploadCommand.ShowProgressWindow = rtcCommand.ShowProgressWindow;
 			uploadCommand.ShowProgress = rtcCommand.ShowProgress;
 
@@ -134,12 +134,12 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 
 		private void PutTimeToDevice(RTC rtcCommand, ProtocolSettings protocolSettings)
 		{
-			Function function = CreateFunction("Put RTC time", rtcCommand.DeviceAddress, StandardRegisters.RtcPutTimeFunction, true, 0, 1, rtcCommand.ShowProgress, rtcCommand.ShowProgressWindow, true);
+			Function function = CreateFunction("Put RTC time", rtcCommand.DeviceAddress, StandardRegisters.RtcFunctionTime, true, 0, 1, rtcCommand.ShowProgress, rtcCommand.ShowProgressWindow, true);
 
 			// Seconds since midnight are rounded to even, so 3725.5 becomes 3726 and 3724.5
 			// becomes 3724.
 			string seconds = Math.Round(rtcCommand.DateTime.TimeOfDay.TotalSeconds, MidpointRounding.ToEven).ToString();
-			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcSeconds, seconds));
+			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcSecondsOfDay, seconds));
 
 			FunctionExecuterDrasatorModbus functionExecuter = new FunctionExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel, DeviceConfigLoader);
 			functionExecuter.Execute(function, protocolSettings);
@@ -154,11 +154,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 
 		private void PutDateToDevice(RTC rtcCommand, ProtocolSettings protocolSettings)
 		{
-			Function function = CreateFunction("Put RTC date", rtcCommand.DeviceAddress, StandardRegisters.RtcPutDateFunction, true, 0, 1, rtcCommand.ShowProgress, rtcCommand.ShowProgressWindow, true);
+			Function function = CreateFunction("Put RTC date", rtcCommand.DeviceAddress, StandardRegisters.RtcFunctionDate, true, 0, 1, rtcCommand.ShowProgress, rtcCommand.ShowProgressWindow, true);
 
-			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcYears, rtcCommand.DateTime.Year.ToString()));
-			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcMonths, rtcCommand.DateTime.Month.ToString()));
-			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcDays, rtcCommand.DateTime.Day.ToString()));
+			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcYear, rtcCommand.DateTime.Year.ToString()));
+			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcMonth, rtcCommand.DateTime.Month.ToString()));
+			function.InParameters.Add(CreateParameter(rtcCommand.DeviceAddress, StandardRegisters.RtcDay, rtcCommand.DateTime.Day.ToString()));
 
 			FunctionExecuterDrasatorModbus functionExecuter = new FunctionExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel, DeviceConfigLoader);
 			functionExecuter.Execute(function, protocolSettings);

@@ -64,7 +64,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.Commands.RTC
                 ExpectResponse = true,
                 CrcCalculationMode = CRCEnum.Modbus
             };
-            return Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, info: info, protocolSettings: protocolSettings);
+            return Execute(deviceNumber: (byte)deviceNumber, requestData: requestData, requestSettings: info, protocolSettings: protocolSettings);
         }
 
         /// <summary>

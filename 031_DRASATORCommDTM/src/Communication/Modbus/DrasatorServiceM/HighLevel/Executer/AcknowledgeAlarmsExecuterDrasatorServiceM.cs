@@ -42,7 +42,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
 
             if (acknowledgeHighLevelCommand != null)
             {
-                string addr = highLevelCommand.DeviceAddress;
+                int addr = highLevelCommand.DeviceAddress;
                 try
                 {
                     // A failure in address mapping is reported by the catch below as a command

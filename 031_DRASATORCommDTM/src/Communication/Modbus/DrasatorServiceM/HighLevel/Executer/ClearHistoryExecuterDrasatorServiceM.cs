@@ -38,7 +38,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
 
             if (clearHighLevelCommand != null)
             {
-                string addr = highLevelCommand.DeviceAddress;
+                int addr = highLevelCommand.DeviceAddress;
                 try
                 {
                     int deviceAddress = MapDeviceAddress(addr);

@@ -150,20 +150,20 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
         /// </summary>
         private Failure.State GetStatus(byte status)
         {
-            Failure.State unknownOrInvalidFailure = Failure.State.Undefined;
+            Failure.State unknownOrInvalidFailure = Failure.State.Notpending;
 
             switch (status)
             {
                 case 1:
-                    unknownOrInvalidFailure = Failure.State.Inactive;
+                    unknownOrInvalidFailure = Failure.State.Cleared;
                     break;
 
                 case 2:
-                    unknownOrInvalidFailure = Failure.State.Active;
+                    unknownOrInvalidFailure = Failure.State.Occured;
                     break;
 
                 case 3:
-                    unknownOrInvalidFailure = Failure.State.Override;
+                    unknownOrInvalidFailure = Failure.State.Acknowledged;
                     break;
             }
 

@@ -218,7 +218,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
         /// </summary>
         private static bool IsUnknownCommand(ProtocolResponseFrame responseFrame)
         {
-            if (string.Compare(responseFrame.Error, "NACK") == 0 && responseFrame.NackErrorCode == NACKErrorCode.FunctionCodeUnknown)
+            if (string.Compare(responseFrame.Error, "NACK") == 0 && responseFrame.NackErrorCode == NACKErrorCode.UNKNOWN_COMMAND)
             {
                 return true;
             }

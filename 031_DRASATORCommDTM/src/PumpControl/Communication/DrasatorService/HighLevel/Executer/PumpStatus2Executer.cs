@@ -27,22 +27,22 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                 try
                 {
                     string loadsStrArr = ExecuteFunction(highLevelCommand,
-                        StandardRegisters.uLoadInPercents, protocolSettings);
+                        StandardRegisters.PumpStatusLoad, protocolSettings);
                     string useSecsStrArr = ExecuteFunction(highLevelCommand,
-                        StandardRegisters.uUseSeconds, protocolSettings);
+                        StandardRegisters.PumpStatusRunningHours, protocolSettings);
                     string startsStrArr = ExecuteFunction(highLevelCommand,
-                        StandardRegisters.uStarts, protocolSettings);
+                        StandardRegisters.PumpStatusNumberOfPumpStarts, protocolSettings);
                     string digitalInputs = ExecuteFunction(highLevelCommand,
-                        StandardRegisters.uDigitalInputs, protocolSettings);
+                        StandardRegisters.PumpStatusDigitalInputs, protocolSettings);
 
                     // If the first count register gives a non-Ok response, Upload returns null and
                     // the second register is tried.
-                    Parameter numberOfPumps = Upload(highLevelCommand, StandardRegisters.uNumberOfPumps_2,
+                    Parameter numberOfPumps = Upload(highLevelCommand, StandardRegisters.TotalNumberOfPumps,
                         protocolSettings, ParameterDataType.Int16);
 
                     if (numberOfPumps == null)
                     {
-                        numberOfPumps = Upload(highLevelCommand, StandardRegisters.uNumberOfPumps,
+                        numberOfPumps = Upload(highLevelCommand, StandardRegisters.NumberOfPumps,
                             protocolSettings, ParameterDataType.Int16);
                     }
                     if (numberOfPumps != null)
@@ -187,7 +187,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
             IOResponseCode ioResponseCode = IOResponseCode.NoError;
 
             var parameter = CreateParameter(highLevelCommand.DeviceAddress, register,
-                parameterDatatype: parameterDataType);
+                parameterDataType: parameterDataType);
 
             parameter.IsFunction = false;
 

@@ -1,0 +1,42 @@
+using System.IO;
+using System.Text;
+using DRASATOR.CommDTM.Firmware;
+using NUnit.Framework;
+
+namespace CommDTM.Tests
+{
+    public class SRecordFileTests
+    {
+        private static DRASATOR.CommDTM.PumpControl.Firmware.SRecordFile Load(string text, out bool ok)
+        {
+            var file = new DRASATOR.CommDTM.PumpControl.Firmware.SRecordFile("fw.s19");
+            ok = file.Load(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(text))));
+            return file;
+        }
+
+        [Test]
+        public void ReadsHeaderDataAndStartRecords()
+        {
+            // S0: module name "PUMPCTRL  " (10 bytes), version 2, revision 7, then data and start records.
+            var file = Load("S0120000" + "50554D504354524C2020" + "0207" + "00\n" +
+                            "S2080100000102030400\n" +
+                            "S9030000FC\n", out bool ok);
+
+            Assert.That(ok, Is.True);
+            Assert.That(file.Count, Is.EqualTo(3));
+            Assert.That(file[1].Info, Is.EqualTo(SRecord.RecordInfo.Memory));
+            Assert.That(file[1].Address, Is.EqualTo(0x010000));
+            Assert.That(file[1].Data, Is.EqualTo(new byte[] { 1, 2, 3, 4 }));
+            Assert.That(file[2].Info, Is.EqualTo(SRecord.RecordInfo.StartAddress));
+            Assert.That(file.FirmwareFileInfo.VersionNumber, Is.EqualTo(2));
+            Assert.That(file.FirmwareFileInfo.RevisionNumber, Is.EqualTo(7));
+        }
+
+        [Test]
+        public void AnUnknownRecordTypeFailsTheLoad()
+        {
+            Load("S2080100000102030400\nX5030000FC\n", out bool ok);
+            Assert.That(ok, Is.False);
+        }
+    }
+}
