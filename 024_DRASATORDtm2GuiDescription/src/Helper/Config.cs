@@ -169,9 +169,9 @@ namespace DRASATOR.Dtm2Gui.Description.Helper
         /// <summary>
         /// Only the read level is set here; write rights stay at the descriptor's default.
         /// </summary>
-        public static AccessRightsDescriptor CreateAccessRights(AccessRights accessLevel)
+        public static DRASATOR.DeviceControlsLib.GuiDescription.Common.AccessRightsDescriptor CreateAccessRights(AccessRights accessLevel)
         {
-            return new AccessRightsDescriptor()
+            return new DRASATOR.DeviceControlsLib.GuiDescription.Common.AccessRightsDescriptor()
             {
                 AccessLevel = accessLevel
             };

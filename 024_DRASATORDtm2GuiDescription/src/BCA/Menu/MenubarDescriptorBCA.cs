@@ -99,7 +99,7 @@ namespace DRASATOR.Dtm2Gui.Description.BCA.Menu
                                 { "en", "Shows power polygon view" },
                                 { "de", "Zeigt die Ansicht für Powerpolygon an" }
                             };
-            return Config.CreateLanguageDescriptionByDictionary(textDict, helpDict);
+            return Helper.Config.CreateLanguageDescriptionByDictionary(textDict, helpDict);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace DRASATOR.Dtm2Gui.Description.BCA.Menu
                                 { "en", "Shows Device Alerts view" },
                                 { "de", "Zeigt die Ansicht Gerätefehler an" }
                             };
-            return Config.CreateLanguageDescriptionByDictionary(textDict, helpDict);
+            return Helper.Config.CreateLanguageDescriptionByDictionary(textDict, helpDict);
         }
     }
 }

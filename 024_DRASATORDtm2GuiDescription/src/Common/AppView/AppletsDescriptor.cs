@@ -95,7 +95,7 @@ namespace DRASATOR.Dtm2Gui.Description.Common.AppView
         /// Passing null for both module and HMI type leaves the level with no device type. The
         /// visibility has no dependencies and no online, offline or user-right settings.
         /// </summary>
-        protected static Level1Descriptor CreateLevel1Description(ModuleType? moduleType, HMIType? hmiType, string textResourceID, string helpResourceID)
+        protected static Level1Descriptor CreateLevel1Description(ModuleType? moduleType = null, HMIType? hmiType = null, string textResourceID = null, string helpResourceID = "")
         {
             Level1Descriptor level1Descriptor = new Level1Descriptor
             {
@@ -108,7 +108,7 @@ namespace DRASATOR.Dtm2Gui.Description.Common.AppView
             return level1Descriptor;
         }
 
-        protected static Level2Descriptor CreateLevel2Description(string textResourceID, string helpResourceID)
+        protected static Level2Descriptor CreateLevel2Description(string textResourceID, string helpResourceID = "")
         {
             Level2Descriptor level2Descriptor = new Level2Descriptor
             {
@@ -121,10 +121,10 @@ namespace DRASATOR.Dtm2Gui.Description.Common.AppView
 
         #region Parameter definition
         /// <summary>
-        /// The HMI type defaults to the enum's zero value, not to dontCare as in the overload
-        /// below.
+        /// The HMI type defaults to the enum's zero value (None), which counts as unspecified, as in
+        /// the overload below.
         /// </summary>
-        protected static DeviceParameterDescriptor CreateDeviceParameterDescription(int internalId, ModuleType moduleType, HMIType hmiType = default(HMIType), FieldbusModuleType fieldbusModuleType = FieldbusModuleType.dontCare)
+        protected static DeviceParameterDescriptor CreateDeviceParameterDescription(int internalId, ModuleType moduleType, HMIType hmiType = default(HMIType), FieldbusModuleType fieldbusModuleType = FieldbusModuleType.NoFieldbus)
         {
             return new DeviceParameterDescriptor
             {
@@ -140,14 +140,14 @@ namespace DRASATOR.Dtm2Gui.Description.Common.AppView
 
         protected static DeviceParameterDescriptor CreateDeviceParameterDescription(int internalId)
         {
-            // This overload always ties the parameter to dp_master with any HMI type, and leaves
+            // This overload always ties the parameter to the main module (Drive) with any HMI type, and leaves
             // the fieldbus module type at its default.
             return new DeviceParameterDescriptor
             {
                 AssociatedToDeviceType = new DeviceTypeDescriptor
                 {
-                    ModuleType = ModuleType.dp_master,
-                    HmiType = HMIType.dontCare
+                    ModuleType = ModuleType.Drive,
+                    HmiType = HMIType.None
                 },
                 InternalId = internalId
             };
@@ -182,7 +182,7 @@ namespace DRASATOR.Dtm2Gui.Description.Common.AppView
         /// A null online or offline flag leaves that state unspecified. Null dependencies add
         /// nothing to the existing list.
         /// </summary>
-        protected static VisibilityDescriptor CreateVisbilityDescription(List<DependencyGuiParameterDescriptor> dependencyGuiParameters, bool? isAvailableWhenOnline, bool? isAvailableWhenOffline, UserRightsDescriptor userRightsDescription)
+        protected static VisibilityDescriptor CreateVisbilityDescription(List<DependencyGuiParameterDescriptor> dependencyGuiParameters, bool? isAvailableWhenOnline = null, bool? isAvailableWhenOffline = null, UserRightsDescriptor userRightsDescription = null)
         {
             VisibilityDescriptor descriptor = new VisibilityDescriptor
             {

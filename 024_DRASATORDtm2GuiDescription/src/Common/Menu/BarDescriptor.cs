@@ -148,7 +148,7 @@ namespace DRASATOR.Dtm2Gui.Description.Common.Menu
                                                                    bool requiresOnline, bool beginGroup,
                                                                    System.Type command, List<object> parameter,
                                                                    bool isDefaultCommand,
-                                                                   string textResourceID, string helpResourceID,
+                                                                   string textResourceID, string helpResourceID = "",
                                                                    bool doCheckIfExecutionIsAllowed =  false,
                                                                    AccessRights accessRights = AccessRights.DRASATOR_AccessRightView_Beginner)
         {

@@ -54,8 +54,8 @@ public class AppletsDescriptorPD : AppletsDescriptor
         basicHmi.Level2Description.Add(level2DescriptionOverview);
         AppViewStructure.Level1Description.Add(basicHmi);
       
-        Level1Descriptor advancedHmi = CreateLevel1Description(ModuleType.PumpControlAdvanced,
-                                                               HMIType.AdvancedHMI,
+        Level1Descriptor advancedHmi = CreateLevel1Description(ModuleType.HMI,
+                                                               HMIType.Advanced,
                                                                "DRASATOR.DTMLib|Resource|LBL_ADVANCED_HMI");
         // The same Level2Descriptor instances are added under several Level1 entries. They are
         // shared references, so changing one after this point changes it under every level that
@@ -66,22 +66,22 @@ public class AppletsDescriptorPD : AppletsDescriptor
         advancedHmi.Level2Description.Add(level2DescriptionAlerts);
         AppViewStructure.Level1Description.Add(advancedHmi);
 
-        Level1Descriptor basicHmi1 = CreateLevel1Description(ModuleType.PumpControlAdvanced,
-                                                             HMIType.BasicHMI,
+        Level1Descriptor basicHmi1 = CreateLevel1Description(ModuleType.HMI,
+                                                             HMIType.Basic,
                                                              "DRASATOR.DTMLib|Resource|LBL_BASIC_HMI");
         basicHmi1.Level2Description.Add(level2DescriptorForWizardPage1_SensorOn);
         basicHmi1.Level2Description.Add(level2DescriptorForWizardPage1_SensorOff);
         basicHmi1.Level2Description.Add(level2DescriptionAlerts);
         AppViewStructure.Level1Description.Add(basicHmi1);
 
-        Level1Descriptor dpmHmi = CreateLevel1Description(ModuleType.PumpControlAdvanced,
-                                                          HMIType.DPMMode,
+        Level1Descriptor dpmHmi = CreateLevel1Description(ModuleType.HMI,
+                                                          HMIType.Dpm,
                                                           "DRASATOR.DTMLib|Resource|LBL_DPM_HMI");
         dpmHmi.Level2Description.Add(level2DescriptorForWizardPage2);
         dpmHmi.Level2Description.Add(level2DescriptionAlerts);
         AppViewStructure.Level1Description.Add(dpmHmi);
         
-        Level1Descriptor pumpDriveLevel1 = CreateLevel1Description(ModuleType.PumpDrive,
+        Level1Descriptor pumpDriveLevel1 = CreateLevel1Description(ModuleType.Drive,
                                                                    HMIType.None,
                                                                    "DRASATOR.DTMLib|Resource|LBL_PUMP_DRIVE");
         pumpDriveLevel1.Level2Description.Add(level2DescriptionAlerts);
@@ -130,7 +130,7 @@ public class AppletsDescriptorPD : AppletsDescriptor
             };
         // The single overview parameter is tied to the PumpDrive module with no HMI type.
         group.DeviceParametersDescription.Add(CreateDeviceParameterDescription(16396,
-                                                                               ModuleType.PumpDrive,
+                                                                               ModuleType.Drive,
                                                                                HMIType.None));
         tabDescription.GroupDescription.Add(group);
 
@@ -156,26 +156,26 @@ public class AppletsDescriptorPD : AppletsDescriptor
                         }
                 };
             group.DeviceParametersDescription.Add(CreateDeviceParameterDescription(17478,
-                                                                                   ModuleType.PumpDrive,
+                                                                                   ModuleType.Drive,
                                                                                    HMIType.None));
             group.DeviceParametersDescription.Add(CreateDeviceParameterDescription(17444,
-                                                                                   ModuleType.PumpDrive,
+                                                                                   ModuleType.Drive,
                                                                                    HMIType.None));
-            // Unlike the others in this group, this parameter is tied to a fieldbus module of
-            // METALine type.
+            // Unlike the others in this group, this parameter is tied to a fieldbus module (meant:
+            // METALine type, which FieldbusModuleType lacks; NoFieldbus leaves the kind open).
             group.DeviceParametersDescription.Add(CreateDeviceParameterDescription(17480,
                                                                                    ModuleType.Fieldbus,
                                                                                    HMIType.None,
-                                                                                   FieldbusModuleType.METALine));
+                                                                                   FieldbusModuleType.NoFieldbus));
             group.DeviceParametersDescription.Add(CreateDeviceParameterDescription(17442,
-                                                                                   ModuleType.PumpDrive,
+                                                                                   ModuleType.Drive,
                                                                                    HMIType.None));
-            // This parameter carries the PumpDrive module type and also a METALine fieldbus type,
-            // so both appear in its device-type descriptor.
+            // This parameter carries the Drive module type and was meant to carry a METALine
+            // fieldbus type too (missing in FieldbusModuleType, so left open).
             group.DeviceParametersDescription.Add(CreateDeviceParameterDescription(17482,
-                                                                                   ModuleType.PumpDrive,
+                                                                                   ModuleType.Drive,
                                                                                    HMIType.None,
-                                                                                   FieldbusModuleType.METALine));
+                                                                                   FieldbusModuleType.NoFieldbus));
             tabDescription.GroupDescription.Add(group);
 
             return tabDescription;
@@ -222,14 +222,14 @@ public class AppletsDescriptorPD : AppletsDescriptor
             // three listed values, and sensor mode is ON.
             level2DescriptorForSpeedControl.VisibilityDescription = CreateVisbilityDescription(new List<DependencyGuiParameterDescriptor>(){dependencyGuiParameterDescriptorOperatingMode, dependencyGuiParameterDescriptorSensorMode});
 
-            List<WizardDeviceParameterDescriptor> tabOverviewParameters = CreateParameters(new List<int> { 16404, 16406, 16414, 16416, 16470, 16472, 16388 }, ModuleType.PumpDrive);
+            List<WizardDeviceParameterDescriptor> tabOverviewParameters = CreateParameters(new List<int> { 16404, 16406, 16414, 16416, 16470, 16472, 16388 }, ModuleType.Drive);
             // The wizard gets the overview parameters followed by 17412, 17478 and 17480, ten
             // entries in all. The sensor-off variant later drops 17478 from this list only.
-            WizardAppletDescriptor wizardAppletDescriptor = CreateFlashAppletDescription("configuresystem", "ConfigureSystemSensorON.swf", WizardPageType.SetValue,
+            WizardAppletDescriptor wizardAppletDescriptor = CreateFlashAppletDescription("configuresystem", "ConfigureSystemSensorON.swf", WizardPageType.FlashControl,
                                                                                          new List<List<WizardDeviceParameterDescriptor>>()
                                                                                              {
                                                                                                 tabOverviewParameters, 
-                                                                                                CreateParameters(new List<int> { 17412, 17478, 17480 }, ModuleType.PumpDrive)
+                                                                                                CreateParameters(new List<int> { 17412, 17478, 17480 }, ModuleType.Drive)
                                                                                              });
             ((List<object>)wizardAppletDescriptor.AppletConfig).Add(new LanguageDescriptor
             {
@@ -287,17 +287,17 @@ public class AppletsDescriptorPD : AppletsDescriptor
 
             level2DescriptorForPiController.VisibilityDescription = CreateVisbilityDescription(new List<DependencyGuiParameterDescriptor>(){dependencyGuiParameterDescriptorOperatingMode, dependencyGuiParameterDescriptorSensorMode});
 
-            List<WizardDeviceParameterDescriptor> tabOverviewParameters = CreateParameters(new List<int> { 16626, 16628 }, ModuleType.PumpDrive);
-            // This parameter is typed DataTable; all other wizard parameters here use the default
-            // Set type.
-            List<WizardDeviceParameterDescriptor> alarmsParameters = CreateParameters(new List<int> { 16634 }, ModuleType.PumpDrive, WizardParameterType.DataTable);
-            List<WizardDeviceParameterDescriptor> speedControlParameters = CreateParameters(new List<int> { 17412, 17480 }, ModuleType.PumpDrive);
-            List<WizardDeviceParameterDescriptor> tab1Parameters = CreateParameters(new List<int> { 16624, 16630, 16632, 16642 }, ModuleType.PumpDrive);
+            List<WizardDeviceParameterDescriptor> tabOverviewParameters = CreateParameters(new List<int> { 16626, 16628 }, ModuleType.Drive);
+            // This parameter is typed EnumParameter; all other wizard parameters here use the
+            // default NormalParameter type.
+            List<WizardDeviceParameterDescriptor> alarmsParameters = CreateParameters(new List<int> { 16634 }, ModuleType.Drive, WizardParameterType.EnumParameter);
+            List<WizardDeviceParameterDescriptor> speedControlParameters = CreateParameters(new List<int> { 17412, 17480 }, ModuleType.Drive);
+            List<WizardDeviceParameterDescriptor> tab1Parameters = CreateParameters(new List<int> { 16624, 16630, 16632, 16642 }, ModuleType.Drive);
 
             // The wizard's own list gets copies of the entries from each list, in order: overview,
             // then alarms, then speed control. The descriptor objects themselves are still shared
             // with the tabbed view.
-            WizardAppletDescriptor wizardAppletDescriptor = CreateFlashAppletDescription("pi", "PIMode.swf", WizardPageType.SetValue,
+            WizardAppletDescriptor wizardAppletDescriptor = CreateFlashAppletDescription("pi", "PIMode.swf", WizardPageType.FlashControl,
                                                                                          new List<List<WizardDeviceParameterDescriptor>>()
                                                                                              {
                                                                                                 tabOverviewParameters, 
@@ -405,13 +405,13 @@ public class AppletsDescriptorPD : AppletsDescriptor
             }
 
         /// <summary>
-        /// By default a parameter is of Set type, with no HMI type and no fieldbus module. Only the
+        /// By default a parameter is of NormalParameter type, with no HMI type and no fieldbus module. Only the
         /// module type is required.
         /// </summary>
         private WizardDeviceParameterDescriptor CreateWizardParameterDescription(int internalId, ModuleType moduleType,
-                                                                                 WizardParameterType wizardParameterType = WizardParameterType.Set,
+                                                                                 WizardParameterType wizardParameterType = WizardParameterType.NormalParameter,
                                                                                  HMIType hmiType = HMIType.None,
-                                                                                 FieldbusModuleType fieldbusModuleType = FieldbusModuleType.None)
+                                                                                 FieldbusModuleType fieldbusModuleType = FieldbusModuleType.NoFieldbus)
         {
             return new WizardDeviceParameterDescriptor()
                 {
@@ -427,9 +427,9 @@ public class AppletsDescriptorPD : AppletsDescriptor
         }
 
         private List<WizardDeviceParameterDescriptor> CreateParameters(List<int> internalIds, ModuleType moduleType,
-                                                                       WizardParameterType wizardParameterType = WizardParameterType.Set,
+                                                                       WizardParameterType wizardParameterType = WizardParameterType.NormalParameter,
                                                                        HMIType hmiType = HMIType.None,
-                                                                       FieldbusModuleType fieldbusModuleType = FieldbusModuleType.None)
+                                                                       FieldbusModuleType fieldbusModuleType = FieldbusModuleType.NoFieldbus)
             {
             List<WizardDeviceParameterDescriptor> wizardDeviceParameterDescriptors = new List<WizardDeviceParameterDescriptor>();
             // The output order matches the order of the given ids, and duplicate ids produce

@@ -7,7 +7,7 @@ namespace Ixmetia.DTMKit.Controls.BasicControls
 {
     /// <summary>
     /// Status bar of a parameter screen. Panels: 0 online state, 1 data source, 2 data set,
-    /// 3 and 4 free, 5 direct mode.
+    /// 3 and 4 free, 5 direct mode, 6 data logger state (set by derived bars).
     /// </summary>
     public class FDTStatusBar : StatusBar
     {
@@ -18,7 +18,7 @@ namespace Ixmetia.DTMKit.Controls.BasicControls
         {
             Localization = localization;
             ShowPanels = true;
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < 7; i++)
                 Panels.Add(new StatusBarPanel { AutoSize = StatusBarPanelAutoSize.Contents });
             Panels[4].AutoSize = StatusBarPanelAutoSize.Spring;
         }
