@@ -111,6 +111,7 @@ namespace DRASATOR.OPC.Communication
                 new DRASATOR.DTMLib.Parameter.ParameterString(Localization, 50);
 
             opcServerSelection.ID = Convert.ToString(2);
+            opcServerSelection.Label = new Label(Localization, "", "");
             opcServerSelection.Label.Text.Add("en", "OPC Server");
             opcServerSelection.SlotAddress = 2;
             opcServerSelection.ReadOnly = false;
