@@ -45,8 +45,9 @@ namespace Ixmetia.DTMKit.Drivers.RS232
                 mSerialPortAddedEventWatcher.Start();
                 mSerialPortRemovedEventWatcher.Start();
             }
-            catch (ManagementException)
+            catch (System.Exception e) when (e is ManagementException || e is System.NotImplementedException)
             {
+                // No WMI (Mono's System.Management has no event queries): no port watching.
             }
         }
 
@@ -161,11 +162,12 @@ namespace Ixmetia.DTMKit.Drivers.RS232
         #region CleanUp
 
         /// <summary>
-        /// Throws NullReferenceException if the watchers were never created because WMI failed in
+        /// Does nothing for watchers that were never created because WMI failed in
         /// MonitorSerialPortChanges.
         /// </summary>
         public void CleanUp()
         {
+            if (mSerialPortAddedEventWatcher == null || mSerialPortRemovedEventWatcher == null) return;
             mSerialPortAddedEventWatcher.Stop();
             mSerialPortRemovedEventWatcher.Stop();
 
