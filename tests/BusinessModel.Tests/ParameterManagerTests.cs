@@ -5,6 +5,9 @@ using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.Parser;
+using DRASATOR.DeviceDescription.ParameterDescriptors;
+using DRASATOR.BusinessModel.ViewModels.ParameterViewModels;
+using Ixmetia.Common.Dispatching;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
@@ -56,7 +59,7 @@ namespace BusinessModel.Tests
         [Test]
         public void LoadedDescriptionGivesDefaultsInTheEditDataSet()
         {
-            Assert.That(mManager.ParameterDescriptors.Select(p => p.Id), Is.EquivalentTo(new[] { "P_Flow", "P_Speed", "P_Mode", "P_Name" }));
+            Assert.That(mManager.ParameterDescriptors.Select(p => p.Id), Is.EquivalentTo(new[] { "P_Flow", "P_Speed", "P_Mode", "P_Name", "P_Alerts" }));
             Assert.That(Edit.GetDisplayValue(P("P_Speed")), Is.EqualTo("1500"));
             Assert.That(Edit.GetDisplayValue(P("P_Name")), Is.EqualTo("Pump 1"));
         }
@@ -97,6 +100,18 @@ namespace BusinessModel.Tests
             Assert.That(writeDependencies.IsEnabled(P("P_Mode")), Is.False);
             Edit.SetDisplayValue(P("P_Speed"), "2000");
             Assert.That(writeDependencies.IsEnabled(P("P_Mode")), Is.True);
+        }
+
+        [Test]
+        public void BitsAreSetAndClearedInTheEditDataSet()
+        {
+            // Default 33: bit 0 (shown inverted), bit 5 (unlabelled) set.
+            var bits = new BitMaskParameterViewModel(Edit, mKernel.Object, new Mock<IOnlineManager>().Object, mManager,
+                (BitMaskParameterDescriptor)P("P_Alerts"), new Mock<IDispatcher>().Object, false);
+            Assert.That(bits.BitViewModels.Select(b => b.Checked), Is.EqualTo(new[] { false, false }));
+            foreach (var bit in bits.BitViewModels) bit.Checked = true;
+            bits.SaveChangesToEditDataSet();
+            Assert.That(Edit.GetDisplayValue(P("P_Alerts")), Is.EqualTo("40"), "bit 0 cleared, bit 3 set, bit 5 kept");
         }
 
         [Test]
