@@ -69,5 +69,23 @@ namespace EndToEnd.Tests
                 StringAssert.IsMatch(tag + " GetFunctions: .*fdt:name=\"Enhanced DTM2 GUI\"[^>]*functionId=\"20\"", output);
             }
         }
+
+        [Test]
+        public void CommDtmStartsWithItsChannelsAndComPortParameter()
+        {
+            Run("sh", $"\"{Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48/Data/setup-registry.sh")}\"", out int rc);
+            Assert.That(rc, Is.Zero, "031 setup-registry.sh");
+            string script = Path.Combine(mRun, "script.txt");
+            File.WriteAllLines(script, new[] { "path " + Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48"), "add DRASATOR.PumpControlCOMM comm", "params comm" });
+
+            string output = Run("mono", $"\"{Path.Combine(Repo, "stubs/FdtFrame/bin/Debug/net48/FdtFrame.exe")}\" \"{script}\"", out int exitCode);
+
+            TestContext.Out.WriteLine(output);
+            Assert.That(exitCode, Is.Zero, output);
+            StringAssert.Contains("comm InitNew: True", output);
+            StringAssert.Contains("comm channel 2: comm/COMPORT", output);
+            // The device tag is the COM port parameter's value: none is chosen yet.
+            StringAssert.Contains("DtmDevice fdt:tag=\"NO DEFAULT COM PORT\"", output);
+        }
     }
 }
