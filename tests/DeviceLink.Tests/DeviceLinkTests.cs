@@ -21,14 +21,27 @@ namespace DeviceLink.Tests
         [TestCase("reel", "pumpdrive.txt", "softwareversion=PumpDrive 080606", "10", "20")]
         public void IdentifiesReadsAndWritesThroughThePty(string family, string table, string identification, string before, string after)
         {
-            var lines = RunProbe(family, table);
+            var lines = RunProbe(family + " COM3", table);
             Assert.That(lines, Does.Contain(identification));
             Assert.That(lines, Does.Contain("read=" + before));
             Assert.That(lines, Does.Contain("write=ok"));
             Assert.That(lines, Does.Contain("readback=" + after));
         }
 
-        static List<string> RunProbe(string family, string table)
+        // The automatic scan's detector: the PumpDrive stand-in on COM3 answers the Reel ping as a panel
+        // (found devices 2); COM9 is not there.
+        [Test]
+        public void DetectorFindsThePumpDriveAndNotAMissingPort()
+        {
+            var lines = RunProbe("detector COM3 COM9", "pumpdrive.txt");
+            Assert.That(lines, Does.Contain("COM3.available=True"));
+            Assert.That(lines, Does.Contain("COM3.connected=True"));
+            Assert.That(lines, Does.Contain("COM3.ping=hmi True serverids 2 boot False ReelModbus"));
+            Assert.That(lines, Does.Contain("COM9.available=False"));
+            Assert.That(lines, Does.Contain("COM9.connected=False"));
+        }
+
+        static List<string> RunProbe(string probeArgs, string table)
         {
             var here = TestContext.CurrentContext.TestDirectory;
             var root = new DirectoryInfo(here);
@@ -45,7 +58,7 @@ namespace DeviceLink.Tests
                 started.Add(device);
                 Assert.That(Task(device.StandardOutput.ReadLineAsync(), 20000), Does.StartWith("DeviceSimulator:"));
 
-                var probe = Start("mono", $"\"{here}/DeviceProbe.exe\" {family} COM3", run, p =>
+                var probe = Start("mono", $"\"{here}/DeviceProbe.exe\" {probeArgs}", run, p =>
                 {
                     p.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(sim, "libptyshim.so");
                     p.EnvironmentVariables["MONO_IOMAP"] = "all";

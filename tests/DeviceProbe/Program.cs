@@ -1,8 +1,10 @@
 // Talks to a device on a serial port through the comm DTM's own driver (DRASATORDriver, 38400 8E1)
 // and its protocol command classes: identification, read, write and read-back of one parameter.
 // Prints "key=value" lines. Usage: mono DeviceProbe.exe <service|drasatormodbus|servicem|reel> <port>
+// or: mono DeviceProbe.exe detector <port>... (the automatic scan's DeviceAndComPortDetector on each port)
 // (on a pty: LD_PRELOAD=libptyshim.so, see stubs/DeviceSimulator/run-device.sh).
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
@@ -15,6 +17,7 @@ using DRASATOR.CommDTM.PumpDrive.Communication.Reel;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.DTMLib.Parameter;
+using DRASATOR.ExtensionPlugIn.AutomaticScan;
 using DRASATOR.LevelControlLib.Communication;
 using DRASATOR.PumpDriveLib.Devices.Fieldbus;
 using Ixmetia.DTMKit.Trace;
@@ -29,6 +32,7 @@ namespace DeviceProbe
 
         static int Main(string[] args)
         {
+            if (args[0] == "detector") { Detector(args); return 0; }
             // The port is set here and opened through CommBase.Open: IDriver.Open would read it from
             // the comm DTM's parameters, which exist only in a kernel the FDT frame has set up.
             var driver = new DRASATORDriver(null, LogManager.GetLogger("io"));
@@ -71,6 +75,18 @@ namespace DeviceProbe
         }
 
         static void Print(string key, object value) => Console.WriteLine(key + "=" + value);
+
+        // What ScanManager asks of each port: is it there, and does a PumpDrive answer the Reel ping on it.
+        static void Detector(string[] args)
+        {
+            var log = LogManager.GetLogger("scan");
+            foreach (var port in args.Skip(1))
+            {
+                Print(port + ".available", DeviceAndComPortDetector.IsComPortAvailable(port, log));
+                Print(port + ".connected", DeviceAndComPortDetector.CheckIsPumpDriveREELDeviceConnected(port, log, out var ping));
+                Print(port + ".ping", $"hmi {ping.IsHmi} serverids {ping.ServerIdsValue} boot {ping.IsDeviceInBootmode} {ping.DeviceProtocolType}");
+            }
+        }
 
         // DRASATOR Modbus: identification objects by service code (17 device id, 15 product, 61 serial),
         // then fc 74/73 on parameter 1001 (UInt16), values encrypted with the identified device's keys.

@@ -51,6 +51,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
                 driver.Settings.PortName = comPort;
                 driver.Settings.BaudRate = 38400;
                 driver.Settings.Parity = System.IO.Ports.Parity.Even;
+                driver.Settings.Overlapped = false; // as DRASATORDriver: CommBase feeds no overlapped receive buffer
                 if (!driver.Open())
                 {
                     return false;
@@ -88,7 +89,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
             }
         }
 
-        /// <summary>Reads two holding registers (FC 03); null without an answer, with the exception code in error.</summary>
+        /// <summary>Reads two holding registers (FC 03, the 32-bit value low word first); null without an answer, with the exception code in error.</summary>
         private static uint? ReadUInt32(SerialDriver driver, int address, int register, out int error)
         {
             error = -1;
@@ -105,7 +106,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
             }
             else if (received == 9 && reply[0] == address && reply[1] == 3 && IsCrcValid(driver, reply, 9))
             {
-                return (uint)(reply[3] << 24 | reply[4] << 16 | reply[5] << 8 | reply[6]);
+                return (uint)(reply[5] << 24 | reply[6] << 16 | reply[3] << 8 | reply[4]); // low word first, as IOFrame.SwapWords
             }
 
             return null;
