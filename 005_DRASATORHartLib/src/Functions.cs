@@ -47,7 +47,7 @@ namespace DRASATOR.HartLib
                 Label = { Text = { ResourceID = DRASATOR.DTMLib.Config.DefaultResource + "LBL_FUNCTIONS_LOGIN" } },
                 Rights = new DRASATORAccessRights(AccessRights.All),
                 OCXProgId = OCXProgIdLogin,
-                ApplicationId = ApplicationID.OfflineConfiguration
+                ApplicationId = ApplicationID.fdtConfiguration
             });
             return true;
         }

@@ -18,7 +18,7 @@ namespace DRASATOR.HartLib.Loader
     public class XmlParameterLoader : DRASATOR.DTMLib.Loader.XMLParameterLoader
     {
         public XmlParameterLoader(DTMBObase bo, bool doCompareDependenciesOffline, bool doCompareDependenciesOnline)
-            : base((DTMBO)bo, doCompareDependenciesOffline, doCompareDependenciesOnline)
+            : base((DRASATOR.DTMLib.DTMBO)bo, doCompareDependenciesOffline, doCompareDependenciesOnline)
         {
         }
 

@@ -4,6 +4,7 @@ using DRASATOR.DTMLib;
 using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.Localisation;
 using Ixmetia.DTMKit.Trace;
+using Config = DRASATOR.DTMLib.Config;
 
 namespace DRASATOR.HartLib.OCX
 {

@@ -252,6 +252,7 @@ namespace DRASATOR.DTMLib.Parameter
             // responses arrive. Only online data sets are touched, and read-only parameters keep
             // their flag.
             SetUploadParametersToUnmodified(uploadParameters, dataSet);
+            OnJobCreationFinished();
             return lastJob;
         }
         public static ArrayList CreateUploadParameterList(DRASATOR.DTMLib.DeviceTypes.DRASATORDevice drasatorDevice, ArrayList parameterList)
@@ -365,12 +366,16 @@ namespace DRASATOR.DTMLib.Parameter
             {
                 SetFunctionsToUnmodified(validParameters, dataSet);
             }
+            OnJobCreationFinished();
             return lastDownloadJob;
         }
 
         /// <summary>
         /// Lets a derived manager note the parameters of a download before its jobs are queued.
         /// </summary>
+        /// <summary>Called when the jobs of one upload or download are created.</summary>
+        protected virtual void OnJobCreationFinished() { }
+
         protected virtual void GatherDownloadTrackingInformation(ParameterDataSet editDataSet, ArrayList validDownloadParameters, string requestId)
         {
         }

@@ -61,6 +61,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
         protected virtual void Progress(string message) { }
         protected virtual void SetProgressMax() { }
         protected virtual void CheckDataSetAfterUpDownloadFinished(ParameterDataSet dataset) { }
+        protected virtual void OnCancel() { }
+        protected virtual bool IsLastJob(Job job) => mRequests.IsLastJobOfRequest(job);
+        protected virtual void LogFdtTransactionRequestStart(string invokeId, Job.JobType requestType, bool isCyclical) { }
         public virtual void OnSetDevice(DTMDeviceType devicetype) { }
         public virtual void PrepareToRelease() { }
 
@@ -88,6 +91,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
         public virtual bool Download(string requestId, ArrayList parameters, ParameterDataSet dataSet, bool onlyModified, bool showProgressWindow, bool showProgressBar, bool isCyclical)
         {
+            LogFdtTransactionRequestStart(requestId, Job.JobType.Down, isCyclical);
             Job job = OnDownload(mRequests.NewInvokeId, parameters, dataSet, onlyModified, showProgressBar, showProgressWindow, requestId);
             if (job == null)
                 return false;
@@ -108,6 +112,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
         private Job StartUpload(string requestId, ArrayList parameters, ParameterDataSet dataSet, bool showProgressBar, bool showProgressWindow, bool isCyclicalUpload)
         {
+            LogFdtTransactionRequestStart(requestId, Job.JobType.Up, isCyclicalUpload);
             Job job = OnUpload(parameters, dataSet, showProgressBar, showProgressWindow, requestId);
             if (job == null)
                 return null;
@@ -133,6 +138,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public void Cancel()
         {
             mRequests.Clear();
+            OnCancel();
         }
 
         public bool CancelAction(string invokeId)
@@ -201,7 +207,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         private void FinishJob(Job job, string response)
         {
             mRequests.Remove(job);
-            bool last = mRequests.IsLastJobOfRequest(job);
+            bool last = IsLastJob(job);
             lock (mIOLock)
             {
                 if (mRunningJob == job)

@@ -19,7 +19,7 @@ namespace DRASATOR.HartPositioner.OCX
 	[Guid("6AD5F999-98E0-4f1f-9698-BFF546E52069")]
 	public class DTM2PrintControl : LevelControlLib.OCX.EnhancedDTMGUI.DTM2PrintControl
 	{
-		public DTM2PrintControl()
+		public DTM2PrintControl(Ixmetia.Common.Localization.ILocalizationManager localization) : base(localization)
 		{
 		}
 	}

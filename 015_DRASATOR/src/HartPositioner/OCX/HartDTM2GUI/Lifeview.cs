@@ -194,7 +194,7 @@ namespace DRASATOR.HartPositioner.OCX.HartDTM2GUI
         protected override void OnConfigParameterChangedGUIThread(ParameterChangedEventArgs e)
         {}
 
-        protected override void OnRedrawSystemParameterGUIThread(PumpStatus pumpStatus)
+        protected void OnRedrawSystemParameterGUIThread(PumpStatus pumpStatus)
         {}
 
         protected override void FillConfigParameterList()
@@ -203,10 +203,10 @@ namespace DRASATOR.HartPositioner.OCX.HartDTM2GUI
         protected override void OnConfigParameterChanged(ParameterChangedEventArgs e)
         {}
 
-        protected override void TestOnlineParameterChanged(ParameterChangedEventArgs e)
+        protected void TestOnlineParameterChanged(ParameterChangedEventArgs e)
         {}
 
-        protected override void RedrawSystemParameter()
+        protected void RedrawSystemParameter()
         {}
         public override void RedrawSystemConfiguration()
         { }

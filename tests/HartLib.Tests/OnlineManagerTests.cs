@@ -1,0 +1,71 @@
+using System.Collections;
+using System.IO;
+using DRASATOR.DTMLib.Parameter;
+using DRASATOR.HartLib.Loader;
+using Ixmetia.DTMKit.DeviceDescription;
+using Jigfdt.Fdt100;
+using NUnit.Framework;
+
+namespace HartLib.Tests
+{
+    /// <summary>
+    /// The HART positioner's description (015 Data/HartPositioner.xml) loaded through 005's loader,
+    /// then parameters uploaded through 005's online manager over the HART channel stand-in.
+    /// </summary>
+    [TestFixture, Apartment(System.Threading.ApartmentState.STA)]
+    public class OnlineManagerTests
+    {
+        HartHost mHost;
+        DRASATOR.HartLib.Parameter.Manager mManager;
+        HartChannel mChannel;
+
+        [SetUp]
+        public void LoadDescriptionAndGoOnline()
+        {
+            mHost = new HartHost();
+            var parameters = (DRASATOR.HartLib.Parameter.Parameters)mHost.Kernel.Parameters;
+            mManager = (DRASATOR.HartLib.Parameter.Manager)parameters.DRASATORManager;
+            mManager.BuildViews();
+            string xml = File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "Data", "HartPositioner.xml"));
+            Assert.That(new XmlParameterLoader(mHost, false, false).Parse(mManager, (DeviceView)mManager.Views[0], xml), Is.True);
+            mChannel = new HartChannel();
+            Assert.That(((IDtm)mHost).SetCommunication(mChannel), Is.True);
+        }
+
+        void Upload(params string[] names)
+        {
+            var list = new ArrayList();
+            foreach (string name in names)
+                list.Add(mManager.GetByMapToVariable(name));
+            ((DRASATOR.HartLib.Parameter.Parameters)mHost.Kernel.Parameters).OnlineManager.Upload("r1", list, mManager.InstanceDataSet, false);
+        }
+
+        object Value(string name) => mManager.InstanceDataSet.Read(mManager.GetByMapToVariable(name)).Value;
+
+        [Test]
+        public void Upload_DecodesSharedByteBitFieldsAndOffsetValueOfOneCommand()
+        {
+            // Command 48: byte 0 = 0xB4 holds actuator mode (mask 0x0F) and alarm group (mask 0xF0,
+            // shift 4); the extended status sits 5 bytes after it.
+            mChannel.Device[48] = "B4000000000042";
+            Upload("actuatorMode", "alarmGroup", "extendedStatus");
+
+            Assert.That(mChannel.Requests.Count, Is.EqualTo(1));
+            StringAssert.Contains("commandNumber=\"48\"", mChannel.Requests[0]);
+            Assert.That(System.Convert.ToInt32(Value("actuatorMode")), Is.EqualTo(0x4));
+            Assert.That(System.Convert.ToInt32(Value("alarmGroup")), Is.EqualTo(0xB));
+            Assert.That(System.Convert.ToInt32(Value("extendedStatus")), Is.EqualTo(0x42));
+        }
+
+        [Test]
+        public void Upload_DecodesPackedStringsByTheirByteLength()
+        {
+            // Command 13: 6 bytes packed tag, then 12 bytes packed descriptor.
+            mChannel.Device[13] = "40F4C95093CE" + "0CF39448F320581316160C37";
+            Upload("tag");
+
+            Assert.That(Value("tag"), Is.EqualTo("POSITION"));
+            Assert.That(Value("descriptor"), Is.EqualTo("CONTROL VALVE 07"));
+        }
+    }
+}
