@@ -73,7 +73,7 @@ namespace DeviceLink.Tests
             }
             finally
             {
-                foreach (var p in started) { try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (InvalidOperationException) { } }
+                foreach (var p in started) { try { if (!p.HasExited) p.Kill(); p.WaitForExit(5000); } catch (Exception e) when (e is InvalidOperationException || e is System.ComponentModel.Win32Exception) { } }
                 Directory.Delete(run, true);
             }
         }
