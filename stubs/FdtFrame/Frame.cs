@@ -247,7 +247,8 @@ namespace FdtFrame
 
         bool Online(Node n)
         {
-            bool ok = As<IDtm>(n).SetCommunication(Comm(n));
+            // A root DTM (a comm DTM on the PC's own ports) has no parent channel and gets none.
+            bool ok = As<IDtm>(n).SetCommunication(n.Up == null ? null : Comm(n));
             Say(n.Tag + " SetCommunication", ok);
             return ok;
         }

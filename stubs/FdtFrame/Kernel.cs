@@ -326,7 +326,7 @@ namespace FdtFrame
         public IAsyncResult BeginConnectNode(string guid, string id, bool withChildren, bool quiet, AsyncCallback callback, object state) => Do(() =>
         {
             var n = NodeOf(id);
-            bool ok = Dtms(n, withChildren).Where(x => x.Up != null).Select(Online).ToList().All(x => x);
+            bool ok = Dtms(n, withChildren).Select(Online).ToList().All(x => x);
             Raise(ConnectNodeEvent, n, ok);
             return ok;
         }, callback, state);
