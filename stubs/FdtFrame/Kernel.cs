@@ -56,7 +56,25 @@ namespace FdtFrame
         public IAsyncResult BeginSetTagname(string guid, string tagname, AsyncCallback callback, object state) => Frame.Do(() => false, callback, state);
         public bool EndSetTagname(IAsyncResult asyncResult) => Frame.End<bool>(asyncResult);
         public IAsyncResult BeginGetMenu(QuaneVelEnumMenuTyp typ, AsyncCallback callback, object state) =>
-            Frame.Do(() => Frame.List(Frame.Current.addins.SelectMany(a => Frame.Current.Wait(a.BeginGetMenu(typ, this, null, null), a.EndGetMenu) ?? Enumerable.Empty<QuaneVelMenuItem>())), callback, state);
+            Frame.Do(() => Frame.List((typ == QuaneVelEnumMenuTyp.OBJECT ? Functions() : Enumerable.Empty<QuaneVelMenuItem>())
+                .Concat(Frame.Current.addins.SelectMany(a => Frame.Current.Wait(a.BeginGetMenu(typ, this, null, null), a.EndGetMenu) ?? Enumerable.Empty<QuaneVelMenuItem>()))), callback, state);
+
+        /// <summary>The DTM's functions as menu items (info: the function id): a standard function of an online
+        /// application (fdtOnline*, fdtObserve, fdtDiagnosis) is the online parameter UI, another one the standard UI.</summary>
+        internal IEnumerable<QuaneVelMenuItem> Functions()
+        {
+            if (IsChannel) return Enumerable.Empty<QuaneVelMenuItem>();
+            var functions = new XmlDocument();
+            functions.LoadXml(((IDtm)Dtm).GetFunctions(""));
+            return functions.SelectNodes("//*[local-name()='Function' or local-name()='StandardFunction']").Cast<XmlElement>().Select(f =>
+            {
+                var application = (f.SelectSingleNode(".//@applicationId")?.Value ?? "");
+                var type = f.LocalName != "StandardFunction" ? QuaneVelEnumUserinterfaceType.Action
+                    : application.StartsWith("fdtOnline") || application == "fdtObserve" || application == "fdtDiagnosis" ? QuaneVelEnumUserinterfaceType.QuanevelUiOnlineParameter
+                    : QuaneVelEnumUserinterfaceType.QuanevelUiStandard;
+                return new QuaneVelMenuItem(true, f.GetAttribute("fdt:name"), false, true, null, f.GetAttribute("help"), type, f.GetAttribute("functionId"));
+            }).ToList();
+        }
         public ReadOnlyCollection<QuaneVelMenuItem> EndGetMenu(IAsyncResult asyncResult) => Frame.End<ReadOnlyCollection<QuaneVelMenuItem>>(asyncResult);
     }
 
@@ -171,6 +189,16 @@ namespace FdtFrame
             return r;
         }
 
+        /// <summary>Opens a DTM's function: the one given, else its first standard function of the UI type asked
+        /// for, else its first standard function (the standard UI).</summary>
+        string Show(Node n, QuaneVelEnumUserinterfaceType type, string functionId)
+        {
+            var items = n.Functions().Where(i => i.UiTyp != QuaneVelEnumUserinterfaceType.Action).ToList();
+            var item = string.IsNullOrEmpty(functionId) ? items.FirstOrDefault(i => i.UiTyp == type) ?? items.FirstOrDefault() : null;
+            Ev("ShowWindow", n.Tag, type, functionId);
+            return Open(n, Call(item?.UiTypInfo ?? functionId));
+        }
+
         Node NodeOf(string id) => Find(id) ?? throw new ArgumentException("no project node " + id);
         Node Channel(Node p) => p.IsChannel ? p : nodes.First(x => x.IsChannel && x.Up == p);
         IEnumerable<Node> Dtms(Node n, bool withChildren) => new[] { n }.Concat(withChildren ? Below(n) : new Node[0]).Where(x => !x.IsChannel);
@@ -212,7 +240,7 @@ namespace FdtFrame
         public bool EndShowProgressWindow(IAsyncResult asyncResult) => End<bool>(asyncResult);
 
         public IAsyncResult BeginShowWindow(string guid, IQuaneVelDescriptor src, QuaneVelEnumUserinterfaceType uiType, string typeInfo, AsyncCallback callback, object state) =>
-            Do(() => src is IQuaneVelAddinKernel a ? Start(a, uiType, typeInfo) : "", callback, state);
+            Do(() => src is IQuaneVelAddinKernel a ? Start(a, uiType, typeInfo) : src is Node n ? Show(n, uiType, typeInfo) : "", callback, state);
         public string EndShowWindow(IAsyncResult asyncResult) => End<string>(asyncResult);
 
         public IAsyncResult BeginSetParameter(string guid, string xml, AsyncCallback callback, object state) => Do(() => { Ev("SetParameter", xml); return true; }, callback, state);

@@ -511,7 +511,7 @@ namespace DRASATOR.DTMLib.Parameter
 			}
 			else
 			{
-				mBO.Kernel.OnError(string.Format(ResManager.GetResString(Config.DefaultResource + "ERR_TEXT_UNEXPECTED_COMMDTM_EXCEPION"), transactionResponse.CommunicationError));
+				mBO.Kernel.OnError(string.Format(ResManager.GetResString(Config.DefaultResource + "ERR_TEXT_UNEXPECTED_COMMDTM_EXCEPTION"), transactionResponse.CommunicationError));
 				return false;
 			}
 			return true;

@@ -1,5 +1,6 @@
 // Stands in for the DTM toolkit's common library (Ixmetia.Common): looks up resource ids
-// "[AssemblyFile|]Assembly|ResourceBaseName|KEY" in that assembly's embedded resources.
+// "[AssemblyFile|]Assembly|ResourceBaseName|KEY" in that assembly's embedded resources; ids
+// "ResourceBaseName.KEY" and plain keys in the resources of the assemblies in its assembly folder.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -114,18 +115,46 @@ namespace Ixmetia.Common.Localization
         {
             var parts = resourceId.Split('|');
             key = parts[parts.Length - 1];
-            if (parts.Length < 3) return null;
+            if (parts.Length < 3) return FindResourceManagerInFolder(resourceId, ref key);
             var baseName = parts[parts.Length - 3] + "." + parts[parts.Length - 2];
+            return GetResourceManager(baseName, () => FindAssembly(parts));
+        }
+
+        private ResourceManager GetResourceManager(string baseName, Func<Assembly> assembly)
+        {
             lock (mResourceManagers)
             {
                 if (!mResourceManagers.TryGetValue(baseName, out var manager))
                 {
-                    var assembly = FindAssembly(parts);
-                    manager = assembly == null ? null : new ResourceManager(baseName, assembly);
+                    var found = assembly();
+                    manager = found == null ? null : new ResourceManager(baseName, found);
                     mResourceManagers[baseName] = manager;
                 }
                 return manager;
             }
+        }
+
+        /// <summary>The first resource of the loaded assemblies from the assembly folder that holds the id, read as "ResourceBaseName.KEY" or as a plain KEY.</summary>
+        private ResourceManager FindResourceManagerInFolder(string resourceId, ref string key)
+        {
+            if (mAssemblyDirectory == null) return null;
+            var assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location) && Path.GetDirectoryName(a.Location) == mAssemblyDirectory);
+            foreach (var assembly in assemblies)
+            {
+                foreach (var baseName in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".resources")).Select(n => n.Substring(0, n.Length - ".resources".Length)))
+                {
+                    var candidate = resourceId.StartsWith(baseName + ".") ? resourceId.Substring(baseName.Length + 1) : resourceId;
+                    var manager = GetResourceManager(baseName, () => assembly);
+                    try
+                    {
+                        if (manager.GetString(candidate, CurrentCulture) == null) continue;
+                    }
+                    catch (MissingManifestResourceException) { continue; }
+                    key = candidate;
+                    return manager;
+                }
+            }
+            return null;
         }
 
         private Assembly FindAssembly(string[] parts)

@@ -45,9 +45,8 @@ namespace Ixmetia.DTMKit.Drivers.RS232
                 mSerialPortAddedEventWatcher.Start();
                 mSerialPortRemovedEventWatcher.Start();
             }
-            catch (System.Exception e) when (e is ManagementException || e is System.NotImplementedException)
+            catch (ManagementException)
             {
-                // No WMI (Mono's System.Management has no event queries): no port watching.
             }
         }
 
@@ -162,12 +161,11 @@ namespace Ixmetia.DTMKit.Drivers.RS232
         #region CleanUp
 
         /// <summary>
-        /// Does nothing for watchers that were never created because WMI failed in
+        /// Throws NullReferenceException if the watchers were never created because WMI failed in
         /// MonitorSerialPortChanges.
         /// </summary>
         public void CleanUp()
         {
-            if (mSerialPortAddedEventWatcher == null || mSerialPortRemovedEventWatcher == null) return;
             mSerialPortAddedEventWatcher.Stop();
             mSerialPortRemovedEventWatcher.Stop();
 
