@@ -1,9 +1,12 @@
 using System;
+using System.Linq;
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceControlsLib.Dtm3Gui;
+using DRASATOR.DeviceDescription;
+using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.DTMLib;
-using DRASATOR.DTMLib.Parameter;
-using Ixmetia.DTMKit.DeviceDescription;
-using Manager = DRASATOR.DTMLib.Parameter.Manager;
+using DRASATOR.DTMLib.Loader;
 
 
 namespace DRASATOR.PowerPolygon {
@@ -14,17 +17,35 @@ namespace DRASATOR.PowerPolygon {
   /// </summary>
   public class ParameterManager {
 
-        public Manager Manager {
+        public IParameterManager Manager {
             get {
                 return mManager;
+            }
+        }
+
+        public IOnlineManager OnlineManager { get; private set; }
+
+        public IDtmGuiManagerNew DtmGuiManager {
+            get {
+                return mDtmGuiManager;
+            }
+        }
+
+        /// <summary>
+        /// The directly connected device's part of the data set the GUI hands its views.
+        /// </summary>
+        public IParameterDataSet DataSet {
+            get {
+                return mDtmGuiManager.Dtm2DataSet.GetDeviceDataSet(mManager.DeviceInstances.First(x => x.IsDirectlyConnected));
             }
         }
 
 
     #region Constructor/Destructor
 
-    public ParameterManager(Ixmetia.DTMKit.DeviceDescription.Parameters parameters, IDtmGuiManagerNew dtmGuiManager) {
-      mManager = (Manager)parameters.Manager;
+    public ParameterManager(IParameterManager parameterManager, IOnlineManager onlineManager, IDtmGuiManagerNew dtmGuiManager) {
+      mManager = parameterManager;
+      OnlineManager = onlineManager;
       mDtmGuiManager = dtmGuiManager;
     }
 
@@ -33,16 +54,42 @@ namespace DRASATOR.PowerPolygon {
     // private 
     #region private Fields
 
-    private Manager mManager;
+    private IParameterManager mManager;
     private IDtmGuiManagerNew mDtmGuiManager;
+    private DeviceConfigLoader mDeviceConfigLoader;
 
     #endregion private Fields
 
     #region private Methods
 
     private object getParameterValue(StandardRegisters standardRegisters) {
-      Parameter parameter = mManager.GetParameter(standardRegisters);
-      return ((ParameterDataSet)mDtmGuiManager.Dtm2DataSet).Read(parameter).Value;
+      return DataSet.GetValue(GetParameter(standardRegisters).DataObject);
+    }
+
+    /// <summary>
+    /// The register's internal id comes from the DeviceConfig.xml of the device description's
+    /// firmware zipfile; without an entry the register's numeric value is used.
+    /// </summary>
+    private DeviceConfigLoader DeviceConfigLoader {
+      get {
+        return mDeviceConfigLoader ?? (mDeviceConfigLoader = new DeviceConfigLoader(FirmwareDirectory, UnpackedFirmwareDirectory, FirmwareZipfilePrefix, DeviceDescriptionFirmwareVersion));
+      }
+    }
+
+    public bool IsInternalIdConfiguredInDeviceConfig(StandardRegisters register) {
+      return DeviceConfigLoader.GetInternalId(register) != null;
+    }
+
+    public uint GetMappedInternalId(StandardRegisters register) {
+      return DeviceConfigLoader.GetInternalId(register) ?? (uint)register;
+    }
+
+    public ParameterDescriptor GetParameter(StandardRegisters register) {
+      return mManager.GetParameter((int)GetMappedInternalId(register));
+    }
+
+    public double GetDisplayValueDouble(ParameterDescriptor parameter) {
+      return Convert.ToDouble(DataSet.GetDisplayValue(parameter));
     }
 
     #endregion private Methods
@@ -54,7 +101,7 @@ namespace DRASATOR.PowerPolygon {
 
         public string DeviceDescriptionFirmwareVersion {
             get {
-                return mManager.DeviceDescriptionFirmwareVersion;
+                return mDtmGuiManager.FirmwareZipFileManager.GetFirmwareZipfileByCompatibilityVersion(mManager.CompatibilityVersion)?.Version;
             }
         }
 
@@ -62,15 +109,13 @@ namespace DRASATOR.PowerPolygon {
 
         public double Discharge {
       get {
-        // The unboxing cast requires the stored value to be exactly a double; any other boxed
-        // numeric type throws InvalidCastException.
-        return (double)getParameterValue(StandardRegisters.Discharge);
+        return Convert.ToDouble(getParameterValue(StandardRegisters.Discharge));
       }
     }
 
     public double NumberOfPumps {
       get {
-        return (double)getParameterValue(StandardRegisters.NumberOfPumps);
+        return Convert.ToDouble(getParameterValue(StandardRegisters.NumberOfPumps));
       }
     }
         #endregion public Properties
@@ -98,27 +143,23 @@ namespace DRASATOR.PowerPolygon {
             }
         }
 
-    public void SaveParameterValue(Parameter parameter, double value) {
-      var parameterValue = ((ParameterDataSet)mDtmGuiManager.Dtm2DataSet).Read(parameter);
-      // Marked modified before the value is set, so the change is flagged even when the setter
-      // leaves it unchanged.
-      parameterValue.Modified = true;
+    public void SaveParameterValue(ParameterDescriptor parameter, double value) {
       // Enum parameters take the value as an integer through SetValue; Convert.ToInt32 rounds to
       // the nearest even integer at .5, so 2.5 becomes 2. Other parameters go through the display
       // string instead.
-      if (parameter.Enum != null)
-        parameterValue.SetValue(Convert.ToInt32(value), false, false, false);
+      if (parameter is EnumParameterDescriptor)
+        DataSet.SetValue(parameter.DataObject, Convert.ToInt32(value));
       else
-        parameterValue.SetDisplayValue(Convert.ToString(value), false);
+        DataSet.SetDisplayValue(parameter, Convert.ToString(value));
     }
 
     public void SaveParameterValue(StandardRegisters standardRegister, double value) {
       // A register must be configured before lookup; otherwise GetMappedInternalId has nothing to
       // report in the error.
-      if (Manager.IsInternalIdConfiguredInDeviceConfig(standardRegister)) {
-        var parameter = Manager.GetParameter(standardRegister);
+      if (IsInternalIdConfiguredInDeviceConfig(standardRegister)) {
+        var parameter = GetParameter(standardRegister);
         if (parameter == null) {
-          uint internalId = Manager.GetMappedInternalId(standardRegister);
+          uint internalId = GetMappedInternalId(standardRegister);
           // The id is printed in hexadecimal, e.g. 4660 appears as 1234.
           throw new Exception($"Can't find parameter with internalId {internalId:X} in device description.");
         }

@@ -6,11 +6,11 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.PowerPolygon.Controls;
 using DRASATOR.PowerPolygon.DataClasses;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.Controls;
-using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Localisation;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST;
@@ -45,7 +45,7 @@ namespace DRASATOR.PowerPolygon
 
         DTMBObase mBO;
         private TextBox tbAnzahlPumpen;
-        ParameterDataSet mEditDataSet = null;
+        IGlobalParameterDataSet mEditDataSet = null;
         #region IDtm2Component Members
 
         internal ParameterManager ParameterManager
@@ -53,8 +53,6 @@ namespace DRASATOR.PowerPolygon
             get;
             set;
         }
-
-        private GUIHelper mGuiHelper;
 
         public PumpCtrl()
         {
@@ -82,7 +80,7 @@ namespace DRASATOR.PowerPolygon
         {
             // The panel shares the edit data set from InitDTM2, so its changes land in the same
             // set that gets downloaded.
-            manualParametersPanel.Init(this.ParameterManager, mEditDataSet, mBO);
+            manualParametersPanel.Init(this.ParameterManager, this.ParameterManager.DataSet, mBO);
 
         } // InitTabManual ()
 
@@ -481,8 +479,8 @@ namespace DRASATOR.PowerPolygon
                     positionIndex++;
                 }
 
-                results.MotorPower = manualParametersPanel.RatedMotorPower.mParameterValue.DisplayValueDouble;
-                results.RatedSpeedPump = manualParametersPanel.RatedPumpSpeed.mParameterValue.DisplayValueDouble;
+                results.MotorPower = this.ParameterManager.GetDisplayValueDouble(manualParametersPanel.RatedMotorPower);
+                results.RatedSpeedPump = this.ParameterManager.GetDisplayValueDouble(manualParametersPanel.RatedPumpSpeed);
 
                 return results;
             }
@@ -517,8 +515,8 @@ namespace DRASATOR.PowerPolygon
                     this.SavePolygonValuesInEditDataSet(powerPolygonValues.PowerPolygonValues);
                     // On the manual tab the motor power and pump speed are stored too, before the
                     // download, so they go out together with the polygon values.
-                    this.ParameterManager.SaveParameterValue(this.manualParametersPanel.RatedMotorPower.Parameter, manualSelection.MotorPower);
-                    this.ParameterManager.SaveParameterValue(this.manualParametersPanel.RatedPumpSpeed.Parameter, manualSelection.RatedSpeedPump);
+                    this.ParameterManager.SaveParameterValue(this.manualParametersPanel.RatedMotorPower, manualSelection.MotorPower);
+                    this.ParameterManager.SaveParameterValue(this.manualParametersPanel.RatedPumpSpeed, manualSelection.RatedSpeedPump);
                     this.DownloadPolygonValues();
                 }
                 else
@@ -535,9 +533,12 @@ namespace DRASATOR.PowerPolygon
             }
         }
 
+        /// <summary>
+        /// Only the modified parameters are downloaded.
+        /// </summary>
         private void DownloadPolygonValues()
         {
-            mGuiHelper.Download(mEditDataSet, true);
+            this.ParameterManager.OnlineManager.DownloadModified(mEditDataSet, ProgressDisplay.WithProgressNoWindow);
         }
 
 
@@ -578,8 +579,8 @@ namespace DRASATOR.PowerPolygon
         /// Must run before Load, which uses mBO and mDbDataprovider. ParameterManager must already
         /// be set, since the firmware directories and prefix are read from it.
         /// </summary>
-        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
-        private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as IGlobalParameterDataSet, bo);
+        private void InitDTM2(IGlobalParameterDataSet dataSet, DTMBObase bo)
         {
             mBO = bo;
             mEditDataSet = dataSet;
@@ -600,21 +601,7 @@ namespace DRASATOR.PowerPolygon
 
             // The combo lists are queried from the definitions database, not the curves database.
             mDbDataprovider = new DbDataProviderSQLLite(mEnerCoDBFile.FullName);
-
-            mGuiHelper = new GUIHelper(bo, "PowerPolygonControl");
-
-            manualParametersPanel.AcceptChangedParameter += this.AcceptChangedParameterEventhandler;
         } // InitDTM2()
-
-        /// <summary>
-        /// Every change accepted in the manual panel is transmitted immediately, independent of the
-        /// bNext button.
-        /// </summary>
-        void AcceptChangedParameterEventhandler(ParameterControl pctrl)
-        {
-            mGuiHelper.TransmitChanges(mEditDataSet);
-
-        } // AcceptChangedParameterEventhandler ()
 
         private FileInfo UnzipDatabase(String databaseName)
         {
@@ -654,11 +641,6 @@ namespace DRASATOR.PowerPolygon
         {
             this.Resize -= new EventHandler(PumpCtrl_Resize);
 
-            if (mGuiHelper != null)
-            {
-                mGuiHelper.PrepareToReleaseDTM2();
-            }
-
             // remove event handler
             cmbCountry.SelectedValueChanged -= new EventHandler(cmbCountry_SelectedValueChanged);
             cmbProductfamily.SelectedValueChanged -= new EventHandler(cmbProductfamily_SelectedValueChanged);
@@ -668,9 +650,6 @@ namespace DRASATOR.PowerPolygon
 
             if(manualParametersPanel != null)
             {
-                // The handler is removed before disposing the panel, so the panel no longer calls
-                // back into this control.
-                manualParametersPanel.AcceptChangedParameter -= this.AcceptChangedParameterEventhandler;
                 manualParametersPanel.Dispose();
             }
 

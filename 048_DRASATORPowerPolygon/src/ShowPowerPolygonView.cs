@@ -21,7 +21,8 @@ namespace DRASATOR.PowerPolygon
       {
          // One manager is built per command and handed to every view instance this command
          // creates.
-         mParameterManager = new ParameterManager((Ixmetia.DTMKit.DeviceDescription.Parameters)DtmGuiManager.Bo.Kernel.Configuration.Parameters, this.DtmGuiManager);
+         var parameters = (DTMLib.ParametersNew)DtmGuiManager.Bo.Kernel.Configuration.Parameters;
+         mParameterManager = new ParameterManager(parameters.ParameterManager, parameters.OnlineManager, this.DtmGuiManager);
       }
 
       public override Visibility CheckVisibility()

@@ -1,18 +1,16 @@
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.DeviceDescription;
 using DRASATOR.DTMLib;
+using DRASATOR.DTMLib.Loader;
 using DRASATOR.IDTMLib.DtmFunctions.Histogram;
-using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.OCX;
-using DRASATOR.LevelControlLib.OCX.Histogram;
-using DRASATOR.LevelControlLib.Parameter;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Ixmetia.DTMKit.DeviceDescription;
+using System.Linq;
+using Ixmetia.ProtocolContract;
 using DTMBO = DRASATOR.LevelControlLib.DTMBO;
-using OnlineManager = DRASATOR.LevelControlLib.Parameter.OnlineManager;
-using Manager = DRASATOR.LevelControlLib.Parameter.Manager;
-using Parameters = DRASATOR.LevelControlLib.Parameter.Parameters;
 
 namespace DRASATOR.PumpAnalyis
 {
@@ -22,15 +20,15 @@ namespace DRASATOR.PumpAnalyis
     public class CsvDataUploader
     {        
         private readonly DTMBO mBO;
-        private readonly ParameterDataSet mEditDataSet;
+        private readonly IParameterDataSet mEditDataSet;
+        private readonly IDeviceConfigLoaderDeviceDtm mDeviceConfigLoader;
         private readonly Dictionary<string, StandardRegisters> mParameters = new Dictionary<string, StandardRegisters>();
         private readonly Dictionary<string, string> mHistogramDataResult = new Dictionary<string, string>();
 
         private HistogramConfiguration mHistogramConfig;
-        private OnlineManager mOnlineManager;
-        private Manager mManager;
-        private DeviceDataLoader mDeviceDataLoaderPressureHead;
-        private DeviceDataLoader mDeviceDataLoaderFlowVolume;
+        private bool mDisposed;
+        private IOnlineManager mOnlineManager;
+        private IParameterManager mManager;
 
         /// <summary>
         /// Event zum Signalisieren, dass der Histogramm-Upload abgeschlossen wurde.
@@ -38,16 +36,18 @@ namespace DRASATOR.PumpAnalyis
         public event EventHandler<CsvDataUploadFinishedEventArgs> CsvDataUploadFinished;
 
         /// <summary>
-        /// Erzeugt die Instanz der Klasse und lädt die Histogramm-Konfiguration.
+        /// Erzeugt die Instanz der Klasse und lädt die Histogramm-Konfiguration. The registers are
+        /// resolved by name through the device config (DeviceConfig.xml) of the device's firmware.
         /// </summary>
-        public CsvDataUploader(DTMBO mBo, ParameterDataSet editDataSet)
+        public CsvDataUploader(DTMBO mBo, IParameterDataSet editDataSet, IDeviceConfigLoaderDeviceDtm deviceConfigLoader)
         {
             mBO = mBo;
             mEditDataSet = editDataSet;
+            mDeviceConfigLoader = deviceConfigLoader;
 
             //Parameter-Manager holen
-            mManager = (Manager)((Parameters)mBO.Kernel.Parameters).Manager;
-            mOnlineManager = (OnlineManager)((Parameters)mBO.Kernel.Parameters).OnlineManager;
+            mManager = ((ParametersNew)mBO.Kernel.Parameters).ParameterManager;
+            mOnlineManager = ((ParametersNew)mBO.Kernel.Parameters).OnlineManager;
 
             LoadHistogramConfiguration();
         }
@@ -55,6 +55,13 @@ namespace DRASATOR.PumpAnalyis
         public IEnumerable<string> ParameterNames => mParameters.Keys;
 
         public IDictionary<string, StandardRegisters> ParameterRegisters => mParameters;
+
+        /// <summary>
+        /// The internal id configured for the register in the device config, else the register's
+        /// own number (as the older parameter manager maps it); null when the device has none.
+        /// </summary>
+        public ParameterDescriptor GetParameter(StandardRegisters register) =>
+            mManager.GetParameter((int)(mDeviceConfigLoader.GetInternalId(register) ?? (uint)register));
 
         private void LoadHistogramConfiguration()
         {
@@ -85,7 +92,7 @@ namespace DRASATOR.PumpAnalyis
             // to the event, so a receiver holding it sees it emptied by the next StartUpload.
             mHistogramDataResult.Clear();
 
-            // If the configuration failed to load, no loader is created and no finished event is
+            // If the configuration failed to load, nothing is uploaded and no finished event is
             // raised.
             if (mHistogramConfig == null)
             {
@@ -96,63 +103,56 @@ namespace DRASATOR.PumpAnalyis
             // Erster Schritt ist den Flow/Volumen-Upload zu machen, dabei sind die Parameter des Records schon bekannt
             // und können zusätzlich hochgeladen werden, direkt als Parameter und nicht indirekt über die Histogramme.
 
-            ArrayList uploadParameters = GetUploadParameters();
-
-            mDeviceDataLoaderFlowVolume = CreateDeviceDataLoader(HistogramType.FlowVolume, uploadParameters);
-            // The handler is removed before it is added so that a reused loader never calls it
-            // twice.
-            mDeviceDataLoaderFlowVolume.UploadCompleteHistogramDataFinished -= UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler;
-            mDeviceDataLoaderFlowVolume.UploadCompleteHistogramDataFinished += UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler;
             // Returns false if the first upload cannot start. In that case the finished event is
             // not raised, so the caller has to react to the return value.
-            return mDeviceDataLoaderFlowVolume.UploadCompleteHistogramData(mHistogramConfig.IsSelectHistogramTypeRequired);
+            return UploadHistogramData(HistogramType.FlowVolume, GetUploadParameters(), UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler);
         }
 
-        private DeviceDataLoader CreateDeviceDataLoader(HistogramType histogramType, ArrayList uploadParameters = null)
+        /// <summary>
+        /// The parameters are uploaded first, then (where the configuration asks for it) the
+        /// histogram type is written to the select parameter, then the histogram is read. The
+        /// return value only says whether the first step was started.
+        /// </summary>
+        private bool UploadHistogramData(HistogramType histogramType, List<DataObjectDescriptor> uploadParameters, Action<Command, IParameterDataSet> finished)
         {
-            if (uploadParameters == null)
-                uploadParameters = new ArrayList();
-
-            if (mHistogramConfig.HasFixedNumberOfOperatingPumpClasses)
+            Func<bool> read = () => mOnlineManager.ExecuteHighLevelCommand(((IHighLevelCommandFactory)mBO).CreateHighLevelCommand<Histogramm>(mEditDataSet.DeviceInstance.DeviceAddress, IORequest.FromDevice),
+                                                                          mEditDataSet, ProgressDisplay.WithProgress, new[] { finished });
+            Func<bool> selectAndRead = read;
+            if (mHistogramConfig.IsSelectHistogramTypeRequired)
             {
-                // This condition is always true inside this branch, so the count of operating pump
-                // classes is always taken from the configuration here.
-                int operatingPumpClasses = mHistogramConfig.HasFixedNumberOfOperatingPumpClasses ? mHistogramConfig.NumberOfOperatingPumpClasses : 0;
-                return new DeviceDataLoader(mHistogramConfig.ParameterHistogramSelection, histogramType, mOnlineManager, (DRASATOR.DTMLib.Engine.Kernel)mBO.Kernel, mManager, mEditDataSet, uploadParameters,
-                                            mHistogramConfig.IndexOfFirstOperatingPumpClass, operatingPumpClasses, mHistogramConfig.ChartType == ChartType.Chart3D);
+                selectAndRead = () =>
+                {
+                    var histogramSelectParameter = mManager.GetParameter((int)mHistogramConfig.ParameterHistogramSelection);
+                    if (histogramSelectParameter == null)
+                    {
+                        mBO.Kernel.OnError("Histogram selection parameter not found.");
+                        return false;
+                    }
+                    mEditDataSet.SetValue(histogramSelectParameter.DataObject, (int)histogramType);
+                    return mOnlineManager.Download(new[] { histogramSelectParameter.DataObject }, mEditDataSet, ProgressDisplay.WithProgress, new Action<Command, IParameterDataSet>[] { (c, ds) => read() });
+                };
             }
-
-            return new DeviceDataLoader(mHistogramConfig.ParameterHistogramSelection, histogramType, mOnlineManager, (DRASATOR.DTMLib.Engine.Kernel)mBO.Kernel, mManager, mEditDataSet, uploadParameters,
-                                        mHistogramConfig.IndexOfFirstOperatingPumpClass, mHistogramConfig.ChartType == ChartType.Chart3D);
+            if (uploadParameters.Count == 0)
+                return selectAndRead();
+            return mOnlineManager.Upload(uploadParameters, mEditDataSet, ProgressDisplay.WithProgress, UploadType.Normal, new Action<Command, IParameterDataSet>[] { (c, ds) => selectAndRead() });
         }
 
-        private ArrayList GetUploadParameters()
+        private List<DataObjectDescriptor> GetUploadParameters()
         {
-            ArrayList upParams = new ArrayList();
-
             // Registers the manager cannot resolve are skipped without a message, so the upload
             // may cover fewer parameters than were added.
-            foreach (var parameterRegister in mParameters.Values)
-            {
-                var parameter = mManager.GetParameter(parameterRegister);
-                if (parameter != null)
-                    upParams.Add(parameter);
-            }
-
-            return upParams;
+            return mParameters.Values.Select(GetParameter).Where(parameter => parameter != null).Select(parameter => parameter.DataObject).ToList();
         }
 
-        private void UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler(DeviceDataLoader devicedataloader, bool success, HistogramData histogramdata)
+        private void UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler(Command command, IParameterDataSet dataSet)
         {
-            // Unsubscribes first, so a late or repeated completion from this loader does not start
-            // the pressure-head step again.
-            devicedataloader.UploadCompleteHistogramDataFinished -= UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler;
-
+            if (mDisposed)
+                return;
             try
             {
-                // The success flag is not checked. Whatever histogram data arrives is turned into
-                // rows, and a null result ends in the catch block.
-                AddHistogramDataToResultList(histogramdata, "TimeFlowHistoClass_");
+                // The command's errors are not checked. Whatever histogram data arrives is turned
+                // into rows, and a missing table ends in the catch block.
+                AddHistogramDataToResultList((Histogramm)command, "TimeFlowHistoClass_");
 
                 // Anschließend noch den Druckhöhen-Histogramm-Datenupload machen
                 if (!StartUploadHistogramDataPressureHead()) // Wenn der Upload nicht gestartet werden kann, Abschluss sofort melden
@@ -175,19 +175,16 @@ namespace DRASATOR.PumpAnalyis
         {
             // No parameters are passed here, because the device parameters were already read
             // together with the flow/volume histogram.
-            mDeviceDataLoaderPressureHead = CreateDeviceDataLoader(HistogramType.PressureHead);
-            mDeviceDataLoaderPressureHead.UploadCompleteHistogramDataFinished -= UploadPressureHeadHistogramDataFinishedEventhandler;
-            mDeviceDataLoaderPressureHead.UploadCompleteHistogramDataFinished += UploadPressureHeadHistogramDataFinishedEventhandler;
-            return mDeviceDataLoaderPressureHead.UploadCompleteHistogramData(mHistogramConfig.IsSelectHistogramTypeRequired);
+            return UploadHistogramData(HistogramType.PressureHead, new List<DataObjectDescriptor>(), UploadPressureHeadHistogramDataFinishedEventhandler);
         }
 
-        private void UploadPressureHeadHistogramDataFinishedEventhandler(DeviceDataLoader devicedataloader, bool success, HistogramData histogramdata)
+        private void UploadPressureHeadHistogramDataFinishedEventhandler(Command command, IParameterDataSet dataSet)
         {
-            devicedataloader.UploadCompleteHistogramDataFinished -= UploadPressureHeadHistogramDataFinishedEventhandler;
-
+            if (mDisposed)
+                return;
             try
             {
-                AddHistogramDataToResultList(histogramdata, "TimeHeadHistoClass_");
+                AddHistogramDataToResultList((Histogramm)command, "TimeHeadHistoClass_");
             }
             finally
             {
@@ -197,11 +194,11 @@ namespace DRASATOR.PumpAnalyis
             }
         }
 
-        private void AddHistogramDataToResultList(HistogramData histogramdata, String resultKeyPrefix)
+        private void AddHistogramDataToResultList(Histogramm histogramdata, String resultKeyPrefix)
         {
             // Dimension 1 holds the classes and dimension 0 their values. Each class becomes one
             // row, keyed with the prefix and its index, for example "TimeHeadHistoClass_3".
-            for (int histogramRowIdx = 0; histogramRowIdx < histogramdata.DataTableAllClasses.GetLength(1); histogramRowIdx++)
+            for (int histogramRowIdx = 0; histogramRowIdx < histogramdata.Data[0].Length; histogramRowIdx++)
             {
                 var resultKey = $"{resultKeyPrefix}{histogramRowIdx}";
 
@@ -216,7 +213,7 @@ namespace DRASATOR.PumpAnalyis
                     if (!string.IsNullOrEmpty(histogramRow))
                         histogramRow += ",";
 
-                    histogramRow += histogramdata.DataTableAllClasses[dataRowIdx, histogramRowIdx].ToString();
+                    histogramRow += histogramdata.Data[dataRowIdx][histogramRowIdx].ToString();
                 }
 
                 // Add throws on a duplicate key, which happens if this method runs twice with the
@@ -232,13 +229,8 @@ namespace DRASATOR.PumpAnalyis
 
         public void Dispose()
         {
-            // falls der Upload noch läuft, den Event-Handler vorsichtshalber abmelden
-            if (mDeviceDataLoaderPressureHead != null)
-                mDeviceDataLoaderPressureHead.UploadCompleteHistogramDataFinished -= UploadPressureHeadHistogramDataFinishedEventhandler;
-
-            // falls das auch noch nicht abgeschlossen wurde, den Event-Handler vorsichtshalber abmelden
-            if (mDeviceDataLoaderFlowVolume != null)
-                mDeviceDataLoaderFlowVolume.UploadCompleteHistogramDataFinished -= UploadParameterAndFlowVolumeHistogramDataFinishedEventhandler;
+            // falls der Upload noch läuft, werden seine Rückmeldungen nicht mehr verarbeitet
+            mDisposed = true;
         }
     }
 }

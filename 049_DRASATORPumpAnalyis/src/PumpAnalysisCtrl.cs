@@ -38,9 +38,7 @@ namespace DRASATOR.PumpAnalyis
         private const string CSVseparator = "\t";
 
         private LevelControlLib.DTMBO mBO = null;
-        private DRASATOR.LevelControlLib.Parameter.Manager mManager = null;
-
-        private ParameterDataSet mEditDataSet = null;
+        private BusinessModel.Parameter.IParameterDataSet mEditDataSet = null;
         private CsvDataUploader mCsvDataUploader = null;
 
         public IDtmGuiManagerNew mDtmGuiManager { get; set; }
@@ -367,11 +365,9 @@ namespace DRASATOR.PumpAnalyis
                 // Each registered report name maps to its register. The value written is the
                 // display value read from the edit data set.
                 StandardRegisters reg = mCsvDataUploader.ParameterRegisters[name];
-                Parameter p = mManager.GetParameter(reg);
-                ParameterValue value = mEditDataSet.Read(p);
 
                 resultValues.Name.Add(name);
-                resultValues.Value.Add(value.DisplayValue.ToString());
+                resultValues.Value.Add(mEditDataSet.GetDisplayValue(mCsvDataUploader.GetParameter(reg)));
             }
 
             foreach (WizardPage wp in wizardControl1.WizardPages)
@@ -414,14 +410,11 @@ namespace DRASATOR.PumpAnalyis
             resultValues.Value.Add(((DRASATOR.DTMLib.Engine.Kernel)mBO.Kernel).DongleUserRights.GetSerialNumber());
 
             //add revision and firmware firmware information to report
-            ParameterValue param;
-            param = mEditDataSet.Read(mManager.GetParameter(StandardRegisters.DevChar_FirmwareVersion));
             resultValues.Name.Add("Firmware version");
-            resultValues.Value.Add(param.DisplayValue.ToString());
+            resultValues.Value.Add(mEditDataSet.GetDisplayValue(mCsvDataUploader.GetParameter(StandardRegisters.DevChar_FirmwareVersion)));
 
-            param = mEditDataSet.Read(mManager.GetParameter(StandardRegisters.DevChar_FirmwareRevision));
             resultValues.Name.Add("Revision");
-            resultValues.Value.Add(param.DisplayValue.ToString());
+            resultValues.Value.Add(mEditDataSet.GetDisplayValue(mCsvDataUploader.GetParameter(StandardRegisters.DevChar_FirmwareRevision)));
 
             //add datetime to report
             resultValues.Name.Add(Manager.GetResString(Config.DefaultResource + "strDatetime"));
@@ -512,21 +505,25 @@ namespace DRASATOR.PumpAnalyis
         #region IDtm2Component Members
 
         /// <summary>
-        /// The edit data set comes from the GUI manager, and the uploader is created here. This
-        /// must therefore run before Finish can start an upload.
+        /// The edit data set is the directly connected device's part of the GUI manager's data set,
+        /// and the uploader is created here. This must therefore run before Finish can start an
+        /// upload.
         /// </summary>
-        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
-        private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+        void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as BusinessModel.Parameter.IGlobalParameterDataSet, bo);
+        private void InitDTM2(BusinessModel.Parameter.IGlobalParameterDataSet dataSet, DTMBObase bo)
         {
             mBO = (LevelControlLib.DTMBO)bo;
-            mEditDataSet = (ParameterDataSet)mDtmGuiManager.Dtm2DataSet;
-            mManager = (DRASATOR.LevelControlLib.Parameter.Manager)((DRASATOR.LevelControlLib.Parameter.Parameters)mBO.Kernel.Parameters).Manager;
-            InitCsvDataUploader();
+            var parameterManager = ((DTMLib.ParametersNew)mBO.Kernel.Parameters).ParameterManager;
+            mEditDataSet = dataSet.GetDeviceDataSet(parameterManager.DeviceInstances.First(x => x.IsDirectlyConnected));
+            // The device config of the firmware package that matches the connected device.
+            var firmwareZipfile = mDtmGuiManager.FirmwareZipFileManager.GetFirmwareZipfileByCompatibilityVersion(parameterManager.CompatibilityVersion);
+            var config = mDtmGuiManager.GuiConfigurations;
+            InitCsvDataUploader(new DTMLib.Loader.DeviceConfigLoader(config.FirmwareDirectory, config.UnpackedFirmwareDirectory, config.FirmwareZipfilePrefix, firmwareZipfile.Version));
         }
 
-        private void InitCsvDataUploader()
+        private void InitCsvDataUploader(DTMLib.Loader.IDeviceConfigLoaderDeviceDtm deviceConfigLoader)
         {
-            mCsvDataUploader = new CsvDataUploader(mBO, mEditDataSet);
+            mCsvDataUploader = new CsvDataUploader(mBO, mEditDataSet, deviceConfigLoader);
             mCsvDataUploader.CsvDataUploadFinished += CsvDataUploadFinishedEventhandler;
             AddParameterToCsvUploader();
         }

@@ -1,8 +1,9 @@
 using System;
+using System.Linq;
 using DRASATOR.VdmaImport.Resources;
-using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Helper;
-using DRASATOR.DTMLib.Parameter;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.BusinessModel.Parameter.Logic;
+using DRASATOR.DeviceDescription;
 
 namespace DRASATOR.VdmaImport
 {
@@ -18,8 +19,9 @@ namespace DRASATOR.VdmaImport
 
         private readonly string mDecimalDisplayValueFormat;
         private readonly string mUnitId;
-        private readonly FactorValueParameter mParameter;
-        private readonly ParameterValue mParameterValue;
+        private readonly ParameterDescriptor mParameter;
+        private readonly IParameterDataSet mParameterValue;
+        private readonly INumberLogic mLogic;
 
         private string mDisplayParameterValue;
         private string mErrorText = null;
@@ -28,11 +30,12 @@ namespace DRASATOR.VdmaImport
         /// <summary>
         /// Create the row data for a parameter and its value.
         /// </summary>
-        public ParameterViewModel(FactorValueParameter parameter, ParameterValue parameterValue, string unitId, int? format)
+        public ParameterViewModel(ParameterDescriptor parameter, IParameterDataSet parameterValue, INumberLogic logic, string unitId, int? format)
         {
             // set fields
             this.mParameter = parameter;
             this.mParameterValue = parameterValue;
+            this.mLogic = logic;
 
             // Set unit if it is a calculated value and set format, otherwise set format of the parameter
             if (!String.IsNullOrEmpty(unitId))
@@ -47,12 +50,13 @@ namespace DRASATOR.VdmaImport
             }
             else
             {
-                // This cast throws InvalidCastException when the parameter's dimension is not a
-                // UserSelectionDimension.
-                this.DisplayParameterUnit = ((UserSelectionDimension)parameter.Dimension).Label.Text.Value;
-                // With a unit format of 2 this gives "F2", so 3.14159 is shown as "3.14".
-                this.mDecimalDisplayValueFormat = string.Format("F{0}", parameter.Dimension.DefaultUnit().Format);
-                this.mUnitId = parameter.Dimension.DefaultUnit().ID;
+                // The default unit is the one with factor 1 and offset 0; a parameter without
+                // units throws here.
+                UnitDescriptor unit = logic.GetAllUnits(parameterValue, parameter)?.FirstOrDefault(u => u.Factor == 1 && u.Offset == 0) ?? parameterValue.GetUnit(parameter);
+                this.DisplayParameterUnit = unit.Name;
+                // With 2 unit decimals this gives "F2", so 3.14159 is shown as "3.14".
+                this.mDecimalDisplayValueFormat = string.Format("F{0}", unit.Decimals);
+                this.mUnitId = unit.Name;
             }
         }
 
@@ -63,7 +67,7 @@ namespace DRASATOR.VdmaImport
         /// </summary>
         public string ParameterId
         {
-            get { return this.mParameter.ID; }
+            get { return this.mParameter.Id; }
         }
 
         /// <summary>
@@ -102,7 +106,7 @@ namespace DRASATOR.VdmaImport
 
         /// <summary>
         /// <para>
-        /// Indicate if <see cref="DisplayParameterValue"/> is not empty and can be set to the fields of a <see cref="ParameterValue"/> remotly
+        /// Indicate if <see cref="DisplayParameterValue"/> is not empty and can be written to the data set
         /// </para>
         /// <para>
         /// Can be set manually
@@ -225,7 +229,7 @@ namespace DRASATOR.VdmaImport
             string errorMessage;
             // The check is run against the same unit id that SetParameterValueFromUI later writes
             // with.
-            bool isValueValid = mParameterValue.CheckValidityForRemote(calcValue, mUnitId, out errorMessage);
+            bool isValueValid = mParameterValue.IsDisplayValueValid(mParameter, calcValue, mParameterValue.GetUnit(mParameter, mUnitId), out errorMessage);
 
             // The error text must be set before validity, so handlers of ValidityChanged already
             // see the matching message.
@@ -249,9 +253,7 @@ namespace DRASATOR.VdmaImport
             // here.
             if (!String.IsNullOrEmpty(correctedValue) && this.IsValueValid)
             {
-                this.mParameterValue.SetDisplayValueByUnitForRemote(this.mUnitId, correctedValue);
-                // Flagging the value as modified marks it as changed on the device side.
-                this.mParameterValue.Modified = true;
+                this.mLogic.SetDisplayValueByUnit(this.mParameterValue, this.mParameter, this.mUnitId, correctedValue);
             }
         }
 

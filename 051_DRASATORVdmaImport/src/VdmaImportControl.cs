@@ -4,8 +4,12 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.BusinessModel.Parameter.Logic;
+using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge;
-using DRASATOR.DTMLib.Parameter;
+using DRASATOR.DTMLib;
 using DRASATOR.DeviceControlsLib.Dtm3Gui;
 using DRASATOR.VdmaImport.Infrastucture.Entries;
 using DRASATOR.VdmaImport.Infrastucture.Workers;
@@ -13,9 +17,6 @@ using Ixmetia.DTMKit;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.XML;
-using OnlineManager = DRASATOR.DTMLib.Parameter.OnlineManager;
-using Parameters = Ixmetia.DTMKit.DeviceDescription.Parameters;
-using Manager = Ixmetia.DTMKit.DeviceDescription.Manager;
 using Resource = DRASATOR.VdmaImport.Resources.Resource;
 
 namespace DRASATOR.VdmaImport
@@ -36,9 +37,9 @@ namespace DRASATOR.VdmaImport
     private VdmaProvider mVdmaProvider;
     private DTMBObase mBo;
     private CurveCorrectionCalculator mCurveCorrectionCalculator;
-    private ParameterDataSet mDtm2EditDataSet;
-    private OnlineManager mOnlineManager;
-    private Manager mManager;
+    private IParameterDataSet mDtm2EditDataSet;
+    private IOnlineManager mOnlineManager;
+    private IParameterManager mParameterManager;
     private string mDownloadGuid;
     public IDtmGuiManagerNew DtmGuiManager { get; set; }
 
@@ -50,17 +51,17 @@ namespace DRASATOR.VdmaImport
       this.dgvParameters.CellValidating += this.DgvParametersOnCellValidating;
     }
 
-    void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as ParameterDataSet, bo);
-    private void InitDTM2(ParameterDataSet dataSet, DTMBObase bo)
+    void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo) => InitDTM2(dataSet as IGlobalParameterDataSet, bo);
+    private void InitDTM2(IGlobalParameterDataSet dataSet, DTMBObase bo)
     {
       try
       {
         this.mBo = bo;
-        this.mDtm2EditDataSet = dataSet;
-        Parameters parameters = this.mBo.Kernel.Configuration.Parameters as Parameters;
-        this.mOnlineManager = parameters.OnlineManager as OnlineManager;
-        this.mManager = parameters.Manager;
-        this.mOnlineManager.UpDownloadFinishedEvent += this.OnlineManagerOnDownloadFinishedEvent;
+        ParametersNew parameters = this.mBo.Kernel.Configuration.Parameters as ParametersNew;
+        this.mParameterManager = parameters.ParameterManager;
+        // The import edits the values of the directly connected device.
+        this.mDtm2EditDataSet = dataSet.GetDeviceDataSet(this.mParameterManager.DeviceInstances.First(x => x.IsDirectlyConnected));
+        this.mOnlineManager = parameters.OnlineManager;
 
         this.UpdateButtonState(this.mBo.Kernel.State == DTMState.Online);
 
@@ -79,10 +80,10 @@ namespace DRASATOR.VdmaImport
           {
             // A parameter with a matching ID but of another type also yields null and is reported
             // as not found.
-            FactorValueParameter parameter = this.mDtm2EditDataSet.ParameterList.FirstOrDefault(p => p.ID == specEntry.ParameterId) as FactorValueParameter;
+            NumberParameterDescriptor parameter = this.mParameterManager.GetParameter(specEntry.ParameterId) as NumberParameterDescriptor;
             if (parameter != null)
             {
-              ParameterViewModel viewModel = new ParameterViewModel(parameter, this.mDtm2EditDataSet.Read(parameter), specEntry.ParameterUnitId, specEntry.DecimalValueFormat);
+              ParameterViewModel viewModel = new ParameterViewModel(parameter, this.mDtm2EditDataSet, this.mParameterManager.ParameterLogicFactory.GetParameterLogic<INumberLogic>(parameter), specEntry.ParameterUnitId, specEntry.DecimalValueFormat);
               this.mParameterViewModels.Add(displayInsertPosition, viewModel);
               ++displayInsertPosition;
 
@@ -150,17 +151,16 @@ namespace DRASATOR.VdmaImport
       }
     }
 
-    private void OnlineManagerOnDownloadFinishedEvent(object sender, UpDownloadFinishedEventArgs eventArgs)
+    private void OnlineManagerOnDownloadFinishedEvent(string uuid)
     {
-      // Every up- or download raises this event, so only the one started by SaveOrDownload is
-      // handled.
-      if (string.CompareOrdinal(this.mDownloadGuid, eventArgs.Uuid) == 0)
+      // Only the latest download started by SaveOrDownload is handled.
+      if (string.CompareOrdinal(this.mDownloadGuid, uuid) == 0)
       {
         if (this.InvokeRequired)
         {
           // The event may arrive off the UI thread. The call is reposted to the UI thread and
           // passes the same ID check again there.
-          this.BeginInvoke(new Action<object, UpDownloadFinishedEventArgs>(this.OnlineManagerOnDownloadFinishedEvent), new object[] { sender, eventArgs });
+          this.BeginInvoke(new Action<string>(this.OnlineManagerOnDownloadFinishedEvent), uuid);
           return;
         }
 
@@ -363,14 +363,15 @@ namespace DRASATOR.VdmaImport
       if (this.mBo.Kernel.State == DTMState.Online)
       {
         // A new ID for each download, so the finished event of an earlier download cannot match.
-        this.mDownloadGuid = Guid.NewGuid().ToString();
-        this.mOnlineManager.Download(this.mManager, this.mDownloadGuid, "/FDT", this.mDtm2EditDataSet, true, true, true);
+        string downloadGuid = this.mDownloadGuid = Guid.NewGuid().ToString();
+        this.mOnlineManager.Download(this.mParameterManager.GetDataObjects(this.mParameterViewModels.Values.Select(viewModel => this.mParameterManager.GetParameter(viewModel.ParameterId))), this.mDtm2EditDataSet, ProgressDisplay.WithProgress,
+          new Action<Ixmetia.ProtocolContract.Command, IParameterDataSet>[] { (command, set) => this.OnlineManagerOnDownloadFinishedEvent(downloadGuid) });
       }
       else
       {
         // Offline, the save is synchronous, so Apply is disabled here. Online, the finished event
         // does it.
-        this.mDtm2EditDataSet.Save(this.mDtm2EditDataSet.Parent, true);
+        this.mDtm2EditDataSet.SaveAllModifiedTo(this.mDtm2EditDataSet.Parent);
         this.mBo.Kernel.OnQuanevelInfoDialog(Resource.MSG_TEXT_SAVE_SUCCESSFUL, Resource.Title_ApplyData);
         this.cmdApply.Enabled = false;
       }
@@ -413,7 +414,7 @@ namespace DRASATOR.VdmaImport
     }
 
     /// <summary>
-    /// Unsubscribing stops the online manager and the view models from calling into a released
+    /// Unsubscribing stops the view models from calling into a released
     /// control.
     /// </summary>
     void IDtm2Component.PrepareToReleaseDTM2()
@@ -426,10 +427,6 @@ namespace DRASATOR.VdmaImport
         }
       }
 
-      if (this.mOnlineManager != null)
-      {
-        this.mOnlineManager.UpDownloadFinishedEvent -= this.OnlineManagerOnDownloadFinishedEvent;
-      }
     }
 
     List<IDtm2Component> IDtm2Component.Childs => new List<IDtm2Component>();

@@ -132,7 +132,8 @@ namespace FdtFrame
         }
 
         Node Find(string tag) => nodes.FirstOrDefault(x => x.Tag == tag);
-        Node Dtm(string tag) => nodes.FirstOrDefault(x => !x.IsChannel && x.Tag == tag) ?? throw new ArgumentException("no DTM with tag " + tag);
+        /// <summary>A DTM by its tag; in a script '_' stands for a space of the tag ("DRASATOR_PD20E_DTM_1").</summary>
+        Node Dtm(string tag) => nodes.FirstOrDefault(x => !x.IsChannel && (x.Tag == tag || x.Tag == tag.Replace('_', ' '))) ?? throw new ArgumentException("no DTM with tag " + tag);
         static T As<T>(Node n) where T : class => n.Dtm as T ?? throw new InvalidOperationException(n.Tag + " does not implement " + typeof(T).Name);
         static IFdtCommunication Comm(Node n) => n.Up?.Dtm as IFdtCommunication ?? throw new InvalidOperationException(n.Tag + " has no parent channel");
         IEnumerable<Node> Below(Node n) => nodes.Where(x => x.Up == n).ToList().SelectMany(x => new[] { x }.Concat(Below(x)));

@@ -1,6 +1,26 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using System.Windows.Forms;
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.DeviceControlsLib.Dtm3Gui;
+using DRASATOR.DeviceDescription.Parser;
+using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST;
+using DRASATOR.DTMLib.Firmware;
 using DRASATOR.PowerPolygon;
+using DRASATOR.PowerPolygon.Controls;
+using Ixmetia.Common.Localization;
+using Ixmetia.DTMKit;
+using Ixmetia.DTMKit.Configuration;
+using Ixmetia.DTMKit.Engine;
+using Ixmetia.IDTMKitRemote;
 using NUnit.Framework;
 
 namespace Views.Tests
@@ -21,6 +41,95 @@ namespace Views.Tests
             Assert.AreEqual(new[] { "VP", "FP" }, data.GetVersionOfProductfamily(1).Select(v => v.Designation).ToArray());
             Assert.AreEqual(new long[] { 5, 10 }, data.GetPumpsizes(1, 1).Select(s => s.Pumpsize).ToArray());
             Assert.AreEqual(new[] { "3", "4" }, data.GetNumberStages(1, 5).Select(s => s.NumberStages).ToArray());
+        }
+
+        /// <summary>An interface stand-in: each call goes to the answer; unanswered ones give a default, or a stand-in for an interface.</summary>
+        class Fake : RealProxy
+        {
+            readonly Func<string, object[], object> mAnswer;
+            Fake(Type type, Func<string, object[], object> answer) : base(type) { mAnswer = answer; }
+            public static T Of<T>(Func<string, object[], object> answer) => (T)new Fake(typeof(T), answer).GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var method = (MethodInfo)call.MethodBase;
+                object result = method.Name == "GetHashCode" ? GetHashCode() : method.Name == "Equals" ? ReferenceEquals(call.Args[0], GetTransparentProxy()) : mAnswer(method.Name, call.Args);
+                if (result == null && method.ReturnType != typeof(void))
+                    result = method.ReturnType.IsValueType ? Activator.CreateInstance(method.ReturnType) : method.ReturnType.IsInterface ? new Fake(method.ReturnType, (n, a) => null).GetTransparentProxy() : null;
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>A device description with the registers of the view's DeviceConfig.xml, all Float32.</summary>
+        static string DeviceDescription(IEnumerable<uint> ids)
+        {
+            var xml = new StringBuilder("<DeviceDescription xmlns=\"http://www.drasator.com/DDF2\"><Version Version=\"1.0.0\" /><Languages><Language ID=\"L_en\" NameShort=\"en\" /></Languages><Texts><Text TextId=\"T\"><LanguageText LanguageIDRef=\"L_en\" Text=\"P\" HelpText=\"\" /></Text></Texts><Definitions><DataObjects>");
+            foreach (uint id in ids)
+                xml.Append($"<Float32Data ID=\"DO_{id:X}\" internalId=\"0x{id:X}\" name=\"N{id:X}\" DefaultValue=\"0\" MinValue=\"0\" MaxValue=\"100000\" />");
+            xml.Append("</DataObjects><Enumerations /><Dimensions /><Dependencies /><Alerts /></Definitions><Device><Module><Menu><Section ID=\"M\" MenuNumber=\"1\" InternalID=\"1\" TextIDRef=\"T\"><AccessRights WriteLevel=\"Everybody\" />");
+            foreach (uint id in ids)
+                xml.Append($"<NumeralParameter ID=\"P_{id:X}\" MenuNumber=\"1.{id}\" InternalID=\"{id}\" TextIDRef=\"T\" ParameterIDRef=\"DO_{id:X}\"><AccessRights WriteLevel=\"Everybody\" /></NumeralParameter>");
+            return xml.Append("</Section></Menu></Module></Device></DeviceDescription>").ToString();
+        }
+
+        [Test]
+        public void ManualInputDownloadsThePowerPolygonValues()
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            string dir = Path.Combine(Path.GetTempPath(), "PowerPolygon-" + Path.GetRandomFileName());
+            string built = Path.Combine(Path.GetDirectoryName(typeof(PumpCtrl).Assembly.Location), "PowerPolygon");
+            Directory.CreateDirectory(Path.Combine(dir, "fw"));
+            // The firmware zipfile as the view finds it: its DeviceConfig.xml and the two databases.
+            using (var zip = ZipFile.Open(Path.Combine(dir, "fw", "BCA-1.0.0.zip"), ZipArchiveMode.Create))
+                foreach (string file in new[] { "DeviceConfig.xml", "EnerCo.sqlite", "pumps.sqlite" })
+                    zip.CreateEntryFromFile(Path.Combine(built, file), file);
+            var ids = System.Xml.Linq.XDocument.Load(Path.Combine(built, "DeviceConfig.xml")).Descendants("Parameter").Select(p => Convert.ToUInt32((string)p.Attribute("internalId"), 16)).ToList();
+
+            var kernel = Fake.Of<IKernel>((name, args) =>
+                name == "GetCurrentDongleUserRights" || name == "get_InitialUserAccessRights" ? (object)AccessRights.Factory
+                : name == "get_Localization" ? NullLocalizationManager.Instance
+                : name == "get_ParameterSettings" ? new ParameterSettings(0, 0, false, true, true)
+                : name == "get_State" ? (object)Ixmetia.DTMKit.FDT.DTMState.Online : null);
+            var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
+            var manager = new DRASATOR.BusinessModel.Parameter.ParameterManager(kernel, parser);
+            var device = new DeviceInstance(true, true) { DeviceAddress = 0, SerialNumber = "0000000000000000" };
+            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlString(DeviceDescription(ids)), new List<DeviceInstance> { device }, "1.0");
+            var downloaded = new List<object>();
+            var online = Fake.Of<IOnlineManager>((name, args) => { if (name == "DownloadModified") downloaded.Add(args[0]); return name == "DownloadModified" ? (object)true : null; });
+            var config = new GuiConfig { FirmwareDirectory = Path.Combine(dir, "fw"), UnpackedFirmwareDirectory = Path.Combine(dir, "unzip"), FirmwareZipfilePrefix = "BCA" };
+            var zipfiles = new FirmwareZipfileManager(config.FirmwareDirectory, config.UnpackedFirmwareDirectory, config.FirmwareZipfilePrefix);
+            // The GUI manager hands the views the parameter manager's global edit data set.
+            var gui = Fake.Of<IDtmGuiManagerNew>((name, args) =>
+                name == "get_Dtm2DataSet" ? manager.GlobalEditDataSet : name == "get_GuiConfigurations" ? config : name == "get_FirmwareZipFileManager" ? (object)zipfiles : null);
+            var edit = manager.GlobalEditDataSet.GetDeviceDataSet(device);
+            edit.SetDisplayValue(manager.GetParameter((int)0x135A), "4");
+            edit.SetDisplayValue(manager.GetParameter((int)0x400D), "2900");
+
+            var view = new PumpCtrl();
+            BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            var viewModel = new DRASATOR.PowerPolygon.ParameterManager(manager, online, gui);
+            typeof(PumpCtrl).GetProperty("ParameterManager", all).SetValue(view, viewModel);
+            ((IDtm2Component)view).InitDtm2(gui.Dtm2DataSet, null);
+            var panel = (ManualParamPanel)typeof(PumpCtrl).GetField("manualParametersPanel", all).GetValue(view);
+            // The two parameters the panel's controls edit (the controls themselves need a DTM kernel).
+            typeof(ManualParamPanel).GetProperty("RatedMotorPower").SetValue(panel, viewModel.GetParameter(DRASATOR.DTMLib.StandardRegisters.RatedMotorPowerParam));
+            typeof(ManualParamPanel).GetProperty("RatedPumpSpeed").SetValue(panel, viewModel.GetParameter(DRASATOR.DTMLib.StandardRegisters.RatedPumpSpeed));
+            var tabs = (TabControl)typeof(PumpCtrl).GetField("tabControl1", all).GetValue(view);
+            tabs.SelectedTab = (TabPage)typeof(PumpCtrl).GetField("tabPageManualInput", all).GetValue(view);
+            var grid = (DataGridView)typeof(PumpCtrl).GetField("manualParametersArray", all).GetValue(view);
+            double[] q = { 0, 10, 20, 30, 40, 50, 60 }, h = { 50, 49, 47, 44, 40, 35, 29 }, p = { 1.2, 1.7, 2.2, 2.6, 3.0, 3.3, 3.6 };
+            for (int r = 0; r < 7; r++)
+                for (int c = 0; c < 3; c++)
+                    grid.Rows[r].Cells[c].Value = new[] { q, h, p }[c][r].ToString();
+
+            typeof(PumpCtrl).GetMethod("bNext_Click", all).Invoke(view, new object[] { null, EventArgs.Empty });
+
+            double[] expected = new PowerPolygon().FromArrays(new Control2Results2 { Q = q, H = h, P = p, MotorPower = 4, RatedSpeedPump = 2900 }).PowerPolygonValues;
+            double[] written = Enumerable.Range(0, expected.Length).Select(i => Convert.ToDouble(edit.GetValue(manager.GetParameter((int)(0x5083 + i)).DataObject))).ToArray();
+            Assert.AreEqual(new[] { 3.6, 2.0, 0.6, 0.2 }, expected.Skip(7).ToArray());
+            Assert.That(written, Is.EqualTo(expected).Within(1e-4));
+            Assert.That(downloaded, Is.EqualTo(new object[] { manager.GlobalEditDataSet }));
+            Directory.Delete(dir, true);
         }
     }
 }

@@ -1,7 +1,21 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text;
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.BusinessModel.Parameter.Logic;
+using DRASATOR.DeviceDescription.Parser;
+using DRASATOR.VdmaImport;
 using DRASATOR.VdmaImport.Infrastucture.Workers;
+using Ixmetia.Common.Localization;
+using Ixmetia.DTMKit.Configuration;
+using Ixmetia.DTMKit.Engine;
+using Ixmetia.IDTMKitRemote;
 using NUnit.Framework;
 
 namespace Views.Tests
@@ -63,6 +77,66 @@ namespace Views.Tests
                 var vdma = new VdmaProvider();
                 Assert.AreEqual("1", vdma.GetVdmaParametersDictionary(file)[300]);
                 Assert.AreEqual(1, vdma.Errors.Count);
+            }
+            finally { File.Delete(file); }
+        }
+            // A kernel that answers what the parameter model asks; anything else gets an empty answer.
+        class AnyKernel : RealProxy
+        {
+            public AnyKernel(Type type) : base(type) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                object value = call.MethodName == "get_Localization" ? NullLocalizationManager.Instance
+                    : call.MethodName == "get_ParameterSettings" ? new ParameterSettings(0, 0, false, true, true)
+                    : type == typeof(AccessRights) ? AccessRights.Factory
+                    : type.IsInterface ? new AnyKernel(type).GetTransparentProxy()
+                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        // The device's description: flow 3-4-4 shown in l/s, its default unit m3/h.
+        const string Ddf = @"<DeviceDescription xmlns=""http://www.drasator.com/DDF2""><Version Version=""1.0.0"" /><Languages><Language ID=""L_en"" NameShort=""en"" /></Languages>
+<Texts><Text TextId=""T_Flow""><LanguageText LanguageIDRef=""L_en"" Text=""BEP flow"" HelpText="""" /></Text></Texts>
+<Definitions><DataObjects><Float32Data ID=""DO_Flow"" internalId=""0x100"" name=""Flow"" DefaultValue=""12.5"" MinValue=""0"" MaxValue=""100"" DimensionRef=""D_Flow"" />
+<EnumData ID=""DO_FlowUnit"" internalId=""0x103"" name=""FlowUnit"" DefaultValue=""E_ls"" EnumerationRefID=""E_FlowUnit"" /></DataObjects>
+<Enumerations><Enumeration ID=""E_FlowUnit"" Name=""FlowUnit""><Item ID=""E_m3h"" Ordinal=""0"" /><Item ID=""E_ls"" Ordinal=""1"" /></Enumeration></Enumerations>
+<Dimensions><Dimension ID=""D_Flow"" Name=""Flow"" EnumDORef=""DO_FlowUnit""><Unit ID=""U_m3h"" Name=""m3/h"" Decimals=""1"" OrdinalItemRef=""E_m3h"" /><Unit ID=""U_ls"" Name=""l/s"" Factor=""0.2777778"" Decimals=""2"" OrdinalItemRef=""E_ls"" /></Dimension></Dimensions><Alerts /></Definitions>
+<Device><Module><Menu><Section ID=""M"" MenuNumber=""3"" InternalID=""1"" TextIDRef=""T_Flow""><AccessRights WriteLevel=""Everybody"" /><NumeralParameter ID=""3-4-4"" MenuNumber=""3.4.4"" InternalID=""2"" TextIDRef=""T_Flow"" ParameterIDRef=""DO_Flow""><AccessRights WriteLevel=""Everybody"" /></NumeralParameter></Section></Menu></Module></Device></DeviceDescription>";
+
+        [Test]
+        public void ImportedValueIsWrittenIntoTheDataSetTheGuiHands()
+        {
+            var kernel = (IKernel)new AnyKernel(typeof(IKernel)).GetTransparentProxy();
+            var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
+            var manager = new ParameterManager(kernel, parser);
+            var device = new DeviceInstance(true, true) { SerialNumber = "1" };
+            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlString(Ddf), new List<DeviceInstance> { device }, "1.0");
+            // The GUI hands the global edit data set; the view edits the directly connected device in it.
+            var edit = manager.GlobalEditDataSet.GetDeviceDataSet(device);
+            var parameter = manager.GetParameter("3-4-4");
+            var row = new ParameterViewModel(parameter, edit, manager.ParameterLogicFactory.GetParameterLogic<INumberLogic>(parameter), null, null);
+            var spec = new SpecProvider(new SerializationHelper()).GetSpecItems("DRASATOR.VdmaImport.Resources.Spec.xml");
+
+            string file = WriteSheet((300, "42"), (301, "150"));
+            try
+            {
+                var sheet = new VdmaProvider().GetVdmaParametersDictionary(file);
+                row.SetDisplayValueInput(new ParameterValuesProvider(spec, sheet).CalculateParameterValue("3-4-4"));
+                row.SetParameterValueFromUI();
+                // written in the default unit, whatever unit the device shows
+                Assert.AreEqual("m3/h", row.DisplayParameterUnit);
+                Assert.AreEqual(42.0, Convert.ToDouble(edit.GetValue(parameter.DataObject)), 1e-4);
+                Assert.IsTrue(manager.GlobalEditDataSet.ExistUnsavedParameters());
+
+                // a value above the limit is flagged and not written
+                row.SetDisplayValueInput(150);
+                row.SetParameterValueFromUI();
+                Assert.IsFalse(row.IsValueValid);
+                Assert.AreEqual(42.0, Convert.ToDouble(edit.GetValue(parameter.DataObject)), 1e-4);
             }
             finally { File.Delete(file); }
         }

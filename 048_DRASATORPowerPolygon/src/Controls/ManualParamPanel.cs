@@ -1,20 +1,24 @@
 using System.Windows.Forms;
 using System.Drawing;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.BusinessModel.ViewModels.ParameterViewModels;
+using DRASATOR.DeviceDescription;
+using DRASATOR.GUILib.Parameter;
 using Ixmetia.DTMKit;
-using Ixmetia.DTMKit.DeviceDescription;
-
-using Ixmetia.DTMKit.Controls.Parameter;
 
 namespace DRASATOR.PowerPolygon.Controls
 {
     public partial class ManualParamPanel : UserControl
     {
         private ParameterManager mParameterManager;
-        private ParameterDataSet mEditDataSet;
+        private IParameterDataSet mEditDataSet;
         private DTMBObase mBO;
 
-        public ParameterControl RatedMotorPower { get; private set; }
-        public ParameterControl RatedPumpSpeed { get; private set; }
+        /// <summary>
+        /// The parameters the two controls edit.
+        /// </summary>
+        public ParameterDescriptor RatedMotorPower { get; private set; }
+        public ParameterDescriptor RatedPumpSpeed { get; private set; }
 
         public ManualParamPanel()
         {
@@ -23,7 +27,7 @@ namespace DRASATOR.PowerPolygon.Controls
 
         /// <summary>
         /// Hides Component.Dispose instead of overriding it, so it runs only when called through a
-        /// ManualParamPanel reference. It detaches the handlers added in InitParameterControl.
+        /// ManualParamPanel reference. It releases the controls added in InitParameterControl.
         /// </summary>
         new public void Dispose()
         {
@@ -32,24 +36,21 @@ namespace DRASATOR.PowerPolygon.Controls
                 ParameterControl paramCtrl = ctrl as ParameterControl;
                 if (paramCtrl != null)
                 {
-                    paramCtrl.OnAcceptChangedParameter -= OnAcceptChangedParameterEventhandler;
+                    paramCtrl.PrepareToReleaseDTM2();
                 }
             }
         }
 
-        public event AcceptChangedParamDelegate AcceptChangedParameter;
-
-        private ParameterControl InitParameterControl(DRASATOR.DTMLib.StandardRegisters standardRegisters, string name, Point location, int tabIndex)
+        /// <summary>
+        /// A value accepted with Enter is downloaded when online, or saved to the offline data set,
+        /// by the control's own view model.
+        /// </summary>
+        private ParameterDescriptor InitParameterControl(DRASATOR.DTMLib.StandardRegisters standardRegisters, string name, Point location, int tabIndex)
         {
-            ParameterControlFactory factory = new ParameterControlFactory();
-
-            var param = mParameterManager.Manager.GetParameter(standardRegisters);
-            var result = factory.CreateParameterControl(param, mEditDataSet, mBO.Kernel);
-            result.OnAcceptChangedParameter += OnAcceptChangedParameterEventhandler;
-            result.ConfirmAction = true;
-            result.ShowGroupIdentifier = false;
-            result.ShowInternalId = false;
-            result.BuildContent();
+            var param = mParameterManager.GetParameter(standardRegisters);
+            var viewModel = new FloatParameterViewModel(mEditDataSet, mBO.Kernel, mParameterManager.OnlineManager, mParameterManager.Manager, param, mParameterManager.DtmGuiManager.Dispatcher, false) { ShowGroupIdentifier = false };
+            viewModel.Init();
+            var result = ParameterControlFactory.CreateParameterControl(viewModel, mBO.Kernel, BackColor, 0);
             this.SuspendLayout();
 
 
@@ -65,24 +66,14 @@ namespace DRASATOR.PowerPolygon.Controls
             Controls.Add(result);
             this.ResumeLayout(false);
 
-            return result;
-        }
-
-        private void OnAcceptChangedParameterEventhandler(ParameterControl pctrl)
-        {
-            // With no subscribers the event is null, so it is raised only when someone is
-            // listening.
-            if (AcceptChangedParameter != null)
-            {
-                AcceptChangedParameter(pctrl);
-            }
+            return param;
         }
 
         /// <summary>
         /// The fields must be set before the controls are created, because InitParameterControl
         /// reads them. Each call adds two more controls.
         /// </summary>
-        public void Init(ParameterManager parameterManager, ParameterDataSet editDataSet, DTMBObase bo)
+        public void Init(ParameterManager parameterManager, IParameterDataSet editDataSet, DTMBObase bo)
         {
             mParameterManager = parameterManager;
             mEditDataSet = editDataSet;
