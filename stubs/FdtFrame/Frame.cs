@@ -7,8 +7,11 @@
 //   online|offline <tag>                      upload|download <tag>
 //   params <tag> [<path>]                     functions <tag>           doc <tag> [<functionId>]
 //   invoke <tag> <functionId>                 open <tag> <functionId>   screenshot <file>
-//   save <file>   load <file>                 answer buttonOk|buttonCancel|buttonYes|buttonNo (next dialog)
+//   save <file>   load <file>                 answer buttonOk|buttonCancel|buttonYes|buttonNo (next dialog, also a modal window)
 //   plugin <type>   menu <text>               wait <ms>
+//   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
+//   click <text>    shown <text>              (click a menu/tool bar item or button of the last window; is a text shown in it)
+// A '_' in a tag stands for a space.
 // Exit code 1 when a command failed.
 using System;
 using System.Collections.Generic;
@@ -89,6 +92,21 @@ namespace FdtFrame
                 var file = dirs.SelectMany(d => new[] { Path.Combine(d, name + ".dll"), Path.Combine(d, name + ".exe") }).FirstOrDefault(File.Exists);
                 return Loaded(name) ?? (file == null ? null : Assembly.LoadFrom(file));
             };
+            var dialogs = new System.Windows.Forms.Timer { Interval = 300 };
+            dialogs.Tick += (s, e) => AnswerDialog();
+            dialogs.Start();
+        }
+
+        /// <summary>Answers a modal dialog a DTM opened, as a user does: with the script's next answer, else
+        /// its accept button (OK).</summary>
+        void AnswerDialog()
+        {
+            var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+            if (dialog == null) return;
+            string answer = answers.Count > 0 ? answers.Dequeue() : "buttonOk";
+            Ev("Dialog", dialog.Text, answer);
+            if (answer == "buttonOk" && dialog.AcceptButton != null) dialog.AcceptButton.PerformClick();
+            else dialog.DialogResult = answer == "buttonCancel" ? DialogResult.Cancel : answer == "buttonYes" ? DialogResult.Yes : answer == "buttonNo" ? DialogResult.No : DialogResult.OK;
         }
 
         void Run(string line)
@@ -109,6 +127,10 @@ namespace FdtFrame
                 case "invoke": { var id = NewId(); Say($"{a[1]} InvokeFunctionRequest {id}", As<IDtm>(Dtm(a[1])).InvokeFunctionRequest(id, Call(a[2]))); break; }
                 case "open": Open(Dtm(a[1]), Call(a[2])); break;
                 case "screenshot": Screenshot(rest); break;
+                case "field": Say("field " + rest, Field(rest).Text); break;
+                case "click": Click(rest); break;
+                case "shown": Pump(500); Say("shown " + rest, All(last ?? throw new InvalidOperationException("no window is open")).Any(c => c.Visible && c.Text.Contains(rest))); break;
+                case "edit": Edit(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
                 case "save": Save(rest); break;
                 case "load": Load(rest); break;
                 case "answer": answers.Enqueue(a[1]); break;
@@ -200,7 +222,8 @@ namespace FdtFrame
             if (parent != null)
             {
                 up = nodes.FirstOrDefault(x => x.IsChannel && x.Up == parent && x.ChannelNo == channelNo) ?? throw new ArgumentException(parent.Tag + " has no channel " + channelNo);
-                if (up.Dtm is IFdtChannelSubTopology st && !st.ValidateAddChild(tag)) throw new InvalidOperationException(up.Tag + " refuses the child " + tag);
+                // A child loaded with the project is already in the topology: the channel isn't asked again.
+                if (data == null && up.Dtm is IFdtChannelSubTopology st && !st.ValidateAddChild(tag)) throw new InvalidOperationException(up.Tag + " refuses the child " + tag);
             }
             var n = new Node { Tag = tag, ProgId = progId, Dtm = Create(progId), Up = up };
             var dtm = As<IDtm>(n);
@@ -240,7 +263,7 @@ namespace FdtFrame
             }
             if (up != null)
             {
-                (up.Dtm as IFdtChannelSubTopology)?.OnAddChild(tag);
+                if (data == null) (up.Dtm as IFdtChannelSubTopology)?.OnAddChild(tag);
                 Online(n);
             }
             return n;
@@ -282,6 +305,45 @@ namespace FdtFrame
             form.Show();
             Say($"{n.Tag} {progId} Init {id}", ((IDtmActiveXControl)control).Init(id, functionCall, (IDtm)n.Dtm));
             return id;
+        }
+
+        /// <summary>The text box in the row of the last window whose label holds the text.</summary>
+        TextBox Field(string label)
+        {
+            var form = last ?? throw new InvalidOperationException("no window is open");
+            Pump(300);
+            var controls = All(form).Where(c => c.Visible).ToList();
+            var caption = controls.FirstOrDefault(c => c is Label && c.Text.Contains(label)) ?? throw new ArgumentException("no field " + label);
+            int y = caption.PointToScreen(Point.Empty).Y;
+            return controls.OfType<TextBox>().FirstOrDefault(t => Math.Abs(t.PointToScreen(Point.Empty).Y - y) < caption.Height + 4)
+                ?? throw new ArgumentException("no text box beside " + label);
+        }
+
+        /// <summary>Clicks a menu or tool bar item or a button of the last window by its text.</summary>
+        void Click(string text)
+        {
+            var controls = All(last ?? throw new InvalidOperationException("no window is open")).ToList();
+            IEnumerable<ToolStripItem> Items(ToolStripItemCollection items) =>
+                items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? Items(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()));
+            var item = controls.OfType<ToolStrip>().SelectMany(t => Items(t.Items)).FirstOrDefault(i => i.Text.Replace("&", "") == text);
+            if (item != null) item.PerformClick();
+            else (controls.OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == text) ?? throw new ArgumentException("nothing to click named " + text)).PerformClick();
+            Pump(500);
+            Say("click " + text, true);
+        }
+
+        static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        /// <summary>Types a value into a field of the last window and presses Enter, as a user does.</summary>
+        void Edit(string label, string value)
+        {
+            var box = Field(label);
+            box.Focus();
+            box.Text = value;
+            var enter = Message.Create(box.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.Return, IntPtr.Zero);
+            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { enter, Keys.Return });
+            Pump(500);
+            Say("edit " + label, box.Text);
         }
 
         void Screenshot(string file)

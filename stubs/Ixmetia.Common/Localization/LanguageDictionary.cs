@@ -10,12 +10,15 @@ namespace Ixmetia.Common.Localization
     {
         private readonly Dictionary<string, string> mValues = new Dictionary<string, string>();
 
-        /// <summary>Throws KeyNotFoundException for a language without a text.</summary>
+        /// <summary>A language without a text of its own gives the plain text of a String made from one
+        /// (a label's default text); otherwise throws KeyNotFoundException.</summary>
         public string this[string language]
         {
-            get { return mValues[language]; }
+            get { return mValues.TryGetValue(language, out var value) || PlainText == null ? mValues[language] : PlainText; }
             set { mValues[language] = value; }
         }
+
+        [NonSerialized] internal string PlainText;
 
         internal string Find(string language) => mValues.TryGetValue(language, out var value) ? value : null;
 

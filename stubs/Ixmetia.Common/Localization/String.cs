@@ -26,6 +26,7 @@ namespace Ixmetia.Common.Localization
             mLocalization = localization;
             mText = text;
             mIsResourceId = isResourceId;
+            mValues.PlainText = isResourceId ? null : text;
         }
 
         public LanguageDictionary Values => mValues;
@@ -33,7 +34,7 @@ namespace Ixmetia.Common.Localization
         public string ResourceID
         {
             get { return mIsResourceId ? mText : null; }
-            set { mText = value; mIsResourceId = true; }
+            set { mText = value; mIsResourceId = true; mValues.PlainText = null; }
         }
 
         /// <summary>The text of the current language, else the looked-up resource, else the plain text.</summary>
@@ -48,7 +49,7 @@ namespace Ixmetia.Common.Localization
                     return mLocalization != null ? mLocalization.GetResString(mText) : Manager.GetResString(mText);
                 return mText;
             }
-            set { mText = value; mIsResourceId = false; }
+            set { mText = value; mIsResourceId = false; mValues.PlainText = value; }
         }
 
         public void Add(string language, string value) => mValues[language] = value;
@@ -59,6 +60,10 @@ namespace Ixmetia.Common.Localization
         public override string ToString() => Value;
 
         [OnDeserialized]
-        private void OnDeserialized(StreamingContext context) => mLocalization = context.Context as ILocalizationManager;
+        private void OnDeserialized(StreamingContext context)
+        {
+            mLocalization = context.Context as ILocalizationManager;
+            mValues.PlainText = mIsResourceId ? null : mText;
+        }
     }
 }
