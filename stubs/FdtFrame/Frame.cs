@@ -97,13 +97,13 @@ namespace FdtFrame
             dialogs.Start();
         }
 
-        /// <summary>Answers a modal dialog a DTM opened, as a user does: with the script's next answer, else
-        /// its accept button (OK).</summary>
+        /// <summary>Answers a modal window a DTM or plug-in opened with the script's next answer, as a user
+        /// does (OK: its accept button); without an answer it stays open.</summary>
         void AnswerDialog()
         {
             var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
-            if (dialog == null) return;
-            string answer = answers.Count > 0 ? answers.Dequeue() : "buttonOk";
+            if (dialog == null || answers.Count == 0) return;
+            string answer = answers.Dequeue();
             Ev("Dialog", dialog.Text, answer);
             if (answer == "buttonOk" && dialog.AcceptButton != null) dialog.AcceptButton.PerformClick();
             else dialog.DialogResult = answer == "buttonCancel" ? DialogResult.Cancel : answer == "buttonYes" ? DialogResult.Yes : answer == "buttonNo" ? DialogResult.No : DialogResult.OK;

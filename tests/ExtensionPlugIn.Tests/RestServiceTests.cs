@@ -90,8 +90,20 @@ namespace ExtensionPlugIn.Tests
             channel.Setup(n => n.Parents).Returns(new ReadOnlyCollection<IQuaneVelProjectNode>(new[] { comm.Object }));
             device.Setup(n => n.Parents).Returns(new ReadOnlyCollection<IQuaneVelProjectNode>(new[] { channel.Object }));
 
-            mManager = new WebServiceManager(project.Object);
-            mManager.StartService();
+            // The service's port is fixed: a stand-in frame run with the plug-in at the same time is waited for.
+            for (int attempt = 0; ; attempt++)
+            {
+                try
+                {
+                    mManager = new WebServiceManager(project.Object);
+                    mManager.StartService();
+                    break;
+                }
+                catch (Exception) when (attempt < 60)
+                {
+                    System.Threading.Thread.Sleep(5000);
+                }
+            }
         }
 
         [OneTimeTearDown]

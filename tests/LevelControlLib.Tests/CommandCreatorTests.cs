@@ -16,8 +16,8 @@ namespace LevelControlLib.Tests
 
             GetFailures command = factory.CreateHighLevelCommand<GetFailures>(247, IORequest.FromDevice, null);
 
-            // Named from its resource text (here the key, as no translation ships), with a progress display.
-            Assert.AreEqual("LBL_COMMAND_GET_FAILURES_READ", command.Name);
+            // Named from its resource text, with a progress display.
+            Assert.AreEqual("Read failures", command.Name);
             Assert.IsTrue(command.ShowProgress);
         }
     }
