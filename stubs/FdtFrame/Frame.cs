@@ -382,9 +382,14 @@ namespace FdtFrame
 
         void Clear()
         {
+            var closing = windows.Keys.ToList();
             foreach (var f in windows.Values.ToList()) f.Close();
+            // A DTM reports a closed window from a pool thread: it is waited for before the DTM is released.
+            for (int i = 0; i < 500 && closing.Any(id => { lock (closedApplications) return !closedApplications.Contains(id); }); i++) Pump(10);
             foreach (var n in nodes.Where(x => x.Up == null).ToList()) Remove(n);
         }
+
+        readonly HashSet<string> closedApplications = new HashSet<string>();
 
         // ---- IFdtContainer ----
 
@@ -398,6 +403,7 @@ namespace FdtFrame
         public void OnApplicationClosed(string invokeId)
         {
             Ev(nameof(OnApplicationClosed), invokeId);
+            lock (closedApplications) closedApplications.Add(invokeId);
             Later(() => { if (windows.TryGetValue(invokeId, out var f)) f.Close(); });
         }
         public void OnErrorMessage(string systemTag, string message) => Ev(nameof(OnErrorMessage), systemTag, message);
