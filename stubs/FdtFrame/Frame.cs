@@ -7,7 +7,7 @@
 //   online|offline <tag>                      upload|download <tag>
 //   params <tag> [<path>]                     functions <tag>           doc <tag> [<functionId>]
 //   invoke <tag> <functionId>                 open <tag> <functionId>   screenshot <file>
-//   save <file>   load <file>                 answer buttonOk|buttonCancel|buttonYes|buttonNo (next dialog, also a modal window)
+//   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window)
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
 //   click <text>    shown <text>              (click a menu/tool bar item or button of the last window; is a text shown in it)
@@ -105,6 +105,8 @@ namespace FdtFrame
             if (dialog == null || answers.Count == 0) return;
             string answer = answers.Dequeue();
             Ev("Dialog", dialog.Text, answer);
+            // "buttonOk=<text>" types the text into the window's first text field (a file dialog's name) first.
+            if (answer.Contains('=')) { All(dialog).First(c => c.Visible && (c is TextBox || c is ComboBox b && b.DropDownStyle == ComboBoxStyle.DropDown)).Text = answer.Substring(answer.IndexOf('=') + 1); answer = answer.Remove(answer.IndexOf('=')); }
             if (answer == "buttonOk" && dialog.AcceptButton != null) dialog.AcceptButton.PerformClick();
             else dialog.DialogResult = answer == "buttonCancel" ? DialogResult.Cancel : answer == "buttonYes" ? DialogResult.Yes : answer == "buttonNo" ? DialogResult.No : DialogResult.OK;
         }
