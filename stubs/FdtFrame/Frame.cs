@@ -11,6 +11,7 @@
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
 //   click <text>    shown <text>              (click a menu/tool bar item or button of the last window; is a text shown in it)
+//   select <label>=<item>                     (pick an item of the list beside a label of the last window)
 // A '_' in a tag stands for a space.
 // Exit code 1 when a command failed.
 using System;
@@ -131,6 +132,7 @@ namespace FdtFrame
                 case "screenshot": Screenshot(rest); break;
                 case "field": Say("field " + rest, Field(rest).Text); break;
                 case "click": Click(rest); break;
+                case "select": Select(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
                 case "shown": Pump(500); Say("shown " + rest, All(last ?? throw new InvalidOperationException("no window is open")).Any(c => c.Visible && c.Text.Contains(rest))); break;
                 case "edit": Edit(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
                 case "save": Save(rest); break;
@@ -310,15 +312,27 @@ namespace FdtFrame
         }
 
         /// <summary>The text box in the row of the last window whose label holds the text.</summary>
-        TextBox Field(string label)
+        TextBox Field(string label) => Field<TextBox>(label);
+
+        /// <summary>The control of a kind in the row of the last window whose label holds the text.</summary>
+        T Field<T>(string label) where T : Control
         {
             var form = last ?? throw new InvalidOperationException("no window is open");
             Pump(300);
             var controls = All(form).Where(c => c.Visible).ToList();
             var caption = controls.FirstOrDefault(c => c is Label && c.Text.Contains(label)) ?? throw new ArgumentException("no field " + label);
             int y = caption.PointToScreen(Point.Empty).Y;
-            return controls.OfType<TextBox>().FirstOrDefault(t => Math.Abs(t.PointToScreen(Point.Empty).Y - y) < caption.Height + 4)
-                ?? throw new ArgumentException("no text box beside " + label);
+            return controls.OfType<T>().FirstOrDefault(t => Math.Abs(t.PointToScreen(Point.Empty).Y - y) < caption.Height + 4)
+                ?? throw new ArgumentException("no " + typeof(T).Name + " beside " + label);
+        }
+
+        /// <summary>Picks an item of the list beside a label of the last window, as a user does.</summary>
+        void Select(string label, string item)
+        {
+            var list = Field<ComboBox>(label);
+            list.SelectedItem = list.Items.Cast<object>().FirstOrDefault(i => list.GetItemText(i) == item) ?? throw new ArgumentException("no item " + item + " in " + label);
+            Pump(300);
+            Say("select " + label, list.Text);
         }
 
         /// <summary>Clicks a menu or tool bar item or a button of the last window by its text.</summary>
