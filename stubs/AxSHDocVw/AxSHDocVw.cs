@@ -1,10 +1,10 @@
 // Stands in for the web-browser ActiveX wrapper (AxSHDocVw, SHDocVw): instead of rendering HTML it
 // shows the document's text in a read-only text box, keeps the document written through mshtml,
-// raises NavigateComplete2 after Navigate2 and prints the text for ExecWB(PRINT).
+// starts an empty document and raises NavigateComplete2 on Navigate2 (nothing is loaded from files
+// or the web), and prints the text after a print dialog for ExecWB(PRINT).
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
-using System.IO;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -35,7 +35,7 @@ namespace AxSHDocVw
     {
         private readonly Action mChanged;
         internal readonly StringBuilder Html = new StringBuilder();
-        internal HtmlDocument(string html, Action changed) { Html.Append(html); mChanged = changed; }
+        internal HtmlDocument(Action changed) { mChanged = changed; }
 
         public IHTMLElement body => this;
 
@@ -64,35 +64,20 @@ namespace AxSHDocVw
         public AxWebBrowser()
         {
             Controls.Add(mView);
-            mDocument = new HtmlDocument("", ShowDocument);
+            mDocument = new HtmlDocument(ShowDocument);
         }
 
         public object Document => mDocument;
-        public string LocationURL { get; private set; } = "";
 
         public event DWebBrowserEvents2_NavigateComplete2EventHandler NavigateComplete2;
 
-        /// <summary>Loads about:blank, a file or an http page as text, then raises NavigateComplete2.</summary>
+        /// <summary>Starts an empty page (the only one asked for is about:blank), then raises NavigateComplete2.</summary>
         public void Navigate2(ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
         {
             string url = Convert.ToString(URL);
-            string html = "";
-            if (!string.Equals(url, "about:blank", StringComparison.OrdinalIgnoreCase))
-            {
-                if (File.Exists(url)) html = File.ReadAllText(url);
-                else if (Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.IsFile && File.Exists(uri.LocalPath)) html = File.ReadAllText(uri.LocalPath);
-                else using (var client = new WebClient()) html = client.DownloadString(url);
-            }
-            LocationURL = url;
-            mDocument = new HtmlDocument(html, ShowDocument);
+            mDocument = new HtmlDocument(ShowDocument);
             ShowDocument();
             NavigateComplete2?.Invoke(this, new DWebBrowserEvents2_NavigateComplete2Event(this, url));
-        }
-
-        public void Navigate(string url)
-        {
-            object u = url, none = null;
-            Navigate2(ref u, ref none, ref none, ref none, ref none);
         }
 
         private string PlainText()
@@ -105,14 +90,8 @@ namespace AxSHDocVw
 
         private void ShowDocument() => mView.Text = PlainText();
 
-        public void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt)
-        {
-            object none = null;
-            ExecWB(cmdID, cmdexecopt, ref none, ref none);
-        }
-
         /// <summary>PRINT prints the page text; the other commands are not offered here.</summary>
-        public void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt, ref object pvaIn, ref object pvaOut)
+        public void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt)
         {
             if (cmdID != OLECMDID.OLECMDID_PRINT) throw new NotSupportedException(cmdID + " is not supported by this browser stand-in.");
             var lines = PlainText().Replace("\r\n", "\n").Split('\n');
@@ -129,7 +108,6 @@ namespace AxSHDocVw
                     }
                     e.HasMorePages = next < lines.Length;
                 };
-                if (cmdexecopt == OLECMDEXECOPT.OLECMDEXECOPT_DONTPROMPTUSER) { doc.Print(); return; }
                 using (var dialog = new PrintDialog { Document = doc })
                     if (dialog.ShowDialog() == DialogResult.OK) doc.Print();
             }

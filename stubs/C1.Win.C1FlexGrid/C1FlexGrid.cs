@@ -21,7 +21,6 @@ namespace C1.Win.C1FlexGrid
         public RowColEventArgs(int row, int col) { Row = row; Col = col; }
         public int Row { get; }
         public int Col { get; }
-        public bool Cancel { get; set; }
     }
 
     public delegate void RowColEventHandler(object sender, RowColEventArgs e);
@@ -37,18 +36,13 @@ namespace C1.Win.C1FlexGrid
         public ContentAlignment? TextAlign { get; set; }
         public Type DataType { get; set; }
         public string ComboList { get; set; }
-        public string Format { get; set; }
     }
 
-    public class CellStyleCollection : IEnumerable<CellStyle>
+    public class CellStyleCollection
     {
         private readonly Dictionary<string, CellStyle> mStyles = new Dictionary<string, CellStyle>();
         public CellStyle Add(string name) => mStyles[name] = new CellStyle(name);
         public void Clear() => mStyles.Clear();
-        public CellStyle this[string name] => mStyles.TryGetValue(name, out var s) ? s : null;
-        public int Count => mStyles.Count;
-        public IEnumerator<CellStyle> GetEnumerator() => mStyles.Values.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
     /// <summary>What rows and columns share: index, visibility, data, editing and style.</summary>
@@ -65,11 +59,9 @@ namespace C1.Win.C1FlexGrid
         public string Name { get; set; }
         public Type DataType { get; set; }
         public string ComboList { get; set; }
-        public string Format { get; set; }
         public CellStyle Style { get; set; }
         /// <summary>The style of this row/column alone, made on first use.</summary>
         public CellStyle StyleNew => Style ?? (Style = new CellStyle(GetType().Name + Index));
-        public ContentAlignment TextAlign { get => StyleNew.TextAlign ?? ContentAlignment.MiddleLeft; set => StyleNew.TextAlign = value; }
     }
 
     public class Row : RowCol
@@ -86,7 +78,6 @@ namespace C1.Win.C1FlexGrid
         public int Bottom => Top + HeightDisplay;
         public object this[int col] { get => mGrid[Index, col]; set => mGrid[Index, col] = value; }
         public object this[string col] { get => mGrid[Index, mGrid.Cols[col].Index]; set => mGrid[Index, mGrid.Cols[col].Index] = value; }
-        public string Caption { get => mGrid[Index, 0] as string; set => mGrid[Index, 0] = value; }
     }
 
     public class Column : RowCol
@@ -106,7 +97,6 @@ namespace C1.Win.C1FlexGrid
             get => mGrid.Rows.Fixed > 0 ? Convert.ToString(mGrid[0, Index]) : Name;
             set { if (mGrid.Rows.Fixed > 0) mGrid[0, Index] = value; }
         }
-        public int SafeIndex => Index;
     }
 
     public abstract class RowColCollection<T> : IEnumerable<T> where T : RowCol
@@ -127,16 +117,12 @@ namespace C1.Win.C1FlexGrid
             }
         }
         public int Fixed { get => mFixed; set { mFixed = value; if (Count < value) Count = value; mGrid.Invalidate(); } }
-        public int Frozen { get; set; }
         public int DefaultSize { get; set; }
         public T this[int index] => Items[index];
         public T this[string name] => Items.FirstOrDefault(i => i.Name == name);
         public T Add() { var item = Create(); Items.Add(item); mGrid.Invalidate(); return item; }
-        public T Insert(int index) { var item = Create(); Items.Insert(index, item); mGrid.Invalidate(); return item; }
         public void Remove(int index) { Items.RemoveAt(index); mGrid.Invalidate(); }
-        public void Remove(T item) { Items.Remove(item); mGrid.Invalidate(); }
         public void RemoveRange(int index, int count) { Items.RemoveRange(index, count); mGrid.Invalidate(); }
-        public bool Contains(string name) => this[name] != null;
         public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -189,13 +175,11 @@ namespace C1.Win.C1FlexGrid
         public bool AutoClipboard { get; set; }
         public bool ExtendLastCol { get => mExtendLastCol; set { mExtendLastCol = value; Invalidate(); } }
         public ScrollBars ScrollBars { get; set; } = ScrollBars.Both;
-        public Color GridColor { get; set; } = SystemColors.ControlDark;
 
         /// <summary>The current cell.</summary>
         public int Row { get; set; } = 1;
         public int Col { get; set; } = 1;
 
-        public event RowColEventHandler BeforeEdit;
         public event RowColEventHandler AfterEdit;
         public event RowColEventHandler CellChanged;
 
@@ -216,10 +200,7 @@ namespace C1.Win.C1FlexGrid
             set => this[row, Cols[col].Index] = value;
         }
 
-        public void SetData(int row, int col, object value) => this[row, col] = value;
         public void SetData(int row, int col, object value, bool coerce) => this[row, col] = value;
-        public object GetData(int row, int col) => this[row, col];
-        public string GetDataDisplay(int row, int col) => Convert.ToString(this[row, col]);
 
         public void SetCellStyle(int row, int col, CellStyle style) { RowList[row].Styles[ColList[col]] = style; Invalidate(); }
         public CellStyle GetCellStyle(int row, int col) => RowList[row].Styles.TryGetValue(ColList[col], out var s) ? s : null;
@@ -239,8 +220,6 @@ namespace C1.Win.C1FlexGrid
             }
             Invalidate();
         }
-
-        public void Clear(ClearFlags flags) => Clear(flags, 0, 0);
 
         /// <summary>Sorts the scrollable rows by the text of the given column.</summary>
         public void Sort(SortFlags flags, int col)
@@ -309,7 +288,7 @@ namespace C1.Win.C1FlexGrid
         {
             var g = e.Graphics;
             g.Clear(BackColor);
-            using (var gridPen = new Pen(GridColor))
+            using (var gridPen = new Pen(SystemColors.ControlDark))
             {
                 int y = 0;
                 for (int r = 0; r < RowList.Count && y < ClientSize.Height; r++)
@@ -357,7 +336,7 @@ namespace C1.Win.C1FlexGrid
         }
 
         /// <summary>The cell under a client point, or false.</summary>
-        public bool HitTest(Point p, out int row, out int col)
+        private bool HitTest(Point p, out int row, out int col)
         {
             row = col = -1;
             int y = 0;
@@ -395,12 +374,9 @@ namespace C1.Win.C1FlexGrid
             && RowList[r].AllowEditing && ColList[c].AllowEditing;
 
         /// <summary>Opens the in-place editor on an editable cell.</summary>
-        public bool StartEditing(int row, int col)
+        private bool StartEditing(int row, int col)
         {
             if (!CanEdit(row, col) || this[row, col] is bool) return false;
-            var before = new RowColEventArgs(row, col);
-            BeforeEdit?.Invoke(this, before);
-            if (before.Cancel) return false;
             FinishEditing();
             mEditRow = row; mEditCol = col;
             var style = GetCellStyleDisplay(row, col);
@@ -430,7 +406,7 @@ namespace C1.Win.C1FlexGrid
             return true;
         }
 
-        public void FinishEditing()
+        private void FinishEditing()
         {
             if (mEditor == null) return;
             var editor = mEditor;

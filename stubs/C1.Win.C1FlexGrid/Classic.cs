@@ -116,18 +116,14 @@ namespace C1.Win.C1FlexGrid.Classic
             mAlignments.TryGetValue((base.Rows[row], base.Cols[col]), out var a) ? a : (ContentAlignment?)null;
 
         public string get_TextMatrix(int row, int col) => Convert.ToString(this[row, col]);
-        public void set_TextMatrix(int row, int col, string value) => this[row, col] = value;
         public double get_ValueMatrix(int row, int col)
         {
             double.TryParse(get_TextMatrix(row, col), out double v);
             return v;
         }
         public void set_ColWidth(int col, int width) => base.Cols[col].Width = width;
-        public int get_ColWidth(int col) => base.Cols[col].Width;
         public void set_RowHeight(int row, int height) => base.Rows[row].Height = height;
-        public int get_RowHeight(int row) => base.Rows[row].Height;
         public void set_ColHidden(int col, bool hidden) => base.Cols[col].Visible = !hidden;
-        public bool get_ColHidden(int col) => !base.Cols[col].Visible;
         public void RemoveItem(int row) => base.Rows.Remove(row);
     }
 }

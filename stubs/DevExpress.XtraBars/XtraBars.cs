@@ -103,7 +103,7 @@ namespace DevExpress.XtraBars
                 s.ToolTipText = mHint;
                 s.Enabled = mEnabled;
                 s.Visible = mVisibility != BarItemVisibility.Never && mVisibility != BarItemVisibility.OnlyInCustomizing;
-                s.Image = (Manager?.Images as ImageCollection)?[mImageIndex] ?? (Manager?.Images as ImageList)?.Images.Cast<Image>().ElementAtOrDefault(mImageIndex);
+                s.Image = (Manager?.Images as ImageCollection)?[mImageIndex];
                 if (s is ToolStripButton && s.Image != null) s.DisplayStyle = ToolStripItemDisplayStyle.Image;
             }
         }

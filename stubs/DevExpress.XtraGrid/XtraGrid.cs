@@ -138,7 +138,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         public DevExpress.XtraEditors.Controls.BorderStyles BorderStyle { get; set; }
         public GroupFooterShowMode GroupFooterShowMode { get; set; }
-        /// <summary>Column header images: an ImageList or ImageCollection.</summary>
+        /// <summary>Column header images: an ImageList.</summary>
         public object Images { get; set; }
         public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
@@ -175,8 +175,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             Bind();
         }
 
-        public void PopulateColumns() { if (Table != null) PopulateColumns(Table); }
-
         internal void Bind()
         {
             if (mGrid == null) return;
@@ -208,9 +206,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             mGrid.Grid.Rows[rowHandle].Cells[column.ColumnHandle].Value = value;
         }
 
-        public object GetRowCellValue(int rowHandle, GridColumn column) =>
-            mGrid?.Grid.Rows[rowHandle].Cells[column.ColumnHandle].Value;
-
         private void OnDirty(object sender, EventArgs e)
         {
             var g = mGrid.Grid;
@@ -232,8 +227,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (e.RowIndex != -1 || e.ColumnIndex < 0 || e.ColumnIndex >= Columns.Count) return;
             int index = Columns[e.ColumnIndex].ImageIndex;
-            var image = (Images as ImageList) != null && index >= 0 && index < ((ImageList)Images).Images.Count
-                ? ((ImageList)Images).Images[index] : (Images as ImageCollection)?[index];
+            var image = Images is ImageList list && index >= 0 && index < list.Images.Count ? list.Images[index] : null;
             if (image == null) return;
             e.Paint(e.CellBounds, DataGridViewPaintParts.All);
             e.Graphics.DrawImage(image, e.CellBounds.X + (e.CellBounds.Width - image.Width) / 2, e.CellBounds.Y + (e.CellBounds.Height - image.Height) / 2);

@@ -2,7 +2,7 @@
 // RTU as the comm DTM's DeviceIOHandlerReel frames it) on the table's register map:
 //   FC03 [addr 03 startH startL qtyH qtyL]          -> [addr 03 2*qty words..]
 //   FC16 [addr 10 startH startL qtyH qtyL n data..]  -> [addr 10 startH startL qtyH qtyL] (words kept)
-//   FC05 [addr 05 coilH coilL valH valL]             -> the request echoed (coil kept)
+//   FC05 [addr 05 coilH coilL valH valL]             -> the request echoed
 //   FC69 [addr 45 00 07 type offset(4, high first) countH countL] -> the request echoed, then
 //        count bytes of the table's file of that type (the parameter binary) from offset
 using System;
@@ -36,7 +36,6 @@ namespace DeviceSimulator
                     for (int i = 0; i + 1 < data.Length; i += 2) t.Registers[start + i / 2] = (ushort)(data[i] << 8 | data[i + 1]);
                     return DeviceTable.WithModbusCrc(f.Take(6));
                 case 5:
-                    t.Coils[start] = qty == 0xFF00;
                     return DeviceTable.WithModbusCrc(f);
                 case 69:
                     if (!t.Files.TryGetValue(f[4], out var file)) return DeviceTable.ModbusException(addr, fc, IllegalDataAddress);

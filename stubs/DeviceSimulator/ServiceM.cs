@@ -1,7 +1,6 @@
 // Stands in for the devices: the device side of the Service/M protocol as the comm DTM's
 // DrasatorServiceM commands frame it: DRASATOR Modbus with a device number after the sub code
-//   0x41/0x42/0x44 [addr fc 01 dev idH idL ...]  read, write, execute (values encrypted only when
-//                                                 the table says encrypt_servicem 1)
+//   0x41/0x42/0x44 [addr fc 01 dev idH idL ...]  read, write, execute (values not encrypted)
 //   0x48 sub 2 [addr 48 02 dev fileH fileL last offset(4) len data..] -> [addr 48 02 dev fileH fileL nextOffset(4)]
 //   0x48 sub 4 [addr 48 04 dev fileH fileL mode..]                    -> [addr 48 04 dev fileH fileL]
 // Identification objects (0x2B/0x0E read code 3) are answered in DrasatorModbus.Identification.
@@ -16,7 +15,7 @@ namespace DeviceSimulator
 
         public static byte[] Handle(DeviceTable t, byte[] f)
         {
-            if (f[1] != 0x48) return DrasatorModbus.Handle(t, f, 4, t.EncryptServiceM);
+            if (f[1] != 0x48) return DrasatorModbus.Handle(t, f, 4, false);
             int file = f[4] << 8 | f[5];
             var head = f.Take(6).ToList();
             if (f[2] == 4) return DeviceTable.WithModbusCrc(head);

@@ -170,10 +170,10 @@ namespace Microsoft.Office.Interop.Excel
 
         public int Count => mSheets.Count;
 
-        /// <summary>The worksheet at a 1-based position, or of that name.</summary>
+        /// <summary>The worksheet at a 1-based position.</summary>
         public object this[object index]
         {
-            get { return index is string name ? mSheets.FirstOrDefault(s => s.Name == name) : mSheets[Convert.ToInt32(index) - 1]; }
+            get { return mSheets[Convert.ToInt32(index) - 1]; }
         }
 
         internal void Add(Worksheet sheet)

@@ -33,7 +33,6 @@ namespace OPC.Common
 
     public static class HRESULTS
     {
-        public const int S_OK = 0;
         public const int E_FAIL = unchecked((int)0x80004005);
         public const int OPC_E_INVALIDHANDLE = unchecked((int)0xC0040001);
         public const int OPC_E_UNKNOWNITEMID = unchecked((int)0xC0040007);

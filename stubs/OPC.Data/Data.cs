@@ -166,18 +166,9 @@ namespace OPC.Data
         public OPCItemDef(string id, bool activ, int hclt, VarEnum vt)
         {
             ItemID = id;
-            Active = activ;
-            HandleClient = hclt;
-            RequestedDataType = vt;
         }
 
         public string ItemID { get; }
-
-        public bool Active { get; }
-
-        public int HandleClient { get; }
-
-        public VarEnum RequestedDataType { get; }
     }
 
     public class OPCItemResult

@@ -32,7 +32,7 @@ namespace ServiceStack.WebHost.Endpoints
 
 namespace ServiceStack.WebHost.Endpoints.Support
 {
-    public abstract class HttpListenerBase : IDisposable
+    public abstract class HttpListenerBase
     {
         private readonly Assembly[] mAssemblies;
         private readonly List<KeyValuePair<string[], Type>> mRoutes = new List<KeyValuePair<string[], Type>>();
@@ -41,11 +41,8 @@ namespace ServiceStack.WebHost.Endpoints.Support
 
         protected HttpListenerBase(string serviceName, Assembly[] assembliesWithServices)
         {
-            ServiceName = serviceName;
             mAssemblies = assembliesWithServices ?? new Assembly[0];
         }
-
-        public string ServiceName { get; }
 
         public abstract void Configure(Container container);
 
@@ -91,11 +88,6 @@ namespace ServiceStack.WebHost.Endpoints.Support
                 mListener.Close();
                 mListener = null;
             }
-        }
-
-        public void Dispose()
-        {
-            Stop();
         }
 
         private void OnContext(IAsyncResult asyncResult)

@@ -2,16 +2,12 @@
 // (AxSHDocVw) hands out, with the written HTML and its body.
 namespace mshtml
 {
-    public interface IHTMLDocument
-    {
-    }
-
     public interface IHTMLElement
     {
         string innerHTML { get; set; }
     }
 
-    public interface IHTMLDocument2 : IHTMLDocument
+    public interface IHTMLDocument2
     {
         IHTMLElement body { get; }
         void write(params object[] psarray);

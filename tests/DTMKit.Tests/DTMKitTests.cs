@@ -12,23 +12,15 @@ namespace DTMKit.Tests
 {
     public class DTMKitTests
     {
-        [Test]
-        public void ModbusCrcOfReadHoldingRegistersIsCdC5()
+        // Modbus: a read holding registers request; CCITT: CRC-16/CCITT-FALSE of "123456789" is 0x29B1.
+        [TestCase(CRCTool.CRCCode.Modbus, new byte[] { 0x01, 0x03, 0x00, 0x00, 0x00, 0x0A }, 0xCDC5UL, new byte[] { 0xC5, 0xCD }, TestName = "ModbusCrcOfReadHoldingRegistersIsCdC5")]
+        [TestCase(CRCTool.CRCCode.CRC_CCITT, new byte[] { 0x31, 0x32, 0x33, 0x34, 0x35, 0x36, 0x37, 0x38, 0x39 }, 0x29B1UL, new byte[] { 0x29, 0xB1 }, TestName = "CcittCrcIsSentHighByteFirst")]
+        public void CrcIsSentInTheCodesByteOrder(CRCTool.CRCCode code, byte[] frame, ulong value, byte[] sent)
         {
             var crc = new CRCTool();
-            crc.Init(CRCTool.CRCCode.Modbus);
-            byte[] frame = { 0x01, 0x03, 0x00, 0x00, 0x00, 0x0A };
-            Assert.That(crc.crctablefast(frame), Is.EqualTo(0xCDC5UL));
-            Assert.That(crc.CalculateCRCFast(frame), Is.EqualTo(new byte[] { 0xC5, 0xCD }));
-        }
-
-        [Test]
-        public void CcittCrcIsSentHighByteFirst()
-        {
-            var crc = new CRCTool();
-            crc.Init(CRCTool.CRCCode.CRC_CCITT);
-            // CRC-16/CCITT-FALSE of "123456789" is 0x29B1.
-            Assert.That(crc.CalculateCRCFast(System.Text.Encoding.ASCII.GetBytes("123456789")), Is.EqualTo(new byte[] { 0x29, 0xB1 }));
+            crc.Init(code);
+            Assert.That(crc.crctablefast(frame), Is.EqualTo(value));
+            Assert.That(crc.CalculateCRCFast(frame), Is.EqualTo(sent));
         }
 
         [Test]

@@ -108,7 +108,7 @@ namespace EndToEnd.Tests
         }
 
         /// <summary>
-        /// As a user: the COM port chosen (ComReg -setComPort) and automatic port detection off (the comm DTM's
+        /// As a user: the COM port chosen (ComReg -setcomport) and automatic port detection off (the comm DTM's
         /// scan settings), the plug-in's scan connects the comm DTM to the device stand-in, builds the device table,
         /// adds the PD20E and opens its window; then upload, change and download, documentation and print, disconnect.
         /// </summary>

@@ -90,25 +90,21 @@ namespace ExtensionPlugIn.Tests
             return checker.CheckForUpdate().GetAwaiter().GetResult();
         }
 
-        [Test]
-        public void OffersTheHighestListedSetupNewerThanTheInstalledOne()
+        // offered: the version of the setup offered, null for no offer.
+        [TestCase("ServicetoolSetup_2.4.9.exe,ServicetoolSetup_2.10.0.exe,ServicetoolSetup_2.5.1.exe,readme.txt", "2.4.19", "2.10.0", TestName = "OffersTheHighestListedSetupNewerThanTheInstalledOne")]
+        [TestCase("ServicetoolSetup_2.4.9.exe,ServicetoolSetup_2.4.19.exe", "2.4.19", null, TestName = "OffersNothingWhenTheInstalledVersionIsTheNewest")]
+        [TestCase("ServicetoolSetup_1.0.0.exe", null, "1.0.0", TestName = "OffersTheNewestSetupWhenNothingIsInstalled")]
+        public void OffersTheHighestListedSetupNewerThanTheInstalledOne(string listing, string installed, string offered)
         {
-            var update = Check("ServicetoolSetup_2.4.9.exe,ServicetoolSetup_2.10.0.exe,ServicetoolSetup_2.5.1.exe,readme.txt", new Version(2, 4, 19));
+            var update = Check(listing, installed == null ? null : new Version(installed));
 
-            Assert.That(update.Version, Is.EqualTo(new Version(2, 10, 0)));
-            Assert.That(update.DownloadUri.AbsoluteUri, Does.EndWith("/downloads/setups/ServicetoolSetup_2.10.0.exe"));
-        }
-
-        [Test]
-        public void OffersNothingWhenTheInstalledVersionIsTheNewest()
-        {
-            Assert.That(Check("ServicetoolSetup_2.4.9.exe,ServicetoolSetup_2.4.19.exe", new Version(2, 4, 19)), Is.Null);
-        }
-
-        [Test]
-        public void OffersTheNewestSetupWhenNothingIsInstalled()
-        {
-            Assert.That(Check("ServicetoolSetup_1.0.0.exe", null).Version, Is.EqualTo(new Version(1, 0, 0)));
+            if (offered == null)
+            {
+                Assert.That(update, Is.Null);
+                return;
+            }
+            Assert.That(update.Version, Is.EqualTo(new Version(offered)));
+            Assert.That(update.DownloadUri.AbsoluteUri, Does.EndWith($"/downloads/setups/ServicetoolSetup_{offered}.exe"));
         }
 
         [Test]

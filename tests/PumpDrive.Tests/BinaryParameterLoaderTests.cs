@@ -178,8 +178,6 @@ namespace PumpDrive.Tests
             Assert.That(speed.Label.Text.Values["en"], Is.EqualTo("Speed"));
             Assert.That(speed.SlotAddress, Is.EqualTo(0x4000));
             Assert.That(speed.DeviceAddressIndex, Is.EqualTo((uint)mPump.NSubDev));
-            Assert.That(speed.Factor, Is.EqualTo(0.01).Within(1e-9));
-            Assert.That(speed.Format, Is.EqualTo(2));
             Assert.That(speed.ReadOnly, Is.False);
             Assert.That(System.Convert.ToInt64(speed.GetDefaultValue(0)), Is.EqualTo(1234));
 
@@ -209,6 +207,7 @@ namespace PumpDrive.Tests
         }
 
         [TestCase(5, 0.001, 3)]
+        [TestCase(6, 0.01, 2)]
         [TestCase(7, 0.1, 1)]
         [TestCase(2, 1.0, 0)]
         public void Parse_ScaleCodeGivesFactorAndDecimals(int scale, double factor, int format)

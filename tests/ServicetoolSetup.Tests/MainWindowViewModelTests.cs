@@ -101,18 +101,12 @@ namespace ServicetoolSetup.Tests
             return viewModel.CurrentViewModel;
         }
 
-        [Test]
-        public void AbsentBundle_AfterEula_OffersInstall()
+        [TestCase(DetectionState.Absent, false, TestName = "AbsentBundle_AfterEula_OffersInstall")]
+        [TestCase(DetectionState.OlderVersionPresent, true, TestName = "OlderBundle_AfterEula_OffersUpgrade")]
+        public void AfterEula_OffersInstallOrUpgrade(DetectionState detected, bool upgrade)
         {
-            var page = AcceptEulaAndGoNext(Start(DetectionState.Absent));
-            Assert.That(((InstallUpgradeViewModel)page).IsUpgrade, Is.False);
-        }
-
-        [Test]
-        public void OlderBundle_AfterEula_OffersUpgrade()
-        {
-            var page = AcceptEulaAndGoNext(Start(DetectionState.OlderVersionPresent));
-            Assert.That(((InstallUpgradeViewModel)page).IsUpgrade, Is.True);
+            var page = AcceptEulaAndGoNext(Start(detected));
+            Assert.That(((InstallUpgradeViewModel)page).IsUpgrade, Is.EqualTo(upgrade));
         }
 
         [Test]

@@ -4,9 +4,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using System.Text;
 using System.Windows.Forms;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
@@ -43,35 +40,6 @@ namespace Views.Tests
             Assert.AreEqual(new[] { "3", "4" }, data.GetNumberStages(1, 5).Select(s => s.NumberStages).ToArray());
         }
 
-        /// <summary>An interface stand-in: each call goes to the answer; unanswered ones give a default, or a stand-in for an interface.</summary>
-        class Fake : RealProxy
-        {
-            readonly Func<string, object[], object> mAnswer;
-            Fake(Type type, Func<string, object[], object> answer) : base(type) { mAnswer = answer; }
-            public static T Of<T>(Func<string, object[], object> answer) => (T)new Fake(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var method = (MethodInfo)call.MethodBase;
-                object result = method.Name == "GetHashCode" ? GetHashCode() : method.Name == "Equals" ? ReferenceEquals(call.Args[0], GetTransparentProxy()) : mAnswer(method.Name, call.Args);
-                if (result == null && method.ReturnType != typeof(void))
-                    result = method.ReturnType.IsValueType ? Activator.CreateInstance(method.ReturnType) : method.ReturnType.IsInterface ? new Fake(method.ReturnType, (n, a) => null).GetTransparentProxy() : null;
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
-        /// <summary>A device description with the registers of the view's DeviceConfig.xml, all Float32.</summary>
-        static string DeviceDescription(IEnumerable<uint> ids)
-        {
-            var xml = new StringBuilder("<DeviceDescription xmlns=\"http://www.drasator.com/DDF2\"><Version Version=\"1.0.0\" /><Languages><Language ID=\"L_en\" NameShort=\"en\" /></Languages><Texts><Text TextId=\"T\"><LanguageText LanguageIDRef=\"L_en\" Text=\"P\" HelpText=\"\" /></Text></Texts><Definitions><DataObjects>");
-            foreach (uint id in ids)
-                xml.Append($"<Float32Data ID=\"DO_{id:X}\" internalId=\"0x{id:X}\" name=\"N{id:X}\" DefaultValue=\"0\" MinValue=\"0\" MaxValue=\"100000\" />");
-            xml.Append("</DataObjects><Enumerations /><Dimensions /><Dependencies /><Alerts /></Definitions><Device><Module><Menu><Section ID=\"M\" MenuNumber=\"1\" InternalID=\"1\" TextIDRef=\"T\"><AccessRights WriteLevel=\"Everybody\" />");
-            foreach (uint id in ids)
-                xml.Append($"<NumeralParameter ID=\"P_{id:X}\" MenuNumber=\"1.{id}\" InternalID=\"{id}\" TextIDRef=\"T\" ParameterIDRef=\"DO_{id:X}\"><AccessRights WriteLevel=\"Everybody\" /></NumeralParameter>");
-            return xml.Append("</Section></Menu></Module></Device></DeviceDescription>").ToString();
-        }
-
         [Test]
         public void ManualInputDownloadsThePowerPolygonValues()
         {
@@ -85,22 +53,20 @@ namespace Views.Tests
                     zip.CreateEntryFromFile(Path.Combine(built, file), file);
             var ids = System.Xml.Linq.XDocument.Load(Path.Combine(built, "DeviceConfig.xml")).Descendants("Parameter").Select(p => Convert.ToUInt32((string)p.Attribute("internalId"), 16)).ToList();
 
-            var kernel = Fake.Of<IKernel>((name, args) =>
-                name == "GetCurrentDongleUserRights" || name == "get_InitialUserAccessRights" ? (object)AccessRights.Factory
-                : name == "get_Localization" ? NullLocalizationManager.Instance
-                : name == "get_ParameterSettings" ? new ParameterSettings(0, 0, false, true, true)
-                : name == "get_State" ? (object)Ixmetia.DTMKit.FDT.DTMState.Online : null);
+            var kernel = Stub.Kernel();
             var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
             var manager = new DRASATOR.BusinessModel.Parameter.ParameterManager(kernel, parser);
             var device = new DeviceInstance(true, true) { DeviceAddress = 0, SerialNumber = "0000000000000000" };
-            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlString(DeviceDescription(ids)), new List<DeviceInstance> { device }, "1.0");
+            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlString(DeviceDocument.Float32Registers(ids)), new List<DeviceInstance> { device }, "1.0");
             var downloaded = new List<object>();
-            var online = Fake.Of<IOnlineManager>((name, args) => { if (name == "DownloadModified") downloaded.Add(args[0]); return name == "DownloadModified" ? (object)true : null; });
+            var online = Stub.Of<IOnlineManager>(new Dictionary<string, Func<object[], object>> { ["DownloadModified"] = a => { downloaded.Add(a[0]); return true; } });
             var config = new GuiConfig { FirmwareDirectory = Path.Combine(dir, "fw"), UnpackedFirmwareDirectory = Path.Combine(dir, "unzip"), FirmwareZipfilePrefix = "BCA" };
             var zipfiles = new FirmwareZipfileManager(config.FirmwareDirectory, config.UnpackedFirmwareDirectory, config.FirmwareZipfilePrefix);
             // The GUI manager hands the views the parameter manager's global edit data set.
-            var gui = Fake.Of<IDtmGuiManagerNew>((name, args) =>
-                name == "get_Dtm2DataSet" ? manager.GlobalEditDataSet : name == "get_GuiConfigurations" ? config : name == "get_FirmwareZipFileManager" ? (object)zipfiles : null);
+            var gui = Stub.Of<IDtmGuiManagerNew>(new Dictionary<string, Func<object[], object>>
+            {
+                ["Dtm2DataSet"] = a => manager.GlobalEditDataSet, ["GuiConfigurations"] = a => config, ["FirmwareZipFileManager"] = a => zipfiles,
+            });
             var edit = manager.GlobalEditDataSet.GetDeviceDataSet(device);
             edit.SetDisplayValue(manager.GetParameter((int)0x135A), "4");
             edit.SetDisplayValue(manager.GetParameter((int)0x400D), "2900");

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
-using System.Text;
 using System.Windows.Forms;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
@@ -24,7 +21,6 @@ using Ixmetia.DTMKit.Engine;
 using Ixmetia.IDTMKitRemote;
 using Ixmetia.ProtocolContract;
 using NUnit.Framework;
-using DTMState = Ixmetia.DTMKit.FDT.DTMState;
 
 namespace Views.Tests
 {
@@ -34,23 +30,6 @@ namespace Views.Tests
     /// </summary>
     public class PumpAnalysisTests
     {
-        /// <summary>Answers an interface's calls from a table; other calls get defaults or nested stand-ins.</summary>
-        class Stub : RealProxy
-        {
-            readonly Dictionary<string, Func<object[], object>> mAnswers;
-            public Stub(Type type, Dictionary<string, Func<object[], object>> answers) : base(type) { mAnswers = answers; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                object result = mAnswers.TryGetValue(call.MethodName.Replace("get_", ""), out var answer) ? answer(call.Args)
-                    : returnType.IsInterface ? new Stub(returnType, new Dictionary<string, Func<object[], object>>()).GetTransparentProxy()
-                    : returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-            public static T Of<T>(Dictionary<string, Func<object[], object>> answers) => (T)new Stub(typeof(T), answers).GetTransparentProxy();
-        }
-
         /// <summary>A device DTM with the PD20E's kind of parts: level control BO and the new parameter stack.</summary>
         class Dtm : DRASATOR.LevelControlLib.DTMBO
         {
@@ -84,25 +63,10 @@ namespace Views.Tests
             Directory.CreateDirectory(Path.Combine(mDir, "DtmFunctions"));
             NullLocalizationManager.Instance.SetCurrentCulture("en-US");
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
-            var kernel = Stub.Of<IKernel>(new Dictionary<string, Func<object[], object>>
-            {
-                ["GetCurrentDongleUserRights"] = a => AccessRights.Factory, ["InitialUserAccessRights"] = a => AccessRights.Factory,
-                ["Localization"] = a => NullLocalizationManager.Instance, ["State"] = a => DTMState.Online,
-                ["ParameterSettings"] = a => new ParameterSettings(0, 0, false, true, true),
-            });
+            var kernel = Stub.Kernel();
             // A device description with one float per register of the pump system analysis (0x30100 + n).
-            var dataObjects = new StringBuilder();
-            var menu = new StringBuilder();
-            for (int n = 0; n < 32; n++)
-            {
-                dataObjects.Append($"<Float32Data ID=\"DO_{n}\" internalId=\"0x{PumpInfoBase + n:X}\" name=\"R{n}\" DefaultValue=\"0\" />");
-                menu.Append($"<NumeralParameter ID=\"P_{n}\" MenuNumber=\"1.{n + 1}\" InternalID=\"{n + 2}\" TextIDRef=\"T\" ParameterIDRef=\"DO_{n}\"><AccessRights WriteLevel=\"Customer\" /></NumeralParameter>");
-            }
             string description = Path.Combine(mDir, "device.xml");
-            File.WriteAllText(description, "<?xml version=\"1.0\" encoding=\"utf-8\"?><DeviceDescription xmlns=\"http://www.drasator.com/DDF2\"><Version Version=\"1.0.0\" />"
-                + "<Languages><Language ID=\"L_en\" NameShort=\"en\" /></Languages><Texts><Text TextId=\"T\"><LanguageText LanguageIDRef=\"L_en\" Text=\"Value\" HelpText=\"\" /></Text></Texts>"
-                + $"<Definitions><DataObjects>{dataObjects}</DataObjects><Enumerations /><Dimensions /><Dependencies /><Alerts /></Definitions><Device><Module><Menu><Section ID=\"M\" MenuNumber=\"1\" InternalID=\"1\" TextIDRef=\"T\">"
-                + $"<AccessRights WriteLevel=\"Everybody\" />{menu}</Section></Menu></Module></Device></DeviceDescription>");
+            File.WriteAllText(description, DeviceDocument.Float32Registers(Enumerable.Range(0, 32).Select(n => PumpInfoBase + (uint)n)));
             var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
             mManager = new ParameterManager(kernel, parser);
             var device = new DeviceInstance(true, true) { DeviceAddress = 1, SerialNumber = "42" };

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Text;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
@@ -80,24 +78,6 @@ namespace Views.Tests
             }
             finally { File.Delete(file); }
         }
-            // A kernel that answers what the parameter model asks; anything else gets an empty answer.
-        class AnyKernel : RealProxy
-        {
-            public AnyKernel(Type type) : base(type) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var type = ((MethodInfo)call.MethodBase).ReturnType;
-                object value = call.MethodName == "get_Localization" ? NullLocalizationManager.Instance
-                    : call.MethodName == "get_ParameterSettings" ? new ParameterSettings(0, 0, false, true, true)
-                    : type == typeof(AccessRights) ? AccessRights.Factory
-                    : type.IsInterface ? new AnyKernel(type).GetTransparentProxy()
-                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         // The device's description: flow 3-4-4 shown in l/s, its default unit m3/h.
         const string Ddf = @"<DeviceDescription xmlns=""http://www.drasator.com/DDF2""><Version Version=""1.0.0"" /><Languages><Language ID=""L_en"" NameShort=""en"" /></Languages>
 <Texts><Text TextId=""T_Flow""><LanguageText LanguageIDRef=""L_en"" Text=""BEP flow"" HelpText="""" /></Text></Texts>
@@ -110,7 +90,7 @@ namespace Views.Tests
         [Test]
         public void ImportedValueIsWrittenIntoTheDataSetTheGuiHands()
         {
-            var kernel = (IKernel)new AnyKernel(typeof(IKernel)).GetTransparentProxy();
+            var kernel = Stub.Kernel();
             var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
             var manager = new ParameterManager(kernel, parser);
             var device = new DeviceInstance(true, true) { SerialNumber = "1" };

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Ixmetia.Common.ExtensionMethods;
+using Ixmetia.Common.Trace;
 using Ixmetia.DTMKit.Controls.Parameter;
 using Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls;
 using Ixmetia.DTMKit.DeviceDescription;
