@@ -72,15 +72,15 @@ namespace DRASATOR.PowerPolygon {
     /// </summary>
     private DeviceConfigLoader DeviceConfigLoader {
       get {
-        return mDeviceConfigLoader ?? (mDeviceConfigLoader = new DeviceConfigLoader(FirmwareDirectory, UnpackedFirmwareDirectory, FirmwareZipfilePrefix, DeviceDescriptionFirmwareVersion));
+        return mDeviceConfigLoader ?? (mDeviceConfigLoader = DeviceConfigLoaderFactory.Create(mDtmGuiManager, mManager));
       }
     }
 
-    public bool IsInternalIdConfiguredInDeviceConfig(StandardRegisters register) {
+    private bool IsInternalIdConfiguredInDeviceConfig(StandardRegisters register) {
       return DeviceConfigLoader.GetInternalId(register) != null;
     }
 
-    public uint GetMappedInternalId(StandardRegisters register) {
+    private uint GetMappedInternalId(StandardRegisters register) {
       return DeviceConfigLoader.GetInternalId(register) ?? (uint)register;
     }
 

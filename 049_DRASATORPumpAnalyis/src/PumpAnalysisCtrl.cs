@@ -516,9 +516,7 @@ namespace DRASATOR.PumpAnalyis
             var parameterManager = ((DTMLib.ParametersNew)mBO.Kernel.Parameters).ParameterManager;
             mEditDataSet = dataSet.GetDeviceDataSet(parameterManager.DeviceInstances.First(x => x.IsDirectlyConnected));
             // The device config of the firmware package that matches the connected device.
-            var firmwareZipfile = mDtmGuiManager.FirmwareZipFileManager.GetFirmwareZipfileByCompatibilityVersion(parameterManager.CompatibilityVersion);
-            var config = mDtmGuiManager.GuiConfigurations;
-            InitCsvDataUploader(new DTMLib.Loader.DeviceConfigLoader(config.FirmwareDirectory, config.UnpackedFirmwareDirectory, config.FirmwareZipfilePrefix, firmwareZipfile.Version));
+            InitCsvDataUploader(DeviceConfigLoaderFactory.Create(mDtmGuiManager, parameterManager));
         }
 
         private void InitCsvDataUploader(DTMLib.Loader.IDeviceConfigLoaderDeviceDtm deviceConfigLoader)

@@ -1,4 +1,6 @@
+using System;
 using System.Text;
+using Ixmetia.DTMKit.Drivers.RS232;
 
 namespace DRASATOR.DTMLib.Parameter
 {
@@ -59,32 +61,41 @@ namespace DRASATOR.DTMLib.Parameter
             return Encoding.GetEncoding(28591).GetString(data, pos, end - pos);
         }
 
-        static ushort Crc16(byte[] data, int length, ushort crc)
+        // Table driven tools of the RS232 driver; after Init they are only read, so they are shared.
+        static readonly CRCTool ModbusCrc = CreateCrcTool(CRCTool.CRCCode.Modbus);
+        static readonly CRCTool ArcCrc = CreateCrcTool(CRCTool.CRCCode.CRC16);
+
+        static CRCTool CreateCrcTool(CRCTool.CRCCode code)
         {
-            for (int i = 0; i < length; i++)
-            {
-                crc ^= data[i];
-                for (int k = 0; k < 8; k++) crc = (ushort)((crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1);
-            }
-            return crc;
+            var tool = new CRCTool();
+            tool.Init(code);
+            return tool;
+        }
+
+        /// <summary>The first length bytes of data (data itself when that is all of it).</summary>
+        static byte[] Head(byte[] data, int length)
+        {
+            if (length == data.Length) return data;
+            var head = new byte[length];
+            Array.Copy(data, head, length);
+            return head;
         }
 
         /// <summary>Modbus RTU CRC of the data, low byte first.</summary>
         public static byte[] CalculateCRC(byte[] data)
         {
-            ushort crc = Crc16(data, data.Length, 0xFFFF);
-            return new[] { (byte)crc, (byte)(crc >> 8) };
+            return ModbusCrc.CalculateCRCFast(data);
         }
 
         /// <summary>Appends the Modbus RTU CRC of the first pos bytes at pos.</summary>
         public static void CRC(byte[] frame, ref int pos)
         {
-            ushort crc = Crc16(frame, pos, 0xFFFF);
-            frame[pos++] = (byte)crc;
-            frame[pos++] = (byte)(crc >> 8);
+            byte[] crc = ModbusCrc.CalculateCRCFast(Head(frame, pos));
+            frame[pos++] = crc[0];
+            frame[pos++] = crc[1];
         }
 
         /// <summary>CRC-16/ARC (polynomial 0xA001 reflected, start 0) of the service protocol.</summary>
-        public static ushort CRC_ServiceProtocol(byte[] data, ushort length) => Crc16(data, length, 0);
+        public static ushort CRC_ServiceProtocol(byte[] data, ushort length) => (ushort)ArcCrc.crctablefast(Head(data, length));
     }
 }

@@ -38,13 +38,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views
 
                 // The firmware archive is picked by the compatibility version so that the device
                 // config matches the connected device.
-                var firmwareZipfile = DtmGuiManager.FirmwareZipFileManager.GetFirmwareZipfileByCompatibilityVersion(parameterManager.CompatibilityVersion);
-
-                var internalId = new DeviceConfigLoader(
-                        DtmGuiManager.GuiConfigurations.FirmwareDirectory,
-                        DtmGuiManager.GuiConfigurations.UnpackedFirmwareDirectory,
-                        DtmGuiManager.GuiConfigurations.FirmwareZipfilePrefix,
-                        firmwareZipfile.Version)
+                var internalId = DeviceConfigLoaderFactory.Create(DtmGuiManager, parameterManager)
                     .LoadDeviceTableParameter(DeviceTableParameterType.RootMenuSettings).InternalId;
 
                 rootMenuDescriptor = parameterManager.GetParameter((int) internalId) as DeviceDescription.ParameterDescriptors.MultipleListViewNodeDescriptor;
