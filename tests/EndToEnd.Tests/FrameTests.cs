@@ -74,13 +74,13 @@ namespace EndToEnd.Tests
             }
         }
 
-        /// <summary>The frame runs a script over the PD20E's and the comm DTM's shipped data; the last run's output.</summary>
-        string RunFrame(params string[] lines)
+        /// <summary>The frame runs a script over a device DTM's and the comm DTM's shipped data; the last run's output.</summary>
+        string RunFrame(string part, params string[] lines)
         {
-            foreach (var part in new[] { "031_DRASATORCommDTM", "022_DRASATORPD20E" })
-                Run("sh", $"\"{Path.Combine(Repo, part, "bin/Debug/net48/Data/setup-registry.sh")}\"", out _);
+            foreach (var setup in new[] { "031_DRASATORCommDTM", part })
+                Run("sh", $"\"{Path.Combine(Repo, setup, "bin/Debug/net48/Data/setup-registry.sh")}\"", out _);
             string script = Path.Combine(mRun, "script.txt");
-            File.WriteAllLines(script, new[] { "path " + Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48"), "path " + Path.Combine(Repo, "022_DRASATORPD20E/bin/Debug/net48"),
+            File.WriteAllLines(script, new[] { "path " + Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48"), "path " + Path.Combine(Repo, part, "bin/Debug/net48"),
                 "path " + Path.Combine(Repo, "042_DRASATORExtensionPlugIn/bin/Debug/net48") }.Concat(lines));
             string output = null;
             // The frame plug-in's web service takes a fixed port: a run at the same time elsewhere is waited for.
@@ -96,55 +96,82 @@ namespace EndToEnd.Tests
 
         static readonly string Sim = Path.Combine(Repo, "stubs/DeviceSimulator/bin/Debug/net48");
 
-        [Test]
-        public void PD20EParameterChangedOfflineIsKeptThroughSaveAndLoad()
+        [TestCase("022_DRASATORPD20E", "DRASATOR.PD20E-DTM", "Speed", "1234")]
+        [TestCase("009_DRASATORBCA", "DRASATOR.BoosterControl-Advanced-DTM", "delay", "40")]
+        public void ParameterChangedOfflineIsKeptThroughSaveAndLoad(string part, string progId, string field, string value)
         {
             string project = Path.Combine(mRun, "project.txt");
-            string output = RunFrame("add DRASATOR.PumpControlCOMM comm", "add DRASATOR.PD20E-DTM dev comm 1", "open dev 20", "edit Speed=1234",
-                "save " + project, "load " + project, "open dev 20", "field Speed");
+            string output = RunFrame(part, "add DRASATOR.PumpControlCOMM comm", $"add {progId} dev comm 1", "open dev 20", $"edit {field}={value}",
+                "save " + project, "load " + project, "open dev 20", "field " + field);
 
-            StringAssert.Contains("edit Speed: 1234", output);
-            StringAssert.IsMatch("> load [\\s\\S]*field Speed: 1234", output);
+            StringAssert.Contains($"edit {field}: {value}", output);
+            StringAssert.IsMatch($"> load [\\s\\S]*field {field}: {value}", output);
         }
 
         /// <summary>
         /// As a user: the COM port chosen (ComReg -setcomport) and automatic port detection off (the comm DTM's
-        /// scan settings), the plug-in's scan connects the comm DTM to the device stand-in, builds the device table,
-        /// adds the PD20E and opens its window; then upload, change and download, documentation and print, disconnect.
+        /// scan settings), the plug-in's scan connects the comm DTM to the device stand-in with the table, builds the
+        /// device table, adds the device DTM and opens its window; then the script's steps. The frame's output.
         /// </summary>
-        [Test]
-        public void PD20ESessionOnTheDeviceStandIn()
+        string DeviceSession(string part, string table, params string[] lines)
         {
             string settings = Path.Combine(mRun, "settings.cs");
             File.WriteAllText(settings, "var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\DRASATOR\\ServiceTool\"); k.SetValue(\"ComPortDefault\", \"COM3\"); k.Close();\n" +
                 "k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\QuaneVel\\QuaneVel 5.0\\ExtensionSettings\"); k.SetValue(\"AutoDetectCOMPort\", \"False\"); k.Close();\n");
             Run("csharp", $"\"{settings}\"", out _);
-            var device = Process.Start(new ProcessStartInfo("setsid", $"sh \"{Path.Combine(Sim, "run-device.sh")}\" \"{Path.Combine(Sim, "pd20e.txt")}\"") { UseShellExecute = false, WorkingDirectory = mRun, RedirectStandardOutput = true });
+            var device = Process.Start(new ProcessStartInfo("setsid", $"sh \"{Path.Combine(Sim, "run-device.sh")}\" \"{Path.Combine(Sim, table)}\"") { UseShellExecute = false, WorkingDirectory = mRun, RedirectStandardOutput = true });
             device.OutputDataReceived += (s, e) => { };
             device.BeginOutputReadLine();
             try
             {
                 for (int i = 0; i < 100 && !File.Exists(Path.Combine(mRun, "COM3")); i++) Thread.Sleep(100);
                 Thread.Sleep(2000);
-                string output = RunFrame("plugin DRASATOR.ExtensionPlugIn.AddInPW5", "wait 15000", "open DRASATOR_Communication_DTM_1 1005",
-                    "upload DRASATOR_PD20E_DTM_1", "wait 3000", "open DRASATOR_PD20E_DTM_1 20", "field Speed", "edit Speed=1600", "wait 2000",
-                    "upload DRASATOR_PD20E_DTM_1", "wait 3000", "open DRASATOR_PD20E_DTM_1 20", "field Speed",
-                    "answer buttonOk", "doc DRASATOR_PD20E_DTM_1", "answer buttonOk", "click Print", "shown Speed", "offline DRASATOR_PD20E_DTM_1");
-
-                StringAssert.Contains("event OnOnlineStateChanged(DRASATOR Communication DTM 1, True)", output);
-                StringAssert.DoesNotContain("OnErrorMessage(DRASATOR Communication DTM 1", output);
-                StringAssert.Contains("DRASATOR.ShowMappingTableOCX2 Init invoke-", output);
-                StringAssert.Contains("event ShowWindow(DRASATOR PD20E DTM 1", output);
-                // The stand-in's table holds 1450; after the download it holds 1600.
-                StringAssert.IsMatch("field Speed: 1450[\\s\\S]*edit Speed: 1600[\\s\\S]*field Speed: 1600", output);
-                StringAssert.IsMatch("GetDocumentation: .*Speed\" fdt:descriptor=\"\" fdt:display=\"1600\"", output);
-                StringAssert.Contains("shown Speed: True", output);
-                StringAssert.Contains("DRASATOR_PD20E_DTM_1 PrepareToReleaseCommunication: True", output);
+                return RunFrame(part, new[] { "plugin DRASATOR.ExtensionPlugIn.AddInPW5", "wait 15000" }.Concat(lines).ToArray());
             }
             finally
             {
                 Process.Start("kill", "-- -" + device.Id).WaitForExit();
             }
+        }
+
+        /// <summary>Upload, change and download, documentation and print, disconnect.</summary>
+        [TestCase("022_DRASATORPD20E", "pd20e.txt", "PD20E", "Speed", "1450", "1600")]
+        [TestCase("009_DRASATORBCA", "bca.txt", "Booster Control Advanced", "delay", "30", "45")]
+        public void SessionOnTheDeviceStandIn(string part, string table, string device, string field, string held, string changed)
+        {
+            string tag = $"DRASATOR_{device.Replace(' ', '_')}_DTM_1";
+            string output = DeviceSession(part, table, "open DRASATOR_Communication_DTM_1 1005",
+                $"upload {tag}", "wait 3000", $"open {tag} 20", "field " + field, $"edit {field}={changed}", "wait 2000",
+                $"upload {tag}", "wait 3000", $"open {tag} 20", "field " + field,
+                "answer buttonOk", "doc " + tag, "answer buttonOk", "click Print", "shown " + field, "offline " + tag);
+
+            StringAssert.Contains("event OnOnlineStateChanged(DRASATOR Communication DTM 1, True)", output);
+            StringAssert.DoesNotContain("OnErrorMessage(DRASATOR Communication DTM 1", output);
+            StringAssert.Contains("DRASATOR.ShowMappingTableOCX2 Init invoke-", output);
+            StringAssert.Contains($"event ShowWindow(DRASATOR {device} DTM 1", output);
+            StringAssert.DoesNotContain($"OnErrorMessage(DRASATOR {device} DTM 1", output);
+            // The stand-in's table holds the first value; after the download it holds the changed one.
+            StringAssert.IsMatch($"field {field}: {held}[\\s\\S]*edit {field}: {changed}[\\s\\S]*field {field}: {changed}", output);
+            StringAssert.IsMatch($"GetDocumentation: .*{field}\" fdt:descriptor=\"\" fdt:display=\"{changed}\"", output);
+            StringAssert.Contains($"shown {field}: True", output);
+            StringAssert.Contains($"{tag} PrepareToReleaseCommunication: True", output);
+        }
+
+        /// <summary>
+        /// From the BCA's window the power polygon view: the pump chosen from its database (the firmware package's),
+        /// Next computes the polygon and downloads it; the device stand-in then holds the values.
+        /// </summary>
+        [Test]
+        public void PowerPolygonFromTheBcaWindowIsDownloaded()
+        {
+            const string tag = "DRASATOR_Booster_Control_Advanced_DTM_1";
+            string output = DeviceSession("009_DRASATORBCA", "bca.txt", $"open {tag} 20", "click Powerpolygon", "click Next", "wait 2000",
+                $"upload {tag}", "wait 3000", "answer buttonOk", "doc " + tag);
+
+            StringAssert.IsMatch("click Next: True", output);
+            StringAssert.Contains("event OnDownloadFinished(, True)", output);
+            // The stand-in's table held 0 for every polygon value.
+            StringAssert.IsMatch("GetDocumentation: .*Power polygon value 0\" fdt:descriptor=\"\" fdt:display=\"[1-9]", output);
         }
 
         [Test]

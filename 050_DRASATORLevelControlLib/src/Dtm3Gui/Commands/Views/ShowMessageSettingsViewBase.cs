@@ -25,7 +25,7 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         /// </summary>
         public override Visibility CheckVisibility()
         {
-            Parameter messageLampParameter = ((DRASATOR.DTMLib.Parameters)DtmGuiManager.Bo.Kernel.Configuration.Parameters).Manager.GetParameter((uint)StandardRegisters.MessageSettings);
+            Parameter messageLampParameter = (DtmGuiManager.Bo.Kernel.Configuration.Parameters as DRASATOR.DTMLib.Parameters)?.Manager.GetParameter((uint)StandardRegisters.MessageSettings);
             if (messageLampParameter != null)
             {
                 Visibility visibility = base.CheckVisibility();
