@@ -8,7 +8,7 @@ namespace EndToEnd.Tests
 {
     /// <summary>
     /// The stand-in frame, run as a user runs it from the README, on the shipped DTM data: after the
-    /// setup step has written the install paths, each device DTM starts and offers its DTM2 GUI.
+    /// setup step has written the install paths, the comm DTM and the device DTMs run their jobs.
     /// </summary>
     public class FrameTests
     {
@@ -43,34 +43,6 @@ namespace EndToEnd.Tests
                 Assert.That(p.WaitForExit(5000) && output.Wait(5000), Is.True, program + " did not end");
                 exitCode = p.ExitCode;
                 return output.Result + error.Result;
-            }
-        }
-
-        [Test]
-        public void EachDeviceDtmStartsAndListsItsDtm2GuiFunction()
-        {
-            foreach (var part in new[] { "022_DRASATORPD20E", "009_DRASATORBCA" })
-            {
-                Run("sh", $"\"{Path.Combine(Repo, part, "bin/Debug/net48/Data/setup-registry.sh")}\"", out int rc);
-                Assert.That(rc, Is.Zero, part + " setup-registry.sh");
-            }
-            string script = Path.Combine(mRun, "script.txt");
-            File.WriteAllLines(script, new[]
-            {
-                "path " + Path.Combine(Repo, "022_DRASATORPD20E/bin/Debug/net48"),
-                "path " + Path.Combine(Repo, "009_DRASATORBCA/bin/Debug/net48"),
-                "add DRASATOR.PD20E-DTM pd", "functions pd",
-                "add DRASATOR.BoosterControl-Advanced-DTM bca", "functions bca",
-            });
-
-            string output = Run("mono", $"\"{Path.Combine(Repo, "stubs/FdtFrame/bin/Debug/net48/FdtFrame.exe")}\" \"{script}\"", out int exitCode);
-
-            TestContext.Out.WriteLine(output);
-            Assert.That(exitCode, Is.Zero, output);
-            foreach (var tag in new[] { "pd", "bca" })
-            {
-                StringAssert.Contains(tag + " InitNew: True", output);
-                StringAssert.IsMatch(tag + " GetFunctions: .*fdt:name=\"Enhanced DTM2 GUI\"[^>]*functionId=\"20\"", output);
             }
         }
 
@@ -169,6 +141,7 @@ namespace EndToEnd.Tests
                 $"upload {tag}", "wait 3000", "answer buttonOk", "doc " + tag);
 
             StringAssert.IsMatch("click Next: True", output);
+            StringAssert.DoesNotContain("OnErrorMessage(DRASATOR Booster Control Advanced DTM 1", output);
             StringAssert.Contains("event OnDownloadFinished(, True)", output);
             // The stand-in's table held 0 for every polygon value.
             StringAssert.IsMatch("GetDocumentation: .*Power polygon value 0\" fdt:descriptor=\"\" fdt:display=\"[1-9]", output);

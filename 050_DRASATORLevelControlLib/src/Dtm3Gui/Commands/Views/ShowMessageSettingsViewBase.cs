@@ -19,9 +19,9 @@ namespace DRASATOR.LevelControlLib.Dtm3Gui.Commands.Views
         }
 
         /// <summary>
-        /// When the device has the message-settings parameter, the view also requires read rights
-        /// on it for the current user. Without the parameter, the base visibility is returned
-        /// unchanged.
+        /// When the older parameter model (DTMLib.Parameters) has the message-settings parameter,
+        /// the view also requires read rights on it for the current user. Otherwise (no parameter,
+        /// or the newer model) the base visibility is returned unchanged.
         /// </summary>
         public override Visibility CheckVisibility()
         {
