@@ -6,8 +6,6 @@ using Ixmetia.DTMKit.COMUtil;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
-using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 
 
 namespace DRASATOR.LC.DTM
@@ -128,19 +126,19 @@ namespace DRASATOR.LC.DTM
             {
                 switch (function.FunctionId)
                 {
-                    case (int)PumpControlFunctionIds.LoadSpectrum: // download file
+                    case (int)FunctionIdentifier.ScopeOfFunctions.Download: // download file
                         function.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.OperationHistory:
+                    case (int)FunctionIdentifier.ScopeOfFunctions.UploadCommissioning:
                         function.IsValid = false;
                         break;
-                    case (int) PumpControlFunctionIds.MessageSettings:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.DownloadLast:
                         function.IsValid = false;
                         break;
-                    case (int) PumpControlFunctionIds.PumpStatus:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.CompareData:
                         function.IsValid = false;
                         break;
-                    case (int) PumpControlFunctionIds.SetDateTime:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.CopyToDevice:
                         function.IsValid = false;
                         break;
                     // Numeric IDs sit beside enum values here. A number that matches an enum case
@@ -160,30 +158,30 @@ namespace DRASATOR.LC.DTM
                     case 14: // log operation data
                         function.IsValid = false;
                         break;
-                    case (int) PumpControlFunctionIds.SaveAsFactorySettings:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.PrintSettings:
                         function.IsValid = false;
                         break;
-                    case (int) PumpControlFunctionIds.AlternativeSetpoint:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.CompareCommissioningData:
                         function.IsValid = false;
                         break;
-                    case (int) PumpControlFunctionIds.RootmenuSettings:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.ManageHistory:
                         function.IsValid = false;
                         break;
-                    case (int) StandardFunctionIds.CyclicalParameterUpload:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.PrintHistory:
                         function.IsValid = false;
                         break;
                     // The service function stays valid and becomes standard, while factory reset
                     // and installation-error adjustment lose their standard flag. These two calls
                     // run only if an entry with ID 20 is in the list.
                     case 20: // drasator service functions
-                        SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
-                        SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
+                        SetFunctionToStandard((int)FunctionIdentifier.ScopeOfFunctions.ResetToFactorySettings, false);
+                        SetFunctionToStandard((int)FunctionIdentifier.ScopeOfFunctions.AdjustToActualInstallationError, false);
                         function.IsStandard = true;
                         break;
-                    case (int) PumpControlFunctionIds.HMISimulator: // show histograms
+                    case (int) FunctionIdentifier.ScopeOfFunctions.ShowHistograms: // show histograms
                         function.IsValid = false;
                         break;
-                    case (int) PumpControlFunctionIds.ExportHistograms:
+                    case (int) FunctionIdentifier.ScopeOfFunctions.ManageEventLog:
                         function.IsValid = false;
                         break;
                     // ID 19, like any ID that is not listed, keeps the state the base set.

@@ -5,8 +5,6 @@ using Ixmetia.DTMKit.FDT;
 using DRASATOR.LevelControlLib.Parameter;
 using System.Collections.Generic;
 using DRASATOR.HA;
-using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
-using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 
 namespace DRASATOR.HA.DTM
 {
@@ -59,62 +57,62 @@ namespace DRASATOR.HA.DTM
             {
                 switch (f.FunctionId)
                 {
-                    case (int)PumpControlFunctionIds.LoadSpectrum:
+                    case (int)FunctionIds.SetClock:
                         // Invalid functions are not offered for this controller.
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.OperationHistory:
+                    case (int)FunctionIds.ReadDeviceLimitData:
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.MessageSettings:
+                    case (int)FunctionIds.Modulation:
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.PumpStatus:
+                    case (int)FunctionIds.Obiswerte:
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.SetDateTime:
+                    case (int)FunctionIds.Diagboard:
                         f.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.DeviceAlerts:
+                    case (int)FunctionIds.Eastron:
                         f.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.CompareToDefaultValues:
-                    case (int)StandardFunctionIds.CompareToDeviceValues:
-                    case (int)StandardFunctionIds.CompareDefaultToDeviceValues:
+                    case (int)FunctionIds.EKMStandard:
+                    case (int)FunctionIds.EKMZaehlung:
+                    case (int)FunctionIds.EKMRealtime:
                         f.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.HMIOnline:
-                    case (int)StandardFunctionIds.HMI:
+                    case (int)FunctionIds.Diagnose:
+                    case (int)FunctionIds.ShowIODiagnosis:
                         f.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.TrendView:
+                    case (int)FunctionIds.MeasuredValue:
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.SaveAsFactorySettings:
+                    case (int)FunctionIds.ReadFromINITextfile:
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.AlternativeSetpoint:
+                    case (int)FunctionIds.ReadDevicedata:
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.RootmenuSettings:
+                    case (int)FunctionIds.LevelFunction:
                         f.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.EnhancedDTMGUI:
+                    case (int)FunctionIds.PrintSetpoints:
                         // Clears the standard flag on SetLevels and Run so that printing the
                         // setpoints is the only default action.
-                        SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
-                        SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
+                        SetFunctionToStandard((int)FunctionIds.SetLevels, false);
+                        SetFunctionToStandard((int)FunctionIds.Run, false);
                         f.IsStandard = true;
                         break;
-                    case (int)PumpControlFunctionIds.HMISimulator:
+                    case (int)FunctionIds.MasterslaveConfig:
                         f.IsValid = false;
                         break;
-                    case (int)PumpControlFunctionIds.ExportHistograms:
+                    case (int)FunctionIds.AnalogAusgang:
                         f.IsValid = false;
                         break;
                     // Listed without changes, so this function keeps the state the base class gave
                     // it.
-                    case (int)StandardFunctionIds.DTM2PrintControl:
+                    case (int)FunctionIds.MotorstartCounter:
                         break;
                 }                
             }

@@ -1,11 +1,10 @@
 using System.Collections;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
+using Ixmetia.DTMKit.ExtendedFunctionIds;
 using Ixmetia.DTMKit.FDT;
 using DRASATOR.LevelControlLib.Parameter;
 using Ixmetia.DTMKit;
-using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
-using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 
 namespace DRASATOR.BCA15.DTM
 {
@@ -116,11 +115,11 @@ namespace DRASATOR.BCA15.DTM
                 {
                     // Each listed function id is marked invalid for this device; ids without a
                     // case keep the state the base class gave them.
-                    case (int)PumpControlFunctionIds.LoadSpectrum: func.IsValid = false; break;
-                    case (int)PumpControlFunctionIds.OperationHistory: func.IsValid = false; break; //DTM2GUI im OCX-Container wird bereits aufgerufen
-                    case (int)PumpControlFunctionIds.MessageSettings: func.IsValid = false; break; //EnhancedDTMGUI im OCX-Container wird bereits aufgerufen
-                    case (int)PumpControlFunctionIds.PumpStatus: func.IsValid = false; break; //CommissioningDemo im OCX-Container wird bereits aufgerufen
-                    case (int)PumpControlFunctionIds.SetDateTime: func.IsValid = false; break; // FDT 2.0 not available here
+                    case (int)ExtendedFunctionId.PumpVerifier: func.IsValid = false; break;
+                    case (int)ExtendedFunctionId.DTM2GUI: func.IsValid = false; break; //DTM2GUI im OCX-Container wird bereits aufgerufen
+                    case (int)ExtendedFunctionId.EnhancedDTMGUI: func.IsValid = false; break; //EnhancedDTMGUI im OCX-Container wird bereits aufgerufen
+                    case (int)ExtendedFunctionId.CommissioningDemo: func.IsValid = false; break; //CommissioningDemo im OCX-Container wird bereits aufgerufen
+                    case (int)ExtendedFunctionId.FdtBatchProcessing: func.IsValid = false; break; // FDT 2.0 not available here
 
                     // Plain numeric ids are disabled the same way as the named ones.
                     case 15: func.IsValid = false; break;
@@ -139,8 +138,8 @@ namespace DRASATOR.BCA15.DTM
 
                     // Makes ADT a standard function and takes AdtAxis and AdtTemperatureSensor out
                     // of the standard set.
-                    case (int)StandardFunctionIds.EnhancedDTMGUI: SetFunctionToStandard((int)StandardFunctionIds.Configuration,false);
-                                                      SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration,false);
+                    case (int)ExtendedFunctionId.ADT: SetFunctionToStandard((int)ExtendedFunctionId.AdtAxis,false);
+                                                      SetFunctionToStandard((int)ExtendedFunctionId.AdtTemperatureSensor,false);
                                                       func.IsStandard = true; break; 
 
                     case 1006: func.IsValid = false; break;

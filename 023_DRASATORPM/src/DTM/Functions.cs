@@ -5,7 +5,6 @@ using DRASATOR.PM.DTM;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
-using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
 
 namespace DRASATOR.PM.DTM
 {
@@ -198,25 +197,25 @@ namespace DRASATOR.PM.DTM
                         break;
                     // The numbers in trailing comments are the enum values; keep them in step if
                     // the enums change.
-                    case (int)StandardFunctionIds.DeviceAlerts://15
+                    case (int)MyFunctionIds.Regler://15
                         function.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.CompareToDefaultValues://16
+                    case (int)MyFunctionIds.Overrides://16
                         function.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.CompareToDeviceValues://17
+                    case (int)MyFunctionIds.PumpStatus://17
                         function.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.CompareDefaultToDeviceValues://18
+                    case (int)MyFunctionIds.HMIControl://18
                         function.IsValid = false;
                         break;
                     // Firmware and the plain OCX GUI are both hidden; firmware paths are given to
                     // the enhanced GUI instead.
-                    case (int)StandardFunctionIds.HMIOnline://12
-                    case (int)StandardFunctionIds.HMI://13
+                    case (int)StandardFunctionId.Firmware://12
+                    case (int)StandardFunctionId.OCXGUI://13
                         function.IsValid = false;
                         break;
-                    case (int)StandardFunctionIds.TrendView://14
+                    case (int)MyFunctionIds.Messages://14
                         function.IsValid = false;
                         break;
                     case 1004://HMIControlSimulator
@@ -230,10 +229,10 @@ namespace DRASATOR.PM.DTM
                         break;
                     // Clears the standard flag on function 10 and the trace indicator so that the
                     // guide becomes the standard entry.
-                    case (int)StandardFunctionIds.EnhancedDTMGUI://20
+                    case (int)MyFunctionIds.RootmenuGuide://20
                         {
                             SetFunctionToStandard(10, false);
-                            SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);//11
+                            SetFunctionToStandard((int)StandardFunctionId.TraceIndicator, false);//11
                             function.IsStandard = true;
                             break;
                         }
@@ -245,7 +244,7 @@ namespace DRASATOR.PM.DTM
                         break;
                     // Left untouched on purpose, because the device manager groups it with the
                     // guide page.
-                    case (int)StandardFunctionIds.DTM2PrintControl://19
+                    case (int)MyFunctionIds.RootmenuDocument://19
                         //DeviceManager thinks "RootmenuDocument" and "TraceIndicator" belongs to "RootmenuGuide-Page"!!
                         break;
                     // Any other function keeps the validity and standard flags set by the base.

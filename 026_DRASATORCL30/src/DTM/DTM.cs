@@ -22,7 +22,6 @@ using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Trace;
 using Parameters = DRASATOR.CL30.DTM.Parameters;
-using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
 using Documentation = DRASATOR.LevelControlLib.Parameter.Documentation;
 
 // ReSharper disable once CheckNamespace
@@ -288,55 +287,55 @@ namespace DRASATOR.CL30.DTM
                       {
                           #region Functions
 
-                          case (int)StandardFunctionIds.HMIOnline:
+                          case (int)RootMenuFunctions.HistoryFunc:
                               function.IsValid = false;
                               break;
-                          case (int)StandardFunctionIds.CompareToDefaultValues:
+                          case (int)RootMenuFunctions.SystemFailureHistoryFunc:
                               function.IsValid = false;
                               break;
                               
-                          case (int)StandardFunctionIds.CompareDefaultToDeviceValues:
+                          case (int)RootMenuFunctions.ToggleUnitLineFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.SetDateTime:
+                          case (int)RootMenuFunctions.DateTimeFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.SaveAsFactorySettings:
+                          case (int)RootMenuFunctions.ConfigureSDFunc:
                               function.IsValid = false;
                               break;
-                          case (int)StandardFunctionIds.CompareToDeviceValues:
+                          case (int)RootMenuFunctions.ParameterComparerFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.ExportHistograms:
+                          case (int)RootMenuFunctions.ExportHistograms:
                               function.IsValid = false;
                               break;
-                          case (int)StandardFunctionIds.HMI:
+                          case (int)RootMenuFunctions.HMIControlFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.OperationHistory:
+                          case (int)RootMenuFunctions.OperationHistoryFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.PumpStatus:
-                          case (int)StandardFunctionIds.TrendView:
+                          case (int)RootMenuFunctions.PumpStatusFunc:
+                          case (int)RootMenuFunctions.TrendViewFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.LoadSpectrum:
+                          case (int)RootMenuFunctions.LoadSpectrumFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.MessageSettings:
+                          case (int)RootMenuFunctions.MessagesFunc:
                               function.IsValid = false;
                               break;
-                          case (int)StandardFunctionIds.DeviceAlerts:
+                          case (int)RootMenuFunctions.AlertsFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.AlternativeSetpoint:
+                          case (int)RootMenuFunctions.AlternativeSetpointFunc:
                               function.IsValid = false;
                               break;
-                          case (int)PumpControlFunctionIds.HMISimulator:
+                          case (int)RootMenuFunctions.HMISimulatorFunc:
                               function.IsValid = false;
                               break;
 
-                          case (int)PumpControlFunctionIds.RootmenuSettings:
+                          case (int)RootMenuFunctions.FlowDimensionsFunc:
                               // since not available described since version 1.1.1/1.2.1 of the manual (not (yet) in interactive main menu)
                               function.IsValid = false;
                               break;
@@ -346,14 +345,14 @@ namespace DRASATOR.CL30.DTM
                           #region Menu Entries
 
                           // Print submenu is set to Standard function and the child functions are set to false.
-                          case (int)StandardFunctionIds.EnhancedDTMGUI:
+                          case (int)RootMenuFunctions.PrintConfigSubMenu:
                               // The two report children are taken out of the standard set while
                               // the print submenu itself is made standard.
-                              SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
-                              SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
+                              SetFunctionToStandard((int)RootMenuFunctions.CreateMonitoringReportFunc, false);
+                              SetFunctionToStandard((int)RootMenuFunctions.CreateShortProtocolFunc, false);
                               function.IsStandard = true;
                               break;
-                          case (int)StandardFunctionIds.DTM2PrintControl:
+                          case (int)RootMenuFunctions.RootMenu:
                               //Always shown
                               break;
                           #endregion

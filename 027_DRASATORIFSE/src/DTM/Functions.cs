@@ -2,8 +2,6 @@ using DRASATOR.DeviceDescription;
 using DRASATOR.LevelControlLib;
 using DRASATOR.LevelControlLib.Engine;
 using DRASATOR.LevelControlLib.Parameter;
-using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
-using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 //
 // IMPORTANT NOTE: This code has been generated during the DTM Generation process 
 // and only contain the calling structure to the corresponding OCX controls. 
@@ -189,91 +187,91 @@ namespace DRASATOR.IFSE.DTM
 		  {
 			  switch (f.FunctionId)
 			  {
-				  case /* 1005 */ (int)PumpControlFunctionIds.LoadSpectrum:
+				  case /* 1005 */ (int)FunctionIds.fuIdForceIO:
 					  {
 						  // Disabled because this device has no ForceIO support.
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1009 */ (int)PumpControlFunctionIds.OperationHistory:
+				  case /* 1009 */ (int)FunctionIds.fuIdOpHistory:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1001 */ (int)PumpControlFunctionIds.MessageSettings:
+				  case /* 1001 */ (int)FunctionIds.fuIdHmi:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1003 */ (int)PumpControlFunctionIds.PumpStatus:
+				  case /* 1003 */ (int)FunctionIds.fuIdLoadSpectrum:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1002 */ (int)PumpControlFunctionIds.SetDateTime:
+				  case /* 1002 */ (int)FunctionIds.fuIdMessages:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 15 */ (int)StandardFunctionIds.DeviceAlerts:
+				  case /* 15 */ (int)FunctionIds.fuIdAlertDialog:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
 				  // The three plot functions are handled together.
-				  case /* 16 */ (int)StandardFunctionIds.CompareToDefaultValues:
-				  case /* 17 */ (int)StandardFunctionIds.CompareToDeviceValues:
-				  case /* 18 */ (int)StandardFunctionIds.CompareDefaultToDeviceValues:
+				  case /* 16 */ (int)FunctionIds.fuIdShowPlot0:
+				  case /* 17 */ (int)FunctionIds.fuIdShowPlot1:
+				  case /* 18 */ (int)FunctionIds.fuIdShowPlot2:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 12 */ (int)StandardFunctionIds.HMIOnline:
-				  case /* 13 */ (int)StandardFunctionIds.HMI:
+				  case /* 12 */ (int)FunctionIds.fuIdDateTimeSelector:
+				  case /* 13 */ (int)FunctionIds.fuIdDateTimeSelectorNew:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 14 */ (int)StandardFunctionIds.TrendView:
+				  case /* 14 */ (int)FunctionIds.fuIdAlternativeSetpoint:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1004 */ (int)PumpControlFunctionIds.SaveAsFactorySettings:
+				  case /* 1004 */ (int)FunctionIds.fuIdParameterComparison:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1007 */ (int)PumpControlFunctionIds.AlternativeSetpoint:
+				  case /* 1007 */ (int)FunctionIds.fuIdPumpStatus:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1008 */ (int)PumpControlFunctionIds.RootmenuSettings:
+				  case /* 1008 */ (int)FunctionIds.fuIdTrendView:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
 				  // Print becomes the standard print entry in place of print preview and print
 				  // page.
-				  case /* 20 */ (int)StandardFunctionIds.EnhancedDTMGUI:
+				  case /* 20 */ (int)FunctionIds.fuIdPrint:
 					  {
-						  SetFunctionToStandard((int)StandardFunctionIds.Configuration, false);
-						  SetFunctionToStandard((int)StandardFunctionIds.OnlineConfiguration, false);
+						  SetFunctionToStandard((int)FunctionIds.fuIdPrintPreview, false);
+						  SetFunctionToStandard((int)FunctionIds.fuIdPrintPage, false);
 						  f.IsStandard = true;
 						  break;
 					  }
-				  case /* 1006 */ (int)PumpControlFunctionIds.HMISimulator:
+				  case /* 1006 */ (int)FunctionIds.fuIdHMISimulator:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 1010 */ (int)PumpControlFunctionIds.ExportHistograms:
+				  case /* 1010 */ (int)FunctionIds.fuIdExportVarHisto:
 					  {
 						  f.IsValid = false;
 						  break;
 					  }
-				  case /* 19 */ (int)StandardFunctionIds.DTM2PrintControl:
+				  case /* 19 */ (int)FunctionIds.fuIdLoadDefaults:
 					  {
 						  /* Do not disable fufId19 */
 						  break;

@@ -8,8 +8,6 @@ using Ixmetia.DTMKit.FDT;
 using System.Xml.Serialization;
 using Ixmetia.DTMKit.DeviceDescription;
 using DRASATOR.IDTMLib.DtmInformation;
-using StandardFunctionIds = DRASATOR.DTMLib.StandardFunctionIds;
-using PumpControlFunctionIds = DRASATOR.LevelControlLib.Parameter.PumpControlFunctionIds;
 
 namespace DRASATOR.CoESM.DTM
 {
@@ -221,41 +219,41 @@ namespace DRASATOR.CoESM.DTM
                 // Every listed function except control status information, which becomes standard,
                 // and the manual, which keeps its base state, is marked invalid because this
                 // device has no screen for it.
-                if (function.FunctionId == (int)PumpControlFunctionIds.PumpStatus)//            = 1003,
+                if (function.FunctionId == (int)Functions_Dtm.Functions_DtmAlternativeSetpoint)//            = 1003,
                     function.IsValid = false;
-                else if (function.FunctionId == (int)PumpControlFunctionIds.LoadSpectrum)// = 1005,
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmPossibleSafeFilterSolution)// = 1005,
                     function.IsValid = false;
-                else if (function.FunctionId == (int)PumpControlFunctionIds.OperationHistory)//  = 1009,
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmHistogramsStatisticDialog)//  = 1009,
                     function.IsValid = false;
-                else if (function.FunctionId == (int)PumpControlFunctionIds.MessageSettings)//                  = 1001,
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmTrendView)//                  = 1001,
                     function.IsValid = false;
-                else if (function.FunctionId == (int)PumpControlFunctionIds.SetDateTime)//            = 1002,
-                    function.IsValid = false;
-
-                else if (function.FunctionId == (int)StandardFunctionIds.DeviceAlerts)//         = 15,
-                    function.IsValid = false;
-                else if (function.FunctionId == (int)StandardFunctionIds.CompareToDefaultValues)//                  = 16,
-                    function.IsValid = false;
-                else if (function.FunctionId == (int)StandardFunctionIds.CompareToDeviceValues)//                = 17,
-                    function.IsValid = false;
-                else if (function.FunctionId == (int)StandardFunctionIds.CompareDefaultToDeviceValues)//               = 18,
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmParameterDialog)//            = 1002,
                     function.IsValid = false;
 
-                else if (function.FunctionId == (int)StandardFunctionIds.HMIOnline)//               = 12,
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevOperatingPoints)//         = 15,
                     function.IsValid = false;
-                else if (function.FunctionId == (int)StandardFunctionIds.HMI)//         = 13,
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevAlarm)//                  = 16,
                     function.IsValid = false;
-                else if (function.FunctionId == (int)StandardFunctionIds.TrendView)//               = 14,
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevHistory)//                = 17,
                     function.IsValid = false;
-
-                else if (function.FunctionId == (int)PumpControlFunctionIds.SaveAsFactorySettings)//              = 1004,
-                    function.IsValid = false;
-                else if (function.FunctionId == (int)PumpControlFunctionIds.AlternativeSetpoint)//                      = 1007,
-                    function.IsValid = false;
-                else if (function.FunctionId == (int)PumpControlFunctionIds.RootmenuSettings)//                     = 1008,
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevStatistic)//               = 18,
                     function.IsValid = false;
 
-                else if (function.FunctionId == (int)StandardFunctionIds.EnhancedDTMGUI)// = 20,
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevParameter)//               = 12,
+                    function.IsValid = false;
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevSpectrumViewer2)//         = 13,
+                    function.IsValid = false;
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevSimulator)//               = 14,
+                    function.IsValid = false;
+
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmConfiguration)//              = 1004,
+                    function.IsValid = false;
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmPrint)//                      = 1007,
+                    function.IsValid = false;
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmAlerts)//                     = 1008,
+                    function.IsValid = false;
+
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevControlStatusInformation)// = 20,
                 {
                     // The functions with ids 10 and 11 stop being standard so the control status
                     // information function is the only standard one.
@@ -263,13 +261,13 @@ namespace DRASATOR.CoESM.DTM
                     SetFunctionToStandard(11, false); // Enumerations.ImbededWeb
                     function.IsStandard = true;
                 }
-                else if (function.FunctionId == (int)PumpControlFunctionIds.HMISimulator)//                 = 1006,
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmHMIControl)//                 = 1006,
                 {
                     function.IsValid = false;
                 }
-                else if (function.FunctionId == (int)PumpControlFunctionIds.ExportHistograms)//                  = 1010,
+                else if (function.FunctionId == (int)Functions_Dtm.Functions_DtmSetpumpId)//                  = 1010,
                     function.IsValid = false;
-                else if (function.FunctionId == (int)StandardFunctionIds.DTM2PrintControl)//                      = 19,
+                else if (function.FunctionId == (int)Functions_Device.Functions_DevManual)//                      = 19,
                 {
                 }
             }
