@@ -6,12 +6,6 @@ namespace System.Device.Location
 {
 	public class GeoCoordinate
 	{
-		public GeoCoordinate (double latitude, double longitude)
-		{
-			Latitude = latitude;
-			Longitude = longitude;
-		}
-
 		public double Latitude { get; }
 		public double Longitude { get; }
 		public bool IsUnknown => double.IsNaN (Latitude) || double.IsNaN (Longitude);
@@ -19,21 +13,17 @@ namespace System.Device.Location
 
 	public class GeoPosition<T>
 	{
-		public GeoPosition (T location) => Location = location;
-
 		public T Location { get; }
 	}
 
 	public class GeoPositionChangedEventArgs<T> : EventArgs
 	{
-		public GeoPositionChangedEventArgs (GeoPosition<T> position) => Position = position;
-
 		public GeoPosition<T> Position { get; }
 	}
 
 	public class GeoCoordinateWatcher : IDisposable
 	{
-		public event EventHandler<GeoPositionChangedEventArgs<GeoCoordinate>> PositionChanged;
+		public event EventHandler<GeoPositionChangedEventArgs<GeoCoordinate>> PositionChanged { add { } remove { } }
 
 		public void Start ()
 		{
@@ -41,7 +31,6 @@ namespace System.Device.Location
 
 		public void Dispose ()
 		{
-			PositionChanged = null;
 		}
 	}
 }

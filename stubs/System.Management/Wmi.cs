@@ -4,7 +4,6 @@
 // events are reported here, so event watchers start and never fire.
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
@@ -92,9 +91,9 @@ namespace System.Management
 
 	public class WqlEventQuery
 	{
-		public WqlEventQuery (string queryOrEventClassName) => QueryString = queryOrEventClassName;
-
-		public string QueryString { get; }
+		public WqlEventQuery (string queryOrEventClassName)
+		{
+		}
 	}
 
 	public class EventArrivedEventArgs : EventArgs
@@ -103,13 +102,13 @@ namespace System.Management
 
 	public delegate void EventArrivedEventHandler (object sender, EventArrivedEventArgs e);
 
-	public class ManagementEventWatcher : IDisposable
+	public class ManagementEventWatcher
 	{
 		public ManagementEventWatcher (WqlEventQuery query)
 		{
 		}
 
-		public event EventArrivedEventHandler EventArrived;
+		public event EventArrivedEventHandler EventArrived { add { } remove { } }
 
 		public void Start ()
 		{
@@ -118,8 +117,6 @@ namespace System.Management
 		public void Stop ()
 		{
 		}
-
-		public void Dispose () => EventArrived = null;
 	}
 
 	internal static class Wmi

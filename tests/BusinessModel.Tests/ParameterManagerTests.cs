@@ -1,17 +1,12 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceDescription;
-using DRASATOR.DeviceDescription.Parser;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.BusinessModel.ViewModels.ParameterViewModels;
 using Ixmetia.Common.Dispatching;
 using Ixmetia.Common.Localization;
-using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
-using DTMState = Ixmetia.DTMKit.FDT.DTMState;
 using Ixmetia.IDTMKitRemote;
 using Moq;
 using Persistence = DRASATOR.BusinessModel.Parameter.Persistence;
@@ -22,8 +17,6 @@ namespace BusinessModel.Tests
     [TestFixture]
     public class ParameterManagerTests
     {
-        private static readonly string SamplePath = Path.Combine(TestContext.CurrentContext.TestDirectory, "SampleDeviceDescription.xml");
-
         private Mock<IKernel> mKernel;
         private ParameterManager mManager;
         private DeviceInstance mDevice;
@@ -37,23 +30,9 @@ namespace BusinessModel.Tests
         {
             // Labels and numbers are shown in English.
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
-            mKernel = new Mock<IKernel> { DefaultValue = DefaultValue.Mock };
-            mKernel.Setup(k => k.GetCurrentDongleUserRights()).Returns(AccessRights.Factory);
-            mKernel.Setup(k => k.InitialUserAccessRights).Returns(AccessRights.Factory);
             NullLocalizationManager.Instance.SetCurrentCulture("en-US");
-            mKernel.Setup(k => k.Localization).Returns(NullLocalizationManager.Instance);
-            mKernel.Setup(k => k.State).Returns(DTMState.CommunicationSet);
-            mKernel.Setup(k => k.ParameterSettings).Returns(new ParameterSettings(0, 0, false, true, true));
-            mManager = CreateManager(out mDevice);
-        }
-
-        private ParameterManager CreateManager(out DeviceInstance device)
-        {
-            var parser = new DeviceDescriptionXmlParser(mKernel.Object, mKernel.Object.Logging);
-            var manager = new ParameterManager(mKernel.Object, parser);
-            device = new DeviceInstance(true, true) { DeviceAddress = 1, SerialNumber = "42" };
-            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlFile(SamplePath), new List<DeviceInstance> { device }, "1.0");
-            return manager;
+            mKernel = SampleModel.Kernel();
+            mManager = SampleModel.Manager(mKernel.Object, out mDevice);
         }
 
         [Test]
@@ -122,7 +101,7 @@ namespace BusinessModel.Tests
             instance.SetDisplayValue(P("P_Name"), "Booster");
             string saved = new Persistence(mManager, mKernel.Object).SerializeParameterData();
 
-            var other = CreateManager(out DeviceInstance otherDevice);
+            var other = SampleModel.Manager(mKernel.Object, out DeviceInstance otherDevice);
             new Persistence(other, mKernel.Object).DeserializeParameterData(saved);
 
             var loaded = other.GlobalInstanceDataSet.GetDeviceDataSet(otherDevice);

@@ -1,16 +1,9 @@
-using System;
 using System.Collections.Generic;
 using System.Text;
 using DRASATOR.CommDTM.PumpControl.Communication;
 using DRASATOR.DTMLib.Communication;
-using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.DTMLib.Drivers;
 using DRASATOR.IDTMLib.DeviceInformation;
-using DRASATOR.LevelControlLib.Engine;
-using Ixmetia.Common.Localization;
-using Ixmetia.DTMKit.DeviceDescription;
-using Ixmetia.DTMKit.Engine;
-using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.Trace;
 using Handlers.Tests;
 using NUnit.Framework;

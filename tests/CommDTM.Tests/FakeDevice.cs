@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DRASATOR.DTMLib.Communication;
 using DRASATOR.DTMLib.Drivers;
+using DRASATOR.DTMLib.Parameter;
 
 namespace CommDTM.Tests
 {
@@ -35,17 +36,9 @@ namespace CommDTM.Tests
             return n;
         }
 
-        /// <summary>Modbus RTU CRC-16 (poly 0xA001, init 0xFFFF) appended low byte first.</summary>
+        /// <summary>The frame with its Modbus RTU CRC appended, low byte first.</summary>
         public static byte[] WithCrc(params byte[] frame)
-        {
-            ushort crc = 0xFFFF;
-            foreach (var b in frame)
-            {
-                crc ^= b;
-                for (int k = 0; k < 8; k++) crc = (ushort)((crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1);
-            }
-            return frame.Concat(new[] { (byte)crc, (byte)(crc >> 8) }).ToArray();
-        }
+            => frame.Concat(IOFrame.CalculateCRC(frame)).ToArray();
 
         public static ProtocolSettings Settings => new ProtocolSettings(10, 100, 0, 1);
     }

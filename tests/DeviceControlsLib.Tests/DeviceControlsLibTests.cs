@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -10,20 +9,15 @@ using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.SettingsControl;
 using DRASATOR.DeviceControlsLib.GuiDescription;
 using DRASATOR.DeviceControlsLib.GuiDescription.GuiParameters;
-using DRASATOR.DeviceDescription.Parser;
 using Ixmetia.Common.ExtensionMethods;
 using Ixmetia.Common.Localization;
 using Ixmetia.Common.Serialization;
-using Ixmetia.DTMKit.Configuration;
-using Ixmetia.DTMKit.Engine;
 using Ixmetia.GUILib;
 using Ixmetia.GUILib.GuiDescription.Command;
 using Ixmetia.GUILib.GuiDescription.Menu;
 using Ixmetia.GUILib.Menu;
-using Ixmetia.IDTMKitRemote;
-using Moq;
+using BusinessModel.Tests;
 using NUnit.Framework;
-using DTMState = Ixmetia.DTMKit.FDT.DTMState;
 using String = Ixmetia.Common.Localization.String;
 
 namespace DeviceControlsLib.Tests
@@ -47,22 +41,25 @@ namespace DeviceControlsLib.Tests
             file.Childs.Add(Item<MenuItemDescriptor>("Exit", typeof(CloseGui).AssemblyQualifiedName));
             cd.Menubar.Items.Add(file);
             cd.Toolbar.Items.Add(Item<ToolbarItemDescriptor>("Parameters", typeof(ShowParameterView).AssemblyQualifiedName));
-            string path = Path.Combine(Path.GetTempPath(), "dtm2gui.xml");
-            File.WriteAllText(path, Serializer.Serialize(new Dtm2GuiDescriptor { MenuDescription = cd }), System.Text.Encoding.Unicode);
-
-            // Read as GuiManagerNew reads the firmware zip's dtm2gui.xml, built as Dtm3Gui builds it.
-            var description = (Dtm2GuiDescriptor)Serializer.SeralizeFromfile(NullLocalizationManager.Instance, path, null);
-            var gui = new GuiManagerNew();
-            var manager = new MenuManager<IGUI>(gui);
-            gui.SetMenuManager(manager);
-            using (var form = new Form())
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
             {
-                new MenuBuilder<IGUI>(gui, null).Build(new Ixmetia.GUIFactory.GUIFactory(NullLocalizationManager.Instance, form.Controls), manager, description.MenuDescription);
-            }
+                File.WriteAllText(path, Serializer.Serialize(new Dtm2GuiDescriptor { MenuDescription = cd }), System.Text.Encoding.Unicode);
+                // Read as GuiManagerNew reads the firmware zip's dtm2gui.xml, built as Dtm3Gui builds it.
+                var description = (Dtm2GuiDescriptor)Serializer.SeralizeFromfile(NullLocalizationManager.Instance, path, null);
+                var gui = new GuiManagerNew();
+                var manager = new MenuManager<IGUI>(gui);
+                gui.SetMenuManager(manager);
+                using (var form = new Form())
+                {
+                    new MenuBuilder<IGUI>(gui, null).Build(new Ixmetia.GUIFactory.GUIFactory(NullLocalizationManager.Instance, form.Controls), manager, description.MenuDescription);
+                }
 
-            Assert.That(manager.Items.Select(i => i.Command.GetType()), Is.EqualTo(new[] { typeof(ShowParameterView), typeof(CloseGui) }));
-            // The menu entry and its toolbar button share the one parameter-view command.
-            Assert.That(manager.Items[0].Controls.Count, Is.EqualTo(2));
+                Assert.That(manager.Items.Select(i => i.Command.GetType()), Is.EqualTo(new[] { typeof(ShowParameterView), typeof(CloseGui) }));
+                // The menu entry and its toolbar button share the one parameter-view command.
+                Assert.That(manager.Items[0].Controls.Count, Is.EqualTo(2));
+            }
+            finally { File.Delete(path); }
         }
 
         [Test]
@@ -92,32 +89,21 @@ namespace DeviceControlsLib.Tests
         [Test]
         public void ExportedAppDataImportsIntoAnotherDevice()
         {
-            var kernel = new Mock<IKernel> { DefaultValue = DefaultValue.Mock };
-            kernel.Setup(k => k.GetCurrentDongleUserRights()).Returns(AccessRights.Factory);
-            kernel.Setup(k => k.InitialUserAccessRights).Returns(AccessRights.Factory);
-            kernel.Setup(k => k.Localization).Returns(NullLocalizationManager.Instance);
-            kernel.Setup(k => k.State).Returns(DTMState.CommunicationSet);
-            kernel.Setup(k => k.ParameterSettings).Returns(new ParameterSettings(0, 0, false, true, true));
-            string sample = Path.Combine(TestContext.CurrentContext.TestDirectory, "SampleDeviceDescription.xml");
-            ParameterManager Create(out DeviceInstance device)
-            {
-                var parser = new DeviceDescriptionXmlParser(kernel.Object, kernel.Object.Logging);
-                var manager = new ParameterManager(kernel.Object, parser);
-                device = new DeviceInstance(true, true) { DeviceAddress = 1, SerialNumber = "42" };
-                manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlFile(sample), new List<DeviceInstance> { device }, "1.0");
-                return manager;
-            }
-
-            var source = Create(out DeviceInstance sourceDevice);
+            var kernel = SampleModel.Kernel();
+            var source = SampleModel.Manager(kernel.Object, out DeviceInstance sourceDevice);
             source.GlobalInstanceDataSet.GetDeviceDataSet(sourceDevice).SetDisplayValue(source.GetParameter("P_Name"), "Booster");
-            string file = Path.Combine(Path.GetTempPath(), "appdata.xml");
-            new AppDataManager(kernel.Object, source).SaveXMLDataSetAsync(file).Wait();
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            try
+            {
+                new AppDataManager(kernel.Object, source).SaveXMLDataSetAsync(file).Wait();
 
-            var target = Create(out DeviceInstance targetDevice);
-            using (var stream = File.OpenRead(file))
-                new AppDataManager(kernel.Object, target).LoadXMLDataSetAsync(stream, null).Wait();
+                var target = SampleModel.Manager(kernel.Object, out DeviceInstance targetDevice);
+                using (var stream = File.OpenRead(file))
+                    new AppDataManager(kernel.Object, target).LoadXMLDataSetAsync(stream, null).Wait();
 
-            Assert.That(target.GlobalInstanceDataSet.GetDeviceDataSet(targetDevice).GetDisplayValue(target.GetParameter("P_Name")), Is.EqualTo("Booster"));
+                Assert.That(target.GlobalInstanceDataSet.GetDeviceDataSet(targetDevice).GetDisplayValue(target.GetParameter("P_Name")), Is.EqualTo("Booster"));
+            }
+            finally { File.Delete(file); }
         }
     }
 }

@@ -50,19 +50,23 @@ namespace EndToEnd.Tests
         string RunFrame(string part, params string[] lines)
         {
             foreach (var setup in new[] { "031_DRASATORCommDTM", part })
-                Run("sh", $"\"{Path.Combine(Repo, setup, "bin/Debug/net48/Data/setup-registry.sh")}\"", out _);
+            {
+                Run("sh", $"\"{Path.Combine(Repo, setup, "bin/Debug/net48/Data/setup-registry.sh")}\"", out int rc);
+                Assert.That(rc, Is.Zero, setup + " setup-registry.sh");
+            }
             string script = Path.Combine(mRun, "script.txt");
             File.WriteAllLines(script, new[] { "path " + Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48"), "path " + Path.Combine(Repo, part, "bin/Debug/net48"),
                 "path " + Path.Combine(Repo, "042_DRASATORExtensionPlugIn/bin/Debug/net48") }.Concat(lines));
             string output = null;
+            int exitCode = 0;
             // The frame plug-in's web service takes a fixed port: a run at the same time elsewhere is waited for.
             for (int attempt = 0; attempt < 10 && (output == null || output.Contains("Address already in use")); attempt++)
             {
                 if (output != null) Thread.Sleep(5000);
-                output = Run("mono", $"\"{Path.Combine(Repo, "stubs/FdtFrame/bin/Debug/net48/FdtFrame.exe")}\" \"{script}\"", out int exitCode, Path.Combine(Sim, "libptyshim.so"));
+                output = Run("mono", $"\"{Path.Combine(Repo, "stubs/FdtFrame/bin/Debug/net48/FdtFrame.exe")}\" \"{script}\"", out exitCode, Path.Combine(Sim, "libptyshim.so"));
                 TestContext.Out.WriteLine(output);
-                if (!output.Contains("Address already in use")) Assert.That(exitCode, Is.Zero, output);
             }
+            Assert.That(exitCode, Is.Zero, output);
             return output;
         }
 
@@ -150,15 +154,8 @@ namespace EndToEnd.Tests
         [Test]
         public void CommDtmStartsWithItsChannelsAndComPortParameter()
         {
-            Run("sh", $"\"{Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48/Data/setup-registry.sh")}\"", out int rc);
-            Assert.That(rc, Is.Zero, "031 setup-registry.sh");
-            string script = Path.Combine(mRun, "script.txt");
-            File.WriteAllLines(script, new[] { "path " + Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48"), "add DRASATOR.PumpControlCOMM comm", "params comm" });
+            string output = RunFrame("031_DRASATORCommDTM", "add DRASATOR.PumpControlCOMM comm", "params comm");
 
-            string output = Run("mono", $"\"{Path.Combine(Repo, "stubs/FdtFrame/bin/Debug/net48/FdtFrame.exe")}\" \"{script}\"", out int exitCode);
-
-            TestContext.Out.WriteLine(output);
-            Assert.That(exitCode, Is.Zero, output);
             StringAssert.Contains("comm InitNew: True", output);
             StringAssert.Contains("comm channel 2: comm/COMPORT", output);
             // The device tag is the COM port parameter's value: none is chosen yet.

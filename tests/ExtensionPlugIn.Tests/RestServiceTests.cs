@@ -99,7 +99,7 @@ namespace ExtensionPlugIn.Tests
                     mManager.StartService();
                     break;
                 }
-                catch (Exception) when (attempt < 60)
+                catch (Exception e) when (attempt < 60 && e.Message.Contains("Address already in use"))
                 {
                     System.Threading.Thread.Sleep(5000);
                 }

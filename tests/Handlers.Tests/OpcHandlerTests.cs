@@ -46,10 +46,13 @@ namespace Handlers.Tests
             return mHandler.TransmitJobToDevice(request, new RequestSettings(true, CRCEnum.CRC_New, itemId, ParameterDataType.NoType));
         }
 
-        [Test]
-        public void Read_ReturnsTheItemValue()
+        [TestCase("100;", "Pump.Speed", "1450", false)]
+        [TestCase("102;", "Pump.Unknown", "OPC_ERROR", true)]
+        public void Read_ReturnsTheItemValueOrForAnUnknownItemAnOpcError(string data, string item, string value, bool error)
         {
-            Assert.AreEqual("1450", Send(74, "100;", "Pump.Speed").Data);
+            ProtocolResponseFrame response = Send(74, data, item);
+            Assert.AreEqual(value, response.Data);
+            if (error) Assert.IsNotEmpty(response.Error);
         }
 
         [Test]
@@ -57,14 +60,6 @@ namespace Handlers.Tests
         {
             Assert.AreEqual("OPC_WRITE_OK", Send(73, "101;55", "Pump.Setpoint").Data);
             Assert.AreEqual("55", Send(74, "101;", "Pump.Setpoint").Data);
-        }
-
-        [Test]
-        public void UnknownItem_GivesAnOpcError()
-        {
-            ProtocolResponseFrame response = Send(74, "102;", "Pump.Unknown");
-            Assert.AreEqual("OPC_ERROR", response.Data);
-            Assert.IsNotEmpty(response.Error);
         }
 
         [Test]

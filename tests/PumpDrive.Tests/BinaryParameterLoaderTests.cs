@@ -191,13 +191,8 @@ namespace PumpDrive.Tests
 
             Assert.That(view.Alarms[0].Text.Values["en"], Is.EqualTo("Overtemp"));
             Assert.That(view.Warnings[0].Text.Values["en"], Is.EqualTo("Dry run"));
-        }
 
-        [Test]
-        public void Parse_UnusedDescriptorIsSkippedButKeepsItsNumber()
-        {
-            DeviceView view = Load(Sample().Build());
-
+            // The unused descriptor is skipped but keeps its number.
             var info = (ParameterGroup)view.Group.Groups[1];
             Assert.That(info.Parameters.Count, Is.EqualTo(1));
             var hours = (Ixmetia.DTMKit.DeviceDescription.Parameter)info.Parameters[0];

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceDescription;
-using DRASATOR.DeviceDescription.Parser;
 using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using DRASATOR.DTMLib.Loader;
@@ -63,14 +62,9 @@ namespace Views.Tests
             Directory.CreateDirectory(Path.Combine(mDir, "DtmFunctions"));
             NullLocalizationManager.Instance.SetCurrentCulture("en-US");
             System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
-            var kernel = Stub.Kernel();
             // A device description with one float per register of the pump system analysis (0x30100 + n).
-            string description = Path.Combine(mDir, "device.xml");
-            File.WriteAllText(description, DeviceDocument.Float32Registers(Enumerable.Range(0, 32).Select(n => PumpInfoBase + (uint)n)));
-            var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
-            mManager = new ParameterManager(kernel, parser);
-            var device = new DeviceInstance(true, true) { DeviceAddress = 1, SerialNumber = "42" };
-            mManager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlFile(description), new List<DeviceInstance> { device }, "1.0");
+            mManager = DeviceDocument.Manager(DeviceDocument.Float32Registers(Enumerable.Range(0, 32).Select(n => PumpInfoBase + (uint)n)),
+                new DeviceInstance(true, true) { DeviceAddress = 1, SerialNumber = "42" });
             // What ShowView hands the view, narrowed as the view narrows it.
             mHandedDataSet = mManager.GlobalEditDataSet.GetDeviceDataSet(mManager.DeviceInstances.First(x => x.IsDirectlyConnected));
 

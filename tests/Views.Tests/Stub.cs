@@ -4,6 +4,9 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Text;
+using DRASATOR.BusinessModel;
+using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.DeviceDescription.Parser;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
@@ -43,6 +46,16 @@ namespace Views.Tests
 
     static class DeviceDocument
     {
+        /// <summary>A parameter manager on a stand-in kernel with the description loaded for the one device.</summary>
+        public static ParameterManager Manager(string xml, DeviceInstance device)
+        {
+            var kernel = Stub.Kernel();
+            var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
+            var manager = new ParameterManager(kernel, parser);
+            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlString(xml), new List<DeviceInstance> { device }, "1.0");
+            return manager;
+        }
+
         /// <summary>A device description with one Float32 register (0..100000) per internal id, each shown as a parameter of one menu section.</summary>
         public static string Float32Registers(IEnumerable<uint> ids)
         {

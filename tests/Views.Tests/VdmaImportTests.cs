@@ -7,7 +7,6 @@ using System.Text;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.BusinessModel.Parameter.Logic;
-using DRASATOR.DeviceDescription.Parser;
 using DRASATOR.VdmaImport;
 using DRASATOR.VdmaImport.Infrastucture.Workers;
 using Ixmetia.Common.Localization;
@@ -90,11 +89,8 @@ namespace Views.Tests
         [Test]
         public void ImportedValueIsWrittenIntoTheDataSetTheGuiHands()
         {
-            var kernel = Stub.Kernel();
-            var parser = new DeviceDescriptionXmlParser(kernel, kernel.Logging);
-            var manager = new ParameterManager(kernel, parser);
             var device = new DeviceInstance(true, true) { SerialNumber = "1" };
-            manager.LoadDeviceDescription(parser.LoadDeviceDescriptionFromXmlString(Ddf), new List<DeviceInstance> { device }, "1.0");
+            var manager = DeviceDocument.Manager(Ddf, device);
             // The GUI hands the global edit data set; the view edits the directly connected device in it.
             var edit = manager.GlobalEditDataSet.GetDeviceDataSet(device);
             var parameter = manager.GetParameter("3-4-4");

@@ -119,7 +119,7 @@ namespace DRASATOR.CommDTM.Communication
             {
                 nackErrorCode = NACKErrorCode.NO_NACK;
                 // Already true at this point; kept so success is explicit alongside
-                // NackErrorCode.None.
+                // NACKErrorCode.NO_NACK.
                 commandSuccessfull = true;
                 return response.Data;
             }

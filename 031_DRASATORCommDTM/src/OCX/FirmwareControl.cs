@@ -429,7 +429,7 @@ namespace DRASATOR.CommDTM.OCX
 			bool found;
 			DeviceFamily detectedDeviceFamily = this.mChannelSelectionManager.GetDeviceFamilyOfDetectedChannel(out found);
 
-			// A Pump-family DTM accepts any detected family. Any other family needs the detected
+			// A DTM of no family accepts any detected family. Any other family needs the detected
 			// family to match exactly.
 			if ((dtmDeviceFamily == DeviceFamily.NoFamily) || (dtmDeviceFamily != DeviceFamily.NoFamily && detectedDeviceFamily == dtmDeviceFamily))
 			{

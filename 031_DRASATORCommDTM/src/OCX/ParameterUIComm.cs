@@ -64,7 +64,7 @@ namespace DRASATOR.CommDTM.OCX
         {
             if (mParametersHandler != null)
             {
-                mParameterComPort = mParametersHandler.Manager.GetParameter(1u); // the COM port parameter has ident 1 (as in DTMLib ChannelSelectionManager)
+                mParameterComPort = mParametersHandler.Manager.GetParameter((uint)DRASATOR.DTMLib.Drivers.CommDtmInternalIds.Comport);
                 if (mParameterComPort != null)
                 {
                     // A key of -1 together with an empty text means "nothing to restore", so the

@@ -370,12 +370,12 @@ namespace DRASATOR.DTMLib.Parameter
             return lastDownloadJob;
         }
 
-        /// <summary>
-        /// Lets a derived manager note the parameters of a download before its jobs are queued.
-        /// </summary>
         /// <summary>Called when the jobs of one upload or download are created.</summary>
         protected virtual void OnJobCreationFinished() { }
 
+        /// <summary>
+        /// Lets a derived manager note the parameters of a download before its jobs are queued.
+        /// </summary>
         protected virtual void GatherDownloadTrackingInformation(ParameterDataSet editDataSet, ArrayList validDownloadParameters, string requestId)
         {
         }

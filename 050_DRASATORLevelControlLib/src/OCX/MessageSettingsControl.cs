@@ -244,10 +244,9 @@ namespace DRASATOR.LevelControlLib.OCX
       /// <summary>
       /// The input parameter at index in the function's first stage, or null when there is none.
       /// </summary>
-      private static Parameter GetFunctionParameterByIndex(Parameter function, int index)
+      private Parameter GetFunctionParameterByIndex(Parameter function, int index)
       {
-         ArrayList inputs = function.FunctionStages.Count > 0 ? ((FunctionStage)function.FunctionStages[0]).FunctionInputParameters : null;
-         return inputs != null && index < inputs.Count ? (Parameter)inputs[index] : null;
+         return function.FunctionStages.Count > 0 ? GetParameterByIndex(index, ((FunctionStage)function.FunctionStages[0]).FunctionInputParameters) : null;
       }
 
       /// <summary>

@@ -235,12 +235,9 @@ namespace DRASATOR.LevelControlLib.OCX
                 base.OnStateChangedEventHandler(newstate);
 
                 UpdateControls();
-                if (newstate == DTMState.Online)
-                {
-                    // Going online reads the current settings back from the
-                    // device, using the same path as the upload button.
-                    this.cmdUpload.PerformClick();
-                }
+                // Going online reads the current settings back from the
+                // device, using the same path as the upload button.
+                this.cmdUpload.PerformClick();
             }
         }
         

@@ -14,7 +14,7 @@ namespace Ixmetia.Common.Localization
         /// (a label's default text); otherwise throws KeyNotFoundException.</summary>
         public string this[string language]
         {
-            get { return mValues.TryGetValue(language, out var value) || PlainText == null ? mValues[language] : PlainText; }
+            get { return mValues.TryGetValue(language, out var value) ? value : PlainText ?? mValues[language]; }
             set { mValues[language] = value; }
         }
 

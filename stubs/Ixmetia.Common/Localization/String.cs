@@ -26,15 +26,17 @@ namespace Ixmetia.Common.Localization
             mLocalization = localization;
             mText = text;
             mIsResourceId = isResourceId;
-            mValues.PlainText = isResourceId ? null : text;
         }
 
-        public LanguageDictionary Values => mValues;
+        public LanguageDictionary Values
+        {
+            get { mValues.PlainText = mIsResourceId ? null : mText; return mValues; }
+        }
 
         public string ResourceID
         {
             get { return mIsResourceId ? mText : null; }
-            set { mText = value; mIsResourceId = true; mValues.PlainText = null; }
+            set { mText = value; mIsResourceId = true; }
         }
 
         /// <summary>The text of the current language, else the looked-up resource, else the plain text.</summary>
@@ -49,7 +51,7 @@ namespace Ixmetia.Common.Localization
                     return mLocalization != null ? mLocalization.GetResString(mText) : Manager.GetResString(mText);
                 return mText;
             }
-            set { mText = value; mIsResourceId = false; mValues.PlainText = value; }
+            set { mText = value; mIsResourceId = false; }
         }
 
         public void Add(string language, string value) => mValues[language] = value;
@@ -63,7 +65,6 @@ namespace Ixmetia.Common.Localization
         private void OnDeserialized(StreamingContext context)
         {
             mLocalization = context.Context as ILocalizationManager;
-            mValues.PlainText = mIsResourceId ? null : mText;
         }
     }
 }

@@ -49,7 +49,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
             var data = mLowLevelIOWrapper.ReadDeviceIdentification((DeviceIdentificationCode)deviceIdentificationCode, protocolSettings, out commandSuccessfull);
 
             hasBytesReceived = commandSuccessfull;
-            // Only success or TargetFailure can be reported, because the wrapper gives no NACK
+            // Only success or INTERNAL_ERROR can be reported, because the wrapper gives no NACK
             // detail.
             nackErrorCode = commandSuccessfull ? NACKErrorCode.NO_NACK : NACKErrorCode.INTERNAL_ERROR;
             return data;

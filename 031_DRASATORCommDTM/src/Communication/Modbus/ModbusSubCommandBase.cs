@@ -399,7 +399,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
                 }
 
                 var modbusResponseCrc = ReceiveModbusResponseCRC(protocolSettings);
-                // The reply CRC always uses XOR, whatever CRC mode the request settings name.
+                // The reply CRC always uses the Modbus CRC, whatever CRC mode the request settings name.
                 var calculatedResponseCrc = CalculateCRC(modbusResponseFrame.Response, CRCEnum.Modbus);
                 if (!IsEqual(modbusResponseCrc, calculatedResponseCrc))
                 {

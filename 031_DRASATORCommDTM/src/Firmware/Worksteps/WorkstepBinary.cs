@@ -55,7 +55,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
 		            case 32:
 		                return FirmwareManager.StartDownloadBinary(BinaryFileType.Help, BusId, SerialNumber, Description, Filename, DeviceId, false, FirmwareVersion);
 		            default:
-		                // Only the Boot download passes DoReset; the other two always pass false.
+		                // Only the Parameter download passes DoReset; the other two always pass false.
 		                return FirmwareManager.StartDownloadBinary(BinaryFileType.Parameter, BusId, SerialNumber, Description, Filename, DeviceId, DoReset, FirmwareVersion);
 		        }
 		    }
@@ -79,7 +79,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
             if (deviceType == DeviceFamily.LevelControl || (pdCommOverCc && isCC))
                 return GetFileUpToDateStateStandardHmi(Filename, out fileversion);
 
-		    // Application and core binaries (0x10, 0x20) are not versioned by themselves: they
+		    // Unit and help binaries (0x10, 0x20) are not versioned by themselves: they
 		    // count as up to date only if the steps 0x80 and 0x40 both are. If either step is
 		    // missing, they count as older.
 		    if (0x20 == WorkstepID || 0x10 == WorkstepID)

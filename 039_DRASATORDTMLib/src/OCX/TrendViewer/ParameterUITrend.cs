@@ -19,7 +19,6 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
     public class ParameterUITrend : UserControl
     {
         private const int MaxPoints = 300;
-        private readonly DTMPO mOwner;
         private readonly Dictionary<string, ChartSeriesViewModel> mSeries = new Dictionary<string, ChartSeriesViewModel>();
         private IGlobalParameterDataSet mDataSet;
         private ICyclicUpdater mCyclicUpdater;
@@ -27,7 +26,6 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
 
         public ParameterUITrend(DTMPO owner)
         {
-            mOwner = owner;
             BackColor = Color.White;
             DoubleBuffered = true;
         }
@@ -42,8 +40,6 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
                 if (mCyclicUpdater != null) mCyclicUpdater.CyclicUploadFinished += OnCyclicUploadFinished;
             }
         }
-
-        public IEnumerable<ChartSeriesViewModel> Series => mSeries.Values;
 
         public void InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo)
         {

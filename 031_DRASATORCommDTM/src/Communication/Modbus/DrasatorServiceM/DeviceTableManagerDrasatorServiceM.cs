@@ -191,7 +191,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
         /// <returns></returns>
         protected override string ReadDeviceIdentification(byte deviceIdentificationCode, DTMLib.Communication.ProtocolSettings protocolSettings, out bool commandSuccessfull, out bool hasBytesReceived, out DTMLib.Communication.NACKErrorCode nackErrorCode)
         {
-            // The out value stays IllegalResponse on success; callers should look at
+            // The out value stays UNDEFINED on success; callers should look at
             // commandSuccessfull first.
             nackErrorCode = DTMLib.Communication.NACKErrorCode.UNDEFINED;
 
@@ -202,7 +202,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
             if (response.IsError)
             {
                 commandSuccessfull = false;
-                // Every error response is reported as WriteReadOnly, whatever the device sent.
+                // Every error response is reported as ACCESS_DENIED, whatever the device sent.
                 nackErrorCode = DTMLib.Communication.NACKErrorCode.ACCESS_DENIED;
                 return "";
             }
