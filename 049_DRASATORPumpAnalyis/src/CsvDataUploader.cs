@@ -189,7 +189,7 @@ namespace DRASATOR.PumpAnalyis
             finally
             {
                 // Runs in finally, so the finished event fires even if building the rows throws.
-                // The exception then still propagates to the loader.
+                // The exception then still propagates to the online manager that called back.
                 OnCsvDataUploadFinished(mHistogramDataResult);
             }
         }

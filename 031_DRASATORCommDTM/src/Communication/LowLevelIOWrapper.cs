@@ -98,7 +98,7 @@ namespace DRASATOR.CommDTM.Communication
 
         /// <summary>
         /// The value is always included, even when empty, so the data keeps the "id;value;" shape
-        /// that FC_exec_arg gets. An empty value gives "12;;".
+        /// that EXECUTE_FUNCTION_STAGE gets. An empty value gives "12;;".
         /// </summary>
         public ProtocolResponseFrame ExecuteFunctionStage(uint internalId, string value, ProtocolSettings protocolSettings, int deviceAddressOfCurrentRequest)
         {
@@ -179,7 +179,7 @@ namespace DRASATOR.CommDTM.Communication
         
         /// <summary>
         /// For the FDT 1.0 protocol types, parameters are read through slot read and functions
-        /// through exec. Any other protocol keeps FC_id_read.
+        /// through exec. Any other protocol keeps GET_PARAMETER_USING_ID.
         /// </summary>
         public ProtocolResponseFrame UploadParameter(uint internalId, RequestSettings requestSettings, ProtocolSettings protocolSettings, ParameterTypeUsedInProtocol parameterTypeUsedInProtocol, int deviceAddressOfCurrentRequest)
         {
@@ -279,7 +279,7 @@ namespace DRASATOR.CommDTM.Communication
             {
                 if (parameterTypeUsedInProtocol == ParameterTypeUsedInProtocol.Parameter)
                 {
-                    // FDT 1.0 writes also use FC_slot_read, told apart from reads by the write
+                    // FDT 1.0 writes also use SLOT_READ, told apart from reads by the write
                     // access key. For example id 12 with value 5 gives "12;1;5;".
                     functionCodeToUse = FunctionCodes.SLOT_READ;
                     const string writeAccessKey = "1";

@@ -79,7 +79,7 @@ namespace DRASATOR.CommDTM.Firmware
                     return typeof(FirmwareManagerPumpControl);
                 }
             }
-            // Null only for a family that is neither PumpDrive nor PumpControl.
+            // Null only for a family that is neither PumpDrive nor LevelControl.
             // CreateFirmwareManager turns that into an exception.
             return (null);
         }
@@ -157,7 +157,7 @@ namespace DRASATOR.CommDTM.Firmware
             if (deviceTable.HmiExists)
             {
                 // A device id of -1 on an HMI device is treated as a pump drive, like
-                // PumpDriveDeviceId. Any other id with an HMI means PumpControl. Without an HMI
+                // PumpDriveDeviceId. Any other id with an HMI means LevelControl. Without an HMI
                 // the device is always PumpDrive.
                 if (deviceTable.GetDeviceId() == PumpDriveDeviceId || deviceTable.GetDeviceId() == -1)
                 {

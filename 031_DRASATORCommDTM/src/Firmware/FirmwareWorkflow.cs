@@ -462,7 +462,7 @@ namespace DRASATOR.CommDTM.Firmware
             workstepHmi.Add(BuildWorkstepsForFirmware(WorkstepId.HMIFirmware,
                 hmiCanId, hmiSerialNumber, "*.mhx", isHMI, isPumpDriveReel, deviceTypeCode));
 
-            // A parameter step is added for TopControl, for insourced pump drives, and for reel
+            // A parameter step is added for LevelControl, for insourced pump drives, and for reel
             // drives whose HMI isn't in boot mode. Only the first two also reset after download.
             if (deviceFamily == DeviceFamily.LevelControl || isPumpDriveInsourcing
                     || (isPumpDriveReel && !mDeviceTable.CheckIsHmiInBootmode()))

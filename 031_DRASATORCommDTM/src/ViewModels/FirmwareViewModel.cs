@@ -28,7 +28,7 @@ namespace DRASATOR.CommDTM.ViewModels
         #region Fields
 
 
-        //List to manage if the device protocol type is applicable for firmware update, e.g. not ToolType as protocol
+        //List to manage if the device protocol type is applicable for firmware update, e.g. not Unknown as protocol
         private readonly List<DeviceProtocolType> _notSupporteDeviceProtocolTypes =
             new List<DeviceProtocolType>
             {   DeviceProtocolType.Unknown

@@ -121,8 +121,8 @@ namespace DRASATOR.LevelControlLib.Communication {
 
     /// <summary>
     /// Order of precedence: a CRC override on the first sub-device, then the HMI entry of the
-    /// device table, then CRC disabled. The first sub-device is only checked when DTM settings are
-    /// loaded, and the list must not be empty then.
+    /// device table, then CRC disabled. The first sub-device is only checked when generated-DTM
+    /// settings are loaded, and the list must not be empty then.
     /// </summary>
     public CRCEnum GetCrcCalcMode() {
       if (mDeviceDtmSettings is DtmSettingsDtmGenerator generatedSettings) {
@@ -339,7 +339,7 @@ namespace DRASATOR.LevelControlLib.Communication {
 
     #region helper functions for async calls
     /// <summary>
-    /// Sends with a response expected, CRC disabled, a VALUE data type and no mapped variable; the
+    /// Sends with a response expected, CRC disabled, no data type and no mapped variable; the
     /// reply string is returned and the error text goes back by ref.
     /// </summary>
     protected string TransmitFdtJobToDevice(int address, int functionCode, string data, ref string error) {
@@ -378,7 +378,7 @@ namespace DRASATOR.LevelControlLib.Communication {
     }
 
     /// <summary>
-    /// Any non-empty error text is reported as NotConnected, whatever the cause; the raw NACK code
+    /// Any non-empty error text is reported as CommunicationFailed, whatever the cause; the raw NACK code
     /// is passed on as an int.
     /// </summary>
     protected virtual RemoteErrorCodes OnPWRemoteIO(string frame, out string response, out int nackErrorCodes,

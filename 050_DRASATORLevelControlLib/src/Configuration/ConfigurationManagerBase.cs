@@ -377,7 +377,7 @@ namespace DRASATOR.LevelControlLib.Configuration
                     firmwareInformation.ProcessorBaseAddress = Convert.ToInt64(processorBaseAddress, 16);
             }
 
-            // Only HMI1 and HMI2 count as HMI here.
+            // Only LevelControlHMI and HebeanlageAdvancedHMI count as HMI here.
             firmwareInformation.IsHMI = CheckIsHMI(deviceId);
         }
 
@@ -1694,8 +1694,8 @@ namespace DRASATOR.LevelControlLib.Configuration
             static KnownDevices()
             {
                 // Hashtable.Add throws on a duplicate key. In a static constructor that surfaces
-                // as TypeInitializationException on the first use of KnownDevices. HMI1 shares the
-                // LevelControl configuration, and HMI2 shares the HebeanlageAdvanced
+                // as TypeInitializationException on the first use of KnownDevices. LevelControlHMI shares the
+                // LevelControl configuration, and HebeanlageAdvancedHMI shares the HebeanlageAdvanced
                 // configuration.
                 mDTMConfigurations.Add((int)DeviceTypesId.Unknown, mCommDTM);
                 mDTMConfigurations.Add((int)DeviceTypesId.LevelControl, mLevelControlDTM);

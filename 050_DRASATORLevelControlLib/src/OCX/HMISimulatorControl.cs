@@ -525,7 +525,7 @@ namespace DRASATOR.LevelControlLib.OCX
             mOnlineManager.AcknowledgeSelectedAlerts(null, 247, selectedFailures);
         }
         /// <summary>
-        /// A pump lamp blinks every 600 ms while its blink state is On. Any other state stops the
+        /// A pump lamp blinks every 600 ms while its blink state is Blink. Any other state stops the
         /// timer and leaves the lamp in whichever phase it was last in.
         /// </summary>
         private void UpdatePump1BlinkState(Ixmetia.ProtocolContract.HMISimulator.State blinkState)
@@ -742,7 +742,7 @@ namespace DRASATOR.LevelControlLib.OCX
             HMISimulatorThread.Start();
         }
         /// <summary>
-        /// When the tool leaves Online_Idle, polling and blinking stop and every status lamp is
+        /// When the tool leaves Online, polling and blinking stop and every status lamp is
         /// hidden, so no device state from before remains on display.
         /// </summary>
         private void On_DTMStateChanged(DTMState newState)

@@ -8,8 +8,8 @@ using DRASATOR.DTMLib.Parameter;
 namespace DRASATOR.LevelControlLib.Parameter
 {
     /// <summary>
-    /// Pump control device description manager. It loads parameters from binary first and from XML
-    /// second, and changes some parameters after every load.
+    /// Pump control device description manager. It loads parameters from XML, and changes some
+    /// parameters after every load.
     /// </summary>
     public class DeviceDescriptionManager
         :

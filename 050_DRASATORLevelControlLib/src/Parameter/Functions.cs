@@ -322,7 +322,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             fHMISimu.ApplicationId = Ixmetia.DTMKit.FDT.ApplicationID.CommunicationDTM;
             base.List.Add(fHMISimu);
             // Added to the list first, then marked valid only for factory or developer dongle
-            // rights on the Actuator family.
+            // rights on the LevelControl family.
             fHMISimu.IsValid = (kernel.DongleUserRights.FactoryLevel(DeviceFamily.LevelControl) ||
                 kernel.DongleUserRights.DeveloperLevel(DeviceFamily.LevelControl));
 

@@ -30,7 +30,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
         #region constructor
 
-        // The parameters are made before the kernel, so the kernel's localization is used only once it exists.
+        // The parameters can be made before the kernel; then they keep a localization of their own.
         public Manager(Ixmetia.DTMKit.DTMBObase bo)
             : base(bo, bo.Kernel?.Localization ?? new Ixmetia.Common.Localization.LocalizationManager())
         {

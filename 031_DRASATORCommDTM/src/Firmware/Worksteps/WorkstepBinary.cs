@@ -73,7 +73,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
 		    DeviceFamily deviceType = FirmwareManager.GetDeviceFamily(DeviceTable);
             bool pdCommOverCc = FirmwareManager.IsPumpDriveInsourcing(DeviceTable);
             // Bus id 247 marks the CC device here; with pump-drive insourcing it is compared like
-            // a StandardHmi device.
+            // a LevelControl device.
             bool isCC = BusId == 247;
 
             if (deviceType == DeviceFamily.LevelControl || (pdCommOverCc && isCC))

@@ -546,7 +546,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
                     firmwareZipfilePrefix = PumpDriveConfig.FirmwareZipfilePrefix;
                 }
 
-                // Insourcing keeps the PumpDriveConfig prefix, because only PumpControl takes the
+                // Insourcing keeps the PumpDriveConfig prefix, because only LevelControl takes the
                 // prefix from the DTM settings.
                 if ((mDeviceFamily == DeviceFamily.LevelControl) ||
                     (mIsPumpDriveInsourcing)

@@ -149,7 +149,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             response = "";
             nackErrorCode = -1;
             // Service IO works only when the job manager itself implements IServiceProtocol;
-            // otherwise Undefined is returned with an empty response and error code -1.
+            // otherwise UnspecifiedError is returned with an empty response and error code -1.
             if (IOJobManager is IServiceProtocol)
             {
                 return ((IServiceProtocol)IOJobManager).IO(frame, out response, out nackErrorCode, responseExpected);

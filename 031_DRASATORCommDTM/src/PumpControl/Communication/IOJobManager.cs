@@ -307,7 +307,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
         }
 
         /// <summary>
-        /// Never throws: any failure maps to CommunicationError, and nackErrorCode stays -1 when no
+        /// Never throws: any failure maps to CommunicationFailed, and nackErrorCode stays -1 when no
         /// reply was read.
         /// </summary>
         private RemoteErrorCodes TransferJobToDeviceViaRemote(string frame, bool responseExpected, out string response, out int nackErrorCode)

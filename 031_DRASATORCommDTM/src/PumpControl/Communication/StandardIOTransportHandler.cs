@@ -629,7 +629,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 return IOFrame.CRC_ServiceProtocol(data, (ushort)data.Length);
             }
 
-            // Any other mode, including Disabled, throws. Callers check for Disabled before
+            // Any other mode, including CRC_None, throws. Callers check for CRC_None before
             // calling.
             throw new Exception("No CRC calculation!");
         }

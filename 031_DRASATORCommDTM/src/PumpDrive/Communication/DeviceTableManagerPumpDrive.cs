@@ -336,7 +336,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication
 
             var moduleType = GetModuleType(canId);
             // The success flag of this read is overwritten by the later reads. A failed type read
-            // is caught only through the bootload and NOT_VALID handling below.
+            // is caught only through the bootload and NoDeviceType handling below.
             DTMLib.DeviceTypes.DeviceTypesId deviceType = ReadDeviceType(canId, moduleType, out commandSuccessfull,
                 out hdrInfo);
             var fieldbusType = GetFieldbusType(deviceType);

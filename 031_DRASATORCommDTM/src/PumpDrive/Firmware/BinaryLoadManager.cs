@@ -95,7 +95,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             // module type must arrive as that subclass.
             FieldbusModuleType fieldbusType = GetFieldbusType(deviceTableEntry);
 
-            // HMI type is Unknown here, which makes GetFirmwareUpdateFiles choose the drive or
+            // HMI type is None here, which makes GetFirmwareUpdateFiles choose the drive or
             // fieldbus parameter file rather than the HMI one.
             FirmwareUpdateFiles fwUpdateFiles = GetFwUpdateFilesForConnectedSubdevice(deviceTableEntry.SoftwareVersion, deviceTableEntry.BinfileVersion, deviceTableEntry.ModuleType, HMIType.None, fieldbusType, userId);
             return CreateDeviceBinary(fwUpdateFiles, deviceTableEntry.SoftwareVersion, mDeviceTable.FirmwareMotorParameters.Valid);
@@ -239,7 +239,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
         public DeviceBinary2 GetBinaryDdfDataHMIOffline(HMIType internalHmiType, FieldbusModuleType internalFieldbusType, HMIType hmiType, List<IDTMLib.DeviceInformation.MotorParameter> motorParameterCollection)
         {
             string softwareVersion = string.Empty;
-            // The HMI's own fieldbus selection is passed as Unknown; internalFieldbusType instead
+            // The HMI's own fieldbus selection is passed as NoFieldbus; internalFieldbusType instead
             // travels inside the selection parameters.
             FirmwareUpdateFiles fwUpdateFiles = this.GetFwUpdateFilesOffline(internalHmiType, internalFieldbusType, motorParameterCollection, hmiType, FieldbusModuleType.NoFieldbus, ModuleType.HMI, out softwareVersion);
 
@@ -453,7 +453,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                 string parameterFileShortName = "";
                 string helpFileShortName = "";
 
-                // Unknown HMI type means a drive or fieldbus module: the fieldbus type picks
+                // HMI type None means a drive or fieldbus module: the fieldbus type picks
                 // between the drive and fieldbus parameter files.
                 if (hmiType == HMIType.None)
                 {

@@ -28,7 +28,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware
                 case IDTMLibFirmware.FirmwareUpdateProtocol.Tunnel_ReelModbus_MotionControl:
                     return new SJobFactories.FirmwareJobFactoryPumpDriveTunnel(mKernel);
 
-                // Any protocol other than ServiceM or PumpDriveTunnel returns null, not an
+                // Any protocol other than ServiceM_File or Tunnel_ReelModbus_MotionControl returns null, not an
                 // exception, so callers must check for it.
                 default:
                     return null;

@@ -83,7 +83,7 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
         }
 
         /// <summary>
-        /// Any lamp value other than green, yellow or red maps to NoLight.
+        /// Any lamp value other than green, orange or red maps to None.
         /// </summary>
         private FailureConfig.TrafficLight GetLightState(TrafficLightSettingsEnum trafficLight)
         {

@@ -7,7 +7,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM
     {
         public CommandResultDrasatorServiceM()
         {
-            // A new result starts as a failure with the base NACK code, so the caller must set
+            // A new result starts as a failure with NACK code UNDEFINED, so the caller must set
             // both on success.
             this.NACKErrorCode = DRASATOR.DTMLib.Communication.NACKErrorCode.UNDEFINED;
             this.Succeeded = false;

@@ -80,7 +80,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands
                     return NACKErrorCode.ID_NOT_FOUND;
                 case (byte)ModbusExceptionType.GatewayTargetDeviceFailedToRespond:
                     return NACKErrorCode.TIMEOUT;
-                // Codes without a mapping are logged and reported as Unknown, including codes that
+                // Codes without a mapping are logged and reported as UNDEFINED, including codes that
                 // do have a description above.
                 default:
                     string errorString = string.Format("Cannot map modbus exception code '{0}' to serviceprotocol NACK error code.", modbusExceptionType);

@@ -92,7 +92,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
         /// <returns>byte</returns>
         public static byte GetLengthValueInBytes(ParameterDataType dataType)
         {
-            // 8-bit, Bit and Enum types still take a whole 16-bit register.
+            // 8-bit, Bool and Enum types still take a whole 16-bit register.
             switch (dataType)
             {
                 case ParameterDataType.UInt8:

@@ -117,8 +117,8 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.DrasatorModbus
                         FieldbusModuleType.NoFieldbus,
                         out commandSuccessfull,
                         out hdrInfo);
-                    // The raw code of a first-time-use module is mapped to a device type; unknown
-                    // codes give Unknown.
+                    // The raw code of an HMI module is mapped to a device type; unknown
+                    // codes give NoDeviceType.
                     deviceType = (int)GetMappedDeviceType(deviceType);
                     break;
                 default:

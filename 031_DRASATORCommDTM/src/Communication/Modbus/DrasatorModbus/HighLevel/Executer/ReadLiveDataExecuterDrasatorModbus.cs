@@ -137,7 +137,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             var uploadCommand = new UploadParameter();
             uploadCommand.DeviceAddress = readLiveDataCommand.DeviceAddress;
             uploadCommand.Name = "ReadLiveData";
-            // Frequency is requested as DOUBLE and the others as FLOAT; these types only apply
+            // Frequency is requested as Float64 and the others as Float; these types only apply
             // when the loader has no address for the register.
             uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.FrequencyPump, null, ParameterDataType.Float64));
             uploadCommand.UploadParameters.Add(CreateParameter(readLiveDataCommand.DeviceAddress, StandardRegisters.UsedSetpoint, null, ParameterDataType.Float));

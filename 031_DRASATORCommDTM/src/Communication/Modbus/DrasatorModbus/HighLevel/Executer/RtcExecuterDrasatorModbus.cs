@@ -31,7 +31,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
 			{
 				try
 				{
-					// Any direction other than Write reads the clock.
+					// Any direction other than ToDevice reads the clock.
 					if (rtcCommand.Direction == IORequest.ToDevice)
 					{
 						// Time is written before date, and each is a separate device function.

@@ -35,7 +35,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     string digitalInputs = ExecuteFunction(highLevelCommand,
                         StandardRegisters.PumpStatusDigitalInputs, protocolSettings);
 
-                    // If the first count register gives a non-Ok response, Upload returns null and
+                    // If the first count register gives a non-NoError response, Upload returns null and
                     // the second register is tried.
                     Parameter numberOfPumps = Upload(highLevelCommand, StandardRegisters.TotalNumberOfPumps,
                         protocolSettings, ParameterDataType.Int16);
@@ -193,7 +193,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
 
             UploadParameter(highLevelCommand, parameter, protocolSettings, ref ioResponseCode);
 
-            // Any response code other than Ok is reported to callers as null.
+            // Any response code other than NoError is reported to callers as null.
             if (ioResponseCode == IOResponseCode.NoError)
             {
                 return parameter;

@@ -48,7 +48,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     ExecuteFunction(highLevelCommand, pumpStatus.RunningHours, protocolSettings);
                     ExecuteFunction(highLevelCommand, pumpStatus.Starts, protocolSettings);
                     ExecuteFunction(highLevelCommand, pumpStatus.DigitalInputs, protocolSettings);
-                    // The response code starts as Success and is passed by reference. Its value
+                    // The response code starts as NoError and is passed by reference. Its value
                     // after the call is never checked here.
                     var ersp = IOResponseCode.NoError;
                     // The pump count is read through the base class upload path rather than the

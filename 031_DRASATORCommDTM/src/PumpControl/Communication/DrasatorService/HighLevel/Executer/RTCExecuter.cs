@@ -17,7 +17,7 @@ using ErrorLoco = Ixmetia.ProtocolContract.Error;
 namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.Executer
 {
     /// <summary>
-    /// Reads the device clock for Input, or writes it for Output. Errors end up on the command and
+    /// Reads the device clock for FromDevice, or writes it for ToDevice. Errors end up on the command and
     /// are not thrown.
     /// </summary>
     public class RTCExecuter : HighLevelCommandExecuterDrasatorModbus
@@ -46,7 +46,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     string rtcToBeSendenThrough = "";
                     char[] separator = new char[] { ';' };
                     
-                    // Any direction other than Output falls through to a read with GetRTC.
+                    // Any direction other than ToDevice falls through to a read with GET_RTC.
                     if(rtcCommand.Direction == IORequest.ToDevice)
                     {
                         //Convert date and time to be send to the DRASATOR-Pump
