@@ -13,8 +13,8 @@ using mshtml;
 
 namespace SHDocVw
 {
-    public enum OLECMDID { OLECMDID_OPEN = 1, OLECMDID_SAVEAS = 4, OLECMDID_PRINT = 6, OLECMDID_PRINTPREVIEW = 7, OLECMDID_PAGESETUP = 8 }
-    public enum OLECMDEXECOPT { OLECMDEXECOPT_DODEFAULT = 0, OLECMDEXECOPT_PROMPTUSER = 1, OLECMDEXECOPT_DONTPROMPTUSER = 2, OLECMDEXECOPT_SHOWHELP = 3 }
+    public enum OLECMDID { OLECMDID_PRINT = 6 }
+    public enum OLECMDEXECOPT { OLECMDEXECOPT_DODEFAULT = 0 }
 }
 
 namespace AxSHDocVw
@@ -23,9 +23,6 @@ namespace AxSHDocVw
 
     public class DWebBrowserEvents2_NavigateComplete2Event
     {
-        public DWebBrowserEvents2_NavigateComplete2Event(object pDisp, object uRL) { this.pDisp = pDisp; this.uRL = uRL; }
-        public object pDisp;
-        public object uRL;
     }
 
     public delegate void DWebBrowserEvents2_NavigateComplete2EventHandler(object sender, DWebBrowserEvents2_NavigateComplete2Event e);
@@ -74,10 +71,9 @@ namespace AxSHDocVw
         /// <summary>Starts an empty page (the only one asked for is about:blank), then raises NavigateComplete2.</summary>
         public void Navigate2(ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData, ref object Headers)
         {
-            string url = Convert.ToString(URL);
             mDocument = new HtmlDocument(ShowDocument);
             ShowDocument();
-            NavigateComplete2?.Invoke(this, new DWebBrowserEvents2_NavigateComplete2Event(this, url));
+            NavigateComplete2?.Invoke(this, new DWebBrowserEvents2_NavigateComplete2Event());
         }
 
         private string PlainText()
@@ -90,10 +86,9 @@ namespace AxSHDocVw
 
         private void ShowDocument() => mView.Text = PlainText();
 
-        /// <summary>PRINT prints the page text; the other commands are not offered here.</summary>
+        /// <summary>PRINT prints the page text.</summary>
         public void ExecWB(OLECMDID cmdID, OLECMDEXECOPT cmdexecopt)
         {
-            if (cmdID != OLECMDID.OLECMDID_PRINT) throw new NotSupportedException(cmdID + " is not supported by this browser stand-in.");
             var lines = PlainText().Replace("\r\n", "\n").Split('\n');
             int next = 0;
             using (var doc = new PrintDocument())

@@ -10,11 +10,10 @@ using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
 {
-    public enum AllowSortingEnum { None, Free, SingleColumn, MultiColumn }
-    public enum AllowDraggingEnum { None, Columns, Rows, Both }
-    public enum HighLightEnum { Never, Always, WithFocus }
-    [Flags] public enum SortFlags { None = 0, Ascending = 1, Descending = 2 }
-    [Flags] public enum ClearFlags { Content = 1, Style = 2, UserData = 4, All = 7 }
+    public enum AllowSortingEnum { None, SingleColumn }
+    public enum AllowDraggingEnum { None, Columns }
+    public enum HighLightEnum { Never, Always }
+    [Flags] public enum SortFlags { Ascending = 1 }
 
     public class RowColEventArgs : EventArgs
     {
@@ -32,9 +31,6 @@ namespace C1.Win.C1FlexGrid
         public string Name { get; }
         public Color ForeColor { get; set; } = Color.Empty;
         public Color BackColor { get; set; } = Color.Empty;
-        public Font Font { get; set; }
-        public ContentAlignment? TextAlign { get; set; }
-        public Type DataType { get; set; }
         public string ComboList { get; set; }
     }
 
@@ -200,36 +196,16 @@ namespace C1.Win.C1FlexGrid
             set => this[row, Cols[col].Index] = value;
         }
 
-        public void SetData(int row, int col, object value, bool coerce) => this[row, col] = value;
-
         public void SetCellStyle(int row, int col, CellStyle style) { RowList[row].Styles[ColList[col]] = style; Invalidate(); }
         public CellStyle GetCellStyle(int row, int col) => RowList[row].Styles.TryGetValue(ColList[col], out var s) ? s : null;
         public CellStyle GetCellStyleDisplay(int row, int col) => GetCellStyle(row, col) ?? RowList[row].Style ?? ColList[col].Style;
-
-        /// <summary>Clears the given parts of every cell from (row, col) on.</summary>
-        public void Clear(ClearFlags flags, int row, int col)
-        {
-            for (int r = row; r < RowList.Count; r++)
-            {
-                foreach (var c in ColList.Skip(col))
-                {
-                    if ((flags & ClearFlags.Content) != 0) RowList[r].Values.Remove(c);
-                    if ((flags & ClearFlags.Style) != 0) RowList[r].Styles.Remove(c);
-                }
-                if ((flags & ClearFlags.UserData) != 0) RowList[r].UserData = null;
-            }
-            Invalidate();
-        }
 
         /// <summary>Sorts the scrollable rows by the text of the given column.</summary>
         public void Sort(SortFlags flags, int col)
         {
             var fixedRows = RowList.Take(Rows.Fixed).ToList();
             var column = ColList[col];
-            var data = RowList.Skip(Rows.Fixed).ToList();
-            data = (flags & SortFlags.Descending) != 0
-                ? data.OrderByDescending(r => r.Values.TryGetValue(column, out var v) ? v : null, CellComparer.Instance).ToList()
-                : data.OrderBy(r => r.Values.TryGetValue(column, out var v) ? v : null, CellComparer.Instance).ToList();
+            var data = RowList.Skip(Rows.Fixed).OrderBy(r => r.Values.TryGetValue(column, out var v) ? v : null, CellComparer.Instance).ToList();
             RowList.Clear();
             RowList.AddRange(fixedRows);
             RowList.AddRange(data);
@@ -280,10 +256,6 @@ namespace C1.Win.C1FlexGrid
             return -1;
         }
 
-        protected virtual Image GetCellImage(int row, int col) => null;
-        protected virtual Color GetCellForeColor(int row, int col) => Color.Empty;
-        protected virtual ContentAlignment? GetCellAlignment(int row, int col) => null;
-
         protected override void OnPaint(PaintEventArgs e)
         {
             var g = e.Graphics;
@@ -304,35 +276,19 @@ namespace C1.Win.C1FlexGrid
                         bool isFixed = r < Rows.Fixed || c < Cols.Fixed;
                         var style = GetCellStyleDisplay(r, c);
                         var back = style != null && !style.BackColor.IsEmpty ? style.BackColor : isFixed ? SystemColors.Control : BackColor;
-                        var fore = GetCellForeColor(r, c);
-                        if (fore.IsEmpty) fore = style != null && !style.ForeColor.IsEmpty ? style.ForeColor : ForeColor;
+                        var fore = style != null && !style.ForeColor.IsEmpty ? style.ForeColor : ForeColor;
                         if (!isFixed && HighLight == HighLightEnum.Always && r == Row && c == Col) { back = SystemColors.Highlight; fore = SystemColors.HighlightText; }
                         using (var b = new SolidBrush(back)) g.FillRectangle(b, rect);
                         g.DrawRectangle(gridPen, rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
-                        var textRect = rect;
-                        var img = GetCellImage(r, c);
-                        if (img != null)
-                        {
-                            g.DrawImage(img, rect.X + 2, rect.Y + (h - Math.Min(img.Height, h)) / 2, Math.Min(img.Width, w - 2), Math.Min(img.Height, h));
-                            textRect.X += img.Width + 2; textRect.Width -= img.Width + 2;
-                        }
                         var value = this[r, c];
                         string text = value is bool bv ? (bv ? "\u2611" : "\u2610") : Convert.ToString(value);
-                        var align = GetCellAlignment(r, c) ?? style?.TextAlign ?? (value is bool ? ContentAlignment.MiddleCenter : ContentAlignment.MiddleLeft);
-                        TextRenderer.DrawText(g, text, style?.Font ?? Font, Rectangle.Inflate(textRect, -2, 0), fore, ToFlags(align));
+                        var flags = TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter | (value is bool ? TextFormatFlags.HorizontalCenter : 0);
+                        TextRenderer.DrawText(g, text, Font, Rectangle.Inflate(rect, -2, 0), fore, flags);
                         x += w;
                     }
                     y += h;
                 }
             }
-        }
-
-        private static TextFormatFlags ToFlags(ContentAlignment a)
-        {
-            var f = TextFormatFlags.SingleLine | TextFormatFlags.EndEllipsis | TextFormatFlags.VerticalCenter;
-            if (a == ContentAlignment.MiddleCenter || a == ContentAlignment.TopCenter || a == ContentAlignment.BottomCenter) f |= TextFormatFlags.HorizontalCenter;
-            if (a == ContentAlignment.MiddleRight || a == ContentAlignment.TopRight || a == ContentAlignment.BottomRight) f |= TextFormatFlags.Right;
-            return f;
         }
 
         /// <summary>The cell under a client point, or false.</summary>
@@ -429,7 +385,7 @@ namespace C1.Win.C1FlexGrid
         /// <summary>Stores an edited value, converted to the column's DataType, and raises AfterEdit.</summary>
         private void CommitEdit(int row, int col, object value)
         {
-            var type = GetCellStyleDisplay(row, col)?.DataType ?? ColList[col].DataType;
+            var type = ColList[col].DataType;
             if (type != null && value != null && type != typeof(object))
             {
                 try { value = Convert.ChangeType(value, type); } catch (Exception) { return; }

@@ -12,14 +12,11 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarItemVisibility { Always, Never, OnlyInCustomizing, OnlyInRuntime }
-    public enum BarDockStyle { None, Left, Top, Right, Bottom, Standalone }
+    public enum BarItemVisibility { Always, Never }
+    public enum BarDockStyle { None, Left, Top, Right, Bottom }
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
-        public BarItem Item { get; }
-        public BarItemLink Link { get; }
     }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
@@ -92,7 +89,7 @@ namespace DevExpress.XtraBars
 
         public event ItemClickEventHandler ItemClick;
 
-        internal virtual void OnClick(BarItemLink link) => ItemClick?.Invoke(this, new ItemClickEventArgs(this, link));
+        internal virtual void OnClick() => ItemClick?.Invoke(this, new ItemClickEventArgs());
 
         /// <summary>Copies caption, hint, image and state onto every strip item showing this item.</summary>
         internal virtual void Update()
@@ -102,7 +99,7 @@ namespace DevExpress.XtraBars
                 s.Text = mCaption;
                 s.ToolTipText = mHint;
                 s.Enabled = mEnabled;
-                s.Visible = mVisibility != BarItemVisibility.Never && mVisibility != BarItemVisibility.OnlyInCustomizing;
+                s.Visible = mVisibility != BarItemVisibility.Never;
                 s.Image = (Manager?.Images as ImageCollection)?[mImageIndex];
                 if (s is ToolStripButton && s.Image != null) s.DisplayStyle = ToolStripItemDisplayStyle.Image;
             }
@@ -119,11 +116,11 @@ namespace DevExpress.XtraBars
         /// <summary>Raised after a click has toggled Checked, like ItemClick.</summary>
         public event ItemClickEventHandler ItemPress;
 
-        internal override void OnClick(BarItemLink link)
+        internal override void OnClick()
         {
             Checked = !Checked;
-            ItemPress?.Invoke(this, new ItemClickEventArgs(this, link));
-            base.OnClick(link);
+            ItemPress?.Invoke(this, new ItemClickEventArgs());
+            base.OnClick();
         }
 
         internal override void Update()
@@ -288,7 +285,7 @@ namespace DevExpress.XtraBars
                 {
                     shown = asMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
                 }
-                shown.Click += (s, e) => item.OnClick(link);
+                shown.Click += (s, e) => item.OnClick();
                 item.Shown.Add(shown);
                 target.Add(shown);
                 item.Update();

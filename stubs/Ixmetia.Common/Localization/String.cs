@@ -62,9 +62,6 @@ namespace Ixmetia.Common.Localization
         public override string ToString() => Value;
 
         [OnDeserialized]
-        private void OnDeserialized(StreamingContext context)
-        {
-            mLocalization = context.Context as ILocalizationManager;
-        }
+        private void OnDeserialized(StreamingContext context) => mLocalization = context.Context as ILocalizationManager;
     }
 }
