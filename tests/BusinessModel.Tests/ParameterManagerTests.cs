@@ -7,7 +7,6 @@ using DRASATOR.BusinessModel.ViewModels.ParameterViewModels;
 using Ixmetia.Common.Dispatching;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.IDTMKitRemote;
 using Moq;
 using Persistence = DRASATOR.BusinessModel.Parameter.Persistence;
 using NUnit.Framework;

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DRASATOR.BusinessModel;
-using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceControlsLib.Dtm3Gui;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.GuiActions;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;

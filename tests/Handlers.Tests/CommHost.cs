@@ -2,7 +2,6 @@ using System;
 using DRASATOR.DTMLib.DeviceTypes;
 using DRASATOR.LevelControlLib.Engine;
 using Ixmetia.Common.Localization;
-using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.IO;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.HartLib.Loader;
-using Ixmetia.DTMKit.DeviceDescription;
 using Jigfdt.Fdt100;
 using NUnit.Framework;
 

@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.DeviceDescription;
-using DRASATOR.DTMLib;
 using DRASATOR.DTMLib.Communication.HighLevelCommandFactory;
 using DRASATOR.DTMLib.Loader;
 using DRASATOR.IDTMLib.DtmFunctions.Histogram;
@@ -17,7 +16,6 @@ using DRASATOR.PumpAnalyis;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
-using Ixmetia.IDTMKitRemote;
 using Ixmetia.ProtocolContract;
 using NUnit.Framework;
 

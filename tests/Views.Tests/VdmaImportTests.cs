@@ -1,15 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Reflection;
 using System.Text;
 using DRASATOR.BusinessModel;
-using DRASATOR.BusinessModel.Parameter;
 using DRASATOR.BusinessModel.Parameter.Logic;
 using DRASATOR.VdmaImport;
 using DRASATOR.VdmaImport.Infrastucture.Workers;
-using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Configuration;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.IDTMKitRemote;
