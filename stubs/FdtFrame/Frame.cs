@@ -7,10 +7,10 @@
 //   online|offline <tag>                      upload|download <tag>
 //   params <tag> [<path>]                     functions <tag>           doc <tag> [<functionId>]
 //   invoke <tag> <functionId>                 open <tag> <functionId>   screenshot <file>
-//   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window)
+//   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window; OK presses its OK button)
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
-//   click <text>    shown <text>              (click a menu/tool bar item or button of the last window; is a text shown in it)
+//   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window; is a text shown in it)
 //   select <label>=<item>                     (pick an item of the list beside a label of the last window)
 // A '_' in a tag stands for a space.
 // Exit code 1 when a command failed.
@@ -108,7 +108,9 @@ namespace FdtFrame
             Ev("Dialog", dialog.Text, answer);
             // "buttonOk=<text>" types the text into the window's first text field (a file dialog's name) first.
             if (answer.Contains('=')) { All(dialog).First(c => c.Visible && (c is TextBox || c is ComboBox b && b.DropDownStyle == ComboBoxStyle.DropDown)).Text = answer.Substring(answer.IndexOf('=') + 1); answer = answer.Remove(answer.IndexOf('=')); }
-            if (answer == "buttonOk" && dialog.AcceptButton != null) dialog.AcceptButton.PerformClick();
+            // OK: the window's accept button, else its button labelled OK, as a user presses it.
+            var ok = dialog.AcceptButton ?? All(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && b.Enabled && b.Text.Replace("&", "").Trim().Equals("OK", StringComparison.OrdinalIgnoreCase));
+            if (answer == "buttonOk" && ok != null) ok.PerformClick();
             else dialog.DialogResult = answer == "buttonCancel" ? DialogResult.Cancel : answer == "buttonYes" ? DialogResult.Yes : answer == "buttonNo" ? DialogResult.No : DialogResult.OK;
         }
 
@@ -335,14 +337,16 @@ namespace FdtFrame
             Say("select " + label, list.Text);
         }
 
-        /// <summary>Clicks a menu or tool bar item or a button of the last window by its text.</summary>
+        /// <summary>Clicks a menu or tool bar item, a button or a check box (ticks or clears it) of the last window by its text.</summary>
         void Click(string text)
         {
             var controls = All(last ?? throw new InvalidOperationException("no window is open")).ToList();
             IEnumerable<ToolStripItem> Items(ToolStripItemCollection items) =>
                 items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? Items(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()));
             var item = controls.OfType<ToolStrip>().SelectMany(t => Items(t.Items)).FirstOrDefault(i => i.Text.Replace("&", "") == text);
+            var box = controls.OfType<CheckBox>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == text);
             if (item != null) item.PerformClick();
+            else if (box != null) box.Checked = !box.Checked;
             else (controls.OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == text) ?? throw new ArgumentException("nothing to click named " + text)).PerformClick();
             Pump(500);
             Say("click " + text, true);
