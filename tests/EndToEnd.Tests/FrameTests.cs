@@ -10,7 +10,7 @@ namespace EndToEnd.Tests
     /// The stand-in frame, run as a user runs it from the README, on the shipped DTM data: after the
     /// setup step has written the install paths, the comm DTM and the device DTMs run their jobs.
     /// </summary>
-    public class FrameTests
+    public partial class FrameTests
     {
         static readonly string Repo = Path.GetFullPath(Path.Combine(TestContext.CurrentContext.TestDirectory, "../../../../.."));
         string mRun;
