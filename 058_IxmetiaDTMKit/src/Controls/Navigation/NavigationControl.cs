@@ -398,9 +398,11 @@ namespace Ixmetia.DTMKit.Controls.Navigation
             // Tag holds the last node selected on this tab, set in Selected.
             Node selectedNode = this.tabControl.SelectedTab.Tag as Node;
 
+            // A tab whose tree is still empty has nothing to select (Mono raises this event when
+            // AddTree adds the first tab).
+            if ((this.tabControl.SelectedTab.Controls[0] as TreeView).Nodes.Count == 0) return;
 
-            // Without a stored node the first root node is selected; this throws if the tab's tree
-            // is empty.
+            // Without a stored node the first root node is selected.
             if (selectedNode == null)   // happens first time and when switching from a page without Nodes
             {
                 (this.tabControl.SelectedTab.Controls[0] as TreeView).SelectedNode = (this.tabControl.SelectedTab.Controls[0] as TreeView).Nodes[0];
