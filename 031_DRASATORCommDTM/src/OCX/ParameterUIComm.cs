@@ -57,6 +57,16 @@ namespace DRASATOR.CommDTM.OCX
 		}
 
         /// <summary>
+        /// The COM port choices are the ports of this computer when the window opens.
+        /// </summary>
+        public override void Init(DTMBObase bo, int functionId)
+        {
+            mParametersHandler = bo.Kernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters;
+            UpdateComPortParameter(bo);
+            base.Init(bo, functionId);
+        }
+
+        /// <summary>
         /// Rebuilds the choice list of the user COM port parameter. Nothing happens until
         /// mParametersHandler is set or when the parameter is not found.
         /// </summary>
