@@ -114,6 +114,8 @@ namespace DRASATOR.OPC.Communication
             opcServerSelection.Label = new Label(Localization, "", "");
             opcServerSelection.Label.Text.Add("en", "OPC Server");
             opcServerSelection.SlotAddress = 2;
+            // A text value: kept in the project as text (see ParameterValue.DeSerialize).
+            opcServerSelection.DeviceDataType = Ixmetia.ProtocolContract.ParameterDataType.String;
             opcServerSelection.ReadOnly = false;
             opcServerSelection.CheckCanBeChanged = false;
             // Casting -1 sets every access-rights bit, so any user may read the selection.
