@@ -2,7 +2,8 @@
 # Stands in for a device on a serial port: makes a pty pair in the current folder (COM3 for the
 # code, DEV for the device) and runs the device simulator on DEV with the given table.
 # Usage: run-device.sh [table]   (default: pumpcontrol.txt beside this script)
-# The code's side then runs with LD_PRELOAD=<this folder>/libptyshim.so so that SerialPort opens COM3.
+# The code's side then runs with LD_PRELOAD=<this folder>/libptyshim.so so that SerialPort opens COM3
+# (its port list shows it as /dev/ttyS-COM3).
 here=$(cd "$(dirname "$0")" && pwd)
 rm -f COM3 DEV
 socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=DEV &

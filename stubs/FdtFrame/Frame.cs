@@ -7,11 +7,12 @@
 //   online|offline <tag>                      upload|download <tag>
 //   params <tag> [<path>]                     functions <tag>           doc <tag> [<functionId>]
 //   invoke <tag> <functionId>                 open <tag> <functionId>   screenshot <file>
+//   scan <tag>                                (scan the DTM's channels and add the DTMs of the devices found)
 //   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window; OK presses its OK button)
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
 //   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window; is a text shown in it)
-//   select <label>=<item>                     (pick an item of the list beside a label of the last window)
+//   select <label>=<item>                     (pick an item of the list beside a label of the last window and press Enter)
 // A '_' in a tag stands for a space.
 // Exit code 1 when a command failed.
 using System;
@@ -130,6 +131,7 @@ namespace FdtFrame
                 case "functions": Say(a[1] + " GetFunctions", As<IDtm>(Dtm(a[1])).GetFunctions("")); break;
                 case "doc": Say(a[1] + " GetDocumentation", As<IDtmDocumentation>(Dtm(a[1])).GetDocumentation(a.Length > 2 ? Call(a[2]) : "")); break;
                 case "invoke": { var id = NewId(); Say($"{a[1]} InvokeFunctionRequest {id}", As<IDtm>(Dtm(a[1])).InvokeFunctionRequest(id, Call(a[2]))); break; }
+                case "scan": Scan(Dtm(a[1])); break;
                 case "open": Open(Dtm(a[1]), Call(a[2])); break;
                 case "screenshot": Screenshot(rest); break;
                 case "field": Say("field " + rest, Field(rest).Text); break;
@@ -313,6 +315,39 @@ namespace FdtFrame
             return id;
         }
 
+        readonly System.Collections.Concurrent.ConcurrentDictionary<string, string> scanResponses = new System.Collections.Concurrent.ConcurrentDictionary<string, string>();
+
+        /// <summary>
+        /// Scans the channels of a DTM as a frame does: IFdtChannelScan.ScanRequest, the answer in
+        /// OnScanResponse; for each device it names (its type id), the catalogue's DTM whose
+        /// IDtmInformation2 device identification holds that type id is added under the channel.
+        /// </summary>
+        void Scan(Node n)
+        {
+            foreach (var channel in nodes.Where(x => x.IsChannel && x.Up == n && x.Dtm is IFdtChannelScan).ToList())
+            {
+                string id = NewId(), response = null;
+                bool scanning = ((IFdtChannelScan)channel.Dtm).ScanRequest(id, "");
+                Say($"{channel.Tag} ScanRequest {id}", scanning);
+                for (int i = 0; scanning && i < 100 && !scanResponses.TryGetValue(id, out response); i++) Pump(100);
+                foreach (XmlElement found in response == null ? new XmlElement[0] : Xml(response).GetElementsByTagName("ScanIdentification", "*").Cast<XmlElement>())
+                {
+                    string typeId = TypeId(found), bus = ((XmlElement)found.ParentNode).GetAttribute("fdt:busCategory");
+                    var cat = Catalogue().FirstOrDefault(c => Identifies(c, bus, typeId))
+                        ?? throw new ArgumentException("no DTM in the catalogue for the device of type id " + typeId);
+                    Add(cat.ProgId, NewTag(cat.Name), n, channel.ChannelNo, null, cat.DeviceType).Cat = cat;
+                }
+            }
+        }
+
+        bool Identifies(Cat c, string bus, string typeId)
+        {
+            try { return Create(c.ProgId) is IDtmInformation2 d && d.GetDeviceIdentificationInformation("", bus) is string x && x.Length > 0 && TypeId(Xml(x).DocumentElement) == typeId; }
+            catch (Exception) { return false; } // a DTM class that can't tell it outside a project
+        }
+
+        static string TypeId(XmlElement e) => e?.SelectSingleNode(".//*[local-name()='IdTypeID']/@*[local-name()='typeID']")?.Value;
+
         /// <summary>The text box in the row of the last window whose label holds the text.</summary>
         TextBox Field(string label) => Field<TextBox>(label);
 
@@ -333,6 +368,8 @@ namespace FdtFrame
         {
             var list = Field<ComboBox>(label);
             list.SelectedItem = list.Items.Cast<object>().FirstOrDefault(i => list.GetItemText(i) == item) ?? throw new ArgumentException("no item " + item + " in " + label);
+            // Enter accepts the choice where the window asks for it (a DTM's parameter list).
+            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { Message.Create(list.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.Return, IntPtr.Zero), Keys.Return });
             Pump(300);
             Say("select " + label, list.Text);
         }
@@ -449,7 +486,11 @@ namespace FdtFrame
         public void OnProgress(string systemTag, string title, short percent, bool show) => Ev(nameof(OnProgress), systemTag, title, percent, show);
         public void OnDownloadFinished(string invokeId, bool success) => Ev(nameof(OnDownloadFinished), invokeId, success);
         public void OnUploadFinished(string invokeId, bool success) => Ev(nameof(OnUploadFinished), invokeId, success);
-        public void OnScanResponse(string invokeId, string response) => Ev(nameof(OnScanResponse), invokeId, response);
+        public void OnScanResponse(string invokeId, string response)
+        {
+            Ev(nameof(OnScanResponse), invokeId, response);
+            scanResponses[invokeId] = response;
+        }
         public void OnItemListResponse(string invokeId, string response) => Ev(nameof(OnItemListResponse), invokeId, response);
         public void OnReadResponse(string invokeId, string response) => Ev(nameof(OnReadResponse), invokeId, response);
 
