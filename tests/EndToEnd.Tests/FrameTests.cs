@@ -89,7 +89,11 @@ namespace EndToEnd.Tests
         /// scan settings), the plug-in's scan connects the comm DTM to the device stand-in with the table, builds the
         /// device table, adds the device DTM and opens its window; then the script's steps. The frame's output.
         /// </summary>
-        string DeviceSession(string part, string table, params string[] lines)
+        string DeviceSession(string part, string table, params string[] lines) =>
+            OnDevice(table, () => RunFrame(part, new[] { "plugin DRASATOR.ExtensionPlugIn.AddInPW5", "wait 15000" }.Concat(lines).ToArray()));
+
+        /// <summary>Runs the frame while the device stand-in answers from the table.</summary>
+        string OnDevice(string table, System.Func<string> run)
         {
             string settings = Path.Combine(mRun, "settings.cs");
             File.WriteAllText(settings, "var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\DRASATOR\\ServiceTool\"); k.SetValue(\"ComPortDefault\", \"COM3\"); k.Close();\n" +
@@ -102,7 +106,7 @@ namespace EndToEnd.Tests
             {
                 for (int i = 0; i < 100 && !File.Exists(Path.Combine(mRun, "COM3")); i++) Thread.Sleep(100);
                 Thread.Sleep(2000);
-                return RunFrame(part, new[] { "plugin DRASATOR.ExtensionPlugIn.AddInPW5", "wait 15000" }.Concat(lines).ToArray());
+                return run();
             }
             finally
             {
