@@ -142,6 +142,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
                 toolView.mTreeView.TopNode.Remove();
                 // add _DEVICE_ node
                 toolView.CreateRootNode(toolView.mTreeView);
+                toolView.mTreeView.Nodes[0].Tag = toolView.mDeviceContainer.Id;
                 // refresh all containers treeview structur 
                 toolView.CreateGroupNodes(toolView.mTreeView.Nodes[0], toolView.mDeviceContainer.CombinedViewOnSubDevices.Group, true);
                 toolView.SetFontColorOfAllChildNodes(toolView.mTreeView.Nodes[0]);

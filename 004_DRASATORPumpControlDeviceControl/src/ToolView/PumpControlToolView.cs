@@ -24,6 +24,8 @@ namespace DRASATOR.PumpControlDeviceControlsLib.ToolView
         {
             // Only the first device container of the kernel is used.
             mDeviceContainer = mKernel.DeviceContainers[0] as DeviceContainer;
+            // The root nodes' tags hold the container id (GetContainerIdFromNode).
+            mTreeView.Nodes[0].Tag = mTreeView3Level.Nodes[0].Tag = mDeviceContainer.Id;
 
             CreateGroupNodes(mTreeView.Nodes[0], mDeviceContainer.CombinedViewOnSubDevices.Group, true);
             CreateGroupNodes(mTreeView3Level.Nodes[0], mDeviceContainer.CombinedViewOnSubDevices.Group, false);
@@ -39,7 +41,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib.ToolView
         protected override void OnNodeSelected(TreeNode selectedNode, bool isTreeViewAllLevelSupported)
         {
             int containerId = GetContainerIdFromNode(selectedNode);
-            foreach (IDTMPO c in mViewManager.InstantiatedControls)
+            foreach (IDtm2Component c in mViewManager.InstantiatedControls)
             {
                 if (isTreeViewAllLevelSupported == false)
                 {

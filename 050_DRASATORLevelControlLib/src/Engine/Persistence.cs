@@ -23,8 +23,10 @@ namespace DRASATOR.LevelControlLib.Engine
     /// </summary>
     protected override bool OnLoad(UCOMIStream pb)
     {
-      // Load fills dtmInitInfo, and only after that is it handed to the parameters. The call
-      // assumes Parameters is a ParametersNew.
+      // Load fills dtmInitInfo, and only after that is it handed to the parameters. The older
+      // parameter model (the HART DTM's) keeps the base's record instead.
+      if (!(BO.Kernel.Configuration.Parameters is ParametersNew))
+        return base.OnLoad(pb);
       string dtmInitInfo = "";
       
       Load(pb, ref dtmInitInfo);
@@ -37,6 +39,8 @@ namespace DRASATOR.LevelControlLib.Engine
 
     protected override bool OnSave(UCOMIStream pb)
     {
+      if (!(BO.Kernel.Configuration.Parameters is ParametersNew))
+        return base.OnSave(pb);
       // get the dtmInitInfo from parameters
       string dtmInitInfo = ((ParametersNew)BO.Kernel.Configuration.Parameters).Persistence.SerializeDtmInitInfo();
 

@@ -376,13 +376,13 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public ArrayList Parameters { get; } = new ArrayList();
         public ArrayList Groups { get; } = new ArrayList();
 
-        /// <summary>The direct sub group whose name is id, or this group when it is named so.</summary>
+        /// <summary>The direct sub group whose identifier (e.g. "3-1") is id, or this group when it has that identifier.</summary>
         public ParameterGroup GetGroupByID(string id)
         {
-            if (Name == id)
+            if (Identifier?.Text.Value == id)
                 return this;
             foreach (ParameterGroup group in Groups)
-                if (group.Name == id)
+                if (group.Identifier?.Text.Value == id)
                     return group;
             return null;
         }

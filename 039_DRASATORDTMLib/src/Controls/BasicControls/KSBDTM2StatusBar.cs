@@ -71,9 +71,9 @@ namespace DRASATOR.DTMLib.Controls.BasicControls
 
         void IDtm2Component.InitDtm2(IParameterDataSetBase dataSet, DTMBObase bo)
         {
-        	// The data set must be an IGlobalParameterDataSet; any other type throws
-        	// InvalidCastException.
-        	var ds = ((IGlobalParameterDataSet)dataSet).Parent;
+        	// The DTM2 GUI hands an IGlobalParameterDataSet (its parent is kept); the classic main
+        	// GUI hands its own data set.
+        	var ds = dataSet is IGlobalParameterDataSet global ? global.Parent : dataSet;
             DataSet = (IParameterDataSetBase)ds;
             // mBO becomes null if bo is not a DTMBO, and the later Kernel accesses then throw.
             this.mBO = bo as DTMBO;
