@@ -8,15 +8,16 @@ using NUnit.Framework;
 namespace HartLib.Tests
 {
     /// <summary>
-    /// The HART positioner's description (015 Data/HartPositioner.xml) loaded through 005's loader,
-    /// then parameters uploaded through 005's online manager over the HART channel stand-in.
+    /// The HART positioner's description (015 src/Firmware/Default.xml) loaded through 005's loader,
+    /// then parameters uploaded through 005's online manager over the channel of the HART
+    /// communication DTM stand-in (stubs/HartCommDtm), answering from its table positioner.txt.
     /// </summary>
     [TestFixture, Apartment(System.Threading.ApartmentState.STA)]
     public class OnlineManagerTests
     {
         HartHost mHost;
         DRASATOR.HartLib.Parameter.Manager mManager;
-        HartChannel mChannel;
+        HartCommDtm.HartChannel mChannel;
 
         [SetUp]
         public void LoadDescriptionAndGoOnline()
@@ -27,7 +28,7 @@ namespace HartLib.Tests
             mManager.BuildViews();
             string xml = File.ReadAllText(Path.Combine(TestContext.CurrentContext.TestDirectory, "Data", "HartPositioner.xml"));
             Assert.That(new XmlParameterLoader(mHost, false, false).Parse(mManager, (DeviceView)mManager.Views[0], xml), Is.True);
-            mChannel = new HartChannel();
+            mChannel = new HartCommDtm.HartChannel("hart/HART", HartCommDtm.HartDevice.Load(Path.Combine(TestContext.CurrentContext.TestDirectory, "positioner.txt")));
             Assert.That(((IDtm)mHost).SetCommunication(mChannel), Is.True);
         }
 
@@ -44,9 +45,8 @@ namespace HartLib.Tests
         [Test]
         public void Upload_DecodesSharedByteBitFieldsAndOffsetValueOfOneCommand()
         {
-            // Command 48: byte 0 = 0xB4 holds actuator mode (mask 0x0F) and alarm group (mask 0xF0,
-            // shift 4); the extended status sits 5 bytes after it.
-            mChannel.Device[48] = "B4000000000042";
+            // Command 48 of the table: byte 0 = 0xB4 holds actuator mode (mask 0x0F) and alarm group
+            // (mask 0xF0, shift 4); the extended status 0x42 sits 5 bytes after it.
             Upload("actuatorMode", "alarmGroup", "extendedStatus");
 
             Assert.That(mChannel.Requests.Count, Is.EqualTo(1));
@@ -59,8 +59,7 @@ namespace HartLib.Tests
         [Test]
         public void Upload_DecodesPackedStringsByTheirByteLength()
         {
-            // Command 13: 6 bytes packed tag, then 12 bytes packed descriptor.
-            mChannel.Device[13] = "40F4C95093CE" + "0CF39448F320581316160C37";
+            // Command 13: 6 bytes packed tag, then 12 bytes packed descriptor (and the date).
             Upload("tag");
 
             Assert.That(Value("tag"), Is.EqualTo("POSITION"));

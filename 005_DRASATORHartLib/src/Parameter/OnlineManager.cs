@@ -729,6 +729,14 @@ namespace DRASATOR.HartLib.Parameter
       IOEnabled = true;
     }
 
+    /// <summary>
+    /// A HART device sits under a HART communication DTM, which has no DRASATOR device list: the
+    /// base's identification check on SetCommunication is not subscribed, as CheckDevice skips it.
+    /// </summary>
+    public override void OnSetDevice(DTMDeviceType devicetype)
+    {
+    }
+
     protected override bool CheckDeviceType()
     {
       return true;

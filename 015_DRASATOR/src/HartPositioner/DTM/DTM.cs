@@ -38,6 +38,17 @@ namespace DRASATOR.HartPositioner.DTM
 		{		
 		}
 
+		/// <summary>
+		/// The settings are those of a HART DTM: its device is addressed by the polling address 0,
+		/// not by the long address of the DRASATOR devices (ConfigurationManagerBase.IsHartDtmInstantiated).
+		/// </summary>
+		protected override void OnBeforeMakeKernel()
+		{
+			base.OnBeforeMakeKernel();
+			mConfigurationManager.IsHartDtmInstantiated = true;
+			mDtmSettings = mConfigurationManager.LoadDtmSettings(this);
+		}
+
 		protected override Ixmetia.DTMKit.Engine.Kernel MakeKernel()
 		{
 			KernelConfiguration config = new KernelConfiguration();
