@@ -15,7 +15,7 @@ namespace DeviceLink.Tests
     /// </summary>
     public class DeviceLinkTests
     {
-        [TestCase("service", "pumpcontrol.txt", "deviceid=42", "1500", "1600")]
+        [TestCase("service", "pumpcontrol.txt", "deviceid=65537", "1500", "1600")]
         [TestCase("drasatormodbus", "pumpmeter.txt", "deviceid=42", "1500", "1600")]
         [TestCase("servicem", "pumpcontrol.txt", "protocol=Service/M1", "1500", "1600")]
         [TestCase("reel", "pumpdrive.txt", "softwareversion=PumpDrive 080606", "10", "20")]
