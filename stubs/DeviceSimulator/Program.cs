@@ -60,7 +60,8 @@ namespace DeviceSimulator
 
         static byte[] Answer(DeviceTable t, byte[] frame)
         {
-            if (frame[0] == '$') return ServiceProtocol.Handle(t, frame);
+            // Only a device with a product id (fc 15) speaks the service protocol.
+            if (frame[0] == '$') return t.ProductId.Length == 0 ? null : ServiceProtocol.Handle(t, frame);
             int n = frame.Length - 2;
             if (n < 2 || DeviceTable.Crc16(frame, n, 0xFFFF) != (frame[n] | frame[n + 1] << 8))
             {
