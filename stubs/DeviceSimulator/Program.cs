@@ -78,6 +78,7 @@ namespace DeviceSimulator
                 case 0x44: return n == 6 ? DrasatorModbus.Handle(t, f, 3, true) : ServiceM.Handle(t, f);
                 case 0x42: return n == 7 + f[6] ? DrasatorModbus.Handle(t, f, 3, true) : ServiceM.Handle(t, f);
                 case 0x48: return ServiceM.Handle(t, f);
+                case 0x64: case 0x65: return ServiceMServices.Handle(t, f);
                 default: return ReelModbus.Handle(t, f);
             }
         }
