@@ -53,7 +53,7 @@ namespace AxSHDocVw
         }
     }
 
-    public class AxWebBrowser : Control
+    public class AxWebBrowser : UserControl // a UserControl lays out its docked document view under Mono (a plain Control does not)
     {
         private readonly TextBox mView = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, Dock = DockStyle.Fill, WordWrap = true };
         private HtmlDocument mDocument;

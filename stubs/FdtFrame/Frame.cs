@@ -106,8 +106,15 @@ namespace FdtFrame
             if (dialog == null || answers.Count == 0) return;
             string answer = answers.Dequeue();
             Ev("Dialog", dialog.Text, answer);
-            // "buttonOk=<text>" types the text into the window's first text field (a file dialog's name) first.
-            if (answer.Contains('=')) { All(dialog).First(c => c.Visible && (c is TextBox || c is ComboBox b && b.DropDownStyle == ComboBoxStyle.DropDown)).Text = answer.Substring(answer.IndexOf('=') + 1); answer = answer.Remove(answer.IndexOf('=')); }
+            // "buttonOk=<text>" types the text into the window's first text field (a file dialog's name) first;
+            // a number field (NumericUpDown) takes it when Enter is pressed, as a user does.
+            if (answer.Contains('='))
+            {
+                var field = All(dialog).First(c => c.Visible && (c is TextBox || c is ComboBox b && b.DropDownStyle == ComboBoxStyle.DropDown));
+                field.Text = answer.Substring(answer.IndexOf('=') + 1);
+                if (field.Parent is UpDownBase) PressEnter(field);
+                answer = answer.Remove(answer.IndexOf('='));
+            }
             // OK: the window's accept button, else its button labelled OK, as a user presses it.
             var ok = dialog.AcceptButton ?? All(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && b.Enabled && b.Text.Replace("&", "").Trim().Equals("OK", StringComparison.OrdinalIgnoreCase));
             if (answer == "buttonOk" && ok != null) ok.PerformClick();
@@ -360,10 +367,17 @@ namespace FdtFrame
             var box = Field(label);
             box.Focus();
             box.Text = value;
-            var enter = Message.Create(box.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.Return, IntPtr.Zero);
-            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { enter, Keys.Return });
+            PressEnter(box);
             Pump(500);
             Say("edit " + label, box.Text);
+        }
+
+        static void PressEnter(Control box)
+        {
+            var enter = Message.Create(box.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.Return, IntPtr.Zero);
+            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { enter, Keys.Return });
+            // A number field (NumericUpDown) takes the typed text on the Enter key's character.
+            if (box.Parent is UpDownBase) typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
         }
 
         void Screenshot(string file)
