@@ -62,7 +62,7 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
                 ChartSeriesViewModel series;
                 if (!mSeries.TryGetValue(key, out series))
                 {
-                    series = new ChartSeriesViewModel(mSeries.Count, key, value, value, 2, ToColor(ChartPalette.GetOpaqueColorByIndex(mSeries.Count)), key, key);
+                    series = new ChartSeriesViewModel(mSeries.Count, key, value, value, 2, Colors[mSeries.Count % Colors.Length], dataObject.Name, dataObject.Name);
                     mSeries.Add(key, series);
                 }
                 series.ProcessValueData.Add(new TimeValueDataModel(DateTime.Now, value));
@@ -72,7 +72,8 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
             }
         }
 
-        private static Color ToColor(System.Windows.Media.Color c) => Color.FromArgb(c.A, c.R, c.G, c.B);
+        // The curves' colours (the chart palette's are WPF colours, which Mono doesn't have).
+        private static readonly Color[] Colors = { Color.RoyalBlue, Color.DarkOrange, Color.ForestGreen, Color.Crimson, Color.Purple, Color.Teal };
 
         private void OnCyclicUploadFinished(object sender, UpDownloadFinishedEventArgs e)
         {
@@ -106,8 +107,10 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
             mIsOnline = isOnline;
         }
 
+        /// <summary>Ends the cyclic upload of its process values (registered under this view's type).</summary>
         public void PrepareToRelease()
         {
+            mCyclicUpdater?.UnregisterView(GetType());
             CyclicUpdater = null;
         }
 

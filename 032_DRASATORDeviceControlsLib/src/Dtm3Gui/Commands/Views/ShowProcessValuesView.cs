@@ -13,11 +13,15 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views {
 
 		/// <summary>
 		/// The trend control is built on the shared cyclic updater, so it reads the same update
-		/// interval that the settings form writes.
+		/// interval that the settings form writes; the start service registers the process values
+		/// of the user settings for it, which the cyclic upload then brings.
 		/// </summary>
 		protected override IDtm2Component GetOrInstantiateView(CommandInfo commandInfo = null) {
 			var processor = DtmGuiManager.OnlineServices.CyclicUpdater;
-			return new TrendControl(Localization, processor);
+			var view = new TrendControl(Localization, processor);
+			var start = DtmGuiManager.OnlineServices.StartCyclicUploadService;
+			if (start.IsEnabled) start.Execute();
+			return view;
 		}
 	}
 }
