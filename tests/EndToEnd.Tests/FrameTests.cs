@@ -87,7 +87,7 @@ namespace EndToEnd.Tests
         /// <summary>
         /// As a user: the COM port chosen (ComReg -setcomport) and automatic port detection off (the comm DTM's
         /// scan settings), the plug-in's scan connects the comm DTM to the device stand-in with the table, builds the
-        /// device table, adds the device DTM and opens its window; then the script's steps. The frame's output.
+        /// device table, adds the device DTM and opens its window; then the script's steps. The frame's output, then the device stand-in's.
         /// </summary>
         string DeviceSession(string part, string table, params string[] lines)
         {
@@ -96,13 +96,16 @@ namespace EndToEnd.Tests
                 "k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\QuaneVel\\QuaneVel 5.0\\ExtensionSettings\"); k.SetValue(\"AutoDetectCOMPort\", \"False\"); k.Close();\n");
             Run("csharp", $"\"{settings}\"", out _);
             var device = Process.Start(new ProcessStartInfo("setsid", $"sh \"{Path.Combine(Sim, "run-device.sh")}\" \"{Path.Combine(Sim, table)}\"") { UseShellExecute = false, WorkingDirectory = mRun, RedirectStandardOutput = true });
-            device.OutputDataReceived += (s, e) => { };
+            var deviceOutput = new System.Text.StringBuilder();
+            device.OutputDataReceived += (s, e) => { lock (deviceOutput) deviceOutput.AppendLine(e.Data); };
             device.BeginOutputReadLine();
             try
             {
                 for (int i = 0; i < 100 && !File.Exists(Path.Combine(mRun, "COM3")); i++) Thread.Sleep(100);
                 Thread.Sleep(2000);
-                return RunFrame(part, new[] { "plugin DRASATOR.ExtensionPlugIn.AddInPW5", "wait 15000" }.Concat(lines).ToArray());
+                string output = RunFrame(part, new[] { "plugin DRASATOR.ExtensionPlugIn.AddInPW5", "wait 15000" }.Concat(lines).ToArray());
+                // Then what the device stand-in printed.
+                lock (deviceOutput) return output + deviceOutput;
             }
             finally
             {
