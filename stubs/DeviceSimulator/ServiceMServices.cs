@@ -25,6 +25,8 @@ namespace DeviceSimulator
 
         public static byte[] Handle(DeviceTable t, byte[] f)
         {
+            // A device of another protocol (no Service/M protocol version, object 0x80) answers as before.
+            if (!t.Objects.TryGetValue(0x80, out var protocol) || !protocol.StartsWith("Service/M")) return ReelModbus.Handle(t, f);
             var head = f.Take(4).ToList();
             switch (f[1] << 8 | f[2])
             {
