@@ -11,7 +11,7 @@
 //   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window; OK presses its OK button)
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
-//   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window; is a text shown in it)
+//   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window; is a text shown in it, a list's rows too)
 //   select <label>=<item>                     (pick an item of the list beside a label of the last window and press Enter)
 // A '_' in a tag stands for a space.
 // Exit code 1 when a command failed.
@@ -107,8 +107,15 @@ namespace FdtFrame
             if (dialog == null || answers.Count == 0) return;
             string answer = answers.Dequeue();
             Ev("Dialog", dialog.Text, answer);
-            // "buttonOk=<text>" types the text into the window's first text field (a file dialog's name) first.
-            if (answer.Contains('=')) { All(dialog).First(c => c.Visible && (c is TextBox || c is ComboBox b && b.DropDownStyle == ComboBoxStyle.DropDown)).Text = answer.Substring(answer.IndexOf('=') + 1); answer = answer.Remove(answer.IndexOf('=')); }
+            // "buttonOk=<text>" types the text into the window's first text field (a file dialog's name) first;
+            // a number field (NumericUpDown) takes it when Enter is pressed, as a user does.
+            if (answer.Contains('='))
+            {
+                var field = All(dialog).First(c => c.Visible && (c is TextBox || c is ComboBox b && b.DropDownStyle == ComboBoxStyle.DropDown));
+                field.Text = answer.Substring(answer.IndexOf('=') + 1);
+                if (field.Parent is UpDownBase) PressEnter(field);
+                answer = answer.Remove(answer.IndexOf('='));
+            }
             // OK: the window's accept button, else its button labelled OK, as a user presses it.
             var ok = dialog.AcceptButton ?? All(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && b.Enabled && b.Text.Replace("&", "").Trim().Equals("OK", StringComparison.OrdinalIgnoreCase));
             if (answer == "buttonOk" && ok != null) ok.PerformClick();
@@ -137,7 +144,8 @@ namespace FdtFrame
                 case "field": Say("field " + rest, Field(rest).Text); break;
                 case "click": Click(rest); break;
                 case "select": Select(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
-                case "shown": Pump(500); Say("shown " + rest, All(last ?? throw new InvalidOperationException("no window is open")).Any(c => c.Visible && c.Text.Contains(rest))); break;
+                case "shown": Pump(500); Say("shown " + rest, All(last ?? throw new InvalidOperationException("no window is open")).Any(c => c.Visible && (c.Text.Contains(rest) ||
+                    c is ListView l && l.Items.Cast<ListViewItem>().Any(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(s => s.Text.Contains(rest)))))); break;
                 case "edit": Edit(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
                 case "save": Save(rest); break;
                 case "load": Load(rest); break;
@@ -397,10 +405,17 @@ namespace FdtFrame
             var box = Field(label);
             box.Focus();
             box.Text = value;
-            var enter = Message.Create(box.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.Return, IntPtr.Zero);
-            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { enter, Keys.Return });
+            PressEnter(box);
             Pump(500);
             Say("edit " + label, box.Text);
+        }
+
+        static void PressEnter(Control box)
+        {
+            var enter = Message.Create(box.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)Keys.Return, IntPtr.Zero);
+            typeof(Control).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { enter, Keys.Return });
+            // A number field (NumericUpDown) takes the typed text on the Enter key's character.
+            if (box.Parent is UpDownBase) typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
         }
 
         void Screenshot(string file)
