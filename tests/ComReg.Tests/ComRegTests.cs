@@ -113,7 +113,7 @@ namespace ComReg.Tests
 		}
 
 		[Test]
-		public void D_RemovesDrasatorEntryWithoutCodeBaseOnly()
+		public void D_RemovesDrasatorEntryWithoutCodeBaseAndOrphanedProgIdOnly()
 		{
 			const string bad = @"ClassesRoot\CLSID\{11111111-0000-0000-0000-000000000001}";
 			const string good = @"ClassesRoot\CLSID\{11111111-0000-0000-0000-000000000002}";
@@ -124,12 +124,18 @@ namespace ComReg.Tests
 			SetValue(good + @"\InprocServer32", "CodeBase", "file:///opt/x.dll");
 			SetValue(other + @"\ProgID", "", "Other.Thing.1");
 			Directory.CreateDirectory(KeyDir(other + @"\InprocServer32"));
+			// ProgIDs: one whose class the first pass removes, one whose class stays.
+			const string orphan = @"ClassesRoot\DRASATOR.Incomplete.1", kept = @"ClassesRoot\DRASATOR.Complete.1";
+			SetValue(orphan + @"\CLSID", "", "{11111111-0000-0000-0000-000000000001}");
+			SetValue(kept + @"\CLSID", "", "{11111111-0000-0000-0000-000000000002}");
 
 			Run("-d");
 
 			Assert.That(Directory.Exists(KeyDir(bad)), Is.False);
 			Assert.That(Value(good + @"\InprocServer32", "CodeBase"), Is.EqualTo("file:///opt/x.dll"));
 			Assert.That(Value(other + @"\ProgID", ""), Is.EqualTo("Other.Thing.1"));
+			Assert.That(Directory.Exists(KeyDir(orphan)), Is.False);
+			Assert.That(Value(kept + @"\CLSID", ""), Is.EqualTo("{11111111-0000-0000-0000-000000000002}"));
 		}
 
 		[Test]

@@ -301,8 +301,8 @@ namespace RalleTec
 				{
 					// Second pass: a DRASATOR ProgID whose CLSID no longer exists under HKCR\CLSID
 					// is removed. Running after the first pass catches ProgIDs orphaned by that
-					// pass. This match is case-sensitive, unlike the first pass.
-					if(subKeyName.StartsWith("DRASATOR"))
+					// pass. As in the first pass, the name is compared upper-cased.
+					if(subKeyName.ToUpper().StartsWith("DRASATOR"))
 					{
 						RegistryKey subKey = key2.OpenSubKey(subKeyName, true);
         
