@@ -35,8 +35,9 @@ namespace DRASATOR.ExtensionPlugIn.Assistant
         private void AutomaticScanButton_Click(object sender, EventArgs e)
         {
             this.Close();
-            // Runs on a thread-pool thread, not the UI thread, after the form is closed.
-            System.Threading.Tasks.Task.Run(() => mAssistentViewModel.StartAutomaticScan());
+            // Posted to the UI thread, so it runs after the form is closed; the scan's log window
+            // is then opened on the UI thread as at start-up.
+            System.Threading.SynchronizationContext.Current.Post(_ => mAssistentViewModel.StartAutomaticScan(), null);
         }
 
         private void DemoModeButton_Click(object sender, EventArgs e)

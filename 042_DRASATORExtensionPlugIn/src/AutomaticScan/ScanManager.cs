@@ -301,9 +301,9 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
         private async Task RemoveEmptyRootNodesAsync()
         {
             IQuaneVelProjectNode[] projectRootChildren = PlugInHelper.GetRootNodes(mQuanevelProject);
-            // Only direct root children without any child are removed. Nested nodes are not
-            // checked.
-            foreach (IQuaneVelProjectNode rootChild in projectRootChildren.Where(child => !child.Children.Any()))
+            // A DTM node's children are its channels: only root nodes none of whose channels holds
+            // a device are removed. Deeper nodes are not checked.
+            foreach (IQuaneVelProjectNode rootChild in projectRootChildren.Where(child => !child.Children.Any(channel => channel.Children.Any())))
             {
                 await PlugInHelper.BeginEndInvokeAsync(
                     (asyncCallback, state) => mQuanevelProject.BeginRemoveProjectNode(clsGuid.GetGuid(false), rootChild.Id, asyncCallback, state),
