@@ -17,7 +17,7 @@ namespace DRASATOR.CommDTM.DTM
         {
             // The COM port (id 1) and the transport handler selection (id 3: 0 searches all handlers; each
             // handler adds its unique name when it is made), read by the channels' IO job managers.
-            mComPort = new DRASATOR.DTMLib.Parameter.ParameterString(localization, 50) { ID = ((int)CommDtmInternalIds.Comport).ToString(), SlotAddress = (uint)CommDtmInternalIds.Comport, Label = new Label(localization, "", ""), Enum = new Enumeration() };
+            mComPort = new DRASATOR.DTMLib.Parameter.ParameterString(localization, 50) { ID = ((int)CommDtmInternalIds.Comport).ToString(), SlotAddress = (uint)CommDtmInternalIds.Comport, DeviceDataType = Ixmetia.ProtocolContract.ParameterDataType.String, Label = new Label(localization, "", ""), Enum = new Enumeration() };
             mComPort.Label.Text.Add("en", "COM Port");
             Manager.Add(mComPort, new ParameterValue(localization, mComPort, Manager.InstanceDataSet, ComPortUtils.NoDefaultComPort));
             mTransportHandler = new DRASATOR.DTMLib.Parameter.FactorValueParameter(localization, new Dependency(true, true))

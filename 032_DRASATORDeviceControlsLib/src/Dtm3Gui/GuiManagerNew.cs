@@ -163,7 +163,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
         #region Private methods
         private void OnOnlineStateChanged(DTMState newstate) {
             switch (newstate) {
-                case DTMState.CommunicationSet: // offline again (also the state before the first connect)
+                case DTMState.GoingOffline: // going offline (CommunicationSet is also entered before every connect)
                     UpdateOnlineState(false);
                     break;
                 case DTMState.Online:
