@@ -7,11 +7,14 @@
 //   online|offline <tag>                      upload|download <tag>
 //   params <tag> [<path>]                     functions <tag>           doc <tag> [<functionId>]
 //   invoke <tag> <functionId>                 open <tag> <functionId>   screenshot <file>
-//   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window; OK presses its OK button)
+//   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window; OK presses its OK button;
+//                                             given while a modal window waits: for the ones after it)
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
-//   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window; is a text shown in it)
+//   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window, or a button of
+//                                             the modal window a command opened: it runs while that window waits; is a text shown)
 //   select <label>=<item>                     (pick an item of the list beside a label of the last window)
+// 'save' and 'load' save and open the project as the frame's menu does: plug-ins hear of the closed and the loaded nodes.
 // A '_' in a tag stands for a space.
 // Exit code 1 when a command failed.
 using System;
@@ -51,7 +54,8 @@ namespace FdtFrame
         readonly Queue<string> answers = new Queue<string>();
         readonly Control ui = new Control();
         Dictionary<string, Type> progIds;
-        Form last;
+        Queue<string> script;
+        Form last, waiting;
         int invokes;
 
         [STAThread]
@@ -64,8 +68,10 @@ namespace FdtFrame
             }
             var frame = new Frame();
             int failed = 0;
-            foreach (var line in File.ReadAllLines(args[0]).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            frame.script = new Queue<string>(File.ReadAllLines(args[0]).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")));
+            while (frame.script.Count > 0)
             {
+                var line = frame.script.Dequeue();
                 Console.WriteLine("> " + line);
                 try { frame.Run(line); }
                 catch (Exception e)
@@ -99,11 +105,33 @@ namespace FdtFrame
         }
 
         /// <summary>Answers a modal window a DTM or plug-in opened with the script's next answer, as a user
-        /// does (OK: its accept button); without an answer it stays open.</summary>
+        /// does (OK: its accept button); without an answer it stays open (answers given while it waits are for the next windows).</summary>
         void AnswerDialog()
         {
             var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
-            if (dialog == null || answers.Count == 0) return;
+            if (dialog == null)
+            {
+                waiting = null;
+                return;
+            }
+            if (answers.Count == 0 || dialog == waiting)
+            {
+                // While the modal window waits, the script goes on as a user does: a click on one of its buttons,
+                // or the answers for the dialogs that follow it.
+                string next = script?.Count > 0 ? script.Peek() : "", click = next.StartsWith("click ") ? next.Substring(6).Trim() : null;
+                if (click != null && All(dialog).OfType<Button>().Any(b => b.Visible && b.Text.Replace("&", "") == click))
+                {
+                    Console.WriteLine("> " + script.Dequeue());
+                    Later(() => Click(click, dialog));
+                }
+                else if (next.StartsWith("answer "))
+                {
+                    Console.WriteLine("> " + next);
+                    Run(script.Dequeue());
+                    waiting = dialog;
+                }
+                return;
+            }
             string answer = answers.Dequeue();
             Ev("Dialog", dialog.Text, answer);
             // "buttonOk=<text>" types the text into the window's first text field (a file dialog's name) first.
@@ -137,8 +165,8 @@ namespace FdtFrame
                 case "select": Select(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
                 case "shown": Pump(500); Say("shown " + rest, All(last ?? throw new InvalidOperationException("no window is open")).Any(c => c.Visible && c.Text.Contains(rest))); break;
                 case "edit": Edit(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
-                case "save": Save(rest); break;
-                case "load": Load(rest); break;
+                case "save": End<bool>(BeginSaveProject(null, rest, false, null, null)); break;
+                case "load": End<bool>(BeginOpenProject(null, rest, default, null, null)); break;
                 case "answer": answers.Enqueue(a[1]); break;
                 case "plugin": Plugin(a[1]); break;
                 case "menu": Menu(rest); break;
@@ -267,11 +295,8 @@ namespace FdtFrame
                     Say($"{tag} channel {i}", c.GetChannelPath());
                 }
             }
-            if (up != null)
-            {
-                if (data == null) (up.Dtm as IFdtChannelSubTopology)?.OnAddChild(tag);
-                Online(n);
-            }
+            // A child goes online when it is connected ('online', a plug-in's ConnectNode), not when it is added or loaded.
+            if (up != null && data == null) (up.Dtm as IFdtChannelSubTopology)?.OnAddChild(tag);
             return n;
         }
 
@@ -337,10 +362,11 @@ namespace FdtFrame
             Say("select " + label, list.Text);
         }
 
-        /// <summary>Clicks a menu or tool bar item, a button or a check box (ticks or clears it) of the last window by its text.</summary>
-        void Click(string text)
+        /// <summary>Clicks a menu or tool bar item, a button or a check box (ticks or clears it) of the last window
+        /// (or of a modal window, which then closes before anything it started runs) by its text.</summary>
+        void Click(string text, Form modal = null)
         {
-            var controls = All(last ?? throw new InvalidOperationException("no window is open")).ToList();
+            var controls = All(modal ?? last ?? throw new InvalidOperationException("no window is open")).ToList();
             IEnumerable<ToolStripItem> Items(ToolStripItemCollection items) =>
                 items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem d ? Items(d.DropDownItems) : Enumerable.Empty<ToolStripItem>()));
             var item = controls.OfType<ToolStrip>().SelectMany(t => Items(t.Items)).FirstOrDefault(i => i.Text.Replace("&", "") == text);
@@ -348,7 +374,7 @@ namespace FdtFrame
             if (item != null) item.PerformClick();
             else if (box != null) box.Checked = !box.Checked;
             else (controls.OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == text) ?? throw new ArgumentException("nothing to click named " + text)).PerformClick();
-            Pump(500);
+            if (modal == null) Pump(500);
             Say("click " + text, true);
         }
 
@@ -396,7 +422,7 @@ namespace FdtFrame
         {
             Clear();
             foreach (var p in File.ReadAllLines(file).Where(l => l.Length > 0).Select(l => l.Split('\t')))
-                Add(p[1], p[0], p[2] == "" ? null : Dtm(p[2]), int.Parse(p[3]), Convert.FromBase64String(p[4]), null);
+                Raise(AddProjectNodeEvent, Add(p[1], p[0], p[2] == "" ? null : Dtm(p[2]), int.Parse(p[3]), Convert.FromBase64String(p[4]), null), true);
             Say("loaded", file);
         }
 
@@ -406,6 +432,8 @@ namespace FdtFrame
             foreach (var f in windows.Values.ToList()) f.Close();
             // A DTM reports a closed window from a pool thread: it is waited for before the DTM is released.
             for (int i = 0; i < 500 && closing.Any(id => { lock (closedApplications) return !closedApplications.Contains(id); }); i++) Pump(10);
+            // Plug-ins are asked for each DTM node, lowest first, as for a removed node.
+            foreach (var n in nodes.Where(x => !x.IsChannel).Reverse().ToList()) Valid(RemoveProjectNodeValidEvent, n);
             foreach (var n in nodes.Where(x => x.Up == null).ToList()) Remove(n);
         }
 

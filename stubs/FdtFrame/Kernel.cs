@@ -234,7 +234,9 @@ namespace FdtFrame
         public IAsyncResult BeginShowProgressWindow(string guid, IQuaneVelDescriptor src, string title, EventHandler<QuaneVelEventWindowArgs> loaded, AsyncCallback callback, object state) => Do(() =>
         {
             Ev("ProgressWindow", src?.Id, title);
-            loaded?.Invoke(this, new QuaneVelEventWindowArgs { Window = new Win() });
+            // The window raises its loaded event: it is the sender and the argument's window.
+            var window = new Win();
+            loaded?.Invoke(window, new QuaneVelEventWindowArgs { Window = window });
             return true;
         }, callback, state);
         public bool EndShowProgressWindow(IAsyncResult asyncResult) => End<bool>(asyncResult);
@@ -267,8 +269,10 @@ namespace FdtFrame
         public event EventHandler<QuaneVelEventCancelBaseArgs> ScanDeviceCatalogueValidEvent;
         public event EventHandler<QuaneVelEventBeforeActionProjectArgs> BeforeOpenProjectEvent, BeforeNewProjectEvent;
 
+        /// <summary>Closes the current project, then loads the file; plug-ins hear of each loaded node and of the opened project.</summary>
         public IAsyncResult BeginOpenProject(string guid, string projectFile, QuaneVelEnumSaveMode saveMode, AsyncCallback callback, object state) => Do(() =>
         {
+            Clear();
             BeforeOpenProjectEvent?.Invoke(this, new QuaneVelEventBeforeActionProjectArgs());
             Load(projectFile);
             OpenProjectEvent?.Invoke(this, new QuaneVelEventActionProjectArgs { Success = true });
