@@ -95,7 +95,8 @@ namespace EndToEnd.Tests
             File.WriteAllText(settings, "var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\DRASATOR\\ServiceTool\"); k.SetValue(\"ComPortDefault\", \"COM3\"); k.Close();\n" +
                 "k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\QuaneVel\\QuaneVel 5.0\\ExtensionSettings\"); k.SetValue(\"AutoDetectCOMPort\", \"False\"); k.Close();\n");
             Run("csharp", $"\"{settings}\"", out _);
-            var device = Process.Start(new ProcessStartInfo("setsid", $"sh \"{Path.Combine(Sim, "run-device.sh")}\" \"{Path.Combine(Sim, table)}\"") { UseShellExecute = false, WorkingDirectory = mRun, RedirectStandardOutput = true });
+            // Without a table the port is there and nothing answers on it.
+            var device = Process.Start(new ProcessStartInfo("setsid", table == null ? "socat pty,raw,echo=0,link=COM3 pty,raw,echo=0,link=DEV" : $"sh \"{Path.Combine(Sim, "run-device.sh")}\" \"{Path.Combine(Sim, table)}\"") { UseShellExecute = false, WorkingDirectory = mRun, RedirectStandardOutput = true });
             device.OutputDataReceived += (s, e) => { };
             device.BeginOutputReadLine();
             try
