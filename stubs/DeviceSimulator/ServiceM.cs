@@ -2,7 +2,7 @@
 // DrasatorServiceM commands frame it: DRASATOR Modbus with a device number after the sub code
 //   0x41/0x42/0x44 [addr fc 01 dev idH idL ...]  read, write, execute (values not encrypted)
 //   0x48 sub 2 [addr 48 02 dev fileH fileL last offset(4) len data..] -> [addr 48 02 dev fileH fileL nextOffset(4)]
-//   0x48 sub 4 [addr 48 04 dev fileH fileL mode..]                    -> [addr 48 04 dev fileH fileL]
+//   0x48 sub 4 [addr 48 04 dev fileH fileL mode..]                    -> [addr 48 04 dev fileH fileL] (Firmware.cs)
 // Identification objects (0x2B/0x0E read code 3) are answered in DrasatorModbus.Identification.
 using System;
 using System.Linq;
@@ -18,7 +18,7 @@ namespace DeviceSimulator
             if (f[1] != 0x48) return DrasatorModbus.Handle(t, f, 4, false);
             int file = f[4] << 8 | f[5];
             var head = f.Take(6).ToList();
-            if (f[2] == 4) return DeviceTable.WithModbusCrc(head);
+            if (f[2] == 4) return Firmware.AccessMode(t, f);
             if (f[2] != 2) return DeviceTable.ModbusException(f[0], f[1], IllegalFunction);
             int offset = f[7] << 24 | f[8] << 16 | f[9] << 8 | f[10], len = f[11];
             t.Files.TryGetValue(file, out var old);
