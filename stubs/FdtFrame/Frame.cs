@@ -6,7 +6,8 @@
 //   path <dir>                                add <ProgId> <tag> [<parent-tag> [<channel no, 1>]]
 //   online|offline <tag>                      upload|download <tag>
 //   params <tag> [<path>]                     functions <tag>           doc <tag> [<functionId>]
-//   invoke <tag> <functionId>                 open <tag> <functionId>   screenshot <file>
+//   invoke <tag> <functionId>                 open <tag> <functionId> [<ProgId>]   screenshot <file>
+//   (open with a ProgId: that user control for the function, as a frame opens one the DTM lists only with a right)
 //   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window; OK presses its OK button)
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
@@ -130,7 +131,7 @@ namespace FdtFrame
                 case "functions": Say(a[1] + " GetFunctions", As<IDtm>(Dtm(a[1])).GetFunctions("")); break;
                 case "doc": Say(a[1] + " GetDocumentation", As<IDtmDocumentation>(Dtm(a[1])).GetDocumentation(a.Length > 2 ? Call(a[2]) : "")); break;
                 case "invoke": { var id = NewId(); Say($"{a[1]} InvokeFunctionRequest {id}", As<IDtm>(Dtm(a[1])).InvokeFunctionRequest(id, Call(a[2]))); break; }
-                case "open": Open(Dtm(a[1]), Call(a[2])); break;
+                case "open": Open(Dtm(a[1]), Call(a[2]), a.Length > 3 ? a[3] : null); break;
                 case "screenshot": Screenshot(rest); break;
                 case "field": Say("field " + rest, Field(rest).Text); break;
                 case "click": Click(rest); break;
@@ -294,9 +295,9 @@ namespace FdtFrame
             nodes.Remove(n);
         }
 
-        string Open(Node n, string functionCall)
+        string Open(Node n, string functionCall, string progId = null)
         {
-            var progId = As<IDtmActiveXInformation>(n).GetActiveXProgId(functionCall);
+            progId = progId ?? As<IDtmActiveXInformation>(n).GetActiveXProgId(functionCall);
             var control = Create(progId) as Control ?? throw new InvalidOperationException(progId + " is not a control");
             string id = NewId();
             var form = new Form { Text = n.Tag + " - " + progId, ClientSize = new Size(1024, 768), StartPosition = FormStartPosition.Manual };
