@@ -71,6 +71,8 @@ namespace EndToEnd.Tests
         }
 
         static readonly string Sim = Path.Combine(Repo, "stubs/DeviceSimulator/bin/Debug/net48");
+        /// <summary>What the device stand-in of the last session printed.</summary>
+        readonly System.Text.StringBuilder mDevice = new System.Text.StringBuilder();
 
         [TestCase("022_DRASATORPD20E", "DRASATOR.PD20E-DTM", "Speed", "1234")]
         [TestCase("009_DRASATORBCA", "DRASATOR.BoosterControl-Advanced-DTM", "delay", "40")]
@@ -96,7 +98,8 @@ namespace EndToEnd.Tests
                 "k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\QuaneVel\\QuaneVel 5.0\\ExtensionSettings\"); k.SetValue(\"AutoDetectCOMPort\", \"False\"); k.Close();\n");
             Run("csharp", $"\"{settings}\"", out _);
             var device = Process.Start(new ProcessStartInfo("setsid", $"sh \"{Path.Combine(Sim, "run-device.sh")}\" \"{Path.Combine(Sim, table)}\"") { UseShellExecute = false, WorkingDirectory = mRun, RedirectStandardOutput = true });
-            device.OutputDataReceived += (s, e) => { };
+            mDevice.Clear();
+            device.OutputDataReceived += (s, e) => { lock (mDevice) mDevice.AppendLine(e.Data); };
             device.BeginOutputReadLine();
             try
             {
