@@ -109,6 +109,14 @@ namespace DRASATOR.DTMLib
 		[SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "Generic Exception send to IErrorLogger")]
 		protected override bool OnSetParametersLocked(string path, string xmldoc)
 		{
+			// The comm DTM's channel hands each new child an empty document (to the newer generation a
+			// request to reload its description, see ParametersNew); this generation loaded it at
+			// OnSetDevice, so there is nothing to set.
+			if (string.IsNullOrEmpty(xmldoc))
+			{
+				return true;
+			}
+
 			bool res = false;
 			XmlParameters parameters = new XmlParameters(this.BO.Kernel.XMLManager);
 			if (parameters.Load(xmldoc))

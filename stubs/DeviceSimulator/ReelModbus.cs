@@ -22,18 +22,19 @@ namespace DeviceSimulator
             switch (fc)
             {
                 case 3:
-                    if (!t.Registers.ContainsKey(start)) return DeviceTable.ModbusException(addr, fc, IllegalDataAddress);
+                    var registers = t.RegistersOf(addr, start);
+                    if (!registers.ContainsKey(start)) return DeviceTable.ModbusException(addr, fc, IllegalDataAddress);
                     var reply = new[] { addr, fc, (byte)(2 * qty) }.ToList();
                     for (int r = start; r < start + qty; r++)
                     {
-                        t.Registers.TryGetValue(r, out ushort w);
+                        registers.TryGetValue(r, out ushort w);
                         reply.Add((byte)(w >> 8));
                         reply.Add((byte)w);
                     }
                     return DeviceTable.WithModbusCrc(reply);
                 case 16:
                     var data = f.Skip(7).Take(f[6]).ToArray();
-                    for (int i = 0; i + 1 < data.Length; i += 2) t.Registers[start + i / 2] = (ushort)(data[i] << 8 | data[i + 1]);
+                    for (int i = 0; i + 1 < data.Length; i += 2) t.RegistersOf(addr, start)[start + i / 2] = (ushort)(data[i] << 8 | data[i + 1]);
                     return DeviceTable.WithModbusCrc(f.Take(6));
                 case 5:
                     return DeviceTable.WithModbusCrc(f);

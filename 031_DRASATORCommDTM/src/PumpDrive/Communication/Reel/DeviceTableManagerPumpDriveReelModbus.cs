@@ -237,9 +237,9 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel
                 device.ServerGuardTime = ReadServerGuardTime(out errorInfoAddressedDeviceType);
                 device.HmiType = ReadHmiType(out errorInfoAddressedDeviceType);
 
-                // The panel type code is stored as the device type code so both describe the same
-                // value.
-                device.DeviceTypeCode = (int)device.HmiType;
+                // The panel type code is its device id (the HMI's device type) and its device type
+                // code, so all describe the same value.
+                device.DeviceId = device.DeviceTypeCode = (int)device.HmiType;
                 device.FirmwareVersion = GetMappedFirmwareVersion(device.SoftwareVersion);
                 device.ParameterSet = device.BinfileVersion.ToString();
             }
