@@ -397,6 +397,9 @@ namespace Ixmetia.DTMKit.Controls.Navigation
         {
             // Tag holds the last node selected on this tab, set in Selected.
             Node selectedNode = this.tabControl.SelectedTab.Tag as Node;
+            // Mono raises this event already when the first page is added, before its tree is filled.
+            if (selectedNode == null && (this.tabControl.SelectedTab.Controls[0] as TreeView).Nodes.Count == 0)
+                return;
 
 
             // Without a stored node the first root node is selected; this throws if the tab's tree
