@@ -10,7 +10,7 @@
 //   save <file>   load <file>                 answer buttonOk[=<text>]|buttonCancel|buttonYes|buttonNo (next dialog or modal window; OK presses its OK button)
 //   plugin <type>   menu <text>               wait <ms>
 //   field <label>   edit <label>=<value>      (the text box beside a label of the last window; edit types and presses Enter)
-//   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window; is a text shown in it)
+//   click <text>    shown <text>              (click a menu/tool bar item, button or check box of the last window; is a text shown in it, also as a list item)
 //   select <label>=<item>                     (pick an item of the list beside a label of the last window)
 // A '_' in a tag stands for a space.
 // Exit code 1 when a command failed.
@@ -135,7 +135,7 @@ namespace FdtFrame
                 case "field": Say("field " + rest, Field(rest).Text); break;
                 case "click": Click(rest); break;
                 case "select": Select(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
-                case "shown": Pump(500); Say("shown " + rest, All(last ?? throw new InvalidOperationException("no window is open")).Any(c => c.Visible && c.Text.Contains(rest))); break;
+                case "shown": Pump(500); Say("shown " + rest, All(last ?? throw new InvalidOperationException("no window is open")).Any(c => c.Visible && (c.Text.Contains(rest) || c is ListView l && l.Items.Cast<ListViewItem>().Any(i => i.Text.Contains(rest))))); break;
                 case "edit": Edit(rest.Substring(0, rest.LastIndexOf('=')), rest.Substring(rest.LastIndexOf('=') + 1)); break;
                 case "save": Save(rest); break;
                 case "load": Load(rest); break;
