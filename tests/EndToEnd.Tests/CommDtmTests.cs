@@ -70,7 +70,7 @@ namespace EndToEnd.Tests
         public void ScanOfTheCommDtmAddsTheDeviceDtmUnderItsChannel()
         {
             string output = OnDevice("pd20e.txt", () => RunFrame("022_DRASATORPD20E", "add DRASATOR.PumpControlCOMM comm", "open comm 10", SetPort,
-                "online comm", "wait 10000", "scan comm", "upload DRASATOR_PD20E_DTM_1", "wait 3000"));
+                "online comm", "wait 10000", "scan comm", "online DRASATOR_PD20E_DTM_1", "upload DRASATOR_PD20E_DTM_1", "wait 3000"));
 
             StringAssert.Contains("DRASATORIdent:typeID=\"131076\"", output);
             StringAssert.Contains("comm/Pump Drive Channel ScanRequest invoke-2: True", output);

@@ -21,16 +21,15 @@ namespace EndToEnd.Tests
             ParameterChangedOfflineIsKeptThroughSaveAndLoad(part, progId, "delay", "40");
 
         /// <summary>
-        /// A Calio is not identified on the line: the scan leaves the comm DTM on the port with no device; the CL30 DTM
-        /// added below it turns the comm DTM's Calio Modbus on, and both go online. Upload, change and download.
+        /// A Calio is not identified on the line: the comm DTM is set to the port in its configuration window; the CL30
+        /// DTM added below it turns the comm DTM's Calio Modbus on, and both go online. Upload, change and download.
         /// </summary>
         [Test]
         public void CalioSessionOnTheDeviceStandIn()
         {
-            const string comm = "DRASATOR_Communication_DTM_1";
-            string output = DeviceSession("026_DRASATORCL30", "cl30.txt", "offline " + comm, $"add DRASATOR.CL30-DTM dev {comm} 1", "online " + comm,
-                "online dev", "upload dev", "wait 3000", "open dev 20", "field delay", "edit delay=45", "wait 2000",
-                "upload dev", "wait 3000", "open dev 20", "field delay", "offline dev");
+            string output = OnDevice("cl30.txt", () => RunFrame("026_DRASATORCL30", "add DRASATOR.PumpControlCOMM comm", "open comm 10", SetPort,
+                "add DRASATOR.CL30-DTM dev comm 1", "online comm", "online dev", "upload dev", "wait 3000", "open dev 20", "field delay", "edit delay=45", "wait 2000",
+                "upload dev", "wait 3000", "open dev 20", "field delay", "offline dev"));
 
             StringAssert.Contains("dev SetCommunication: True", output);
             StringAssert.DoesNotMatch("> online dev[\\s\\S]*OnErrorMessage\\(dev", output);

@@ -18,7 +18,7 @@ namespace EndToEnd.Tests
             string output = RunFrame("015_DRASATOR", "path " + Path.Combine(Repo, "stubs/HartCommDtm/bin/Debug/net48"),
                 "add DRASATOR.HartPositioner-DTM pos", "open pos 20", "click Parameter", "edit Descriptor=OFFLINE CHANGE", "click Exit",
                 "save " + project, "load " + project, "open pos 20", "click Parameter", "field Descriptor",
-                "add HartCommDtm.Modem hart", "add DRASATOR.HartPositioner-DTM dev hart 1", "upload dev", "open dev 20", "field Tag", "field Valve position",
+                "add HartCommDtm.Modem hart", "add DRASATOR.HartPositioner-DTM dev hart 1", "online dev", "upload dev", "open dev 20", "field Tag", "field Valve position",
                 "edit Tag=VALVE 12", "upload dev", "open dev 20", "field Tag",
                 "open dev 1001", "edit password=secret", "answer buttonOk", "click OK");
 
