@@ -1039,6 +1039,9 @@ namespace DRASATOR.CommDTM.OCX
 			this.panelTreeView.Controls.Add(mFirmwareTreeView);
 
 			this.fwWizard.BackColor = DRASATOR.DTMLib.Config.DRASATORGray;
+
+			// Built in OnInit, after the frame has shown and sized the control: lay the docked panels out now.
+			this.PerformLayout();
 		}
 
 		private void InitializeComponent()
