@@ -2,7 +2,8 @@
 // sends it (0x48 sub 4 access mode 2 opens the file, sub 2 writes its bytes, access mode 0 closes it).
 // A closed file is the device's new image: it is kept as image-<file>.bin in the current folder and,
 // for a file the table names in an "image" line, the device then reports the version the image
-// carries (its text up to the first NUL byte) in the listed parameters and identification objects.
+// carries (its text up to the first NUL byte) in the listed parameters and identification objects. The service
+// protocol's firmware download programs file 0 (ServiceProtocol.cs).
 using System;
 using System.Globalization;
 using System.IO;
@@ -26,7 +27,7 @@ namespace DeviceSimulator
             return DeviceTable.WithModbusCrc(f.Take(6));
         }
 
-        static void Program(DeviceTable t, int file, byte[] image)
+        public static void Program(DeviceTable t, int file, byte[] image)
         {
             File.WriteAllBytes("image-" + file + ".bin", image);
             if (!t.Images.TryGetValue(file, out var targets)) return;
@@ -37,7 +38,7 @@ namespace DeviceSimulator
                 if (target.StartsWith("obj", StringComparison.Ordinal)) t.Objects[Convert.ToByte(target.Substring(3), 16)] = version;
                 else t.Params[ParseId(target)].Value = version;
             }
-            Console.WriteLine("Service/M: file " + file + " programmed, " + image.Length + " bytes, version " + version);
+            Console.WriteLine("file " + file + " programmed, " + image.Length + " bytes, version " + version);
         }
 
         static uint ParseId(string s) =>

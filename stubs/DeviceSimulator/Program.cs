@@ -60,6 +60,8 @@ namespace DeviceSimulator
 
         static byte[] Answer(DeviceTable t, byte[] frame)
         {
+            // A binary block of the service protocol's firmware download follows its request.
+            if (ServiceProtocol.ExpectsBlock) return ServiceProtocol.Block(frame);
             // Only a device with a product id (fc 15) speaks the service protocol.
             if (frame[0] == '$') return t.ProductId.Length == 0 ? null : ServiceProtocol.Handle(t, frame);
             int n = frame.Length - 2;

@@ -2,7 +2,12 @@
 // StandardIOTransportHandler frames it ("$LLL;fc;data;" + 4 hex CRC digits + CRLF; "$0;" without
 // CRC). Replies are "$LLL;" + body + CRC + one end byte, where LLL counts from the header to the
 // end byte; the body is "fc;data;" for a command reply, "1;" for ACK, "2;code;" for NACK.
+// The firmware download (fc 25) as the comm DTM's FirmwareJobFactoryPumpControl sends it: "25;85;0;0;" starts it,
+// "25;165;address;length;" announces a binary block of that length which follows (with a CRC, high byte first, where
+// the request has one), "25;170;0;0;" ends it: the blocks in address order (gaps 0xFF) are the device's new image
+// (file 0, Firmware.cs); the device then restarts and does not answer the stop request.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
@@ -10,7 +15,28 @@ namespace DeviceSimulator
 {
     static class ServiceProtocol
     {
-        const int NackUnknownCommand = 1, NackIdNotFound = 10;
+        const int NackUnknownCommand = 1, NackCrc = 6, NackWriteFailed = 7, NackIdNotFound = 10;
+
+        // The firmware download: the blocks received since its start (null outside one) and the block announced next.
+        static SortedDictionary<long, byte[]> download;
+        static long blockAddress;
+        static int blockLength = -1;
+        static Func<byte[], int, ushort> blockCrc;
+
+        public static bool ExpectsBlock => blockLength >= 0;
+
+        /// <summary>The binary block announced by "25;165;address;length;": kept when its length and CRC are right.</summary>
+        public static byte[] Block(byte[] frame)
+        {
+            int n = blockLength, crcBytes = blockCrc == null ? 0 : 2;
+            blockLength = -1;
+            string body = "1;";
+            if (frame.Length != n + crcBytes) body = "2;" + NackWriteFailed + ";";
+            else if (blockCrc != null && blockCrc(frame, n) != (frame[n] << 8 | frame[n + 1])) body = "2;" + NackCrc + ";";
+            else download[blockAddress] = frame.Take(n).ToArray();
+            Console.WriteLine("service protocol: block of " + frame.Length + " bytes at " + blockAddress + " -> " + body);
+            return Reply(body, blockCrc ?? Crcs[0]);
+        }
 
         // CRC variants a request may carry; the reply uses the one the request used.
         static readonly Func<byte[], int, ushort>[] Crcs =
@@ -35,11 +61,40 @@ namespace DeviceSimulator
                 payload = payload.Substring(0, payload.Length - 4);
             }
             var f = payload.Split(';');
-            string body = Answer(t, int.Parse(f[0]), f);
+            string body = f[0] == "25" ? Download(t, f, int.Parse(text.Substring(1, sep - 1)) == 0 ? null : crc) : Answer(t, int.Parse(f[0]), f);
             Console.WriteLine("service protocol: " + payload + " -> " + body);
+            return body == null ? null : Reply(body, crc);
+        }
+
+        static byte[] Reply(string body, Func<byte[], int, ushort> crc)
+        {
             string head = "$" + (4 + body.Length + 5).ToString().PadLeft(3, '0') + ";" + body;
             var headBytes = Encoding.UTF8.GetBytes(head);
             return Encoding.UTF8.GetBytes(head + crc(headBytes, headBytes.Length).ToString("X4") + "\r");
+        }
+
+        /// <summary>fc 25: start, announce a block, stop (no answer; the image is programmed).</summary>
+        static string Download(DeviceTable t, string[] f, Func<byte[], int, ushort> crc)
+        {
+            switch (f[1])
+            {
+                case "85":
+                    download = new SortedDictionary<long, byte[]>();
+                    return "1;";
+                case "165":
+                    if (download == null || !long.TryParse(f[2], out long address) || !int.TryParse(f[3], out int length)) return "2;" + NackWriteFailed + ";";
+                    (blockAddress, blockLength, blockCrc) = (address, length, crc);
+                    return "1;";
+                case "170":
+                    if (download == null || download.Count == 0) return "2;" + NackWriteFailed + ";";
+                    long start = download.Keys.First(), end = download.Max(b => b.Key + b.Value.Length);
+                    var image = Enumerable.Repeat((byte)0xFF, (int)(end - start)).ToArray();
+                    foreach (var b in download) b.Value.CopyTo(image, b.Key - start);
+                    download = null;
+                    Firmware.Program(t, 0, image);
+                    return null;
+                default: return "2;" + NackUnknownCommand + ";";
+            }
         }
 
         static string Answer(DeviceTable t, int fc, string[] f)
