@@ -329,9 +329,9 @@ namespace FdtFrame
             nodes.Remove(n);
         }
 
-        string Open(Node n, string functionCall, string progId = null)
+        string Open(Node n, string functionCall)
         {
-            progId = progId ?? As<IDtmActiveXInformation>(n).GetActiveXProgId(functionCall);
+            var progId = As<IDtmActiveXInformation>(n).GetActiveXProgId(functionCall);
             var control = Create(progId) as Control ?? throw new InvalidOperationException(progId + " is not a control");
             string id = NewId();
             var form = new Form { Text = n.Tag + " - " + progId, ClientSize = new Size(1024, 768), StartPosition = FormStartPosition.Manual };
