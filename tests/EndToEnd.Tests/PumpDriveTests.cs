@@ -1,3 +1,4 @@
+using System.Linq;
 using NUnit.Framework;
 
 namespace EndToEnd.Tests
@@ -44,6 +45,16 @@ namespace EndToEnd.Tests
             StringAssert.Contains($"DRASATOR PumpDrive DTM 1 {progId} Init invoke-3: True", output);
             StringAssert.DoesNotContain("Error while loading OCX", output);
             StringAssert.Contains(shows, output);
+        }
+
+        /// <summary>The process data trend (14) reads the drive's process values of functions.xml cyclically.</summary>
+        [Test]
+        public void PumpDriveTrendReadsTheProcessValuesCyclically()
+        {
+            string output = DeviceSession(PumpDrive, "pumpdrive.txt", $"open {PumpDriveTag} 14", "wait 5000");
+
+            // Speed (register 400C of the drive) alone, once a second; the scan reads it in a block with the next one.
+            Assert.That(output.Split('\n').Count(l => l.StartsWith("Modbus: 01-03-40-0C-00-02")), Is.GreaterThanOrEqualTo(3), output);
         }
 
         /// <summary>

@@ -57,6 +57,11 @@ namespace DRASATOR.DTMLib.OCX
 			DTMUI.InitDtm2(dataSet, bo);
 		}
       
+		protected override void OnInit(int functionId)
+		{
+			DTMUI.Init(DTM, functionId);
+		}
+
 		protected override void OnPrepareToRelease()
 		{
 			DTMUI.PrepareToRelease();

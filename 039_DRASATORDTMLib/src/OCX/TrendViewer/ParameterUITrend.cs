@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -14,7 +15,8 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
     /// <summary>
     /// The process-value trend: while online, every numeric value that arrives in the data set
     /// (the cyclic upload writes them) is added to its curve; the chart is redrawn after each
-    /// cyclic upload. Curves keep the last MaxPoints readings.
+    /// cyclic upload. On the older parameter model the function's parameters are uploaded every
+    /// UpdateTime while online and each value is added to its curve. Curves keep the last MaxPoints readings.
     /// </summary>
     public class ParameterUITrend : UserControl
     {
@@ -23,6 +25,12 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
         private IGlobalParameterDataSet mDataSet;
         private ICyclicUpdater mCyclicUpdater;
         private bool mIsOnline;
+        private DTMBObase mBo;
+        private Ixmetia.DTMKit.DeviceDescription.OnlineManager mOnlineManager;
+        private ArrayList mUploadParameters;
+        private Ixmetia.DTMKit.DeviceDescription.ParameterDataSet mEditDataSet;
+        private Timer mUploadTimer;
+        private string mUploadUuid = "";
 
         public ParameterUITrend(DTMPO owner)
         {
@@ -49,20 +57,58 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
             mDataSet?.RegisterForChange(this, (d, i) => mIsOnline, AddReading);
         }
 
+        /// <summary>The older parameter model: uploads the function's parameters every UpdateTime while online.</summary>
+        public void Init(DTMBObase bo, int functionId)
+        {
+            var function = bo.Kernel.Functions.List.Get(functionId) as ParameterDisplayFunction;
+            var parameters = bo.Kernel.Configuration.Parameters as Parameters;
+            ParameterViews views = function?.Views;
+            if (views == null || parameters == null) return;
+            mBo = bo;
+            mUploadParameters = views.AllParameters;
+            mEditDataSet = parameters.Manager.InstanceDataSet.GetCopy(false, true);
+            mOnlineManager = parameters.OnlineManager;
+            mOnlineManager.UpDownloadFinishedEvent += OnUploadFinished;
+            mUploadTimer = new Timer { Interval = (int)function.UpdateTime.TotalMilliseconds };
+            mUploadTimer.Tick += UploadTimer_Tick;
+            mUploadTimer.Start();
+        }
+
+        private void UploadTimer_Tick(object sender, EventArgs e)
+        {
+            // A tick while the last upload is pending is dropped.
+            if (mUploadUuid != "" || mBo.Kernel.State != Ixmetia.DTMKit.FDT.DTMState.Online) return;
+            mUploadUuid = Guid.NewGuid().ToString();
+            mOnlineManager.Upload(mUploadUuid, mUploadParameters, mEditDataSet, false, true);
+        }
+
+        private void OnUploadFinished(object sender, UpDownloadFinishedEventArgs e)
+        {
+            if (e.Uuid != mUploadUuid) return;
+            foreach (Ixmetia.DTMKit.DeviceDescription.Parameter parameter in mUploadParameters)
+                AddReading(parameter.DeviceAddressIndex + "/" + parameter.ID, parameter.Label.Text.Value, mEditDataSet.Read(parameter)?.Value);
+            mUploadUuid = "";
+            OnCyclicUploadFinished(sender, e);
+        }
+
         /// <summary>Adds the value that just changed to its curve when it is a number.</summary>
         public void AddReading(DataObjectDescriptor dataObject, DRASATOR.BusinessModel.DeviceInstance deviceInstance)
         {
+            AddReading(deviceInstance + "/" + dataObject.InternalId, dataObject.Name, mDataSet.GetValue(dataObject, deviceInstance));
+        }
+
+        private void AddReading(string key, string name, object reading)
+        {
             double value;
-            if (!double.TryParse(Convert.ToString(mDataSet.GetValue(dataObject, deviceInstance), System.Globalization.CultureInfo.InvariantCulture),
+            if (!double.TryParse(Convert.ToString(reading, System.Globalization.CultureInfo.InvariantCulture),
                     System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
                 return;
-            string key = deviceInstance + "/" + dataObject.InternalId;
             lock (mSeries)
             {
                 ChartSeriesViewModel series;
                 if (!mSeries.TryGetValue(key, out series))
                 {
-                    series = new ChartSeriesViewModel(mSeries.Count, key, value, value, 2, Colors[mSeries.Count % Colors.Length], dataObject.Name, dataObject.Name);
+                    series = new ChartSeriesViewModel(mSeries.Count, key, value, value, 2, Colors[mSeries.Count % Colors.Length], name, name);
                     mSeries.Add(key, series);
                 }
                 series.ProcessValueData.Add(new TimeValueDataModel(DateTime.Now, value));
@@ -112,6 +158,8 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
         {
             mCyclicUpdater?.UnregisterView(GetType());
             CyclicUpdater = null;
+            mUploadTimer?.Stop();
+            if (mOnlineManager != null) mOnlineManager.UpDownloadFinishedEvent -= OnUploadFinished;
         }
 
         public void PrepareToReleaseDTM2()
