@@ -139,9 +139,10 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer
                 double span = Math.Max(1, (end - start).TotalSeconds);
                 foreach (var s in all)
                 {
-                    double range = Math.Max(1e-9, s.YAxis.Maximum - s.YAxis.Minimum);
+                    // A curve that has kept one value is drawn at half height, not on the frame's bottom edge.
+                    double range = s.YAxis.Maximum - s.YAxis.Minimum;
                     var points = s.ProcessValueData.Select(p => new PointF(area.Left + (float)((p.DateTime - start).TotalSeconds / span * area.Width),
-                        area.Bottom - (float)((p.Value - s.YAxis.Minimum) / range * area.Height))).ToArray();
+                        area.Bottom - (float)(range > 0 ? (p.Value - s.YAxis.Minimum) / range * area.Height : area.Height / 2.0))).ToArray();
                     using (var pen = new Pen(s.Color)) e.Graphics.DrawLines(pen, points);
                     using (var brush = new SolidBrush(s.Color)) e.Graphics.DrawString(s.LegendTitle, Font, brush, area.Left + 4, area.Top + 4 + 14 * s.Index);
                 }
