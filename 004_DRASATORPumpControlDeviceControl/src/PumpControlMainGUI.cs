@@ -150,14 +150,12 @@ namespace DRASATOR.PumpControlDeviceControlsLib
                 // select previous current selected node
                 string currentSelectedNodeName = toolView.mCurrentSelectedNode.Name;
                 // The previous selection is searched only below the container node whose tag
-                // matches the container id.
-                foreach (TreeNode p in toolView.mTreeView.TopNode.Nodes)
+                // matches the container id: the root nodes carry it (their children carry group ids).
+                foreach (TreeNode p in toolView.mTreeView.Nodes)
                 {
                     if (Convert.ToInt32(p.Tag) == selectContainerId)
                     {
                         TreeNode[] selNode = p.Nodes.Find(currentSelectedNodeName, true);
-                        // Assumes a node with the previous name exists below that container; an
-                        // empty result makes this index access throw.
                         toolView.mTreeView.SelectedNode = selNode[0];
                         toolView.mTreeView.SelectedNode.Expand();
                     }

@@ -20,6 +20,7 @@ namespace EndToEnd.Tests
                 "save " + project, "load " + project, "open pos 20", "click Parameter", "field Descriptor",
                 "add HartCommDtm.Modem hart", "add DRASATOR.HartPositioner-DTM dev hart 1", "online dev", "upload dev", "open dev 20", "field Tag", "field Valve position",
                 "edit Tag=VALVE 12", "upload dev", "open dev 20", "field Tag",
+                "click Parameter", "edit Descriptor=DRAIN LINE 4", "upload dev", "open dev 20", "click Parameter", "field Descriptor",
                 "open dev 1001", "edit password=secret", "answer buttonOk", "click OK");
 
             StringAssert.IsMatch("> load [\\s\\S]*field Descriptor: OFFLINE CHANGE", output);
@@ -27,6 +28,7 @@ namespace EndToEnd.Tests
             StringAssert.DoesNotContain("OnErrorMessage(", output);
             // The stand-in's table holds POSITION and 42.5; after the download it holds the changed tag.
             StringAssert.IsMatch("field Tag: POSITION[\\s\\S]*field Valve position: 42.50[\\s\\S]*edit Tag: VALVE 12[\\s\\S]*field Tag: VALVE 12", output);
+            StringAssert.Contains("field Descriptor: DRAIN LINE 4", output);
             StringAssert.Contains("event Dialog(Wrong password., buttonOk)", output);
         }
     }
