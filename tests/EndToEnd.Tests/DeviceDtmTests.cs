@@ -14,11 +14,11 @@ namespace EndToEnd.Tests
         [TestCase("017_DRASATORHA", "DRASATOR.Hebeanlage-Advanced-DTM")]
         [TestCase("019_DRASATORBCA15", "DRASATOR.BoosterControl-Advanced-1_5-DTM")]
         [TestCase("023_DRASATORPM", "DRASATOR.Pumpensensor-DTM")]
-        [TestCase("026_DRASATORCL30", "DRASATOR.CL30-DTM")]
+        [TestCase("026_DRASATORCL30", "DRASATOR.CL30-DTM", "delay", "40")]
         [TestCase("027_DRASATORIFSE", "DRASATOR.IFSE-DTM")]
         [TestCase("030_DRASATORCoESM", "DRASATOR.CalioESM-DTM")]
-        public void OtherDeviceDtmParameterChangedOfflineIsKeptThroughSaveAndLoad(string part, string progId) =>
-            ParameterChangedOfflineIsKeptThroughSaveAndLoad(part, progId, "delay", "40");
+        public void OtherDeviceDtmParameterChangedOfflineIsKeptThroughSaveAndLoad(string part, string progId, string field = "Set point", string value = "7.25") =>
+            ParameterChangedOfflineIsKeptThroughSaveAndLoad(part, progId, field, value);
 
         /// <summary>
         /// A Calio is not identified on the line: the comm DTM is set to the port in its configuration window; the CL30

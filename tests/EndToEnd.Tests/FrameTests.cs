@@ -121,6 +121,8 @@ namespace EndToEnd.Tests
         /// <summary>Upload, change and download, documentation and print, disconnect.</summary>
         [TestCase("022_DRASATORPD20E", "pd20e.txt", "PD20E", "Speed", "1450", "1600")]
         [TestCase("009_DRASATORBCA", "bca.txt", "Booster Control Advanced", "delay", "30", "45")]
+        [TestCase("011_DRASATORBCB", "bcb.txt", "Booster Control Basic", "Set point", "4.5", "7.25")]
+        [TestCase("016_DRASATORLCB", "lcb.txt", "LevelControl Basic 2", "Set point", "4.5", "7.25")]
         public void SessionOnTheDeviceStandIn(string part, string table, string device, string field, string held, string changed)
         {
             string tag = $"DRASATOR_{device.Replace(' ', '_')}_DTM_1";
