@@ -67,7 +67,7 @@ namespace EndToEnd.Tests
         public void SettingsKeepTheCyclicUploadInterval()
         {
             RunFrame("022_DRASATORPD20E", "add DRASATOR.PumpControlCOMM comm", "add DRASATOR.PD20E-DTM dev comm 1", "open dev 20",
-                "answer buttonOk=2.5", "click Settings");
+                "answer buttonOk=2.5", "click Settings", "answer buttonOk=-3", "click Settings");
 
             // %APPDATA% is $HOME/.config under Mono; the file is named after the device id (0x20004).
             StringAssert.Contains("<CyclicUploadDelayInMs>2500</CyclicUploadDelayInMs>", File.ReadAllText(Path.Combine(mRun, ".config/DRASATOR/Servicetool/UserConfig_20004.xml")));

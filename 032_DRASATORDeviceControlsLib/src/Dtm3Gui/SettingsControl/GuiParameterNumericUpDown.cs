@@ -13,7 +13,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.SettingsControl
     {
         private readonly NumericUpDownGuiParameterDescriptor mDescription;
         private readonly System.Windows.Forms.Label lblName = new System.Windows.Forms.Label { AutoSize = true, Location = new System.Drawing.Point(3, 5) };
-        private readonly NumericUpDown numericUpDown1 = new NumericUpDown { Location = new System.Drawing.Point(222, 2), Size = new System.Drawing.Size(120, 21), Minimum = decimal.MinValue, Maximum = decimal.MaxValue, DecimalPlaces = 2 };
+        private readonly NumericUpDown numericUpDown1 = new NumericUpDown { Location = new System.Drawing.Point(222, 2), Size = new System.Drawing.Size(120, 21), Maximum = decimal.MaxValue, DecimalPlaces = 2 };
 
         public GuiParameterNumericUpDown(ILocalizationManager localization, GuiParameterDescriptor parameterDescriptor) : base(localization, parameterDescriptor)
         {

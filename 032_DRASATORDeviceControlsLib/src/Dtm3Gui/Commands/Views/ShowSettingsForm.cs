@@ -81,7 +81,8 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views
         {
             var key = mDtmGuiManagerNew.Bo.Kernel.Localization.GetResString(Config.DefaultResource + @"TEXT_GUIPARAM_TIMER_INTERVAL_TEXT");
             var descriptor = Services.Online.OnlineServices.FindParameterDescriptor(mGuiParamsDescriptor, key);
-            if (descriptor != null && !string.IsNullOrEmpty(descriptor.CurrentSelectedValue))
+            // The number field takes a negative entry as its lowest value, 0, as WinForms does; 0 is refused, so the saved interval stays.
+            if (descriptor != null && !string.IsNullOrEmpty(descriptor.CurrentSelectedValue) && Convert.ToDecimal(descriptor.CurrentSelectedValue) > 0)
             {
                 // Convert.ToInt32 rounds to the nearest even number, so 0.0005 s becomes 0 ms.
                 int newUploadIntervalMs = Convert.ToInt32(Convert.ToDecimal(descriptor.CurrentSelectedValue)*1000);
