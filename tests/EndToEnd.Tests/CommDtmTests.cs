@@ -28,7 +28,7 @@ namespace EndToEnd.Tests
             string project = Path.Combine(mRun, "project.txt"), server = OpcServer(out string serverFile);
             try
             {
-                string output = OnDevice("pd20e.txt", () => RunFrame("022_DRASATORPD20E", "add DRASATOR.PumpControlCOMM comm", "open comm 10",
+                string output = OnDevice("pd20e.txt", () => RunFrame("DRASATOR.PD20E", "add DRASATOR.PumpControlCOMM comm", "open comm 10",
                     SetPort, "select OPC Server=" + server, "save " + project, "load " + project, "params comm",
                     "open comm 10", "shown /dev/ttyS-COM3:", "shown " + server, "online comm", "wait 10000"));
 
@@ -51,7 +51,7 @@ namespace EndToEnd.Tests
             string server = OpcServer(out string serverFile);
             try
             {
-                string output = RunFrame("031_DRASATORCommDTM", "add DRASATOR.PumpControlCOMM comm", "open comm 10", "select Protocol=OPC",
+                string output = RunFrame("DRASATOR.CommDTM", "add DRASATOR.PumpControlCOMM comm", "open comm 10", "select Protocol=OPC",
                     "online comm", "offline comm", "select OPC Server=" + server, "online comm");
 
                 var runs = Regex.Split(output, "> online comm");
@@ -69,7 +69,7 @@ namespace EndToEnd.Tests
         [Test]
         public void ScanOfTheCommDtmAddsTheDeviceDtmUnderItsChannel()
         {
-            string output = OnDevice("pd20e.txt", () => RunFrame("022_DRASATORPD20E", "add DRASATOR.PumpControlCOMM comm", "open comm 10", SetPort,
+            string output = OnDevice("pd20e.txt", () => RunFrame("DRASATOR.PD20E", "add DRASATOR.PumpControlCOMM comm", "open comm 10", SetPort,
                 "online comm", "wait 10000", "scan comm", "online DRASATOR_PD20E_DTM_1", "upload DRASATOR_PD20E_DTM_1", "wait 3000"));
 
             StringAssert.Contains("DRASATORIdent:typeID=\"131076\"", output);

@@ -5,18 +5,18 @@ namespace EndToEnd.Tests
     /// <summary>The other twelve device DTMs from their shipped data, as the PD20E and the BCA run.</summary>
     public partial class FrameTests
     {
-        [TestCase("002_DRATEREXMC15", "DRASATOR.BoosterControl-Advanced-1_5-DTM")]
-        [TestCase("007_DRASATORPMEZ", "DRASATOR.PM.ETLZ.DTM")]
-        [TestCase("008_DRASATORLC", "DRASATOR.PumpControl")]
-        [TestCase("010_DRASATORCl80", "DRASATOR.Cl80-DTM")]
-        [TestCase("011_DRASATORBCB", "DRASATOR.BoosterControl-Basic-DTM")]
-        [TestCase("016_DRASATORLCB", "DRASATOR.LevelControl-Basic2-DTM")]
-        [TestCase("017_DRASATORHA", "DRASATOR.Hebeanlage-Advanced-DTM")]
-        [TestCase("019_DRASATORBCA15", "DRASATOR.BoosterControl-Advanced-1_5-DTM")]
-        [TestCase("023_DRASATORPM", "DRASATOR.Pumpensensor-DTM")]
-        [TestCase("026_DRASATORCL30", "DRASATOR.CL30-DTM", "delay", "40")]
-        [TestCase("027_DRASATORIFSE", "DRASATOR.IFSE-DTM")]
-        [TestCase("030_DRASATORCoESM", "DRASATOR.CalioESM-DTM")]
+        [TestCase("DRATEREX.MC15", "DRASATOR.BoosterControl-Advanced-1_5-DTM")]
+        [TestCase("DRASATOR.PMEZ", "DRASATOR.PM.ETLZ.DTM")]
+        [TestCase("DRASATOR.LC", "DRASATOR.PumpControl")]
+        [TestCase("DRASATOR.Cl80", "DRASATOR.Cl80-DTM")]
+        [TestCase("DRASATOR.BCB", "DRASATOR.BoosterControl-Basic-DTM")]
+        [TestCase("DRASATOR.LCB", "DRASATOR.LevelControl-Basic2-DTM")]
+        [TestCase("DRASATOR.HA", "DRASATOR.Hebeanlage-Advanced-DTM")]
+        [TestCase("DRASATOR.BCA15", "DRASATOR.BoosterControl-Advanced-1_5-DTM")]
+        [TestCase("DRASATOR.PM", "DRASATOR.Pumpensensor-DTM")]
+        [TestCase("DRASATOR.CL30", "DRASATOR.CL30-DTM", "delay", "40")]
+        [TestCase("DRASATOR.IFSE", "DRASATOR.IFSE-DTM")]
+        [TestCase("DRASATOR.CoESM", "DRASATOR.CalioESM-DTM")]
         public void OtherDeviceDtmParameterChangedOfflineIsKeptThroughSaveAndLoad(string part, string progId, string field = "Set point", string value = "7.25") =>
             ParameterChangedOfflineIsKeptThroughSaveAndLoad(part, progId, field, value);
 
@@ -27,7 +27,7 @@ namespace EndToEnd.Tests
         [Test]
         public void CalioSessionOnTheDeviceStandIn()
         {
-            string output = OnDevice("cl30.txt", () => RunFrame("026_DRASATORCL30", "add DRASATOR.PumpControlCOMM comm", "open comm 10", SetPort,
+            string output = OnDevice("cl30.txt", () => RunFrame("DRASATOR.CL30", "add DRASATOR.PumpControlCOMM comm", "open comm 10", SetPort,
                 "add DRASATOR.CL30-DTM dev comm 1", "online comm", "online dev", "upload dev", "wait 3000", "open dev 20", "field delay", "edit delay=45", "wait 2000",
                 "upload dev", "wait 3000", "open dev 20", "field delay", "offline dev"));
 

@@ -13,7 +13,7 @@ namespace EndToEnd.Tests
     /// </summary>
     public partial class FrameTests
     {
-        static string Mhx => Path.Combine(Repo, "022_DRASATORPD20E/src/Firmware/PD20E.mhx");
+        static string Mhx => Path.Combine(Repo, "DRASATOR.PD20E/src/Firmware/PD20E.mhx");
 
         /// <summary>The bytes of an S-record file's data records (S1, S2: 16- and 24-bit addresses), from its lowest address on.</summary>
         static byte[] SRecordData(string file)
@@ -35,7 +35,7 @@ namespace EndToEnd.Tests
         [Test]
         public void ServiceMUpdateProgramsThePackagesFirmware()
         {
-            string output = DeviceSession("022_DRASATORPD20E", "pd20e.txt", "answer buttonYes", "invoke DRASATOR_Communication_DTM_1 1004", "wait 8000",
+            string output = DeviceSession("DRASATOR.PD20E", "pd20e.txt", "answer buttonYes", "invoke DRASATOR_Communication_DTM_1 1004", "wait 8000",
                 "click Start", "wait 12000");
 
             StringAssert.Contains("DRASATOR.CommDTM-FirmwareUpdateServiceMOCX Init", output);
@@ -54,16 +54,16 @@ namespace EndToEnd.Tests
         /// processor base address) is refused before anything is sent; its version can't be read, so Start asks first.
         /// </summary>
         [TestCase(null, "The firmware update succeeded.", "wait 80000")]
-        [TestCase("022_DRASATORPD20E/src/Firmware/PD20E.mhx", "The firmware buffer is too small.", "click Yes", "wait 5000")]
+        [TestCase("DRASATOR.PD20E/src/Firmware/PD20E.mhx", "The firmware buffer is too small.", "click Yes", "wait 5000")]
         public void OlderWorkflowProgramsTheServiceProtocolDevice(string otherFirmware, string message, params string[] then)
         {
-            string part = "008_DRASATORLC";
+            string part = "DRASATOR.LC";
             if (otherFirmware != null)
             {
                 // The Level Control's install (its files linked) with that package beside its own in Data/Firmware.
                 part = Path.Combine(mRun, "lc");
                 Directory.CreateDirectory(part);
-                Run("cp", $"-rs \"{Path.Combine(Repo, "008_DRASATORLC/bin")}\" \"{part}\"", out _);
+                Run("cp", $"-rs \"{Path.Combine(Repo, "DRASATOR.LC/bin")}\" \"{part}\"", out _);
                 string firmware = Path.Combine(part, "bin/Debug/net48/Data/Firmware");
                 File.Copy(Path.Combine(firmware, "LC-1.0.0.zip"), Path.Combine(firmware, "LC-1.1.0.zip"));
                 using (var zip = ZipFile.Open(Path.Combine(firmware, "LC-1.1.0.zip"), ZipArchiveMode.Update))
@@ -83,7 +83,7 @@ namespace EndToEnd.Tests
                 FileAssert.DoesNotExist(Path.Combine(mRun, "image-0.bin"));
                 return;
             }
-            var data = SRecordData(Path.Combine(Repo, "008_DRASATORLC/src/Firmware/default.mhx"));
+            var data = SRecordData(Path.Combine(Repo, "DRASATOR.LC/src/Firmware/default.mhx"));
             var image = File.ReadAllBytes(Path.Combine(mRun, "image-0.bin"));
             // The image holds whole download packets: the S-record's data, then erased bytes.
             CollectionAssert.AreEqual(data, image.Take(data.Length));

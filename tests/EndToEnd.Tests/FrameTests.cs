@@ -49,14 +49,14 @@ namespace EndToEnd.Tests
         /// <summary>The frame runs a script over a device DTM's and the comm DTM's shipped data; the last run's output.</summary>
         string RunFrame(string part, params string[] lines)
         {
-            foreach (var setup in new[] { "031_DRASATORCommDTM", part })
+            foreach (var setup in new[] { "DRASATOR.CommDTM", part })
             {
                 Run("sh", $"\"{Path.Combine(Repo, setup, "bin/Debug/net48/Data/setup-registry.sh")}\"", out int rc);
                 Assert.That(rc, Is.Zero, setup + " setup-registry.sh");
             }
             string script = Path.Combine(mRun, "script.txt");
-            File.WriteAllLines(script, new[] { "path " + Path.Combine(Repo, "031_DRASATORCommDTM/bin/Debug/net48"), "path " + Path.Combine(Repo, part, "bin/Debug/net48"),
-                "path " + Path.Combine(Repo, "042_DRASATORExtensionPlugIn/bin/Debug/net48") }.Concat(lines));
+            File.WriteAllLines(script, new[] { "path " + Path.Combine(Repo, "DRASATOR.CommDTM/bin/Debug/net48"), "path " + Path.Combine(Repo, part, "bin/Debug/net48"),
+                "path " + Path.Combine(Repo, "DRASATOR.ExtensionPlugIn/bin/Debug/net48") }.Concat(lines));
             string output = null;
             int exitCode = 0;
             // The frame plug-in's web service takes a fixed port: a run at the same time elsewhere is waited for.
@@ -72,8 +72,8 @@ namespace EndToEnd.Tests
 
         static readonly string Sim = Path.Combine(Repo, "stubs/DeviceSimulator/bin/Debug/net48");
 
-        [TestCase("022_DRASATORPD20E", "DRASATOR.PD20E-DTM", "Speed", "1234")]
-        [TestCase("009_DRASATORBCA", "DRASATOR.BoosterControl-Advanced-DTM", "delay", "40")]
+        [TestCase("DRASATOR.PD20E", "DRASATOR.PD20E-DTM", "Speed", "1234")]
+        [TestCase("DRASATOR.BCA", "DRASATOR.BoosterControl-Advanced-DTM", "delay", "40")]
         public void ParameterChangedOfflineIsKeptThroughSaveAndLoad(string part, string progId, string field, string value)
         {
             string project = Path.Combine(mRun, "project.txt");
@@ -119,10 +119,10 @@ namespace EndToEnd.Tests
         }
 
         /// <summary>Upload, change and download, documentation and print, disconnect.</summary>
-        [TestCase("022_DRASATORPD20E", "pd20e.txt", "PD20E", "Speed", "1450", "1600")]
-        [TestCase("009_DRASATORBCA", "bca.txt", "Booster Control Advanced", "delay", "30", "45")]
-        [TestCase("011_DRASATORBCB", "bcb.txt", "Booster Control Basic", "Set point", "4.5", "7.25")]
-        [TestCase("016_DRASATORLCB", "lcb.txt", "LevelControl Basic 2", "Set point", "4.5", "7.25")]
+        [TestCase("DRASATOR.PD20E", "pd20e.txt", "PD20E", "Speed", "1450", "1600")]
+        [TestCase("DRASATOR.BCA", "bca.txt", "Booster Control Advanced", "delay", "30", "45")]
+        [TestCase("DRASATOR.BCB", "bcb.txt", "Booster Control Basic", "Set point", "4.5", "7.25")]
+        [TestCase("DRASATOR.LCB", "lcb.txt", "LevelControl Basic 2", "Set point", "4.5", "7.25")]
         public void SessionOnTheDeviceStandIn(string part, string table, string device, string field, string held, string changed)
         {
             string tag = $"DRASATOR_{device.Replace(' ', '_')}_DTM_1";
@@ -151,7 +151,7 @@ namespace EndToEnd.Tests
         public void PowerPolygonFromTheBcaWindowIsDownloaded()
         {
             const string tag = "DRASATOR_Booster_Control_Advanced_DTM_1";
-            string output = DeviceSession("009_DRASATORBCA", "bca.txt", $"open {tag} 20", "click Powerpolygon", "click Next", "wait 2000",
+            string output = DeviceSession("DRASATOR.BCA", "bca.txt", $"open {tag} 20", "click Powerpolygon", "click Next", "wait 2000",
                 $"upload {tag}", "wait 3000", "answer buttonOk", "doc " + tag);
 
             StringAssert.IsMatch("click Next: True", output);
@@ -164,7 +164,7 @@ namespace EndToEnd.Tests
         [Test]
         public void CommDtmStartsWithItsChannelsAndComPortParameter()
         {
-            string output = RunFrame("031_DRASATORCommDTM", "add DRASATOR.PumpControlCOMM comm", "params comm");
+            string output = RunFrame("DRASATOR.CommDTM", "add DRASATOR.PumpControlCOMM comm", "params comm");
 
             StringAssert.Contains("comm InitNew: True", output);
             StringAssert.Contains("comm channel 2: comm/COMPORT", output);

@@ -15,7 +15,7 @@ namespace EndToEnd.Tests
         public void HartPositionerSessionOnTheHartStandIn()
         {
             string project = Path.Combine(mRun, "project.txt");
-            string output = RunFrame("015_DRASATOR", "path " + Path.Combine(Repo, "stubs/HartCommDtm/bin/Debug/net48"),
+            string output = RunFrame("DRASATOR.HartPositioner", "path " + Path.Combine(Repo, "stubs/HartCommDtm/bin/Debug/net48"),
                 "add DRASATOR.HartPositioner-DTM pos", "open pos 20", "click Parameter", "edit Descriptor=OFFLINE CHANGE", "click Exit",
                 "save " + project, "load " + project, "open pos 20", "click Parameter", "field Descriptor",
                 "add HartCommDtm.Modem hart", "add DRASATOR.HartPositioner-DTM dev hart 1", "online dev", "upload dev", "open dev 20", "field Tag", "field Valve position",

@@ -10,7 +10,7 @@ namespace EndToEnd.Tests
         [Test]
         public void AssistantScanBuildsTheProjectAndOpensTheDeviceWindow()
         {
-            string output = DeviceSession("022_DRASATORPD20E", "pd20e.txt", "menu Device assistant", "click Scan for connected devices", "wait 3000");
+            string output = DeviceSession("DRASATOR.PD20E", "pd20e.txt", "menu Device assistant", "click Scan for connected devices", "wait 3000");
 
             // The scan runs on a new project: the first one's DTMs are released, the scan's added and the window opened.
             StringAssert.IsMatch("> click Scan for connected devices[\\s\\S]*DRASATOR Communication DTM 1 PrepareToRelease: True[\\s\\S]*" +
@@ -26,7 +26,7 @@ namespace EndToEnd.Tests
             string settings = Path.Combine(mRun, "assistant.cs");
             File.WriteAllText(settings, "var k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@\"Software\\QuaneVel\\QuaneVel 5.0\\ExtensionSettings\\DrasatorDeviceAssistant\"); k.SetValue(\"ShowOnStartup\", 0); k.Close();\n");
             Run("csharp", $"\"{settings}\"", out _);
-            string output = DeviceSession("022_DRASATORPD20E", null, "save " + project);
+            string output = DeviceSession("DRASATOR.PD20E", null, "save " + project);
 
             StringAssert.Contains("event MessageBox(FdtFrame, Automatic device scan, No device was detected.", output);
             StringAssert.Contains("DRASATOR Communication DTM 1 PrepareToRelease: True", output);
@@ -39,7 +39,7 @@ namespace EndToEnd.Tests
         public void ReloadedProjectGoesOnlineAndUploadsWithProgress()
         {
             string project = Path.Combine(mRun, "project.txt");
-            string output = DeviceSession("022_DRASATORPD20E", "pd20e.txt", "save " + project, "load " + project, "edit Speed=1234",
+            string output = DeviceSession("DRASATOR.PD20E", "pd20e.txt", "save " + project, "load " + project, "edit Speed=1234",
                 "online DRASATOR_Communication_DTM_1", "answer buttonNo", "online DRASATOR_PD20E_DTM_1", "wait 8000", "open DRASATOR_PD20E_DTM_1 20", "field Speed");
 
             StringAssert.IsMatch("> load [\\s\\S]*event ShowWindow\\(DRASATOR PD20E DTM 1, mdbParameter, \\)[\\s\\S]*edit Speed: 1234", output);

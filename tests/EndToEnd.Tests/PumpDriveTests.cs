@@ -9,7 +9,7 @@ namespace EndToEnd.Tests
     /// </summary>
     public partial class FrameTests
     {
-        const string PumpDrive = "021_DRASATORPumpDrive", PumpDriveTag = "DRASATOR_PumpDrive_DTM_1";
+        const string PumpDrive = "DRASATOR.PumpDrive", PumpDriveTag = "DRASATOR_PumpDrive_DTM_1";
 
         /// <summary>
         /// The scan adds the DTM under the comm DTM, its commissioning takes the panel and drive from the

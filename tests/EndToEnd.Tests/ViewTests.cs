@@ -11,8 +11,8 @@ namespace EndToEnd.Tests
     public partial class FrameTests
     {
         /// <summary>Device data > Compare > DTM with default: a value changed and uploaded again, beside the description's default.</summary>
-        [TestCase("022_DRASATORPD20E", "pd20e.txt", "PD20E", "Speed", "1500", "1600")]
-        [TestCase("009_DRASATORBCA", "bca.txt", "Booster Control Advanced", "delay", "5", "45")]
+        [TestCase("DRASATOR.PD20E", "pd20e.txt", "PD20E", "Speed", "1500", "1600")]
+        [TestCase("DRASATOR.BCA", "bca.txt", "Booster Control Advanced", "delay", "5", "45")]
         public void CompareShowsAChangedValueBesideTheDefault(string part, string table, string device, string field, string byDefault, string changed)
         {
             string tag = $"DRASATOR_{device.Replace(' ', '_')}_DTM_1";
@@ -24,8 +24,8 @@ namespace EndToEnd.Tests
         }
 
         /// <summary>View > Alerts: the device's failure under its description's name; acknowledged from the view, the device keeps it so.</summary>
-        [TestCase("022_DRASATORPD20E", "pd20e.txt", "PD20E", "Alerts")]
-        [TestCase("009_DRASATORBCA", "bca.txt", "Booster Control Advanced", "DeviceAlerts")]
+        [TestCase("DRASATOR.PD20E", "pd20e.txt", "PD20E", "Alerts")]
+        [TestCase("DRASATOR.BCA", "bca.txt", "Booster Control Advanced", "DeviceAlerts")]
         public void AlertsShowTheDevicesFailureAndAcknowledgeIt(string part, string table, string device, string menu)
         {
             string tag = $"DRASATOR_{device.Replace(' ', '_')}_DTM_1";
@@ -42,7 +42,7 @@ namespace EndToEnd.Tests
         public void DateAndTimeAreReadFromTheDeviceAndWritten()
         {
             const string tag = "DRASATOR_PD20E_DTM_1";
-            string output = DeviceSession("022_DRASATORPD20E", "pd20e.txt", $"open {tag} 20", "click Date and time", "wait 2000",
+            string output = DeviceSession("DRASATOR.PD20E", "pd20e.txt", $"open {tag} 20", "click Date and time", "wait 2000",
                 "click Current date and time", "click Write to device", "wait 2000", "click Read from device", "wait 2000");
 
             StringAssert.DoesNotContain("OnErrorMessage(DRASATOR PD20E DTM 1", output);
@@ -55,7 +55,7 @@ namespace EndToEnd.Tests
         public void TrendUploadsTheProcessValuesCyclically()
         {
             const string tag = "DRASATOR_PD20E_DTM_1";
-            string output = DeviceSession("022_DRASATORPD20E", "pd20e.txt", $"open {tag} 20", "click Trend", "wait 5000", "offline " + tag);
+            string output = DeviceSession("DRASATOR.PD20E", "pd20e.txt", $"open {tag} 20", "click Trend", "wait 5000", "offline " + tag);
 
             string trend = output.Substring(output.IndexOf("> click Trend"));
             Assert.That(trend.Split('\n').Count(l => l.StartsWith("event OnUploadFinished(, True)")), Is.GreaterThanOrEqualTo(3), trend);
@@ -66,7 +66,7 @@ namespace EndToEnd.Tests
         [Test]
         public void SettingsKeepTheCyclicUploadInterval()
         {
-            RunFrame("022_DRASATORPD20E", "add DRASATOR.PumpControlCOMM comm", "add DRASATOR.PD20E-DTM dev comm 1", "open dev 20",
+            RunFrame("DRASATOR.PD20E", "add DRASATOR.PumpControlCOMM comm", "add DRASATOR.PD20E-DTM dev comm 1", "open dev 20",
                 "answer buttonOk=2.5", "click Settings", "answer buttonOk=-3", "click Settings");
 
             // %APPDATA% is $HOME/.config under Mono; the file is named after the device id (0x20004).
