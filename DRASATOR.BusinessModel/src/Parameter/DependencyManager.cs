@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Jigfdt.Annotations;
+using JetBrains.Annotations;
 using DRASATOR.BusinessModel.Parameter.States;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.Dependency;
