@@ -260,8 +260,7 @@ namespace DRASATOR.DTMLib
         public DeviceFamily GetDeviceFamilyOfChildDtm(out bool isPumpDriveInsourcing)
         {
             CommunicationChannel activeChannel = GetChannelWithChildDtm();
-            DeviceFamily deviceFamily = GetDeviceFamilyOfChannel(activeChannel, false, out isPumpDriveInsourcing);
-            return deviceFamily;
+            return GetDeviceFamilyOfChannel(activeChannel, false, out isPumpDriveInsourcing);
         }
 
         public DeviceFamily GetDeviceFamilyOfDetectedChannel(out bool isPumpDriveInsourcing)

@@ -821,7 +821,7 @@ namespace DRASATOR.DTMLib.Communication
 
         private int GetNumberOfModulesInBootloadMode(ModuleType moduleType, FieldbusModuleType fieldbusModuleType)
         {
-            int num = 0;
+            int moduleCount = 0;
             foreach (Object entry in mTable.Values)
             {
                 DeviceTableEntrySubDevice tableEntry = entry as DeviceTableEntrySubDevice;
@@ -831,16 +831,16 @@ namespace DRASATOR.DTMLib.Communication
                     // entry when searching for drives.
                     if (tableEntry.ModuleType == moduleType && tableEntry.IsInBootloadMode && this.IsSearchModule(tableEntry, moduleType, fieldbusModuleType))
                     {
-                        num++;
+                        moduleCount++;
                     }
                 }
             }
-            return num;
+            return moduleCount;
         }
 
         private int GetNumberOfModules(ModuleType moduleType, FieldbusModuleType fieldbusModuleType)
         {
-            int num = 0;
+            int moduleCount = 0;
             foreach (Object entry in mTable.Values)
             {
                 DeviceTableEntrySubDevice tableEntry = entry as DeviceTableEntrySubDevice;
@@ -850,11 +850,11 @@ namespace DRASATOR.DTMLib.Communication
                     if (tableEntry.ModuleType == moduleType && this.IsSearchModule(tableEntry, moduleType, fieldbusModuleType))
                     {
 
-                        num++;
+                        moduleCount++;
                     }
                 }
             }
-            return num;
+            return moduleCount;
         }
 
         private bool IsSearchModule(DeviceTableEntrySubDevice entry, ModuleType moduleType, FieldbusModuleType fieldbusModuleType)

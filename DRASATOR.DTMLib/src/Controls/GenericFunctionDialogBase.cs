@@ -593,7 +593,7 @@ namespace DRASATOR.DTMLib.Controls
 
 		private bool CheckParms()
 		{
-			int num = 0;
+			int invalidCount = 0;
 			try
 			{
 				if (this.mDownloadParms.Count > 0)
@@ -605,15 +605,15 @@ namespace DRASATOR.DTMLib.Controls
 						uint slotAddress = (uint)this.paramGrid.Rows[i].UserData;
 						Parameter parameter = (((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).Parameters as Parameters).Manager.GetParameter(slotAddress);
 						object fromGrid = this.paramGrid[i, 1];
-						string text = fromGrid as string;
-						bool flag = false;
+						string cellText = fromGrid as string;
+						bool isValid = false;
 						// An empty string cell is still checked as an empty string. For every
 						// other type, an empty or non-text cell stays invalid.
-						if (text == null && parameter is ParameterString)
+						if (cellText == null && parameter is ParameterString)
 						{
-							text = string.Empty;
+							cellText = string.Empty;
 						}
-						if ((text != null && !text.Equals("")) || parameter is ParameterString)
+						if ((cellText != null && !cellText.Equals("")) || parameter is ParameterString)
 						{
 							try
 							{
@@ -622,34 +622,34 @@ namespace DRASATOR.DTMLib.Controls
 								{
 									// The typed value is written into the dataset entry before the
 									// check, even if it then fails. Valid records the result.
-									parameterValue.SetDisplayValue(text, false);
+									parameterValue.SetDisplayValue(cellText, false);
 									parameterValue.Valid = parameterValue.Check();
-									flag = parameterValue.Valid;
+									isValid = parameterValue.Valid;
 								}
 							}
 							catch (Exception ex)
 							{
 								KitLogger.GetErrorLogger().Error(string.Empty, ex);
-								flag = false;
+								isValid = false;
 							}
 						}
 						CellStyle cellStyle = this.paramGrid.GetCellStyle(i, this.mIndexOfColumnValue);
-						cellStyle.BackColor = (flag ? Color.White : Color.Red);
-						if (!flag)
+						cellStyle.BackColor = (isValid ? Color.White : Color.Red);
+						if (!isValid)
 						{
-							num++;
+							invalidCount++;
 						}
 					}
 				}
 				else
 				{
-					num++;
+					invalidCount++;
 				}
-				return num == 0;
+				return invalidCount == 0;
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				this.mBO.Kernel.ErrorLogger.Error("Unknown error occurred while checking function parameters in Generic Function dialog.", ex2);
+				this.mBO.Kernel.ErrorLogger.Error("Unknown error occurred while checking function parameters in Generic Function dialog.", ex);
 				return false;
 			}
 		}

@@ -117,13 +117,13 @@ namespace DRASATOR.DTMLib.DeviceTypes
 		{
 			get
 			{
-				var num = 0;
+				var enabledCount = 0;
 				for (var i = 0; i < this.mSubDevs.Length; i++)
 				{
 					if (this.mSubDevs[i].IsEnabled)
-						num++;
+						enabledCount++;
 				}
-				return num;
+				return enabledCount;
 			}
 		}
 

@@ -360,9 +360,7 @@ namespace DRASATOR.DTMLib.DeviceTypes
 		public int Compare(DRASATORSubDevice obj1, DRASATORSubDevice obj2)
 		
 		{
-			DRASATORSubDevice ot1 = obj1;
-			DRASATORSubDevice ot2 = obj2;
-			return ot1.CompareTo(ot2);
+			return obj1.CompareTo(obj2);
 		}
 	}
 }

@@ -159,8 +159,7 @@ namespace DRASATOR.DTMLib.Engine
         {
             // Starts with no rights; the real level is set later by SetUserRights when
             // configuration data arrives.
-            UserInformation ui = new UserInformation(new DRASATORAccessRights(Ixmetia.IDTMKitRemote.AccessRights.NONE));
-            return ui;
+            return new UserInformation(new DRASATORAccessRights(Ixmetia.IDTMKitRemote.AccessRights.NONE));
         }
 
         /// <summary>

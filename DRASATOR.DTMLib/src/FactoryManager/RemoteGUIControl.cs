@@ -300,8 +300,7 @@ namespace DRASATOR.DTMLib.FactoryManager
             {
                 if (this.mListControl != null && this.mListControl.ParameterControls != null)
                 {
-                    GUILib.Parameter.ParameterControl[] tmpControls = this.mListControl.ParameterControls.ToArray();
-                    return tmpControls;
+                    return this.mListControl.ParameterControls.ToArray();
                 }
 
                 return new IParameterControl[0];

@@ -110,9 +110,9 @@ namespace DRASATOR.DTMLib.Loader
     {
       // Order matters: unit links and unique IDs first, then dependencies, then limit checks, then
       // user units, which need the unit parameter links set here.
-      if (((Ixmetia.DTMKit.DeviceDescription.Manager) _paramManager).Parameters.Count > 0)
+      if (_paramManager.Parameters.Count > 0)
       {
-        foreach (Ixmetia.DTMKit.DeviceDescription.Parameter parameter in ((Ixmetia.DTMKit.DeviceDescription.Manager) _paramManager).Parameters)
+        foreach (Ixmetia.DTMKit.DeviceDescription.Parameter parameter in _paramManager.Parameters)
         {
           ParameterNumber pNum = parameter as ParameterNumber;
           if (pNum != null && pNum.MapToVariable != null && pNum.MapToVariable.Length > 0)
@@ -126,14 +126,14 @@ namespace DRASATOR.DTMLib.Loader
       // UnitParameterAvailable is set in SetRemainingUnitInfos before this call, so user units see
       // the final unit links.
       _paramManager.UnitManager.InitUserUnits();
-      _paramManager.UnitManager.BuildUserUnitDependentParamList(((Ixmetia.DTMKit.DeviceDescription.Manager) _paramManager).Parameters);
+      _paramManager.UnitManager.BuildUserUnitDependentParamList(_paramManager.Parameters);
     }
 
     private void CheckLimitsAndDefaultValues(Manager manager)
     {
-      if (((Ixmetia.DTMKit.DeviceDescription.Manager) manager).Parameters.Count <= 0)
+      if (manager.Parameters.Count <= 0)
         return;
-      foreach (Ixmetia.DTMKit.DeviceDescription.Parameter p in ((Ixmetia.DTMKit.DeviceDescription.Manager) manager).Parameters)
+      foreach (Ixmetia.DTMKit.DeviceDescription.Parameter p in manager.Parameters)
       {
         ParameterValue parameterValue = manager.InstanceDataSet.Read(p);
         if (parameterValue != null)
@@ -142,7 +142,7 @@ namespace DRASATOR.DTMLib.Loader
           // Check fills the message text; a failure is reported but the parameter stays loaded.
           // The slot address is shown in hexadecimal.
           if (!parameterValue.Check(ref str))
-            this.ShowError(string.Format("Parse-Error: The parameter '{0}' with the internalID '{1}' is invalid ((factory-)value is not in definition range)! : {2}", (object) p.Label.Text.Value, (object) p.SlotAddress.ToString("X"), (object) str));
+            this.ShowError(string.Format("Parse-Error: The parameter '{0}' with the internalID '{1}' is invalid ((factory-)value is not in definition range)! : {2}", p.Label.Text.Value, p.SlotAddress.ToString("X"), str));
         }
       }
     }
@@ -155,16 +155,16 @@ namespace DRASATOR.DTMLib.Loader
       // ones.
       if (this.mTransientParameters.Count <= 0)
         return;
-      foreach (string index in (IEnumerable) this.mAllParameterIDs.Keys)
+      foreach (string index in this.mAllParameterIDs.Keys)
       {
         // The value can be a ParameterNumber or any other parameter registered under its XML "id";
         // the key is the "id" attribute, not the generated menu ID.
-        Ixmetia.DTMKit.DeviceDescription.Parameter p = this.mAllParameterIDs[(object) index] as Ixmetia.DTMKit.DeviceDescription.Parameter;
+        Ixmetia.DTMKit.DeviceDescription.Parameter p = this.mAllParameterIDs[index] as Ixmetia.DTMKit.DeviceDescription.Parameter;
         // An empty id can be registered when a menuItem has no "id" attribute; it is skipped so
         // that dependents with an empty reference are never linked to it.
         if (index.Length > 0)
         {
-          foreach (TransientParameter mTransientParameter in (IEnumerable) this.mTransientParameters)
+          foreach (TransientParameter mTransientParameter in this.mTransientParameters)
           {
             // Parameter references are matched case-insensitively, but group and enumeration
             // references use ordinal equality, so their case must match the "id" exactly.
@@ -178,7 +178,7 @@ namespace DRASATOR.DTMLib.Loader
           {
             if (mTransientDependentGroup.RefOnDependencyParameter == index)
             {
-              p.Dependency.DependentGroups.Add((object) mTransientDependentGroup.Group);
+              p.Dependency.DependentGroups.Add(mTransientDependentGroup.Group);
               mTransientDependentGroup.Group.Dependency.DependencyOnParameter = p;
             }
           }
@@ -196,70 +196,70 @@ namespace DRASATOR.DTMLib.Loader
 
     private void SetUniqueIDs(Ixmetia.DTMKit.DeviceDescription.Parameter param, uint indexSubdevice)
     {
-      ArrayList arrayList1 = new ArrayList();
-      ArrayList arrayList2 = new ArrayList();
+      ArrayList sharedParameters = new ArrayList();
+      ArrayList sharedKeys = new ArrayList();
       if (!param.IsFunctionParam)
       {
         // mMappedIDs maps slot address to menu ID. When several parameters share one menu ID, each
         // gets a numeric suffix, e.g. "2-4" becomes "2-4.1" and "2-4.2", and their function inputs
         // get "2-4.1.1", "2-4.1.2".
-        foreach (uint key in (IEnumerable) this.mMappedIDs.Keys)
+        foreach (uint key in this.mMappedIDs.Keys)
         {
-          string mappedId = this.mMappedIDs[(object) key] as string;
+          string mappedId = this.mMappedIDs[key] as string;
           if (param.ID == mappedId)
           {
             // The lookup uses the subdevice index together with the slot address, so parameters
             // that share an address on this subdevice resolve to one object.
-            arrayList1.Add((object) ((Ixmetia.DTMKit.DeviceDescription.Manager) this.mParamManager).GetParameter(indexSubdevice, key));
-            arrayList2.Add((object) key);
+            sharedParameters.Add(this.mParamManager.GetParameter(indexSubdevice, key));
+            sharedKeys.Add(key);
           }
         }
-        if (arrayList1.Count > 1)
+        if (sharedParameters.Count > 1)
         {
-          int num1 = 1;
-          foreach (Ixmetia.DTMKit.DeviceDescription.Parameter parameter in arrayList1)
+          int parameterSuffix = 1;
+          foreach (Ixmetia.DTMKit.DeviceDescription.Parameter parameter in sharedParameters)
           {
-            parameter.ID = parameter.ID + "." + num1.ToString();
+            parameter.ID = parameter.ID + "." + parameterSuffix.ToString();
             if (parameter.FunctionStages.Count > 0)
             {
-              foreach (FunctionStage functionStage in (ICollection) parameter.FunctionStages)
+              foreach (FunctionStage functionStage in parameter.FunctionStages)
               {
-                int num2 = 1;
-                foreach (object obj in functionStage.FunctionInputParameters)
+                int inputSuffix = 1;
+                foreach (object functionInput in functionStage.FunctionInputParameters)
                 {
-                  ((Ixmetia.DTMKit.DeviceDescription.Parameter) obj).ID = parameter.ID + "." + num2.ToString();
-                  ++num2;
+                  ((Ixmetia.DTMKit.DeviceDescription.Parameter) functionInput).ID = parameter.ID + "." + inputSuffix.ToString();
+                  ++inputSuffix;
                 }
               }
             }
-            ++num1;
+            ++parameterSuffix;
           }
           // Removing the handled keys stops later calls from suffixing the same group again; the
           // renamed IDs no longer match anyway.
-          foreach (uint num in arrayList2)
-            this.mMappedIDs.Remove((object) num);
+          foreach (uint sharedKey in sharedKeys)
+            this.mMappedIDs.Remove(sharedKey);
         }
-        if (param.IsFunction && arrayList1.Count <= 1)
+        if (param.IsFunction && sharedParameters.Count <= 1)
         {
           // A "." in the ID means it was already suffixed above, so function inputs are named only
           // once. Example: function "5-1" with two stages gives inputs "5-1.1.1", "5-1.1.2",
           // "5-1.2.1".
           if (param.FunctionStages.Count > 0 && param.ID.IndexOf('.') == -1)
           {
-            int num1 = 1;
-            foreach (FunctionStage functionStage in (ICollection) param.FunctionStages)
+            int stageSuffix = 1;
+            foreach (FunctionStage functionStage in param.FunctionStages)
             {
-              int num2 = 1;
-              foreach (object obj in functionStage.FunctionInputParameters)
+              int inputSuffix = 1;
+              foreach (object functionInput in functionStage.FunctionInputParameters)
               {
-                ((Ixmetia.DTMKit.DeviceDescription.Parameter) obj).ID = param.ID + "." + num1.ToString() + "." + num2.ToString();
-                ++num2;
+                ((Ixmetia.DTMKit.DeviceDescription.Parameter) functionInput).ID = param.ID + "." + stageSuffix.ToString() + "." + inputSuffix.ToString();
+                ++inputSuffix;
               }
-              ++num1;
+              ++stageSuffix;
             }
           }
-          foreach (uint num in arrayList2)
-            this.mMappedIDs.Remove((object) num);
+          foreach (uint sharedKey in sharedKeys)
+            this.mMappedIDs.Remove(sharedKey);
         }
       }
     }
@@ -272,9 +272,9 @@ namespace DRASATOR.DTMLib.Loader
         // the unit selector for every parameter using that dimension.
         if (pNum.MapToVariable == mTransientDependentUnitParam.Dimension.UnitVariable)
         {
-          pNum.UnitRefParams.Add((object) mTransientDependentUnitParam);
+          pNum.UnitRefParams.Add(mTransientDependentUnitParam);
           mTransientDependentUnitParam.UnitParam = pNum;
-          mTransientDependentUnitParam.Dimension.UnitParameter = (Ixmetia.DTMKit.DeviceDescription.Parameter) pNum;
+          mTransientDependentUnitParam.Dimension.UnitParameter = pNum;
           _unitManager.UnitParameterAvailable = true;
         }
       }
@@ -296,7 +296,7 @@ namespace DRASATOR.DTMLib.Loader
       }
       catch (Exception ex)
       {
-        string errMsg = string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_UNKNOWN_ERROR", (object) view.SubDevice.DisplayedName));
+        string errMsg = string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_UNKNOWN_ERROR", view.SubDevice.DisplayedName));
         this.mBO.Kernel.OnError(errMsg, ex);
         this.mParseLogger.Error(errMsg, ex);
       }
@@ -331,7 +331,7 @@ namespace DRASATOR.DTMLib.Loader
         catch (Exception)
         {
           _paramManager.SupportProductId = false;
-          string message = string.Format("Error on parsing Product ID into an INTEGER! Check productID at node '{0}'!", (object) node.OuterXml);
+          string message = string.Format("Error on parsing Product ID into an INTEGER! Check productID at node '{0}'!", node.OuterXml);
           this.mParseLogger.Error(message);
         }
       }
@@ -345,7 +345,7 @@ namespace DRASATOR.DTMLib.Loader
       }
       catch (Exception ex)
       {
-        string message = string.Format("Error on parsing ddfVersion into an INTEGER! Check ddfVersion at node '{0}'!", (object) node.OuterXml);
+        string message = string.Format("Error on parsing ddfVersion into an INTEGER! Check ddfVersion at node '{0}'!", node.OuterXml);
         this.mBO.Kernel.OnError(message, ex);
         this.mParseLogger.Error(message);
       }
@@ -356,25 +356,25 @@ namespace DRASATOR.DTMLib.Loader
       XmlNodeList xmlNodeList = _xmlfile.DocumentElement.SelectNodes("definition/failureconfig/failure");
       // Message IDs are 1-based in file order and count only entries that LoadFailure accepts;
       // alarms and warnings are keyed by ID minus one, e.g. the first accepted failure uses key 0.
-      int num = 1;
+      int messageId = 1;
       bool isOldFormat = false;
-      foreach (XmlNode node1 in xmlNodeList)
+      foreach (XmlNode failureNode in xmlNodeList)
       {
         try
         {
-          FailureConfigEntry config = _paramManager.LoadFailure(node1);
+          FailureConfigEntry config = _paramManager.LoadFailure(failureNode);
           if (config != null)
           {
-            string str = XML.Util.Attr(node1, "devType");
+            string str = XML.Util.Attr(failureNode, "devType");
             config.IsEnabledForThisSubdevice = CheckLoadXmlElementForSubdevice(_devtype, str);
-            config.MessageID = Convert.ToInt64(num++);
-            string Index = XML.Util.Attr(node1, "id");
-            string id = XML.Util.Attr(node1, "messageRef");
+            config.MessageID = Convert.ToInt64(messageId++);
+            string Index = XML.Util.Attr(failureNode, "id");
+            string id = XML.Util.Attr(failureNode, "messageRef");
             // The messageRef value is inserted into the XPath unescaped, so a quote in it makes
             // the expression invalid and the entry goes to the catch below.
-            XmlNode node2 = _xmlfile.DocumentElement.SelectSingleNode("definition/messages/messageText[@id='" + id + "']");
-            if (node2 != null)
-              config.MessageText = this.LoadLabel(node2);
+            XmlNode messageTextNode = _xmlfile.DocumentElement.SelectSingleNode("definition/messages/messageText[@id='" + id + "']");
+            if (messageTextNode != null)
+              config.MessageText = this.LoadLabel(messageTextNode);
             else
               config.MessageText = new Label(this.mLocalization, "", "");
             _paramManager.FailuresManager.AddFailureConfigEntry(_view.SubDevice.NSubDev, Index, config);
@@ -384,13 +384,13 @@ namespace DRASATOR.DTMLib.Loader
             _view.Warnings.Add(config.MessageID - 1L, config.MessageText);
             // A single failure with a "shutDown" attribute marks the whole configuration as old
             // format.
-            if (node1.Attributes["shutDown"] != null)
+            if (failureNode.Attributes["shutDown"] != null)
               isOldFormat = true;
           }
         }
         catch (Exception ex)
         {
-          string errorMessage = string.Format("'{0}' at node '{1}': {2}", (object) ex.Message, (object) node1.Name, (object) node1.InnerXml);
+          string errorMessage = string.Format("'{0}' at node '{1}': {2}", ex.Message, failureNode.Name, failureNode.InnerXml);
           this.mParseLogger.Error(errorMessage);
           Handler.Error(ErrorNumber.FileFormatNotFit, errorMessage);
         }
@@ -407,20 +407,20 @@ namespace DRASATOR.DTMLib.Loader
           string id = XML.Util.Attr(_dimNode, "id");
           // The first dimension with a given id wins; later duplicates and dimensions without an
           // id are ignored without an error.
-          if (id.Length > 0 && !_paramManager.Dimensions.ContainsKey((object) id))
+          if (id.Length > 0 && !_paramManager.Dimensions.ContainsKey(id))
           {
             UserSelectionDimension selectionDimension = new UserSelectionDimension(this.mLocalization);
             selectionDimension.ID = id;
             selectionDimension.UnitVariable = XML.Util.Attr(_dimNode, "unitVariable");
-            this.LoadUnits((Ixmetia.DTMKit.DeviceDescription.Dimension) selectionDimension, _dimNode, _xmlfile);
+            this.LoadUnits(selectionDimension, _dimNode, _xmlfile);
             // The dimension is registered before unitSelection is read, so it is available even
             // when it is not user-selectable.
-            _paramManager.Dimensions.Add((object) selectionDimension.ID, (object) selectionDimension);
+            _paramManager.Dimensions.Add(selectionDimension.ID, selectionDimension);
             selectionDimension.UnitSelection = XML.Util.Attr(_dimNode, "unitSelection");
             if (selectionDimension.UnitSelection != string.Empty)
             {
               selectionDimension.Label = this.LoadLabel(_dimNode);
-              _paramManager.UnitManager.UserVariableDimensions.Add((object) selectionDimension.ID, (object) selectionDimension);
+              _paramManager.UnitManager.UserVariableDimensions.Add(selectionDimension.ID, selectionDimension);
             }
           }
         }
@@ -452,7 +452,7 @@ namespace DRASATOR.DTMLib.Loader
           // equals the unit id, and units without a match are dropped.
           if (_dimObj.UnitVariable == null || _dimObj.UnitVariable.Length == 0)
           {
-            _dimObj.Units.Add((object) ordinal, (object) unit);
+            _dimObj.Units.Add(ordinal, unit);
           }
           else
           {
@@ -467,7 +467,7 @@ namespace DRASATOR.DTMLib.Loader
               if (_enumItemNode.SelectSingleNode("languageText[@language='en']").Attributes["displayText"].Value == unit.ID)
               {
                 unit.Label = this.LoadLabel(_enumItemNode);
-                _dimObj.Units.Add((object) Convert.ToInt32(_enumItemNode.Attributes["ordinal"].Value), (object) unit);
+                _dimObj.Units.Add(Convert.ToInt32(_enumItemNode.Attributes["ordinal"].Value), unit);
                 break;
               }
             }
@@ -485,27 +485,27 @@ namespace DRASATOR.DTMLib.Loader
     {
       // Finds the selection list behind a unit variable: the accessInternal node sits two levels
       // under the menuItem, whose selectionParameter names the list.
-      string xpath = string.Format("//accessInternal[@mapToVariable='{0}']", (object) unitVariable);
-      XmlNode xmlNode1 = _xmlfile.SelectSingleNode(xpath);
-      if (xmlNode1 != null && xmlNode1.ParentNode != null)
+      string xpath = string.Format("//accessInternal[@mapToVariable='{0}']", unitVariable);
+      XmlNode accessInternalNode = _xmlfile.SelectSingleNode(xpath);
+      if (accessInternalNode != null && accessInternalNode.ParentNode != null)
       {
-        XmlNode xmlNode2 = xmlNode1.ParentNode.ParentNode;
-        if (xmlNode2 != null)
+        XmlNode menuItemNode = accessInternalNode.ParentNode.ParentNode;
+        if (menuItemNode != null)
         {
-          XmlNode xmlNode3 = xmlNode2.SelectSingleNode("selectionParameter/@selectionName");
-          if (xmlNode3 != null && xmlNode3.Value != null)
+          XmlNode selectionNameNode = menuItemNode.SelectSingleNode("selectionParameter/@selectionName");
+          if (selectionNameNode != null && selectionNameNode.Value != null)
           {
-            string str = xmlNode3.Value;
+            string str = selectionNameNode.Value;
             if (str.Length > 0)
             {
               // A selectionName given as an XPath such as "...selection[@id='X']" is cut down to
               // the text between the first and last quote, giving "X".
-              int num1 = str.IndexOf("'");
-              if (num1 >= 0)
+              int firstQuote = str.IndexOf("'");
+              if (firstQuote >= 0)
               {
-                int num2 = str.LastIndexOf("'");
-                if (num2 >= 0 && num2 > num1)
-                  str = str.Substring(num1 + 1, num2 - num1 - 1);
+                int lastQuote = str.LastIndexOf("'");
+                if (lastQuote >= 0 && lastQuote > firstQuote)
+                  str = str.Substring(firstQuote + 1, lastQuote - firstQuote - 1);
               }
               return str;
             }
@@ -531,19 +531,19 @@ namespace DRASATOR.DTMLib.Loader
         try
         {
           _identifier = XML.Util.Attr(node, "number");
-          Label label1 = new Label(this.mLocalization, _identifier, "");
-          Label label2 = this.LoadLabel(node);
+          Label identifierLabel = new Label(this.mLocalization, _identifier, "");
+          Label nameLabel = this.LoadLabel(node);
           Dependency dependency = new Dependency(this.DoCompareDependenciesOnline, this.DoCompareDependenciesOffline);
           // The group name is the label's current display text, and its identifier is the "number"
           // attribute, which forms the prefix of all IDs below it.
-          ParameterGroup parameterGroup = new ParameterGroup(label2.Text.Value, label2, label1, dependency, _paramManager.InstanceDataSet);
+          ParameterGroup parameterGroup = new ParameterGroup(nameLabel.Text.Value, nameLabel, identifierLabel, dependency, _paramManager.InstanceDataSet);
           ParameterGroup _parentGroup = this.LoadGroupDependencyInfo(parameterGroup, node);
-          view.Group.Groups.Add((object) _parentGroup);
+          view.Group.Groups.Add(_parentGroup);
           DRASATORAccessRights accessRightsMenus = this.GetReadAccessRight(_xmlfile, node);
           DRASATORAccessRights writeAccessRight = this.GetWriteAccessRight(_xmlfile, node);
-          _parentGroup.ReadRights = (IAccessRights) accessRightsMenus;
-          _parentGroup.WriteRights = (IAccessRights) writeAccessRight;
-          this.LoadMenu(label1.Text.Value, _parentGroup, _paramManager, view, _xmlfile, node, accessRightsMenus, _devtype);
+          _parentGroup.ReadRights = accessRightsMenus;
+          _parentGroup.WriteRights = writeAccessRight;
+          this.LoadMenu(identifierLabel.Text.Value, _parentGroup, _paramManager, view, _xmlfile, node, accessRightsMenus, _devtype);
         }
         catch (Exception ex)
         {
@@ -599,7 +599,7 @@ namespace DRASATOR.DTMLib.Loader
           XMLParameterLoader.TransientGroup transientGroup = new XMLParameterLoader.TransientGroup();
           transientGroup.Group = childGroup;
           transientGroup.RefOnDependencyParameter = refOnDependencyParameter;
-          this.mTransientDependentGroups.Add((object) transientGroup);
+          this.mTransientDependentGroups.Add(transientGroup);
         }
         return childGroup;
       }
@@ -633,11 +633,11 @@ namespace DRASATOR.DTMLib.Loader
       {
         try
         {
-          Label label1 = new Label(this.mLocalization, this.NextIdent(_identifier, XML.Util.Attr(node, "number")), "");
-          Label label2 = this.LoadLabel(node);
+          Label identifierLabel = new Label(this.mLocalization, this.NextIdent(_identifier, XML.Util.Attr(node, "number")), "");
+          Label nameLabel = this.LoadLabel(node);
           DRASATORAccessRights accessRightsMenu = this.GetReadAccessRight(_xmlfile, node);
           // A section without its own read right inherits the parent menu's right.
-          if (accessRightsMenu == (DRASATORAccessRights) null)
+          if (accessRightsMenu == null)
           {
             accessRightsMenu = accessReadRightsMenu;
           }
@@ -645,23 +645,23 @@ namespace DRASATOR.DTMLib.Loader
           {
             // A stricter parent right overrides a more open section right, except when the section
             // is set to nobody, which stays.
-            if (accessRightsMenu.AccessLevel != Ixmetia.IDTMKitRemote.AccessRights.nobody && accessReadRightsMenu != (DRASATORAccessRights) null && accessReadRightsMenu > accessRightsMenu)
+            if (accessRightsMenu.AccessLevel != Ixmetia.IDTMKitRemote.AccessRights.nobody && accessReadRightsMenu != null && accessReadRightsMenu > accessRightsMenu)
               accessRightsMenu = accessReadRightsMenu;
           }
           DRASATORAccessRights writeAccessRight = this.GetWriteAccessRight(_xmlfile, node);
           Dependency dependency = new Dependency(this.DoCompareDependenciesOnline, this.DoCompareDependenciesOffline);
-          ParameterGroup _parentGroup2 = new ParameterGroup(label2.Text.Value, label2, label1, dependency, _paramManager.InstanceDataSet);
-          _parentGroup2.ReadRights = (IAccessRights) accessRightsMenu;
-          _parentGroup2.WriteRights = (IAccessRights) writeAccessRight;
+          ParameterGroup _parentGroup2 = new ParameterGroup(nameLabel.Text.Value, nameLabel, identifierLabel, dependency, _paramManager.InstanceDataSet);
+          _parentGroup2.ReadRights = accessRightsMenu;
+          _parentGroup2.WriteRights = writeAccessRight;
           foreach (ParameterGroup parameterGroup in _parentGroup.Groups)
           {
             // Duplicate section numbers are only logged; both groups are added.
             if (parameterGroup.Identifier.Text.Value == _parentGroup2.Identifier.Text.Value)
-              this.mParseLogger.Error(string.Format("The device description for the menu group '{0}' not unique. Following descriptions for that ID found: '{1}', '{2}'", (object) parameterGroup.Identifier.Text.Value, (object) parameterGroup.Name, (object) _parentGroup2.Name));
+              this.mParseLogger.Error(string.Format("The device description for the menu group '{0}' not unique. Following descriptions for that ID found: '{1}', '{2}'", parameterGroup.Identifier.Text.Value, parameterGroup.Name, _parentGroup2.Name));
           }
-          _parentGroup.Groups.Add((object) _parentGroup2);
+          _parentGroup.Groups.Add(_parentGroup2);
           ParameterGroup _parentGroup1 = this.LoadGroupDependencyInfo(_parentGroup2, node);
-          this.LoadMenu(label1.Text.Value, _parentGroup1, _paramManager, view, _xmlfile, node, accessRightsMenu, _devtype);
+          this.LoadMenu(identifierLabel.Text.Value, _parentGroup1, _paramManager, view, _xmlfile, node, accessRightsMenu, _devtype);
         }
         catch (Exception ex)
         {
@@ -702,12 +702,12 @@ namespace DRASATOR.DTMLib.Loader
     {
       try
       {
-        Ixmetia.DTMKit.DeviceDescription.Parameter parameter = (Ixmetia.DTMKit.DeviceDescription.Parameter) null;
+        Ixmetia.DTMKit.DeviceDescription.Parameter parameter = null;
         Dependency dependency = new Dependency(this.DoCompareDependenciesOnline, this.DoCompareDependenciesOffline);
         DRASATORAccessRights accessRightsParam = this.GetAccessReadRightsParam(_xmlfile, _node, accessReadRightsMenu);
         DRASATORAccessRights accessWriteRightsParam = this.GetWriteAccessRight(_xmlfile, _node);
         // Function parameters without their own write right take the function's write right.
-        if (isFunctionParameterNode && accessWriteRightsParam == (DRASATORAccessRights) null)
+        if (isFunctionParameterNode && accessWriteRightsParam == null)
           accessWriteRightsParam = accessWriteRightsParent;
         // The first matching child kind wins, in the order numeralParameter, numeralValue,
         // selectionParameter, singleSelectionValue, selectionValue, stringParameter, function.
@@ -758,7 +758,7 @@ namespace DRASATOR.DTMLib.Loader
         }
         // A parameter is dropped when its read right cannot be resolved, i.e. neither the node nor
         // any enclosing menu defines one.
-        if (parameter != null && accessRightsParam != (DRASATORAccessRights) null)
+        if (parameter != null && accessRightsParam != null)
         {
           parameter.DeviceDataType = this.LoadParameterDataType(_node);
           parameter.Domain = XMLParameterLoader.LoadParameterDomain(_node);
@@ -782,19 +782,19 @@ namespace DRASATOR.DTMLib.Loader
           // duplicate keeps the first registration and is passed to MapToVariableNotUnique.
           if (_node.SelectSingleNode("numeralParameter") != null && mapToVariable.Length > 0)
           {
-            if (this.mMappingParameters.ContainsKey((object) mapToVariable))
+            if (this.mMappingParameters.ContainsKey(mapToVariable))
               this.MapToVariableNotUnique(parameter, mapToVariable, isFunctionParameterNode);
             else
-              this.mMappingParameters.Add((object) mapToVariable, (object) parameter);
+              this.mMappingParameters.Add(mapToVariable, parameter);
           }
           return parameter;
         }
-        return (Ixmetia.DTMKit.DeviceDescription.Parameter) null;
+        return null;
       }
       catch (Exception ex)
       {
         this.ShowNodeError(ex.Message, _node);
-        return (Ixmetia.DTMKit.DeviceDescription.Parameter) null;
+        return null;
       }
     }
 
@@ -806,11 +806,11 @@ namespace DRASATOR.DTMLib.Loader
 
     private DRASATORAccessRights GetAccessRightsParam(DRASATORAccessRights accessRightsParam, DRASATORAccessRights accessRightsMenu)
     {
-      if (accessRightsParam == (DRASATORAccessRights) null)
+      if (accessRightsParam == null)
         accessRightsParam = accessRightsMenu;
       // Same rule as for sections: the stricter of the parameter and menu read rights wins unless
       // the parameter is set to nobody. If both are null, accessRightsParam.AccessLevel throws.
-      if (accessRightsMenu != (DRASATORAccessRights) null && accessRightsParam.AccessLevel != Ixmetia.IDTMKitRemote.AccessRights.nobody && accessRightsMenu > accessRightsParam)
+      if (accessRightsMenu != null && accessRightsParam.AccessLevel != Ixmetia.IDTMKitRemote.AccessRights.nobody && accessRightsMenu > accessRightsParam)
         accessRightsParam = accessRightsMenu;
       return accessRightsParam;
     }
@@ -823,7 +823,7 @@ namespace DRASATOR.DTMLib.Loader
         if (_accessLevelNode != null)
           return this.GetAccessRights(xmlfile, _accessLevelNode);
       }
-      return (DRASATORAccessRights) null;
+      return null;
     }
 
     private DRASATORAccessRights GetWriteAccessRight(XmlDocument xmlfile, XmlNode xmlNodeAccessRightsParent)
@@ -834,7 +834,7 @@ namespace DRASATOR.DTMLib.Loader
         if (_accessLevelNode != null)
           return this.GetAccessRights(xmlfile, _accessLevelNode);
       }
-      return (DRASATORAccessRights) null;
+      return null;
     }
 
     private DRASATORAccessRights GetAccessRights(XmlDocument _xmlfile, XmlNode _accessLevelNode)
@@ -842,16 +842,16 @@ namespace DRASATOR.DTMLib.Loader
       try
       {
         if (_accessLevelNode == null)
-          return (DRASATORAccessRights) null;
+          return null;
         Ixmetia.IDTMKitRemote.AccessRights _level = Ixmetia.IDTMKitRemote.AccessRights.nobody;
-        string str1 = _accessLevelNode.Value;
+        string levelReference = _accessLevelNode.Value;
         // The level reference is either a full XPath (it contains "/") or an id in the
         // accessLevels definitions. An unresolved reference becomes "nobody", and an unknown id
         // also falls back to nobody.
-        string xpath = str1.IndexOf("/") != -1 ? str1 : string.Format("{0}[@id='{1}']", (object) XMLParameterLoader.CONST_DEFAULT_XPATH_ACCESSRIGHTS, (object) str1);
+        string xpath = levelReference.IndexOf("/") != -1 ? levelReference : string.Format("{0}[@id='{1}']", XMLParameterLoader.CONST_DEFAULT_XPATH_ACCESSRIGHTS, levelReference);
         XmlNode xmlNode = _xmlfile.DocumentElement.SelectSingleNode(xpath);
-        string str3 = xmlNode == null ? "nobody" : XML.Util.Attr(xmlNode, "id");
-        switch (str3.ToLower())
+        string levelId = xmlNode == null ? "nobody" : XML.Util.Attr(xmlNode, "id");
+        switch (levelId.ToLower())
         {
           case "nobody":
             _level = Ixmetia.IDTMKitRemote.AccessRights.nobody;
@@ -881,12 +881,12 @@ namespace DRASATOR.DTMLib.Loader
       {
         this.ShowNodeError(ex.Message, _accessLevelNode);
       }
-      return (DRASATORAccessRights) null;
+      return null;
     }
 
     protected virtual void MapToVariableNotUnique(Ixmetia.DTMKit.DeviceDescription.Parameter p, string mappedToVariable, bool isFunctionParameterNode)
     {
-      string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_MAPTOVARIABLE_MUST_BE_UNIQUE"), (object) p.SlotAddress.ToString("x"), (object) mappedToVariable);
+      string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_MAPTOVARIABLE_MUST_BE_UNIQUE"), p.SlotAddress.ToString("x"), mappedToVariable);
     }
 
     private static DomainEnum LoadParameterDomain(XmlNode _node)
@@ -934,7 +934,7 @@ namespace DRASATOR.DTMLib.Loader
           }
           catch (Exception ex)
           {
-            string msg = string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_DATATYPE_UNKNOWN"), (object) node2.OuterXml);
+            string msg = string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_DATATYPE_UNKNOWN"), node2.OuterXml);
             this.mParseLogger.Error(msg, ex);
             this.mBO.Kernel.OnError(msg, ex);
           }
@@ -948,17 +948,17 @@ namespace DRASATOR.DTMLib.Loader
     {
       try
       {
-        ParameterValue _pVal = (ParameterValue) null;
-        Ixmetia.DTMKit.DeviceDescription.Parameter obj = this.LoadParam(_identifier, _paramManager, view, _group, _xmlfile, _node, accessReadRightsMenu, (DRASATORAccessRights) null, ref _pVal, false);
-        if (obj == null)
+        ParameterValue _pVal = null;
+        Ixmetia.DTMKit.DeviceDescription.Parameter loadedParameter = this.LoadParam(_identifier, _paramManager, view, _group, _xmlfile, _node, accessReadRightsMenu, null, ref _pVal, false);
+        if (loadedParameter == null)
           return;
-        Ixmetia.DTMKit.DeviceDescription.Parameter p = this.LoadParameterDependencyInfo(obj, _node);
+        Ixmetia.DTMKit.DeviceDescription.Parameter p = this.LoadParameterDependencyInfo(loadedParameter, _node);
         this.MapParameterIDsToParameter(p, _node);
         // Hashtable.Add throws on a repeated slot address; the catch then logs the node and the
         // parameter is never added to the manager or the group.
-        this.mMappedIDs.Add((object) p.SlotAddress, (object) p.ID);
+        this.mMappedIDs.Add(p.SlotAddress, p.ID);
         _paramManager.Add(p, _pVal);
-        _group.Parameters.Add((object) p);
+        _group.Parameters.Add(p);
         p.Group = _group;
       }
       catch (Exception ex)
@@ -972,14 +972,14 @@ namespace DRASATOR.DTMLib.Loader
       string key = XML.Util.Attr(_node, "id");
       // The first parameter with a given "id" is kept for dependency links; duplicates are
       // reported but still loaded.
-      if (this.mAllParameterIDs.ContainsKey((object) key))
+      if (this.mAllParameterIDs.ContainsKey(key))
       {
-        string msg = string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_ID_ALREADY_EXISTS"), (object) key);
+        string msg = string.Format(this.mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_XMLPARSER_ID_ALREADY_EXISTS"), key);
         this.mBO.Kernel.OnError(msg);
         this.mParseLogger.Error(msg);
       }
       else
-        this.mAllParameterIDs.Add((object) key, (object) _p);
+        this.mAllParameterIDs.Add(key, _p);
     }
 
     private Ixmetia.DTMKit.DeviceDescription.Parameter LoadParameterDependencyInfo(Ixmetia.DTMKit.DeviceDescription.Parameter p, XmlNode _node)
@@ -993,7 +993,7 @@ namespace DRASATOR.DTMLib.Loader
           TransientParameter transientParameter = new TransientParameter();
           transientParameter.Param = p;
           transientParameter.RefOnDependencyParameter = refOnDependencyParameter;
-          this.mTransientParameters.Add((object) transientParameter);
+          this.mTransientParameters.Add(transientParameter);
         }
         return p;
       }
@@ -1041,14 +1041,14 @@ namespace DRASATOR.DTMLib.Loader
           return;
         string id = XML.Util.Attr(dimNode, "id");
         if (id != null && id.Length > 0)
-          pNum.Dimension = _paramManager.Dimensions[(object) id] as Ixmetia.DTMKit.DeviceDescription.Dimension;
+          pNum.Dimension = _paramManager.Dimensions[id] as Ixmetia.DTMKit.DeviceDescription.Dimension;
         // If the dimension id is not registered, Dimension stays null and this throws into the
         // catch, which reports the dimension node.
-        if (pNum.Dimension.UnitVariable == null || ((Ixmetia.DTMKit.DeviceDescription.Dimension) pNum.Dimension).UnitVariable.Length <= 0)
+        if (pNum.Dimension.UnitVariable == null || pNum.Dimension.UnitVariable.Length <= 0)
           return;
         // Parameters with a unit variable wait for PostBuild, where their unit parameter is
         // linked.
-        this.mTransientDependentUnitParams.Add((object) pNum);
+        this.mTransientDependentUnitParams.Add(pNum);
       }
       catch (Exception ex)
       {
@@ -1062,13 +1062,13 @@ namespace DRASATOR.DTMLib.Loader
       {
         XmlNode node = _node.SelectSingleNode("accessChannel/accessInternal");
         if (node == null)
-          return (string) null;
+          return null;
         return XML.Util.Attr(node, "mapToVariable");
       }
       catch (Exception ex)
       {
         this.ShowNodeError(ex.Message, _node);
-        return (string) null;
+        return null;
       }
     }
 
@@ -1076,25 +1076,25 @@ namespace DRASATOR.DTMLib.Loader
     {
       FactorValueParameter p = new FactorValueParameter(this.mLocalization, dependency);
       this.LoadNumeralType(_paramManager, p, _xmlfile, _node, ref _pVal);
-      return (DRASATOR.DTMLib.Parameter.ValueParameter) p;
+      return p;
     }
 
     private DRASATOR.DTMLib.Parameter.ValueParameter LoadNumeralValue(Manager _paramManager, XmlDocument _xmlfile, XmlNode _node, ref ParameterValue _pVal, Dependency dependency)
     {
       FactorValueParameter p = new FactorValueParameter(this.mLocalization, dependency);
       this.LoadNumeralType(_paramManager, p, _xmlfile, _node, ref _pVal);
-      ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).ReadOnly = true;
-      return (DRASATOR.DTMLib.Parameter.ValueParameter) p;
+      p.ReadOnly = true;
+      return p;
     }
 
     private void LoadNumeralType(Manager _paramManager, FactorValueParameter p, XmlDocument _xmlfile, XmlNode _node, ref ParameterValue _pVal)
     {
-      _pVal = new ParameterValue(this.mLocalization, (Ixmetia.DTMKit.DeviceDescription.Parameter) p, _paramManager.InstanceDataSet);
+      _pVal = new ParameterValue(this.mLocalization, p, _paramManager.InstanceDataSet);
       try
       {
         TransientParameter transientParameter = new TransientParameter();
         string s1 = XML.Util.Attr(_node, "factor");
-        double num1 = 1.0;
+        double parsedFactor = 1.0;
         if (s1 != null && s1.Length > 0)
         {
           try
@@ -1102,42 +1102,42 @@ namespace DRASATOR.DTMLib.Loader
             // Both "." and "," are accepted as decimal separators, e.g. "0,5" and "0.5" both give
             // 0.5. A failure keeps the factor at 1.0.
             string str = s1.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            num1 = Convert.ToDouble(str);
+            parsedFactor = Convert.ToDouble(str);
           }
           catch (Exception ex)
           {
             KitLogger.GetErrorLogger().Error(string.Empty, ex);
           }
         }
-        p.Factor = num1;
+        p.Factor = parsedFactor;
         string s2 = XML.Util.Attr(_node, "format");
-        int num2 = 0;
+        int parsedFormat = 0;
         if (s2 != null)
         {
           try
           {
-            num2 = Convert.ToInt32(s2);
+            parsedFormat = Convert.ToInt32(s2);
           }
           catch (Exception ex)
           {
             KitLogger.GetErrorLogger().Error(string.Empty, ex);
           }
         }
-        p.Format = num2;
+        p.Format = parsedFormat;
         string s3 = XML.Util.Attr(_node, "offset");
-        int num3 = 0;
+        int parsedOffset = 0;
         if (s3 != null)
         {
           try
           {
-            num3 = Convert.ToInt32(s3);
+            parsedOffset = Convert.ToInt32(s3);
           }
           catch (Exception ex)
           {
             KitLogger.GetErrorLogger().Error(string.Empty, ex);
           }
         }
-        p.Offset = num3;
+        p.Offset = parsedOffset;
         string index = XML.Util.Attr(_node, "dimension");
         if (index.Length == 0)
         {
@@ -1146,7 +1146,7 @@ namespace DRASATOR.DTMLib.Loader
         else
         {
           if (index.IndexOf("/") == -1)
-            index = string.Format("{0}[@id='{1}']", (object) XMLParameterLoader.CONST_DEFAULT_XPATH_DIMENSION, (object) index);
+            index = string.Format("{0}[@id='{1}']", XMLParameterLoader.CONST_DEFAULT_XPATH_DIMENSION, index);
           XmlNode _dimNode = _xmlfile.DocumentElement.SelectSingleNode(index);
           if (_dimNode != null)
           {
@@ -1162,7 +1162,7 @@ namespace DRASATOR.DTMLib.Loader
                 unit = XML.Util.Attr(xmlNodeList[0], "id");
               p.SetUnit(this.LoadLabelUnit(_dimNode, unit));
             }
-            this.ApplyDimensionToNumeralParam(_paramManager, (Ixmetia.DTMKit.DeviceDescription.Parameter) p, _dimNode);
+            this.ApplyDimensionToNumeralParam(_paramManager, p, _dimNode);
           }
           else
             this.ShowNodeError("The dimension this parameter refers to is not valid.\nEither there is an error in the xpath expression or the referred dimension doesn´t exist.\nPlease check your device description file!", _node);
@@ -1178,7 +1178,7 @@ namespace DRASATOR.DTMLib.Loader
             case "parameter":
               string attr1 = XML.Util.Attr(childNode, "parameterRef");
               transientParameter.MiniumumRefID = attr1;
-              transientParameter.Param = (Ixmetia.DTMKit.DeviceDescription.Parameter) p;
+              transientParameter.Param = p;
               transientParameter.HasMinimumRef = true;
               break;
             case "value":
@@ -1196,7 +1196,7 @@ namespace DRASATOR.DTMLib.Loader
             case "parameter":
               string attr1 = XML.Util.Attr(childNode, "parameterRef");
               transientParameter.MaximumRefID = attr1;
-              transientParameter.Param = (Ixmetia.DTMKit.DeviceDescription.Parameter) p;
+              transientParameter.Param = p;
               transientParameter.HasMaximumRef = true;
               break;
             case "value":
@@ -1208,11 +1208,11 @@ namespace DRASATOR.DTMLib.Loader
         // Only parameters with a limit reference are queued. mTransientParameters is also searched
         // for dependency links.
         if (transientParameter.HasMinimumRef || transientParameter.HasMaximumRef || transientParameter.HasUnitRef)
-          this.mTransientParameters.Add((object) transientParameter);
+          this.mTransientParameters.Add(transientParameter);
         foreach (XmlNode selectNode in _node.SelectNodes("factoryValue"))
-          ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).DefaultValues.Add((object) this.GetValue(p, selectNode.InnerText, false));
-        ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).SetDefaultValue(0, ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).GetDefaultValue(0));
-        _pVal.SetValue(((Ixmetia.DTMKit.DeviceDescription.Parameter) p).GetDefaultValue(0), false, false, false);
+          p.DefaultValues.Add(this.GetValue(p, selectNode.InnerText, false));
+        p.SetDefaultValue(0, p.GetDefaultValue(0));
+        _pVal.SetValue(p.GetDefaultValue(0), false, false, false);
       }
       catch (Exception ex)
       {
@@ -1224,28 +1224,28 @@ namespace DRASATOR.DTMLib.Loader
     {
       FactorValueParameter p = new FactorValueParameter(this.mLocalization, dependency);
       this.LoadSelectionType(_paramManager, p, _xmlfile, _node, ref _pVal);
-      return (DRASATOR.DTMLib.Parameter.ValueParameter) p;
+      return p;
     }
 
     private DRASATOR.DTMLib.Parameter.ValueParameter LoadSelectionValue(Manager _paramManager, XmlDocument _xmlfile, XmlNode _node, ref ParameterValue _pVal, Dependency dependency)
     {
       FactorValueParameter p = new FactorValueParameter(this.mLocalization, dependency);
       this.LoadSelectionType(_paramManager, p, _xmlfile, _node, ref _pVal);
-      ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).ReadOnly = true;
-      return (DRASATOR.DTMLib.Parameter.ValueParameter) p;
+      p.ReadOnly = true;
+      return p;
     }
 
     private DRASATOR.DTMLib.Parameter.ValueParameter LoadSingleSelectionValue(Manager _paramManager, XmlDocument _xmlfile, XmlNode _node, ref ParameterValue _pVal, Dependency dependency)
     {
       FactorValueParameter p = new FactorValueParameter(this.mLocalization, dependency);
       this.LoadSelectionType(_paramManager, p, _xmlfile, _node, ref _pVal);
-      ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).ReadOnly = true;
-      return (DRASATOR.DTMLib.Parameter.ValueParameter) p;
+      p.ReadOnly = true;
+      return p;
     }
 
     private void LoadSelectionType(Manager _paramManager, FactorValueParameter p, XmlDocument _xmlfile, XmlNode _node, ref ParameterValue _pVal)
     {
-      _pVal = new ParameterValue(this.mLocalization, (Ixmetia.DTMKit.DeviceDescription.Parameter) p, _paramManager.InstanceDataSet);
+      _pVal = new ParameterValue(this.mLocalization, p, _paramManager.InstanceDataSet);
       try
       {
         string attr = XML.Util.Attr(_node, "selectionName");
@@ -1257,19 +1257,19 @@ namespace DRASATOR.DTMLib.Loader
         // selectionName is either a full XPath or a selection id; an empty name still yields an
         // XPath with an empty id.
         if (selectionNameXpath.Length > 0)
-          ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).Enum = this.LoadEnumeration(p, _xmlfile, selectionNameXpath);
+          p.Enum = this.LoadEnumeration(p, _xmlfile, selectionNameXpath);
         XmlNodeList xmlNodeList = _node.SelectNodes("factoryValue");
         if (xmlNodeList != null && xmlNodeList.Count > 0)
         {
           foreach (XmlNode xmlNode in xmlNodeList)
-            ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).DefaultValues.Add((object) Convert.ToDouble(xmlNode.InnerText));
-          ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).SetDefaultValue(0, ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).GetDefaultValue(0));
+            p.DefaultValues.Add(Convert.ToDouble(xmlNode.InnerText));
+          p.SetDefaultValue(0, p.GetDefaultValue(0));
         }
         else
-          ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).SetDefaultValue(0, (object) Convert.ToDouble(((Ixmetia.DTMKit.DeviceDescription.Parameter) p).Enum.GetLowestKey()));
-        _pVal.SetValue(((Ixmetia.DTMKit.DeviceDescription.Parameter) p).GetDefaultValue(0), false, false, false);
+          p.SetDefaultValue(0, Convert.ToDouble(p.Enum.GetLowestKey()));
+        _pVal.SetValue(p.GetDefaultValue(0), false, false, false);
         if (p != null)
-          ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).MapToVariable = this.LoadMapToVariable(_node.ParentNode);
+          p.MapToVariable = this.LoadMapToVariable(_node.ParentNode);
       }
       catch (Exception ex)
       {
@@ -1301,7 +1301,7 @@ namespace DRASATOR.DTMLib.Loader
         }
       }
       else
-        this.mBO.Kernel.OnError(string.Format("Can't load xpath for enumeration '{0}'", (object) selectionNameXpath));
+        this.mBO.Kernel.OnError(string.Format("Can't load xpath for enumeration '{0}'", selectionNameXpath));
       return enumeration;
     }
 
@@ -1316,11 +1316,11 @@ namespace DRASATOR.DTMLib.Loader
       // parameter in SetRemainingDependencyInfo.
       enumeration.AddDependency(ordinal, dependency);
       XMLParameterLoader.TransientEnumeration transientEnumeration = new XMLParameterLoader.TransientEnumeration();
-      transientEnumeration.ParameterOfEnumeration = (Ixmetia.DTMKit.DeviceDescription.Parameter) parameter;
+      transientEnumeration.ParameterOfEnumeration = parameter;
       transientEnumeration.Enumeration = enumeration;
       transientEnumeration.RefOnDependencyParameter = refOnDependencyParameter;
       transientEnumeration.Ordinal = ordinal;
-      this.mTransientEnumerations.Add((object) transientEnumeration);
+      this.mTransientEnumerations.Add(transientEnumeration);
     }
 
     private void ShowNodeError(string msg, XmlNode node)
@@ -1346,15 +1346,15 @@ namespace DRASATOR.DTMLib.Loader
       // attributes listed, e.g.
       // "/menustructure/menutree/mainSection/menuItem[@number='3']/numeralParameter[@factor='10']".
       XmlNode xmlNode = _node;
-      string str1 = "";
+      string readablePath = "";
       for (; xmlNode != null; xmlNode = xmlNode.ParentNode)
       {
         string attributesAndValues = "";
         if (xmlNode == _node || xmlNode == _node.ParentNode)
           attributesAndValues = this.GetAttributesAndValues(xmlNode);
-        str1 = "/" + xmlNode.Name + attributesAndValues + str1;
+        readablePath = "/" + xmlNode.Name + attributesAndValues + readablePath;
       }
-      return str1;
+      return readablePath;
     }
 
     private string GetAttributesAndValues(XmlNode _node)
@@ -1364,7 +1364,7 @@ namespace DRASATOR.DTMLib.Loader
       {
         str = "[";
         int num = 0;
-        foreach (XmlAttribute attribute in (XmlNamedNodeMap) _node.Attributes)
+        foreach (XmlAttribute attribute in _node.Attributes)
         {
           if (num > 0)
             str += ", ";
@@ -1384,13 +1384,12 @@ namespace DRASATOR.DTMLib.Loader
         // Functions marked hmiFunction="true" are not loaded, and LoadParam then drops the menu
         // item.
         if (XML.Util.Attr(_node, "hmiFunction").Equals("true"))
-          return (Ixmetia.DTMKit.DeviceDescription.Parameter) null;
+          return null;
         string attr = XML.Util.Attr(_node, "returnType");
         // A function with child nodes is treated as a staged function even when it declares a
         // returnType.
         if (_node.ChildNodes != null && _node.ChildNodes.Count > 0)
           attr = "";
-        string str1;
         if (attr != null)
         {
           switch (attr)
@@ -1400,7 +1399,7 @@ namespace DRASATOR.DTMLib.Loader
               p1.IsFunction = true;
               p1.ExcludeUpDownload = true;
               p1.DirectMode = Ixmetia.DTMKit.DeviceDescription.Parameter.DirectModeInformation.FunctionStageSelection;
-              _pVal = new ParameterValue(this.mLocalization, (Ixmetia.DTMKit.DeviceDescription.Parameter) p1, _paramManager.InstanceDataSet);
+              _pVal = new ParameterValue(this.mLocalization, p1, _paramManager.InstanceDataSet);
               // accessFromServiceInterface must be "true" or "false" here; a missing value makes
               // bool.Parse throw and the function is dropped.
               p1.IsVisible = bool.Parse(s);
@@ -1429,7 +1428,7 @@ namespace DRASATOR.DTMLib.Loader
                   p1 = this.LoadFunctionParameters(p1, handleOutAsIn, view, _paramManager, _xmlfile, _group, accessReadRightsParam, accessWriteRightsParam, _node1);
               }
               this.EnableDisableFunctionStages(p1, view.DDFVersion);
-              return (Ixmetia.DTMKit.DeviceDescription.Parameter) p1;
+              return p1;
             case "string":
               // A string-returning function is read-only unless isParameter marks it as a normal
               // parameter.
@@ -1439,25 +1438,24 @@ namespace DRASATOR.DTMLib.Loader
                 _isParameter = XML.Util.AttrToBool(_node, "isParameter");
               if (_isParameter)
               {
-                ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
+                p2.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
               }
               else
               {
-                ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ReadOnly = true;
-                ((Ixmetia.DTMKit.DeviceDescription.Parameter) p2).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Function;
+                p2.ReadOnly = true;
+                p2.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Function;
               }
-              _pVal = new ParameterValue(this.mLocalization, (Ixmetia.DTMKit.DeviceDescription.Parameter) p2, _paramManager.InstanceDataSet);
-              return (Ixmetia.DTMKit.DeviceDescription.Parameter) p2;
+              _pVal = new ParameterValue(this.mLocalization, p2, _paramManager.InstanceDataSet);
+              return p2;
           }
         }
-        str1 = "unknown returnType=" + attr;
-        this.mParseLogger.Error(str1);
+        this.mParseLogger.Error("unknown returnType=" + attr);
       }
       catch (Exception ex)
       {
         this.ShowNodeError(ex.Message, _node);
       }
-      return (Ixmetia.DTMKit.DeviceDescription.Parameter) null;
+      return null;
     }
 
     protected virtual void EnableDisableFunctionStages(FactorValueParameter function, int ddfVersion)
@@ -1465,23 +1463,23 @@ namespace DRASATOR.DTMLib.Loader
       bool _disable = false;
       // From DDF version 21, functions with several stages start with all stages enabled;
       // otherwise all are disabled.
-      if (ddfVersion >= 21 && ((Ixmetia.DTMKit.DeviceDescription.Parameter) function).FunctionStages.Count > 1)
+      if (ddfVersion >= 21 && function.FunctionStages.Count > 1)
         _disable = true;
-      foreach (FunctionStage functionStage in (ICollection) ((Ixmetia.DTMKit.DeviceDescription.Parameter) function).FunctionStages)
+      foreach (FunctionStage functionStage in function.FunctionStages)
         functionStage.IsEnabled = _disable;
     }
 
     private FactorValueParameter LoadFunctionParameters(FactorValueParameter pFunc, bool handleOutAsIn, DeviceView view, Manager _paramManager, XmlDocument _xmlfile, ParameterGroup _group, DRASATORAccessRights accessReadRightsParam, DRASATORAccessRights accessWriteRightsParam, XmlNode _node)
     {
       XmlNodeList xmlNodeList = _node.SelectNodes("functionParameter");
-      FunctionStage p = (FunctionStage) null;
+      FunctionStage p = null;
       if (xmlNodeList.Count > 0)
       {
         p = new FunctionStage();
         foreach (XmlNode parameterNode in xmlNodeList)
         {
           string s1 = XML.Util.Attr(parameterNode, "dir");
-          ParameterValue _pVal = (ParameterValue) null;
+          ParameterValue _pVal = null;
           Ixmetia.DTMKit.DeviceDescription.Parameter _p = this.LoadParam("", _paramManager, view, _group, _xmlfile, parameterNode, accessReadRightsParam, accessWriteRightsParam, ref _pVal, true);
           if (_p != null)
           {
@@ -1498,7 +1496,7 @@ namespace DRASATOR.DTMLib.Loader
             if (!s1.Equals("out") || handleOutAsIn && s1.Equals("out"))
             {
               _paramManager.Add(_p, _pVal);
-              _group.Parameters.Add((object) _p);
+              _group.Parameters.Add(_p);
               p.AddFunctionInputParameter(_p);
             }
             else
@@ -1509,26 +1507,26 @@ namespace DRASATOR.DTMLib.Loader
             this.LoadParameterDependencyInfo(_p, parameterNode);
           }
         }
-        ((Ixmetia.DTMKit.DeviceDescription.Parameter) pFunc).FunctionStages.Add((object) p);
+        pFunc.FunctionStages.Add(p);
       }
       return pFunc;
     }
 
     private double GetValue(FactorValueParameter p, string val, bool hasFactor)
     {
-      double num1 = 0.0;
+      double value = 0.0;
       if (hasFactor)
       {
         // Limits are given in display units and converted through the parameter's factor; factory
         // values are parsed as plain numbers.
-        num1 = Convert.ToDouble((object) p.Convert(val, (Ixmetia.DTMKit.DeviceDescription.ParameterDataSet) null, (Ixmetia.DTMKit.DeviceDescription.Unit) null));
+        value = Convert.ToDouble(p.Convert(val, (Ixmetia.DTMKit.DeviceDescription.ParameterDataSet) null, (Ixmetia.DTMKit.DeviceDescription.Unit) null));
       }
       else
       {
         string str = val.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-        num1 = Convert.ToDouble(str);
+        value = Convert.ToDouble(str);
       }
-      return num1;
+      return value;
     }
 
     private ParameterString LoadStringParameter(Manager _paramManager, XmlDocument _xmlfile, XmlNode _n, ref ParameterValue _pVal, Dependency dependency)
@@ -1536,8 +1534,8 @@ namespace DRASATOR.DTMLib.Loader
       int maxlen = this.LoadMaxLength(_n);
       ParameterString p = new ParameterString(this.mLocalization, maxlen, dependency);
       this.LoadDefaultValueOfParameterString(_n, p);
-      _pVal = new ParameterValue(this.mLocalization, (Ixmetia.DTMKit.DeviceDescription.Parameter) p, _paramManager.InstanceDataSet);
-      ((Ixmetia.DTMKit.DeviceDescription.Parameter) p).ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
+      _pVal = new ParameterValue(this.mLocalization, p, _paramManager.InstanceDataSet);
+      p.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
       return p;
     }
 
@@ -1549,7 +1547,7 @@ namespace DRASATOR.DTMLib.Loader
       foreach (XmlNode xmlNode in xmlNodeList)
       {
         string str = XML.Util.Attr(xmlNode, "val");
-        ((Ixmetia.DTMKit.DeviceDescription.Parameter) parameterString).DefaultValues.Add((object) str);
+        parameterString.DefaultValues.Add(str);
       }
     }
 
@@ -1614,31 +1612,31 @@ namespace DRASATOR.DTMLib.Loader
 
     private void LoadAccessRights(Ixmetia.DTMKit.DeviceDescription.Parameter parameter, DRASATORAccessRights accessReadRightsParam, DRASATORAccessRights accessWriteRightsParam)
     {
-      parameter.ReadRights = (IAccessRights) accessReadRightsParam;
+      parameter.ReadRights = accessReadRightsParam;
       // A read right of nobody hides the parameter.
       if (accessReadRightsParam.AccessLevel == Ixmetia.IDTMKitRemote.AccessRights.nobody)
         parameter.IsVisible = false;
-      parameter.WriteRights = (IAccessRights) accessWriteRightsParam;
+      parameter.WriteRights = accessWriteRightsParam;
       // A parameter without a write right or with write right nobody is read-only.
-      if (accessWriteRightsParam == (DRASATORAccessRights) null || accessWriteRightsParam != (DRASATORAccessRights) null && accessWriteRightsParam.AccessLevel == Ixmetia.IDTMKitRemote.AccessRights.nobody)
+      if (accessWriteRightsParam == null || accessWriteRightsParam != null && accessWriteRightsParam.AccessLevel == Ixmetia.IDTMKitRemote.AccessRights.nobody)
         parameter.ReadOnly = true;
     }
 
     private int LoadRootMenuIndex(XmlNode _node)
     {
       // -1 means no root menu index was given.
-      int num = -1;
+      int rootMenuIndex = -1;
       try
       {
         string s = XML.Util.Attr(_node, "rmenu");
         if (s.Length > 0)
-          num = Convert.ToInt32(s);
+          rootMenuIndex = Convert.ToInt32(s);
       }
       catch (Exception ex)
       {
         this.ShowNodeError(ex.Message, _node);
       }
-      return num;
+      return rootMenuIndex;
     }
 
     public static string GetXMLAttributeValue(FileInfo xmlFileDeviceDescription, string xPathElement, string attributName)

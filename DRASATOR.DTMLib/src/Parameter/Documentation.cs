@@ -291,12 +291,12 @@ namespace DRASATOR.DTMLib.Parameter
                     System.Xml.Xsl.XsltArgumentList xslArgumentList = new System.Xml.Xsl.XsltArgumentList();
                     // The header values are passed to the style sheet as parameters as well, next
                     // to the text placeholders already replaced in the document.
-                    xslArgumentList.AddParam("PROJECT_NAME", "", (object)mProjectName);
-                    xslArgumentList.AddParam("PUMP_NAME", "", (object)mPumpName);
-                    xslArgumentList.AddParam("CUSTOMER_NAME", "", (object)mCustomerName);
-                    xslArgumentList.AddParam("CUSTOMER_PHONE", "", (object)mCustomerPhone);
-                    xslArgumentList.AddParam("DATE", "", (object)mCurrentDate);
-                    xslArgumentList.AddParam("DATADIRECTORY", "", (object)DataDirectory);
+                    xslArgumentList.AddParam("PROJECT_NAME", "", mProjectName);
+                    xslArgumentList.AddParam("PUMP_NAME", "", mPumpName);
+                    xslArgumentList.AddParam("CUSTOMER_NAME", "", mCustomerName);
+                    xslArgumentList.AddParam("CUSTOMER_PHONE", "", mCustomerPhone);
+                    xslArgumentList.AddParam("DATE", "", mCurrentDate);
+                    xslArgumentList.AddParam("DATADIRECTORY", "", DataDirectory);
 
                     transformerMY.Load(file.FullName);
                     transformerMY.Transform(xmlDocument, xslArgumentList, xmlTextWriter, null);

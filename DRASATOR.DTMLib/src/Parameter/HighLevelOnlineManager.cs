@@ -113,8 +113,7 @@ namespace DRASATOR.DTMLib.Parameter
 		protected Job CreateHighLevelUploadJob(ArrayList uploadParameters, bool showProgressBar, bool showProgressWindow, ParameterDataSet dataSet, string requestId)
 		{
 			UploadParameter highLevelCommand = CreateUploadCommand((DTMBO)mBO, uploadParameters, dataSet, showProgressBar, showProgressWindow, WaitAfter);
-			Job newJob = CreateTransactionJob(true, dataSet, highLevelCommand, showProgressBar, requestId);
-			return newJob;
+			return CreateTransactionJob(true, dataSet, highLevelCommand, showProgressBar, requestId);
 		}
 
 		public static UploadParameter CreateUploadCommand(DTMBO bo, ArrayList uploadParameters, ParameterDataSet dataSet, bool showProgress, bool showProgressWindow, int waitAfter)
@@ -297,14 +296,12 @@ namespace DRASATOR.DTMLib.Parameter
 
 		private List<Ixmetia.ProtocolContract.Parameter> CreateHighLevelFunctionOutParameters(Parameter function, ParameterDataSet dataSet)
 		{
-			List<Ixmetia.ProtocolContract.Parameter> highLevelParameters = CreateHighLevelParametersForStage(function, false, dataSet);
-			return highLevelParameters;
+			return CreateHighLevelParametersForStage(function, false, dataSet);
 		}
 
 		private List<Ixmetia.ProtocolContract.Parameter> CreateHighLevelFunctionInParameters(Parameter function, ParameterDataSet dataSet)
 		{
-			List<Ixmetia.ProtocolContract.Parameter> highLevelParameters = CreateHighLevelParametersForStage(function, true, dataSet);
-			return highLevelParameters;
+			return CreateHighLevelParametersForStage(function, true, dataSet);
 		}
 
 		private List<Ixmetia.ProtocolContract.Parameter> CreateHighLevelParametersForStage(Parameter function, bool createFunctionInputParameterList, ParameterDataSet dataSet)

@@ -939,8 +939,7 @@ namespace DRASATOR.DTMLib.Parameter
                 if (this.GetDeviceInformation(ref devices, ref commDTMInfo))
                 {
                     this.mDescriptionLoadParameters = GetDeviceDescriptionLoadParameters(devices, commDTMInfo);
-                    bool retVal = LoadDeviceDecription(mDescriptionLoadParameters);
-                    if (!retVal)
+                    if (!LoadDeviceDecription(mDescriptionLoadParameters))
                     {
                         throw new Exception("Couldn't load the devicedesription.");
                     }

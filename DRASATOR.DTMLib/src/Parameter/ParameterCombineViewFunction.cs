@@ -175,8 +175,7 @@ namespace DRASATOR.DTMLib.Parameter
                 }
             }
             // We merge all
-            string returnValue = string.Concat(stringValues);
-            return returnValue;
+            return string.Concat(stringValues);
         }
 
         private string GetLastNumber(string number)
@@ -203,8 +202,7 @@ namespace DRASATOR.DTMLib.Parameter
                 try
                 {
                     // Create the Confguration parameter views for this device type 
-                    ParameterViews parameterViews = CombineViews((mBO.Kernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters).Manager.Views);
-                    return parameterViews;
+                    return CombineViews((mBO.Kernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters).Manager.Views);
                 }
                 catch (Exception ex)
                 {

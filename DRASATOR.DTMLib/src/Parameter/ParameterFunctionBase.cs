@@ -398,8 +398,7 @@ namespace DRASATOR.DTMLib.Parameter
                 // Returns null rather than an empty array when the function has no stages.
                 if (mFunction.FunctionStages.Count > 0)
                 {
-                    IFunctionStage[] stages = (IFunctionStage[])mFunction.FunctionStages.ToArray(typeof(IFunctionStage));
-                    return stages;
+                    return (IFunctionStage[])mFunction.FunctionStages.ToArray(typeof(IFunctionStage));
                 }
                 else
                 {

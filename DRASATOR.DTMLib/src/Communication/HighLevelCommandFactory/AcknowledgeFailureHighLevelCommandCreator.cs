@@ -14,8 +14,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         {
             // Command name comes from the localized resources, so it follows the UI language.
             var commandName = kernel.Localization.GetResString(Config.DefaultResource + "LBL_COMMAND_ACKNOWLEDGE_FAILURE");
-            var command = new AcknowledgeFailure { Name = commandName, ShowProgress = true };
-            return command;
+            return new AcknowledgeFailure { Name = commandName, ShowProgress = true };
         }
     }
 }

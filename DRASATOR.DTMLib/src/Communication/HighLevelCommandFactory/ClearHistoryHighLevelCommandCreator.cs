@@ -14,8 +14,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         {
             // Localized name; the factory sets the device address after creation.
             var commandName = kernel.Localization.GetResString(Config.DefaultResource + "LBL_COMMAND_CLEAR_FAILURE_HISTORY");
-            var command = new ClearHistory { Name = commandName, ShowProgress = true };
-            return command;
+            return new ClearHistory { Name = commandName, ShowProgress = true };
         }
     }
 }

@@ -125,8 +125,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
             {
                 // The result is null if the created object is not a creator of exactly this
                 // command type.
-                var commandCreator = commandFactoryAssembly.CreateInstance(highLevelCommandCreatorClassType.FullName) as HighLevelCommandCreatorBase<TCommand>;
-                return commandCreator;
+                return commandFactoryAssembly.CreateInstance(highLevelCommandCreatorClassType.FullName) as HighLevelCommandCreatorBase<TCommand>;
             }
 
             return null;
@@ -236,8 +235,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         {
             // The kernel is cast to IDtmSubdevices; this throws InvalidCastException if it does
             // not implement it.
-            var hightLevelParameter = CreateHighLevelParameter((IDtmSubdevices)mKernel, ParameterManager, deviceAddress, internalId);
-            return hightLevelParameter;
+            return CreateHighLevelParameter((IDtmSubdevices)mKernel, ParameterManager, deviceAddress, internalId);
         }
 
         /// <summary>

@@ -13,8 +13,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         public override ReadLiveData CreateCommand(int deviceAddress, IORequest direction, IParameterManager parameterManager, IGlobalParameterDataSet dataset, Kernel kernel)
         {
             // The factory fills in the address and, for directed commands, the direction.
-            var command = new ReadLiveData { Name = "read live data" };
-            return command;
+            return new ReadLiveData { Name = "read live data" };
         }
     }
 }

@@ -19,8 +19,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
                                    ? kernel.Localization.GetResString(Config.DefaultResource + "LBL_COMMAND_ROOTMENU_READ")
                                    : kernel.Localization.GetResString(Config.DefaultResource + "LBL_COMMAND_ROOTMENU_WRITE");
 
-            var command = new RootMenu { Name = commandName, ShowProgress = true };
-            return command;
+            return new RootMenu { Name = commandName, ShowProgress = true };
         }
     }
 }

@@ -441,8 +441,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
                     }
                 }
 
-                MotorParametersEntry fwFilesSelectionEntry = new MotorParametersEntry(motorParameters);
-                return fwFilesSelectionEntry;
+                return new MotorParametersEntry(motorParameters);
             }
             catch (Exception e)
             {
@@ -640,8 +639,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
                     mVersionsTextFileShortName, zipfile.Version));
             }
             FileInfo fileInfo = zipfile.GetFile(mVersionsTextFileShortName);
-            List<FWFilesSelectionEntry> fwFilesSelectionEntries = LoadFWFilesInformation(fileInfo.FullName);
-            return fwFilesSelectionEntries;
+            return LoadFWFilesInformation(fileInfo.FullName);
         }
 
         private bool IsSoftwareVersionInEntry(FWFilesSelectionEntry fwFilesSelectionEntry, string softwareVersion,
