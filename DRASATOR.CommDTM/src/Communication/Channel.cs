@@ -57,9 +57,9 @@ namespace DRASATOR.CommDTM.Communication
             {
                 // Settings are loaded only for a concrete device protocol. For Unknown the previous mDtmSettings value is kept.
                 int deviceId = DeviceTable.GetDeviceId();
-                string productId = (string)DeviceTable.GetProductId();
+                string productId = DeviceTable.GetProductId();
 
-                mDtmSettings = mKernelCommDtm.ConfigurationManager.LoadDtmSettings((int)deviceId, productId);
+                mDtmSettings = mKernelCommDtm.ConfigurationManager.LoadDtmSettings(deviceId, productId);
             }
 
             //create firmwaremanager
@@ -103,10 +103,10 @@ namespace DRASATOR.CommDTM.Communication
 
         protected override Ixmetia.DTMKit.FDT.DTMDeviceType GetDtmDeviceTypeStandardDtm(int deviceId, string productId)
         {
-            if (mKernelCommDtm.ConfigurationManager.CheckIsDtmInstalled((int)deviceId, (string)productId))
+            if (mKernelCommDtm.ConfigurationManager.CheckIsDtmInstalled(deviceId, productId))
             {
                 Ixmetia.DTMKit.FDT.DTMDeviceType dtmDeviceType = null;
-                DtmSettingsNewDeviceType dtmSettings = mKernelCommDtm.ConfigurationManager.LoadDtmSettings((int)deviceId, (string)productId);
+                DtmSettingsNewDeviceType dtmSettings = mKernelCommDtm.ConfigurationManager.LoadDtmSettings(deviceId, productId);
 
                 // A missing settings file is fatal here, while an unknown type id (-1 or -2) only
                 // reports an error and returns null.
@@ -122,7 +122,7 @@ namespace DRASATOR.CommDTM.Communication
                     default:
                         // Only the first device type described by the generated DTM information is
                         // used.
-                        dtmDeviceType = ((DtmSettingsDtmGenerator)(DRASATOR.LevelControlLib.Configuration.DtmSettings)dtmSettings).DTMInformation.DtmDeviceTypes[0];
+                        dtmDeviceType = ((DRASATOR.LevelControlLib.Configuration.DtmSettings)dtmSettings).DTMInformation.DtmDeviceTypes[0];
                         break;
                 }
                 

@@ -39,7 +39,7 @@ namespace DRASATOR.CommDTM.Communication
         {
             ArrayList foundCanIds = new ArrayList();
 
-            string foundDevicesAsBinary = Convert.ToString((long)foundDevices, 2);
+            string foundDevicesAsBinary = Convert.ToString(foundDevices, 2);
             foundDevicesAsBinary = foundDevicesAsBinary.PadLeft(32, '0');
 
             int index = 0;

@@ -123,7 +123,7 @@ namespace DRASATOR.CommDTM.Communication
                     var fileSettings = dtmSettings.DtmFileSettings;
                     // The cast throws InvalidCastException if dtmSettings is not a
                     // DtmSettingsNewDeviceType.
-                    return new DeviceConfigLoader(fileSettings.FirmwareDirectory.FullName, fileSettings.UnpackedFirmwareDirectory.FullName, ((DtmSettingsNewDeviceType)dtmSettings).FirmwareZipfilePrefix, firmwareVersion);
+                    return new DeviceConfigLoader(fileSettings.FirmwareDirectory.FullName, fileSettings.UnpackedFirmwareDirectory.FullName, dtmSettings.FirmwareZipfilePrefix, firmwareVersion);
                 }
             }
             return new DeviceConfigLoader();

@@ -554,7 +554,7 @@ namespace DRASATOR.CommDTM.Communication
         
         private static bool IsHmi(int deviceAddress)
         {
-            return deviceAddress == (int)CommandHelpers.ModbusDeviceAddress;
+            return deviceAddress == CommandHelpers.ModbusDeviceAddress;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace DRASATOR.CommDTM.DTM
                 { ID = ((int)CommDtmInternalIds.TransportHandler).ToString(), SlotAddress = (uint)CommDtmInternalIds.TransportHandler, DeviceDataType = Ixmetia.ProtocolContract.ParameterDataType.UInt8, Label = new Label(localization, "", ""), Enum = new Enumeration() };
             mTransportHandler.Label.Text.Add("en", "Protocol");
             mTransportHandler.Enum.Add(0, new Label(localization, "Automatic", "Automatic"));
-            Manager.Add(mTransportHandler, new ParameterValue(localization, mTransportHandler, Manager.InstanceDataSet, (object)0));
+            Manager.Add(mTransportHandler, new ParameterValue(localization, mTransportHandler, Manager.InstanceDataSet, 0));
         }
 
         public override bool OnSetDevice(DTMDeviceType devicetype)

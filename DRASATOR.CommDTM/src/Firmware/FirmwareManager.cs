@@ -325,10 +325,10 @@ namespace DRASATOR.CommDTM.Firmware
 
         private DTMFirmware LoadFirmwareInformation(IDeviceHmi4 device, string version)
         {
-            DtmSettings dtmSettings = GetDtmSettings((IDevice2)device);
+            DtmSettings dtmSettings = GetDtmSettings(device);
             IDeviceConfigLoaderCommDtm deviceConfigLoader = CreateDeviceConfigLoader(dtmSettings, version);
 
-            DTMFirmwareStandard firmwareInfo = deviceConfigLoader.LoadFirmwareInformation(device.DeviceTypeCode, (FirmwareTimings)null) as DTMFirmwareStandard;
+            DTMFirmwareStandard firmwareInfo = deviceConfigLoader.LoadFirmwareInformation(device.DeviceTypeCode, null);
             if (firmwareInfo != null)
             {
                 FirmwareTimings firmwareTimings = deviceConfigLoader.LoadFirmwareTimings(device.DeviceTypeCode);
@@ -337,17 +337,17 @@ namespace DRASATOR.CommDTM.Firmware
                 // timing file falls back for both.
                 if (firmwareTimings == null || firmwareTimings.WaitSecondsAfterFWUpdateSpecified == false)
                 {
-                    firmwareInfo.WaitSecondsAfterFWUpdate = ((DtmSettingsNewDeviceType)dtmSettings).SerialDriverSettings.WaitSecondsAfterFWUpdate;
+                    firmwareInfo.WaitSecondsAfterFWUpdate = dtmSettings.SerialDriverSettings.WaitSecondsAfterFWUpdate;
                 }
                 if (firmwareTimings == null || firmwareTimings.WaitSecondsAfterFWStopCmdSpecified == false)
                 {
-                    firmwareInfo.WaitSecondsAfterFWStopCmd = ((DtmSettingsNewDeviceType)dtmSettings).SerialDriverSettings.WaitSecondsAfterFWStopCmd;
+                    firmwareInfo.WaitSecondsAfterFWStopCmd = dtmSettings.SerialDriverSettings.WaitSecondsAfterFWStopCmd;
                 }
                 return firmwareInfo;
             }
             // Used when the config loader has no standard firmware information for this device
             // type code.
-            return ((DtmSettingsNewDeviceType)dtmSettings).FirmwareInformation;
+            return dtmSettings.FirmwareInformation;
         }
 
         private IDeviceConfigLoaderCommDtm CreateDeviceConfigLoader(DtmSettings dtmSettings, string firmwareVersion)
@@ -356,7 +356,7 @@ namespace DRASATOR.CommDTM.Firmware
             {
                 return new DeviceConfigLoader(dtmSettings.DtmFileSettings.FirmwareDirectory.FullName,
                                               dtmSettings.DtmFileSettings.UnpackedFirmwareDirectory.FullName,
-                                              ((DtmSettingsNewDeviceType)dtmSettings).FirmwareZipfilePrefix,
+                                              dtmSettings.FirmwareZipfilePrefix,
                                               firmwareVersion);
             }
             // With no DTM settings the loader is created without directories, prefix or version.
@@ -416,7 +416,7 @@ namespace DRASATOR.CommDTM.Firmware
                 // are used here. Its ResetAfterChangeVal is 10, which is the wait after a reset.
                 return new ParameterSettings(10, 10, false, false, false, false, false);
             }
-            return ((DtmSettingsDtmGenerator)GetDtmSettings(device)).ParameterSettings;
+            return GetDtmSettings(device).ParameterSettings;
         }
         //-----------------------------------------------------
                 
@@ -702,7 +702,7 @@ namespace DRASATOR.CommDTM.Firmware
                 {
                     DtmSettings dtmSettings = GetDtmSettings(device);
                     IDeviceConfigLoaderCommDtm deviceConfigLoader = CreateDeviceConfigLoader(dtmSettings, version);
-                    bool isSystemHmi = ((DTMFirmwareStandard)((DtmSettingsNewDeviceType)dtmSettings).FirmwareInformation).IsHMI;
+                    bool isSystemHmi = ((DTMFirmwareStandard)dtmSettings.FirmwareInformation).IsHMI;
 
                     if (isfirmwareUpdate)
                     {
@@ -892,7 +892,7 @@ namespace DRASATOR.CommDTM.Firmware
             }
             else
             {
-                firmwareInformation = ((DtmSettingsNewDeviceType)GetDtmSettings(device)).FirmwareInformation;
+                firmwareInformation = GetDtmSettings(device).FirmwareInformation;
             }
             AssignFilenamesToFirmwareInformation(firmwareInformation, fullFilename);
             return firmwareInformation;
@@ -912,7 +912,7 @@ namespace DRASATOR.CommDTM.Firmware
                 DtmSettings dtmSettings = GetDtmSettings(device);
                 if (dtmSettings != null)
                 {
-                    firmwareZipfilePrefix = ((DtmSettingsNewDeviceType)dtmSettings).FirmwareZipfilePrefix;
+                    firmwareZipfilePrefix = dtmSettings.FirmwareZipfilePrefix;
                 }
             }
             return firmwareZipfilePrefix;
@@ -1000,7 +1000,7 @@ namespace DRASATOR.CommDTM.Firmware
                 DRASATOR.DTMLib.Firmware.PumpDrive.MotorParameters motorParameters = new DRASATOR.DTMLib.Firmware.PumpDrive.MotorParameters();
                 // The order of these parameters is rotation speed, cos phi, capacity, current. The
                 // selection manager compares them as a collection, so the order matters.
-                motorParameters.MotorParameterCollection.Add(new MotorParameter((double) rotationSpeed));
+                motorParameters.MotorParameterCollection.Add(new MotorParameter(rotationSpeed));
                 motorParameters.MotorParameterCollection.Add(new MotorParameter(cospi));
                 motorParameters.MotorParameterCollection.Add(new MotorParameter(capacity));
                 motorParameters.MotorParameterCollection.Add(new MotorParameter(current));
@@ -1032,7 +1032,7 @@ namespace DRASATOR.CommDTM.Firmware
         {
             return GetFirmwareZipfile(dtmSettings.DtmFileSettings.FirmwareDirectory.FullName,
                                       dtmSettings.DtmFileSettings.UnpackedFirmwareDirectory.FullName,
-                                      ((DtmSettingsNewDeviceType)dtmSettings).FirmwareZipfilePrefix,
+                                      dtmSettings.FirmwareZipfilePrefix,
                                       zipVersion);
         }
 

@@ -606,7 +606,7 @@ namespace DRASATOR.CommDTM.Firmware
             // Safe mode steps reuse the BootMode workstep ID.
             return new WorkstepSafeMode(Localization, InvokeControl,
                "Safe Mode", (int)WorkstepId.BootMode, this,
-               mChannel, serialNumber, (int)busId, "", onOff);
+               mChannel, serialNumber, busId, "", onOff);
         }
 
         public event InformationDelegate InformationEvent;

@@ -71,7 +71,7 @@ namespace DRASATOR.CommDTM.OCX
     /// <summary>
     /// Only a single existing file can be picked.
     /// </summary>
-    private FileDialog mFileDialog = (FileDialog)new OpenFileDialog()
+    private FileDialog mFileDialog = new OpenFileDialog()
     {
       CheckFileExists = true,
       CheckPathExists = true,
@@ -126,7 +126,7 @@ namespace DRASATOR.CommDTM.OCX
       this.mDeviceFileInfo.FileType = DeviceFileType.ServicemV1;
       this.mDeviceFileInfo.FirmwareUpdateProtocol = FirmwareUpdateProtocol.ServiceM_File;
       this.mDeviceFileInfo.IsSRecordFile = false;
-      this.mDeviceFileInfo.FileNumber = (short)1;
+      this.mDeviceFileInfo.FileNumber = 1;
       this.mDeviceFileInfo.UpdateDeviceTable = false;
       // 134348800 is 0x8020000 and 135266303 is 0x80FFFFF, matching the default hex texts in
       // InitializeUI.
@@ -147,7 +147,7 @@ namespace DRASATOR.CommDTM.OCX
       }
 
       this.mChannel = (DRASATOR.CommDTM.Communication.Channel)this.mChannelSelectionManager.GetActiveChannel();
-      this.mDeviceFileUpdater = (IDeviceFileUpdater) new DeviceFileUpdaterServiceM(this.DTM.Kernel, new FirmwareJobManagerServiceM(this.mChannel, this.DTM.Kernel), new FirmwareJobFactoryMapperServiceM(this.DTM.Kernel));
+      this.mDeviceFileUpdater = new DeviceFileUpdaterServiceM(this.DTM.Kernel, new FirmwareJobManagerServiceM(this.mChannel, this.DTM.Kernel), new FirmwareJobFactoryMapperServiceM(this.DTM.Kernel));
     }
 
     protected override void OnPrepareToRelease()
@@ -162,7 +162,7 @@ namespace DRASATOR.CommDTM.OCX
 
     private void cmdSelectFile_Click(object sender, EventArgs e)
     {
-      if (this.mFileDialog.ShowDialog((IWin32Window)this) != DialogResult.OK)
+      if (this.mFileDialog.ShowDialog(this) != DialogResult.OK)
       {
         return;
       }
@@ -211,16 +211,16 @@ namespace DRASATOR.CommDTM.OCX
 
     private void DeviceFileUpdaterFinishCallback(bool succeeded, DRASATOR.DTMLib.Firmware.ServiceM.DeviceFileInfo deviceFileInfo)
     {
-      string str = succeeded ? "succeeded" : "failed";
-      string message = string.Format("The update of the file '{0}' {1}", (object)this.mDeviceFileInfo.FilenamePath.FullName, (object)str);
+      string outcome = succeeded ? "succeeded" : "failed";
+      string message = string.Format("The update of the file '{0}' {1}", this.mDeviceFileInfo.FilenamePath.FullName, outcome);
       
       if (succeeded)
       {
-        this.DTM.Kernel.OnQuanevelInfoDialog(message, "Update " + str);
+        this.DTM.Kernel.OnQuanevelInfoDialog(message, "Update " + outcome);
       }
       else
       {
-        this.DTM.Kernel.OnQuanevelDialog(message, "Update " + str, MessageTypesEnum.messageInformation, MessageButtonsEnum.buttonsOk, MessageDefaultEnum.buttonOk);
+        this.DTM.Kernel.OnQuanevelDialog(message, "Update " + outcome, MessageTypesEnum.messageInformation, MessageButtonsEnum.buttonsOk, MessageDefaultEnum.buttonOk);
       }
     }
 
@@ -265,7 +265,7 @@ namespace DRASATOR.CommDTM.OCX
           return;
         // The text is parsed as hex without a prefix. For example, "8020000" becomes 134348800.
         // Values above 0xFFFFFFFF raise an overflow that is reported through the kernel.
-        this.mFirmwareInformation.ProcessorBaseAddress = (long)Convert.ToUInt32(this.txtProcessorBaseAddress.Text, 16);
+        this.mFirmwareInformation.ProcessorBaseAddress = Convert.ToUInt32(this.txtProcessorBaseAddress.Text, 16);
       }
       catch (Exception ex)
       {
@@ -450,7 +450,7 @@ namespace DRASATOR.CommDTM.OCX
             this.label3 = new System.Windows.Forms.Label();
             this.cbUpdateDeviceTable = new System.Windows.Forms.CheckBox();
             this.resourceManagerSetter1 = new Ixmetia.Common.Localization.ResourceManagerSetter();
-            resources = (System.ComponentModel.ComponentResourceManager)new Ixmetia.Common.Localization.LocalizationManagerResourceManager(this.mLocalization, typeof(DeviceFileUpdaterControl));
+            resources = new Ixmetia.Common.Localization.LocalizationManagerResourceManager(this.mLocalization, typeof(DeviceFileUpdaterControl));
             this.panel1.SuspendLayout();
             this.groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.nudFileNumber)).BeginInit();

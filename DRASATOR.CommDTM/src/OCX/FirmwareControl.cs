@@ -286,12 +286,12 @@ namespace DRASATOR.CommDTM.OCX
 			// or a failed Disconnect all return false.
 			if (this.Channels.IsChildDtmOnline)
 			{
-				if (((KernelCommDtm) this.Kernel).ExtensionPlugInCallback != null)
+				if (this.Kernel.ExtensionPlugInCallback != null)
 				{
 					string message = this.Localization.GetResString (DRASATOR.LevelControlLib.Config.DefaultResource + ("MSG_TEXT_DEVICE_DTM_ONLINE"));
 					string caption = this.Localization.GetResString (DRASATOR.LevelControlLib.Config.DefaultResource + ("MSG_TITLE_DEVICE_DTM_ONLINE"));
 					ResultMessageEnum val = this.Kernel.OnQuanevelDialog (message, caption, MessageTypesEnum.messageQuestion, MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonNo);
-					if (val == ResultMessageEnum.buttonYes && ((KernelCommDtm) this.Kernel).ExtensionPlugInCallback.Disconnect ())
+					if (val == ResultMessageEnum.buttonYes && this.Kernel.ExtensionPlugInCallback.Disconnect ())
 					{
 						return true;
 					}
@@ -408,7 +408,7 @@ namespace DRASATOR.CommDTM.OCX
 			}
 			catch (Exception ex)
 			{
-				string text = this.Localization.GetResString(((DTMConfig)DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM).DefaultResource + "ERR_TEXT_FIRMWARE_UNKNOWN_ERROR");
+				string text = this.Localization.GetResString(DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM.DefaultResource + "ERR_TEXT_FIRMWARE_UNKNOWN_ERROR");
 				this.Kernel.OnError(text, ex);
 			}
 			// Reached on a failed search, on the unsupported protocol, on a failed precondition or
@@ -434,14 +434,14 @@ namespace DRASATOR.CommDTM.OCX
 			if ((dtmDeviceFamily == DeviceFamily.NoFamily) || (dtmDeviceFamily != DeviceFamily.NoFamily && detectedDeviceFamily == dtmDeviceFamily))
 			{
 				// check for installed device DTMs (MPA, DPA, ...)
-				if (detectedDeviceFamily == DeviceFamily.LevelControl && ((DeviceTable) this.DeviceTable).HmiExists && !((DeviceTableEntry) this.DeviceTable.HmiEntry).IsInBootloadMode)
+				if (detectedDeviceFamily == DeviceFamily.LevelControl && this.DeviceTable.HmiExists && !this.DeviceTable.HmiEntry.IsInBootloadMode)
 				{
 					int deviceId = this.DeviceTable.HmiEntry.DeviceId;
 					string productID = this.DeviceTable.HmiEntry.ProductID;
 					if (!this.Kernel.ConfigurationManager.CheckIsDtmInstalled(deviceId, productID))
 					{
 						// The device ID is shown in hexadecimal, so 255 appears as "FF".
-						string text = this.Localization.GetResString(((DTMConfig)DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM).DefaultResource + ("ERR_TEXT_FIRMWARE_DTM_NOT_INSTALLED"), deviceId.ToString("X"), productID);
+						string text = this.Localization.GetResString(DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM.DefaultResource + ("ERR_TEXT_FIRMWARE_DTM_NOT_INSTALLED"), deviceId.ToString("X"), productID);
 						this.Kernel.OnQuanevelInfoDialog(text, messageTitle);
 						this.ShowMessage(text);
 						return false;
@@ -455,7 +455,7 @@ namespace DRASATOR.CommDTM.OCX
 					// inserted later. A null value is handled the same way as an empty one.
 					if (PumpDriveConfig.InstallDirectory == null || PumpDriveConfig.InstallDirectory.Length == 0)
 					{
-						string text = this.Localization.GetResString(((DTMConfig)DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM).DefaultResource + (
+						string text = this.Localization.GetResString(DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM.DefaultResource + (
 							"ERR_TEXT_FIRMWARE_PUMPDRIVE_DTM_NOT_INSTALLED"));
 						this.Kernel.OnQuanevelInfoDialog(text, messageTitle);
 						this.ShowMessage(text);
@@ -467,9 +467,9 @@ namespace DRASATOR.CommDTM.OCX
 			}
 			else
 			{
-				string text2 = Localization.GetResString(((DTMConfig)DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM).DefaultResource + "ERR_TEXT_WRONG_DEVICE_FAMILY_CONNECTED");
-				this.Kernel.OnQuanevelInfoDialog(text2, messageTitle);
-				this.ShowMessage(text2);
+				string text = Localization.GetResString(DRASATOR.LevelControlLib.Configuration.ConfigurationManagerBase.DTMConfigurationCommDTM.DefaultResource + "ERR_TEXT_WRONG_DEVICE_FAMILY_CONNECTED");
+				this.Kernel.OnQuanevelInfoDialog(text, messageTitle);
+				this.ShowMessage(text);
 			}
 			return false;
 		}
@@ -807,13 +807,13 @@ namespace DRASATOR.CommDTM.OCX
 
 		void ShowMessage(string msg)
 		{
-			string text = string.Concat(new string[]
+			string timestampedMsg = string.Concat(new string[]
 			{
 			   DateTime.Now.ToString(),
 			   " :   ",
 			   msg
 			});
-			this.Message(text);
+			this.Message(timestampedMsg);
 		}
 
 		private void Message(string msg)

@@ -86,7 +86,7 @@ namespace DRASATOR.CommDTM.ViewModels
 
             // The double cast requires the kernel's channels to be DRASATOR.DTMLib.Channels;
             // otherwise it throws InvalidCastException.
-            return CreateFirmwareViewModel((IChannelSelectionManager)((DRASATOR.DTMLib.Channels)(object)bo.Kernel.Channels).ChannelSelectionManager, firmwareUpdateServices, (IKernel)bo.Kernel, guiDispatcher);
+            return CreateFirmwareViewModel(((DRASATOR.DTMLib.Channels)(object)bo.Kernel.Channels).ChannelSelectionManager, firmwareUpdateServices, bo.Kernel, guiDispatcher);
         }
 
         public static FirmwareViewModel CreateFirmwareViewModel(IChannelSelectionManager channelSelectionManager,

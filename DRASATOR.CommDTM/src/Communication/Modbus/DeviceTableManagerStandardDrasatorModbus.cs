@@ -145,10 +145,10 @@ namespace DRASATOR.CommDTM.Communication.Modbus
                 //Without following line reject switch k3 would be deactivated, because inside the function
                 //AddDeviceTableEntryForDeviceUnit no crc calc mode is given.
                 //Since the hmi entry is initialized before, the crc calc mode is also allready set.
-                ((DeviceTableEntryHmi)entry).CRCCalcMode = deviceTable.HmiEntry.CRCCalcMode;
+                entry.CRCCalcMode = deviceTable.HmiEntry.CRCCalcMode;
 
                 // Sticky OR, so one invalid sub-device DDF marks the whole table invalid.
-                deviceTable.IsHmiDDFInvalid = deviceTable.IsHmiDDFInvalid || ((DeviceTableEntryHmi)entry).IsDDFInvalid;
+                deviceTable.IsHmiDDFInvalid = deviceTable.IsHmiDDFInvalid || entry.IsDDFInvalid;
             }
         }
 

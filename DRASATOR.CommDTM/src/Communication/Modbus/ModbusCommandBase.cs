@@ -88,8 +88,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus
                 Log(logMessage);
 
                 // Unkown programmexception: Do not retry request
-                var result = new ProtocolResponseFrame(true) { Error = e.Message, IsUnknownProgrammExceptionOccurred = true };
-                return result;
+                return new ProtocolResponseFrame(true) { Error = e.Message, IsUnknownProgrammExceptionOccurred = true };
             }
         }
 

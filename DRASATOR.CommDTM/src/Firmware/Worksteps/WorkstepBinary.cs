@@ -246,8 +246,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
                 int lastindexofpoint = filename.LastIndexOf(@".");
                 string fulllbinfilenmane = filename.Substring(lastindexofsuffix + 1, (lastindexofpoint - lastindexofsuffix - 1));
                 int lastindesofv = fulllbinfilenmane.LastIndexOf("v");
-                long version = Convert.ToInt64(fulllbinfilenmane.Substring(lastindesofv + 1));
-                return version;
+                return Convert.ToInt64(fulllbinfilenmane.Substring(lastindesofv + 1));
             }
             catch (Exception)
             {

@@ -186,8 +186,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
             {
                 int lastindexofsuffix = filename.LastIndexOf(@"\");
                 int lastindexofpoint = filename.LastIndexOf(@".");
-                string fullsoftwarename = filename.Substring(lastindexofsuffix + 1, (lastindexofpoint - lastindexofsuffix - 1));
-                return fullsoftwarename;
+                return filename.Substring(lastindexofsuffix + 1, (lastindexofpoint - lastindexofsuffix - 1));
             }
             catch (Exception)
             {

@@ -63,7 +63,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
             IDtm deviceDtm = GetDeviceDtm();
             if (deviceDtm != null)
             {
-                return ((DRASATOR.DTMLib.Engine.Kernel)((LevelControlLib.Engine.KernelCommDtm)mBO.Kernel)).GetExtensionPlugInCallback.GetExtensionPlugInCallback(deviceDtm);
+                return ((LevelControlLib.Engine.KernelCommDtm)mBO.Kernel).GetExtensionPlugInCallback.GetExtensionPlugInCallback(deviceDtm);
             }
             return null;
         }

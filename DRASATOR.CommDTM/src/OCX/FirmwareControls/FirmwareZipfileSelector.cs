@@ -76,7 +76,7 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
                 comboBox_FW.SelectedItem = value;
 
                 if(fireEvent)
-                    comboBox_FW_SelectedIndexChanged(comboBox_FW, (EventArgs)new EventArgs());
+                    comboBox_FW_SelectedIndexChanged(comboBox_FW, new EventArgs());
             }
         }
 

@@ -165,7 +165,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
         {
             // Info comes from the same fixed address 247 and only once the HMI entry exists;
             // otherwise null is returned.
-            if (DeviceTable != null && ((DRASATOR.DTMLib.Communication.DeviceTableBase)DeviceTable).HmiExists)
+            if (DeviceTable != null && DeviceTable.HmiExists)
             {
                 DRASATOR.DTMLib.Communication.DeviceTableEntry dte = ((DRASATOR.DTMLib.Communication.DeviceTable)DeviceTable).GetDeviceTableEntryByCanId(247);
                 if (dte != null)

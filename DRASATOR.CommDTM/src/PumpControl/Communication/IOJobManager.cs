@@ -103,8 +103,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
         {
             if (pingTransportHandlers)
             {
-                bool flag = this.SelectTransporthandler();
-                if (!flag)
+                if (!this.SelectTransporthandler())
                 {
                     return false;
                 }
@@ -155,11 +154,10 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             }
             else
             {
-                DocumentHandler transactionResponse2 = new TransactionResponse(this.mKernel.XMLManager)
+                result = new TransactionResponse(this.mKernel.XMLManager)
                 {
                     ErrorInfo = exceptionMessage
                 };
-                result = transactionResponse2;
             }
             return result;
         }
@@ -318,7 +316,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             try
             {
                 // Nothing is sent unless device information reports a connected device.
-                if (base.DeviceInformation == null || !((IDevices)base.DeviceInformation).IsDeviceConnected)
+                if (base.DeviceInformation == null || !base.DeviceInformation.IsDeviceConnected)
                 {
                     result = RemoteErrorCodes.CommunicationFailed;
                 }

@@ -84,23 +84,22 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 binaryDataFromDevice = new byte[requestSettings.NumberOfBytesUploadData];
             }
 
-            bool expectResponse = !requestSettings.ExpectResponse;
+            bool noResponse = !requestSettings.ExpectResponse;
             CRCEnum crcCalcMode = requestSettings.CrcCalculationMode;
             string error = "";
             NACKErrorCode nackErrorCode = NACKErrorCode.NO_NACK;
             ReceivedResponseType receivedResponseType = ReceivedResponseType.COMMAND;
-            string reply = IOTransfer(address, fc, data, binaryDataToDevice, ref binaryDataFromDevice, ref error, ref nackErrorCode, expectResponse, crcCalcMode, ref receivedResponseType, out bool hasBytesReceived);
+            string reply = IOTransfer(address, fc, data, binaryDataToDevice, ref binaryDataFromDevice, ref error, ref nackErrorCode, noResponse, crcCalcMode, ref receivedResponseType, out bool hasBytesReceived);
 
             ProtocolResponseFrame ret = new ProtocolResponseFrame();
             ret.HasBytesReceived = hasBytesReceived;
-            ret.FunctionCode = GetFunctionCode(reply, receivedResponseType, !expectResponse, fc, error);
-            _ = ret.FunctionCode;
+            ret.FunctionCode = GetFunctionCode(reply, receivedResponseType, !noResponse, fc, error);
             ret.Error = error;
             ret.NackErrorCode = nackErrorCode;
             ret.UploadData = binaryDataFromDevice;
-            ret.IsEmpty = expectResponse;
+            ret.IsEmpty = noResponse;
             ret.Data = GetReplyData(reply, receivedResponseType);
-            ret.CRC = GetCRC(reply, (uint)crcCalcMode != 0u, !expectResponse);
+            ret.CRC = GetCRC(reply, crcCalcMode != CRCEnum.CRC_None, !noResponse);
             ret.IsAcknowledge = receivedResponseType == ReceivedResponseType.ACK;
             return ret;
         }
@@ -147,12 +146,12 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                     // The function code is the first field of the reply. A reply that is present
                     // but whose first field is empty or not an integer yields -1. Without a reply,
                     // or when there is an error, the request's code is kept.
-                    string text = GetData(reply, 0);
-                    if (text != null && text.Length > 0)
+                    string functionCodeText = GetData(reply, 0);
+                    if (functionCodeText != null && functionCodeText.Length > 0)
                     {
                         try
                         {
-                            return Convert.ToInt32(text);
+                            return Convert.ToInt32(functionCodeText);
                         }
                         catch (Exception)
                         {
@@ -177,20 +176,20 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 				return "1";
 			case ReceivedResponseType.COMMAND:
 			{
-				string text = "";
+				string replyData = "";
 				if (reply == null)
 				{
-					text = null;
+					replyData = null;
 				}
 				else if (reply.Length > 0)
 				{
 					// The reply body is trimmed at both ends: the last field (the CRC) is removed,
 					// then the leading function code. For example, "5;a;b;1A2F" becomes "a;b". A
 					// reply without a ";" is returned unchanged by both steps.
-					text = reply.Remove(reply.LastIndexOf(';'), reply.Length - reply.LastIndexOf(';'));
-					text = text.Substring(text.IndexOf(';') + 1);
+					replyData = reply.Remove(reply.LastIndexOf(';'), reply.Length - reply.LastIndexOf(';'));
+					replyData = replyData.Substring(replyData.IndexOf(';') + 1);
 				}
-				return text;
+				return replyData;
 			}
 			case ReceivedResponseType.NACK:
 			case ReceivedResponseType.ERROR:
@@ -203,7 +202,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
         private string IOTransferFrame(string frame, int fc, byte[] binaryDataToDevice, ref byte[] binaryDataFromDevice, ref string error, ref NACKErrorCode nackErrorCode, bool noResponse, CRCEnum crcCalcMode, string tracemsg, ref ReceivedResponseType receivedResponseType, out bool hasBytesReceived)
         {
             hasBytesReceived = false;
-            byte[] array = null;
+            byte[] frameBytes = null;
             error = null;
             nackErrorCode = NACKErrorCode.NO_NACK;
             if (crcCalcMode != CRCEnum.CRC_None)
@@ -212,19 +211,19 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 // through the payload. The CRC is then appended as 4 uppercase hex digits,
                 // zero-padded, and the CRLF is restored after it.
                 frame = frame.Replace("\r\n", "");
-                array = Encoding.UTF8.GetBytes(frame);
-                string s = CalculateCRC(array, crcCalcMode).ToString("X").PadLeft(4, '0');
-                frame = frame + s + "\r\n";
+                frameBytes = Encoding.UTF8.GetBytes(frame);
+                string crcText = CalculateCRC(frameBytes, crcCalcMode).ToString("X").PadLeft(4, '0');
+                frame = frame + crcText + "\r\n";
             }
             tracemsg = tracemsg + " frame=" + frame;
             // Leftover bytes from an earlier exchange are discarded first, so that the first byte
             // read back belongs to this request's reply.
             Driver.Purge();
-            int num = 0;
+            int sentCount = 0;
             try
             {
-                array = Encoding.UTF8.GetBytes(frame);
-                num = Driver.Send(array);
+                frameBytes = Encoding.UTF8.GetBytes(frame);
+                sentCount = Driver.Send(frameBytes);
             }
             catch (Exception ex)
             {
@@ -235,9 +234,9 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 
             // Send is expected to report every byte of the frame as written. Anything less is
             // reported as a send failure and yields a null reply.
-            if (num != frame.Length)
+            if (sentCount != frame.Length)
             {
-                error = "send failed, got=" + num;
+                error = "send failed, got=" + sentCount;
                 LogSendError(error, tracemsg, null);
                 return null;
             }
@@ -256,40 +255,40 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             {
                 try
                 {
-                    byte[] array2 = binaryDataToDevice;
+                    byte[] binaryData = binaryDataToDevice;
                     if (crcCalcMode != CRCEnum.CRC_None)
                     {
-                        byte[] array3 = new byte[binaryDataToDevice.Length + 2];
-                        binaryDataToDevice.CopyTo(array3, 0);
-                        ushort num2 = CalculateCRC(binaryDataToDevice, crcCalcMode);
-                        int num3 = binaryDataToDevice.Length;
+                        byte[] dataWithCRC = new byte[binaryDataToDevice.Length + 2];
+                        binaryDataToDevice.CopyTo(dataWithCRC, 0);
+                        ushort crc = CalculateCRC(binaryDataToDevice, crcCalcMode);
+                        int index = binaryDataToDevice.Length;
                         // The CRC is appended high byte first. For example, 0x1A2F is sent as 1A
                         // then 2F, which is the order ValidateCRC expects on received binary data.
-                        array3[num3] = (byte)((num2 >> 8) & 0xFFu);
-                        num3++;
-                        array3[num3] = (byte)(num2 & 0xFFu);
-                        array2 = array3;
+                        dataWithCRC[index] = (byte)((crc >> 8) & 0xFFu);
+                        index++;
+                        dataWithCRC[index] = (byte)(crc & 0xFFu);
+                        binaryData = dataWithCRC;
                     }
-                    if (array2.Length != 0)
+                    if (binaryData.Length != 0)
                     {
-                        string text = "";
-                        for (int i = 0; i < array2.Length; i++)
+                        string hexDump = "";
+                        for (int i = 0; i < binaryData.Length; i++)
                         {
-                            text = text + array2[i].ToString("X2") + ":";
+                            hexDump = hexDump + binaryData[i].ToString("X2") + ":";
                         }
-                        IOResultLogger.Info($"SEND-Binary length={array2.Length} data={text}");
+                        IOResultLogger.Info($"SEND-Binary length={binaryData.Length} data={hexDump}");
                     }
-                    if (Driver.Send(array2) != array2.Length)
+                    if (Driver.Send(binaryData) != binaryData.Length)
                     {
                         throw new Exception("not all bytes send");
                     }
 
                     IOResponse(ref error, ref nackErrorCode, ref tracemsg, fc, ref binaryDataFromDevice, crcCalcMode, ref receivedResponseType, out hasBytesReceived);
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
                     error = "binary send failed";
-                    LogSendError(error, tracemsg, ex2);
+                    LogSendError(error, tracemsg, ex);
                     return null;
                 }
             }
@@ -302,10 +301,10 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             // The trace message is built before framing so that log entries show the logical
             // request, with the raw frame added later.
             string tracemsg = "address=" + address + " fc=" + fc + " data=" + data;
-            string text = fc + ";" + data;
+            string frame = fc + ";" + data;
             // Without a CRC the header is a single "0", giving a frame like "$0;5;abc\r\n".
-            int num = 1;
-            int num2 = 0;
+            int headerWidth = 1;
+            int frameLength = 0;
             if (crcCalcMode != CRCEnum.CRC_None)
             {
                 // The length header counts itself, so its width is fixed before the total is
@@ -313,13 +312,13 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 // of 5 + 1 + 3 + 1 + 4 = 14. That covers "$", "014", ";", the payload and 4 CRC
                 // hex digits, so the frame is "$014;5;abc" plus the CRC. The trailing CRLF is not
                 // counted.
-                num = ((text.Length <= 2) ? 2 : 3);
-                int num3 = 4;
-                num2 = text.Length + 1 + num + 1 + num3;
+                headerWidth = ((frame.Length <= 2) ? 2 : 3);
+                int crcDigits = 4;
+                frameLength = frame.Length + 1 + headerWidth + 1 + crcDigits;
             }
-            text = "$" + num2.ToString().PadLeft(num, '0') + ";" + text;
-            text += "\r\n";
-            return IOTransferFrame(text, fc, binaryDataToDevice, ref binaryDataFromDevice, ref error, ref nackErrorCode, noResponse, crcCalcMode, tracemsg, ref receivedResponseType, out hasBytesReceived);
+            frame = "$" + frameLength.ToString().PadLeft(headerWidth, '0') + ";" + frame;
+            frame += "\r\n";
+            return IOTransferFrame(frame, fc, binaryDataToDevice, ref binaryDataFromDevice, ref error, ref nackErrorCode, noResponse, crcCalcMode, tracemsg, ref receivedResponseType, out hasBytesReceived);
         }
 
         private string IOResponse(ref string error, ref NACKErrorCode nackErrorCode, ref string tracemsg, int originalCommand, ref byte[] binaryDataFromDrive, CRCEnum crcCalcMode, ref ReceivedResponseType receivedResponseType, out bool hasBytesReceived)
@@ -362,14 +361,13 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             hasBytesReceived = false;
             try
             {
-                byte[] array = new byte[1];
+                byte[] firstByte = new byte[1];
                 // Only the first byte is read here. It decides how the rest of the reply is
                 // parsed: "$" (36) starts a framed reply and "~" (126) is a bare acknowledge.
-                int num = Driver.Receive(array, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
-                hasBytesReceived = (num > 0 ? true : false);
-                tracemsg = tracemsg + $" FirstReceivedByte = {array[0].ToString("X")}";
-                byte b = array[0];
-                switch (b)
+                int receivedCount = Driver.Receive(firstByte, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
+                hasBytesReceived = receivedCount > 0;
+                tracemsg = tracemsg + $" FirstReceivedByte = {firstByte[0].ToString("X")}";
+                switch (firstByte[0])
                 {
                     case 36:
                     {
@@ -379,42 +377,42 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                             return ReceivedResponseType.ERROR;
                         }
 
-                        string[] array2 = replyString.Split(new char[]{';'});
-                        string text = originalCommand.ToString();
-                        if (array2 != null && array2.Length != 0)
+                        string[] fields = replyString.Split(new char[]{';'});
+                        string command = originalCommand.ToString();
+                        if (fields != null && fields.Length != 0)
                         {
                             // If the first field echoes the request's function code, the reply is
                             // a command reply. This is checked before the "1"/"2" ACK/NACK codes,
                             // so a request whose function code is 1 or 2 is reported as COMMAND.
-                            if (array2[0] == text)
+                            if (fields[0] == command)
                             {
                                 return ReceivedResponseType.COMMAND;
                             }
 
-                            string text2 = array2[0];
-                            if (text2 != null)
+                            string firstField = fields[0];
+                            if (firstField != null)
                             {
-                                switch (text2)
+                                switch (firstField)
                                 {
                                     case "1":
                                         return ReceivedResponseType.ACK;
                                     case "2":
                                         {
                                             error = "NACK";
-                                            int num2 = -1;
+                                            int errorCode = -1;
                                             try
                                             {
                                                 // A NACK carries its error code in the second field.
                                                 // A missing or unparseable code is logged and stored
                                                 // as -1.
-                                                num2 = Convert.ToInt32(array2[1]);
+                                                errorCode = Convert.ToInt32(fields[1]);
                                             }
                                             catch (Exception exception)
                                             {
                                                 KitLogger.GetErrorLogger().Error(string.Empty, exception);
                                             }
 
-                                            nackErrorCode = (NACKErrorCode)num2;
+                                            nackErrorCode = (NACKErrorCode)errorCode;
                                             return ReceivedResponseType.NACK;
                                         }
                                 }
@@ -432,7 +430,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                     // into the next exchange.
                     case 0:
                         error = "no response from device";
-                        if (num > 0)
+                        if (receivedCount > 0)
                         {
                             CleanUpComPort(Driver, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
                         }
@@ -452,53 +450,53 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 
         private string ReadCommand(ref string error, ref string tracemsg, CRCEnum crcCalcMode)
         {
-            int num = 4;
-            byte[] array = new byte[num];
-            int num2 = Driver.Receive(array, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
+            int headerLength = 4;
+            byte[] header = new byte[headerLength];
+            int headerCount = Driver.Receive(header, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
             tracemsg += " resHdr=";
-            for (int i = 0; i < num2; i++)
+            for (int i = 0; i < headerCount; i++)
             {
-                tracemsg = tracemsg + array[i].ToString("X2") + ":";
+                tracemsg = tracemsg + header[i].ToString("X2") + ":";
             }
 
-            if (num2 != num)
+            if (headerCount != headerLength)
             {
-                error = "received bad header length=" + num2;
+                error = "received bad header length=" + headerCount;
                 return null;
             }
 
-            string @string = Encoding.UTF8.GetString(array);
+            string headerText = Encoding.UTF8.GetString(header);
             // The 4 header bytes are the length digits plus ";", for example "014;". The last
             // character is dropped before parsing, and the header's own 4 bytes are subtracted to
             // get the number of bytes still to read: 14 - 4 = 10. A header that is not numeric
             // throws here, and the caller turns that into ERROR.
-            int num3 = int.Parse(@string.Substring(0, @string.Length - 1)) - @string.Length;
-            byte[] array2 = new byte[num3];
-            int num4 = Driver.Receive(array2, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
+            int bodyLength = int.Parse(headerText.Substring(0, headerText.Length - 1)) - headerText.Length;
+            byte[] body = new byte[bodyLength];
+            int bodyCount = Driver.Receive(body, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
             tracemsg += " resData=";
             try
             {
-                string @string2 = Encoding.ASCII.GetString(array2);
-                tracemsg += @string2;
+                string bodyText = Encoding.ASCII.GetString(body);
+                tracemsg += bodyText;
             }
             catch
             {
-                for (int j = 0; j < num4; j++)
+                for (int j = 0; j < bodyCount; j++)
                 {
-                    tracemsg = tracemsg + array2[j] + ":";
+                    tracemsg = tracemsg + body[j] + ":";
                 }
             }
 
-            if (num4 != num3)
+            if (bodyCount != bodyLength)
             {
-                error = "bad reponse length=" + num4;
+                error = "bad reponse length=" + bodyCount;
                 return null;
             }
 
-            string text = Encoding.UTF8.GetString(array2);
+            string reply = Encoding.UTF8.GetString(body);
             // A reply body needs at least a function code and one more ";"-separated field. A body
             // without a ";" is flagged, but it is still returned.
-            if (text != null && text.Length > 0 && text.Split(new char[1]
+            if (reply != null && reply.Length > 0 && reply.Split(new char[1]
             {
                 ';'
             }).Length < 2)
@@ -510,32 +508,32 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             {
                 // The frame is rebuilt starting with "$" (36) and the header bytes, because the
                 // sender's CRC covers the whole frame from "$" onward, not just the body.
-                byte[] array3 = new byte[array2.Length + 4 + 1];
-                array3[0] = 36;
-                array3[1] = array[0];
-                array3[2] = array[1];
-                array3[3] = array[2];
-                array3[4] = array[3];
-                Buffer.BlockCopy(array2, 0, array3, 5, array2.Length);
+                byte[] frame = new byte[body.Length + 4 + 1];
+                frame[0] = 36;
+                frame[1] = header[0];
+                frame[2] = header[1];
+                frame[3] = header[2];
+                frame[4] = header[3];
+                Buffer.BlockCopy(body, 0, frame, 5, body.Length);
                 ulong calcCRC = 0uL;
                 ulong gotCRC = 0uL;
-                if (!ValidateCRC(array3, CRCTransmissionMode.COMMAND, out calcCRC, out gotCRC, crcCalcMode))
+                if (!ValidateCRC(frame, CRCTransmissionMode.COMMAND, out calcCRC, out gotCRC, crcCalcMode))
                 {
                     error = "crc not valid: got=" + gotCRC.ToString("X") + ";expected=" + calcCRC.ToString("X");
                 }
             }
 
-            return text;
+            return reply;
         }
 
         private void ReadBinaryTransmission(ref string error, ref string tracemsg, ref byte[] binaryDataFromDrive, CRCEnum crcCalcMode)
         {
-            int num = Driver.Receive(binaryDataFromDrive, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
+            int receivedCount = Driver.Receive(binaryDataFromDrive, ProtocolSettings.RS232TimeoutBetweenRetries, ProtocolSettings.RS232MaxTimeoutOfAllRetries);
             // A short read is flagged, but the CRC check below still runs on the whole buffer. A
             // CRC failure overwrites the length error message.
-            if (num != binaryDataFromDrive.Length)
+            if (receivedCount != binaryDataFromDrive.Length)
             {
-                error = "read binary data bad reponse length=" + num;
+                error = "read binary data bad reponse length=" + receivedCount;
             }
 
             if (crcCalcMode != CRCEnum.CRC_None)
@@ -551,31 +549,31 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
 
         private bool ValidateCRC(byte[] dataWithCRC, CRCTransmissionMode mode, out ulong calcCRC, out ulong gotCRC, CRCEnum crcCalcMode)
         {
-            int num;
-            int num2;
-            int num3;
+            int crcLength;
+            int dataLength;
+            int crcEnd;
             if (mode == CRCTransmissionMode.BINARY_TRANSMISSION)
             {
-                num = 2;
-                num2 = dataWithCRC.Length - num;
-                num3 = dataWithCRC.Length;
+                crcLength = 2;
+                dataLength = dataWithCRC.Length - crcLength;
+                crcEnd = dataWithCRC.Length;
             }
             else
             {
                 // In command mode the frame ends with 4 ASCII hex CRC digits followed by one final
                 // byte that is excluded. In binary mode the last 2 bytes are a raw CRC.
-                num = 4;
-                num2 = dataWithCRC.Length - num - 1;
-                num3 = dataWithCRC.Length - 1;
+                crcLength = 4;
+                dataLength = dataWithCRC.Length - crcLength - 1;
+                crcEnd = dataWithCRC.Length - 1;
             }
 
-            byte[] array = new byte[num];
-            byte[] array2 = new byte[num2];
+            byte[] crcBytes = new byte[crcLength];
+            byte[] data = new byte[dataLength];
             // The CRC bytes are copied in reverse order into the array. Command mode reverses them
             // back again when building the hex string. In binary mode, BitConverter reads the
             // reversed pair little-endian, which yields the value as high byte then low byte. This
             // matches how outgoing binary data appends its CRC.
-            for (int i = num, j = num2; j < num3; j++)
+            for (int i = crcLength, j = dataLength; j < crcEnd; j++)
             {
                 if (i <= 0)
                 {
@@ -583,22 +581,22 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                 }
 
                 i--;
-                array[i] = dataWithCRC[j];
+                crcBytes[i] = dataWithCRC[j];
             }
 
-            Buffer.BlockCopy(dataWithCRC, 0, array2, 0, num2);
+            Buffer.BlockCopy(dataWithCRC, 0, data, 0, dataLength);
             if (mode == CRCTransmissionMode.BINARY_TRANSMISSION)
             {
-                ushort value = BitConverter.ToUInt16(array, 0);
+                ushort value = BitConverter.ToUInt16(crcBytes, 0);
                 gotCRC = Convert.ToUInt64(value);
             }
             else
             {
-                string s = ((char)array[3]).ToString() + (char)array[2] + (char)array[1] + (char)array[0];
-                gotCRC = Convert.ToUInt64(s, 16);
+                string crcText = ((char)crcBytes[3]).ToString() + (char)crcBytes[2] + (char)crcBytes[1] + (char)crcBytes[0];
+                gotCRC = Convert.ToUInt64(crcText, 16);
             }
 
-            calcCRC = CalculateCRC(array2, crcCalcMode);
+            calcCRC = CalculateCRC(data, crcCalcMode);
             if (gotCRC == calcCRC)
             {
                 return true;
@@ -619,9 +617,9 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
             // table state.
             if (crcCalc == CRCEnum.CRC_New)
             {
-                CRCTool cRCTool = new CRCTool();
-                cRCTool.Init(CRCTool.CRCCode.CRC16);
-                return (ushort)cRCTool.crctablefast(data);
+                CRCTool crcTool = new CRCTool();
+                crcTool.Init(CRCTool.CRCCode.CRC16);
+                return (ushort)crcTool.crctablefast(data);
             }
 
             if (crcCalc == CRCEnum.CRC_DRASATOR)

@@ -151,8 +151,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
         protected override FirmwareJob OnCreateFileDownloadJob(byte[] frame, string filename, string description, int address, SerialNumber serialNumber, bool isFirmwareUpdate)
         {
             FunctionCodes functionCode = GetFunctionCode(isFirmwareUpdate);
-            var job = new DRASATOR.LevelControlLib.Firmware.FirmwareJob(filename, description, address, serialNumber, functionCode, "", frame, null);
-            return job;
+            return new DRASATOR.LevelControlLib.Firmware.FirmwareJob(filename, description, address, serialNumber, functionCode, "", frame, null);
         }
         
 
@@ -185,8 +184,8 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
                 throw new Exception(Localization.GetResString(Config.DefaultResource + "ERR_TEXT_BIN_FILE_CANT_LOAD", filename));
             }
             // Download-mode job goes first so the device accepts the following file packets.
-            var job0 = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.SET_DOWNLOAD_MODE, "4711;", null, null);
-            firmwareJobs.Add(job0);
+            var downloadModeJob = new LevelControlLib.Firmware.FirmwareJob(filename, description, deviceAddress, serialNumber, FunctionCodes.SET_DOWNLOAD_MODE, "4711;", null, null);
+            firmwareJobs.Add(downloadModeJob);
             var data = new byte[fs.Length];
             fs.Read(data, 0, (int)fs.Length);
             fs.Close();

@@ -112,7 +112,7 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
 
                 int moduleVersionNumber = (int)DRASATOR.DTMLib.Parameter.IOFrame.GetValueBINFILE(header, versionOffset);
                 // Version is stored times 10000, e.g. 12345 shows as "1.2345".
-                mVersion = String.Format("{0:0.0000}", (double)(moduleVersionNumber / 10000.0));
+                mVersion = String.Format("{0:0.0000}", moduleVersionNumber / 10000.0);
                 // Cultures with a decimal comma would print "1,2345"; the replace keeps a dot.
                 mVersion = mVersion.Replace(",", ".");
 

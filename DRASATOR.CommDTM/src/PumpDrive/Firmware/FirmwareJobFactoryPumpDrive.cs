@@ -354,7 +354,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             var frame = new byte[9];
             var p = 0;
             IOFrame.Add(frame, ref p, (ushort)register);
-            IOFrame.Add(frame, ref p, (ushort)2);
+            IOFrame.Add(frame, ref p, 2);
             frame[p++] = 4;
             IOFrame.AddValue(frame, ref p, value);
             return (new FirmwareJob(filename, description, address, addressIsSerialNumber, FunctionCodes.WriteMultipleRegisters, frame));

@@ -68,7 +68,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             var frame = new byte[9];
             var p = 0;
             IOFrame.Add(frame, ref p, (ushort)Registers.BootMode);
-            IOFrame.Add(frame, ref p, (ushort)2);
+            IOFrame.Add(frame, ref p, 2);
             frame[p++] = 4;
             IOFrame.AddValue(frame, ref p, 0u);
 

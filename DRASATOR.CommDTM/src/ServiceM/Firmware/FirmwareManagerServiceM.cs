@@ -66,7 +66,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware
 
 					// The cast assumes the settings are DtmSettingsNewDeviceType. Other settings
 					// types throw InvalidCastException.
-					return new DRASATOR.DTMLib.Loader.DeviceConfigLoader(dtmSettings.FirmwarePath.FullName, dtmSettings.DtmFileSettings.UnpackedFirmwareDirectory.FullName, ((DRASATOR.LevelControlLib.Configuration.DtmSettingsNewDeviceType)dtmSettings).FirmwareZipfilePrefix, validFirmwareVersion);
+					return new DRASATOR.DTMLib.Loader.DeviceConfigLoader(dtmSettings.FirmwarePath.FullName, dtmSettings.DtmFileSettings.UnpackedFirmwareDirectory.FullName, dtmSettings.FirmwareZipfilePrefix, validFirmwareVersion);
 				}
 				else
 				{
@@ -81,7 +81,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware
 
 		private string GetValidFirmwareVersion(DRASATOR.LevelControlLib.Configuration.DtmSettings dtmSettings, string firmwareVersion)
 		{
-			DRASATOR.DTMLib.Firmware.FirmwareZipfileManager zipfileManager = new DRASATOR.DTMLib.Firmware.FirmwareZipfileManager(dtmSettings.FirmwarePath.FullName, dtmSettings.DtmFileSettings.UnpackedFirmwareDirectory.FullName, ((DRASATOR.LevelControlLib.Configuration.DtmSettingsNewDeviceType)dtmSettings).FirmwareZipfilePrefix);
+			DRASATOR.DTMLib.Firmware.FirmwareZipfileManager zipfileManager = new DRASATOR.DTMLib.Firmware.FirmwareZipfileManager(dtmSettings.FirmwarePath.FullName, dtmSettings.DtmFileSettings.UnpackedFirmwareDirectory.FullName, dtmSettings.FirmwareZipfilePrefix);
 
 			// If the requested version has no zip file, this falls back to the latest available
 			// package and logs the substitution. Example: asking for a version that is missing

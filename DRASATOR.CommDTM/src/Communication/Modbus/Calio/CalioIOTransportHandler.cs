@@ -98,8 +98,8 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
             // The serial link starts at 19200 baud with even parity. SetCalioBaudRate can later
             // replace the baud rate with the stored parameter value.
             DRASATORDriver driver = base.OnCreateRS232Driver() as DRASATORDriver;
-            ((SerialDriver)driver).Settings.BaudRate = 19200;
-            ((SerialDriver)driver).Settings.Parity = Parity.Even;
+            driver.Settings.BaudRate = 19200;
+            driver.Settings.Parity = Parity.Even;
             return driver;
         }
 
@@ -245,7 +245,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
             {
                 // The rate is assigned only when it differs, because the inline note says the
                 // memory map is locked otherwise.
-                var serialDriverSettings = ((SerialDriver)driver).Settings;
+                var serialDriverSettings = driver.Settings;
 
                 //nur wenn der Wert sich unterscheided sonst ist die MomoryMap gesperrt
                 if (int.Parse(parameterValue.DisplayValue) != serialDriverSettings.BaudRate)

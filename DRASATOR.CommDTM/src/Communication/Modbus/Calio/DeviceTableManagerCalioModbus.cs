@@ -70,7 +70,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.Calio
                 IsHmiConnected = mIsCalioDTMProjected,
                 IsHmiInBootloadMode = false,
                 CompatibilityVersion = "1",
-                DeviceId = 4407628,
+                DeviceId = DRASATOR.CommDTM.PumpDrive.Communication.Channel.CalioDeviceId,
                 SoftwareVersion = "1.0.0",
                 ProductId = "Calio",
                 SerialNumber = {Number = "Calio"}

@@ -55,10 +55,10 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
             if (response.NackErrorCode == NACKErrorCode.UNKNOWN_COMMAND && requestSettings.ParameterDataType == ParameterDataType.String)
             {
                 if (Commands.StringParameterDrasatorModbus.IsStringParameterUpload (protocolRequestFrame) ||
-                    protocolRequestFrame.FunctionCode == 74)
+                    protocolRequestFrame.FunctionCode == (int)LevelControlLib.FunctionCodes.GET_PARAMETER_USING_ID)
                 {
                     var stringPacketCommand = new StringParameterModbusCommand(mDriver);
-                    stringPacketCommand.SetFunctionCodeServiceProtocol(306);
+                    stringPacketCommand.SetFunctionCodeServiceProtocol((int)LevelControlLib.FunctionCodes.STRING_PARAMETER);
                     stringPacketCommand.AssignLoggingDelegate(mLogMethodDelegate);
                     response = stringPacketCommand.Execute(protocolRequestFrame, requestSettings, protocolSettings);
                 }
@@ -110,7 +110,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
         protected override IDriver OnCreateRS232Driver ()
         {
             var rs232Driver = (DRASATORDriver) base.OnCreateRS232Driver ();
-            ((SerialDriver) rs232Driver).Settings.Parity = System.IO.Ports.Parity.Even;
+            rs232Driver.Settings.Parity = System.IO.Ports.Parity.Even;
             return rs232Driver;
         }
 

@@ -23,12 +23,12 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
                 int lengthSize = 1;
 
                 byte[] modbusRequest = new byte[functionCodeLength + subCodeLength + lengthSize + headerInfoLength + requestDataLength + crcLength];
-                int i1 = 0;
-                modbusRequest[i1++] = DeviceAddress;
-                modbusRequest[i1++] = FunctionCode;
-                modbusRequest[i1++] = SubCode;
+                int i = 0;
+                modbusRequest[i++] = DeviceAddress;
+                modbusRequest[i++] = FunctionCode;
+                modbusRequest[i++] = SubCode;
 
-                int start = i1;
+                int start = i;
 
                 if (headerInfoLength > 0)
                     Buffer.BlockCopy (HeaderInfo, 0, modbusRequest, start, headerInfoLength);

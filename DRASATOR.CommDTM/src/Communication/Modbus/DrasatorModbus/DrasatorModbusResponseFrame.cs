@@ -34,12 +34,12 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
                 {
                     byte[] modbusResponse = new byte[ReponseLength];
 
-                    int i1 = 0;
-                    modbusResponse[i1++] = DeviceAddress;
-                    modbusResponse[i1++] = FunctionCode;
-                    modbusResponse[i1++] = SubCode;
+                    int i = 0;
+                    modbusResponse[i++] = DeviceAddress;
+                    modbusResponse[i++] = FunctionCode;
+                    modbusResponse[i++] = SubCode;
 
-                    int start = i1;
+                    int start = i;
 
                     if (DataHeader != null && DataHeader.Length > 0)
                     {
@@ -49,8 +49,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
 
                     if (ModbusExceptionCode != 0)
                     {
-                        int i2 = 2;
-                        modbusResponse[i2] = ModbusExceptionCode;
+                        modbusResponse[2] = ModbusExceptionCode;
                     }
 
                     if (ResponseDataBody != null)

@@ -32,7 +32,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands
     {
       this.mDriver = driver;
       // The command base is created once per instance and reused by every read on this instance.
-      this.mModbusSubCommandBase = new CustomerModbusSubCommand(driver, logMessage, (byte) 8, false, 0);
+      this.mModbusSubCommandBase = new CustomerModbusSubCommand(driver, logMessage, 8, false, 0);
     }
 
     /// <summary>
@@ -45,20 +45,20 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands
       // call. It must be set before Execute.
       this.mProtocolSettings = protocolSettings;
       CustomerModbusRequestFrame requestFrame = new CustomerModbusRequestFrame();
-      requestFrame.DeviceAddress = (byte) 247;
-      requestFrame.FunctionCode = (byte) 43;
-      requestFrame.HeaderInfo = (byte[]) new byte[2]
+      requestFrame.DeviceAddress = 247;
+      requestFrame.FunctionCode = (byte)ModbusFunctionCode.ReadDeviceIdentification;
+      requestFrame.HeaderInfo = new byte[2]
       {
-        (byte) 14,
-        (byte) 3
+        14,
+        3
       };
-      requestFrame.RequestData = (byte[]) new byte[1]
+      requestFrame.RequestData = new byte[1]
       {
         deviceIdentificationCode
       };
       // The callback receives the header bytes and must return the rest of the frame. Its
       // exceptions propagate out of Execute.
-      CustomerModbusResponseFrame responseFrame = (CustomerModbusResponseFrame) this.mModbusSubCommandBase.Execute((ModbusRequestFrameBase) requestFrame, requestSettings, protocolSettings, true, new Func<byte[], byte[]>(this.OnReceiveDataBody));
+      CustomerModbusResponseFrame responseFrame = (CustomerModbusResponseFrame) this.mModbusSubCommandBase.Execute(requestFrame, requestSettings, protocolSettings, true, new Func<byte[], byte[]>(this.OnReceiveDataBody));
       // Acknowledge is derived only from the error flag. No other content check is made here.
       responseFrame.IsAcknowledge = !responseFrame.IsError;
       return responseFrame;
@@ -73,9 +73,9 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands
     {
       List<byte> dataBodyBytes = new List<byte>();
       byte count = headerBytes[headerBytes.Length - 1];
-      if (count > (byte) 0)
+      if (count > 0)
       {
-        for (int index = 1; index <= (int) count; ++index)
+        for (int index = 1; index <= count; ++index)
         {
           byte[] byteArrayObjectHeader = new byte[2];
           // Both Receive calls use the same per-retry and overall limits from the protocol
@@ -83,25 +83,25 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.CustomerModbusCommands
           int numberOfBytesReceive = this.mDriver.Receive(byteArrayObjectHeader, this.mProtocolSettings.RS232TimeoutBetweenRetries, this.mProtocolSettings.RS232MaxTimeoutOfAllRetries);
           // The whole array is appended before the length check, so a short read leaves unfilled
           // zero bytes at the tail. These are trimmed before throwing.
-          dataBodyBytes.AddRange((IEnumerable<byte>) byteArrayObjectHeader);
-          if (numberOfBytesReceive == ((IEnumerable<byte>) byteArrayObjectHeader).Count<byte>())
+          dataBodyBytes.AddRange(byteArrayObjectHeader);
+          if (numberOfBytesReceive == byteArrayObjectHeader.Count<byte>())
           {
             // The value length is one byte, so a single object is at most 255 bytes.
-            byte[] numArray = new byte[(int) byteArrayObjectHeader[1]];
-            numberOfBytesReceive = this.mDriver.Receive(numArray, this.mProtocolSettings.RS232TimeoutBetweenRetries, this.mProtocolSettings.RS232MaxTimeoutOfAllRetries);
-            dataBodyBytes.AddRange((IEnumerable<byte>) numArray);
-            if (numberOfBytesReceive != numArray.Length)
+            byte[] objectValueBytes = new byte[byteArrayObjectHeader[1]];
+            numberOfBytesReceive = this.mDriver.Receive(objectValueBytes, this.mProtocolSettings.RS232TimeoutBetweenRetries, this.mProtocolSettings.RS232MaxTimeoutOfAllRetries);
+            dataBodyBytes.AddRange(objectValueBytes);
+            if (numberOfBytesReceive != objectValueBytes.Length)
             {
-              this.RemoveNotReceivedBytes(dataBodyBytes, numberOfBytesReceive, numArray.Length);
+              this.RemoveNotReceivedBytes(dataBodyBytes, numberOfBytesReceive, objectValueBytes.Length);
               // The exception carries every byte actually received so far, including earlier
               // complete objects, so callers can log the partial frame.
-              throw new NotAllBytesReceivedException("objectValueBytes", numberOfBytesReceive, numArray.Length, dataBodyBytes.ToArray(), null);
+              throw new NotAllBytesReceivedException("objectValueBytes", numberOfBytesReceive, objectValueBytes.Length, dataBodyBytes.ToArray(), null);
             }
           }
           else
           {
-            this.RemoveNotReceivedBytes(dataBodyBytes, numberOfBytesReceive, ((IEnumerable<byte>) byteArrayObjectHeader).Count<byte>());
-            throw new NotAllBytesReceivedException("objectHeader", numberOfBytesReceive, ((IEnumerable<byte>) byteArrayObjectHeader).Count<byte>(), dataBodyBytes.ToArray(), null);
+            this.RemoveNotReceivedBytes(dataBodyBytes, numberOfBytesReceive, byteArrayObjectHeader.Count<byte>());
+            throw new NotAllBytesReceivedException("objectHeader", numberOfBytesReceive, byteArrayObjectHeader.Count<byte>(), dataBodyBytes.ToArray(), null);
           }
         }
       }

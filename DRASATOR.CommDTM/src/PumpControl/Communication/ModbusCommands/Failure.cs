@@ -83,8 +83,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 		{
 			get
 			{
-				int states = (int)Math.Log(Status, 2);
-				return states;
+				return (int)Math.Log(Status, 2);
 			}
 		}
 	}

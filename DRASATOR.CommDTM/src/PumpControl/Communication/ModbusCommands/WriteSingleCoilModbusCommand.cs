@@ -66,7 +66,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
             int idx = 0;
             // The command id is sent as the coil address.
             IOFrame.AddValue(data, ref idx, (ushort)mCoilCommandId);
-            IOFrame.AddValue(data, ref idx, (ushort)0xff00);
+            IOFrame.AddValue(data, ref idx, 0xff00);
             modbusRequestFrame.RequestData = data;
         }
     }

@@ -102,7 +102,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
         {
             get
             {
-                return (byte)0x6E;
+                return 0x6E;
             }
         }
 

@@ -90,7 +90,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
         {
             get
             {
-                return (byte)0x48;
+                return 0x48;
             }
         }
 
@@ -119,7 +119,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
 
                 // Sent to address 0; the request body is the file number in two bytes followed by
                 // the job data.
-                var response = this.Execute((byte)0, requestData, requestSettings, protocolSettings, null);
+                var response = this.Execute(0, requestData, requestSettings, protocolSettings, null);
 
                 // The mapped error code is stored even when the request succeeds.
                 frmJobServiceM.NackErrorCode = this.GetMappedErrorCode(response.ModbusExceptionCode);

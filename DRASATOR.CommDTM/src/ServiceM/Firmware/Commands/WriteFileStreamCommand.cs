@@ -88,7 +88,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.Commands
                     };
 
                     // The command is sent to address 0.
-                    var response = Execute((byte)0, requestData, requestSettings, protocolSettings, null);
+                    var response = Execute(0, requestData, requestSettings, protocolSettings, null);
 
                     // The error code and status are set from the response, including when it
                     // reports an error.

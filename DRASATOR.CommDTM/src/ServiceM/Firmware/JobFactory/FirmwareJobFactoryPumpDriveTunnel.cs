@@ -124,7 +124,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.JobFactory
             // The bytes after the function code are sent as they stand; the reply is checked
             // against the frame built by CreateRequestFrameBootloadMode.
             var requestData = new byte[] { 0x08, 0x00, 0x00, 0x02, 0x04, 0x00, 0x01, 0x00, 0x00 };
-            var bootLoadModeJob = CreateMotionControlTunnelFirmwareJob(deviceFileInfo.Filename, "Bootload mode job", (byte)DEVICE_ADDRESS, FunctionCodes.WriteMultipleRegisters,requestData,  protocolTimings,
+            var bootLoadModeJob = CreateMotionControlTunnelFirmwareJob(deviceFileInfo.Filename, "Bootload mode job", DEVICE_ADDRESS, FunctionCodes.WriteMultipleRegisters,requestData,  protocolTimings,
                 IsResponseSuccessfulHandlerBootloadMode, TimeSpan.Zero);
             // Waits the base class delay in whole seconds after the mode switch, giving the device
             // time to enter bootload mode before the start job.
@@ -379,7 +379,7 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware.JobFactory
 
                 // The wait passed to the base class is not the one used for the job; the job's
                 // wait comes from the timings chosen below.
-                var jobs = StopDownload(mTunnelFirmwareUpdateFileInfo.FileName, "", 1, null, (byte)fileType, firmwareTimings.WaitSecondsAfterFWUpdate);
+                var jobs = StopDownload(mTunnelFirmwareUpdateFileInfo.FileName, "", 1, null, fileType, firmwareTimings.WaitSecondsAfterFWUpdate);
 
                 if (jobs.Length > 0)
                 {

@@ -39,7 +39,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
         {
             // An upload also requires function code 306, while a download test checks the flag
             // alone.
-            if ((GetReadWriteFlagFromRequest(protocolRequestFrame) == "0") && (protocolRequestFrame.FunctionCode == 306))
+            if ((GetReadWriteFlagFromRequest(protocolRequestFrame) == "0") && (protocolRequestFrame.FunctionCode == (int)LevelControlLib.FunctionCodes.STRING_PARAMETER))
             {
                 return true;
             }
@@ -101,7 +101,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             string NewRequestData = Convert.ToString(CommandHelpers.GetAddressFromRequestData(protocolRequestFrame.Data)) + ";";
             // Rebuilt as function 74 for the device Modbus address, carrying only the parameter
             // address followed by a semicolon, such as "5;".
-            return new ProtocolRequestFrame((int)CommandHelpers.ModbusDeviceAddress, (SerialNumber)null, 74, NewRequestData);
+            return new ProtocolRequestFrame(CommandHelpers.ModbusDeviceAddress, null, (int)LevelControlLib.FunctionCodes.GET_PARAMETER_USING_ID, NewRequestData);
         }
 
         private ProtocolRequestFrame ConvertToPutParameterUsingIdRequest(ProtocolRequestFrame protocolRequestFrame)
@@ -113,7 +113,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.Commands
             newRequestData = newRequestData + CommandHelpers.GetFromRequestData(protocolRequestFrame.Data, INDEX_OF_VALUE) + ";";
             // Rebuilt as function 73 with data "address;value;", such as "5;abc;" for a request
             // "5;1;abc".
-            return new ProtocolRequestFrame((int)CommandHelpers.ModbusDeviceAddress, (SerialNumber)null, 73, newRequestData);
+            return new ProtocolRequestFrame(CommandHelpers.ModbusDeviceAddress, null, (int)LevelControlLib.FunctionCodes.PUT_PARAMETER_USING_ID, newRequestData);
         }
 
         /// <summary>

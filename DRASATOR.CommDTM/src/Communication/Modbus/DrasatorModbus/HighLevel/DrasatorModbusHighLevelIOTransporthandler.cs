@@ -108,11 +108,11 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel
             // The base mappings are added first and these protocol-specific executers are added
             // afterwards, one per high-level request type.
             base.BuildHighLevelCommandExecuterMapping(ioAndDriverSettings);
-            mHighLevelCommandMapper.Add(typeof(MessageSettings), new MessageSettingsExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel) as HighLevelCommandExecuter);
-            mHighLevelCommandMapper.Add(typeof(RTC), new RtcExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel) as HighLevelCommandExecuter);
-            mHighLevelCommandMapper.Add(typeof(RootMenu), new RootMenuExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel) as HighLevelCommandExecuter);
-            mHighLevelCommandMapper.Add(typeof(PumpStatus2), new PumpStatus2ExecuterDrasatorModbus(mLowLevelIOWrapper, ioAndDriverSettings, mKernel, mDriver, IOResultLogger) as HighLevelCommandExecuter);
-            mHighLevelCommandMapper.Add(typeof(ReadLiveData), new ReadLiveDataExecuterDrasatorModbus(mLowLevelIOWrapper, ioAndDriverSettings, mKernel) as HighLevelCommandExecuter);
+            mHighLevelCommandMapper.Add(typeof(MessageSettings), new MessageSettingsExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel));
+            mHighLevelCommandMapper.Add(typeof(RTC), new RtcExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel));
+            mHighLevelCommandMapper.Add(typeof(RootMenu), new RootMenuExecuterDrasatorModbus(mLowLevelIOWrapper, mKernel));
+            mHighLevelCommandMapper.Add(typeof(PumpStatus2), new PumpStatus2ExecuterDrasatorModbus(mLowLevelIOWrapper, ioAndDriverSettings, mKernel, mDriver, IOResultLogger));
+            mHighLevelCommandMapper.Add(typeof(ReadLiveData), new ReadLiveDataExecuterDrasatorModbus(mLowLevelIOWrapper, ioAndDriverSettings, mKernel));
         }
 
         #endregion

@@ -93,7 +93,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
 
             byte[] frame = new byte[9];
             IOFrame.Add(frame, ref i, idMb240);
-            IOFrame.Add(frame, ref i, (ushort)2);
+            IOFrame.Add(frame, ref i, 2);
             frame[i++] = 4;
             IOFrame.AddValue(frame, ref i, System.Convert.ToUInt32(highLevelParameter.Value));
 

@@ -98,13 +98,13 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
                 if (!onlyFieldbus)
                 {
                     // The drive is reset before its fieldbus module.
-                    ExecuteFactoryResetModule(canID, (ushort)0x4619, protocolSettings);
+                    ExecuteFactoryResetModule(canID, 0x4619, protocolSettings);
                 }
 
                 var deviceTableEntryFieldbus = mDeviceTable.GetDeviceTableEntryFieldbusByDriveCanId(deviceTableEntryDrive.BusId);
                 if (deviceTableEntryFieldbus != null)
                 {
-                    ExecuteFactoryResetModule(deviceTableEntryFieldbus.BusId, (ushort)0x460F, protocolSettings);
+                    ExecuteFactoryResetModule(deviceTableEntryFieldbus.BusId, 0x460F, protocolSettings);
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
 
             // Only the low byte is sent, e.g. 0x4619 goes out as 0x0019.
             IOFrame.Add(valueBytes, ref startIndex, (ushort)(slotAddress & (0x00FF)));
-            IOFrame.Add(valueBytes, ref startIndex, (ushort)0xFF00);
+            IOFrame.Add(valueBytes, ref startIndex, 0xFF00);
             mDeviceIOHandler.IO(canID,
                                 FunctionCodes.WriteSingleCoil,
                                 valueBytes,

@@ -81,8 +81,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
         {
             ReelRequestFrame reelRequestFrame = BuildReelRequestFrame(highLevelParameter);
 
-            ReelResponseFrame reelResponseFrame = ExecuteReelRequest(reelRequestFrame, highLevelParameter, highLevelCommand, protocolSettings);
-            return reelResponseFrame;
+            return ExecuteReelRequest(reelRequestFrame, highLevelParameter, highLevelCommand, protocolSettings);
         }
 
         /// <summary>
@@ -152,7 +151,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Communication.Reel.HighLevelExecuter
             byte[] requestFrame = new byte[4];
             int startIndex = 0;
             // Unlike the base class, the full 16 bits of the id are kept here.
-            ushort slotAddress = (ushort)((uint)highLevelParameter.InternalId & 0xFFFF);
+            ushort slotAddress = (ushort)(highLevelParameter.InternalId & 0xFFFF);
             IOFrame.Add(requestFrame, ref startIndex, slotAddress);
             IOFrame.Add(requestFrame, ref startIndex, (ushort)((ushort)length & 0xFFFF));
 

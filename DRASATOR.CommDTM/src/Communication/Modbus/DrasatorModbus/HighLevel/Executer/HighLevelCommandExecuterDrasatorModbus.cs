@@ -270,7 +270,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             // becomes the address and the passed data type is used.
             if (parameterAdressInfo.AddressAvailable)
             {
-                parameter.InternalId = (uint)parameterAdressInfo.InternalId;
+                parameter.InternalId = parameterAdressInfo.InternalId;
                 parameter.ParameterDataType = parameterAdressInfo.ParameterDataType;
             }
             else
@@ -310,7 +310,7 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
             // used even when no address is configured.
             var parameterAdressInfo = this.DeviceConfigLoader.GetParameterAdressInformation(functionRegister);
             foc.Func = new Parameter();
-            foc.Func.InternalId = (uint)parameterAdressInfo.InternalId;
+            foc.Func.InternalId = parameterAdressInfo.InternalId;
             foc.Func.Name = Enum.GetName(typeof(StandardRegisters), functionRegister);
             foc.Func.DeviceAddress = deviceAddress;
 

@@ -190,8 +190,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                 string errorMessage = string.Format(mKernel.Localization.GetResString(DTMLib.Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DIMENSION"));
                 throw new HighLevelExecuterException(protocolResponseFrame, errorMessage);
             }
-            int dimensionsCount = Convert.ToInt32(dimensionResult[0]);
-            return dimensionsCount;
+            return Convert.ToInt32(dimensionResult[0]);
         }
 
         /// <summary>
