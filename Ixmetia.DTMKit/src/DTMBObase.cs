@@ -804,8 +804,7 @@ namespace Ixmetia.DTMKit
 
         bool IBO.IsOnline()
         {
-            bool isOnline = (mKernel.State == FDT.DTMState.Online) ? true : false;
-            return isOnline;
+            return mKernel.State == FDT.DTMState.Online;
         }
 
         IParameters IBO.Parameters

@@ -408,10 +408,10 @@ namespace Ixmetia.DTMKit
             // The Control subkey marks the class as an ActiveX control for hosts.
             k.CreateSubKey("Control").Close();
 
-            RegistryKey key2 = k.OpenSubKey("InprocServer32", true);
+            RegistryKey inprocServerKey = k.OpenSubKey("InprocServer32", true);
             // CodeBase lets COM locate the assembly by its file path.
-            key2.SetValue("CodeBase", Assembly.GetExecutingAssembly().CodeBase);
-            key2.Close();
+            inprocServerKey.SetValue("CodeBase", Assembly.GetExecutingAssembly().CodeBase);
+            inprocServerKey.Close();
             k.Close();
         }
 
@@ -425,11 +425,11 @@ namespace Ixmetia.DTMKit
             // unregistration.
             k.DeleteSubKey("Control", false);
 
-            RegistryKey key2 = k.OpenSubKey("InprocServer32", true);
-            if (key2 != null)
+            RegistryKey inprocServerKey = k.OpenSubKey("InprocServer32", true);
+            if (inprocServerKey != null)
             {
-                key2.DeleteValue("CodeBase", false);
-                key2.Close();
+                inprocServerKey.DeleteValue("CodeBase", false);
+                inprocServerKey.Close();
             }
             k.Close();
         }

@@ -377,8 +377,7 @@ namespace Ixmetia.Localization
             // "App.Texts.Buttons.Save". Invariant formatting keeps the id the same in every
             // culture.
             var textIdWithNamespace = string.Format(CultureInfo.InvariantCulture, "{0}.{1}", textId.GetType().FullName, textId);
-            string textIdWithNamespaceDottet = textIdWithNamespace.Replace("+", ".");
-            return textIdWithNamespaceDottet;
+            return textIdWithNamespace.Replace("+", ".");
         }
 
         #endregion

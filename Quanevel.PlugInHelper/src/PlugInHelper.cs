@@ -103,8 +103,7 @@ namespace Quanevel.PlugInHelper
             }
             else
             {
-                var result = kernel.Project;
-                return result;
+                return kernel.Project;
             }
         }
 
@@ -168,8 +167,7 @@ namespace Quanevel.PlugInHelper
             }
             else
             {
-                var result = kernel.Catalogue.Collection;
-                return result;
+                return kernel.Catalogue.Collection;
             }
         }
 

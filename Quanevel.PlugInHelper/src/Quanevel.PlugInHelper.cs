@@ -508,7 +508,7 @@ namespace Quanevel.PlugInHelper
                     {
                         // Any state other than Online or Bindet ends the wait; the connect result
                         // then comes from the node's state.
-                        this.mProjectActionSucceeded = this.mProjectActionSucceeded == true ? false : false;
+                        this.mProjectActionSucceeded = false;
                         this.AutoResetEvent.Set();
                     }
                 }
@@ -521,7 +521,7 @@ namespace Quanevel.PlugInHelper
                     }
                     else
                     {
-                        this.mProjectActionSucceeded = this.mProjectActionSucceeded == true ? false : false;
+                        this.mProjectActionSucceeded = false;
                         this.AutoResetEvent.Set();
                     }
                 }

@@ -161,12 +161,12 @@ namespace Ixmetia.DTMKit.DeviceDescription
 				{
 					var isVisible = true;
 
-					foreach (ParameterGroup g2 in group.Groups)
+					foreach (ParameterGroup subGroup in group.Groups)
 					{
 						// One subgroup whose dependency matches is enough, even if it has no
 						// visible parameter.
-						if (g2.Dependency.CompareDependencyValue(dataSet) ||
-							 CheckParameterVisibility(g2, dataSet))
+						if (subGroup.Dependency.CompareDependencyValue(dataSet) ||
+							 CheckParameterVisibility(subGroup, dataSet))
 						{
 							return true;
 						}
@@ -174,9 +174,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
 					if (isVisible)
 					{
-						foreach (ParameterGroup g2 in group.Groups)
+						foreach (ParameterGroup subGroup in group.Groups)
 						{
-							if (IsVisibleAfterDependencyCheck(g2, dataSet) || CheckParameterVisibility(g2, dataSet))
+							if (IsVisibleAfterDependencyCheck(subGroup, dataSet) || CheckParameterVisibility(subGroup, dataSet))
 								return true;
 						}
 					}

@@ -512,7 +512,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                                 Parameter Parameter = GetParameterByXmlNode(no);
                                 if (Parameter != null)
                                 {
-                                    ParameterValue value = InstanceDataSet.Read(Parameter) as ParameterValue;
+                                    ParameterValue value = InstanceDataSet.Read(Parameter);
                                     if (value != null)
                                     {
                                         value.DeSerialize(no);
@@ -637,7 +637,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     Parameter par = (Parameter)Parameters[i];
                     if (par != null)
                     {
-                        ParameterValue val = InstanceDataSet.Read(par) as ParameterValue;
+                        ParameterValue val = InstanceDataSet.Read(par);
                         // Values are compared by their display text, not their raw values, against
                         // the default from the given default set.
                         if ((val != null) && (val.DisplayValue != val.GetDisplayValueFromValue(par.GetDefaultValue(defaultSetIndex))))
@@ -755,7 +755,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         {
             if (parameter != null)
             {
-                ParameterValue val = InstanceDataSet.Read(parameter) as ParameterValue;
+                ParameterValue val = InstanceDataSet.Read(parameter);
                 if (val != null)
                 {
                     // The value from the instance data set is attached to the shared Parameter
@@ -783,7 +783,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     IParameter iPar = null;
                     if (pm != null)
                     {
-                        ParameterValue val = InstanceDataSet.Read(pm) as ParameterValue;
+                        ParameterValue val = InstanceDataSet.Read(pm);
                         if (val != null)
                         {
                             pm.IParameterValue = val;

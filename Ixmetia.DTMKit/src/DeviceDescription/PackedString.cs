@@ -254,14 +254,14 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     byte tempByte = (byte)((~(currentCharByte & 32) & 32)<<1);  
                     // Bit 6 is cleared first so that the OR below alone decides whether 64 is
                     // added.
-                    byte mask191 = 0xBF; //10111111 mask for masking out the 2nd bit in the current byte
-                    currentCharByte &= mask191;
+                    byte maskOutSecondBit = 0xBF; //10111111 mask for masking out the 2nd bit in the current byte
+                    currentCharByte &= maskOutSecondBit;
                     // If bit 5 was 0, 64 is added. For example, 0x01 becomes 0x41 'A' and 0x10
                     // becomes 0x50 'P'. If bit 5 was 1, the value is kept: 0x20 stays space and
                     // 0x30 stays '0'.
                     currentCharByte = (byte)(currentCharByte | tempByte);
-                    byte mask127 = 0x7F; //01111111 mask for removing MSB bit that will be 0 for printable chars [32;00100000~91;01011111]<- No other values will be allowed. it will be trimmed.
-                    currentCharByte &= mask127;
+                    byte maskOutMsb = 0x7F; //01111111 mask for removing MSB bit that will be 0 for printable chars [32;00100000~91;01011111]<- No other values will be allowed. it will be trimmed.
+                    currentCharByte &= maskOutMsb;
                     // Every 3 bytes yield 4 characters, so the result length is 4/3 of the byte
                     // count, including any padding spaces.
                     result += IsoLatin1.GetString(new byte[] { currentCharByte });

@@ -266,10 +266,10 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 // The following subscriptions only connect values inside the clone to each other.
                 // The one exception is the instance link below, which connects this set to the
                 // clone.
-                var copyPArameterValue = clone.Read((Parameter)param);
+                var copyPArameterValue = clone.Read(param);
                 //Linke property changed - Events
                 if (eventsLinked)
-                    Read((Parameter)param).ParameterChangedEvent += copyPArameterValue.OnInstanceParameterChanged;
+                    Read(param).ParameterChangedEvent += copyPArameterValue.OnInstanceParameterChanged;
 
                 //There is some data dependents on the unit, so subcribe the copy to the unit change event too...
                 if (param as ParameterNumber != null)
@@ -320,9 +320,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
         {
             foreach (Parameter param in editDataSet.Parameters.Keys)
             {
-                var workingPValue = editDataSet.Read((Parameter)param);
+                var workingPValue = editDataSet.Read(param);
                 //Linke property changed - Events
-                Read((Parameter)param).ParameterChangedEvent -= workingPValue.OnInstanceParameterChanged;
+                Read(param).ParameterChangedEvent -= workingPValue.OnInstanceParameterChanged;
 
                 //There is some data dependents on the unit, so subcribe the copy to the unit change event too...
                 if (param as ParameterNumber != null)
@@ -472,7 +472,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
             instanceDataSet.OnSaved(parameters, saveAll);
 
-            return (bool)(numParam > 0);
+            return numParam > 0;
         }
 
         private void OnDatasetSaveRequestEvent()

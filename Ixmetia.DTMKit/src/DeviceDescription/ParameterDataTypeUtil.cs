@@ -72,8 +72,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 binaryData[i+1] = Convert.ToUInt16(listDataAsArray[i]);
             }
 
-            var bytearray = binaryData.SelectMany(num => BitConverter.GetBytes(num)).ToArray();
-            return bytearray;
+            return binaryData.SelectMany(num => BitConverter.GetBytes(num)).ToArray();
         }
 
         /// <summary>

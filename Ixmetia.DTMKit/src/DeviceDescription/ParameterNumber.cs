@@ -514,7 +514,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
         protected override object GetDefaultValue()
         {
-            return (double)0.0;
+            return 0.0;
         }
 
         protected override bool HasHighLimit

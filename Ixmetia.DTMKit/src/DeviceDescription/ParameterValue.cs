@@ -838,8 +838,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             info = null;
             bool valueIsLower = false;
             bool valueIsHigher = false;
-            bool valid = Check(objValue, ref info, ref valueIsLower, ref valueIsHigher);
-            return valid;
+            return Check(objValue, ref info, ref valueIsLower, ref valueIsHigher);
         }
 
         /// <summary>

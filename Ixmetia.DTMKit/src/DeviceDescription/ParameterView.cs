@@ -37,7 +37,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
         public ParameterView(string name, Label label, Label ident)
         {
             // The root group is built without a data set.
-            this.mGroup = new ParameterGroup(name, label, ident, (ParameterDataSet)null);
+            this.mGroup = new ParameterGroup(name, label, ident, null);
         }
 
         /// <summary>
@@ -68,9 +68,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 }
             }
 
-            foreach (ParameterGroup grp2 in grp.Groups)
+            foreach (ParameterGroup subGroup in grp.Groups)
             {
-                Add(parms, grp2);
+                Add(parms, subGroup);
             }
         }
 

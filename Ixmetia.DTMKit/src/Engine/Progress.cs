@@ -42,7 +42,7 @@ namespace Ixmetia.DTMKit.Engine
                 ProgressChangedEvent((short)mMax,false);
                 return;
             }
-            mKernel.IDtmEvents.OnProgress(mKernel.Systemtag, "", (short)100, false);
+            mKernel.IDtmEvents.OnProgress(mKernel.Systemtag, "", 100, false);
 
             mEnabled = false;
         }

@@ -62,7 +62,7 @@ namespace Ixmetia.DTMKit.Engine
 
 
                 // deserialize it
-                return (object)ser.Deserialize(mstream);
+                return ser.Deserialize(mstream);
             }
             catch(Exception) { return null; }
         }

@@ -15,7 +15,7 @@ namespace Ixmetia.DTMKit.ErrorHandling
 
 		public static void Error ( ErrorNumber _nr, string _msg )
 		{
-			Error ( _nr, _msg, (Exception) null );
+			Error ( _nr, _msg, null );
 		}
 
 		public static void Error(ErrorNumber _nr, string _msg, Exception _ex)

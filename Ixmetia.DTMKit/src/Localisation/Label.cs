@@ -69,8 +69,7 @@ namespace Ixmetia.DTMKit.Localisation
 		/// <returns></returns>
 		public Label Copy()
 		{
-			Label label = new Label(Text.Value, Help.Value);
-			return label;
+			return new Label(Text.Value, Help.Value);
 		}
 
 		ILocalisationString ILabel.Help

@@ -20,11 +20,11 @@ namespace Ixmetia.DTMKit.Util
 
             if (arrayContentIsEqual)
             {
-                ArrayList DTLInstanceIDs = new ArrayList(arr2);
+                ArrayList arr2Items = new ArrayList(arr2);
 
                 for (int cnt = arr1.Length, i = 0; i < cnt; i++)
                 {
-                    arrayContentIsEqual = DTLInstanceIDs.Contains(arr1[i]);
+                    arrayContentIsEqual = arr2Items.Contains(arr1[i]);
                     if (! arrayContentIsEqual)
                     {
                         break;

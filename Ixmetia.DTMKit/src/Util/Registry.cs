@@ -56,9 +56,9 @@ namespace Ixmetia.DTMKit.Util
 		{
 			int idx = s.IndexOf( variable );
 			if (idx < 0) return s;
-			string s1 = "";
-			if ( idx > 0 ) s1 = s.Substring(0, idx);
-			s = s1 + varval + s.Substring( idx + variable.Length, s.Length - idx - variable.Length );
+			string prefix = "";
+			if ( idx > 0 ) prefix = s.Substring(0, idx);
+			s = prefix + varval + s.Substring( idx + variable.Length, s.Length - idx - variable.Length );
 			return s;
 		}
 

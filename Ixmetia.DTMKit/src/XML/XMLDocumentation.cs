@@ -188,8 +188,7 @@ namespace Ixmetia.DTMKit.XML
             get
             {
                 // These schema names are registered with the manager on the first Load.
-                String[] schemas = {"FDTDataTypesSchema", "DTMDocumentationSchema", "DTMInformationSchema"};
-                return schemas;
+                return new String[] {"FDTDataTypesSchema", "DTMDocumentationSchema", "DTMInformationSchema"};
             }
         }
 

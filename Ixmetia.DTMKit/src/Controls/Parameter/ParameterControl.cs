@@ -550,8 +550,8 @@ namespace Ixmetia.DTMKit.Controls.Parameter
                 if (!IsDisposed)
                 {
                     // One id pairs the start and end log entries of this handling.
-                    string guid1 = Guid.NewGuid().ToString();
-                    Ixmetia.DTMKit.Trace.ParameterChangedEventLogger.EventHandlerStart(guid1, mParameterValue, e);
+                    string eventUUID = Guid.NewGuid().ToString();
+                    Ixmetia.DTMKit.Trace.ParameterChangedEventLogger.EventHandlerStart(eventUUID, mParameterValue, e);
 
                     switch (e.ChangedElement)
                     {
@@ -580,7 +580,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter
                             break;
                     }
 
-                    Ixmetia.DTMKit.Trace.ParameterChangedEventLogger.EventHandlerEnd(guid1, mParameterValue, e);
+                    Ixmetia.DTMKit.Trace.ParameterChangedEventLogger.EventHandlerEnd(eventUUID, mParameterValue, e);
                     UpdateTabStopState();
                 }
             }

@@ -55,21 +55,21 @@ namespace Ixmetia.GUIFactoryDevExpress
 		    // Runs before every bar is created, so both bars are added to an initialized manager.
 		    mBarManager.ForceInitialize();
 
-		    Bar menuBar = new Bar(mBarManager) {BarName = uniqueId, DockStyle = BarDockStyle.Top};
+		    Bar bar = new Bar(mBarManager) {BarName = uniqueId, DockStyle = BarDockStyle.Top};
 
-		    menuBar.OptionsBar.AllowQuickCustomization = false;
-		    menuBar.OptionsBar.DrawDragBorder = false;
-		    menuBar.OptionsBar.UseWholeRow = true;
-		    menuBar.OptionsBar.DisableClose = true;
+		    bar.OptionsBar.AllowQuickCustomization = false;
+		    bar.OptionsBar.DrawDragBorder = false;
+		    bar.OptionsBar.UseWholeRow = true;
+		    bar.OptionsBar.DisableClose = true;
 
 		    // Bars are later found by BarName, so each unique id must be added once; building
 		    // twice would add duplicate bars.
-		    mBarManager.Bars.Add(menuBar);
+		    mBarManager.Bars.Add(bar);
 
 		    if (isMenuBar)
 		    {
 			    // The menu bar's links become the root for the recursive menu build.
-			    mBarManager.MainMenu = menuBar;
+			    mBarManager.MainMenu = bar;
 		    }
 	    }
         #endregion

@@ -571,8 +571,8 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
 				// This normalises the text through the parameter's conversion and back before
 				// comparing. "5.0" and "5" then compare equal whenever Convert formats them alike.
 				// Text that does not convert to a double is logged and compared as typed.
-				double dub = System.Convert.ToDouble(this.Parameter.Convert(valstr, EditDataSet));
-				strNormValue = this.Parameter.Convert(dub, EditDataSet);
+				double doubleValue = System.Convert.ToDouble(this.Parameter.Convert(valstr, EditDataSet));
+				strNormValue = this.Parameter.Convert(doubleValue, EditDataSet);
 
 			}
 			catch (Exception ex)
