@@ -30,13 +30,12 @@ namespace DRASATOR.BCA.DTM
 		}
 
 		/// <summary>
-		/// Builds the kernel from the generator settings; Settings must be a
-		/// DtmSettingsDtmGenerator or the cast throws.
+		/// Builds the kernel from the generator settings.
 		/// </summary>
 		protected override Kernel MakeKernel()
 		{
 			KernelConfiguration configuration = new KernelConfiguration();
-			DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator settings = (DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator)Settings;
+			DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator settings = Settings;
 			DTMInformation info = settings.DTMInformation;
 
 			// Only the first listed device type is used, so the list must not be empty.
@@ -46,8 +45,7 @@ namespace DRASATOR.BCA.DTM
 			configuration.Persistence = new DRASATOR.LevelControlLib.Engine.Persistence(this);
 			configuration.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
 
-			Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, configuration, info, settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
-			return kernel;
+			return new DRASATOR.LevelControlLib.Engine.Kernel(this, configuration, info, settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
 		}
 
 		protected override Guid MyGuid()

@@ -38,8 +38,7 @@ namespace DRASATOR.BCA.OCX
                 Config.Installpath = dtm.Settings.InstallPath.FullName;
                 Config.FirmwareDirectory = dtm.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = dtm.Settings.DataPath.FullName;
-                // This cast throws if the settings are not a DtmSettingsNewDeviceType.
-                Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)dtm.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = dtm.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
 
                 Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;

@@ -38,7 +38,7 @@ namespace DRASATOR.BCA15.DTM
             // Collects the parameter, function, persistence and documentation objects handed to
             // the kernel; each is built with this DTM instance as its owner.
             KernelConfiguration kernelConfiguration = new KernelConfiguration();
-            DTMInformation DTMInfo = ((DtmSettingsDtmGenerator)Settings).DTMInformation;
+            DTMInformation DTMInfo = Settings.DTMInformation;
             // Only the first entry of the configured device type list is used, so that list must
             // hold at least one element.
             kernelConfiguration.DeviceType = DTMInfo.DtmDeviceTypes[0]; // has to be one of the standard ones
@@ -50,9 +50,7 @@ namespace DRASATOR.BCA15.DTM
             // Passed to the kernel so that no authentication is requested when the DTM starts.
             const bool autenticationOnStartup = false;
 
-            // Settings is cast to DtmSettingsDtmGenerator here and above, so this DTM only works
-            // with settings of that type.
-            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, DTMInfo, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, autenticationOnStartup, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
+            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, DTMInfo, Settings.DRASATORDevice, autenticationOnStartup, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
 

@@ -44,8 +44,7 @@ namespace DRASATOR.BCA15.OCX
                 Config.Installpath = parent.Settings.InstallPath.FullName;
                 Config.FirmwareDirectory = parent.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = parent.Settings.DataPath.FullName;
-                // The cast requires the parent's settings to be of type DtmSettingsNewDeviceType.
-                Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)parent.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = parent.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = parent.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
               Config.XSLPrintStyleFile = parent.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
       Config.XSLParameterComparisonFile = parent.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

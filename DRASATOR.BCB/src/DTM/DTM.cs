@@ -47,10 +47,8 @@ namespace DRASATOR.BCB.DTM
             KernelConfiguration kernelconfiguration = new KernelConfiguration();
 
             // Pass Device type to Kernel
-            DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator dtmsettings = (DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator)this.Settings;
+            DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator dtmsettings = this.Settings;
 
-            // The cast above assumes Settings is a DtmSettingsDtmGenerator; any other settings
-            // type throws InvalidCastException before a kernel exists.
             DTMInformation dtminformation = dtmsettings.DTMInformation;
 
             // Only the first listed device type is used, so DtmDeviceTypes must hold at least one

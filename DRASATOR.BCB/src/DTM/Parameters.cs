@@ -27,9 +27,7 @@ namespace DRASATOR.BCB.DTM
         public override bool OnSetDevice(Ixmetia.DTMKit.FDT.DTMDeviceType devicetype)
         {
             // Everything device-specific is left to the base implementation.
-            bool returnValue = base.OnSetDevice(devicetype);
-
-            return returnValue;
+            return base.OnSetDevice(devicetype);
         }
         #endregion
 

@@ -35,9 +35,7 @@ namespace DRASATOR.BCB.OCX
                 this.Config.Installpath  = dtm.Settings.InstallPath.FullName;
                 this.Config.FirmwareDirectory = dtm.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 this.Config.DataDirectory = dtm.Settings.DataPath.FullName;
-                // This cast requires the settings to be a DtmSettingsNewDeviceType; another
-                // settings type throws InvalidCastException.
-                this.Config.FirmwareZipfilePrefix = ((DRASATOR.LevelControlLib.Configuration.DtmSettingsNewDeviceType)dtm.Settings).FirmwareZipfilePrefix;
+                this.Config.FirmwareZipfilePrefix = dtm.Settings.FirmwareZipfilePrefix;
                 // Every FullName access assumes the path object is set; a null one throws
                 // NullReferenceException.
                 this.Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;

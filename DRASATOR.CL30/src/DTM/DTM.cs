@@ -152,7 +152,7 @@ namespace DRASATOR.CL30.DTM
             // Use DTMLocation folder next to Dtm3CoreLib and look up localization files there            
             KernelConfiguration kernelConfiguration = new KernelConfiguration
             {
-                DeviceType = ((DtmSettingsDtmGenerator)Settings).DTMInformation.DtmDeviceTypes[0],
+                DeviceType = Settings.DTMInformation.DtmDeviceTypes[0],
                 Parameters = new Parameters(this),
                 Functions = new Functions(this),
                 Persistence = new LevelControlLib.Engine.Persistence(this),
@@ -167,10 +167,8 @@ namespace DRASATOR.CL30.DTM
             // configured localization path.
             LocalizationManager localizationManager = new LocalizationManager(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), pathToLocalizationFiles);
             
-            // Settings is cast to DtmSettingsDtmGenerator; any other settings type throws
-            // InvalidCastException here. Only the first entry of DtmDeviceTypes is used as the
-            // device type.
-            return new LevelControlLib.Engine.Kernel(this, kernelConfiguration, ((DtmSettingsDtmGenerator)Settings).DTMInformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice,
+            // Only the first entry of DtmDeviceTypes is used as the device type.
+            return new LevelControlLib.Engine.Kernel(this, kernelConfiguration, Settings.DTMInformation, Settings.DRASATORDevice,
                 isBetaVersion: false, localization: localizationManager);
         }
 
@@ -430,8 +428,7 @@ namespace DRASATOR.CL30.OCX
                 Config.Installpath = bo.Settings.InstallPath.FullName;
                 Config.FirmwareDirectory = bo.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = bo.Settings.DataPath.FullName;
-                // Settings must be a DtmSettingsNewDeviceType, or this cast throws.
-                Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)bo.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = bo.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = bo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = bo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = bo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

@@ -7,7 +7,7 @@ namespace DRASATOR.CL30.DTM
     {
         /// <summary>
         /// The Calio device id: the CommDTM channel switches to its Calio transport for a child
-        /// DTM with this id (031 Channel.CalioDeviceId).
+        /// DTM with this id (DRASATOR.CommDTM Channel.CalioDeviceId).
         /// </summary>
         Calio30En30Dtm = 4407628,
     }

@@ -125,8 +125,7 @@ namespace DRASATOR.Cl80.DTM
         protected override Ixmetia.DTMKit.Engine.Kernel MakeKernel()
         {
             var kernelConfiguration = new KernelConfiguration();
-            // Settings must be a DtmSettingsDtmGenerator, or the cast throws.
-            DTMInformation dtmInformation = ((DtmSettingsDtmGenerator)Settings).DTMInformation;
+            DTMInformation dtmInformation = Settings.DTMInformation;
 
             // Only the first listed device type is used. An empty list throws here.
             kernelConfiguration.DeviceType = dtmInformation.DtmDeviceTypes[0];
@@ -141,7 +140,7 @@ namespace DRASATOR.Cl80.DTM
             // was loaded from.
             var localizationAssemblyPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             var localization = new LocalizationManager(localizationAssemblyPath, resourceFilePath);
-            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtmInformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, localization);
+            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtmInformation, Settings.DRASATORDevice, false, localization);
         }
 
         /// <summary>

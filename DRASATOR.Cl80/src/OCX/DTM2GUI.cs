@@ -25,8 +25,7 @@ namespace DRASATOR.Cl80.OCX
 				Config.Installpath = dtmBo.Settings.InstallPath.FullName;
 				Config.FirmwareDirectory = dtmBo.Settings.DtmFileSettings.FirmwareDirectory.FullName;
 				Config.DataDirectory = dtmBo.Settings.DataPath.FullName;
-				// Settings must be a DtmSettingsNewDeviceType, or the cast throws.
-				Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)dtmBo.Settings).FirmwareZipfilePrefix;
+				Config.FirmwareZipfilePrefix = dtmBo.Settings.FirmwareZipfilePrefix;
 				Config.UnpackedFirmwareDirectory = dtmBo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
 				Config.XSLPrintStyleFile = dtmBo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtmBo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

@@ -41,7 +41,7 @@ namespace DRASATOR.HA.DTM
         {
             //Es müssen zuerst alle Managerklassen eingefügt werden
             KernelConfiguration kc = new KernelConfiguration();
-            DTMInformation di = ((DtmSettingsDtmGenerator)Settings).DTMInformation;
+            DTMInformation di = Settings.DTMInformation;
             // Only the first device type listed in the DTM information is used; an empty list
             // throws here.
             kc.DeviceType = di.DtmDeviceTypes[0];
@@ -49,8 +49,7 @@ namespace DRASATOR.HA.DTM
             kc.Functions = new DRASATOR.HA.DTM.Functions(this);
             kc.Persistence = new DRASATOR.LevelControlLib.Engine.Persistence(this);
             kc.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
-            // The cast to DtmSettingsDtmGenerator fails if Settings is of another settings type.
-            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kc, di, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
+            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kc, di, Settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
         #endregion

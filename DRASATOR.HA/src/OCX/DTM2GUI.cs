@@ -34,7 +34,7 @@ namespace DRASATOR.HA.OCX
                 Config.FirmwareDirectory = bo.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = bo.Settings.DataPath.FullName;
                 // Throws InvalidCastException if the settings are not DtmSettingsNewDeviceType.
-                Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)bo.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = bo.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = bo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = bo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = bo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

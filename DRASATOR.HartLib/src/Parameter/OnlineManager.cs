@@ -337,7 +337,7 @@ namespace DRASATOR.HartLib.Parameter
         Parameter parameterReference = ((Manager)mManager).GetByMapToVariable(mappedParameterId);
         if (parameterReference != null)
         {
-          ParameterValue parameterValue = dataSet.Read(parameterReference) as ParameterValue;
+          ParameterValue parameterValue = dataSet.Read(parameterReference);
 
           if (parameterValue != null)
           {
@@ -411,7 +411,7 @@ namespace DRASATOR.HartLib.Parameter
       if (drasatorJob.Upload)
       {
         // Upload takes precedence: a full upload makes the dependent list irrelevant.
-        base.DoUploadAfterLastJobFinished(((Ixmetia.DTMKit.DeviceDescription.Manager)mManager).Views.AllParameters, dataSet);
+        base.DoUploadAfterLastJobFinished(mManager.Views.AllParameters, dataSet);
       }
       //in case of Upload() is false upload only the dependent parameters
       else if (drasatorJob.UploadListOfDependentParams.Count > 0)
@@ -435,7 +435,7 @@ namespace DRASATOR.HartLib.Parameter
       // Always the first sub device. The kernel is assumed to hold at least one, otherwise
       // indexing throws.
       int devicePos = 0;
-      connectRequestXml.ShortAddress = ((DRASATOR.DTMLib.Engine.Kernel)(object)mBO.Kernel).AllSubDevices[devicePos].Address.UserId;
+      connectRequestXml.ShortAddress = ((DRASATOR.DTMLib.Engine.Kernel)mBO.Kernel).AllSubDevices[devicePos].Address.UserId;
       return connectRequestXml;
     }
 

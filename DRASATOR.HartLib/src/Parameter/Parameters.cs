@@ -23,7 +23,7 @@ namespace DRASATOR.HartLib.Parameter
 
     public override DRASATOR.DTMLib.Parameter.DeviceDescriptionManager CreateDeviceDescriptionManager(DTMLib.DTMBO bo)
     {
-      return new DeviceDescriptionManager((LevelControlLib.DTMBO)(object)bo);
+      return new DeviceDescriptionManager((LevelControlLib.DTMBO)bo);
     }
 
     protected override bool SetFdtTagParameter(string fdtTag)

@@ -102,13 +102,12 @@ namespace DRASATOR.IFSE.DTM
         }
 
         /// <summary>
-        /// Builds the kernel configuration from the generator settings; Settings must be a
-        /// DtmSettingsDtmGenerator or the cast throws.
+        /// Builds the kernel configuration from the generator settings.
         /// </summary>
         protected override Kernel MakeKernel()
         {
             KernelConfiguration cfg = new KernelConfiguration();
-            DTMInformation dtmInformation = ((DtmSettingsDtmGenerator)Settings).DTMInformation;
+            DTMInformation dtmInformation = Settings.DTMInformation;
             // Only the first device type is used, so DtmDeviceTypes must hold at least one entry.
             cfg.DeviceType = dtmInformation.DtmDeviceTypes[0];
             cfg.Parameters = new Parameters(this);
@@ -125,7 +124,7 @@ namespace DRASATOR.IFSE.DTM
                 new LocalizationManager(
                     Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), localizationDirectory);
 
-            return new LevelControlLib.Engine.Kernel(this, cfg, dtmInformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, localization);
+            return new LevelControlLib.Engine.Kernel(this, cfg, dtmInformation, Settings.DRASATORDevice, false, localization);
         }
 
         /// <summary>

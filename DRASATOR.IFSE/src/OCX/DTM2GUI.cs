@@ -29,9 +29,7 @@ namespace DRASATOR.IFSE.OCX
         Config.Installpath = dtm.Settings.InstallPath.FullName;
         Config.FirmwareDirectory = dtm.Settings.DtmFileSettings.FirmwareDirectory.FullName;
         Config.DataDirectory = dtm.Settings.DataPath.FullName;
-        // Assumes the settings are a DtmSettingsNewDeviceType; any other settings type makes the
-        // cast throw.
-        Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)dtm.Settings).FirmwareZipfilePrefix;
+        Config.FirmwareZipfilePrefix = dtm.Settings.FirmwareZipfilePrefix;
         Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
         Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
         Config.XSLParameterComparisonFile = dtm.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

@@ -40,11 +40,9 @@ namespace DRASATOR.LCB.DTM
         /// </summary>
         protected override Kernel MakeKernel()
         {
-            // Settings is cast to DtmSettingsDtmGenerator here and when building the kernel, so
-            // any other settings type throws InvalidCastException.
             KernelConfiguration Config = new KernelConfiguration();
 
-            DTMInformation DtmInfo = ((LevelControlLib.Configuration.DtmSettingsDtmGenerator)Settings).DTMInformation;
+            DTMInformation DtmInfo = Settings.DTMInformation;
             // Only the first device type is used, and an empty DtmDeviceTypes list throws here
             // before any kernel is built.
             Config.DeviceType = DtmInfo.DtmDeviceTypes[0];
@@ -56,7 +54,7 @@ namespace DRASATOR.LCB.DTM
             Config.Persistence = new LevelControlLib.Engine.Persistence(this);
             Config.Documentation = new LevelControlLib.Parameter.Documentation(this);
 
-            return new LevelControlLib.Engine.Kernel(this, Config, DtmInfo, ((LevelControlLib.Configuration.DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
+            return new LevelControlLib.Engine.Kernel(this, Config, DtmInfo, Settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
 
         }
 
@@ -77,8 +75,8 @@ namespace DRASATOR.LCB.DTM
         {
             Guid guid = DTM.GUID;
             // Registers the class under both the DTM and the device component categories.
-            Guid[] guid1 = new Guid[] { UUId.CatDTM, UUId.CatDevice };
-            Util.COMRegister(guid, guid1);
+            Guid[] categories = new Guid[] { UUId.CatDTM, UUId.CatDevice };
+            Util.COMRegister(guid, categories);
         }
 
         /// <summary>
@@ -297,8 +295,7 @@ namespace DRASATOR.LCB.DTM
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
             // The result is decided only by the base implementation.
-            bool parameterStatus = base.OnSetDevice(devicetype);
-            return parameterStatus;
+            return base.OnSetDevice(devicetype);
         }
     }
 }

@@ -30,9 +30,7 @@ namespace DRASATOR.LCB.OCX
                 Config.Installpath = dtmbo.Settings.InstallPath.FullName;
                 Config.FirmwareDirectory = dtmbo.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = dtmbo.Settings.DataPath.FullName;
-                // Settings must be a DtmSettingsNewDeviceType, otherwise this cast throws
-                // InvalidCastException.
-                Config.FirmwareZipfilePrefix = ((LevelControlLib.Configuration.DtmSettingsNewDeviceType)dtmbo.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = dtmbo.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = dtmbo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = dtmbo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtmbo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

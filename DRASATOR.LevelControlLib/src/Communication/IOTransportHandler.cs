@@ -575,9 +575,7 @@ namespace DRASATOR.LevelControlLib.Communication {
       do {
         IOResultLogger.Info("OnWorkerThread-POLL");
 
-        bool applicationIsOnline = PollDevice(fwJob.Address, fwJob.SerialNumber, fwJob.withCRC);
-
-        if (applicationIsOnline) {
+        if (PollDevice(fwJob.Address, fwJob.SerialNumber, fwJob.withCRC)) {
           // If the device answers but the table rebuild finds no connected device, one error is
           // raised and polling stops, without a retry.
           if (fwJob.RebuildDevicetable) {

@@ -43,7 +43,7 @@ namespace DRASATOR.LevelControlLib.Communication
     /// including when it is empty.
     /// </summary>
     public static bool IsFWVersionRequest(ProtocolRequestFrame protocolRequestFrame) {
-      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && Convert.ToInt32(ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data)) == 0x1001A) {
+      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && Convert.ToInt32(ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data)) == (int)Registers.FirmwareVersion) {
         return true;
       }
 
@@ -54,7 +54,7 @@ namespace DRASATOR.LevelControlLib.Communication
     /// Same parsing and throwing rules as IsFWVersionRequest, for a different id.
     /// </summary>
     public static bool IsParameterSetRequest(ProtocolRequestFrame protocolRequestFrame) {
-      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && Convert.ToInt32(ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data)) == 0x7C0) {
+      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && Convert.ToInt32(ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data)) == (int)Registers.ParameterSet) {
         return true;
       }
 

@@ -725,8 +725,7 @@ namespace DRASATOR.LevelControlLib.Configuration
             CRCEnum? crcCalcMode = GetCrcCalcMode(xmlDocumentDtmConfig);
             if (crcCalcMode.HasValue)
                 subdevice.SetCrcCalcMode(crcCalcMode.Value);
-            DRASATORDevice dtmDevice = new DRASATORDevice(DeviceFamily.LevelControl, new DRASATORSubDevice[] { subdevice }, deviceFamilyName, deviceProductName);
-            return dtmDevice;
+            return new DRASATORDevice(DeviceFamily.LevelControl, new DRASATORSubDevice[] { subdevice }, deviceFamilyName, deviceProductName);
         }
 
         private CRCEnum? GetCrcCalcMode(XmlDocument xmlDocumentDtmConfig)

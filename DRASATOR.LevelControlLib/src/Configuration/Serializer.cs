@@ -103,16 +103,16 @@ namespace DRASATOR.LevelControlLib.Configuration
 
         private static object DeserializeSerializedObject(string serializedObject)
         {
-            object c = null;
+            object deserializedObject = null;
 
             if (!string.IsNullOrEmpty(serializedObject))
             {
                 MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(serializedObject));
                 NetDataContractSerializer s = new NetDataContractSerializer();
-                c = s.Deserialize(ms);
+                deserializedObject = s.Deserialize(ms);
             }
 
-            return c;
+            return deserializedObject;
         }
 
         #endregion

@@ -115,14 +115,14 @@ namespace DRASATOR.LevelControlLib.OCX
 			mBO = this.DTM;
 			mKernel = mBO.Kernel as Kernel;
 
-			Ixmetia.DTMKit.DeviceDescription.Parameters params0 = ((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters;
+			Ixmetia.DTMKit.DeviceDescription.Parameters parameters = this.mKernel.Configuration.Parameters as Ixmetia.DTMKit.DeviceDescription.Parameters;
 
-			this.mManager = params0.Manager as DRASATOR.LevelControlLib.Parameter.Manager;
-			this.mOnlineManager = params0.OnlineManager as DRASATOR.LevelControlLib.Parameter.OnlineManager;
+			this.mManager = parameters.Manager as DRASATOR.LevelControlLib.Parameter.Manager;
+			this.mOnlineManager = parameters.OnlineManager as DRASATOR.LevelControlLib.Parameter.OnlineManager;
 
 			// The control works on its own copy of the instance dataset. All reads, edits and
 			// downloads go through this copy.
-			this.mOnlineDataset = ((Ixmetia.DTMKit.DeviceDescription.Manager)this.mManager).InstanceDataSet.GetCopy(false, true);
+			this.mOnlineDataset = this.mManager.InstanceDataSet.GetCopy(false, true);
 			
 			UploadParameters();
 		}
@@ -133,10 +133,10 @@ namespace DRASATOR.LevelControlLib.OCX
 		/// </summary>
 		protected override void OnPrepareToRelease()
 		{
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
 			
 			base.OnPrepareToRelease ();
 		}
@@ -176,10 +176,10 @@ namespace DRASATOR.LevelControlLib.OCX
 				paramList.Add(param);
 			}
 
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
 			
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).Upload(Guid.NewGuid().ToString(), paramList, this.mOnlineDataset, true);
+			this.mOnlineManager.Upload(Guid.NewGuid().ToString(), paramList, this.mOnlineDataset, true);
 		}
 
 		private void UploadDiagramParameters(bool includeSetpointAndPressureParameter = true)
@@ -215,10 +215,10 @@ namespace DRASATOR.LevelControlLib.OCX
 				}
 			}
 			
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
 			
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).Upload(Guid.NewGuid().ToString(), paramList, this.mOnlineDataset, true);
+			this.mOnlineManager.Upload(Guid.NewGuid().ToString(), paramList, this.mOnlineDataset, true);
 		}
 
 		private Parameter[] CreateUploadlistEveryDay()
@@ -323,16 +323,16 @@ namespace DRASATOR.LevelControlLib.OCX
 
 		private void Download()
 		{
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
 			
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).Download(this.mManager, Guid.NewGuid().ToString(), "/FDT", this.mOnlineDataset, true, true, true);
+			this.mOnlineManager.Download(this.mManager, Guid.NewGuid().ToString(), "/FDT", this.mOnlineDataset, true, true, true);
 		}
 
 		private void Execute()
 		{
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
+			this.mOnlineManager.UpDownloadFinishedEvent += new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
 			
 			this.mOnlineManager.ExecuteFunction(Guid.NewGuid().ToString(), mFunction, this.mCurrentStageNumber, this.mOnlineDataset);
 		}
@@ -354,7 +354,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			}
 			catch (Exception ex)
 			{
-				((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).OnError("Error during get parametervalue for internal id: " + ((uint)register).ToString("X") + " !", ex);
+				this.mKernel.OnError("Error during get parametervalue for internal id: " + ((uint)register).ToString("X") + " !", ex);
 				return null;
 			}
 		}
@@ -369,7 +369,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			}
 			catch (Exception ex)
 			{
-				((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).OnError("Error during get parameter displayvalue for parameteterID: " + ((uint)register).ToString("X") + " !", ex);
+				this.mKernel.OnError("Error during get parameter displayvalue for parameteterID: " + ((uint)register).ToString("X") + " !", ex);
 				return null;
 			}
 		}
@@ -485,8 +485,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
 		private static string[] GetSplittedArray(string str, char separator)
 		{
-			string[] result = str.Split(separator);
-			return result;
+			return str.Split(separator);
 		}
 
 		private void AddGridRow()
@@ -519,18 +518,18 @@ namespace DRASATOR.LevelControlLib.OCX
 			string minutesOn = string.Empty;
 			string hourOff = string.Empty;
 			string minutesOff = string.Empty;
-			Parameter param0;
-			Parameter param1;
-			Parameter param2;
-			Parameter param3;
+			Parameter hourOnParam;
+			Parameter minuteOnParam;
+			Parameter hourOffParam;
+			Parameter minuteOffParam;
 
 			if(mAdaptMode == AdaptionMode.Each_Day)
 			{
 				mFunction = this.mManager.GetParameter(StandardRegisters.FunctionDiffAdaptEveryDay);
-				param0 = this.mManager.GetParameter(StandardRegisters.HourOnAdaptModeDiffEachDay);
-				param1 = this.mManager.GetParameter(StandardRegisters.MinuteOnAdaptModeDiffEachDay);
-				param2 = this.mManager.GetParameter(StandardRegisters.HourOffAdaptModeDiffEachDay);
-				param3 = this.mManager.GetParameter(StandardRegisters.MinuteOffAdaptModeDiffEachDay);
+				hourOnParam = this.mManager.GetParameter(StandardRegisters.HourOnAdaptModeDiffEachDay);
+				minuteOnParam = this.mManager.GetParameter(StandardRegisters.MinuteOnAdaptModeDiffEachDay);
+				hourOffParam = this.mManager.GetParameter(StandardRegisters.HourOffAdaptModeDiffEachDay);
+				minuteOffParam = this.mManager.GetParameter(StandardRegisters.MinuteOffAdaptModeDiffEachDay);
 
 				Parameter weekDayParam = this.mManager.GetParameter(StandardRegisters.SelectedDayOfWeek);
 				ParameterValue weekDayValue = this.mOnlineDataset.Read(weekDayParam);
@@ -540,10 +539,10 @@ namespace DRASATOR.LevelControlLib.OCX
 			else
 			{
 				mFunction = this.mManager.GetParameter(StandardRegisters.FunctionSameAdaptEveryDay);
-				param0 = this.mManager.GetParameter(StandardRegisters.HourOnAdaptModeSameEachDay);
-				param1 = this.mManager.GetParameter(StandardRegisters.MinuteOnAdaptModeSameEachDay);
-				param2 = this.mManager.GetParameter(StandardRegisters.HourOffAdaptModeSameEachDay);
-				param3 = this.mManager.GetParameter(StandardRegisters.MinuteOffAdaptModeSameEachDay);
+				hourOnParam = this.mManager.GetParameter(StandardRegisters.HourOnAdaptModeSameEachDay);
+				minuteOnParam = this.mManager.GetParameter(StandardRegisters.MinuteOnAdaptModeSameEachDay);
+				hourOffParam = this.mManager.GetParameter(StandardRegisters.HourOffAdaptModeSameEachDay);
+				minuteOffParam = this.mManager.GetParameter(StandardRegisters.MinuteOffAdaptModeSameEachDay);
 			}
 
 			ParameterValue paramValue = null;
@@ -553,7 +552,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			foreach (Parameter param in this.GetFunctionParameter(mFunction))
 			{
 				paramValue = this.mOnlineDataset.Read(param);
-				if (param.Equals(param0))
+				if (param.Equals(hourOnParam))
 				{
 					if(writeCommand)
 					{
@@ -564,7 +563,7 @@ namespace DRASATOR.LevelControlLib.OCX
 						hourOn = Convert.ToString(paramValue.Value);
 					}
 				}
-				else if(param.Equals(param1))
+				else if(param.Equals(minuteOnParam))
 				{
 					if(writeCommand)
 					{
@@ -575,7 +574,7 @@ namespace DRASATOR.LevelControlLib.OCX
 						minutesOn = Convert.ToString(paramValue.Value);
 					}
 				}
-				else if(param.Equals(param2))
+				else if(param.Equals(hourOffParam))
 				{
 					if(writeCommand)
 					{
@@ -586,7 +585,7 @@ namespace DRASATOR.LevelControlLib.OCX
 						hourOff = Convert.ToString(paramValue.Value);
 					}
 				}
-				else if(param.Equals(param3))
+				else if(param.Equals(minuteOffParam))
 				{
 					if(writeCommand)
 					{
@@ -658,7 +657,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			}
 			catch (Exception ex)
 			{
-				((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).OnError("Error during convert parametervalue to timespan!", ex);
+				this.mKernel.OnError("Error during convert parametervalue to timespan!", ex);
 			}
 			return new TimeSpan[0];
 		}
@@ -1152,7 +1151,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			TRENDVIEWERLib.TVRange range = (TRENDVIEWERLib.TVRange) yScale.Range;
 
 			range.Max = this.mYScaleMax;
-			yScale.MainGrid = (double)this.mYScaleMax/4;
+			yScale.MainGrid = this.mYScaleMax/4;
 			range.ActualMax = this.mYScaleMax;
 		}
 
@@ -1209,7 +1208,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			}
 			catch (Exception e)
 			{
-				((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).OnError("Error during write parametervalues to device!", e);
+				this.mKernel.OnError("Error during write parametervalues to device!", e);
 			}
 		}
 
@@ -1626,7 +1625,7 @@ namespace DRASATOR.LevelControlLib.OCX
 					new Object[]{sender, e});
 				return;
 			}
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadAdaptModeFinishedEventhandler);
 
 			// Converting the raw register value straight to AdaptionMode relies on the device
 			// encoding 1 = Off, 2 = Every_Day and 3 = Each_Day. Any other number gives a mode that
@@ -1681,7 +1680,7 @@ namespace DRASATOR.LevelControlLib.OCX
 					new Object[]{sender, e});
 				return;
 			}
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
 			mIsDiagramDataModified = false;
 			UpdateModifiedControl();
 			ConfigureDiagramAndGridControls();
@@ -1699,7 +1698,7 @@ namespace DRASATOR.LevelControlLib.OCX
 					new Object[]{sender, e});
 				return;
 			}
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(DownloadFinishedEventhandler);
 			Execute();
 		}
 		
@@ -1711,7 +1710,7 @@ namespace DRASATOR.LevelControlLib.OCX
 					new Object[]{sender, e});
 				return;
 			}
-			((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
+			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(OnFunctionExecuted);
 
 			// Runs once the last stage of the function has executed. The counter then walks the
 			// weekday indices 0 to 6, so in per-day mode all seven days are written one after
@@ -1844,7 +1843,7 @@ namespace DRASATOR.LevelControlLib.OCX
 			{
 				SetAdaptionMode();
 
-				((Ixmetia.DTMKit.DeviceDescription.OnlineManager)this.mOnlineManager).Download(Guid.NewGuid().ToString(),
+				this.mOnlineManager.Download(Guid.NewGuid().ToString(),
 																								new ArrayList(){mManager.GetParameter(StandardRegisters.AdaptionMode)},
 																								this.mOnlineDataset, true, true, true, false);
 			}

@@ -76,7 +76,7 @@ namespace DRASATOR.LevelControlLib.OCX
             if (kernel != null)
             {
                 mIKernel = kernel;
-                ParametersNew par = ((Ixmetia.DTMKit.Engine.Kernel)kernel).Configuration.Parameters as ParametersNew;
+                ParametersNew par = kernel.Configuration.Parameters as ParametersNew;
                 mOnlineManager = par.OnlineManager;
                 mParameterManager = par.ParameterManager;
                 // Widening by one pixel forces a layout pass once the control is initialised.

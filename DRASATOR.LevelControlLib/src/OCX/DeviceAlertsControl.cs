@@ -98,7 +98,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 mIKernel = mKernel;
                 mIKernel.DTMStateChanged += DTMStateChangedEventHandler;
 
-                ParametersNew par = ( (Ixmetia.DTMKit.Engine.Kernel)mKernel ).Configuration.Parameters as ParametersNew;
+                ParametersNew par = mKernel.Configuration.Parameters as ParametersNew;
                 mParameterManager = par.ParameterManager;
                 mOnlineManager = par.OnlineManager;
 
@@ -416,7 +416,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
         private void CloseButtonClickEventHandler( object sender, EventArgs e )
         {
-            ( (Ixmetia.DTMKit.Engine.Kernel)mKernel ).Progress.Done();
+            mKernel.Progress.Done();
             CloseRequest();
         }
 

@@ -85,13 +85,12 @@ namespace DRASATOR.LevelControlLib.OCX
             ResetData();
 
             // Lets begin the waiting match...
-            bool startuploadSuccess = UploadHistogramData();
             // This only reports a failure to start the upload. The result of a started upload
             // arrives later through OnUploadCompleteHistogramDataFinished.
-            if( !startuploadSuccess )
+            if( !UploadHistogramData() )
             {
                 var sError = Manager.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA");
-                ((Ixmetia.DTMKit.Engine.Kernel)mKernel).ErrorLogger.Error(sError + "\n Details: Upload of histgoram data could not be started.");
+                mKernel.ErrorLogger.Error(sError + "\n Details: Upload of histgoram data could not be started.");
                 labelChartStateInfo.Text = sError;
             }
         }
@@ -135,7 +134,7 @@ namespace DRASATOR.LevelControlLib.OCX
             }
             catch (Exception exception)
             {
-                ((Ixmetia.DTMKit.Engine.Kernel)mKernel).OnError(Manager.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA"), exception);
+                mKernel.OnError(Manager.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA"), exception);
             }
         }
 

@@ -832,7 +832,7 @@ namespace DRASATOR.LevelControlLib.OCX
         /// <summary>
         /// Callback function for the HMISimulator DislayText changes - the display contents the raw HMI_Simulator.display string
         /// </summary>
-        public delegate UInt16 MyDelegate(string displayText);
+        public delegate UInt16 DisplayTextChangedDelegate(string displayText);
         private UInt16 Instance_DislayTextChanged(string displayText)
         {
             // This callback comes from the simulator on a non-UI thread. It re-posts itself to the
@@ -840,7 +840,7 @@ namespace DRASATOR.LevelControlLib.OCX
             // asynchronously and the posted call's result is discarded.
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new MyDelegate(Instance_DislayTextChanged), displayText);
+                this.BeginInvoke(new DisplayTextChangedDelegate(Instance_DislayTextChanged), displayText);
                 return ((UInt16)HMICallbackErrorEnum.CBERR_FAILED);
             }
 
@@ -868,7 +868,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 parameterValue = mInstanceDataSet.Read(parameter);
                 // The raw UInt32 from the simulator is written as is. Modified marks it for the
                 // download that follows.
-                parameterValue.SetValue((object)value, false, false, false);
+                parameterValue.SetValue(value, false, false, false);
                 parameterValue.Modified = true;
 
                 //if online send the parameter also to the device

@@ -195,7 +195,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 doc.LoadXml(xmlContent);
                 string path = "/Function/HistogramData";
 
-                XmlNodeList list = (XmlNodeList)doc.SelectNodes(path);
+                XmlNodeList list = doc.SelectNodes(path);
 
                 if (list.Count > 1)
                 {
@@ -920,8 +920,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
                 sb.Append("</Function>");
 
-                var resultString = Util.FormatXMLString(sb.ToString());
-                return resultString;
+                return Util.FormatXMLString(sb.ToString());
             }
             catch (Exception e)
             {

@@ -148,12 +148,9 @@ namespace DRASATOR.LevelControlLib.OCX
         // message with "Chart not available".
         protected override void BeforeLoadHistogramControl()
         {
-            bool isFlatCurve = IsFlatCurve();
-
-            if (isFlatCurve)
+            if (IsFlatCurve())
             {
-                bool isSuccess = UploadPowerHistogramData();
-                if (!isSuccess)
+                if (!UploadPowerHistogramData())
                 {
                     ShowChartNotAvailableText();
                     return;
@@ -1074,7 +1071,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
             // Calculate the bounds of image.
             Bitmap b = new Bitmap(destWidth, destHeight);
-            Graphics g = Graphics.FromImage((Image)b);
+            Graphics g = Graphics.FromImage(b);
             g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
             // Scale image to the calculated bounds

@@ -708,9 +708,9 @@ namespace DRASATOR.LevelControlLib.OCX
       private string[] GetPumpsEnumValuesFromPumpsBitmasks(ushort _pumps_on, ushort _pumps_off)
       {
          // pumps_on, 16 bit -> e.g. 1001 0101 0101 0010
-         string buildString_pumps_on = Convert.ToString((int)_pumps_on, 2).PadLeft(16, '0');
+         string buildString_pumps_on = Convert.ToString(_pumps_on, 2).PadLeft(16, '0');
          // pumps_off, 16 bit - >e.g. 0000 1000 1000 0001
-         string buildString_pumps_off = Convert.ToString((int)_pumps_off, 2).PadLeft(16, '0');
+         string buildString_pumps_off = Convert.ToString(_pumps_off, 2).PadLeft(16, '0');
 
          string[] resultArray = new string[16];
 
@@ -1175,8 +1175,8 @@ namespace DRASATOR.LevelControlLib.OCX
          //// when download is used, we need to access the pump bitmasks from the failure config protocol
          if (mHasNumberOfPumps)
          {
-            pumps_on = (ushort)failure.PumpsOn;
-            pumps_off = (ushort)failure.PumpsOff;
+            pumps_on = failure.PumpsOn;
+            pumps_off = failure.PumpsOff;
          }
 
          FailureConfig failureConfig = this.mMessageSettingsCommand.Configs.Find(failureConfig1 => failureConfig1.Id == messageID);

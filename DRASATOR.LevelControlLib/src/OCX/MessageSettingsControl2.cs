@@ -65,7 +65,7 @@ namespace DRASATOR.LevelControlLib.OCX
 
             // The message id, not the row's failure id string, is the key into the command's
             // config list.
-            long messageID = mManager.FailuresManager.GetMessageID(0, failureID);
+            long messageID = mManager.FailuresManager.GetMessageID(SUBDEVICE_INDEX, failureID);
 
             FailureConfig failure = mMessageSettingsCommand.Configs.Find(failureConfig => failureConfig.Id == messageID);
 
@@ -215,7 +215,7 @@ namespace DRASATOR.LevelControlLib.OCX
             string displayValueTrafficLight = rowMessage["TrafficLight"].ToString();
             string displayValueHold = rowMessage["FaultOnHold"].ToString();
 
-            FailureConfigEntry failure = this.mManager.FailuresManager.GetFailureConfigEntry(0, failureConfigID);
+            FailureConfigEntry failure = this.mManager.FailuresManager.GetFailureConfigEntry(SUBDEVICE_INDEX, failureConfigID);
             if (failure != null)
             {
                 int valueTrafficLiight = Convert.ToInt32(ConvertDisplayvalueToValue(mParameterTrafficLight, displayValueTrafficLight));

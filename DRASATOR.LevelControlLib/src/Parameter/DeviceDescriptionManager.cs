@@ -186,8 +186,7 @@ namespace DRASATOR.LevelControlLib.Parameter
                     }
                     // Example: "01:02:05" as absTime gives 3725; "000001:02" as timeSpan gives
                     // 3720.
-                    int totalSecs = (h * 3600) + (m * 60) + sec;
-                    return totalSecs;
+                    return (h * 3600) + (m * 60) + sec;
                 }
             }
 

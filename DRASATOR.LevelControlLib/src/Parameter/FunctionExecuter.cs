@@ -152,7 +152,7 @@ namespace DRASATOR.LevelControlLib.Parameter
                     }
                     if (mFunction.DoUploadAfterFunctionExecuted && !isManOnDoingUploadAfterReset)
                     {
-                        ArrayList uploadWhat = ((Parameters)((Parameters)mBO.Kernel.Configuration.Parameters)).Manager.Views.AllParameters;
+                        ArrayList uploadWhat = ((Parameters)mBO.Kernel.Configuration.Parameters).Manager.Views.AllParameters;
                         //upload of all parameters
                         oManager.DoUploadAfterLastJobFinished(uploadWhat, mOnlineDataset);
                     }

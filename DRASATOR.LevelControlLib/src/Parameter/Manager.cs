@@ -81,9 +81,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
             if (param != null)
             {
-                DTMLib.Parameter.ParameterFunctionBase paramFunction = new DTMLib.Parameter.ParameterFunctionBase(mBO, this.InstanceDataSet, param);
-
-                return paramFunction;
+                return new DTMLib.Parameter.ParameterFunctionBase(mBO, this.InstanceDataSet, param);
             }
 
             return null;

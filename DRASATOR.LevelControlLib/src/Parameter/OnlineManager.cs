@@ -363,7 +363,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
     protected override void HackForFactoryResetErrorInXmlFile(Function functionCommand)
     {
-      if (functionCommand.Func.InternalId == 0x1000D)
+      if (functionCommand.Func.InternalId == (int)Registers.FactoryReset)
       {
         functionCommand.Func.Value = "0";
       }

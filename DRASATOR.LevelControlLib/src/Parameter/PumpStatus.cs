@@ -247,20 +247,20 @@ namespace DRASATOR.LevelControlLib.Parameter
       if (PumpInformations != null)
       {
         PumpInformationsBackup.Clear();
-        foreach (PumpInfo tmpPointSetting in PumpInformations)
+        foreach (PumpInfo pumpInfo in PumpInformations)
         {
-          PumpInfo tmp = new PumpInfo();
-          tmp.Error = tmpPointSetting.Error;
-          tmp.Load = tmpPointSetting.Load;
-          tmp.ManualOff = tmpPointSetting.ManualOff;
-          tmp.ManualOn = tmpPointSetting.ManualOn;
-          tmp.NumberOfFailures = tmpPointSetting.NumberOfFailures;
-          tmp.NumberOfStarts = tmpPointSetting.NumberOfStarts;
-          tmp.Offline = tmpPointSetting.Offline;
-          tmp.Pumptype = tmpPointSetting.Pumptype;
-          tmp.RunningHours = tmpPointSetting.RunningHours;
+          PumpInfo pumpInfoBackup = new PumpInfo();
+          pumpInfoBackup.Error = pumpInfo.Error;
+          pumpInfoBackup.Load = pumpInfo.Load;
+          pumpInfoBackup.ManualOff = pumpInfo.ManualOff;
+          pumpInfoBackup.ManualOn = pumpInfo.ManualOn;
+          pumpInfoBackup.NumberOfFailures = pumpInfo.NumberOfFailures;
+          pumpInfoBackup.NumberOfStarts = pumpInfo.NumberOfStarts;
+          pumpInfoBackup.Offline = pumpInfo.Offline;
+          pumpInfoBackup.Pumptype = pumpInfo.Pumptype;
+          pumpInfoBackup.RunningHours = pumpInfo.RunningHours;
 
-          PumpInformationsBackup.Add(tmp);
+          PumpInformationsBackup.Add(pumpInfoBackup);
         }
 
         tmpStatus.PumpInformations = PumpInformationsBackup;

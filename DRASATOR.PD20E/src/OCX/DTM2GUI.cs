@@ -31,9 +31,8 @@ namespace DRASATOR.PD20E.OCX
                 this.Config.Installpath = levelControlDTM.Settings.InstallPath.FullName;
                 this.Config.FirmwareDirectory = levelControlDTM.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 this.Config.DataDirectory = levelControlDTM.Settings.DataPath.FullName;
-                // Settings must be a DtmSettingsNewDeviceType here, or this cast throws.
                 this.Config.FirmwareZipfilePrefix =
-                    ((DtmSettingsNewDeviceType)levelControlDTM.Settings).FirmwareZipfilePrefix;
+                    levelControlDTM.Settings.FirmwareZipfilePrefix;
                 this.Config.UnpackedFirmwareDirectory =
                     levelControlDTM.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 this.Config.XSLPrintStyleFile = levelControlDTM.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
@@ -42,7 +41,7 @@ namespace DRASATOR.PD20E.OCX
                 // The manual file is chosen from the kernel's current localization, so the kernel
                 // must already exist.
                 this.Config.ManualFile =
-                    levelControlDTM.Settings.DtmFileSettings.GetManualFile(((DTMBObase)levelControlDTM).Kernel.Localization)
+                    levelControlDTM.Settings.DtmFileSettings.GetManualFile(levelControlDTM.Kernel.Localization)
                         .FullName;
                 this.Config.DRASATORLogoIconFile = levelControlDTM.Settings.DtmFileSettings.DRASATORLogoIconFile.FullName;
             }

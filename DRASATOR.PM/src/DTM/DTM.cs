@@ -19,14 +19,13 @@ namespace DRASATOR.PM.DTM
     public class DTM : DTMBO
     {
         /// <summary>
-        /// Builds the kernel from the generator settings; the cast assumes Settings is always a
-        /// DtmSettingsDtmGenerator and throws otherwise.
+        /// Builds the kernel from the generator settings.
         /// </summary>
         protected override Ixmetia.DTMKit.Engine.Kernel MakeKernel()
         {
             Ixmetia.DTMKit.Engine.KernelConfiguration kernelConfiguration = new Ixmetia.DTMKit.Engine.KernelConfiguration();
 
-            DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator settings = (DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator)this.Settings;
+            DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator settings = this.Settings;
             Ixmetia.DTMKit.FDT.DTMInformation dtmInformation = settings.DTMInformation;
 
             // Only the first declared device type is used, so the settings must list at least one.
@@ -41,8 +40,7 @@ namespace DRASATOR.PM.DTM
 
             // The same DTMInformation and the configured device are passed in, keeping the kernel
             // consistent with the registered identity.
-            Ixmetia.DTMKit.Engine.Kernel kernel = new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtmInformation, settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
-            return kernel;
+            return new DRASATOR.LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtmInformation, settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
         /// <summary>

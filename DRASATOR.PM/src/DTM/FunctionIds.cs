@@ -3,7 +3,7 @@ namespace DRASATOR.PM.DTM
     /// <summary>
     /// Function ids of the PumpMeter DTM (values as the DTM's function list uses them).
     /// </summary>
-    public enum MyFunctionIds
+    public enum FunctionIds
     {
         Messages = 14,
         Regler = 15,

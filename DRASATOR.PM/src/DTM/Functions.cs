@@ -197,16 +197,16 @@ namespace DRASATOR.PM.DTM
                         break;
                     // The numbers in trailing comments are the enum values; keep them in step if
                     // the enums change.
-                    case (int)MyFunctionIds.Regler://15
+                    case (int)FunctionIds.Regler://15
                         function.IsValid = false;
                         break;
-                    case (int)MyFunctionIds.Overrides://16
+                    case (int)FunctionIds.Overrides://16
                         function.IsValid = false;
                         break;
-                    case (int)MyFunctionIds.PumpStatus://17
+                    case (int)FunctionIds.PumpStatus://17
                         function.IsValid = false;
                         break;
-                    case (int)MyFunctionIds.HMIControl://18
+                    case (int)FunctionIds.HMIControl://18
                         function.IsValid = false;
                         break;
                     // Firmware and the plain OCX GUI are both hidden; firmware paths are given to
@@ -215,7 +215,7 @@ namespace DRASATOR.PM.DTM
                     case (int)StandardFunctionId.OCXGUI://13
                         function.IsValid = false;
                         break;
-                    case (int)MyFunctionIds.Messages://14
+                    case (int)FunctionIds.Messages://14
                         function.IsValid = false;
                         break;
                     case 1004://HMIControlSimulator
@@ -229,7 +229,7 @@ namespace DRASATOR.PM.DTM
                         break;
                     // Clears the standard flag on function 10 and the trace indicator so that the
                     // guide becomes the standard entry.
-                    case (int)MyFunctionIds.RootmenuGuide://20
+                    case (int)FunctionIds.RootmenuGuide://20
                         {
                             SetFunctionToStandard(10, false);
                             SetFunctionToStandard((int)StandardFunctionId.TraceIndicator, false);//11
@@ -244,7 +244,7 @@ namespace DRASATOR.PM.DTM
                         break;
                     // Left untouched on purpose, because the device manager groups it with the
                     // guide page.
-                    case (int)MyFunctionIds.RootmenuDocument://19
+                    case (int)FunctionIds.RootmenuDocument://19
                         //DeviceManager thinks "RootmenuDocument" and "TraceIndicator" belongs to "RootmenuGuide-Page"!!
                         break;
                     // Any other function keeps the validity and standard flags set by the base.

@@ -26,9 +26,7 @@ namespace DRASATOR.PM.DTM
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
             // The result of the base is passed through unchanged.
-            bool setDeviceSuccess = base.OnSetDevice(devicetype);
-
-            return setDeviceSuccess;
+            return base.OnSetDevice(devicetype);
         }
     }
 }

@@ -28,9 +28,7 @@ namespace DRASATOR.PM.OCX
                 this.Config.Installpath = dtmbo.Settings.InstallPath.FullName;
                 this.Config.FirmwareDirectory = dtmbo.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 this.Config.DataDirectory = dtmbo.Settings.DataPath.FullName;
-                // This cast requires the settings to be a DtmSettingsNewDeviceType and throws
-                // otherwise.
-                this.Config.FirmwareZipfilePrefix = ((LevelControlLib.Configuration.DtmSettingsNewDeviceType)dtmbo.Settings).FirmwareZipfilePrefix;
+                this.Config.FirmwareZipfilePrefix = dtmbo.Settings.FirmwareZipfilePrefix;
                 // Each path is read through FullName, so all these settings entries must be
                 // non-null.
                 this.Config.UnpackedFirmwareDirectory = dtmbo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;

@@ -32,22 +32,20 @@ namespace DRASATOR.PMEZ.DTM
         /// <inheritdoc/>
         protected override Kernel MakeKernel()
         {
-            // Builds the kernel from the shared DTM generator settings; Settings must be a
-            // DtmSettingsDtmGenerator or the cast throws.
+            // Builds the kernel from the shared DTM generator settings.
             var kernelConfiguration = new KernelConfiguration();
 
-            DTMInformation dtminformation = ((DtmSettingsDtmGenerator)Settings).DTMInformation;
+            DTMInformation dtminformation = Settings.DTMInformation;
 
             // Only the first device type listed is used, so the list must not be empty.
             kernelConfiguration.DeviceType = dtminformation.DtmDeviceTypes[0];
-            kernelConfiguration.Parameters = new Parameters((DTMBObase)this);
-            kernelConfiguration.Functions = new Functions((DTMBObase)this);
+            kernelConfiguration.Parameters = new Parameters(this);
+            kernelConfiguration.Functions = new Functions(this);
             kernelConfiguration.Persistence = new LevelControlLib.Engine.Persistence(this);
             kernelConfiguration.Documentation = new LevelControlLib.Parameter.Documentation(this);
             // The device parameters, functions, persistence and documentation all receive this DTM
             // instance, so they share one business object.
-            var kernel = new LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtminformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
-            return kernel;
+            return new LevelControlLib.Engine.Kernel(this, kernelConfiguration, dtminformation, Settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
         /// <inheritdoc/>

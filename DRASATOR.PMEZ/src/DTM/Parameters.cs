@@ -22,8 +22,7 @@ namespace DRASATOR.PMEZ.DTM
         public override bool OnSetDevice(DTMDeviceType devicetype) {
             // The shared base decides the outcome, so its return value is passed through
             // unchanged.
-            bool ret = base.OnSetDevice(devicetype);
-            return ret;
+            return base.OnSetDevice(devicetype);
         }
 
     }

@@ -21,9 +21,7 @@ namespace DRASATOR.PMEZ.OCX
                 Config.Installpath = dtm.Settings.InstallPath.FullName;
                 Config.FirmwareDirectory = dtm.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = dtm.Settings.DataPath.FullName;
-                // This cast requires the settings object to be a DtmSettingsNewDeviceType and
-                // throws otherwise.
-                Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)dtm.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = dtm.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtm.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

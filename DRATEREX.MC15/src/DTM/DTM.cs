@@ -37,34 +37,30 @@ namespace DRATEREX.MC15.DTM
 		protected override Ixmetia.DTMKit.Engine.Kernel MakeKernel()
 		{
 			//--- FDT standard configuration ---------------------------------------
-			KernelConfiguration configuration2 = new KernelConfiguration();
-			DTMInformation head2 = ((DtmSettingsDtmGenerator)Settings).DTMInformation;
+			KernelConfiguration configuration = new KernelConfiguration();
+			DTMInformation dtmInformation = Settings.DTMInformation;
 			// Only the first device type from the DTM information is used, so the list must hold
 			// at least one entry or indexing throws; further device types are ignored here.
-			configuration2.DeviceType = head2.DtmDeviceTypes[0];     //.. first device type!
+			configuration.DeviceType = dtmInformation.DtmDeviceTypes[0];     //.. first device type!
 
 			// Parameters and Functions receive this DTM so their OnSetDevice overrides can reach
 			// BO.Kernel and hide or adjust entries once a device type is set.
-			configuration2.Parameters = new Parameters(this);
-			configuration2.Functions = new Functions(this);
+			configuration.Parameters = new Parameters(this);
+			configuration.Functions = new Functions(this);
 
 
-			configuration2.Persistence = new DRASATOR.LevelControlLib.Engine.Persistence(this);
-			configuration2.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
+			configuration.Persistence = new DRASATOR.LevelControlLib.Engine.Persistence(this);
+			configuration.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
 
-			// The false argument turns the web feature off for this kernel; the settings are
-			// cast to DtmSettingsDtmGenerator, so other settings types throw here.
-			Ixmetia.DTMKit.Engine.Kernel kernel2 =
-				new DRASATOR.LevelControlLib.Engine.Kernel(
+			// The false argument turns the web feature off for this kernel.
+			return new DRASATOR.LevelControlLib.Engine.Kernel(
 					this,					// DTMBO
-					configuration2,			// FDT
-					head2,				// DTM
-					((DtmSettingsDtmGenerator)Settings).DRASATORDevice,	// device
+					configuration,			// FDT
+					dtmInformation,				// DTM
+					Settings.DRASATORDevice,	// device
 					false,				// no web
 					new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName)
 					);
-
-			return kernel2;
 		}
 
 		/// <summary>
@@ -319,8 +315,7 @@ namespace DRATEREX.MC15.DTM
 		/// 
 		public override bool OnSetDevice(DTMDeviceType devicetype)
 		{
-			bool ok = base.OnSetDevice(devicetype);
-			return ok;
+			return base.OnSetDevice(devicetype);
 		}
 
 	

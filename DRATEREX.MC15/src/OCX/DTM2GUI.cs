@@ -27,9 +27,7 @@ namespace DRATEREX.MC15.OCX
                 // filled and skipping base.OnInit.
                 Config.FirmwareDirectory = dtm.Settings.DtmFileSettings.FirmwareDirectory.FullName;     
                 Config.DataDirectory = dtm.Settings.DataPath.FullName;     
-                // This cast requires DtmSettingsNewDeviceType settings; the other paths use only
-                // the common settings members.
-                Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)dtm.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = dtm.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtm.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

@@ -53,7 +53,7 @@ namespace DRASATOR.HartPositioner.DTM
 		{
 			KernelConfiguration config = new KernelConfiguration();
 			
-			DTMInformation dtmInformation = ((DtmSettingsDtmGenerator)Settings).DTMInformation;
+			DTMInformation dtmInformation = Settings.DTMInformation;
 			config.DeviceType = dtmInformation.DtmDeviceTypes[0];
 			config.Parameters = new HartLib.Parameter.Parameters(this);
 			config.Functions = new Functions(this);
@@ -64,7 +64,7 @@ namespace DRASATOR.HartPositioner.DTM
 			//* change for customer (which normaly not allowed) !!!!!!!!
 			//************************************************************************
 			UserRights userRights = new UserRights(false);
-			return new DRASATOR.HartLib.Engine.Kernel(this, config, dtmInformation, ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, userRights);
+			return new DRASATOR.HartLib.Engine.Kernel(this, config, dtmInformation, Settings.DRASATORDevice, false, userRights);
 			//************************************************************************
 		}
 

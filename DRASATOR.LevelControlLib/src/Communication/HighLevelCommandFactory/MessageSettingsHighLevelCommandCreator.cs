@@ -38,7 +38,7 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
             var command = new MessageSettings
             {
                 ShowProgress = true,
-                MessageSettingsParameter = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x10013),
+                MessageSettingsParameter = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, (int)Registers.MessageSettings),
                 Name = direction == IORequest.FromDevice
                     ? Ixmetia.DTMKit.Localisation.Manager.GetResString(Config.DefaultResource + "LBL_COMMAND_MESSAGE_SETTINGS_READ")
                     : Ixmetia.DTMKit.Localisation.Manager.GetResString(Config.DefaultResource + "LBL_COMMAND_MESSAGE_SETTINGS_WRITE"),

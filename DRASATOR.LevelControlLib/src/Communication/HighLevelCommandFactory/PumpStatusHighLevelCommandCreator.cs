@@ -26,11 +26,11 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
             var command = new PumpStatus
             {
                 Name = "Read pumpstatus",
-                Load = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20002),
-                RunningHours = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20020),
-                DigitalInputs = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20000),
+                Load = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, (int)Registers.PumpStatusLoad),
+                RunningHours = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, (int)Registers.PumpStatusRunningHours),
+                DigitalInputs = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, (int)Registers.PumpStatusDigitalInputs),
                 NumberOfPumps = CreateHighLevelParameterNumberOfPumps(deviceAddress, manager, kernel),
-                Starts = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x20021)
+                Starts = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, (int)Registers.PumpStatusNumberOfPumpStarts)
             };
 
             return command;
@@ -42,12 +42,12 @@ namespace DRASATOR.LevelControlLib.Communication.HighLevelCommandFactory
         /// </summary>
         private Parameter CreateHighLevelParameterNumberOfPumps(int deviceAddress, Manager manager, Kernel kernel)
         {
-            var param = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x1079);
+            var param = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, (int)Registers.TotalNumberOfPumps);
             if (param == null)
             {
                 kernel.ErrorLogger.Info(string.Format("Parameter '{0}' not found in device description. Using parameter '{1}' instead.",
-                    0x1079.ToString("x"), 0x1220.ToString("x")));
-                param = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, 0x1220);
+                    ((int)Registers.TotalNumberOfPumps).ToString("x"), ((int)Registers.NumberOfPumps).ToString("x")));
+                param = HighLevelCommandFactory.CreateHighLevelParameter(kernel, manager, deviceAddress, (int)Registers.NumberOfPumps);
                 if (param == null)
                     throw new System.Exception("Couldn't find parameter for the number of pumps!");
             }

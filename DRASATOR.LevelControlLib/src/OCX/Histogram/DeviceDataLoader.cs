@@ -365,9 +365,9 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
 
                 // Now we know, how lang Histogram Dimension Array is
 
-                DeviceFunction df1 = new DeviceFunction(FunctionCodes.GET_HISTOGRAM_BOUNDARIES, mKernel.XMLManager);
-                df1.ExecutedEvent += new DeviceFunction.ExecutedDelegate(OnResponseCommandHistogramBoundaries);
-                mOnlineManager.Command(mKernel.Addresses[0].UserId, df1, "xx");
+                DeviceFunction boundariesFunction = new DeviceFunction(FunctionCodes.GET_HISTOGRAM_BOUNDARIES, mKernel.XMLManager);
+                boundariesFunction.ExecutedEvent += new DeviceFunction.ExecutedDelegate(OnResponseCommandHistogramBoundaries);
+                mOnlineManager.Command(mKernel.Addresses[0].UserId, boundariesFunction, "xx");
             }
             catch (Exception ex)
             {

@@ -52,8 +52,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
             get
             {
                 // A raw value of 150 gives 1.5 months.
-                float months = this.mMonths / VALUE_FACTOR;
-                return months;
+                return this.mMonths / VALUE_FACTOR;
             }
         }
 
@@ -61,8 +60,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
         {
             get
             {
-                float years = this.mYears / VALUE_FACTOR;
-                return years;
+                return this.mYears / VALUE_FACTOR;
             }
         }
 
@@ -70,8 +68,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
         {
             get
             {
-                float days = this.mDays / VALUE_FACTOR;
-                return days;
+                return this.mDays / VALUE_FACTOR;
             }
         }
 
@@ -82,8 +79,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
         {
             get
             {
-                float hours = this.mHours / VALUE_FACTOR;
-                return hours;
+                return this.mHours / VALUE_FACTOR;
             }
         }
 

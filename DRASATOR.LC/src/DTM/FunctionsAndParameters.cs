@@ -206,8 +206,7 @@ namespace DRASATOR.LC.DTM
 
         public override bool OnSetDevice(DTMDeviceType devicetype)
         {
-            bool result = base.OnSetDevice(devicetype);
-            return result;
+            return base.OnSetDevice(devicetype);
         }
     }
 }

@@ -124,9 +124,7 @@ namespace DRASATOR.PD20E.DTM
         protected override Ixmetia.DTMKit.Engine.Kernel MakeKernel()
         {
             KernelConfiguration kernelConfiguration = new KernelConfiguration();
-            // Settings must be a DtmSettingsDtmGenerator; any other settings type makes this cast
-            // throw.
-            DTMInformation dtmInfo = ((DtmSettingsDtmGenerator)this.Settings).DTMInformation;
+            DTMInformation dtmInfo = this.Settings.DTMInformation;
             // Only the first device type from the DTM information is used; an empty list throws
             // here.
             kernelConfiguration.DeviceType = dtmInfo.DtmDeviceTypes[0];
@@ -149,7 +147,7 @@ namespace DRASATOR.PD20E.DTM
                 this,
                 kernelConfiguration,
                 dtmInfo,
-                ((DtmSettingsDtmGenerator)this.Settings).DRASATORDevice,
+                this.Settings.DRASATORDevice,
                 false,
                 localizationManager);
         }

@@ -38,8 +38,8 @@ namespace DRASATOR.LC.DTM
         {
             KernelConfiguration configuration = new KernelConfiguration();
             // Only the first configured device type is used. The list must hold at least one
-            // entry, and the settings must be a DtmSettingsDtmGenerator, or the cast throws.
-            configuration.DeviceType = ((DtmSettingsDtmGenerator)Settings).DTMInformation.DtmDeviceTypes[0];
+            // entry.
+            configuration.DeviceType = Settings.DTMInformation.DtmDeviceTypes[0];
             configuration.Parameters = new Parameters(this);
             configuration.Functions = new Functions(this);
             // Persistence and Documentation come from LevelControlLib, while Parameters and
@@ -47,8 +47,8 @@ namespace DRASATOR.LC.DTM
             configuration.Persistence = new LevelControlLib.Engine.Persistence(this);
             configuration.Documentation = new LevelControlLib.Parameter.Documentation(this);
             // The false argument is handed to the kernel unchanged.
-            return new LevelControlLib.Engine.Kernel(this, configuration, ((DtmSettingsDtmGenerator) Settings).DTMInformation,
-                ((DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
+            return new LevelControlLib.Engine.Kernel(this, configuration, Settings.DTMInformation,
+                Settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName));
         }
 
         /// <summary>
@@ -142,9 +142,7 @@ namespace DRASATOR.LC.OCX
                 Config.Installpath = dtm.Settings.InstallPath.FullName;
                 Config.FirmwareDirectory = dtm.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = dtm.Settings.DataPath.FullName;
-                // This cast assumes the settings are a DtmSettingsNewDeviceType and throws
-                // otherwise.
-                Config.FirmwareZipfilePrefix = ((DtmSettingsNewDeviceType)dtm.Settings).FirmwareZipfilePrefix;
+                Config.FirmwareZipfilePrefix = dtm.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = dtm.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = dtm.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 Config.XSLParameterComparisonFile = dtm.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;
