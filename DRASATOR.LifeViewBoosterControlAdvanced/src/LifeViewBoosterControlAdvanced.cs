@@ -94,12 +94,12 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                 mSuctionHeight = mSuction.Height;
                 // The reference points are fixed fractions of the control sizes and are computed
                 // once, because the controls are created here.
-                mRefPointSuction = (int)(((double)mSuctionHeight) * mRefPointSuctionFactor);
+                mRefPointSuction = (int)(mSuctionHeight * mRefPointSuctionFactor);
                 mSuction.mPanelTank.MouseDown += TankPanelMouseDown;
 
                 mPressure = new Pressure();
                 mPressureHeight = mPressure.Height;
-                mRefPointPressure = (int)((double)mPressureHeight * mRefPointPressureFactor);
+                mRefPointPressure = (int)(mPressureHeight * mRefPointPressureFactor);
                 mPressure.PressureNominalChangedEvent += PressureNominalChangedEventHandler;
             }
             catch (Exception)
@@ -308,11 +308,11 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             if (DTMIsOnline && string.IsNullOrEmpty(mCyclicalUploadUuid))
             {
                 // If the Parameters are successfully added to the list, cyclic Upload is started
-                var mCyclicalUploadUuid = Guid.NewGuid().ToString();
-                var tmp = mGUIHelper.UploadCustomParameterList(onlineParams, mDTM2DataSet.Parent, mCyclicalUploadUuid, false, false, true);
-                if (string.Compare(mCyclicalUploadUuid, tmp) == 0)
+                var newUploadUuid = Guid.NewGuid().ToString();
+                var acceptedUploadUuid = mGUIHelper.UploadCustomParameterList(onlineParams, mDTM2DataSet.Parent, newUploadUuid, false, false, true);
+                if (string.Compare(newUploadUuid, acceptedUploadUuid) == 0)
                 {
-                    this.mCyclicalUploadUuid = mCyclicalUploadUuid;
+                    this.mCyclicalUploadUuid = newUploadUuid;
                 }
             }
             // The base class always gets false here, whether or not an upload was started.
@@ -343,7 +343,6 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
 
         private void RedrawSystemParameter()
         {
-            int tmp = -1;
             Ixmetia.DTMKit.DeviceDescription.Parameter parameter = null;
             ParameterValue parameterValue = null;
             ParameterNumber parameterValueNumber = null;
@@ -412,8 +411,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                 {
                     parameter = mLCLibManager.GetParameter(StandardRegisters.PosSupplySelection);
                     parameterValue = mDTM2DataSet.Read(parameter);
-                    tmp = Convert.ToInt32(parameterValue.Value);
-                    mSuction.SupplyValve = tmp;
+                    mSuction.SupplyValve = Convert.ToInt32(parameterValue.Value);
                 }
             }
             catch (Exception ex)
@@ -433,8 +431,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                     parameterValue = mDTM2DataSet.Read(parameter);
                     // int.Parse throws on non-integer display text; the catch reports it and
                     // leaves the previous valve value shown.
-                    tmp = int.Parse(parameterValue.DisplayValue);
-                    mSuction.LevelProportionalValve = tmp;
+                    mSuction.LevelProportionalValve = int.Parse(parameterValue.DisplayValue);
                 }
             }
             catch (Exception ex)
@@ -450,8 +447,7 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
             {
                 parameter = mLCLibManager.GetParameter(StandardRegisters.TankLevel);
                 parameterValue = mDTM2DataSet.Read(parameter);
-                tmp = int.Parse(parameterValue.DisplayValue);
-                mSuction.LiquidLevel = tmp;
+                mSuction.LiquidLevel = int.Parse(parameterValue.DisplayValue);
             }
             catch (Exception ex)
             {

@@ -24,7 +24,7 @@ namespace TRENDVIEWERLib
     [ComImport, Guid("B1ED5073-E393-4E7B-8139-93853970D4BF")]
     public interface TVYScale : ITVYScale { }
 
-    // The range, line style and symbol objects as 050 uses them; their type library ids are not at hand.
+    // The range, line style and symbol objects as DRASATOR.LevelControlLib uses them; their type library ids are not at hand.
     public interface TVRange
     {
         double Min { get; set; }

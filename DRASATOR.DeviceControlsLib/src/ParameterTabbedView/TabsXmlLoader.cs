@@ -56,14 +56,14 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
 
             try
             {
-                using (StreamReader sr2 = new StreamReader(tabbedViewXmlFile))
+                using (StreamReader streamReader = new StreamReader(tabbedViewXmlFile))
                 {
-                    XmlTextReader xtrdr = new XmlTextReader(sr2);
+                    XmlTextReader xmlTextReader = new XmlTextReader(streamReader);
                     // With no resolver, external entities and DTDs named in the file are never
                     // fetched.
-                    xtrdr.XmlResolver = null;
+                    xmlTextReader.XmlResolver = null;
                     mXmlDocument = new XmlDocument();
-                    mXmlDocument.Load(xtrdr);
+                    mXmlDocument.Load(xmlTextReader);
                 }
             }
             catch (Exception ex)

@@ -34,10 +34,10 @@ namespace DRASATOR.GUILib.ListControl
         /// The mScaled fields start at the values of the matching constants and are multiplied in
         /// ScaleControl.
         /// </summary>
-        int mScaledMinAndDefaultControlDisplayWidth = 540;
+        int mScaledMinAndDefaultControlDisplayWidth = MinAndDefaultControlDisplayedWidth;
         int mDeepestViewModelLevel;
-        int mScaledLevelOffset = 8;
-        int mScaledSpaceBetweenControls = 1;
+        int mScaledLevelOffset = LevelOffset;
+        int mScaledSpaceBetweenControls = SpaceBetweenControls;
         int mAdditionalWidthDueToWidestParameterName;
 
         const int SpaceBetweenControls = 1;
@@ -433,7 +433,7 @@ namespace DRASATOR.GUILib.ListControl
         {
             // Return is handled here and reports true, so it is not passed on to the focused
             // control.
-            if(keyData == Keys.Return && msg.Msg != 1001)
+            if(keyData == Keys.Return && msg.Msg != Parameter.DerivedParameterControls.EditableParameterControl.SKIP_SAVE_MESSAGE_ID)
             {
                 mParameterListViewModel.EnterKeyCommand.Execute(null);
 

@@ -125,7 +125,7 @@ namespace DRASATOR.GUILib.TreeView
             mTreeView.BackColor = backColor;
 
             //manages siblings in treeview hierarchy foro index calculation (this is important because root menu parameters may be "Not Visible")
-            var mSiblingNodesForIndex = new List<EnhancedTreeNode>();
+            var siblingNodesForIndex = new List<EnhancedTreeNode>();
 
             foreach (var deviceInstance in mParameterManager.DeviceInstances)
             {
@@ -138,7 +138,7 @@ namespace DRASATOR.GUILib.TreeView
 
                 foreach (var parameterListViewModel in mParameterUIViewModel.RootViewModelsByDeviceInstance[deviceInstance])
                 {
-                    CreateNodes(deviceInstanceTreeNode.Nodes, parameterListViewModel, mSiblingNodesForIndex);
+                    CreateNodes(deviceInstanceTreeNode.Nodes, parameterListViewModel, siblingNodesForIndex);
                 }
             }
 

@@ -106,7 +106,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online
         /// </summary>
         public void PrepareToReleaseDTM2()
         {
-            ((IDisposable)CyclicUpdater).Dispose();
+            CyclicUpdater.Dispose();
         }
 
         public List<IDtm2Component> Childs { get; private set; }

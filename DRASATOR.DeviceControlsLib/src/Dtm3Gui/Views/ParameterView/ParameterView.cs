@@ -33,7 +33,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
     {
         private IGUI                       mIGui;
         private ParameterSearchDialog      mParameterSearchDialog;
-        private DRASATOR.GUILib.ListControl.ParameterListControl mParameterListControl; // 043's list control, not the older one in this namespace
+        private DRASATOR.GUILib.ListControl.ParameterListControl mParameterListControl; // DRASATOR.GUILib's list control, not the older one in this namespace
         private TreeViewControl            mTreeViewControl;
         private ParameterUIViewModel       mParameterUIViewModel;
         private OnlineActionManager        mOnlineActionManager;

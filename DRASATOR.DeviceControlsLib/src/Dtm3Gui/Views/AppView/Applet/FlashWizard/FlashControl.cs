@@ -154,12 +154,12 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// </summary>
         private void InitLabels(string[] labels)
         {
-            string c = "LABEL_";
+            string labelPrefix = "LABEL_";
             if (labels != null)
             {
                 for (int i = 0; i < labels.Length; i++)
                 {
-                    string variable = c + (i + 1).ToString();
+                    string variable = labelPrefix + (i + 1).ToString();
                     SetFlashVariable(variable, labels[i]);
                 }
             }
@@ -204,8 +204,8 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// </summary>
         private void MapParameterToFlashVariable(List<WizardDeviceParameterDescriptor> parameters, bool isEnum)
         {
-            string c = "LABEL_";
-            string d = "HELP_";
+            string labelPrefix = "LABEL_";
+            string helpPrefix = "HELP_";
             string chiffreId = string.Empty;
             ParameterValue pVal = null;
             Parameter param = null;
@@ -226,9 +226,9 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
                     }
 
                     // LABEL_PARAMETERID Label
-                    SetFlashVariable(c + chiffreId, param.Label.Text.Value);
+                    SetFlashVariable(labelPrefix + chiffreId, param.Label.Text.Value);
                     // HELP_PARAMETERID
-                    SetFlashVariable(d + chiffreId, param.Label.Help.Value);
+                    SetFlashVariable(helpPrefix + chiffreId, param.Label.Help.Value);
 
                     if (isEnum)
                     {
@@ -241,9 +241,9 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
                             foreach (Ixmetia.DTMKit.Localisation.Label l in param.Enum.Values)
                             {
                                 // LABEL_PARAMETERID__4 Label 1
-                                SetFlashVariable(c + chiffreId + "__" + ecount.ToString(), l.Text.Value);
+                                SetFlashVariable(labelPrefix + chiffreId + "__" + ecount.ToString(), l.Text.Value);
                                 // HELP_PARAMETERID__4 Help of parameter -> Every entry in "pull down menu" has the same help
-                                SetFlashVariable(d + chiffreId + "__" + ecount.ToString(), param.Label.Help.Value);
+                                SetFlashVariable(helpPrefix + chiffreId + "__" + ecount.ToString(), param.Label.Help.Value);
                                 ecount--;
                             }
 
@@ -288,19 +288,19 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// </summary>
         private Parameter MapToParameter(string flashButton)
         {
-            string c = "BUTTON_";
+            string buttonPrefix = "BUTTON_";
             string chiffreId = string.Empty;
 
-            if (flashButton.StartsWith(c))
+            if (flashButton.StartsWith(buttonPrefix))
             {
-                chiffreId = flashButton.Replace(c, "");
+                chiffreId = flashButton.Replace(buttonPrefix, "");
                 if (mParameterMapping.ContainsKey(chiffreId))
                 {
                     return GetParameter(mParameterMapping[chiffreId]);
                 }
             }
 
-            return (Parameter)null;
+            return null;
         }
         /// <summary>
         /// Parses "BUTTON_01_01__4" into the parameter for "01_01" and sets val to 4. A command
@@ -309,14 +309,14 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// </summary>
         private Parameter MapToEnumParameter(string flashButton, ref int val)
         {
-            string c = "BUTTON_";
+            string buttonPrefix = "BUTTON_";
             string s_chiffreId = string.Empty;
             int c_indexOf = -1;
             string s_idAndValue = string.Empty;
 
-            if (flashButton.StartsWith(c))
+            if (flashButton.StartsWith(buttonPrefix))
             {
-                s_chiffreId = flashButton.Replace(c, "");
+                s_chiffreId = flashButton.Replace(buttonPrefix, "");
                 c_indexOf = s_chiffreId.IndexOf("__", 0);
 
                 // Extracts value e.g. "__4"

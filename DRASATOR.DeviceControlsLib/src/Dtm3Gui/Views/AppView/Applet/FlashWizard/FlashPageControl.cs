@@ -37,7 +37,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         /// </summary>
         protected override void InitializeControl(WizardAppletDescriptor wizardAppletDescription)
         {
-            mFlashPage = new FlashControl(mEditDataSet, (DTMBObase)mBO, wizardAppletDescription, DtmGuiManager, AssociatedDeviceContainer);
+            mFlashPage = new FlashControl(mEditDataSet, mBO, wizardAppletDescription, DtmGuiManager, AssociatedDeviceContainer);
             mFlashPage.Dock = DockStyle.Fill;
             Controls.Add(mFlashPage);
 

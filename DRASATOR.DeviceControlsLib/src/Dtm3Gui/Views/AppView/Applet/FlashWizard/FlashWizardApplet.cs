@@ -44,7 +44,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
         {
             mEditDataSet = dataSet;
             mBO = (DTMBO)BO;
-            GuiHelper = new Ixmetia.DTMKit.Controls.GUIHelper((DTMBObase)BO, "FlashWizardApplet");
+            GuiHelper = new Ixmetia.DTMKit.Controls.GUIHelper(BO, "FlashWizardApplet");
         }
         #endregion
 

@@ -39,7 +39,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
             mEditDataSet = editDataSet;
             mBO = bo;
 
-            Ixmetia.DTMKit.Engine.Parameters parameterManager = ((DTMBObase)bo).Kernel.Configuration.Parameters;
+            Ixmetia.DTMKit.Engine.Parameters parameterManager = bo.Kernel.Configuration.Parameters;
             InitializeControl(wizardAppletDescription);
         }
 

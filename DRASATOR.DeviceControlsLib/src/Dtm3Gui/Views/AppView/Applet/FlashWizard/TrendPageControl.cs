@@ -33,7 +33,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
             // Any other id throws during construction.
             if (wizardAppletDescription.PageId.Equals("hpq", StringComparison.InvariantCultureIgnoreCase))
             {
-                mTrendViewControl = new TrendViewHPQ(mEditDataSet, (DTMBObase)mBO, AssociatedDeviceContainer)
+                mTrendViewControl = new TrendViewHPQ(mEditDataSet, mBO, AssociatedDeviceContainer)
                 {
                     Dock = DockStyle.Fill
                 };
@@ -43,7 +43,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
 
             if (wizardAppletDescription.PageId.Equals("lowqlimit", StringComparison.InvariantCultureIgnoreCase))
             {
-                mTrendViewControl = new TrendViewLowQLimit(mEditDataSet, (DTMBObase)mBO, AssociatedDeviceContainer)
+                mTrendViewControl = new TrendViewLowQLimit(mEditDataSet, mBO, AssociatedDeviceContainer)
                 {
                     Dock = DockStyle.Fill
                 };

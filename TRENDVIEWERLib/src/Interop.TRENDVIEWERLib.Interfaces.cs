@@ -54,7 +54,7 @@ namespace TRENDVIEWERLib {
         [SpecialName()]
         void set_StateStyle(int idx, [MarshalAs(UnmanagedType.IDispatch)] object p1);
 
-        // Members below are the ones 050 uses; their DispIds are not at hand, so they carry none.
+        // Members below are the ones DRASATOR.LevelControlLib uses; their DispIds are not at hand, so they carry none.
         object Data { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
         object LineStyle { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
         object Symbol { [return: MarshalAs(UnmanagedType.IDispatch)] get; }
@@ -279,7 +279,7 @@ namespace TRENDVIEWERLib {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void Capture();
 
-        // Properties from 032's embedded copy (src/TRENDVIEWERLib/ITVXScale.cs), with their DispIds.
+        // Properties from DRASATOR.DeviceControlsLib's embedded copy (src/TRENDVIEWERLib/ITVXScale.cs), with their DispIds.
         [DispId(19)] int Interactive { get; set; }
         [DispId(23)] int Visible { get; set; }
         [DispId(29)] double Res { get; set; }
@@ -288,7 +288,7 @@ namespace TRENDVIEWERLib {
         [DispId(33)] double AuxStep { get; set; }
         [DispId(34)] int AuxCount { get; set; }
         [DispId(37)] object Range { [return: MarshalAs(UnmanagedType.IDispatch)] get; [param: MarshalAs(UnmanagedType.IDispatch)] set; }
-        // Used by 050; DispIds not at hand.
+        // Used by DRASATOR.LevelControlLib; DispIds not at hand.
         string Text { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
         double MainGrid { get; set; }
         string GridTextFormat { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
@@ -329,14 +329,14 @@ namespace TRENDVIEWERLib {
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void Capture();
 
-        // Properties from 032's embedded copy (src/TRENDVIEWERLib/COMWrapper.cs.cs), with their DispIds.
+        // Properties from DRASATOR.DeviceControlsLib's embedded copy (src/TRENDVIEWERLib/ITVYScale.cs), with their DispIds.
         [DispId(15)] string Text { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
         [DispId(17)] uint ForeColor { get; set; }
         [DispId(18)] int Interactive { get; set; }
         [DispId(22)] int Visible { get; set; }
         [DispId(26)] double Res { get; set; }
         [DispId(32)] object Range { [return: MarshalAs(UnmanagedType.IDispatch)] get; [param: MarshalAs(UnmanagedType.IDispatch)] set; }
-        // Used by 050; DispIds not at hand.
+        // Used by DRASATOR.LevelControlLib; DispIds not at hand.
         double MainGrid { get; set; }
         string GridTextFormat { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
     }

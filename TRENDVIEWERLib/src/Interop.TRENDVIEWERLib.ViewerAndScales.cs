@@ -345,7 +345,7 @@ namespace TRENDVIEWERLib
         [DispId(-552)]
         void AboutBox();
 
-        // Used by 050 (through the AxTrendViewer wrapper); DispIds not at hand.
+        // Used by DRASATOR.LevelControlLib (through the AxTrendViewer wrapper); DispIds not at hand.
         [SpecialName]
         [return: MarshalAs(UnmanagedType.IDispatch)]
         object get_Curve(short index);
