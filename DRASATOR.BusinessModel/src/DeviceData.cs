@@ -38,8 +38,8 @@ namespace DRASATOR.BusinessModel
             }
 
             // A non-null argument of another type makes this cast throw rather than return false.
-            if ((object) ParameterDescriptor == ((DeviceParameter) deviceParameter).ParameterDescriptor &&
-                (object) DeviceInstance == ((DeviceParameter) deviceParameter).DeviceInstance)
+            if (ParameterDescriptor == ((DeviceParameter) deviceParameter).ParameterDescriptor &&
+                DeviceInstance == ((DeviceParameter) deviceParameter).DeviceInstance)
             {
                 return true;
             }

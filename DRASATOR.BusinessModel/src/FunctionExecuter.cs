@@ -244,7 +244,7 @@ namespace DRASATOR.BusinessModel
             // Materialized so that Any and the later upload see the same set of device data
             // objects.
             List<DeviceDataObject> writableUploadDataObjects = OnlineManager.CreateDeviceDataObjects(visibleUploadDataObjects, parameterDataSet.DeviceInstance).ToList();
-            IEnumerable<DeviceDataObject> visibleDownloadDataObjects2 = OnlineManager.CreateDeviceDataObjects(visibleDownloadDataObjects, parameterDataSet.DeviceInstance);
+            IEnumerable<DeviceDataObject> visibleDownloadDeviceDataObjects = OnlineManager.CreateDeviceDataObjects(visibleDownloadDataObjects, parameterDataSet.DeviceInstance);
 
             
             // When the stage's inputs have write dependencies, those are read first and execution
@@ -256,7 +256,7 @@ namespace DRASATOR.BusinessModel
                 // data set has a parent, otherwise against its own.
                 IGlobalParameterDataSet globalDataSet = parameterDataSet.GlobalParameterDataSet.Parent ?? parameterDataSet.GlobalParameterDataSet;
                 IEnumerable<Action<Command, IGlobalParameterDataSet>> globalCallbacks = OnlineManager.TransformFinishedCallbacks(finishedCallbacks, parameterDataSet);
-                return mOnlineManager.UploadDependenciesForDownload(writableUploadDataObjects, visibleDownloadDataObjects2, globalDataSet, progressDisplay, ShowFunctionExecutionNotAllowedErrorMessage, globalCallbacks, delegate(IList<DeviceDataObject> enabledDownloadDeviceDataObjects, Command command, IGlobalParameterDataSet dataSet, ProgressDisplay progDisplay, IEnumerable<Action<Command, IGlobalParameterDataSet>> callbacks)
+                return mOnlineManager.UploadDependenciesForDownload(writableUploadDataObjects, visibleDownloadDeviceDataObjects, globalDataSet, progressDisplay, ShowFunctionExecutionNotAllowedErrorMessage, globalCallbacks, delegate(IList<DeviceDataObject> enabledDownloadDeviceDataObjects, Command command, IGlobalParameterDataSet dataSet, ProgressDisplay progDisplay, IEnumerable<Action<Command, IGlobalParameterDataSet>> callbacks)
                                                                                                        {
                                                                                                            // check if function is enabled after uploading Up-Dependencies
                                                                                                            DeviceDataObject functionDataObject = enabledDownloadDeviceDataObjects.FirstOrDefault(x => x.DataObjectDescriptor == functionParameterDescriptor.DataObject);

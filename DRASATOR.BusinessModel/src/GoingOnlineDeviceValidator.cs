@@ -293,7 +293,7 @@ namespace DRASATOR.BusinessModel
         {
             // The close request is sent only when something is open; the flag records that it is
             // in progress.
-            if (((IDtmFunctions)mKernel.DtmFunctions).GetAllOpenDtmFunctions().Any())
+            if (mKernel.DtmFunctions.GetAllOpenDtmFunctions().Any())
             {
                 IsCloseAllGUIRequestExecuting = true;
                 return mKernel.DtmFunctions.CloseAllGUIRequest();

@@ -583,11 +583,11 @@ namespace DRASATOR.BusinessModel
                                                                  globalParameterDataSet.UndoModifiedParameters();
                                                              }
 
-                                                             var command1 = new DownloadParameter
+                                                             var unsentDownloadCommand = new DownloadParameter
                                                              {
                                                                  DownloadExecutedSuccessfully = false
                                                              };
-                                                             InvokeFinishedCallbacks(callbacks, command1, globalDataSet);
+                                                             InvokeFinishedCallbacks(callbacks, unsentDownloadCommand, globalDataSet);
                                                          }
                                                      });
             }
@@ -1324,8 +1324,7 @@ namespace DRASATOR.BusinessModel
             var parametersMenuIds = new StringBuilder();
             foreach (var dataObject in dataObjects)
             {
-                var dataObject1 = dataObject;
-                var parameterDescriptors = mParameterManager.ParameterDescriptors.Where(param => param.DataObject == dataObject1).ToList();
+                var parameterDescriptors = mParameterManager.ParameterDescriptors.Where(param => param.DataObject == dataObject).ToList();
 
                 if (parameterDescriptors.Any())
                 {
@@ -1409,9 +1408,7 @@ namespace DRASATOR.BusinessModel
         public static string GetDeviceValueForDownload(IParameterManager parameterManager, IParameterDataSet parameterDataSet, DataObjectDescriptor dataObject)
         {
             var parameterLogic = parameterManager.ParameterLogicFactory.GetParameterLogic<IParameterLogic>(dataObject);
-            var downloadValue = parameterLogic.ConvertValueForDownload(parameterDataSet, dataObject);
-
-            return downloadValue;
+            return parameterLogic.ConvertValueForDownload(parameterDataSet, dataObject);
         }
 
         /// <summary>

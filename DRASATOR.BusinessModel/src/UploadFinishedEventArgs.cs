@@ -1,4 +1,4 @@
-using GlobalParameterDataSet = DRASATOR.BusinessModel.Parameter.IGlobalParameterDataSet;
+using DRASATOR.BusinessModel.Parameter;
 
 namespace DRASATOR.BusinessModel
 {
@@ -11,7 +11,7 @@ namespace DRASATOR.BusinessModel
     /// </summary>
     public class UploadFinishedEventArgs : EventArgs
     {
-        public UploadFinishedEventArgs(UploadParameter uploadCommand, GlobalParameterDataSet globalParameterDataSet)
+        public UploadFinishedEventArgs(UploadParameter uploadCommand, IGlobalParameterDataSet globalParameterDataSet)
         {
             UploadCommand = uploadCommand;
             GlobalParameterDataSet = globalParameterDataSet;
@@ -22,6 +22,6 @@ namespace DRASATOR.BusinessModel
         /// </summary>
         public UploadParameter UploadCommand { get; set; }
 
-        public GlobalParameterDataSet GlobalParameterDataSet { get; set; }
+        public IGlobalParameterDataSet GlobalParameterDataSet { get; set; }
     }
 }

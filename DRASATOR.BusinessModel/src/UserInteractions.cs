@@ -1,10 +1,10 @@
-using Kernel = Ixmetia.DTMKit.Engine.IKernel;
+using Ixmetia.DTMKit.Engine;
 
 namespace DRASATOR.BusinessModel
 {
     using Ixmetia.DTMKit.XML;
 
-    using GlobalParameterDataSet = Parameter.IGlobalParameterDataSet;
+    using Parameter;
 
     /// <summary>
     /// Static helpers for questions put to the user through the kernel's dialog service; they hold
@@ -12,7 +12,7 @@ namespace DRASATOR.BusinessModel
     /// </summary>
     public static class UserInteractions
     {
-        public static bool ShouldChangesBeDiscarded(Kernel kernel, GlobalParameterDataSet globalEditDataSet)
+        public static bool ShouldChangesBeDiscarded(IKernel kernel, IGlobalParameterDataSet globalEditDataSet)
         {
             // Only an explicit Yes discards. Any other result, including a dismissed dialog, keeps
             // the edits and returns false.
@@ -26,15 +26,13 @@ namespace DRASATOR.BusinessModel
             return false;
         }
 
-        private static ResultMessageEnum ShowModifiedParametersDialog(Kernel kernel)
+        private static ResultMessageEnum ShowModifiedParametersDialog(IKernel kernel)
         {
             var messageTitle = kernel.Localization.GetResString(Config.StringResource + "MSG_TITLE_DISCARD_MODIFIED_PARAMS");
             var messageText = kernel.Localization.GetResString(Config.StringResource + "MSG_TEXT_DISCARD_MODIFIED_PARAMS");
             // The second button, No, is the default, so accepting the default keeps the edits.
-            var result = kernel.OnQuanevelDialog(messageText, messageTitle, MessageTypesEnum.messageQuestion,
+            return kernel.OnQuanevelDialog(messageText, messageTitle, MessageTypesEnum.messageQuestion,
                                                  MessageButtonsEnum.buttonsYesNo, MessageDefaultEnum.buttonNo);
-
-            return result;
         }
     }
 }

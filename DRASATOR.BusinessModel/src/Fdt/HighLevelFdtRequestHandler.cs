@@ -376,7 +376,7 @@ namespace DRASATOR.BusinessModel.Fdt
             {
                 Command command = null;
 
-                IGlobalParameterDataSet globalDataSet = fdtJob.DataSet as IGlobalParameterDataSet;
+                IGlobalParameterDataSet globalDataSet = fdtJob.DataSet;
 
                 TryToGetHighLevelCommand(xmldoc, ref command);
                 

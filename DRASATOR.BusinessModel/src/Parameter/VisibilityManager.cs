@@ -204,17 +204,17 @@ namespace DRASATOR.BusinessModel.Parameter
     /// </summary>
     private static void SetVisibleOfAllUnderlyingStatesToFalse(FunctionStageState functionStageState)
     {
-      foreach (var functionStageState2 in functionStageState.SubFunctionStageStates)
+      foreach (var subFunctionStageState in functionStageState.SubFunctionStageStates)
       {
-        functionStageState2.Visible = false;
+        subFunctionStageState.Visible = false;
 
-        if (functionStageState2.InAndOutParameterStates.Any())
+        if (subFunctionStageState.InAndOutParameterStates.Any())
         {
-          SetVisibleOfAllMyInAndOutParameterStatesToFalse(functionStageState2);
+          SetVisibleOfAllMyInAndOutParameterStatesToFalse(subFunctionStageState);
         }
-        if (functionStageState2.SubFunctionStageStates.Any())
+        if (subFunctionStageState.SubFunctionStageStates.Any())
         {
-          SetVisibleOfAllUnderlyingStatesToFalse(functionStageState2);
+          SetVisibleOfAllUnderlyingStatesToFalse(subFunctionStageState);
         }
       }
     }

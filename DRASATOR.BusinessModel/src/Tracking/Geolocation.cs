@@ -31,10 +31,9 @@ namespace DRASATOR.BusinessModel.Tracking
 
         public override string ToString()
         {
-            var result = this == Unknown
+            return this == Unknown
                 ? "Geolocation Unknown"
                 : $"Geolocation: {{Latitude: {Latitude}; Longitude: {Longitude}}}";
-            return result;
         }
 
         public bool Equals(Geolocation other)

@@ -391,20 +391,20 @@ namespace DRASATOR.DTMPumpDrive2Views
                     {
                         if (parameterDescriptor is MultipleListViewNodeDescriptor)
                         {
-                            string mSelection = "";
+                            string selection = "";
                             // For the list node the value is the comma-separated internal ids of
                             // the root menu entries read from the device, for example ids 12, 40
                             // and 41 give "12,40,41".
                             if (RootMenuParameters.Count > 0)
                             {
-                                foreach (ParameterDescriptor mMenuEntry in RootMenuParameters)
+                                foreach (ParameterDescriptor menuEntry in RootMenuParameters)
                                 {
-                                    if (mSelection != "")
-                                        mSelection += ",";
-                                    mSelection += mMenuEntry.InternalId.ToString();
+                                    if (selection != "")
+                                        selection += ",";
+                                    selection += menuEntry.InternalId.ToString();
                                 }
-                                defaultValue = mSelection;
-                                SampleParameterValue = mSelection;
+                                defaultValue = selection;
+                                SampleParameterValue = selection;
                             }
                             else
                             {
@@ -639,17 +639,17 @@ namespace DRASATOR.DTMPumpDrive2Views
                 }
                 // A null data object reaches GetDummyParameterDescriptor and throws
                 // NullReferenceException when the cache is not empty.
-                ParameterDescriptor xpara = GetDummyParameterDescriptor(dataObject);
-                if (xpara == null)
+                ParameterDescriptor dummyParameterDescriptor = GetDummyParameterDescriptor(dataObject);
+                if (dummyParameterDescriptor == null)
                 {
-                    xpara = CreateDummyParameterDescriptor(dataObject);
-                    ListOfDummyParameterDescriptors.Add(xpara);
+                    dummyParameterDescriptor = CreateDummyParameterDescriptor(dataObject);
+                    ListOfDummyParameterDescriptors.Add(dummyParameterDescriptor);
                 }
 
 
                 // This conversion is outside any try block, so an empty or non-numeric raw value
                 // throws FormatException to the caller, unlike the guarded conversion above.
-                MaxSpeed = Convert.ToUInt32(GetInfo(xpara, "%RawValue%"));
+                MaxSpeed = Convert.ToUInt32(GetInfo(dummyParameterDescriptor, "%RawValue%"));
                 bFound = true;
             }
 
@@ -670,57 +670,57 @@ namespace DRASATOR.DTMPumpDrive2Views
             return parameterDescriptor;
         }
         /// <summary>
-        /// Maps the data object type to a matching descriptor type; for any other type parastore
+        /// Maps the data object type to a matching descriptor type; for any other type dummyParameterDescriptor
         /// stays null and the assignment of DataObject throws.
         /// </summary>
         private ParameterDescriptor CreateDummyParameterDescriptor(DataObjectDescriptor dataObjectDescriptor)
         {
-            ParameterDescriptor parastore = null;
+            ParameterDescriptor dummyParameterDescriptor = null;
             if (dataObjectDescriptor is EnumDataObjectDescriptor)
             {
-                parastore = new EnumParameterDescriptor();
+                dummyParameterDescriptor = new EnumParameterDescriptor();
             }
             else if (dataObjectDescriptor is FloatDataObjectDescriptor)
             {
-                parastore = new FloatParameterDescriptor();
+                dummyParameterDescriptor = new FloatParameterDescriptor();
             }
             else if (dataObjectDescriptor is FunctionDataObjectDescriptor)
             {
-                parastore = new FunctionParameterDescriptor();
+                dummyParameterDescriptor = new FunctionParameterDescriptor();
             }
             else if (dataObjectDescriptor is UIntDataObjectDescriptor)
             {
-                parastore = new UIntParameterDescriptor();
+                dummyParameterDescriptor = new UIntParameterDescriptor();
             }
             else if (dataObjectDescriptor is IntDataObjectDescriptor)
             {
-                parastore = new IntParameterDescriptor();
+                dummyParameterDescriptor = new IntParameterDescriptor();
             }
             else if (dataObjectDescriptor is StringDataObjectDescriptor)
             {
-                parastore = new StringParameterDescriptor();
+                dummyParameterDescriptor = new StringParameterDescriptor();
             }
             else if (dataObjectDescriptor is ListDataObjectDescriptor)
             {
-                parastore = new MultipleListViewNodeDescriptor();
+                dummyParameterDescriptor = new MultipleListViewNodeDescriptor();
             }
 
             // Each placeholder gets a unique id starting at 9999 and counting up, for example
             // "9-9-9-9999", then "9-9-9-10000", with read and write rights disabled so it cannot
             // be edited.
             string strDummyId = string.Format("{0}", DummyID);
-            parastore.DataObject = dataObjectDescriptor;
-            parastore.Label = new Ixmetia.Common.Localization.Label(BO.Kernel.Localization, "DummyParameter-" + strDummyId, "DummyParameter-" + strDummyId);
-            parastore.MenuNumber = "9-9-9-" + strDummyId;
-            parastore.InternalId = DummyID;
-            parastore.Id = "Menu.9-9-9.9" + strDummyId;
-            parastore.ReadLevel = Ixmetia.IDTMKitRemote.AccessRights.ReadRightsDisabled;
-            parastore.WriteLevel = Ixmetia.IDTMKitRemote.AccessRights.WriteRightsDisabled;
+            dummyParameterDescriptor.DataObject = dataObjectDescriptor;
+            dummyParameterDescriptor.Label = new Ixmetia.Common.Localization.Label(BO.Kernel.Localization, "DummyParameter-" + strDummyId, "DummyParameter-" + strDummyId);
+            dummyParameterDescriptor.MenuNumber = "9-9-9-" + strDummyId;
+            dummyParameterDescriptor.InternalId = DummyID;
+            dummyParameterDescriptor.Id = "Menu.9-9-9.9" + strDummyId;
+            dummyParameterDescriptor.ReadLevel = Ixmetia.IDTMKitRemote.AccessRights.ReadRightsDisabled;
+            dummyParameterDescriptor.WriteLevel = Ixmetia.IDTMKitRemote.AccessRights.WriteRightsDisabled;
             DummyID++;
 
             LogInfo(LogInfoType.Info, "CreateDummyParameterDescriptor for DataobjectID=0x" + dataObjectDescriptor.InternalId.ToString("X"));
 
-            return parastore;
+            return dummyParameterDescriptor;
         }
         /// <summary>
         ///  cyclic upload for a list of DataObject IDs. After reading the values
@@ -792,7 +792,6 @@ namespace DRASATOR.DTMPumpDrive2Views
 
         public int ReadRootMenuParametersFromDevice()
         {
-            int iRet = 0;
             LogInfo(LogInfoType.Info, "ReadRootMenuParametersFromDevice()");
             for (int iParameterdesc = 0; iParameterdesc < mParameterManager.ParameterDescriptors.Count; iParameterdesc++)
             {
@@ -804,7 +803,7 @@ namespace DRASATOR.DTMPumpDrive2Views
                     break;
                 }
             }
-            return iRet;
+            return 0;
         }
         private void ReadRootMenuParametersFromDevice(MultipleListViewNodeDescriptor mMultipleListViewNodeDescriptor)
         {
@@ -939,10 +938,10 @@ namespace DRASATOR.DTMPumpDrive2Views
                             // The control is widened by 50 pixels beyond the factory's size; the
                             // height is kept.
                             parameterControl.Size = new Size(parameterControl.Size.Width + 50, parameterControl.Size.Height);
-                            EventWrapper e1 = new EventWrapper(parameterControl);
+                            EventWrapper eventWrapper = new EventWrapper(parameterControl);
                             // Both the wrapper and the control report validity to the same
                             // handler, so one validation can be logged twice.
-                            e1.ParameterValidEvent += new ParameterValidEventHandler(ParameterValidEventHandler);
+                            eventWrapper.ParameterValidEvent += new ParameterValidEventHandler(ParameterValidEventHandler);
                             parameterControl.ParameterValidEvent += new ParameterValidEventHandler(ParameterValidEventHandler);
                             ChildrenPC.Add(parameterControl);
                             LogInfo(LogInfoType.Info, parameterControl.ToString());
@@ -1148,8 +1147,6 @@ namespace DRASATOR.DTMPumpDrive2Views
         /// <returns>always 0</returns>
         public int DeleteControl(Control controlItem)
         {
-            int iRet = 0;
-
             if (controlItem != null)
             {
                 if (ListOfDTMControls.ContainsKey(controlItem))
@@ -1159,7 +1156,7 @@ namespace DRASATOR.DTMPumpDrive2Views
                     ListOfDTMControls.Remove(controlItem);
                 }
             }
-            return iRet;
+            return 0;
         }
 
 

@@ -44,7 +44,7 @@ namespace DRASATOR.DTMPumpDrive2Views
         private Dictionary<uint, LVIHelper> ListOfEntries = new Dictionary<uint, LVIHelper>();
         private uint[] uiRootMenuIDs = new uint[0];
 
-        private readonly DTMCommonViewViewModel mDTMSampleViewViewModel;
+        private readonly DTMCommonViewViewModel mDTMCommonViewViewModel;
         #region frequently used members
 
         private readonly ILocalizationManager mLocalization;
@@ -60,7 +60,7 @@ namespace DRASATOR.DTMPumpDrive2Views
         {
             mLocalization = localization ?? throw new ArgumentNullException(nameof(localization));
 
-            mDTMSampleViewViewModel = dtmSampleViewViewModel ??
+            mDTMCommonViewViewModel = dtmSampleViewViewModel ??
                                       throw new ArgumentNullException(nameof(dtmSampleViewViewModel));
             InitializeComponent();
 
@@ -76,18 +76,18 @@ namespace DRASATOR.DTMPumpDrive2Views
         {
             var uiMenus = new uint[0];
 
-            if (!mDTMSampleViewViewModel.RootMenuParametersAvailable)
+            if (!mDTMCommonViewViewModel.RootMenuParametersAvailable)
             {
                 timerAutoStart.Start();
             }
-            else if (mDTMSampleViewViewModel.RootMenuParametersAvailable)
+            else if (mDTMCommonViewViewModel.RootMenuParametersAvailable)
             {
-                uiMenus = new uint[mDTMSampleViewViewModel.RootMenuParameters.Count];
+                uiMenus = new uint[mDTMCommonViewViewModel.RootMenuParameters.Count];
 
                 var i = 0;
-                foreach (ParameterDescriptor rootMenuWithColor in mDTMSampleViewViewModel.RootMenuParameters)
+                foreach (ParameterDescriptor rootMenuWithColor in mDTMCommonViewViewModel.RootMenuParameters)
                 {
-                    uiMenus[i++] = (uint) ((DataObjectDescriptorBase) rootMenuWithColor.DataObject).InternalId;
+                    uiMenus[i++] = (uint) rootMenuWithColor.DataObject.InternalId;
                 }
             }
 
@@ -108,16 +108,16 @@ namespace DRASATOR.DTMPumpDrive2Views
         {
             try
             {
-                mDTMSampleViewViewModel.Init((IGlobalParameterDataSet) dataSet);
+                mDTMCommonViewViewModel.Init((IGlobalParameterDataSet) dataSet);
 
-                var devices = mDTMSampleViewViewModel.getDeviceDescriptions();
+                var devices = mDTMCommonViewViewModel.getDeviceDescriptions();
 
                 for (var i = 0; i < devices.Length; i++)
                 {
                     comboBoxDeviceInstances.Items.Add(devices[i]);
                 }
 
-                comboBoxDeviceInstances.Text = mDTMSampleViewViewModel.DeviceName;
+                comboBoxDeviceInstances.Text = mDTMCommonViewViewModel.DeviceName;
 
                 timerAutoStart.Enabled = true;
                 toolTipRootMenuValues.SetToolTip(buttonStartUpload,
@@ -126,7 +126,7 @@ namespace DRASATOR.DTMPumpDrive2Views
             }
             catch (Exception e)
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "InitDtm2 Exception: \r\n" + e.ToString());
+                mDTMCommonViewViewModel.LogInfo(LogInfoType.Exception, "InitDtm2 Exception: \r\n" + e.ToString());
             }
         }
 
@@ -140,7 +140,7 @@ namespace DRASATOR.DTMPumpDrive2Views
             // requests.
             if (State == RootMenuValuesState.Idle)
             {
-                mDTMSampleViewViewModel.ReadRootMenuParametersFromDevice();
+                mDTMCommonViewViewModel.ReadRootMenuParametersFromDevice();
                 State = RootMenuValuesState.RequestingConfiguredIDs;
 
                 timerAutoStart.Start();
@@ -176,8 +176,8 @@ namespace DRASATOR.DTMPumpDrive2Views
         {
             try
             {
-                mDTMSampleViewViewModel.GetUINTParameter(430);
-                var value1 = mDTMSampleViewViewModel.GetInfo(142, "%Visible%", null);
+                mDTMCommonViewViewModel.GetUINTParameter(430);
+                var value1 = mDTMCommonViewViewModel.GetInfo(142, "%Visible%", null);
 
                 string[] strItem = null;
 
@@ -187,15 +187,15 @@ namespace DRASATOR.DTMPumpDrive2Views
                     if (!ListOfEntries.TryGetValue(rootMenuID, out LVIh))
                     {
                         LVIh = new LVIHelper();
-                        LVIh.ID = (uint) rootMenuID;
+                        LVIh.ID = rootMenuID;
                         ListOfEntries.Add(rootMenuID, LVIh);
                     }
 
                     // Lower-casing makes "True" and "TRUE" count as visible.
-                    var visible = mDTMSampleViewViewModel.GetInfo(rootMenuID, "%Visible%", null).ToLower();
+                    var visible = mDTMCommonViewViewModel.GetInfo(rootMenuID, "%Visible%", null).ToLower();
                     if (visible == "true")
                     {
-                        var value = mDTMSampleViewViewModel.GetInfo(rootMenuID,
+                        var value = mDTMCommonViewViewModel.GetInfo(rootMenuID,
                             "%MenuNumber%\t%Label%\t%Value%\t%Unit%", null);
                         // The whole tab-joined text is compared, so a row is only touched when
                         // something in it changed.
@@ -266,7 +266,7 @@ namespace DRASATOR.DTMPumpDrive2Views
             HandleFunctionState();
 
             lbLed1.State = LBLed.LedState.Off;
-            mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler: \r\n");
+            mDTMCommonViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler: \r\n");
         }
 
         private void listViewIO_SelectedIndexChanged(object sender, EventArgs e)
@@ -289,7 +289,7 @@ namespace DRASATOR.DTMPumpDrive2Views
                 var serialNumber = deviceDescription.SerialNumber;
                 // The list is refreshed only when the view model accepts the selected serial
                 // number.
-                if (mDTMSampleViewViewModel.SelectDeviceInstance(serialNumber) > 0)
+                if (mDTMCommonViewViewModel.SelectDeviceInstance(serialNumber) > 0)
                 {
                     UpdateIO();
                 }
@@ -356,11 +356,11 @@ namespace DRASATOR.DTMPumpDrive2Views
         {
             // Detaching first means no further finished events reach HandleFunctionState once
             // reading is stopped.
-            mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -=
+            mDTMCommonViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -=
                 CyclicUploadFinishedEventHandler;
 
             bStarted = false;
-            mDTMSampleViewViewModel.StopUpload(GetType());
+            mDTMCommonViewViewModel.StopUpload(GetType());
             buttonStartUpload.Text = mLocalization.GetResString("DRASATOR.PumpDrive2.IOVIEW.UploadButton.Start");
             // Back to Idle, so the next start requests the root menu parameters from the device
             // again.
@@ -372,13 +372,13 @@ namespace DRASATOR.DTMPumpDrive2Views
         {
             // Detaching first keeps the handler attached only once, even if this runs again while
             // already subscribed.
-            mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -=
+            mDTMCommonViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -=
                 CyclicUploadFinishedEventHandler;
 
-            mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished +=
+            mDTMCommonViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished +=
                 CyclicUploadFinishedEventHandler;
 
-            mDTMSampleViewViewModel.StartUpload(uiRootMenuIDs, GetType());
+            mDTMCommonViewViewModel.StartUpload(uiRootMenuIDs, GetType());
             buttonStartUpload.Text = mLocalization.GetResString("DRASATOR.PumpDrive2.IOVIEW.UploadButton.Stop");
             buttonStartUpload.Enabled = true;
             bStarted = true;
@@ -403,7 +403,7 @@ namespace DRASATOR.DTMPumpDrive2Views
         /// </summary>
         private void HandleFunctionState()
         {
-            mDTMSampleViewViewModel.LogInfo(LogInfoType.Info,
+            mDTMCommonViewViewModel.LogInfo(LogInfoType.Info,
                 "HandleFunctionState  enter: " + State.ToString() + "\r\n");
             switch (State)
             {
@@ -411,7 +411,7 @@ namespace DRASATOR.DTMPumpDrive2Views
                     break;
 
                 case RootMenuValuesState.RequestingConfiguredIDs:
-                    if (mDTMSampleViewViewModel.RootMenuParametersAvailable)
+                    if (mDTMCommonViewViewModel.RootMenuParametersAvailable)
                     {
                         State = RootMenuValuesState.ReceivedConfiguredIDs;
                         timerAutoStart.Start();
@@ -459,7 +459,7 @@ namespace DRASATOR.DTMPumpDrive2Views
                     break;
             }
 
-            mDTMSampleViewViewModel.LogInfo(LogInfoType.Info,
+            mDTMCommonViewViewModel.LogInfo(LogInfoType.Info,
                 "HandleFunctionState  exit: " + State.ToString() + "\r\n");
         }
 

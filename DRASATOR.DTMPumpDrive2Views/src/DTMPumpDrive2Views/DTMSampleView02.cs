@@ -600,7 +600,7 @@ namespace DRASATOR.DTMPumpDrive2Views
             {
                 // The info string is read once and used for both rows.
                 string Visible = mDTMSampleViewViewModel.GetInfo(142, "%Visible%", null);
-                uint mIO_Input = mDTMSampleViewViewModel.GetUINTParameter(430);
+                uint inputBits = mDTMSampleViewViewModel.GetUINTParameter(430);
                 for (int i = 0; i < mLedsInputs.Length; i++)
                 {
                     // When the info string reads "false", indices 5 to 7 (DI6 to DI8) are greyed
@@ -613,10 +613,10 @@ namespace DRASATOR.DTMPumpDrive2Views
                     }
                     // Bit i of parameter 430 drives lamp i, so 0x05 lights DI1 and DI3 and leaves
                     // the rest off.
-                    this.mLedsInputs[i].State = (((mIO_Input) & (0x00000001 << i)) == 0) ? LBLed.LedState.Off : LBLed.LedState.On;
+                    this.mLedsInputs[i].State = (((inputBits) & (0x00000001 << i)) == 0) ? LBLed.LedState.Off : LBLed.LedState.On;
 
                 }
-                uint mIO_Output = mDTMSampleViewViewModel.GetUINTParameter(431);
+                uint outputBits = mDTMSampleViewViewModel.GetUINTParameter(431);
                 for (int i = 0; i < mLedsOutputs.Length; i++)
                 {
                     // Outputs handle this case differently: indices 2 to 7 are only disabled, not
@@ -627,7 +627,7 @@ namespace DRASATOR.DTMPumpDrive2Views
 
                     }
                     // Same bit mapping as the inputs, taken from parameter 431.
-                    this.mLedsOutputs[i].State = (((mIO_Output) & (0x00000001 << i)) == 0) ? LBLed.LedState.Off : LBLed.LedState.On;
+                    this.mLedsOutputs[i].State = (((outputBits) & (0x00000001 << i)) == 0) ? LBLed.LedState.Off : LBLed.LedState.On;
                 }
             }
             catch (Exception)

@@ -24,7 +24,7 @@ namespace DRASATOR.IOView
     /// </summary>
     public class DTMIOView : UserControl, IDtm2Component, IGUIView
     {
-        private readonly DTMIOViewViewModel mDTMSampleViewViewModel;
+        private readonly DTMIOViewViewModel mDTMIOViewViewModel;
         private readonly ILocalizationManager mLocalization;
         private CheckBox[] mCheckBoxesInputs;
         private CheckBox[] mCheckBoxesOutputs;
@@ -53,9 +53,8 @@ namespace DRASATOR.IOView
             // set font for all controls of tableLayoutPanelDigitalInputs
             SetFont(tabControlDigitalInputs, KSBUIStyles.BodyFont);
 
-            mDTMSampleViewViewModel = dtmSampleViewViewModel;
-            // The cast throws if the GUI manager's Bo is not a DTMBObase.
-            mLocalization = ((DTMBObase)mDTMSampleViewViewModel.DtmGuiManager.Bo).Kernel.Localization;
+            mDTMIOViewViewModel = dtmSampleViewViewModel;
+            mLocalization = mDTMIOViewViewModel.DtmGuiManager.Bo.Kernel.Localization;
         }
 
         // set font for all controls of e.g. tableLayoutPanelDigitalInputs
@@ -90,7 +89,7 @@ namespace DRASATOR.IOView
         {
             // Start and stop are serialized with UpdateIO through the parameter-set mutex, waiting
             // at most 1000 ms. On timeout nothing changes and the current state is returned.
-            if (mDTMSampleViewViewModel.AccessParametersetMutex(1000))
+            if (mDTMIOViewViewModel.AccessParametersetMutex(1000))
             {
                 try
                 {
@@ -98,11 +97,11 @@ namespace DRASATOR.IOView
                     {
                         // Removing before adding keeps exactly one subscription, even if an
                         // earlier stop was skipped because the mutex timed out.
-                        mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
-                        mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished += this.CyclicUploadFinishedEventHandler;
+                        mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
+                        mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished += this.CyclicUploadFinishedEventHandler;
                         // The view's type identifies this upload request; StopUpload receives the
                         // same type.
-                        mDTMSampleViewViewModel.StartUpload(new uint[] { this.uiParameterDigitalInputs, this.uiParameterDigitalOutputs,
+                        mDTMIOViewViewModel.StartUpload(new uint[] { this.uiParameterDigitalInputs, this.uiParameterDigitalOutputs,
                                                                          128, 129,
                                                                          102, 103,
                                                                          520, 521 }, this.GetType());
@@ -110,7 +109,7 @@ namespace DRASATOR.IOView
                         this.bStarted = true;
                         // Device selection stays locked while uploading.
                         this.comboBoxDeviceInstances.Enabled = false;
-                        mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "StartUpload(" + bStartUpload + ")");
+                        mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "StartUpload(" + bStartUpload + ")");
 
                         // Enabling the timer here gives one update about 300 ms after starting,
                         // before any upload has finished. bTimerStarted stays false, so the first
@@ -124,29 +123,29 @@ namespace DRASATOR.IOView
                     {
                         // Detaching first means no further upload events restart the timer;
                         // StopTimerIOUpdate then halts a pending update.
-                        mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
+                        mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
 
                         this.bStarted = false;
-                        mDTMSampleViewViewModel.StopUpload(this.GetType());
+                        mDTMIOViewViewModel.StopUpload(this.GetType());
                         this.buttonStartUpload.Text = mLocalization.GetResString("DRASATOR.PumpDrive2.IOVIEW.UploadButton.Start");
                         this.comboBoxDeviceInstances.Enabled = true;
-                        mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "StartUpload(" + bStartUpload + ")");
+                        mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "StartUpload(" + bStartUpload + ")");
 
                         this.StopTimerIOUpdate();
                     }
                 }
                 catch (Exception exc)
                 {
-                    mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "StartUpload(" + bStartUpload + ")\r\n" + exc.Message);
+                    mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "StartUpload(" + bStartUpload + ")\r\n" + exc.Message);
                 }
 
                 // This is also reached after the catch, so every path that acquired the mutex
                 // releases it.
-                this.mDTMSampleViewViewModel.ReleaseParametersetMutex();
+                this.mDTMIOViewViewModel.ReleaseParametersetMutex();
             }
             else
             {
-                 mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "StartUpload(" + bStartUpload + ")\r\ncould not Access Parameterset Mutex ");
+                 mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "StartUpload(" + bStartUpload + ")\r\ncould not Access Parameterset Mutex ");
             }
 
             return this.bStarted;
@@ -170,7 +169,7 @@ namespace DRASATOR.IOView
             // thread and blocks the caller until the timer is running.
             if (this.InvokeRequired)
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "StartTimerIOUpdate invoke...");
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "StartTimerIOUpdate invoke...");
                 SimpleVoidFunction dlgt = new SimpleVoidFunction(StartTimerIOUpdate);
                 this.Invoke(dlgt, new object[] { });
                 return;
@@ -196,7 +195,7 @@ namespace DRASATOR.IOView
         {
             try
             {
-                this.mDTMSampleViewViewModel.Init((IGlobalParameterDataSet)dataSet, bo);
+                this.mDTMIOViewViewModel.Init((IGlobalParameterDataSet)dataSet, bo);
 
                 // The input arrays are parallel: index i pairs checkbox, settings label, parameter
                 // ID and bit i of parameter 430. Index 8 is EN with ID 0, which gets no DTM
@@ -225,7 +224,7 @@ namespace DRASATOR.IOView
                 listViewIO.Items.Clear();
 
                 // Fill device instance combobox
-                var theDevices = mDTMSampleViewViewModel.getDeviceDescriptions();
+                var theDevices = mDTMIOViewViewModel.getDeviceDescriptions();
                 for (int idx = 0; idx < theDevices.Length; idx++)
                 {
                     this.comboBoxDeviceInstances.Items.Add(theDevices[idx]);
@@ -245,7 +244,7 @@ namespace DRASATOR.IOView
             {
                 // Any failure during setup is only logged; the view may then be partly
                 // initialised.
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, exc.Message);
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, exc.Message);
             }
 
         }
@@ -282,7 +281,7 @@ namespace DRASATOR.IOView
         {          
             if (this.InvokeRequired)
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "UpdateIO invoke...");
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "UpdateIO invoke...");
                 SimpleVoidFunction dlgt = new SimpleVoidFunction(UpdateIO);
                 this.Invoke(dlgt, new object[] { });
                 return;
@@ -290,23 +289,23 @@ namespace DRASATOR.IOView
 
             // This uses the same mutex as StartUpload. If it is busy for 1000 ms, this refresh is
             // skipped and a later update tries again.
-            if(!mDTMSampleViewViewModel.AccessParametersetMutex(1000))
+            if(!mDTMIOViewViewModel.AccessParametersetMutex(1000))
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Warning,"UpdateIO: could not get ParametersetMutex. :-(");
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Warning,"UpdateIO: could not get ParametersetMutex. :-(");
                 return;
             }
 
             try
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "UpdateIO enter");
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "UpdateIO enter");
 
-                comboBoxDeviceInstances.Text = mDTMSampleViewViewModel.DeviceName;
+                comboBoxDeviceInstances.Text = mDTMIOViewViewModel.DeviceName;
 
-                uint parameterValue = mDTMSampleViewViewModel.GetUINTParameter((int)uiParameterDigitalInputs);
+                uint parameterValue = mDTMIOViewViewModel.GetUINTParameter((int)uiParameterDigitalInputs);
                 // A single visibility flag, read for ID 142, decides which checkboxes stay usable.
                 // When it is "false" in any letter case, DI6..DI8 and the outputs from index 2
                 // onward are disabled.
-                string visibility = mDTMSampleViewViewModel.GetInfo(142, "%Visible%");
+                string visibility = mDTMIOViewViewModel.GetInfo(142, "%Visible%");
                 try
                 {
                    for (int i = 0; i < mCheckBoxesInputs.Length; ++i)
@@ -320,7 +319,7 @@ namespace DRASATOR.IOView
                         }
                         // Bit i maps to checkbox i. Example: 0x105 has bits 0, 2 and 8 set, so
                         // DI1, DI3 and EN are checked and the rest cleared.
-                        if ((parameterValue & (1 << (int)i)) == 0)
+                        if ((parameterValue & (1 << i)) == 0)
                         {
                             this.mCheckBoxesInputs[i].Checked = false;
                         }
@@ -336,12 +335,12 @@ namespace DRASATOR.IOView
                 }
                 catch (Exception errEx)
                 {
-                    mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO: (DigitalInputs)" + errEx.Message);
+                    mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO: (DigitalInputs)" + errEx.Message);
                 }
 
                 try
                 {
-                    parameterValue = mDTMSampleViewViewModel.GetUINTParameter((int)uiParameterDigitalOutputs);
+                    parameterValue = mDTMIOViewViewModel.GetUINTParameter((int)uiParameterDigitalOutputs);
                     for (int i = 0; i < mCheckBoxesOutputs.Length; ++i)
                     {
                         if (visibility.ToLower() == "false")
@@ -368,7 +367,7 @@ namespace DRASATOR.IOView
                 }
                 catch (Exception errEx)
                 {
-                    mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO: (DigitalOutputs)" + errEx.Message);
+                    mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO: (DigitalOutputs)" + errEx.Message);
                 }
 
                 // Analog interface
@@ -414,7 +413,7 @@ namespace DRASATOR.IOView
                     }
                     catch (Exception errEx)
                     {
-                        mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO (AnalogInputs): " + errEx.Message);
+                        mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO (AnalogInputs): " + errEx.Message);
                     }
 
                     try
@@ -441,20 +440,20 @@ namespace DRASATOR.IOView
                     }
                     catch (Exception errEx)
                     {
-                        mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO (AnalogOutputs): " + errEx.Message);
+                        mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO (AnalogOutputs): " + errEx.Message);
                     }
                 }
             }
             catch (Exception exc)
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO (outer): " + exc.Message);
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "UpdateIO (outer): " + exc.Message);
             }
 
             // The release sits outside the try, so every path past the acquire releases the mutex;
             // the early return above holds none.
-            mDTMSampleViewViewModel.ReleaseParametersetMutex();
+            mDTMIOViewViewModel.ReleaseParametersetMutex();
 
-            mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "UpdateIO exit");
+            mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "UpdateIO exit");
         }
 
         /// <summary>
@@ -475,10 +474,10 @@ namespace DRASATOR.IOView
                     theListViewItem.ID = IDs[i];
                     listOfListViewEntries.Add(IDs[i], theListViewItem);
                 }
-                string visibility = mDTMSampleViewViewModel.GetInfo(IDs[i], "%Visible%");
+                string visibility = mDTMIOViewViewModel.GetInfo(IDs[i], "%Visible%");
                 if (visibility.ToLower()=="true")                                       // %Visible%	false, if parameter should not show in DTM 
                 {
-                    string str = mDTMSampleViewViewModel.GetInfo(IDs[i], "%MenuNumber%\t%Label%\t%Value%\t%Unit%");
+                    string str = mDTMIOViewViewModel.GetInfo(IDs[i], "%MenuNumber%\t%Label%\t%Value%\t%Unit%");
                     if (theListViewItem.Entry != str)
                     {
                         arr = str.Split('\t');
@@ -546,11 +545,11 @@ namespace DRASATOR.IOView
                             // creates a second control for the same ID.
                             if (dtmControls[i] != null)
                             {
-                                mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, string.Format("dtmControls[{0}]=0x{1}, id=0x{2}", i, dtmControls[i], arrIDs[i].ToString("X")));
+                                mDTMIOViewViewModel.LogInfo(LogInfoType.Info, string.Format("dtmControls[{0}]=0x{1}, id=0x{2}", i, dtmControls[i], arrIDs[i].ToString("X")));
                                 continue;
                             }
 
-                            var c = this.mDTMSampleViewViewModel.CreateControl(arrIDs[i], tlp.BackColor);
+                            var c = this.mDTMIOViewViewModel.CreateControl(arrIDs[i], tlp.BackColor);
                             if (c != null)
                             {
                                 // The designer label only lends its font and, when there is no
@@ -573,7 +572,7 @@ namespace DRASATOR.IOView
                                     tlp.Controls.Add(arrChkBoxes[i], 0, r);
                                     tlp.Controls.Add(dtmControls[i], 1, r);
                                     tlp.Controls[r].Anchor = AnchorStyles.Left;
-                                    this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, string.Format("tlp.Controls.Add r={0}, i={1}, c={2}", tlp.RowCount, i, tlp.ColumnCount));
+                                    this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, string.Format("tlp.Controls.Add r={0}, i={1}, c={2}", tlp.RowCount, i, tlp.ColumnCount));
                                     tlp.RowCount++;
                                 }
                                 else
@@ -592,7 +591,7 @@ namespace DRASATOR.IOView
                             }
                             else
                             {
-                                l.Text = "this.mDTMSampleViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
+                                l.Text = "this.mDTMIOViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
                             }
                         }
                         catch (Exception exc)
@@ -609,7 +608,7 @@ namespace DRASATOR.IOView
                             int r = tlp.RowCount;
                             tlp.Controls.Add(arrChkBoxes[i], 0, r);
                             tlp.Controls.Add(null, 1, r);
-                            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, string.Format("tlp.Controls.Add r={0}, i={1}, c={2}", tlp.RowCount, i, tlp.ColumnCount));
+                            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, string.Format("tlp.Controls.Add r={0}, i={1}, c={2}", tlp.RowCount, i, tlp.ColumnCount));
                             tlp.RowCount++;
                         }
                         else
@@ -621,7 +620,7 @@ namespace DRASATOR.IOView
             }
             catch(Exception errEx)
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "CreateControlsForDigitalIOs: "+ errEx.Message);
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "CreateControlsForDigitalIOs: "+ errEx.Message);
             }
         }
 
@@ -654,14 +653,14 @@ namespace DRASATOR.IOView
             int iDim0 = InternalIDs.GetUpperBound(0) + 1;       // Rows
             int iDim1 = InternalIDs.GetUpperBound(1) + 1;       // Columns
 
-            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, string.Format("CreateMultipleControlsTable enter: dim0={0}, dim1={1}", iDim0, iDim1));
+            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, string.Format("CreateMultipleControlsTable enter: dim0={0}, dim1={1}", iDim0, iDim1));
 
             bool bControlsAlreadyCreated = false;
             // [0,0] is the "created" marker; both callers put a non-zero ID there. Once it is set,
             // this method only refreshes values and leaves the layout alone.
             if ((DTMControls!= null) && (DTMControls[0,0] != null))
             {
-                this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, string.Format("CreateMultipleControlsTable: dim0={0}, dim1={1} already created", iDim0, iDim1));
+                this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, string.Format("CreateMultipleControlsTable: dim0={0}, dim1={1} already created", iDim0, iDim1));
                 bControlsAlreadyCreated = true;
             }
             else
@@ -701,7 +700,7 @@ namespace DRASATOR.IOView
                             // shown disabled, as in CreateControlsForDigitalIOs.
                             if (InternalIDs[iR, iC] > 0)
                             {
-                                cntrl = this.mDTMSampleViewViewModel.CreateControl(InternalIDs[iR, iC], tlp.BackColor);
+                                cntrl = this.mDTMIOViewViewModel.CreateControl(InternalIDs[iR, iC], tlp.BackColor);
                                 if (cntrl != null)
                                 {
                                     if (!cntrl.Visible)
@@ -734,22 +733,22 @@ namespace DRASATOR.IOView
                             // insertion does not matter.
                             tlp.Controls.Add(cntrl, ci, ri);
                             DTMControls[ri, ci] = cntrl;
-                            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, string.Format("cIdx={0}, rIdx={1}, c={2}", ci, ri, cntrl.ToString()));
+                            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, string.Format("cIdx={0}, rIdx={1}, c={2}", ci, ri, cntrl.ToString()));
                         }
                         else
                         {
                             //update all existing controls
-                            this.mDTMSampleViewViewModel.UpdateControl(cntrl);
+                            this.mDTMIOViewViewModel.UpdateControl(cntrl);
                         }
                     }
                     catch (Exception err)
                     {
-                        this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, err.Message);
+                        this.mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, err.Message);
                     }
                 }
             }
 
-            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, string.Format("CreateMultipleControlsTable exit: rows={0}, columns={1}",tlp.RowCount,tlp.ColumnCount));
+            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, string.Format("CreateMultipleControlsTable exit: rows={0}, columns={1}",tlp.RowCount,tlp.ColumnCount));
         }
 
         /// <summary>
@@ -795,7 +794,7 @@ namespace DRASATOR.IOView
         /// <param name="e">UpDownloadFinishedEventArgs</param>
         private void CyclicUploadFinishedEventHandler(object sender, UpDownloadFinishedEventArgs e)
         {
-            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler() enter");
+            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler() enter");
 
             this.lbLed1.State = LBSoft.IndustrialCtrls.Leds.LBLed.LedState.On;
            
@@ -806,12 +805,12 @@ namespace DRASATOR.IOView
             if (this.bTimerStarted == false)
             {
                 this.StartTimerIOUpdate();
-                this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler() start update timer");
+                this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler() start update timer");
             }
 
             this.lbLed1.State = LBSoft.IndustrialCtrls.Leds.LBLed.LedState.Off;
 
-            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler() leave");
+            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "CyclicUploadFinishedEventHandler() leave");
         }
 
         private void listViewIO_SelectedIndexChanged(object sender, EventArgs e)
@@ -823,7 +822,7 @@ namespace DRASATOR.IOView
         {
             // StartUpload(false) clears bStarted, so the previous state is saved here and used to
             // restart afterwards.
-            bool bWorkaround = this.bStarted;
+            bool bWasStarted = this.bStarted;
             if (this.bStarted == true)
             {
                 this.StartUpload(false);
@@ -834,13 +833,13 @@ namespace DRASATOR.IOView
                 string theSN = (comboBoxDeviceInstances.SelectedItem as DRASATOR.DTMPumpDrive2Views.DeviceDescription).SerialNumber;
                 // A negative result means the instance was not selected, and the existing controls
                 // are kept.
-                if( this.mDTMSampleViewViewModel.SelectDeviceInstance(theSN) >= 0)
+                if( this.mDTMIOViewViewModel.SelectDeviceInstance(theSN) >= 0)
                 {
                     RebuildControls();
                 }
             }
 
-            if (bWorkaround == true)
+            if (bWasStarted == true)
             {
                 this.StartUpload(true);
             }
@@ -852,7 +851,7 @@ namespace DRASATOR.IOView
         /// </summary>
         private void RebuildControls()
         {
-            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "RebuildControls - enter");
+            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "RebuildControls - enter");
 
             try
             {
@@ -860,14 +859,14 @@ namespace DRASATOR.IOView
                 if (this.mDInDTMControls != null)
                 {
                     foreach (var item in this.mDInDTMControls)
-                        mDTMSampleViewViewModel.DeleteControl(item);
+                        mDTMIOViewViewModel.DeleteControl(item);
 
                     this.mDInDTMControls = null;
                 }
                 if (this.mDOutDTMControls != null)
                 {
                     foreach (var item in this.mDOutDTMControls)
-                        mDTMSampleViewViewModel.DeleteControl(item);
+                        mDTMIOViewViewModel.DeleteControl(item);
                     this.mDOutDTMControls = null;
                 }
                 if (this.arrControlsAnalogInputs != null)
@@ -879,7 +878,7 @@ namespace DRASATOR.IOView
                     {
                         for (int iC = 0; iC < iDim1; ++iC)
                         {
-                            mDTMSampleViewViewModel.DeleteControl(this.arrControlsAnalogInputs[iR, iC]);
+                            mDTMIOViewViewModel.DeleteControl(this.arrControlsAnalogInputs[iR, iC]);
                             this.arrControlsAnalogInputs[iR, iC] = null;
                         }
                     }
@@ -894,7 +893,7 @@ namespace DRASATOR.IOView
                     {
                         for (int iC = 0; iC < iDim1; ++iC)
                         {
-                            mDTMSampleViewViewModel.DeleteControl(this.arrControlsAnalogOutputs[iR, iC]);
+                            mDTMIOViewViewModel.DeleteControl(this.arrControlsAnalogOutputs[iR, iC]);
                             this.arrControlsAnalogOutputs[iR, iC] = null;
                         }
                     }
@@ -918,7 +917,7 @@ namespace DRASATOR.IOView
             }
             catch(Exception err)
             {
-                this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "RebuildControls - " + err.Message);
+                this.mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "RebuildControls - " + err.Message);
             }
 
             // This is outside the try, so the arrays are recreated even if deleting failed.
@@ -928,14 +927,14 @@ namespace DRASATOR.IOView
 
             this.UpdateIO();
 
-            this.mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "RebuildControls - exit");
+            this.mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "RebuildControls - exit");
         }
 
         private void DTMIOView_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Return)
             {
-                this.mDTMSampleViewViewModel.OnAcceptChangedParameter_Received(null);
+                this.mDTMIOViewViewModel.OnAcceptChangedParameter_Received(null);
             }
         }
 
@@ -948,7 +947,7 @@ namespace DRASATOR.IOView
         {
             if (e.KeyCode == Keys.Return)
             {
-                this.mDTMSampleViewViewModel.OnAcceptChangedParameter_Received(null);
+                this.mDTMIOViewViewModel.OnAcceptChangedParameter_Received(null);
             }
         }
 
@@ -964,7 +963,7 @@ namespace DRASATOR.IOView
             {
                 timer_Tick dlgt = new timer_Tick(timerCyclicUpdate_Tick);
                 this.Invoke(dlgt, new object[] { sender, e});
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "timerCyclicUpdate_Tick invoke...");
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "timerCyclicUpdate_Tick invoke...");
                 return;
             }
 
@@ -972,7 +971,7 @@ namespace DRASATOR.IOView
             // ms on the mutex or builds controls. Only the next CyclicUploadFinished event
             // restarts it.
             this.timerCyclicUpdate.Stop();
-            mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "timerCyclicUpdate_Tick enter");
+            mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "timerCyclicUpdate_Tick enter");
 
             this.lbLed1.State = LBSoft.IndustrialCtrls.Leds.LBLed.LedState.On;
 
@@ -982,7 +981,7 @@ namespace DRASATOR.IOView
             }
             catch (Exception errEx)
             {
-                mDTMSampleViewViewModel.LogInfo(LogInfoType.Exception, "timerCyclicUpdate_Tick " + errEx.Message);
+                mDTMIOViewViewModel.LogInfo(LogInfoType.Exception, "timerCyclicUpdate_Tick " + errEx.Message);
             }
             this.lbLed1.State = LBSoft.IndustrialCtrls.Leds.LBLed.LedState.Off;
 
@@ -990,7 +989,7 @@ namespace DRASATOR.IOView
             // cannot start a second timer run.
             this.bTimerStarted = false;
 
-            mDTMSampleViewViewModel.LogInfo(LogInfoType.Info, "timerCyclicUpdate_Tick exit");
+            mDTMIOViewViewModel.LogInfo(LogInfoType.Info, "timerCyclicUpdate_Tick exit");
         }
 
         public void Init(IGUI iGui)

@@ -12,7 +12,7 @@ namespace DRASATOR.IOView
 
     public partial class DTMIOViewV1 : UserControl, IDtm2Component
     {
-        private readonly DTMIOViewViewModel mDTMSampleViewViewModel;
+        private readonly DTMIOViewViewModel mDTMIOViewViewModel;
         private CheckBox[] mCheckBoxesInputs;
         private CheckBox[] mCheckBoxesOutputs;
         private Dictionary<uint, LVIHelper> ListOfEntries = new Dictionary<uint, LVIHelper>();
@@ -34,7 +34,7 @@ namespace DRASATOR.IOView
             }
 
             this.InitializeComponent();
-            this.mDTMSampleViewViewModel = dtmSampleViewViewModel;
+            this.mDTMIOViewViewModel = dtmSampleViewViewModel;
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace DRASATOR.IOView
                 // Init must come before UpdateIO, which reads parameters through the view model.
                 // Any exception in this block is swallowed, leaving the lamp arrays unset if it
                 // fails early.
-                this.mDTMSampleViewViewModel.Init((DRASATOR.BusinessModel.Parameter.IGlobalParameterDataSet)dataSet);
+                this.mDTMIOViewViewModel.Init((DRASATOR.BusinessModel.Parameter.IGlobalParameterDataSet)dataSet);
 
                 this.mCheckBoxesInputs = new CheckBox[] { checkBoxDI1, checkBoxDI2, checkBoxDI3, checkBoxDI4, checkBoxDI5, checkBoxDI6, checkBoxDI7, checkBoxDI8, checkBoxEN, checkBoxDI9};
                 this.mCheckBoxesOutputs = new CheckBox[] { checkBoxDO1, checkBoxDO2, checkBoxDO3, checkBoxDO4, checkBoxDO5, checkBoxDO6, checkBoxDO7, checkBoxDO8, checkBoxDO9, checkBoxDO10 };
@@ -66,7 +66,7 @@ namespace DRASATOR.IOView
                 // added.
                 this.listViewIO.Items.Clear();
                 
-                var deviceSerialNumbers = mDTMSampleViewViewModel.getDeviceSerialNumbers();
+                var deviceSerialNumbers = mDTMIOViewViewModel.getDeviceSerialNumbers();
                 // With no serial numbers, the combo box stays empty and UpdateIO still runs.
                 for (int i = 0; i<deviceSerialNumbers.Length; i++)
                 {
@@ -102,16 +102,16 @@ namespace DRASATOR.IOView
         {
             try
             {
-                labelDeviceName.Text = "["+mDTMSampleViewViewModel.DeviceSerialNumber+"]";
+                labelDeviceName.Text = "["+mDTMIOViewViewModel.DeviceSerialNumber+"]";
                 // On a DropDownList combo box, setting Text selects the matching item. This can
                 // raise SelectedValueChanged and call SelectDeviceInstance with the current serial
                 // number.
-                comboBoxDeviceInstances.Text = mDTMSampleViewViewModel.DeviceSerialNumber;
-                uint val = mDTMSampleViewViewModel.GetUINTParameter(430);
-                groupBoxDigitalInputs.Text = ((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(430, "%MenuNumber% %Label%", null);
-                groupBoxDigitalOutputs.Text = ((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(431, "%MenuNumber% %Label%", null);
+                comboBoxDeviceInstances.Text = mDTMIOViewViewModel.DeviceSerialNumber;
+                uint val = mDTMIOViewViewModel.GetUINTParameter(430);
+                groupBoxDigitalInputs.Text = mDTMIOViewViewModel.GetInfo(430, "%MenuNumber% %Label%", null);
+                groupBoxDigitalOutputs.Text = mDTMIOViewViewModel.GetInfo(431, "%MenuNumber% %Label%", null);
 
-                string visible = ((DTMCommonViewViewModel)this.mDTMSampleViewViewModel).GetInfo(142, "%Visible%", null);
+                string visible = this.mDTMIOViewViewModel.GetInfo(142, "%Visible%", null);
 
                 for (int i = 0; i < this.mCheckBoxesInputs.Length; i++) {
                     if (visible.ToLower() == "false") {
@@ -135,7 +135,7 @@ namespace DRASATOR.IOView
                     SetBGImage(mCheckBoxesInputs[i]);
                 }
 
-                val = mDTMSampleViewViewModel.GetUINTParameter(431);
+                val = mDTMIOViewViewModel.GetUINTParameter(431);
                 for (int i = 0; i < this.mCheckBoxesOutputs.Length; i++)
                 {
                     // When parameter 142 is hidden, only array indices 0 and 1 (checkBoxDO1 and
@@ -173,10 +173,10 @@ namespace DRASATOR.IOView
                         ListOfEntries.Add(interestedParameterInListe[i], helperEntry);
                     }
 
-                    if (((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(interestedParameterInListe[i], "%Visible%", null).ToLower() == "true")
+                    if (mDTMIOViewViewModel.GetInfo(interestedParameterInListe[i], "%Visible%", null).ToLower() == "true")
                     {
 
-                        string itemText = ((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(interestedParameterInListe[i], "%MenuNumber%\t%Label%\t%Value%\t%Unit%", null);
+                        string itemText = mDTMIOViewViewModel.GetInfo(interestedParameterInListe[i], "%MenuNumber%\t%Label%\t%Value%\t%Unit%", null);
                         // only update entries, if entries are changed
                         if (helperEntry.Entry != itemText)
                         {
@@ -262,9 +262,9 @@ namespace DRASATOR.IOView
                 {
                     // The handler is subscribed before the upload starts, so the first finished
                     // cycle is not missed.
-                    mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished += this.CyclicUploadFinishedEventHandler;
+                    mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished += this.CyclicUploadFinishedEventHandler;
                     // This list must cover 430, 431 and the four list parameters read by UpdateIO.
-                    mDTMSampleViewViewModel.StartUpload(new uint[] { 430, 431, 128, 129, 102, 103, 520, 521 }, GetType());
+                    mDTMIOViewViewModel.StartUpload(new uint[] { 430, 431, 128, 129, 102, 103, 520, 521 }, GetType());
                     lbButtonLoadEnableDisable.Label = "Stop";
                     lbButtonLoadEnableDisable.ButtonColor = System.Drawing.Color.Red;
                     bStarted = true;
@@ -273,9 +273,9 @@ namespace DRASATOR.IOView
                 {
                     // The handler is unsubscribed before StopUpload, so UpdateIO does not run
                     // after the stop.
-                    mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
+                    mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
                     bStarted = false;
-                    mDTMSampleViewViewModel.StopUpload(this.GetType());
+                    mDTMIOViewViewModel.StopUpload(this.GetType());
                     lbButtonLoadEnableDisable.Label = "Start";
                     lbButtonLoadEnableDisable.ButtonColor = System.Drawing.Color.LawnGreen;
                 }
@@ -302,7 +302,7 @@ namespace DRASATOR.IOView
                 lbButtonLoadEnableDisable.State = LBButton.ButtonState.Off;
             }
             // The instance is switched only after any running upload has been stopped.
-            mDTMSampleViewViewModel.SelectDeviceInstance(comboBoxDeviceInstances.Text);
+            mDTMIOViewViewModel.SelectDeviceInstance(comboBoxDeviceInstances.Text);
 
         }
 

@@ -14,7 +14,7 @@ namespace DRASATOR.IOView
 
     public partial class DTMIOViewV2 : UserControl, IDtm2Component
     {
-        private readonly DTMIOViewViewModel mDTMSampleViewViewModel;
+        private readonly DTMIOViewViewModel mDTMIOViewViewModel;
 
         private CheckBox[] mCheckBoxesInputs;
 
@@ -44,7 +44,7 @@ namespace DRASATOR.IOView
             }
 
             InitializeComponent();
-            this.mDTMSampleViewViewModel = dtmSampleViewViewModel;
+            this.mDTMIOViewViewModel = dtmSampleViewViewModel;
         }
 
         private void lbButtonLoadEnableDisable_ButtonChangeState(object sender, LBButtonEventArgs e)
@@ -57,12 +57,12 @@ namespace DRASATOR.IOView
                 {
                     // The handler is attached before the upload starts so that the first finished
                     // cycle is handled. The bStarted guard keeps it from being attached twice.
-                    mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished += CyclicUploadFinishedEventHandler;
+                    mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished += CyclicUploadFinishedEventHandler;
 
                     // These IDs are the ones UpdateIO reads on each cycle: 430 and 431 are the
                     // input and output bit masks, and 102, 103, 520 and 521 are the list values.
                     // Keep this list in step with those reads.
-                    mDTMSampleViewViewModel.StartUpload(new UInt32[] { 430, 431, 128, 129, 102, 103, 520, 521 }, GetType());
+                    mDTMIOViewViewModel.StartUpload(new UInt32[] { 430, 431, 128, 129, 102, 103, 520, 521 }, GetType());
                     lbButtonLoadEnableDisable.Label = "Stop";
                     lbButtonLoadEnableDisable.ButtonColor = Color.Red;
 
@@ -72,11 +72,11 @@ namespace DRASATOR.IOView
                 {
                     // The handler is detached before StopUpload, so no refresh runs once the view
                     // counts as stopped.
-                    mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= CyclicUploadFinishedEventHandler;
+                    mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= CyclicUploadFinishedEventHandler;
 
                     bStarted = false;
 
-                    mDTMSampleViewViewModel.StopUpload(GetType());
+                    mDTMIOViewViewModel.StopUpload(GetType());
                     lbButtonLoadEnableDisable.Label = "Start";
                     lbButtonLoadEnableDisable.ButtonColor = Color.LawnGreen;
                 }
@@ -89,7 +89,7 @@ namespace DRASATOR.IOView
         {
             try
             {
-                this.mDTMSampleViewViewModel.Init((BusinessModel::Parameter.IGlobalParameterDataSet)dataSet, bo);
+                this.mDTMIOViewViewModel.Init((BusinessModel::Parameter.IGlobalParameterDataSet)dataSet, bo);
 
                 // Array order is bit order. Index i shows bit i of the mask, so EN is bit 8. For
                 // example, a mask of 0x105 sets bits 0, 2 and 8, which checks DI1, DI3 and EN.
@@ -114,7 +114,7 @@ namespace DRASATOR.IOView
                 // This clears the sample row placed by the designer, so only rows tracked in
                 // ListOfEntries remain.
                 this.listViewIO.Items.Clear();
-                string[] stSerNrs = this.mDTMSampleViewViewModel.getDeviceSerialNumbers();
+                string[] stSerNrs = this.mDTMIOViewViewModel.getDeviceSerialNumbers();
                 for (int i = 0; i < stSerNrs.Length; i++)
                 {
                     this.comboBoxDeviceInstances.Items.Add(stSerNrs[i]);
@@ -140,17 +140,17 @@ namespace DRASATOR.IOView
         {
             try
             {
-                this.labelDeviceName.Text = "[" + mDTMSampleViewViewModel.DeviceSerialNumber + "]";
-                this.comboBoxDeviceInstances.Text = mDTMSampleViewViewModel.DeviceSerialNumber;
+                this.labelDeviceName.Text = "[" + mDTMIOViewViewModel.DeviceSerialNumber + "]";
+                this.comboBoxDeviceInstances.Text = mDTMIOViewViewModel.DeviceSerialNumber;
 
-                UInt32 DIN = this.mDTMSampleViewViewModel.GetUINTParameter(430);
-                groupBoxDigitalInputs.Text = ((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(430, "%MenuNumber% %Label%", null);
-                groupBoxDigitalOutputs.Text = ((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(431, "%MenuNumber% %Label%", null);
+                UInt32 DIN = this.mDTMIOViewViewModel.GetUINTParameter(430);
+                groupBoxDigitalInputs.Text = mDTMIOViewViewModel.GetInfo(430, "%MenuNumber% %Label%", null);
+                groupBoxDigitalOutputs.Text = mDTMIOViewViewModel.GetInfo(431, "%MenuNumber% %Label%", null);
 
                 #region "Digital inputs update"
                 // The visibility of parameter 142 decides which input and output boxes get
                 // disabled.
-                string ENVisible = ((DTMCommonViewViewModel)this.mDTMSampleViewViewModel).GetInfo(142, "%Visible%", null);
+                string ENVisible = this.mDTMIOViewViewModel.GetInfo(142, "%Visible%", null);
 
                 try
                 {
@@ -189,7 +189,7 @@ namespace DRASATOR.IOView
                 #region "Digital outputs update"
                 try
                 {
-                    DIN = this.mDTMSampleViewViewModel.GetUINTParameter(431);
+                    DIN = this.mDTMIOViewViewModel.GetUINTParameter(431);
                     for (int i = 0; i < mCheckBoxesOutputs.Length; i++)
                     {
                         if (ENVisible.ToLower() == "false")
@@ -246,9 +246,9 @@ namespace DRASATOR.IOView
                     }
 
                     #region "The parameters Text need to be shown"
-                    if (((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(arrIOValueIDs[i], "%Visible%", null).ToLower() == "true")
+                    if (mDTMIOViewViewModel.GetInfo(arrIOValueIDs[i], "%Visible%", null).ToLower() == "true")
                     {
-                        string stCurrentEntry = ((DTMCommonViewViewModel)mDTMSampleViewViewModel).GetInfo(arrIOValueIDs[i], "%MenuNumber%\t%Label%\t%Value%\t%Unit%", null);
+                        string stCurrentEntry = mDTMIOViewViewModel.GetInfo(arrIOValueIDs[i], "%MenuNumber%\t%Label%\t%Value%\t%Unit%", null);
                         // The row is rewritten only when the joined text changes, which leaves
                         // unchanged rows untouched on each cycle.
                         if (LVItemHelper.Entry != stCurrentEntry)
@@ -297,7 +297,7 @@ namespace DRASATOR.IOView
         {
             for (int i = 0; i < arrlBls.Length; i++)
             {
-                Label mLbl = arrlBls[i];
+                Label settingLabel = arrlBls[i];
                 if (arrIDs[i] != 0)
                 {
                     try
@@ -306,19 +306,19 @@ namespace DRASATOR.IOView
                         // duplicates over the label.
                         if (dtmControls[i] == null)
                         {
-                            Control newdtmControl = this.mDTMSampleViewViewModel.CreateControl(arrIDs[i]);
+                            Control newdtmControl = this.mDTMIOViewViewModel.CreateControl(arrIDs[i]);
                             if (newdtmControl != null)
                             {
                                 // The label is hidden, and its position, width and font are given
                                 // to the editor. The editor keeps its own height.
-                                mLbl.Text = "";
-                                mLbl.Hide();
-                                mLbl.Parent.Controls.Add(newdtmControl);
-                                newdtmControl.Parent = mLbl.Parent;
-                                newdtmControl.Top = mLbl.Top;
-                                newdtmControl.Left = mLbl.Left;
-                                newdtmControl.Size = new Size(mLbl.Width, newdtmControl.Height);
-                                newdtmControl.Font = mLbl.Font;
+                                settingLabel.Text = "";
+                                settingLabel.Hide();
+                                settingLabel.Parent.Controls.Add(newdtmControl);
+                                newdtmControl.Parent = settingLabel.Parent;
+                                newdtmControl.Top = settingLabel.Top;
+                                newdtmControl.Left = settingLabel.Left;
+                                newdtmControl.Size = new Size(settingLabel.Width, newdtmControl.Height);
+                                newdtmControl.Font = settingLabel.Font;
                                 newdtmControl.BringToFront();
                                 newdtmControl.KeyPress += this.OnKeyPressParameterControl;
                                 newdtmControl.KeyUp += this.OnKeyUpEventParameterControl;
@@ -342,7 +342,7 @@ namespace DRASATOR.IOView
                             }
                             else
                             {
-                                mLbl.Text = "this.mDTMSampleViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
+                                settingLabel.Text = "this.mDTMIOViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
                             }
                         }
                         else
@@ -352,12 +352,12 @@ namespace DRASATOR.IOView
                     }
                     catch (Exception ex)
                     {
-                        mLbl.Text = ex.Message;
+                        settingLabel.Text = ex.Message;
                     }
                 }
                 else
                 {
-                    mLbl.Text = "Disabled";
+                    settingLabel.Text = "Disabled";
                 }
             }
         }
@@ -405,14 +405,14 @@ namespace DRASATOR.IOView
                 // The button's visual state is set to Pressed and then back to Normal around the
                 // call, to mirror a real click.
                 lbButtonLoadEnableDisable.State = LBButton.ButtonState.Pressed;
-                LBButtonEventArgs lbbla = new LBButtonEventArgs();
-                lbbla.State = LBButton.ButtonState.Pressed;
-                lbButtonLoadEnableDisable_ButtonChangeState(this, lbbla);
+                LBButtonEventArgs pressedEventArgs = new LBButtonEventArgs();
+                pressedEventArgs.State = LBButton.ButtonState.Pressed;
+                lbButtonLoadEnableDisable_ButtonChangeState(this, pressedEventArgs);
                 lbButtonLoadEnableDisable.State = LBButton.ButtonState.Normal;
             }
 
             // This runs whether or not an upload was active.
-            this.mDTMSampleViewViewModel.SelectDeviceInstance(this.comboBoxDeviceInstances.Text);
+            this.mDTMIOViewViewModel.SelectDeviceInstance(this.comboBoxDeviceInstances.Text);
         }
 
         private void DTMIOView_KeyUp(object sender, KeyEventArgs e)
@@ -420,7 +420,7 @@ namespace DRASATOR.IOView
             // Enter accepts the changed parameters.
             if (e.KeyCode == Keys.Return) // Check For Enter key
             {
-                this.mDTMSampleViewViewModel.OnAcceptChangedParameter_Received(null);
+                this.mDTMIOViewViewModel.OnAcceptChangedParameter_Received(null);
             }
         }
 
@@ -433,7 +433,7 @@ namespace DRASATOR.IOView
             // Enter in any editor created here accepts the changed parameters.
             if (e.KeyCode == Keys.Return) // Check for Enter key..
             {
-                this.mDTMSampleViewViewModel.OnAcceptChangedParameter_Received(null);
+                this.mDTMIOViewViewModel.OnAcceptChangedParameter_Received(null);
             }
         }
     }

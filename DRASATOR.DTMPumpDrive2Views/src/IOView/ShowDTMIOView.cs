@@ -23,17 +23,14 @@ namespace DRASATOR.IOView
 
         protected override IDtm2Component GetOrInstantiateView(Ixmetia.GUILib.Command.CommandInfo commandInfo = null)
         {
-            // The casts throw InvalidCastException if the business object or its parameters are of
-            // another type.
-            var data = ((ParametersNew)((DTMBObase)DtmGuiManager.Bo).Kernel.Parameters);
+            // The cast throws InvalidCastException if the parameters are of another type.
+            var data = ((ParametersNew)DtmGuiManager.Bo.Kernel.Parameters);
 
-            var ret = new DTMIOView(new DTMIOViewViewModel(data.ParameterManager, commandInfo)
+            return new DTMIOView(new DTMIOViewViewModel(data.ParameterManager, commandInfo)
                                              {
                                                  DtmGuiManager = this.DtmGuiManager,
                                                  OnlineManager = data.OnlineManager
                                              });
-
-            return ret;
         }
 
         protected override void OnPrepareToRelease()

@@ -116,7 +116,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
         /// <summary>
         /// The default of 6 matches Advanced, which InitializeComponent checks initially.
         /// </summary>
-        private short     mMaxSelectablePumps = 6;
+        private short     mMaxSelectablePumps = mMAX_SELECTABLE_PUMPS_ADVANCED;
 
         /// <summary>
         /// Constructor.
@@ -1164,7 +1164,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                     }
                     else 
                     {
-                        ((Ixmetia.DTMKit.Engine.Kernel)mKernel).OnError("Error while creating DeviceContainer!");
+                        mKernel.OnError("Error while creating DeviceContainer!");
                     }
                 }
             }
@@ -1551,7 +1551,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                     {
                         string errorMessage = string.Format("Duplicate DDF description file '{0}' found in {1}",
                             entry.FWFilesEntry.DriveParameterFile, fwDescriptionListFileInformation.FullName);
-                        ((Ixmetia.DTMKit.Engine.Kernel)mKernel).OnError(errorMessage);
+                        mKernel.OnError(errorMessage);
                     }
                     else
                     {
@@ -1562,7 +1562,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
             }
             catch (Exception ex)
             {
-                ((Ixmetia.DTMKit.Engine.Kernel)mKernel).OnError("Error while reading DDF description files from versions.txt of pumpdrive reel", ex);
+                mKernel.OnError("Error while reading DDF description files from versions.txt of pumpdrive reel", ex);
                 // The error is reported to the kernel and then rethrown, so the caller of the Reel
                 // Modbus handler still gets the exception.
                 throw;
@@ -1592,7 +1592,7 @@ namespace DRASATOR.PumpDriveLib.Commissioning
                 
             }
             string errorMessage = string.Format("Can't find motor parameter description of selected item '{0}'", comboBoxDDFFile);
-            ((Ixmetia.DTMKit.Engine.Kernel)mKernel).OnError(errorMessage);
+            mKernel.OnError(errorMessage);
             // Returns null after reporting when the text matches no key, and
             // AssignMotorParameterToSubDevice then stores that null.
             return null;

@@ -14,7 +14,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
         /// </summary>
         public Parameters(Ixmetia.DTMKit.DTMBObase bo, Ixmetia.Common.Localization.ILocalizationManager localization) : base(bo, new PumpDriveLib.Parameter.Manager(bo, localization), new PumpDriveLib.Parameter.OnlineManager(bo))
         {
-            ((DRASATOR.DTMLib.Parameter.OnlineManager)((PumpDriveLib.Parameter.OnlineManager)base.OnlineManager)).SetManager(base.DRASATORManager);
+            ((PumpDriveLib.Parameter.OnlineManager)base.OnlineManager).SetManager(base.DRASATORManager);
         }
 
         public override DeviceDescriptionManager CreateDeviceDescriptionManager(DRASATOR.DTMLib.DTMBO bo)

@@ -54,26 +54,26 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
 
         private void UpdateParameterViews(DRASATORSubDevice subDevice, DRASATOR.DTMLib.Engine.Kernel kernel)
         {
-            Ixmetia.DTMKit.DeviceDescription.ParameterViews managerViews = ((Ixmetia.DTMKit.DeviceDescription.Manager)kernel.DRASATORParameters.DRASATORManager).Views;
+            Ixmetia.DTMKit.DeviceDescription.ParameterViews managerViews = kernel.DRASATORParameters.DRASATORManager.Views;
             // The views are copied first because the view collection is cleared and rebuilt in its
             // original order.
-            ListDictionary tmp = SaveParameterViewOrder(managerViews);
+            ListDictionary savedViews = SaveParameterViewOrder(managerViews);
 
             managerViews.View.Clear();
 
             int cnt = 0;
 
-            foreach (var key in tmp.Keys)
+            foreach (var key in savedViews.Keys)
             {
                 // Only the first view is renamed to the sub-device type name; its content and the
                 // order of all views are kept.
                 if (cnt == 0)
                 {
-                    managerViews.View.Add(subDevice.TypeName, tmp[key]);
+                    managerViews.View.Add(subDevice.TypeName, savedViews[key]);
                 }
                 else
                 {
-                    managerViews.View.Add(key, tmp[key]);
+                    managerViews.View.Add(key, savedViews[key]);
                 }
                 cnt++;
             }
@@ -117,7 +117,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
             if (base.BO.Kernel.Configuration.Parameters is DRASATOR.DTMLib.Parameters parameters)
             {
                 // Disabled sub-devices and indexes that are not device views are skipped.
-                if (((Ixmetia.DTMKit.DeviceDescription.Manager)parameters.DRASATORManager).Views[subDeviceIndex] is DeviceView deviceView && deviceView.SubDevice.IsEnabled)
+                if (parameters.DRASATORManager.Views[subDeviceIndex] is DeviceView deviceView && deviceView.SubDevice.IsEnabled)
                 {
                     // A missing binary is created from the versions of the sub-device, which must
                     // already be loaded by LoadReelSubDeviceSpecificInformation.
@@ -137,7 +137,7 @@ namespace DRASATOR.PumpDriveLib.DTMHandler
         {
             if (base.BO.Kernel.Configuration.Parameters is DRASATOR.DTMLib.Parameters parameters)
             {
-                if (((Ixmetia.DTMKit.DeviceDescription.Manager)parameters.DRASATORManager).Views[subDeviceIndex] is DeviceView deviceView && deviceView.SubDevice.IsEnabled)
+                if (parameters.DRASATORManager.Views[subDeviceIndex] is DeviceView deviceView && deviceView.SubDevice.IsEnabled)
                 {
                     deviceView.DeviceFirmwareVersion = Util.Attr(binaryNode, "version");
                 }

@@ -82,7 +82,7 @@ namespace DRASATOR.PumpDriveLib.Loader
 
       if (view.Binary.ParameterFile != null)
       {
-        int pointer = (int)0 ;
+        int pointer = 0 ;
         // The parameter file starts with a MapHeader. It is read from offset 0, and `pointer` ends
         // just past the header's last field.
         MapHeader map = new MapHeader(view.Binary.ParameterFile, ref pointer) ;
@@ -266,7 +266,7 @@ namespace DRASATOR.PumpDriveLib.Loader
             if(bGlobalFunction)
               par.Domain = DomainEnum.Global;
 
-            par.SlotAddress = (uint)IOFrame.GetHighLow(desc, 20);
+            par.SlotAddress = IOFrame.GetHighLow(desc, 20);
 
             par.ReadRights = GetUserLevel(rights);
             switch(hmiusability)
@@ -441,7 +441,7 @@ namespace DRASATOR.PumpDriveLib.Loader
         string strUnit = iUnitID.ToString();
         // An id missing from the unit file is shown as its number.
         if (mUnits.ContainsKey(strUnit))
-          par.SetUnit((string)mUnits[strUnit], "" ) ;
+          par.SetUnit(mUnits[strUnit], "" ) ;
         else
           par.SetUnit(strUnit, "");
         Unit unit = new Unit(mLocalization);
@@ -674,7 +674,7 @@ namespace DRASATOR.PumpDriveLib.Loader
       try
       {
         int i = offset;
-        while (fileContent[i] != (byte)0)
+        while (fileContent[i] != 0)
         {
           sTemp.Append(((char)fileContent[i]).ToString());
 
@@ -698,7 +698,7 @@ namespace DRASATOR.PumpDriveLib.Loader
     {
       if (parameter.Dimension != null && pUnitRef != null)
       {
-        parameter.Dimension.UnitParameter = (Ixmetia.DTMKit.DeviceDescription.Parameter)pUnitRef;
+        parameter.Dimension.UnitParameter = pUnitRef;
         pUnitRef.Dimension.DependentUnitParameters.Add(parameter);
 
         System.Collections.Hashtable aUnits = new System.Collections.Hashtable(pUnitRef.Dimension.Units.Count);

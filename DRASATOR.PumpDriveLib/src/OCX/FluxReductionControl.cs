@@ -21,9 +21,9 @@ namespace DRASATOR.PumpDriveLib.OCX
     {
         #region Fields
         // Register of the fluxreduction switch
-        private const uint FLUXREDUCTION_REGISTER = 16652u;
+        private const uint FLUXREDUCTION_REGISTER = (uint)Devices.Fieldbus.Registers.FluxReduction;
         // Register of the fluxreduction delay time
-        private const uint FLUXREDUCTION_DELAY_REGISTER = 16436u;
+        private const uint FLUXREDUCTION_DELAY_REGISTER = (uint)Devices.Fieldbus.Registers.DelayTimeForFluxReduction;
         private GroupBox groupBoxFluxReduction;
         private RadioButton radioBtnOff;
         private RadioButton radioBtnOn;

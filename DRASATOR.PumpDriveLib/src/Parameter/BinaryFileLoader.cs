@@ -75,8 +75,8 @@ namespace DRASATOR.PumpDriveLib.Parameter
 					myList.Add(myBinary);
 
 					// Write version numbers into DevTypes.
-					((PumpDriveSubDevice)sub).BinfileVersion	= myBinary.BinfileVersion;
-					((PumpDriveSubDevice)sub).SoftwareVersion	= myBinary.SoftwareVersion;
+					sub.BinfileVersion	= myBinary.BinfileVersion;
+					sub.SoftwareVersion	= myBinary.SoftwareVersion;
 				}
 			}
 

@@ -531,7 +531,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
         private void HideParameterTeachProfile(DeviceDescription.Manager manager, DRASATORSubDevice subdevice)
         {
-            DeviceDescription.Parameter parameter = ((Manager)manager).GetParameter((uint)subdevice.NSubDev, (Registers)0x4611);
+            DeviceDescription.Parameter parameter = ((Manager)manager).GetParameter((uint)subdevice.NSubDev, Registers.StartLearnProfile);
 
             if(parameter!=null)
                 parameter.IsVisible = false;
@@ -580,9 +580,9 @@ namespace DRASATOR.PumpDriveLib.Parameter
                 Label helpText = new Label(mBO.Kernel.Localization, "4-3", "");
                 DeviceDescription.ParameterGroup infoIpgModule = new DeviceDescription.ParameterGroup(label.Text.Value, label, helpText, manager.InstanceDataSet);
 
-                Label label2 = new Label(mBO.Kernel.Localization, infoDevicePrefix + " DeviceId", "");
-                Label helpText2 = new Label(mBO.Kernel.Localization, "4-3-1", "");
-                DeviceDescription.ParameterGroup infoIpgModuleDeviceId = new DeviceDescription.ParameterGroup(label2.Text.Value, label2, helpText2, manager.InstanceDataSet);
+                Label deviceIdLabel = new Label(mBO.Kernel.Localization, infoDevicePrefix + " DeviceId", "");
+                Label deviceIdHelpText = new Label(mBO.Kernel.Localization, "4-3-1", "");
+                DeviceDescription.ParameterGroup infoIpgModuleDeviceId = new DeviceDescription.ParameterGroup(deviceIdLabel.Text.Value, deviceIdLabel, deviceIdHelpText, manager.InstanceDataSet);
                 if (osiInfoDevice != null)
                 {
                     foreach (DeviceDescription.Parameter para in osiInfoDevice.Parameters)
@@ -590,7 +590,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
                         // Only the last ID segment is kept, so "4-1-1-7" becomes "4-3-1-7" under
                         // the new DeviceId group.
                         string oldId = para.ID.Substring(para.ID.LastIndexOf("-") + 1);
-                        para.ID = helpText2.Text.Value + "-" + oldId;
+                        para.ID = deviceIdHelpText.Text.Value + "-" + oldId;
                         infoIpgModuleDeviceId.Parameters.Add(para);
                     }
                     // The source group is emptied after the loop, because removing entries while

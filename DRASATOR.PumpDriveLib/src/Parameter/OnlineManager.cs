@@ -351,7 +351,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				{
 					drasatorJob = job.CustomObject as DRASATORJob;
 					if (drasatorJob != null && drasatorJob.Upload)
-						UploadWithProgressWindow(Guid.NewGuid().ToString(), ((Ixmetia.DTMKit.DeviceDescription.Manager)mManager).Views.AllParameters, newParamValue.DataSetRef, true, false);
+						UploadWithProgressWindow(Guid.NewGuid().ToString(), mManager.Views.AllParameters, newParamValue.DataSetRef, true, false);
 				}
 			}
 		}
@@ -393,7 +393,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 				// The progress maximum must be set before StartIO so the bar covers the queued
 				// requests.
 				if (showProgress) { SetProgressMax(); }
-				var mStatusWordJob = new StatusWordJob(Ixmetia.DTMKit.DeviceDescription.Job.JobType.UploadStatusWords, Guid.Empty.ToString())
+				var statusWordJob = new StatusWordJob(Ixmetia.DTMKit.DeviceDescription.Job.JobType.UploadStatusWords, Guid.Empty.ToString())
 				{
 					CacheDataSet = dataSet,
 					CacheParameters = downloadParameters,
@@ -411,7 +411,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
 				// The sub-job is how JobFinishedEventHandler later recognises the finished upload
 				// as a StatusWordJob.
-				uploadJob.SubJob = mStatusWordJob;
+				uploadJob.SubJob = statusWordJob;
 				StartIO(false, false);
 				return true;
 			}
@@ -572,7 +572,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			ushort addressL = (ushort)(_address & 0xffff);
 			byte[] data = new byte[9];
 			IOFrame.Add(data, ref offset, addressL);
-			IOFrame.Add(data, ref offset, (ushort)0x02);
+			IOFrame.Add(data, ref offset, 0x02);
 			data[offset++] = 0x04;
 			IOFrame.AddValue(data, ref offset, (uint)_value);
 			// A new request object is used instead of the shared XmlRequest, so no lock is needed.
@@ -583,10 +583,7 @@ namespace DRASATOR.PumpDriveLib.Parameter
 
 		private Ixmetia.DTMKit.DeviceDescription.Parameter GetStatusWordParameter(uint driveSubDeviceIndex)
 		{
-			Ixmetia.DTMKit.DeviceDescription.Parameter statusWord =
-					((Manager)mManager).GetParameter(driveSubDeviceIndex, Registers.StatusRegister) as ValueParameter;
-
-			return statusWord;
+			return ((Manager)mManager).GetParameter(driveSubDeviceIndex, Registers.StatusRegister) as ValueParameter;
 		}
 
 		internal bool UploadFileRequest(int slaveAddress, Filetype filetype, uint fileOffset, ushort numberOfBytes, bool highPrio)
@@ -604,11 +601,11 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			//	Auftragsspezifische Daten
 
 			IOFrame.AddValueHighLow(data, ref offset, fileOffset);		// Dateioffset mit höchstwertigem Byte zuerst
-			IOFrame.Add(data, ref offset, (ushort) numberOfBytes);		// Anzahl zu lesender Bytes
+			IOFrame.Add(data, ref offset, numberOfBytes);		// Anzahl zu lesender Bytes
 
 			TransactionRequest xmlRequest = new TransactionRequest(mBO.Kernel.XMLManager);
 
-			xmlRequest.FunctionCode = 0x45;
+			xmlRequest.FunctionCode = (int)FunctionCodes.UploadFile;
 			xmlRequest.SlaveAddress = slaveAddress;
 			xmlRequest.CommunicationReference = CommunicationReference;
 			xmlRequest.Data = data;

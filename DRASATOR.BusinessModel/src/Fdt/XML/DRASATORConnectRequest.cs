@@ -20,10 +20,10 @@ namespace DRASATOR.BusinessModel.Fdt.XML
     /// </summary>
     protected override void OnLoaded()
     {
-      string ci0 = this.Attr("/FDT/ConnectRequest", "tag");
-      if (ci0 != null)
+      string tag = this.Attr("/FDT/ConnectRequest", "tag");
+      if (tag != null)
       {
-        this.mTag = ci0;
+        this.mTag = tag;
       }
     }
 

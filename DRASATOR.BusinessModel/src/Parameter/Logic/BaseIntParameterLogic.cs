@@ -137,7 +137,7 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
       var scaledValue = (value * factor) + offset;
       var truncatedValue = (long)(scaledValue);
 
-      return (double)truncatedValue;
+      return truncatedValue;
     }
 
     public override object ConvertFromDisplayValueToValue(IParameterDataSet dataSet, ParameterDescriptor parameterDescriptor, string displayValue)

@@ -260,7 +260,7 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
                         // value makes Convert.ToUInt32 throw OverflowException.
                         uint expectedValue = Convert.ToUInt32(((EnumDataObjectDescriptor)dependencyCondition.DependentOnDataObject).Enumeration.Items.Find(item => item.ItemId == dependencyCondition.CompareValue).Ordinal);
                         uint actualValue = Convert.ToUInt32(valueFromDataSet);
-                        return dependencyCondition.DependencyOperator.CompareValues((uint)actualValue, (uint)expectedValue);
+                        return dependencyCondition.DependencyOperator.CompareValues(actualValue, expectedValue);
                     }
                 default:
                     // Any operator not listed above is rejected rather than treated as false.
@@ -321,7 +321,7 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
             EnumDataObjectDescriptor enumDataObject = GetEnumDataObject(enumParameterDescriptor);
             // The ordinal must belong to one of the enumeration items; it is written unchanged,
             // not as an index into the item list.
-            EnumerationItemDescriptor item = enumDataObject.Enumeration.Items.FirstOrDefault(item1 => item1.Ordinal == ordinal);
+            EnumerationItemDescriptor item = enumDataObject.Enumeration.Items.FirstOrDefault(enumerationItem => enumerationItem.Ordinal == ordinal);
             
             if (item == null)
             {

@@ -48,9 +48,7 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
     /// </summary>
     public string ConvertFromValueToCultureInvariantDisplayValue(IParameterDataSet dataSet, ParameterDescriptor parameterDescriptor, object value)
     {
-      var convertScalarToDisplayValue = SemicolonSeparatedValues.ToString((List<UInt16>)value);
-
-      return convertScalarToDisplayValue;
+      return SemicolonSeparatedValues.ToString((List<UInt16>)value);
     }
 
     public string ConvertFromValueToDisplayValue(IParameterDataSet dataSet, ParameterDescriptor parameterDescriptor, object value)

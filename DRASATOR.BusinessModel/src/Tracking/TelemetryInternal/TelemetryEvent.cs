@@ -26,12 +26,11 @@ namespace DRASATOR.BusinessModel.Tracking.TelemetryInternal
 		public virtual XDocument CreateXDocument( )
 		{
 			XDeclaration declaration = new XDeclaration( "1.0", "utf-8", "yes" );
-			var doc = new XDocument( declaration, new XElement( "Telemetry",
+			return new XDocument( declaration, new XElement( "Telemetry",
 				new XElement( "EventId", EventId ),
 				new XElement( "Timestamp", Timestamp.ToString( "o" ) ),
 				new XElement( "Data", CreateEventDataElements( ) ) )
 			);
-			return doc;
 		}
 
 		protected IDictionary<string, object> EventData => mEventData;

@@ -194,13 +194,13 @@ namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
 
     int canID = -1;
     // The HMI of a pump drive is addressed by CanId; anything else is addressed by UserId.
-    if ((mSubDevice as DRASATORSubDevice).Address.IsHmiOfPumpDrive)
+    if (mSubDevice.Address.IsHmiOfPumpDrive)
     {
-     canID = (mSubDevice as DRASATORSubDevice).Address.CanId;
+     canID = mSubDevice.Address.CanId;
     }
     else
     {
-     canID = (mSubDevice as DRASATORSubDevice).Address.UserId;
+     canID = mSubDevice.Address.UserId;
     }
 
     ArrayList coils = new ArrayList();
@@ -237,13 +237,13 @@ namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
    SwitchButtonsOnOff(false);
 
    int canID = -1;
-   if ((mSubDevice as DRASATORSubDevice).Address.IsHmiOfPumpDrive)
+   if (mSubDevice.Address.IsHmiOfPumpDrive)
    {
-    canID = (mSubDevice as DRASATORSubDevice).Address.CanId;
+    canID = mSubDevice.Address.CanId;
    }
    else
    {
-    canID = (mSubDevice as DRASATORSubDevice).Address.UserId;
+    canID = mSubDevice.Address.UserId;
    }
    mOnlineManager.AcknowledgeAllAlerts(AcknowledgeAllDelegateHandler, canID);
   }
