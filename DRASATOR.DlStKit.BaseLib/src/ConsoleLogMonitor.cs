@@ -37,20 +37,17 @@ namespace DRASATOR.DlStKit.BaseLib
 
         public int Close(LogTarget Target)
         {
-            int iRet = 0;
-            return iRet;
+            return 0;
         }
 
         public int Open(LogTarget Target, ulong FilterMask, string StrParam1)
         {
-            int iRet = 0;
-            return iRet;
+            return 0;
         }
 
         public int SetLogFilterMask(LogFilter FilterMask)
         {
-            int iRet = 0;
-            return iRet;
+            return 0;
         }
 
         public LogFilter CurrentFilter

@@ -162,8 +162,7 @@ namespace LANTAVIA.Libraries
         public void Register( CObserver pObserver )
         {
             // Contains uses Equals, so the same observer is never listed twice.
-            bool isContains = m_Observers.Contains( pObserver );
-            if ( isContains )
+            if ( m_Observers.Contains( pObserver ) )
             {
                 return;
             }

@@ -11,7 +11,7 @@ namespace DTMKit.Tests
 {
     public class FdtDocumentTests
     {
-        /// <summary>A DTM on 058's standard kernel with one device type and two functions.</summary>
+        /// <summary>A DTM on Ixmetia.DTMKit's standard kernel with one device type and two functions.</summary>
         private class Host : Ixmetia.DTMKit.DTMBO
         {
             protected override Kernel MakeKernel()

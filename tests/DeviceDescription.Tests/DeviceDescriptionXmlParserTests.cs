@@ -21,7 +21,7 @@ namespace DeviceDescription.Tests
     {
         private static readonly string SamplePath = Path.Combine(TestContext.CurrentContext.TestDirectory, "SampleDeviceDescription.xml");
 
-        // The parser as 039 registers it, with the kernel's dongle rights given by the test.
+        // The parser as DRASATOR.DTMLib registers it, with the kernel's dongle rights given by the test.
         private static DeviceDescriptionXmlParser CreateParser(AccessRights dongleRights)
         {
             var logging = new Mock<ILogging>();

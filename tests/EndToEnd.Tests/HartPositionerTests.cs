@@ -6,7 +6,7 @@ namespace EndToEnd.Tests
     public partial class FrameTests
     {
         /// <summary>
-        /// The HART positioner (015) from its shipped data: offline, a value changed in its classic window is
+        /// The HART positioner (DRASATOR.HartPositioner) from its shipped data: offline, a value changed in its classic window is
         /// kept through save and load; under the HART communication DTM stand-in it goes online, uploads the
         /// table's values into its window (20), downloads a changed tag that a second upload reads back, and its
         /// login (1001) refuses a wrong password.

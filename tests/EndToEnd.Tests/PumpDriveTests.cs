@@ -4,7 +4,7 @@ using NUnit.Framework;
 namespace EndToEnd.Tests
 {
     /// <summary>
-    /// The PumpDrive 2 DTM (021 on 020/039) in the stand-in frame: commissioned and taken online by the
+    /// The PumpDrive 2 DTM (DRASATOR.PumpDrive on DRASATOR.PumpDriveLib/DRASATOR.DTMLib) in the stand-in frame: commissioned and taken online by the
     /// plug-in's scan on the Reel stand-in (pumpdrive.txt), and added offline under the comm DTM.
     /// </summary>
     public partial class FrameTests

@@ -8,7 +8,7 @@ using Ixmetia.DTMKit.FDT;
 namespace HartLib.Tests
 {
     /// <summary>
-    /// A HART DTM with the HART parameters and kernel of 005; its settings point at the test folder
+    /// A HART DTM with the HART parameters and kernel of DRASATOR.HartLib; its settings point at the test folder
     /// instead of an installed DTM.
     /// </summary>
     internal class HartHost : DRASATOR.LevelControlLib.DTMBO

@@ -8,8 +8,8 @@ using NUnit.Framework;
 namespace HartLib.Tests
 {
     /// <summary>
-    /// The HART positioner's description (015 src/Firmware/Default.xml) loaded through 005's loader,
-    /// then parameters uploaded through 005's online manager over the channel of the HART
+    /// The HART positioner's description (DRASATOR.HartPositioner/src/Firmware/Default.xml) loaded through DRASATOR.HartLib's loader,
+    /// then parameters uploaded through DRASATOR.HartLib's online manager over the channel of the HART
     /// communication DTM stand-in (stubs/HartCommDtm), answering from its table positioner.txt.
     /// </summary>
     [TestFixture, Apartment(System.Threading.ApartmentState.STA)]

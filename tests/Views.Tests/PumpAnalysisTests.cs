@@ -22,7 +22,7 @@ using NUnit.Framework;
 namespace Views.Tests
 {
     /// <summary>
-    /// 049's wizard on the data set the DTM GUI hands it (the directly connected device's part of
+    /// DRASATOR.PumpAnalyis's wizard on the data set the DTM GUI hands it (the directly connected device's part of
     /// the global edit data set); the device's answers come from a stand-in online manager.
     /// </summary>
     public class PumpAnalysisTests

@@ -295,8 +295,7 @@ namespace DRASATOR.CoESM.DTM
         {
             // The base call does the offline parameter setup and its result is passed through
             // unchanged.
-            bool erg = base.OnSetDevice(devicetype);
-            return erg;
+            return base.OnSetDevice(devicetype);
         }
     }
 }

@@ -103,10 +103,8 @@ namespace DRASATOR.DlStKit.BaseLib.Converter
         /// <returns></returns>
         public static string StringToString(string strDBLValue, int NumberOfDecimalPlaces)
         {
-            string strRet = "";
             double dblValue = ToDouble(strDBLValue);
-            strRet = DoubleToString(dblValue, NumberOfDecimalPlaces);
-            return strRet;
+            return DoubleToString(dblValue, NumberOfDecimalPlaces);
         }
 
         /// <summary>
@@ -116,11 +114,9 @@ namespace DRASATOR.DlStKit.BaseLib.Converter
         /// </summary>
         public static double CutTo(double dblIn, int NumberOfDecimalPlaces)
         {
-            double retValue = 0.0;
             int i = Convert.ToInt32(Math.Pow(10.0, (double)NumberOfDecimalPlaces));
             int iv = ((int)(dblIn * i));
-            retValue = (double)iv / (double)i;
-            return retValue;
+            return (double)iv / (double)i;
         }
      }
 }

@@ -328,7 +328,6 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
         /// </summary>
         public static int CreateSAPList()
         {
-            int ReturnStateCode = -1;
 
 
             // Columns are name, type ("NUM" or "CHAR"), unit, length, decimals and group. Units
@@ -820,8 +819,7 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
 
             // The count covers everything in the shared list, including entries from earlier
             // calls.
-            ReturnStateCode = SAPAttributeUnitInfoList.Count;
-            return ReturnStateCode;
+            return SAPAttributeUnitInfoList.Count;
         }
 
 

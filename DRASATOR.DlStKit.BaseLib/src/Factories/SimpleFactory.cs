@@ -48,7 +48,7 @@ namespace DRASATOR.DlStKit.BaseLib.Factories
             {
                 // releaseObject takes a ref object, so this must be passed through a local
                 // variable.
-                object tmpObj = (object)this;
+                object tmpObj = this;
                 (mParent as IObjectFactory).releaseObject(ref tmpObj);
             }
         }

@@ -23,9 +23,7 @@ namespace DRASATOR.DlStKit.BaseLib.MultiLanguage
         public int Get(ref string Value, string Name, int LanguageID)
         {
             // resolve language:
-            int iRet = -1;
-            iRet = Get(ref Value, Name, LanguageID, "");
-            return iRet;
+            return Get(ref Value, Name, LanguageID, "");
         }
         public int Get(ref string Value, string Name, int LanguageID, string Version)
         {
@@ -56,9 +54,7 @@ namespace DRASATOR.DlStKit.BaseLib.MultiLanguage
         // ISetMultiLanguageText:
         public int Set(string Value, string Name, int LanguageID)
         {
-            int iRet = -1;
-            iRet = Set(Value, Name, LanguageID, "0.0.0.0");
-            return iRet;
+            return Set(Value, Name, LanguageID, "0.0.0.0");
         }
         public int Set(string Value, string Name, int LanguageID, string Version)
         {

@@ -119,7 +119,7 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
         }
         public int getAsInt(string strName, int iDefaultValue)
         {
-            int iRet = (int)iDefaultValue;
+            int iRet = iDefaultValue;
             string strValue = getAsString(strName, "0");
             try
             {

@@ -87,7 +87,7 @@ namespace DRASATOR.DlStKit.IBaseLib.Parameter
         Privat9 = 21,
         Privat10 = 22,
         /// <summary>
-        /// The device's parameter sets, as 034's ParameterHandlerClient grants them to clients.
+        /// The device's parameter sets, as DRASATOR.DlStKit.BaseLib's ParameterHandlerClient grants them to clients.
         /// </summary>
         NVDefaults = 23,
         NVActual = 24,

@@ -18,8 +18,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
         /// <returns></returns>
         public double CalculateFMax(double dblFRated, double dblRatedPowerMotor, double dblPowerPoint)
         {
-            double FMax = dblFRated * Math.Pow((dblRatedPowerMotor / dblPowerPoint), (1.0 / 3.0));
-            return FMax;
+            return dblFRated * Math.Pow((dblRatedPowerMotor / dblPowerPoint), (1.0 / 3.0));
         }
     }
 }

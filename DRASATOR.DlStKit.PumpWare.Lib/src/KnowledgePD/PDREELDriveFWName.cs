@@ -85,8 +85,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
                                              NominalSpeedType Speed,
                                              string FWDate)
         {
-            string RetVal = GetFirmwareName2(Board, Size, Location, MotorPower, Speed, FWDate, false);
-            return RetVal;
+            return GetFirmwareName2(Board, Size, Location, MotorPower, Speed, FWDate, false);
         }
 
         /// <summary>

@@ -211,7 +211,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
         /// <returns></returns>
         public bool f1(double x, ref double result)
         {
-            bool retVal = true;
             result = 0;
 
             int i = 0;
@@ -223,8 +222,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
 
             x = x - X[i];
             result = 3 * A[i] * Math.Pow(x, 2) + 2 * B[i] * Math.Pow(x, 1) + C[i];
-            retVal = (x + X[i] > X[nPoints - 1]);
-            return retVal;
+            return (x + X[i] > X[nPoints - 1]);
         }
 
         #endregion Methods

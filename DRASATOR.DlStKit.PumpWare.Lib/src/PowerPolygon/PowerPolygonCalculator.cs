@@ -903,12 +903,9 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 
 		public double Interpolation(double x1, double x2, double y1, double y2, double xu)
 		{
-			double Result = 0.0;
-
 			// Straight line through two points. x 0..10, y 0..100 and xu 4 give 40. Equal x1 and
 			// x2 give Infinity or NaN.
-			Result = y1 + ((xu - x1)/(x2-x1)) * (y2 - y1);
-			return Result;
+			return y1 + ((xu - x1)/(x2-x1)) * (y2 - y1);
 		}
 
 		public double HysteresisCalculation(double Value, double HysteresisInPercent, double ValueOpt, double Rotation)

@@ -161,8 +161,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
 
 		private string StripAdditionalInfoFromDescription()
 		{
-			string retstr = "";
-			return retstr;
+			return "";
 		}
 
 

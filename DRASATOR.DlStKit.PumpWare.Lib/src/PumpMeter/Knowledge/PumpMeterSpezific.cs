@@ -948,60 +948,60 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge
 		private void doRotationRecalculation(IParameterHandler2 iParameterHandler2
 		                                     , double RotMotor, double RotPump)
 		{
-			string PargamName = "";
+			string ParamName = "";
 			double dblValue = 0.0;
 
 			// PUMP_PWR_i
 			for (int i = 0; i < MaxCurvePoints; i++) {
 				
-				PargamName = string.Format("PUMP_PWR_{0}", i);
-				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName, "", ParameterSource.PS_AppConfig));
+				ParamName = string.Format("PUMP_PWR_{0}", i);
+				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(ParamName, "", ParameterSource.PS_AppConfig));
 				dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Power
 				                                                   , dblValue, RotMotor, RotPump);
 				iParameterHandler2.SetParam(_IParameterHandlerClient
-				                            , PargamName
+				                            , ParamName
 				                            , FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PS_AppConfig);
 				
 				// FLOW_RATE_i
-				PargamName = string.Format("FLOW_RATE_{0}", i);
-				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+				ParamName = string.Format("FLOW_RATE_{0}", i);
+				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(ParamName
 				                                                              , "", ParameterSource.PS_AppConfig));
 				dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate
 				                                                   , dblValue, RotMotor, RotPump);
 				iParameterHandler2.SetParam(_IParameterHandlerClient
-				                            , PargamName
+				                            , ParamName
 				                            , FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PS_AppConfig);
 				
 				// DSCHRG_HEAD_i
-				PargamName = string.Format("DSCHRG_HEAD_{0}", i);
-				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+				ParamName = string.Format("DSCHRG_HEAD_{0}", i);
+				dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(ParamName
 				                                                              , "", ParameterSource.PS_AppConfig));
 				dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Head
 				                                                   , dblValue, RotMotor, RotPump);
 				iParameterHandler2.SetParam(_IParameterHandlerClient
-				                            , PargamName, FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PS_AppConfig);
+				                            , ParamName, FloatConverter.DoubleToString(dblValue, 3), ParameterSource.PS_AppConfig);
 			}
 
 			// DSCHRG_HEAD_OPT
-			PargamName = "DSCHRG_HEAD_OPT";
-			dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+			ParamName = "DSCHRG_HEAD_OPT";
+			dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(ParamName
 			                                                              , "", ParameterSource.PS_AppConfig));
 			dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.Head
 			                                                   , dblValue, RotMotor, RotPump);
 			// The optimum values are written with default ToString, while the curve points use
 			// three decimals.
 			iParameterHandler2.SetParam(_IParameterHandlerClient
-			                            , PargamName
+			                            , ParamName
 			                            , dblValue.ToString(), ParameterSource.PS_AppConfig);
 
 			// DSCHRG_FLOW_OPT
-			PargamName = "DSCHRG_FLOW_OPT";
-			dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(PargamName
+			ParamName = "DSCHRG_FLOW_OPT";
+			dblValue = FloatConverter.ToDouble(_IParameterHandler.GetParam(ParamName
 			                                                              , "", ParameterSource.PS_AppConfig));
 			dblValue = DRASATORHeadCurveCorrector.ConvertPointValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate
 			                                                   , dblValue, RotMotor, RotPump);
 			iParameterHandler2.SetParam(_IParameterHandlerClient
-			                            , PargamName
+			                            , ParamName
 			                            , dblValue.ToString(), ParameterSource.PS_AppConfig);
 		}
 		

@@ -14,12 +14,12 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 
 		public List<string> ErrorMessages { get; private set; }
 
-		private readonly DRASATORHeadCurveCorrector mDrasatorDrasatorHeadCurveCorrector;
+		private readonly DRASATORHeadCurveCorrector mHeadCurveCorrector;
 
-		public CurveCorrectionCalculator(DRASATORHeadCurveCorrector drasatorDrasatorHeadCurveCorrector)
+		public CurveCorrectionCalculator(DRASATORHeadCurveCorrector headCurveCorrector)
 		{
 			ErrorMessages = new List<string>();
-			mDrasatorDrasatorHeadCurveCorrector = drasatorDrasatorHeadCurveCorrector;
+			mHeadCurveCorrector = headCurveCorrector;
 		}
 
 		/// <summary>
@@ -31,17 +31,17 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 		{
 			try
 			{
-				if (paramIdCalculatedValue["3-9-4"].HasValue) mDrasatorDrasatorHeadCurveCorrector.fN = paramIdCalculatedValue["3-9-4"].Value; //Rated speed
-				if (paramIdCalculatedValue["3-9-3"].HasValue) mDrasatorDrasatorHeadCurveCorrector.nMotN = paramIdCalculatedValue["3-9-3"].Value; //rated number motor revolutions
-				if (paramIdCalculatedValue["3-8-6"].HasValue) mDrasatorDrasatorHeadCurveCorrector.npPN = paramIdCalculatedValue["3-8-6"].Value; //num poles selected motor, pole-pairs
-				if (paramIdCalculatedValue["3-9-2"].HasValue) mDrasatorDrasatorHeadCurveCorrector.pMotN = paramIdCalculatedValue["3-9-2"].Value; //power of selected motor, rated value
+				if (paramIdCalculatedValue["3-9-4"].HasValue) mHeadCurveCorrector.fN = paramIdCalculatedValue["3-9-4"].Value; //Rated speed
+				if (paramIdCalculatedValue["3-9-3"].HasValue) mHeadCurveCorrector.nMotN = paramIdCalculatedValue["3-9-3"].Value; //rated number motor revolutions
+				if (paramIdCalculatedValue["3-8-6"].HasValue) mHeadCurveCorrector.npPN = paramIdCalculatedValue["3-8-6"].Value; //num poles selected motor, pole-pairs
+				if (paramIdCalculatedValue["3-9-2"].HasValue) mHeadCurveCorrector.pMotN = paramIdCalculatedValue["3-9-2"].Value; //power of selected motor, rated value
 
 				// Init must come after the rating values are set and before any setValue call.
-				mDrasatorDrasatorHeadCurveCorrector.Init(MaxPoints);
+				mHeadCurveCorrector.Init(MaxPoints);
 
-				// Loop bound must stay equal to MaxPoints; point i maps to ids ending in i + 1,
+				// Point i maps to ids ending in i + 1,
 				// e.g. i = 0 gives "3-4-1-1", "3-4-2-1", "3-4-3-1".
-				for (var i = 0; i < 7; i++)
+				for (var i = 0; i < MaxPoints; i++)
 				{
 					var qId = $"3-4-1-{i + 1}";
 					var hId = $"3-4-2-{i + 1}";
@@ -49,16 +49,16 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 
 					// Values are passed as text via ToString with the current culture; null points
 					// are skipped and keep whatever Init set.
-					if (paramIdCalculatedValue[qId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, i, paramIdCalculatedValue[qId].Value.ToString()); //flow
-					if (paramIdCalculatedValue[hId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, i, paramIdCalculatedValue[hId].Value.ToString()); //head
-					if (paramIdCalculatedValue[pId].HasValue) mDrasatorDrasatorHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, i, paramIdCalculatedValue[pId].Value.ToString()); //power
+					if (paramIdCalculatedValue[qId].HasValue) mHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.FlowRate, i, paramIdCalculatedValue[qId].Value.ToString()); //flow
+					if (paramIdCalculatedValue[hId].HasValue) mHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Head, i, paramIdCalculatedValue[hId].Value.ToString()); //head
+					if (paramIdCalculatedValue[pId].HasValue) mHeadCurveCorrector.setValue(DRASATORHeadCurveCorrector.ConvertionType.Power, i, paramIdCalculatedValue[pId].Value.ToString()); //power
 
 				}
 
-				mDrasatorDrasatorHeadCurveCorrector.calculateCurves();
+				mHeadCurveCorrector.calculateCurves();
 				// Corrector errors are appended, not replaced, so messages accumulate across
 				// repeated calls.
-				ErrorMessages.AddRange(mDrasatorDrasatorHeadCurveCorrector.ErrorMessages);
+				ErrorMessages.AddRange(mHeadCurveCorrector.ErrorMessages);
 			}
 			catch (Exception e)
 			{
@@ -74,37 +74,37 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 			switch (paramterInternalId)
 			{
 				//single value parameters
-				case "3-9-4": return mDrasatorDrasatorHeadCurveCorrector.fN;
-				case "3-9-3": return mDrasatorDrasatorHeadCurveCorrector.nMotN;
-				case "3-8-6": return mDrasatorDrasatorHeadCurveCorrector.npPN;
-				case "3-9-2": return mDrasatorDrasatorHeadCurveCorrector.pMotN;
+				case "3-9-4": return mHeadCurveCorrector.fN;
+				case "3-9-3": return mHeadCurveCorrector.nMotN;
+				case "3-8-6": return mHeadCurveCorrector.npPN;
+				case "3-9-2": return mHeadCurveCorrector.pMotN;
 
 				//flow
-				case "3-4-1-1": return mDrasatorDrasatorHeadCurveCorrector.qAggr[0];
-				case "3-4-1-2": return mDrasatorDrasatorHeadCurveCorrector.qAggr[1];
-				case "3-4-1-3": return mDrasatorDrasatorHeadCurveCorrector.qAggr[2];
-				case "3-4-1-4": return mDrasatorDrasatorHeadCurveCorrector.qAggr[3];
-				case "3-4-1-5": return mDrasatorDrasatorHeadCurveCorrector.qAggr[4];
-				case "3-4-1-6": return mDrasatorDrasatorHeadCurveCorrector.qAggr[5];
-				case "3-4-1-7": return mDrasatorDrasatorHeadCurveCorrector.qAggr[6];
+				case "3-4-1-1": return mHeadCurveCorrector.qAggr[0];
+				case "3-4-1-2": return mHeadCurveCorrector.qAggr[1];
+				case "3-4-1-3": return mHeadCurveCorrector.qAggr[2];
+				case "3-4-1-4": return mHeadCurveCorrector.qAggr[3];
+				case "3-4-1-5": return mHeadCurveCorrector.qAggr[4];
+				case "3-4-1-6": return mHeadCurveCorrector.qAggr[5];
+				case "3-4-1-7": return mHeadCurveCorrector.qAggr[6];
 
 				//head
-				case "3-4-2-1": return mDrasatorDrasatorHeadCurveCorrector.hAggr[0];
-				case "3-4-2-2": return mDrasatorDrasatorHeadCurveCorrector.hAggr[1];
-				case "3-4-2-3": return mDrasatorDrasatorHeadCurveCorrector.hAggr[2];
-				case "3-4-2-4": return mDrasatorDrasatorHeadCurveCorrector.hAggr[3];
-				case "3-4-2-5": return mDrasatorDrasatorHeadCurveCorrector.hAggr[4];
-				case "3-4-2-6": return mDrasatorDrasatorHeadCurveCorrector.hAggr[5];
-				case "3-4-2-7": return mDrasatorDrasatorHeadCurveCorrector.hAggr[6];
+				case "3-4-2-1": return mHeadCurveCorrector.hAggr[0];
+				case "3-4-2-2": return mHeadCurveCorrector.hAggr[1];
+				case "3-4-2-3": return mHeadCurveCorrector.hAggr[2];
+				case "3-4-2-4": return mHeadCurveCorrector.hAggr[3];
+				case "3-4-2-5": return mHeadCurveCorrector.hAggr[4];
+				case "3-4-2-6": return mHeadCurveCorrector.hAggr[5];
+				case "3-4-2-7": return mHeadCurveCorrector.hAggr[6];
 
 				//power
-				case "3-4-3-1": return mDrasatorDrasatorHeadCurveCorrector.pAggr[0];
-				case "3-4-3-2": return mDrasatorDrasatorHeadCurveCorrector.pAggr[1];
-				case "3-4-3-3": return mDrasatorDrasatorHeadCurveCorrector.pAggr[2];
-				case "3-4-3-4": return mDrasatorDrasatorHeadCurveCorrector.pAggr[3];
-				case "3-4-3-5": return mDrasatorDrasatorHeadCurveCorrector.pAggr[4];
-				case "3-4-3-6": return mDrasatorDrasatorHeadCurveCorrector.pAggr[5];
-				case "3-4-3-7": return mDrasatorDrasatorHeadCurveCorrector.pAggr[6];
+				case "3-4-3-1": return mHeadCurveCorrector.pAggr[0];
+				case "3-4-3-2": return mHeadCurveCorrector.pAggr[1];
+				case "3-4-3-3": return mHeadCurveCorrector.pAggr[2];
+				case "3-4-3-4": return mHeadCurveCorrector.pAggr[3];
+				case "3-4-3-5": return mHeadCurveCorrector.pAggr[4];
+				case "3-4-3-6": return mHeadCurveCorrector.pAggr[5];
+				case "3-4-3-7": return mHeadCurveCorrector.pAggr[6];
 			}
 
 			return null;
