@@ -37,8 +37,7 @@ namespace DRASATOR.ExtensionPlugIn.ComInterfaces
 
         private void OnMouseMessageHandler(object sender, MouseMessageEventArgs e)
         {
-            var propagate = ShouldPropagateOutsideMouseClickMessage(e);
-            if (propagate) { OnMouseClickMessage(false); }
+            if (ShouldPropagateOutsideMouseClickMessage(e)) { OnMouseClickMessage(false); }
         }
 
         private bool ShouldPropagateOutsideMouseClickMessage(MouseMessageEventArgs e)

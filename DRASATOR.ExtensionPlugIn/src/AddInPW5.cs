@@ -442,8 +442,8 @@ namespace DRASATOR.ExtensionPlugIn
                     return;
                 }
                 var viewModel = new UpdateCheckViewModel(Localization, newUpdate);
-                var window2 = new DownloadUpdateForm(Localization, viewModel);
-                window2.ShowDialog(new HwndWindow(Process.GetCurrentProcess().MainWindowHandle));
+                var downloadUpdateForm = new DownloadUpdateForm(Localization, viewModel);
+                downloadUpdateForm.ShowDialog(new HwndWindow(Process.GetCurrentProcess().MainWindowHandle));
             }
             catch (Exception exception)
             {

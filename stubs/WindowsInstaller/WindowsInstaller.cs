@@ -1,6 +1,6 @@
-// Stands in for the Windows Installer automation type library (interop types) as 003 DTMSetup
+// Stands in for the Windows Installer automation type library (interop types) as DTMSetup
 // calls it. Interfaces only: the installer object comes from COM (ProgId "WindowsInstaller.Installer"),
-// which Mono can't activate, so nothing implements them here. Constants stays in 003 itself.
+// which Mono can't activate, so nothing implements them here. Constants stays in DTMSetup itself.
 using System.Collections;
 
 namespace WindowsInstaller

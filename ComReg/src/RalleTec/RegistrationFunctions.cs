@@ -378,8 +378,7 @@ namespace RalleTec
 							if(id !=null)
 							{
 								object val = id.GetValue("");
-								string currID = Convert.ToString(val);
-								return currID;
+								return Convert.ToString(val);
 							}
 						}
 						catch(System.Exception ex)

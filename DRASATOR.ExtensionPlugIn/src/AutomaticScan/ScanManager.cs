@@ -73,7 +73,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
             var comPorts = DeviceAndComPortDetector.AutoDetectCOMPort
                 ? ComPortUtils.GetAvailableComPorts()
                 : GetConfiguredCOMPorts();
-            return Enumerable.ToList(Enumerable.Distinct(Enumerable.Where(Enumerable.Concat(defaultPort, comPorts), port => port != "NO DEFAULT COM PORT")));
+            return Enumerable.ToList(Enumerable.Distinct(Enumerable.Where(Enumerable.Concat(defaultPort, comPorts), port => port != ComPortUtils.NoDefaultComPort)));
         }
 
         private static IEnumerable<string> GetConfiguredCOMPorts() => Enumerable.Select(Configurations.COMPorts, x => x.Value);
@@ -102,7 +102,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
                 // In auto-detect mode there is no default port, so the placeholder is passed on
                 // and later filtered out. The same value is also formatted into the "no device
                 // connected" message.
-                string defaultComPort = DeviceAndComPortDetector.AutoDetectCOMPort ? "NO DEFAULT COM PORT" : DeviceAndComPortDetector.ReadDefaultComPortFromRegistry();
+                string defaultComPort = DeviceAndComPortDetector.AutoDetectCOMPort ? ComPortUtils.NoDefaultComPort : DeviceAndComPortDetector.ReadDefaultComPortFromRegistry();
                 IList<string> allCOMPorts = GetAllCOMPorts(defaultComPort);
                 // Ports are scanned in order. The loop stops early only when a device was found
                 // and the configuration asks to stop after the first one.

@@ -302,8 +302,7 @@ namespace DTMSetup
 
             if (m.Success)
             {
-                String matchedText = m.Groups["dtmname"].Value;
-                return matchedText;
+                return m.Groups["dtmname"].Value;
             }
             return "";
         } 

@@ -301,7 +301,7 @@ namespace DRASATOR.Servicetool.Setup.Installer.Wix
 		{
             // The bootstrapper application is expected to also implement IShell; otherwise this
             // cast throws.
-            if (_isRebootRequired && ((IShell)(object)_bootstrapperApplication).AskUserToPerformReboot())
+            if (_isRebootRequired && ((IShell)_bootstrapperApplication).AskUserToPerformReboot())
                 shutdownEventArgs.Result = Result.Restart;
 		}
 

@@ -78,7 +78,7 @@ namespace DTMSetup.ArgumentParser
             get {
                 // StringDictionary keys are case-insensitive and a missing key gives null, which
                 // callers use to mean "option not given".
-                return (string)mParameters[Param];
+                return mParameters[Param];
             }
         }
 

@@ -38,7 +38,7 @@ namespace DTMSetup.MSI
         private Database InitDatabase(string msiFile)
         {
             // Opened read-only; the file name is resolved against the current directory.
-            return mInstaller.OpenDatabase(msiFile, (object)MsiOpenDatabaseMode.msiOpenDatabaseModeReadOnly);
+            return mInstaller.OpenDatabase(msiFile, MsiOpenDatabaseMode.msiOpenDatabaseModeReadOnly);
         }
 
         private void InitInfo(string msiFileName)
