@@ -86,7 +86,7 @@ namespace DRASATOR.DTMLib
 						if (deviceTable.IsAvailable && (deviceTable is IDevicesMain devicesMain))
 						{
 							latestCompatibilityVersion = devicesMain.GetDeviceDirectlyConnected().CompatibilityVersion;
-							deviceInstances.AddRange(GoingOnlineDeviceValidator.CreateDeviceInstances(((IDevices)deviceTable).Devices.Cast<IDeviceMain3>()));
+							deviceInstances.AddRange(GoingOnlineDeviceValidator.CreateDeviceInstances(deviceTable.Devices.Cast<IDeviceMain3>()));
 						}
 					}
 				}

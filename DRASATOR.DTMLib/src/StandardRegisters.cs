@@ -285,7 +285,7 @@ namespace DRASATOR.DTMLib
         P_HYD_DATA_6 = 196608 + 48 + 6,
         P_HYD_DATA_7 = 196608 + 48 + 7,
 
-        // Pump system analysis (049): this project's own assignment (base 0x30100), since no device data in the tree gives these numbers.
+        // Pump system analysis (DRASATOR.PumpAnalyis): this project's own assignment (base 0x30100), since no device data in the tree gives these numbers.
         PumpInfo_StableRatedFlow = 0x30100 + 0,
         PumpInfo_StablePointFlow1 = 0x30100 + 1,
         PumpInfo_StablePointFlow2 = 0x30100 + 2,

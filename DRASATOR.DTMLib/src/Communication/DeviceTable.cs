@@ -309,7 +309,7 @@ namespace DRASATOR.DTMLib.Communication
                     {
                         // Copies are returned so that callers cannot change the serial numbers
                         // held in the table.
-                        serialnumbers.Add((SerialNumber)fieldbusEntry.SerialNumber.Copy());
+                        serialnumbers.Add(fieldbusEntry.SerialNumber.Copy());
                     }
                 }
             }
@@ -332,7 +332,7 @@ namespace DRASATOR.DTMLib.Communication
                     int userId = driveEntry.UserId + 8;
                     if (this.GetDeviceTableEntryByUserId(userId) == null)
                     {
-                        serialnumbers.Add((SerialNumber)driveEntry.SerialNumber.Copy());
+                        serialnumbers.Add(driveEntry.SerialNumber.Copy());
                     }
                 }
             }

@@ -724,7 +724,7 @@ namespace DRASATOR.DTMLib.Communication
             {
                 // The raw value is scaled and normalised to a dot decimal, whatever the culture.
                 // For example, 12345 with factor 0.0001 becomes "1.2345".
-                return Convert.ToString((double)iParameterSetId * factor).Replace(",", ".");
+                return Convert.ToString(iParameterSetId * factor).Replace(",", ".");
             }
             // Only a NACK marks the DDF invalid. A timeout without a NACK does not.
             isDDFInvalid = (nackErrorCode != NACKErrorCode.NO_NACK);

@@ -210,13 +210,13 @@ namespace DRASATOR.DTMLib.Controls
 
 		private ArrayList GetDownloadParms()
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList downloadParms = new ArrayList();
 			foreach (object obj in this.CurrentStage.FunctionInputParameters)
 			{
 				Parameter value = (Parameter)obj;
-				arrayList.Add(value);
+				downloadParms.Add(value);
 			}
-			return arrayList;
+			return downloadParms;
 		}
 
 		private void SetHeadline(ref int firstRow, string inputOutputSting)
@@ -239,9 +239,9 @@ namespace DRASATOR.DTMLib.Controls
 			// Entries are sorted by key, each preceded by "|", and labels that are null are
 			// skipped. Keys {2:"B", 1:"A"} give "|A|B".
 			string text = "";
-			ArrayList arrayList = new ArrayList(enumeration.Keys);
-			arrayList.Sort();
-			foreach (long key in arrayList)
+			ArrayList sortedKeys = new ArrayList(enumeration.Keys);
+			sortedKeys.Sort();
+			foreach (long key in sortedKeys)
 			{
 				Ixmetia.Common.Localization.Label label = enumeration[key];
 				if (label != null)
@@ -376,12 +376,12 @@ namespace DRASATOR.DTMLib.Controls
 			if (parametersWhereDependencyIsTrue.Count > 0)
 			{
 				this.SetupGridRowsAndCols(parametersWhereDependencyIsTrue.Count);
-				int num = 0;
+				int firstRow = 0;
 				if (this.CurrentStage.IsEnabled)
 				{
-					this.SetHeadline(ref num, "Output");
+					this.SetHeadline(ref firstRow, "Output");
 				}
-				this.BuildGrid(num, this.CurrentStage.FunctionOutputParameters, false);
+				this.BuildGrid(firstRow, this.CurrentStage.FunctionOutputParameters, false);
 				this.UpdateButtonsVisibility(false);
 				if (this.IsLastStage())
 				{
@@ -399,16 +399,16 @@ namespace DRASATOR.DTMLib.Controls
 
 		private ArrayList GetParametersWhereDependencyIsTrue(ArrayList parameters)
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList parametersWhereDependencyIsTrue = new ArrayList();
 			foreach (object obj in parameters)
 			{
 				Parameter parameter = (Parameter)obj;
 				if (parameter.Dependency.CompareDependencyValue(this.mOnlineDataset))
 				{
-					arrayList.Add(parameter);
+					parametersWhereDependencyIsTrue.Add(parameter);
 				}
 			}
-			return arrayList;
+			return parametersWhereDependencyIsTrue;
 		}
 
 		private void UpdateButtonsVisibility(bool isInputView)
@@ -431,7 +431,7 @@ namespace DRASATOR.DTMLib.Controls
 
 		private ArrayList GetUploadParameters(ArrayList parameters)
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList uploadParameters = new ArrayList();
 			try
 			{
 				if (parameters.Count > 0)
@@ -441,14 +441,14 @@ namespace DRASATOR.DTMLib.Controls
 						Parameter parameter = (Parameter)obj;
 						if (parameter.DoFunctionParamUpload)
 						{
-							arrayList.Add(parameter);
+							uploadParameters.Add(parameter);
 						}
 						// A parameter that another parameter depends on is uploaded too.
 						// GetParametersWhereDependencyIsTrue evaluates dependencies against the
 						// dataset once the upload has finished.
-						if (parameter.Dependency.DependencyOnParameter != null && !arrayList.Contains(parameter.Dependency.DependencyOnParameter))
+						if (parameter.Dependency.DependencyOnParameter != null && !uploadParameters.Contains(parameter.Dependency.DependencyOnParameter))
 						{
-							arrayList.Add(parameter.Dependency.DependencyOnParameter);
+							uploadParameters.Add(parameter.Dependency.DependencyOnParameter);
 						}
 					}
 				}
@@ -457,7 +457,7 @@ namespace DRASATOR.DTMLib.Controls
 			{
 				this.mBO.Kernel.OnError(string.Empty, ex);
 			}
-			return arrayList;
+			return uploadParameters;
 		}
 
 		private void OnInputParamsUploadFinished(object sender, UpDownloadFinishedEventArgs e)
@@ -502,12 +502,12 @@ namespace DRASATOR.DTMLib.Controls
 				// nothing, internal stage 2 is displayed as stage 1.
 				this.mCurrentStageNumberDisplayed++;
 				this.SetupGridRowsAndCols(visibleInputParameters.Count);
-				int num = 0;
+				int firstRow = 0;
 				if (this.CurrentStage.IsEnabled)
 				{
-					this.SetHeadline(ref num, "Input");
+					this.SetHeadline(ref firstRow, "Input");
 				}
-				this.BuildGrid(num, visibleInputParameters, true);
+				this.BuildGrid(firstRow, visibleInputParameters, true);
 				this.UpdateButtonsVisibility(true);
 				return;
 			}
@@ -516,16 +516,16 @@ namespace DRASATOR.DTMLib.Controls
 
 		private ArrayList GetVisibleInputParameters(ArrayList parameters)
 		{
-			ArrayList arrayList = new ArrayList();
+			ArrayList visibleInputParameters = new ArrayList();
 			foreach (object obj in parameters)
 			{
 				Parameter parameter = (Parameter)obj;
 				if (parameter.IsVisibleInFunctionStage)
 				{
-					arrayList.Add(parameter);
+					visibleInputParameters.Add(parameter);
 				}
 			}
-			return arrayList;
+			return visibleInputParameters;
 		}
 
 		private void SetupGridRowsAndCols(int rowCount)
@@ -603,7 +603,7 @@ namespace DRASATOR.DTMLib.Controls
 					for (int i = this.CurrentStage.IsEnabled ? 1 : 0; i < this.paramGrid.Rows.Count; i++)
 					{
 						uint slotAddress = (uint)this.paramGrid.Rows[i].UserData;
-						Parameter parameter = (((Ixmetia.DTMKit.Engine.Kernel)this.mKernel).Parameters as Parameters).Manager.GetParameter(slotAddress);
+						Parameter parameter = (this.mKernel.Parameters as Parameters).Manager.GetParameter(slotAddress);
 						object fromGrid = this.paramGrid[i, 1];
 						string cellText = fromGrid as string;
 						bool isValid = false;

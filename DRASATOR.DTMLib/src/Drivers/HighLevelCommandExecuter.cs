@@ -81,7 +81,7 @@ namespace DRASATOR.DTMLib.Drivers
         {
             // The progress bar is taken from channel 0; if that channel is no IProgressBar the
             // field stays null and progress bar updates are skipped.
-            return ((Ixmetia.DTMKit.Engine.Kernel) mKernel).Channels.Get(0) as IProgressBar;
+            return mKernel.Channels.Get(0) as IProgressBar;
         }
 
         protected void PerformProgressBarValue(int value, int max, string description)

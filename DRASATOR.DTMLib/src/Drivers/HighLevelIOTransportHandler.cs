@@ -24,7 +24,7 @@ namespace DRASATOR.DTMLib.Drivers
 
         protected HighLevelIOTransportHandler(IIOJobManager ioJobManager, KitLogger ioResultLogger, Ixmetia.DTMKit.Engine.Kernel kernel,
             string uniqueName)
-            : base(ioJobManager, true, ioResultLogger, kernel, (IDriver)null)
+            : base(ioJobManager, true, ioResultLogger, kernel, null)
         {
             mUniqueName = uniqueName;
         }

@@ -860,7 +860,7 @@ namespace DRASATOR.DTMLib.Engine
             {
                 foreach (DRASATORSubDevice subDevice in kernel.AllSubDevices)
                 {
-                    if (subDevice.IsEnabled && ((Ixmetia.DTMKit.DeviceDescription.Manager)parameters.DRASATORManager).Views[subDevice.NSubDev] is DeviceView view && view.Binary != null)
+                    if (subDevice.IsEnabled && parameters.DRASATORManager.Views[subDevice.NSubDev] is DeviceView view && view.Binary != null)
                     {
                         sb.Append("<Binary subDeviceIndex=\"" + subDevice.NSubDev + "\" version=\"" + view.DeviceFirmwareVersion + "\">");
                         sb.Append("<parameter>" + Ixmetia.DTMKit.XML.Util.ToString(view.Binary.ParameterFile) + "</parameter>");

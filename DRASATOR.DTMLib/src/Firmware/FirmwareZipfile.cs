@@ -242,7 +242,7 @@ namespace DRASATOR.DTMLib.Firmware
         {
           return 1;
         }
-        else if ((object)this == obj)
+        else if (this == obj)
         {
           return 0;
         }

@@ -138,11 +138,11 @@ namespace DRASATOR.DTMLib.Loader
         ParameterValue parameterValue = manager.InstanceDataSet.Read(p);
         if (parameterValue != null)
         {
-          string str = "";
+          string checkInfo = "";
           // Check fills the message text; a failure is reported but the parameter stays loaded.
           // The slot address is shown in hexadecimal.
-          if (!parameterValue.Check(ref str))
-            this.ShowError(string.Format("Parse-Error: The parameter '{0}' with the internalID '{1}' is invalid ((factory-)value is not in definition range)! : {2}", p.Label.Text.Value, p.SlotAddress.ToString("X"), str));
+          if (!parameterValue.Check(ref checkInfo))
+            this.ShowError(string.Format("Parse-Error: The parameter '{0}' with the internalID '{1}' is invalid ((factory-)value is not in definition range)! : {2}", p.Label.Text.Value, p.SlotAddress.ToString("X"), checkInfo));
         }
       }
     }
@@ -365,8 +365,8 @@ namespace DRASATOR.DTMLib.Loader
           FailureConfigEntry config = _paramManager.LoadFailure(failureNode);
           if (config != null)
           {
-            string str = XML.Util.Attr(failureNode, "devType");
-            config.IsEnabledForThisSubdevice = CheckLoadXmlElementForSubdevice(_devtype, str);
+            string devtypeFailure = XML.Util.Attr(failureNode, "devType");
+            config.IsEnabledForThisSubdevice = CheckLoadXmlElementForSubdevice(_devtype, devtypeFailure);
             config.MessageID = Convert.ToInt64(messageId++);
             string Index = XML.Util.Attr(failureNode, "id");
             string id = XML.Util.Attr(failureNode, "messageRef");
@@ -495,19 +495,19 @@ namespace DRASATOR.DTMLib.Loader
           XmlNode selectionNameNode = menuItemNode.SelectSingleNode("selectionParameter/@selectionName");
           if (selectionNameNode != null && selectionNameNode.Value != null)
           {
-            string str = selectionNameNode.Value;
-            if (str.Length > 0)
+            string selectionName = selectionNameNode.Value;
+            if (selectionName.Length > 0)
             {
               // A selectionName given as an XPath such as "...selection[@id='X']" is cut down to
               // the text between the first and last quote, giving "X".
-              int firstQuote = str.IndexOf("'");
+              int firstQuote = selectionName.IndexOf("'");
               if (firstQuote >= 0)
               {
-                int lastQuote = str.LastIndexOf("'");
+                int lastQuote = selectionName.LastIndexOf("'");
                 if (lastQuote >= 0 && lastQuote > firstQuote)
-                  str = str.Substring(firstQuote + 1, lastQuote - firstQuote - 1);
+                  selectionName = selectionName.Substring(firstQuote + 1, lastQuote - firstQuote - 1);
               }
-              return str;
+              return selectionName;
             }
           }
         }
@@ -555,9 +555,9 @@ namespace DRASATOR.DTMLib.Loader
     private void LoadDependencyInfo(Dependency dependency, XmlNode nodeWithDependencyInfo)
     {
       string dependencyType = XML.Util.Attr(nodeWithDependencyInfo, "dependency_type");
-      string s = XML.Util.Attr(nodeWithDependencyInfo, "dependency_value");
+      string dependencyValue = XML.Util.Attr(nodeWithDependencyInfo, "dependency_value");
       dependency.DependencyOperator = this.GetDependencyComparisonType(dependencyType);
-      dependency.DependencyValue = Convert.ToInt32(s);
+      dependency.DependencyValue = Convert.ToInt32(dependencyValue);
     }
 
     private DependencyType GetDependencyComparisonType(string dependencyType)
@@ -616,12 +616,12 @@ namespace DRASATOR.DTMLib.Loader
       {
         try
         {
-          string s1 = XML.Util.Attr(_node, "accessFromServiceInterface");
+          string accessFromServiceInterface = XML.Util.Attr(_node, "accessFromServiceInterface");
           string devtypeDeviceDescription = XML.Util.Attr(_node, "devType");
           // Menu items are loaded when accessFromServiceInterface is missing or exactly "true"
           // (case-sensitive) and the devType filter accepts them. Items come before subsections,
           // so parameter order within a group follows the file.
-          if ((s1.Length == 0 || s1.Equals("true")) && this.CheckLoadXmlElementForSubdevice(_devtype, devtypeDeviceDescription))
+          if ((accessFromServiceInterface.Length == 0 || accessFromServiceInterface.Equals("true")) && this.CheckLoadXmlElementForSubdevice(_devtype, devtypeDeviceDescription))
             this.LoadParameter(_identifier, _paramManager, view, _parentGroup, _xmlfile, _node, accessReadRightsMenu);
         }
         catch (Exception ex)
@@ -762,14 +762,14 @@ namespace DRASATOR.DTMLib.Loader
         {
           parameter.DeviceDataType = this.LoadParameterDataType(_node);
           parameter.Domain = XMLParameterLoader.LoadParameterDomain(_node);
-          string s1 = XML.Util.Attr(xmlNodeList[0], "resetAfterChange");
+          string resetAfterChange = XML.Util.Attr(xmlNodeList[0], "resetAfterChange");
           // These flags default to false when missing; a value other than "true" or "false" throws
           // in bool.Parse and drops the parameter.
-          parameter.ResetAfterChange = s1.Length <= 0 ? false : bool.Parse(s1);
-          string s2 = XML.Util.Attr(xmlNodeList[0], "reloadData");
-          parameter.DoCompleteUploadAfterDownload = s2.Length <= 0 ? false : bool.Parse(s2);
-          string s3 = XML.Util.Attr(xmlNodeList[0], "changeWhileRunning");
-          parameter.CheckCanBeChanged = s3.Length <= 0 ? false : bool.Parse(s3);
+          parameter.ResetAfterChange = resetAfterChange.Length <= 0 ? false : bool.Parse(resetAfterChange);
+          string reloadData = XML.Util.Attr(xmlNodeList[0], "reloadData");
+          parameter.DoCompleteUploadAfterDownload = reloadData.Length <= 0 ? false : bool.Parse(reloadData);
+          string changeWhileRunning = XML.Util.Attr(xmlNodeList[0], "changeWhileRunning");
+          parameter.CheckCanBeChanged = changeWhileRunning.Length <= 0 ? false : bool.Parse(changeWhileRunning);
           parameter.DeviceAddressIndex = (uint) view.SubDevice.NSubDev;
           parameter.ID = this.NextIdent(_identifier, XML.Util.Attr(_node, "number"));
           parameter.SlotAddress = this.LoadAddress(_node);
@@ -1014,10 +1014,10 @@ namespace DRASATOR.DTMLib.Loader
         uint result = 0;
         // internalId is hexadecimal with an optional "#", e.g. "#1A2" gives 418. A missing or
         // invalid value gives address 0.
-        string str = XML.Util.Attr(xmlNode, "internalId").Replace("#", "");
+        string internalIdText = XML.Util.Attr(xmlNode, "internalId").Replace("#", "");
         try
         {
-          result = Convert.ToUInt32(str, 16);
+          result = Convert.ToUInt32(internalIdText, 16);
         }
         catch (Exception ex)
         {
@@ -1093,16 +1093,16 @@ namespace DRASATOR.DTMLib.Loader
       try
       {
         TransientParameter transientParameter = new TransientParameter();
-        string s1 = XML.Util.Attr(_node, "factor");
+        string factorText = XML.Util.Attr(_node, "factor");
         double parsedFactor = 1.0;
-        if (s1 != null && s1.Length > 0)
+        if (factorText != null && factorText.Length > 0)
         {
           try
           {
             // Both "." and "," are accepted as decimal separators, e.g. "0,5" and "0.5" both give
             // 0.5. A failure keeps the factor at 1.0.
-            string str = s1.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
-            parsedFactor = Convert.ToDouble(str);
+            string localizedFactorText = factorText.Replace(".", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator).Replace(",", NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+            parsedFactor = Convert.ToDouble(localizedFactorText);
           }
           catch (Exception ex)
           {
@@ -1110,13 +1110,13 @@ namespace DRASATOR.DTMLib.Loader
           }
         }
         p.Factor = parsedFactor;
-        string s2 = XML.Util.Attr(_node, "format");
+        string formatText = XML.Util.Attr(_node, "format");
         int parsedFormat = 0;
-        if (s2 != null)
+        if (formatText != null)
         {
           try
           {
-            parsedFormat = Convert.ToInt32(s2);
+            parsedFormat = Convert.ToInt32(formatText);
           }
           catch (Exception ex)
           {
@@ -1124,13 +1124,13 @@ namespace DRASATOR.DTMLib.Loader
           }
         }
         p.Format = parsedFormat;
-        string s3 = XML.Util.Attr(_node, "offset");
+        string offsetText = XML.Util.Attr(_node, "offset");
         int parsedOffset = 0;
-        if (s3 != null)
+        if (offsetText != null)
         {
           try
           {
-            parsedOffset = Convert.ToInt32(s3);
+            parsedOffset = Convert.ToInt32(offsetText);
           }
           catch (Exception ex)
           {
@@ -1167,41 +1167,41 @@ namespace DRASATOR.DTMLib.Loader
           else
             this.ShowNodeError("The dimension this parameter refers to is not valid.\nEither there is an error in the xpath expression or the referred dimension doesn´t exist.\nPlease check your device description file!", _node);
         }
-        XmlNode xmlNode1 = _node.SelectNodes("minimum").Item(0);
-        if (xmlNode1 != null)
+        XmlNode minimumNode = _node.SelectNodes("minimum").Item(0);
+        if (minimumNode != null)
         {
           // Only the first child counts: "parameter" defers the limit to a referenced parameter,
           // and "value" is converted through the parameter's factor.
-          XmlNode childNode = xmlNode1.ChildNodes[0];
+          XmlNode childNode = minimumNode.ChildNodes[0];
           switch (childNode.Name)
           {
             case "parameter":
-              string attr1 = XML.Util.Attr(childNode, "parameterRef");
-              transientParameter.MiniumumRefID = attr1;
+              string parameterRef = XML.Util.Attr(childNode, "parameterRef");
+              transientParameter.MiniumumRefID = parameterRef;
               transientParameter.Param = p;
               transientParameter.HasMinimumRef = true;
               break;
             case "value":
-              string attrNode1 = XML.Util.Attr(childNode, "limit");
-              p.SetMinimum(this.GetValue(p, attrNode1, true));
+              string limit = XML.Util.Attr(childNode, "limit");
+              p.SetMinimum(this.GetValue(p, limit, true));
               break;
           }
         }
-        XmlNode xmlNode2 = _node.SelectNodes("maximum").Item(0);
-        if (xmlNode2 != null)
+        XmlNode maximumNode = _node.SelectNodes("maximum").Item(0);
+        if (maximumNode != null)
         {
-          XmlNode childNode = xmlNode2.ChildNodes[0];
+          XmlNode childNode = maximumNode.ChildNodes[0];
           switch (childNode.Name)
           {
             case "parameter":
-              string attr1 = XML.Util.Attr(childNode, "parameterRef");
-              transientParameter.MaximumRefID = attr1;
+              string parameterRef = XML.Util.Attr(childNode, "parameterRef");
+              transientParameter.MaximumRefID = parameterRef;
               transientParameter.Param = p;
               transientParameter.HasMaximumRef = true;
               break;
             case "value":
-              string attr2 = XML.Util.Attr(childNode, "limit");
-              p.SetMaximum(this.GetValue(p, attr2, true));
+              string limit = XML.Util.Attr(childNode, "limit");
+              p.SetMaximum(this.GetValue(p, limit, true));
               break;
           }
         }
@@ -1248,12 +1248,12 @@ namespace DRASATOR.DTMLib.Loader
       _pVal = new ParameterValue(this.mLocalization, p, _paramManager.InstanceDataSet);
       try
       {
-        string attr = XML.Util.Attr(_node, "selectionName");
+        string selectionName = XML.Util.Attr(_node, "selectionName");
         string selectionNameXpath = string.Empty;
-        if (attr.IndexOf("/") == -1)
-          selectionNameXpath = "/menustructure/definition/enumerations/selection[@id='" + attr + "']";
+        if (selectionName.IndexOf("/") == -1)
+          selectionNameXpath = "/menustructure/definition/enumerations/selection[@id='" + selectionName + "']";
         else
-          selectionNameXpath = attr;
+          selectionNameXpath = selectionName;
         // selectionName is either a full XPath or a selection id; an empty name still yields an
         // XPath with an empty id.
         if (selectionNameXpath.Length > 0)
@@ -1359,97 +1359,97 @@ namespace DRASATOR.DTMLib.Loader
 
     private string GetAttributesAndValues(XmlNode _node)
     {
-      string str = "";
+      string attributesAndValues = "";
       if (_node != null && _node.Attributes.Count > 0)
       {
-        str = "[";
-        int num = 0;
+        attributesAndValues = "[";
+        int attributeIndex = 0;
         foreach (XmlAttribute attribute in _node.Attributes)
         {
-          if (num > 0)
-            str += ", ";
-          str = str + "@" + attribute.Name + "='" + attribute.Value + "'";
-          ++num;
+          if (attributeIndex > 0)
+            attributesAndValues += ", ";
+          attributesAndValues = attributesAndValues + "@" + attribute.Name + "='" + attribute.Value + "'";
+          ++attributeIndex;
         }
-        str += "]";
+        attributesAndValues += "]";
       }
-      return str;
+      return attributesAndValues;
     }
 
     private Ixmetia.DTMKit.DeviceDescription.Parameter LoadFunction(DeviceView view, Manager _paramManager, ParameterGroup _group, XmlDocument _xmlfile, XmlNode _node, DRASATORAccessRights accessReadRightsParam, DRASATORAccessRights accessWriteRightsParam, ref ParameterValue _pVal, Dependency dependency)
     {
       try
       {
-        string s = XML.Util.Attr(_node, "accessFromServiceInterface");
+        string accessFromServiceInterface = XML.Util.Attr(_node, "accessFromServiceInterface");
         // Functions marked hmiFunction="true" are not loaded, and LoadParam then drops the menu
         // item.
         if (XML.Util.Attr(_node, "hmiFunction").Equals("true"))
           return null;
-        string attr = XML.Util.Attr(_node, "returnType");
+        string returnType = XML.Util.Attr(_node, "returnType");
         // A function with child nodes is treated as a staged function even when it declares a
         // returnType.
         if (_node.ChildNodes != null && _node.ChildNodes.Count > 0)
-          attr = "";
-        if (attr != null)
+          returnType = "";
+        if (returnType != null)
         {
-          switch (attr)
+          switch (returnType)
           {
             case "":
-              FactorValueParameter p1 = new FactorValueParameter(this.mLocalization, dependency);
-              p1.IsFunction = true;
-              p1.ExcludeUpDownload = true;
-              p1.DirectMode = Ixmetia.DTMKit.DeviceDescription.Parameter.DirectModeInformation.FunctionStageSelection;
-              _pVal = new ParameterValue(this.mLocalization, p1, _paramManager.InstanceDataSet);
+              FactorValueParameter function = new FactorValueParameter(this.mLocalization, dependency);
+              function.IsFunction = true;
+              function.ExcludeUpDownload = true;
+              function.DirectMode = Ixmetia.DTMKit.DeviceDescription.Parameter.DirectModeInformation.FunctionStageSelection;
+              _pVal = new ParameterValue(this.mLocalization, function, _paramManager.InstanceDataSet);
               // accessFromServiceInterface must be "true" or "false" here; a missing value makes
               // bool.Parse throw and the function is dropped.
-              p1.IsVisible = bool.Parse(s);
-              string s1 = XML.Util.Attr(_node, "resetAfterExecute");
-              p1.ResetAfterExecute = s1.Equals("true");
-              string s2 = XML.Util.Attr(_node, "reloadData");
-              p1.DoUploadAfterFunctionExecuted = s2.Equals("true");
-              string attr1 = XML.Util.Attr(_node, "linkDtmFunction");
+              function.IsVisible = bool.Parse(accessFromServiceInterface);
+              string resetAfterExecute = XML.Util.Attr(_node, "resetAfterExecute");
+              function.ResetAfterExecute = resetAfterExecute.Equals("true");
+              string reloadData = XML.Util.Attr(_node, "reloadData");
+              function.DoUploadAfterFunctionExecuted = reloadData.Equals("true");
+              string linkDtmFunction = XML.Util.Attr(_node, "linkDtmFunction");
               // A linked DTM function is always visible.
-              if (string.Compare(attr1, string.Empty) != 0)
+              if (string.Compare(linkDtmFunction, string.Empty) != 0)
               {
-                p1.LinkFunctionId = attr1;
-                p1.IsVisible = true;
+                function.LinkFunctionId = linkDtmFunction;
+                function.IsVisible = true;
               }
-              string s3 = XML.Util.Attr(_node, "handleOutAsIn");
-              bool handleOutAsIn = s3.Equals("true");
+              string handleOutAsInText = XML.Util.Attr(_node, "handleOutAsIn");
+              bool handleOutAsIn = handleOutAsInText.Equals("true");
               XmlNodeList xmlNodeList = _node.SelectNodes("stage");
               // Without "stage" children the function node itself acts as the only stage.
               if (xmlNodeList.Count == 0)
               {
-                p1 = this.LoadFunctionParameters(p1, handleOutAsIn, view, _paramManager, _xmlfile, _group, accessReadRightsParam, accessWriteRightsParam, _node);
+                function = this.LoadFunctionParameters(function, handleOutAsIn, view, _paramManager, _xmlfile, _group, accessReadRightsParam, accessWriteRightsParam, _node);
               }
               else
               {
-                foreach (XmlNode _node1 in xmlNodeList)
-                  p1 = this.LoadFunctionParameters(p1, handleOutAsIn, view, _paramManager, _xmlfile, _group, accessReadRightsParam, accessWriteRightsParam, _node1);
+                foreach (XmlNode stageNode in xmlNodeList)
+                  function = this.LoadFunctionParameters(function, handleOutAsIn, view, _paramManager, _xmlfile, _group, accessReadRightsParam, accessWriteRightsParam, stageNode);
               }
-              this.EnableDisableFunctionStages(p1, view.DDFVersion);
-              return p1;
+              this.EnableDisableFunctionStages(function, view.DDFVersion);
+              return function;
             case "string":
               // A string-returning function is read-only unless isParameter marks it as a normal
               // parameter.
-              ParameterString p2 = new ParameterString(this.mLocalization, int.MaxValue, dependency);
+              ParameterString stringFunction = new ParameterString(this.mLocalization, int.MaxValue, dependency);
               bool _isParameter = false;
               if (_node.Attributes.GetNamedItem("isParameter") is XmlAttribute)
                 _isParameter = XML.Util.AttrToBool(_node, "isParameter");
               if (_isParameter)
               {
-                p2.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
+                stringFunction.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Parameter;
               }
               else
               {
-                p2.ReadOnly = true;
-                p2.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Function;
+                stringFunction.ReadOnly = true;
+                stringFunction.ParameterTypeUsedInProtocol = ParameterTypeUsedInProtocol.Function;
               }
-              _pVal = new ParameterValue(this.mLocalization, p2, _paramManager.InstanceDataSet);
-              return p2;
+              _pVal = new ParameterValue(this.mLocalization, stringFunction, _paramManager.InstanceDataSet);
+              return stringFunction;
           }
         }
-        this.mParseLogger.Error("unknown returnType=" + attr);
+        this.mParseLogger.Error("unknown returnType=" + returnType);
       }
       catch (Exception ex)
       {
@@ -1478,22 +1478,22 @@ namespace DRASATOR.DTMLib.Loader
         p = new FunctionStage();
         foreach (XmlNode parameterNode in xmlNodeList)
         {
-          string s1 = XML.Util.Attr(parameterNode, "dir");
+          string direction = XML.Util.Attr(parameterNode, "dir");
           ParameterValue _pVal = null;
           Ixmetia.DTMKit.DeviceDescription.Parameter _p = this.LoadParam("", _paramManager, view, _group, _xmlfile, parameterNode, accessReadRightsParam, accessWriteRightsParam, ref _pVal, true);
           if (_p != null)
           {
             _p.IsVisible = false;
             _p.IsFunctionParam = true;
-            string s2 = XML.Util.Attr(parameterNode, "upload");
-            if (s2.Length > 0)
-              _p.DoFunctionParamUpload = bool.Parse(s2);
-            string s3 = XML.Util.Attr(parameterNode, "show");
-            if (s3.Length > 0)
-              _p.IsVisibleInFunctionStage = bool.Parse(s3);
+            string upload = XML.Util.Attr(parameterNode, "upload");
+            if (upload.Length > 0)
+              _p.DoFunctionParamUpload = bool.Parse(upload);
+            string show = XML.Util.Attr(parameterNode, "show");
+            if (show.Length > 0)
+              _p.IsVisibleInFunctionStage = bool.Parse(show);
             // Inputs, and outputs when handleOutAsIn is set, are also added to the menu group;
             // other outputs go only to the manager.
-            if (!s1.Equals("out") || handleOutAsIn && s1.Equals("out"))
+            if (!direction.Equals("out") || handleOutAsIn && direction.Equals("out"))
             {
               _paramManager.Add(_p, _pVal);
               _group.Parameters.Add(_p);
@@ -1519,7 +1519,7 @@ namespace DRASATOR.DTMLib.Loader
       {
         // Limits are given in display units and converted through the parameter's factor; factory
         // values are parsed as plain numbers.
-        value = Convert.ToDouble(p.Convert(val, (Ixmetia.DTMKit.DeviceDescription.ParameterDataSet) null, (Ixmetia.DTMKit.DeviceDescription.Unit) null));
+        value = Convert.ToDouble(p.Convert(val, null, null));
       }
       else
       {
@@ -1546,8 +1546,8 @@ namespace DRASATOR.DTMLib.Loader
         return;
       foreach (XmlNode xmlNode in xmlNodeList)
       {
-        string str = XML.Util.Attr(xmlNode, "val");
-        parameterString.DefaultValues.Add(str);
+        string defaultValue = XML.Util.Attr(xmlNode, "val");
+        parameterString.DefaultValues.Add(defaultValue);
       }
     }
 

@@ -109,7 +109,7 @@ namespace DRASATOR.DTMLib.OCX
 
         protected override bool OnDialogClosing()
         {
-            ParameterUI ui = this.mDTMUI as ParameterUI;
+            ParameterUI ui = this.mDTMUI;
             // With no UI present, closing is always allowed.
             return ui == null || ui.OnDialogClosing();
         }

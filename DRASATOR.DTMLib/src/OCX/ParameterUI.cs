@@ -41,7 +41,7 @@ namespace DRASATOR.DTMLib.OCX
 			NavigationControl.ShowGroupIdentifier = false;
 			NavigationControl.GroupColor = Config.DRASATORBlue;
 			NavigationControl.GroupFontColor = Config.DRASATORWhite;
-			((Control)NavigationControl).BackColor = Config.DRASATORGray;
+			NavigationControl.BackColor = Config.DRASATORGray;
 
 			// Subscribes only while no handler is attached, so this handler is never added twice.
 			if( NavigationControl.OnAcceptChangedParameter == null )

@@ -52,7 +52,7 @@ namespace DRASATOR.DTMLib.Parameter
 
         protected Ixmetia.Common.Localization.ILocalizationManager Localization
         {
-            get { return ((DTMBObase)mBO).Kernel.Localization; }
+            get { return mBO.Kernel.Localization; }
         }
 
         public bool UseTypeIdentfierStringForParsing
@@ -106,7 +106,7 @@ namespace DRASATOR.DTMLib.Parameter
         /// <param name="manager"></param>
         public void LoadDeviceDescription(Manager manager)
         {
-            var kernel = (DRASATOR.DTMLib.Engine.Kernel)((DTMBObase)mBO).Kernel;
+            var kernel = (DRASATOR.DTMLib.Engine.Kernel)mBO.Kernel;
             // A project restored from persistence keeps its stored firmware version. A fresh
             // instance gets the latest description.
             if (kernel.IsLoadedByPersistence)
@@ -269,7 +269,7 @@ namespace DRASATOR.DTMLib.Parameter
             // which it is called.
             if (this.mAdressFirmwareVersion < 0)
                 throw new Exception("No Adress for firmware version specified.");
-            Ixmetia.DTMKit.DeviceDescription.Parameter parameter = ((Ixmetia.DTMKit.DeviceDescription.Manager)manager).GetParameter((uint)subdeviceIndex, (uint)this.AdressFirmwareVersion);
+            Ixmetia.DTMKit.DeviceDescription.Parameter parameter = manager.GetParameter((uint)subdeviceIndex, (uint)this.AdressFirmwareVersion);
             if (parameter != null)
             {
                 ParameterValue parameterValueInQuanevel = manager.InstanceDataSet.Read(parameter);

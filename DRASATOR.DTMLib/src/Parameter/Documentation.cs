@@ -343,7 +343,7 @@ namespace DRASATOR.DTMLib.Parameter
             }
             // Range headings are filled in the XML; the range title is localized, the lower and
             // upper labels are fixed English words.
-            return (doc as DocumentHandler).XML.Replace("$(Range)", mLocalization.GetResString(Config.DefaultResource + "TITLE_DOCUMENTATION_RANGE"))
+            return doc.XML.Replace("$(Range)", mLocalization.GetResString(Config.DefaultResource + "TITLE_DOCUMENTATION_RANGE"))
                                                .Replace("$(LowerValue)", "Minimum").Replace("$(UpperValue)", "Maximum");
 
         }

@@ -121,7 +121,7 @@ namespace DRASATOR.DTMLib.Parameter
 			// Uploads are sent with device address 0. The address of each parameter travels inside
 			// its own high-level parameter.
 			UploadParameter highLevelCommand = bo.CreateHighLevelCommand<UploadParameter>(0, IORequest.FromDevice, null); // the creators read the global data set; the values come from dataSet below
-			CreateUploadHighLevelParameters((Kernel)((DTMBObase)bo).Kernel, uploadParameters, highLevelCommand, dataSet);
+			CreateUploadHighLevelParameters((Kernel)bo.Kernel, uploadParameters, highLevelCommand, dataSet);
 			highLevelCommand.WaitAfter = waitAfter;
 			highLevelCommand.ShowProgress = showProgress;
 			highLevelCommand.ShowProgressWindow = showProgressWindow;
@@ -577,7 +577,7 @@ namespace DRASATOR.DTMLib.Parameter
 		{
 			foreach (Ixmetia.ProtocolContract.Parameter param in downloadedParameters)
 			{
-				Parameter deParam = ((Ixmetia.DTMKit.DeviceDescription.Manager)mManager).GetParameter(param.SubDeviceIndex, param.InternalId);
+				Parameter deParam = mManager.GetParameter(param.SubDeviceIndex, param.InternalId);
 				if (deParam != null)
 				{
 					ParameterValue paramValue = dataSet.Read(deParam);

@@ -108,7 +108,7 @@ namespace DRASATOR.DTMLib.Parameter
             FailureConfigEntry failureConfigEntry = GetFailureConfigEntry(subdeviceIndex, failureId);
             if (failureConfigEntry != null)
             {
-                return CONST_MESSAGE_ID_BASE + ((long)failureConfigEntry.MessageID) - 1;
+                return CONST_MESSAGE_ID_BASE + failureConfigEntry.MessageID - 1;
             }
             return -1;
         }

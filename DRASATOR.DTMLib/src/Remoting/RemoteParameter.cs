@@ -460,7 +460,7 @@ namespace DRASATOR.DTMLib.Remoting
         {
             get
             {
-                return (AccessRights)this.mParameterDescriptor.ReadLevel;
+                return this.mParameterDescriptor.ReadLevel;
             }
         }
 
@@ -471,7 +471,7 @@ namespace DRASATOR.DTMLib.Remoting
         {
             get
             {
-                return (AccessRights)this.mParameterDescriptor.WriteLevel;
+                return this.mParameterDescriptor.WriteLevel;
             }
         }
 

@@ -192,7 +192,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
     {
       // Kernel is cast to IDtmSubdevices, so the kernel given to the constructor must implement
       // it.
-      return CreateHighLevelParameter((IDtmSubdevices)this.Kernel, this.Manager, deviceAddress, internalId);
+      return CreateHighLevelParameter(this.Kernel, this.Manager, deviceAddress, internalId);
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
       // The sub-device index from the address and the internal id are cast unchecked to UInt32, so
       // a negative value wraps to a large number instead of failing.
       int idx = iDtmSubdevices.GetSubdeviceIndex(deviceAddress);
-      Ixmetia.DTMKit.DeviceDescription.Parameter dtmParameter = ((Ixmetia.DTMKit.DeviceDescription.Manager)manager).GetParameter((UInt32)idx, (UInt32)internalId);
+      Ixmetia.DTMKit.DeviceDescription.Parameter dtmParameter = manager.GetParameter((UInt32)idx, (UInt32)internalId);
       if (dtmParameter == null)
       {
         return null;

@@ -235,7 +235,7 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
         {
             // The kernel is cast to IDtmSubdevices; this throws InvalidCastException if it does
             // not implement it.
-            return CreateHighLevelParameter((IDtmSubdevices)mKernel, ParameterManager, deviceAddress, internalId);
+            return CreateHighLevelParameter(mKernel, ParameterManager, deviceAddress, internalId);
         }
 
         /// <summary>

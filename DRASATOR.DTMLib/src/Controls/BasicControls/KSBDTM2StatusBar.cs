@@ -74,7 +74,7 @@ namespace DRASATOR.DTMLib.Controls.BasicControls
         	// The DTM2 GUI hands an IGlobalParameterDataSet (its parent is kept); the classic main
         	// GUI hands its own data set.
         	var ds = dataSet is IGlobalParameterDataSet global ? global.Parent : dataSet;
-            DataSet = (IParameterDataSetBase)ds;
+            DataSet = ds;
             // mBO becomes null if bo is not a DTMBO, and the later Kernel accesses then throw.
             this.mBO = bo as DTMBO;
             mLabelCurrentOnlineStatus = new Label();

@@ -435,7 +435,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
                             InternalId = parameterId,
                             RawValue = rawValueLong,
                             Factor = factor,
-                            ParameterIndex = (uint)parameterIndex
+                            ParameterIndex = parameterIndex
                         };
                         motorParameters.Add(motorParameter);
                     }

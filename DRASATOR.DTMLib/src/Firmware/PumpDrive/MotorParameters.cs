@@ -217,7 +217,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
             {
                 // A scaled value of -1 counts as "not set" and is skipped, so it matches any
                 // reference value.
-                if (motorParameterCollection[i].ScaledValue != (double)-1)
+                if (motorParameterCollection[i].ScaledValue != -1)
                 {
                     equals = motorParameterCollection[i].IsScaledValueEqual(motorParameterCollectionFromVersionsFile[i]);
                 }

@@ -209,7 +209,7 @@ namespace DRASATOR.DTMLib.OCX.DateTimeControls
 			DrawPolygon(fMinThickness, fMinLength, minColor, e);
 
 			e.Graphics.Transform = matrix;
-			e.Graphics.RotateTransform((float)(dateTime.Second * 6));
+			e.Graphics.RotateTransform(dateTime.Second * 6);
 			DrawLine(fSecThickness, fSecLength, secColor, e);
 			
 			for (int i = 0; i < 60; ++i)

@@ -166,8 +166,8 @@ namespace DRASATOR.DTMLib.OCX.HMI
 
 					case State.Mode.String:
 						drawValueBack(g);
-						string s1 = mState.GetValue();
-						drawString(g, 3, s1, true, 0);
+						string stringValue = mState.GetValue();
+						drawString(g, 3, stringValue, true, 0);
 						break;
 
 					case State.Mode.Value:

@@ -434,14 +434,14 @@ namespace DRASATOR.DTMLib.OCX.HMI
 				
 				// Next lowers the digit under the cursor. A step that would pass the minimum
 				// clamps to it. Min 0, power 10 and value 7 give 0.
-				if (mCurrentValue < mCurrentMin + (int) mCurrentPower)			// if smaller than "value portion"
+				if (mCurrentValue < mCurrentMin + mCurrentPower)			// if smaller than "value portion"
 					mCurrentValue = mCurrentMin;								//    make min
 				else if (mCurrentValue == mCurrentMax && mCurrentOld != mCurrentMax)
 					mCurrentValue = mCurrentOld;
 				else
 				{
 					mCurrentOld = mCurrentValue;
-					mCurrentValue -= (int) mCurrentPower;
+					mCurrentValue -= mCurrentPower;
 				}
 				
 				return true;
@@ -475,20 +475,20 @@ namespace DRASATOR.DTMLib.OCX.HMI
 					return false;
 				
 				// Keeps the value within int, because the step is cast to int.
-				if (mCurrentValue >= int.MaxValue -(int)mCurrentPower)
+				if (mCurrentValue >= int.MaxValue -mCurrentPower)
 					return false;
 
 				if (mCurrentMax >= 0 && mCurrentValue >= mCurrentMax)
 					return false;
 
 				// Mirrors Next, but Previous raises the value and clamps at the maximum.
-				if (mCurrentMax >= 0 && mCurrentValue > mCurrentMax - (int) mCurrentPower)	// if smaller than "value portion"
+				if (mCurrentMax >= 0 && mCurrentValue > mCurrentMax - mCurrentPower)	// if smaller than "value portion"
 					mCurrentValue = mCurrentMax;											//    make max
 				else if (mCurrentValue == mCurrentMin && mCurrentOld != mCurrentMin)
 					mCurrentValue = mCurrentOld;
 				else
 				{
-					mCurrentValue += (int) mCurrentPower;
+					mCurrentValue += mCurrentPower;
 					mCurrentOld = mCurrentValue;
 				}
 

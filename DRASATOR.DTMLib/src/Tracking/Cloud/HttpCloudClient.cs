@@ -92,8 +92,7 @@ namespace DRASATOR.DTMLib.Tracking.Cloud
 			string transactionListNumber = (string) root.Element( "TransactionListNumber" );
 			string tan = (string) root.Element( "Tan" );
 
-			var authorizationResponse = new AuthorizationResponse( result, transactionListNumber, tan, executionDate, nextUnusedIndex );
-			return authorizationResponse;
+			return new AuthorizationResponse( result, transactionListNumber, tan, executionDate, nextUnusedIndex );
 		}
 
 		async Task<HttpResponseMessage> PostXmlAsync( string requestUri, XDocument document )
