@@ -397,7 +397,7 @@ namespace DRASATOR.DeviceControlsLib
         {
             // The status bar gets its data only if it implements IDtm2Component. It is docked and
             // added to a new bottom panel either way, so mDTM2StatusBar must not be null.
-            IDtm2Component mDtm2Component = mDTM2StatusBar as IDtm2Component;
+            IDtm2Component mDtm2Component = mDTM2StatusBar;
             if (mDtm2Component != null)
             {
                 mDtm2Component.InitDtm2(mDTM2DataSet, mBO);

@@ -78,7 +78,7 @@ namespace DRASATOR.LevelControlLib
         /// </summary>
         SAVE_PARAMETERS = 0x50,
         // The codes below are named by the comm DTM but given no number anywhere in the tree;
-        // the values are this project's own assignment.
+        // the values are this project's own assignment (the device stand-in answers them with NACK).
         SLOT_READ = 81,
         SET_DOWNLOAD_MODE = 82,
         START_PROGRAM = 83,

@@ -251,7 +251,7 @@ namespace DRASATOR.PumpAnalyis
             saveFileDialog1.FileName = "";
 
             // check do we need to store nor csv, nor zip encoded bin file
-            if ((((DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator)mBO.Settings).ParameterSettings).ZipCsvFileForPumpStatusAnalysis)
+            if (mBO.Settings.ParameterSettings.ZipCsvFileForPumpStatusAnalysis)
             {
                 saveFileDialog1.Filter = "PSA|*.psa";
                 while (!save)

@@ -288,7 +288,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
             LevelControlLib.DTMBO lcBo = mBO as LevelControlLib.DTMBO;
             if (lcBo != null)
             {
-                return (lcBo.Settings as LevelControlLib.Configuration.DtmSettingsNewDeviceType).FirmwareZipfilePrefix;
+                return lcBo.Settings.FirmwareZipfilePrefix;
             }
             else
             {

@@ -121,8 +121,6 @@ namespace DRASATOR.CommDTM.Communication
                 else if (dtmSettings != null)
                 {
                     var fileSettings = dtmSettings.DtmFileSettings;
-                    // The cast throws InvalidCastException if dtmSettings is not a
-                    // DtmSettingsNewDeviceType.
                     return new DeviceConfigLoader(fileSettings.FirmwareDirectory.FullName, fileSettings.UnpackedFirmwareDirectory.FullName, dtmSettings.FirmwareZipfilePrefix, firmwareVersion);
                 }
             }

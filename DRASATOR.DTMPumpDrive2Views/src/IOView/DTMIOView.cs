@@ -591,7 +591,7 @@ namespace DRASATOR.IOView
                             }
                             else
                             {
-                                l.Text = "this.mDTMIOViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
+                                l.Text = "this.mDTMSampleViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
                             }
                         }
                         catch (Exception exc)

@@ -342,7 +342,7 @@ namespace DRASATOR.IOView
                             }
                             else
                             {
-                                settingLabel.Text = "this.mDTMIOViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
+                                settingLabel.Text = "this.mDTMSampleViewViewModel.CreateControl(mDIInternalDOIDs[i]); == null";
                             }
                         }
                         else

@@ -297,7 +297,7 @@ namespace DRASATOR.DeviceControlsLib.ApplicationView
 			// Only uploads while online; the return value is always false.
 			if (mBo.Kernel.State == DTMState.Online)
 			{
-				ParameterDataSet parentDataSet = mDTM2DataSet.Parent as ParameterDataSet;
+				ParameterDataSet parentDataSet = mDTM2DataSet.Parent;
 				// Uploads into the parent data set with a new request id each time.
 				mGUIHelper.UploadCustomParameterList(onlineParams, parentDataSet, Guid.NewGuid().ToString(), false, false, true);
 			}

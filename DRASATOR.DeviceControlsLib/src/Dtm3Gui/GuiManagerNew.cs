@@ -59,7 +59,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
         }
 
         private bool ExitQuanevel() {
-            var dtmbo = Bo as DTMBO;
+            var dtmbo = Bo;
             if (dtmbo != null) {
                 var kernel = dtmbo.Kernel as Kernel;
                 if (kernel != null) {
@@ -205,8 +205,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui {
                                                      fileToSearch);
                 }
 
-                FileInfo fileToSearchFromFirmwareZipInExctactedFirmwareZipFilelocation = firmwareZipfile.GetFile(fileToSearch);
-                return fileToSearchFromFirmwareZipInExctactedFirmwareZipFilelocation;
+                return firmwareZipfile.GetFile(fileToSearch);
             } catch (Exception ex) {
                 string errorMessage = string.Format("Error while trying to get {0} file from firmware directory. {1}", fileToSearch, ex.Message);
                 Bo.Kernel.OnError(errorMessage, ex);

@@ -33,7 +33,6 @@ namespace DRASATOR.HA.OCX
                 Config.Installpath = bo.Settings.InstallPath.FullName;
                 Config.FirmwareDirectory = bo.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 Config.DataDirectory = bo.Settings.DataPath.FullName;
-                // Throws InvalidCastException if the settings are not DtmSettingsNewDeviceType.
                 Config.FirmwareZipfilePrefix = bo.Settings.FirmwareZipfilePrefix;
                 Config.UnpackedFirmwareDirectory = bo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 Config.XSLPrintStyleFile = bo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;

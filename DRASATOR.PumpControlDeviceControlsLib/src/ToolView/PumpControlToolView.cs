@@ -23,7 +23,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib.ToolView
             : base(viewManager, bo, editDataSet)
         {
             // Only the first device container of the kernel is used.
-            mDeviceContainer = mKernel.DeviceContainers[0] as DeviceContainer;
+            mDeviceContainer = mKernel.DeviceContainers[0];
             // The root nodes' tags hold the container id (GetContainerIdFromNode).
             mTreeView.Nodes[0].Tag = mTreeView3Level.Nodes[0].Tag = mDeviceContainer.Id;
 

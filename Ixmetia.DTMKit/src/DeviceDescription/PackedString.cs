@@ -254,8 +254,8 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     byte tempByte = (byte)((~(currentCharByte & 32) & 32)<<1);  
                     // Bit 6 is cleared first so that the OR below alone decides whether 64 is
                     // added.
-                    byte maskOutSecondBit = 0xBF; //10111111 mask for masking out the 2nd bit in the current byte
-                    currentCharByte &= maskOutSecondBit;
+                    byte maskOutBit6 = 0xBF; //10111111 mask for masking out the 2nd bit in the current byte
+                    currentCharByte &= maskOutBit6;
                     // If bit 5 was 0, 64 is added. For example, 0x01 becomes 0x41 'A' and 0x10
                     // becomes 0x50 'P'. If bit 5 was 1, the value is kept: 0x20 stays space and
                     // 0x30 stays '0'.

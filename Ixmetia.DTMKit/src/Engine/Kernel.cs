@@ -1377,8 +1377,8 @@ namespace Ixmetia.DTMKit.Engine
         {
             get
             {
-                // Null unless the BO implements IDtmFunctions2.
-                return BO as IDtmFunctions2;
+                // The BO itself, which implements IDtmFunctions2; null while no BO is set.
+                return BO;
             }
         }
 

@@ -64,8 +64,6 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware
 				{
 					var validFirmwareVersion = this.GetValidFirmwareVersion(dtmSettings, firmwareVersion);
 
-					// The cast assumes the settings are DtmSettingsNewDeviceType. Other settings
-					// types throw InvalidCastException.
 					return new DRASATOR.DTMLib.Loader.DeviceConfigLoader(dtmSettings.FirmwarePath.FullName, dtmSettings.DtmFileSettings.UnpackedFirmwareDirectory.FullName, dtmSettings.FirmwareZipfilePrefix, validFirmwareVersion);
 				}
 				else

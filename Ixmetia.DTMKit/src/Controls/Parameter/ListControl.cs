@@ -533,7 +533,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter
 			// thread and returns before the refresh runs.
 			if (InvokeRequired)
 			{
-				BeginInvoke((Action<bool>)RefreshDependencyControls, updateTreeView);
+				BeginInvoke(RefreshDependencyControls, updateTreeView);
 				return;
 			}
 			// Layout is suspended on both this control and the panel, so toggling many entries

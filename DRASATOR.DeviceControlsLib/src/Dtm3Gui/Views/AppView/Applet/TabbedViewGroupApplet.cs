@@ -331,7 +331,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet
                     // found at all. A subdevice that exists but lacks the parameter gives null.
                     if (result == null && !hasFoundSubdevice)
                     {
-                        return ((Ixmetia.DTMKit.DeviceDescription.Manager)manager).GetFirstParameterOfAllSubdevices((uint)parameterDescriptor.InternalId);
+                        return manager.GetFirstParameterOfAllSubdevices((uint)parameterDescriptor.InternalId);
                     }
                     return result;
                 }
@@ -344,11 +344,11 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet
                     return null;
                 }
 
-                return ((Ixmetia.DTMKit.DeviceDescription.Manager)manager).GetParameter((uint)subdevice.NSubDev, (uint)parameterDescriptor.InternalId);
+                return manager.GetParameter((uint)subdevice.NSubDev, (uint)parameterDescriptor.InternalId);
             }
 
             //The module type is not specified, look for the first matching subdevice (sensor, amplifier etc) and get the parameter
-            return ((Ixmetia.DTMKit.DeviceDescription.Manager)manager).GetFirstParameterOfAllSubdevices((uint)parameterDescriptor.InternalId);
+            return manager.GetFirstParameterOfAllSubdevices((uint)parameterDescriptor.InternalId);
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.Applet.FlashWizard
             DataSet = ds;
             Bo = bo;
             AssociatedDeviceContainer = associatedDeviceContainer;
-            mManager = ((Parameters)bo.Kernel.Configuration.Parameters).Manager as Manager;
+            mManager = ((Parameters)bo.Kernel.Configuration.Parameters).Manager;
             BackColor = Color.White;
             DoubleBuffered = true;
         }
