@@ -35,7 +35,7 @@ namespace LANTAVIA.Libraries
 
         public override int Update(CEventData eventObj, ref CObsleague pObsleague)
         {
-            int retval = Update( eventObj, (CObserver)pObsleague );
+            int retval = Update( eventObj, pObsleague );
             if (m_pSubiator != null) /* i.e. our Subiator */
             {
                 // With a parent set, the parent's result is returned and the local error code is

@@ -60,7 +60,7 @@ namespace LANTAVIA.Libraries
         {
             // ref is only needed so that CSubSubiator can override with the same signature; the
             // reference is not changed here.
-            return Update( eventObj, (CObserver)pObsleague );
+            return Update( eventObj, pObsleague );
         }
 
     }; /* ! class CSubiator */

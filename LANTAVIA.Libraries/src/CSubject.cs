@@ -250,7 +250,7 @@ namespace LANTAVIA.Libraries
         /// <returns></returns>
         public virtual int Update(CEventData eventObj )
         {
-            return Update(eventObj, (CObserver)null); 
+            return Update(eventObj, null); 
         }
     };// !class
 

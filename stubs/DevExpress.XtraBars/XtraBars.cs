@@ -283,7 +283,7 @@ namespace DevExpress.XtraBars
                 }
                 else
                 {
-                    shown = asMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
+                    shown = asMenu ? new ToolStripMenuItem() : new ToolStripButton();
                 }
                 shown.Click += (s, e) => item.OnClick();
                 item.Shown.Add(shown);

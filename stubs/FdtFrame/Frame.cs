@@ -205,11 +205,11 @@ namespace FdtFrame
         IEnumerable<Node> Below(Node n) => nodes.Where(x => x.Up == n).ToList().SelectMany(x => new[] { x }.Concat(Below(x)));
 
         T OnUi<T>(Func<T> f) => ui.InvokeRequired ? (T)ui.Invoke(f) : f();
-        void Later(Action f) => ui.BeginInvoke((Action)(() =>
+        void Later(Action f) => ui.BeginInvoke(() =>
         {
             try { f(); }
             catch (Exception e) { Console.WriteLine($"error: {e.GetType().Name}: {e.Message}"); }
-        }));
+        });
 
         void Pump(int ms)
         {

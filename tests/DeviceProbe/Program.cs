@@ -147,8 +147,8 @@ namespace DeviceProbe
             Print("read", IOFrame.SwapWords(Regs(0x40E2, 2)));
             int i = 0;
             var frame = new byte[9];
-            IOFrame.Add(frame, ref i, (ushort)0x40E2);
-            IOFrame.Add(frame, ref i, (ushort)2);
+            IOFrame.Add(frame, ref i, 0x40E2);
+            IOFrame.Add(frame, ref i, 2);
             frame[i++] = 4;
             IOFrame.AddValue(frame, ref i, 20u);
             string werror = null; byte[] whdr = null;

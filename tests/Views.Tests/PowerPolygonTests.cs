@@ -63,8 +63,8 @@ namespace Views.Tests
                     ["Dtm2DataSet"] = a => manager.GlobalEditDataSet, ["GuiConfigurations"] = a => config, ["FirmwareZipFileManager"] = a => zipfiles,
                 });
                 var edit = manager.GlobalEditDataSet.GetDeviceDataSet(device);
-                edit.SetDisplayValue(manager.GetParameter((int)0x135A), "4");
-                edit.SetDisplayValue(manager.GetParameter((int)0x400D), "2900");
+                edit.SetDisplayValue(manager.GetParameter(0x135A), "4");
+                edit.SetDisplayValue(manager.GetParameter(0x400D), "2900");
 
                 var view = new PumpCtrl();
                 BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
@@ -86,7 +86,7 @@ namespace Views.Tests
                 typeof(PumpCtrl).GetMethod("bNext_Click", all).Invoke(view, new object[] { null, EventArgs.Empty });
 
                 double[] expected = new PowerPolygon().FromArrays(new Control2Results2 { Q = q, H = h, P = p, MotorPower = 4, RatedSpeedPump = 2900 }).PowerPolygonValues;
-                double[] written = Enumerable.Range(0, expected.Length).Select(i => Convert.ToDouble(edit.GetValue(manager.GetParameter((int)(0x5083 + i)).DataObject))).ToArray();
+                double[] written = Enumerable.Range(0, expected.Length).Select(i => Convert.ToDouble(edit.GetValue(manager.GetParameter(0x5083 + i).DataObject))).ToArray();
                 Assert.AreEqual(new[] { 3.6, 2.0, 0.6, 0.2 }, expected.Skip(7).ToArray());
                 Assert.That(written, Is.EqualTo(expected).Within(1e-4));
                 Assert.That(downloaded, Is.EqualTo(new object[] { manager.GlobalEditDataSet }));

@@ -37,7 +37,7 @@ namespace DRASATOR.CoESM.DTM
             // Kernel settings are filled in here and handed to the kernel constructor below, so
             // every sub object must be set before the return.
             KernelConfiguration c = new KernelConfiguration();
-            DTMInformation di = ((DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator)Settings).DTMInformation;
+            DTMInformation di = Settings.DTMInformation;
             // Only the first device type in the generator settings is used; an empty list throws
             // here.
             c.DeviceType = di.DtmDeviceTypes[0];
@@ -54,9 +54,7 @@ namespace DRASATOR.CoESM.DTM
             c.Documentation = new DRASATOR.LevelControlLib.Parameter.Documentation(this);
 
 
-            // Settings is cast to the generator settings type twice; a settings object of any
-            // other type throws an invalid cast here.
-            return new DRASATOR.LevelControlLib.Engine.Kernel(this, c, di, ((DRASATOR.LevelControlLib.Configuration.DtmSettingsDtmGenerator)Settings).DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName)); // or other DeviceTypes for Multi DeviceType DTM
+            return new DRASATOR.LevelControlLib.Engine.Kernel(this, c, di, Settings.DRASATORDevice, false, new Ixmetia.Common.Localization.LocalizationManager(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), Settings.LocalizationFilesPath.FullName)); // or other DeviceTypes for Multi DeviceType DTM
         }
 
         /// <summary>

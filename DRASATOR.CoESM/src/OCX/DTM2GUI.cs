@@ -29,16 +29,14 @@ namespace DRASATOR.CoESM.OCX
             
             // When the hosting DTM is not a DTMBO the paths are left unset and base initialisation
             // still runs.
-            DTMBO dtmbo = ((Ixmetia.DTMKit.DTMPO)this).DTM as DTMBO;
+            DTMBO dtmbo = this.DTM as DTMBO;
 
             if (dtmbo != null)
             {
                 base.Config.Installpath = dtmbo.Settings.InstallPath.FullName;
                 base.Config.FirmwareDirectory = dtmbo.Settings.DtmFileSettings.FirmwareDirectory.FullName;
                 base.Config.DataDirectory = dtmbo.Settings.DataPath.FullName;
-                // Settings is cast to the new device type settings; another settings type throws
-                // an invalid cast here.
-                base.Config.FirmwareZipfilePrefix = ((DRASATOR.LevelControlLib.Configuration.DtmSettingsNewDeviceType)dtmbo.Settings).FirmwareZipfilePrefix;
+                base.Config.FirmwareZipfilePrefix = dtmbo.Settings.FirmwareZipfilePrefix;
                 base.Config.UnpackedFirmwareDirectory = dtmbo.Settings.DtmFileSettings.UnpackedFirmwareDirectory.FullName;
                 base.Config.XSLPrintStyleFile = dtmbo.Settings.DtmFileSettings.XSLPrintStyleFile.FullName;
                 base.Config.XSLParameterComparisonFile = dtmbo.Settings.DtmFileSettings.XSLParameterComparisonFile.FullName;

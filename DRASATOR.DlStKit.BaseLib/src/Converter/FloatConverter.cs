@@ -114,7 +114,7 @@ namespace DRASATOR.DlStKit.BaseLib.Converter
         /// </summary>
         public static double CutTo(double dblIn, int NumberOfDecimalPlaces)
         {
-            int i = Convert.ToInt32(Math.Pow(10.0, (double)NumberOfDecimalPlaces));
+            int i = Convert.ToInt32(Math.Pow(10.0, NumberOfDecimalPlaces));
             int iv = ((int)(dblIn * i));
             return (double)iv / (double)i;
         }

@@ -134,7 +134,7 @@ namespace DRASATOR.DlStKit.BaseLib.MultiLanguage
         {
             foreach (TextItem item in addTextItemList.ListOfTextItem)
             {
-                TextItem tItem = mTextItemList.GetTextItem(item.Name) as TextItem;
+                TextItem tItem = mTextItemList.GetTextItem(item.Name);
                 if (tItem == null)
                 {
                     mTextItemList.ListOfTextItem.Add(item);
@@ -143,7 +143,7 @@ namespace DRASATOR.DlStKit.BaseLib.MultiLanguage
                 {
                      foreach(LangTextItem litem in item.ListOfLangItems)
                      {
-                         LangTextItem tItem1 = tItem.Get(litem.LanguageID, litem.Version) as LangTextItem;
+                         LangTextItem tItem1 = tItem.Get(litem.LanguageID, litem.Version);
                          if(tItem1 == null)
                          {
                             tItem.Add(litem);
@@ -197,10 +197,10 @@ namespace DRASATOR.DlStKit.BaseLib.MultiLanguage
             int iResult = 0;
             foreach (TextItem ti in mTextItemList.ListOfTextItem)
             {
-                LangTextItem li = ti.Get(LanguageIDToAdd, "") as LangTextItem;
+                LangTextItem li = ti.Get(LanguageIDToAdd, "");
                 if (li == null)
                 {
-                    LangTextItem liBase = ti.Get(BaseLanguageID, "") as LangTextItem;
+                    LangTextItem liBase = ti.Get(BaseLanguageID, "");
                     li = new LangTextItem();
                     li.LanguageID = LanguageIDToAdd;
                     li.Name = ti.Name;

@@ -124,7 +124,7 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
             try
             {
                 // A present but non-numeric value falls back to the default.
-                iRet = (int)Convert.ToInt32(strValue);
+                iRet = Convert.ToInt32(strValue);
             }
             catch
             {

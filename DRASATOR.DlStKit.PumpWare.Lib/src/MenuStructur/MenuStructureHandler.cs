@@ -138,11 +138,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                     // up the devType selection to find the default device type.
                     if (XMLList.definition != null)
                     {
-                        this.CheckDefinition((definitionType)XMLList.definition);
+                        this.CheckDefinition(XMLList.definition);
                     }
                     if (XMLList.menutree != null)
                     {
-                        this.CheckMenuTree((menutreeTypeMainSection[])XMLList.menutree);
+                        this.CheckMenuTree(XMLList.menutree);
                     }
                     // Linking runs last, after both lists are complete.
                     nRtc = this.CombineParameterAndSelections();
@@ -170,7 +170,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                 {
                     if (menuTree[i] is menutreeTypeMainSection)
                     {
-                        menutreeTypeMainSection mainSectionType = (menutreeTypeMainSection)menuTree[i];
+                        menutreeTypeMainSection mainSectionType = menuTree[i];
                         if (mainSectionType.Items != null)
                         {
                             for (int k = 0; k < mainSectionType.Items.Length; k++)

@@ -300,7 +300,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
 		/// <summary>
 		/// RGB-Farbcode im BGR Format (nicht RGB)
 		/// </summary>
-		protected uint RGBValue = (uint)0;
+		protected uint RGBValue = 0;
 		/// <summary>
 		/// Relativer Pfad zu einer moeglichen Logo-Datei
 		/// </summary>

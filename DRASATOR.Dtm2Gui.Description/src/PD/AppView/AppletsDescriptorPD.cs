@@ -231,7 +231,7 @@ public class AppletsDescriptorPD : AppletsDescriptor
                                                                                                 tabOverviewParameters, 
                                                                                                 CreateParameters(new List<int> { 17412, 17478, 17480 }, ModuleType.Drive)
                                                                                              });
-            ((List<object>)wizardAppletDescriptor.AppletConfig).Add(new LanguageDescriptor
+            wizardAppletDescriptor.AppletConfig.Add(new LanguageDescriptor
             {
                 Text = new String("Verlauf"),
                 Help = new String("Hilfe Verlauf")

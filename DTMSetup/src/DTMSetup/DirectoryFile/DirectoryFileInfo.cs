@@ -12,8 +12,7 @@ namespace DTMSetup.DirectoryFile
     {
         public FileInfo[] MSIFileInfos()
         {
-            FileInfo[] setupFiles = GetAvailableFiles("*.msi");
-            return setupFiles;
+            return GetAvailableFiles("*.msi");
         }
 
         private static FileInfo[] GetAvailableFiles(string fileType)

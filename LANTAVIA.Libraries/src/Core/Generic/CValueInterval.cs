@@ -70,7 +70,7 @@ namespace LANTAVIA.Libraries.Core.Generic
             {
                 // A CVariantValue is compared with a raw T, so the result depends on how
                 // CVariantValue overrides Equals.
-                return m_Lower.Equals((object)default(T)) && m_Upper.Equals((object)default(T));
+                return m_Lower.Equals(default(T)) && m_Upper.Equals(default(T));
             }
         }
         public CVariantValue<T>.eCompare Compare(CVariantValue<T> val1, CVariantValue<T> val2)
