@@ -44,14 +44,14 @@ namespace DRASATOR.Cl80.DTM
         }
 
         /// <summary>
-        /// The name is the trimmed menu number. Values are inserted without XML escaping, so quotes
-        /// or angle brackets in a value would break the markup. A null value gives an empty display
+        /// The name is the trimmed menu number. Name and value are XML escaped before insertion.
+        /// A null value gives an empty display
         /// string.
         /// </summary>
         private static string FdtXmlVariable(ParameterDescriptor parameterDescriptor, object value)
         {
-	        return string.Format("<fdt:DtmVariable name=\"{0}\">", parameterDescriptor.MenuNumber.Trim()) +
-	               "<fdt:Value>" + string.Format("<fdt:Display string=\"{0}\"/>", Convert.ToString(value)) + "</fdt:Value></fdt:DtmVariable>";
+	        return string.Format("<fdt:DtmVariable name=\"{0}\">", System.Security.SecurityElement.Escape(parameterDescriptor.MenuNumber.Trim())) +
+	               "<fdt:Value>" + string.Format("<fdt:Display string=\"{0}\"/>", System.Security.SecurityElement.Escape(Convert.ToString(value))) + "</fdt:Value></fdt:DtmVariable>";
         }
 	}
 }
