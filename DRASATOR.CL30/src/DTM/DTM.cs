@@ -117,9 +117,10 @@ namespace DRASATOR.CL30.DTM
             log.Info(string.Format(@"Resolve assembly: '{0}'", asmName));
             try
             {
-                // Assembly.Load either returns an assembly or throws, so the null branch below
+                // Assembly.LoadFrom either returns an assembly or throws, so the null branch below
                 // only logs.
-                var asm = Assembly.Load(asmName);
+                var asm = Assembly.LoadFrom(Path.Combine(
+                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), asmName.Name + ".dll"));
 
                 if (asm == null)
                 {
@@ -136,9 +137,9 @@ namespace DRASATOR.CL30.DTM
             {
                 var msg = string.Format(@"Exception while loading assembly: '{0}': ", asmName);
                 log.Error(msg, e);
-                // Rethrows instead of returning null, so a load exception reaches the CLR caller
-                // that raised the resolve event.
-                throw;
+                // Returns null, so the CLR reports the load as failed and other resolve handlers
+                // still run.
+                return null;
             }
         }
 
@@ -396,13 +397,12 @@ namespace DRASATOR.CL30.DTM
 
         private static string FdtXmlVariable(ParameterDescriptor parameterDescriptor, object value)
         {
-            // MenuNumber and the value are placed into the XML as they are, without escaping, so
-            // quotes or '<' in them make the output invalid. Example: menu number " 1.2 " and
-            // value 5 give name="1.2" and string="5".
+            // MenuNumber and the value are escaped before they are placed into the XML.
+            // Example: menu number " 1.2 " and value 5 give name="1.2" and string="5".
             return string.Format(@"<fdt:DtmVariable name=""{0}"">",
-                parameterDescriptor.MenuNumber.Trim()) +
+                System.Security.SecurityElement.Escape(parameterDescriptor.MenuNumber.Trim())) +
                 @"<fdt:Value>" +
-                string.Format(@"<fdt:Display string=""{0}""/>", Convert.ToString(value)) +
+                string.Format(@"<fdt:Display string=""{0}""/>", System.Security.SecurityElement.Escape(Convert.ToString(value))) +
                 @"</fdt:Value>" +
                 "</fdt:DtmVariable>";
         }
