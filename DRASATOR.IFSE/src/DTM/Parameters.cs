@@ -35,7 +35,7 @@ namespace DRASATOR.IFSE.DTM
         if (device != null)
         {
             var builder = new StringBuilder();
-            // Everything is joined as a plain string, so the values are not XML-escaped.
+            // Everything is joined as a plain string; the values are XML-escaped per variable.
             builder.Append(@"<fdt:DtmVariables name=""ParaRoot"" descriptor=""root of parameters"">");
 
             var dataSet = ParameterManager.GetParametersWithValuesFromGlobalInstanceDataSet(device);
@@ -59,7 +59,7 @@ namespace DRASATOR.IFSE.DTM
         return
                   $@"<fdt:DtmVariable name=""{parameterDescriptor.MenuNumber.Trim()}"">"
                 + $@"<fdt:Value>"
-                + $@"<fdt:Display string=""{Convert.ToString(value)}""/>"
+                + $@"<fdt:Display string=""{System.Security.SecurityElement.Escape(Convert.ToString(value))}""/>"
                 + $@"</fdt:Value>"
                 + $@"</fdt:DtmVariable>";
     }
