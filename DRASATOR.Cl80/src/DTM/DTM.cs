@@ -94,7 +94,8 @@ namespace DRASATOR.Cl80.DTM
             logger.Info(string.Format("Resolve assembly: '{0}'", asmName));
             try
             {
-                Assembly assembly = Assembly.Load(asmName);
+                Assembly assembly = Assembly.LoadFrom(Path.Combine(
+                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), asmName.Name + ".dll"));
 
                 if (assembly == null)
                 {
@@ -111,9 +112,9 @@ namespace DRASATOR.Cl80.DTM
             {
                 string strMessage = string.Format("Exception while loading assembly: '{0}': ", asmName);
                 logger.Error(strMessage, eException);
-                // The exception is logged and rethrown to the runtime's resolve caller, so the
-                // original load failure is not hidden.
-                throw;
+                // Returns null, so the CLR reports the load as failed and other resolve handlers
+                // still run.
+                return null;
             }
         }
         

@@ -71,8 +71,8 @@ namespace DRASATOR.IFSE.DTM
         }
 
         /// <summary>
-        /// Loads by full name and logs the outcome; load exceptions are logged and then rethrown,
-        /// so the caller still sees the failure.
+        /// Loads from the DTM's folder and logs the outcome; load exceptions are logged and give
+        /// null, so the caller sees the load as failed.
         /// </summary>
         private System.Reflection.Assembly LoadAssembly(System.Reflection.AssemblyName asmName)
         {
@@ -80,7 +80,8 @@ namespace DRASATOR.IFSE.DTM
             logger.Info(string.Format("Resolve assembly: '{0}'", asmName));
             try
             {
-                System.Reflection.Assembly asm = System.Reflection.Assembly.Load(asmName);
+                System.Reflection.Assembly asm = System.Reflection.Assembly.LoadFrom(Path.Combine(
+                    Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), asmName.Name + ".dll"));
                 if (asm == null)
                 {
                     logger.Info(string.Format("Could not load assembly: '{0}'", asmName));
@@ -96,8 +97,9 @@ namespace DRASATOR.IFSE.DTM
             {
                 string s = string.Format("Exception while loading assembly: '{0}': ", asmName);
                 logger.Error(s, e);
-                // Rethrow keeps the original stack trace.
-                throw;
+                // Returns null, so the CLR reports the load as failed and other resolve handlers
+                // still run.
+                return null;
             }
         }
 

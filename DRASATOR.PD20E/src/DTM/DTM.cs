@@ -94,7 +94,8 @@ namespace DRASATOR.PD20E.DTM
             errLogger.Info(string.Format("Resolve assembly: '{0}'", asmName));
             try
             {
-                Assembly asm = Assembly.Load(asmName);
+                Assembly asm = Assembly.LoadFrom(Path.Combine(
+                    Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), asmName.Name + ".dll"));
                 if (asm == null)
                 {
                     errLogger.Info(string.Format("Could not load assembly: '{0}'", asmName));
@@ -111,9 +112,9 @@ namespace DRASATOR.PD20E.DTM
             {
                 string logstr = string.Format("Exception while loading assembly: '{0}': ", asmName);
                 errLogger.Error(logstr, exc);
-                // The exception is logged and rethrown, so the resolve event sees the load failure
-                // instead of a null result.
-                throw;
+                // Returns null, so the CLR reports the load as failed and other resolve handlers
+                // still run.
+                return null;
             }
         }
 
