@@ -183,11 +183,12 @@ namespace DRASATOR.Dtm2Gui.Description.Common.Menu
 
             MenuItemDescriptor child = CreateMenuItemDescription(uniqueId, iconResourceID, requiresOnline, beginGroup, command, parameter, isDefaultCommand, textResourceID, helpResourceID, doCheckIfExecutionIsAllowed, readAccessLevel);
 
-            // RequiredReadLevel is not copied into the replacement command, so the readAccessLevel
-            // passed in is not kept on the command that is used.
+            // RequiredReadLevel is copied into the replacement command, so the readAccessLevel
+            // passed in is kept on the command that is used.
             DtmFunctionCommandDescriptor commandDesc = new DtmFunctionCommandDescriptor
             {
                 Handler = child.CommandDescription.Handler,
+                RequiredReadLevel = child.CommandDescription.RequiredReadLevel,
                 ControlFullQualifiedName = dtmFunctionFullQualifiedName,
                 FunctionId = functionId,
                 IsDefaultCommand = child.CommandDescription.IsDefaultCommand,
