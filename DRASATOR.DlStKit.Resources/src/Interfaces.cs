@@ -88,7 +88,7 @@ namespace DRASATOR.DlStKit.Resources.Constants
 		/// ISimpleGUIUserDisplay
 		/// </summary>
 		public const string IfcName_ISimpleGUIUserDisplay   
-			= @"DRASATOR.DlStKit.GUILib.Interfaces.ISimpleGUIUserInput";
+			= @"DRASATOR.DlStKit.GUILib.Interfaces.ISimpleGUIUserDisplay";
 
 		/// <summary>
 		/// IKSBDB
