@@ -61,7 +61,9 @@ namespace DRASATOR.DTM.PumpWare.NUnit
       };
       // Parsing uses the current culture, so the string must already carry that culture's decimal
       // separator.
-      dRet = Convert.ToDouble(NAS);
+      System.Globalization.NumberFormatInfo nfi = (System.Globalization.NumberFormatInfo)System.Globalization.CultureInfo.CurrentCulture.NumberFormat.Clone();
+      nfi.NumberGroupSeparator = nfi.NumberDecimalSeparator == "," ? "." : ",";
+      dRet = Convert.ToDouble(NAS, nfi);
       return dRet;
     }
 
