@@ -73,8 +73,8 @@ namespace DRASATOR.EasyKit.ParameterMapper
         }
 
         /// <summary>
-        /// Returns 0 when the attribute is missing, empty or unparsable. Parsing uses the current
-        /// culture, so a decimal point or comma may be read differently on different machines.
+        /// Returns 0 when the attribute is missing, empty or unparsable. Parsing uses the invariant
+        /// culture, so the value is read the same way on every machine.
         /// </summary>
         private double GetDefaultValue(XmlNode serviceVarNode)
         {
@@ -85,7 +85,7 @@ namespace DRASATOR.EasyKit.ParameterMapper
                 string strDefaultValue = Ixmetia.DTMKit.XML.Util.Attr(serviceVarNode, "rep:defaultValue");
                 if (strDefaultValue != null && strDefaultValue.Length > 0)
                 {
-                    defaultValue = Double.Parse(strDefaultValue);
+                    defaultValue = Double.Parse(strDefaultValue, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception)
