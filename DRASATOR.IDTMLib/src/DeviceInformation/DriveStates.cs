@@ -45,12 +45,11 @@ namespace DRASATOR.IDTMLib.DeviceInformation
         #region public functions
 
         /// <summary>
-        /// Rebuilds from the status word, so a clone of an unavailable state becomes available with
-        /// status -1.
+        /// Rebuilds from the status word; a clone of an unavailable state stays unavailable.
         /// </summary>
         public DriveStates Clone()
         {
-            return new DriveStates(mStatusWord);
+            return mIsDriveStateAvailable ? new DriveStates(mStatusWord) : new DriveStates();
         }
 
         /// <summary>
