@@ -198,9 +198,9 @@ namespace DRASATOR.LifeViewBoosterControlAdvanced
                 mCyclicalUploadUuid = "";
                 const string zero = "0";
                 const int iZero = 0;
-                // Offline resets every pump; this assumes the pump list has already been built,
-                // since it is used here without a null check.
-                foreach (Pump pump in mPumpControlList)
+                // Offline resets every pump; before the pump list has been built there is no pump
+                // to reset.
+                foreach (Pump pump in mPumpControlList ?? new ArrayList())
                 {
                     pump.Offline = true;
                     // isOnline is always false in this branch, so these lines set their flags to
