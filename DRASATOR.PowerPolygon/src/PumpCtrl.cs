@@ -600,7 +600,10 @@ namespace DRASATOR.PowerPolygon
             mEnerCoDBFile = UnzipDatabase(databaseName);
 
             // The combo lists are queried from the definitions database, not the curves database.
-            mDbDataprovider = new DbDataProviderSQLLite(mEnerCoDBFile.FullName);
+            if (mEnerCoDBFile != null)
+            {
+                mDbDataprovider = new DbDataProviderSQLLite(mEnerCoDBFile.FullName);
+            }
         } // InitDTM2()
 
         private FileInfo UnzipDatabase(String databaseName)
