@@ -28,9 +28,9 @@ namespace DRASATOR.Servicetool.Setup.Installer.Wix
 			_hideVariable = "Hide_" + PackageId;
 
 			// A package with no Install_ variable cannot be deselected and is always wanted
-			// present.
-			IsRequired = !_engine.NumericVariables.Contains(_installVariable);
+			// present, unless it is not eligible for the current architecture.
 			_architecture = GetPackageArchitecture(PackageId);
+			IsRequired = !_engine.NumericVariables.Contains(_installVariable) && IsEligibleForCurrentArchitecture();
 
 			// If the package is not eligible to be installed on the current architecture then
 			// remove it from the bundle by setting it to Absent.
