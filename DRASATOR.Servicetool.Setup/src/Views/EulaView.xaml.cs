@@ -27,6 +27,7 @@ namespace DRASATOR.Servicetool.Setup.Views
                     writer.WriteLine(Localizer.Instance.GetLocalizedText("Eula").Text);
                     writer.WriteLine(Localizer.Instance.GetLocalizedText("DataPrivacyStatement").Text);
                     writer.Flush();
+                    stream.Position = 0;
 
                     RichTextBox.Selection.Load(stream, DataFormats.Rtf);
                 }
