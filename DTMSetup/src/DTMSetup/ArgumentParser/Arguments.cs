@@ -25,7 +25,10 @@ namespace DTMSetup.ArgumentParser
             string[] Parts = null;
 
             foreach (string Txt in Args) {
-                Parts = splitter.Split(Txt, 3);
+                // A token with no switch prefix after a pending switch is that switch's value, kept whole.
+                Parts = (Parameter != null && !Txt.StartsWith("-") && !Txt.StartsWith("/"))
+                    ? new string[] { Txt }
+                    : splitter.Split(Txt, 3);
                 switch (Parts.Length) {
                     // A bare token becomes the value of the pending switch; with no pending switch
                     // it is dropped.
