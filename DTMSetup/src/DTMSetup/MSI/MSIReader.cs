@@ -90,8 +90,8 @@ namespace DTMSetup.MSI
 
         private StringList GetInstalledProducts()
         {
-            // A missing UpgradeCode comes back as "", not null, so this check still passes then.
-            if (mInfo.UpgradeCode != null) {
+            // A missing UpgradeCode comes back as "", not null, so both cases are checked.
+            if (!string.IsNullOrEmpty(mInfo.UpgradeCode)) {
                 StringList productCodes = mInstaller.get_RelatedProducts(mInfo.UpgradeCode);
                 if (productCodes.Count > 0) {
                     if (productCodes.Count == 1) {
