@@ -422,6 +422,9 @@ namespace DTMSetup
         private void cmdOk_Click(object sender, EventArgs e)
         {
             // setup language
+            if (comboBox1.SelectedItem == null) {
+                return;
+            }
             string languageCode = comboBox1.SelectedItem.ToString();
             // The dialog is closed first, so the install runs with no form showing.
             Close();
