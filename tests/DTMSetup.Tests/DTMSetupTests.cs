@@ -62,6 +62,7 @@ namespace DTMSetup.Tests
             Assert.IsNull(args["stray"]);
             Assert.AreEqual(6, args.ParameterKeys.Length);
             Assert.AreEqual("C:\\x", new Arguments(new[] { "/targetDir:C:\\x" })["targetDir"]);
+            Assert.AreEqual("C:\\x", new Arguments(new[] { "/targetDir", "C:\\x" })["targetDir"]);
         }
 
         [Test]
