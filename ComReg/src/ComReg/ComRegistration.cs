@@ -61,7 +61,7 @@ namespace ComReg
 								}
 								// -setcomport:de  oder -setcomport
 								else
-								if (param.IndexOf("-setcomport") != -1)
+								if (param.IndexOf("-setcomport", StringComparison.OrdinalIgnoreCase) != -1)
 								{
 									string lang = "en";
 
