@@ -16,8 +16,8 @@ namespace RalleTec
         public LocalizationManager()
         {
             // Captured once, so later changes to the thread's UI culture are not seen. Lookup
-            // compares this name exactly against "de" and "en"; any other name gets English.
-            this.DefaulLanguageCode = System.Threading.Thread.CurrentThread.CurrentUICulture.Name;
+            // compares its two-letter language exactly against "de" and "en"; any other gets English.
+            this.DefaulLanguageCode = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
 
             // The outer map holds the same dictionary objects that Add fills, so texts added
             // afterwards are visible here.
