@@ -89,12 +89,12 @@ namespace ComReg.Tests
 		}
 
 		[Test]
-		public void R_ReportsComRegistrationFailureUnderMonoButWritesVersionAndFlag()
+		public void R_ComRegistrationFailingUnderMono_WritesNoVersionOrFlag()
 		{
 			Directory.CreateDirectory(KeyDir(Host));
 			Assert.That(Run("-r", ThisDll), Does.Contain("NotImplementedException"));
-			Assert.That(Value(Fdt, "VersionNumberComRegTests"), Is.EqualTo("1.2.3"));
-			Assert.That(Value(Host, "REGISTRYCHANGED"), Is.EqualTo("1"));
+			Assert.That(Value(Fdt, "VersionNumberComRegTests"), Is.Null);
+			Assert.That(Value(Host, "REGISTRYCHANGED"), Is.Null);
 		}
 
 		[Test]

@@ -24,7 +24,8 @@ namespace RalleTec
 				ShowMessage("RegisterAssembly(System.IO.FileInfo assemblyFile): " + assemblyFile.FullName);
 
 				// COM-Registrierung
-				COMRegistration(assemblyFile, false);
+				if (!COMRegistration(assemblyFile, false))
+					return false;
 				// Schreiben der Version-Informationen
 				RegistrationVersionInfo(assemblyFile, false);
 
