@@ -535,7 +535,7 @@ namespace DRASATOR.HartLib.Parameter
       foreach (ParameterValue parameterValue in parameterValues)
       {
         HartCommandDescription hartCommandDescription =
-          GetHartCommandByParameter(parameterValue.ParameterRef, mAllHartCommands);
+          GetHartCommand(hartCommandJob.CommandNumber);
 
         HartParameterDescription hartParameterDescription =
           hartCommandDescription.GetHartParameterDescriptionByMapToVariable(parameterValue.ParameterRef.MapToVariable);
