@@ -69,9 +69,9 @@ namespace DRASATOR.HartLib.Xml.Communication
                 StringBuilder.Length = 0;
 
                 StringBuilder.AppendFormat("<FDT xmlns=\"x-schema:{0}.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">", SchemaFile);
-                // The boolean is formatted as "True" or "False", not as the 0 or 1 that OnLoaded
+                // The boolean is written as 0 or 1, the form that OnLoaded
                 // reads back.
-                StringBuilder.AppendFormat("    <ConnectResponse fdt:tag=\"{0}\" preambleCount=\"{1}\" primaryMaster=\"{2}\" >", mTag, mPreambleCount, mPrimaryMaster);
+                StringBuilder.AppendFormat("    <ConnectResponse fdt:tag=\"{0}\" preambleCount=\"{1}\" primaryMaster=\"{2}\" >", mTag, mPreambleCount, mPrimaryMaster ? 1 : 0);
                 StringBuilder.AppendFormat("        <ShortAddress shortAddress=\"{0}\" />", mShortAddress);
                 StringBuilder.AppendFormat("    </ConnectResponse>");
                 StringBuilder.AppendFormat("</FDT>");
