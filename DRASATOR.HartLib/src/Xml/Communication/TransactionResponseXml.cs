@@ -38,11 +38,6 @@ namespace DRASATOR.HartLib.Xml.Communication
 
                 StringBuilder.AppendFormat("<FDT xmlns=\"x-schema:{0}.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">",
                     SchemaFile);
-                // The data element is written outside DataExchangeResponse, while OnLoaded reads
-                // it from inside that element, so this output does not load back into the same
-                // fields.
-                StringBuilder.AppendFormat("    <fdt:CommunicationData byteArray=\"{0}\"/>", mResponseData);
-
                 StringBuilder.AppendFormat(
                     "    <DataExchangeResponse commandNumber=\"{0}\" communicationReference=\"{1}\" >",
                     mCommandNumber, CommunicationReference);
@@ -50,6 +45,8 @@ namespace DRASATOR.HartLib.Xml.Communication
                 StringBuilder.AppendFormat("            <CommunicationStatus value=\"{0}\"/>", mCommunicationStatus);
                 StringBuilder.AppendFormat("            <CommandResponse value=\"{0}\"/>", mCommandResponse);
                 StringBuilder.AppendFormat("        </Status>");
+                // The data element is written inside DataExchangeResponse, where OnLoaded reads it.
+                StringBuilder.AppendFormat("        <fdt:CommunicationData byteArray=\"{0}\"/>", mResponseData);
                 StringBuilder.AppendFormat("    </DataExchangeResponse>");
                 StringBuilder.AppendFormat("</FDT>");
 
