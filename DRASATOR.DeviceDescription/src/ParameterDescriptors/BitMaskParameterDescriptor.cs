@@ -19,7 +19,7 @@ namespace DRASATOR.DeviceDescription.ParameterDescriptors
         /// </summary>
         /// <value>The bit label by index.</value>
         [DataMember]
-        public Dictionary<int, Label> BitLabelByIndex { get; } =
+        public Dictionary<int, Label> BitLabelByIndex { get; private set; } =
             new Dictionary<int, Label>();
 
         /// <summary>
@@ -27,6 +27,6 @@ namespace DRASATOR.DeviceDescription.ParameterDescriptors
         /// </summary>
         /// <value>The is inverted by index.</value>
         [DataMember]
-        public Dictionary<int, bool> IsInvertedByIndex { get; } = new Dictionary<int, bool>();
+        public Dictionary<int, bool> IsInvertedByIndex { get; private set; } = new Dictionary<int, bool>();
     }
 }
