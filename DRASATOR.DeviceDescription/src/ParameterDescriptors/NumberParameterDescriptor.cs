@@ -86,10 +86,10 @@ namespace DRASATOR.DeviceDescription.ParameterDescriptors
         /// Gets or sets the unit.
         /// </summary>
         /// <value>The unit.</value>
+        [DataMember]
         public UnitDescriptor Unit
         {
-            // Has no DataMember attribute, so it is not carried by DataContract serialization and
-            // arrives null in the other process.
+            // Carried by DataContract serialization like the other members.
             get;
             set;
         }
