@@ -156,11 +156,21 @@ namespace DRASATOR.DeviceDescription.Parser.XmlClasses
             this.mEnumeration = new Dictionary<string, XmlEnumerationItem>();
             this.mEnumerationOrdinals = new Dictionary<string, XmlEnumerationOrdinalItem>();
 
-            // Enumerations is not Required, so a missing Enumerations element gives a
-            // NullReferenceException here.
+            // Enumerations is not Required, so a missing Enumerations element leaves both
+            // dictionaries empty.
+            if (this.Definitions.Enumerations == null)
+            {
+                return;
+            }
+
             foreach (var item in this.Definitions.Enumerations)
             {
                 this.mEnumeration.Add(item.Id, item);
+
+                if (item.Item == null)
+                {
+                    continue;
+                }
 
                 foreach (var subItem in item.Item)
                 {
