@@ -120,6 +120,10 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
         public int getAsInt(string strName, int iDefaultValue)
         {
             int iRet = iDefaultValue;
+            if (_CommandLineArguments.ContainsKey(strName) == false)
+            {
+                return iRet;
+            }
             string strValue = getAsString(strName, "0");
             try
             {
@@ -134,6 +138,10 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
         }
         public float getAsFloat(string strName, float flDefaultValue)
         {
+            if (_CommandLineArguments.ContainsKey(strName) == false)
+            {
+                return flDefaultValue;
+            }
             string strValue = getAsString(strName, "0");
             strValue = strValue.Replace('.', ',');
             return (float)FloatConverter.ToDouble(strValue);
