@@ -236,9 +236,9 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
                             // Example: "1250" with unit "m" for DMTR_DN1 becomes 1.25 before
                             // formatting.
                             ConvValue /= 1000;
-                            // decPlaces was counted on the incoming text, not on the quotient. It
-                            // is passed through unchanged.
-                            ConvertedValue = DRASATOR.DlStKit.BaseLib.Converter.FloatConverter.DoubleToString(ConvValue, decPlaces);
+                            // decPlaces was counted on the incoming text, not on the quotient. The
+                            // division by 1000 adds three decimal places to it.
+                            ConvertedValue = DRASATOR.DlStKit.BaseLib.Converter.FloatConverter.DoubleToString(ConvValue, decPlaces + 3);
 
                             ReturnStateCode = 0;
                             // The reported unit is the incoming "M", not the table's "MM". It is
