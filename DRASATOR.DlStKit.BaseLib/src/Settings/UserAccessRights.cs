@@ -280,6 +280,7 @@ namespace DRASATOR.DlStKit.BaseLib.Settings
             {
                 // Setting the path re-reads the access rules for the new path.
                 pFileInfo = new FileInfo(value);
+                this.ResetRights();
                 this.InitializeRights();
             }
         }
