@@ -15,6 +15,9 @@ namespace DRASATOR.DlStKit.PumpWare.Lib
         public int Year; //e.g. 2010
         public int Halfyear; //1 = 1stHY, 2= 2ndHY
 
+        public HalfYearData() {
+        }
+
         public HalfYearData(string Token, int Year, int Halfyear) {
             this.Token = Token;
             this.Year = Year;
