@@ -231,6 +231,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Knowledge
 
                     try
                     {
+                        RetVal = -1;
                         //Open File for Reading
                         srFile = File.OpenText(FileName);
 
@@ -257,6 +258,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Knowledge
                             }
                         }
 
+                        RetVal = 0;
                         throw (new Exception(""));
                     }
                     catch (Exception ex)
