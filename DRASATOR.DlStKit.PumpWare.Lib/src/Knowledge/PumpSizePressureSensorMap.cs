@@ -481,6 +481,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Knowledge
         public PressureCondition Condition    = PressureCondition.Void; // Active Condition
         public string IdentNumber = "";                                 // the corresponding sensor
 
+        public ConditionSensorPair()
+        {
+        }
+
         public ConditionSensorPair(PressureCondition Condition,string IdentNumber)
         {
             this.IdentNumber = IdentNumber;
