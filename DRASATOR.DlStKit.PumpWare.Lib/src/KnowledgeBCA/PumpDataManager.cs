@@ -123,7 +123,13 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgeBCA
                 reader.Dispose();
             }
             else
+            {
+                reader.Close();
+                reader.Dispose();
+                conn.Close();
+                conn.Dispose();
                 throw new Exception("Es sind keine Daten in der Tabelle vorhanden");
+            }
 
             conn.Close();
             conn.Dispose();
