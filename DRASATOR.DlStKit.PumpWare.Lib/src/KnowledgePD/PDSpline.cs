@@ -90,7 +90,6 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
                 // nun wird die Spline Funktion ausgewertet
                 x = x - X[i];
                 result = A[i] * Math.Pow(x, 3) + B[i] * Math.Pow(x, 2) + C[i] * x + Y[i];
-                retVal = (x + X[i] > X[nPoints - 1]);
             }
             return retVal;
         }
