@@ -221,7 +221,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
 
             x = x - X[i];
             result = 3 * A[i] * Math.Pow(x, 2) + 2 * B[i] * Math.Pow(x, 1) + C[i];
-            return (x + X[i] > X[nPoints - 1]);
+            return (x >= 0);
         }
 
         #endregion Methods
