@@ -708,6 +708,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
 
             try
             {
+                this.bTypeCodeHeaderDetected = false;
+                this.idxMaterialkurztext = -1;
+                this.idxMaterial = -1;
+                this.idxTypeCode = -1;
+                this.idxLocation = -1;
                 if (this.srTypeCode == null)
                 {
                     this.srTypeCode = File.OpenText(FileName);
@@ -725,9 +730,8 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
                     {
                         string temp = srTypeCode.ReadLine();
                         String[] arrTemp = temp.Split(';');
-                        // The header flag and column indexes stay set on the instance across
-                        // calls. Because of that, a later file with a different column order is
-                        // read with the old indexes.
+                        // The header flag and column indexes are reset at the start of each call,
+                        // so every file is read with the indexes of its own header.
                         if (!this.bTypeCodeHeaderDetected)
                         {
                             //Ignore the first lines of the table until the header is detected.
@@ -788,8 +792,8 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
                         }
                     }
                     // The reader is closed and set to null after every successful pass, so the
-                    // next call reopens the file. The reader is kept open only when an exception
-                    // skipped this line, and the finalizer then closes it.
+                    // next call reopens the file. When an exception skips this line, the catch
+                    // below closes it.
                     srTypeCode.Close();
                     this.srTypeCode = null;
 
@@ -812,6 +816,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD
             }
             catch
             {
+                if (this.srTypeCode != null)
+                {
+                    this.srTypeCode.Close();
+                    this.srTypeCode = null;
+                }
                 typeCode = "";
                 Materialkurztext = "";
             }
