@@ -86,7 +86,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.MenuStructur
                         Directory = strParameterVariableName;
                     }
                 }
-                if (Directory != "")
+                if (!string.IsNullOrEmpty(Directory))
                 {
                     strFullPath = Directory + "\\" + XMLName;
                 }
