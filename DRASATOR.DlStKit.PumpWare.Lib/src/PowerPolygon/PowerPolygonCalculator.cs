@@ -316,6 +316,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon
 
 				
 				// 1. Creation of linear power polygon
+				SetFNominal(RatedSpeedPump);
 				int LinearError = CalculateLinearPolygon(RatedPowerMotor, ref PPLinearOut);
 
 
