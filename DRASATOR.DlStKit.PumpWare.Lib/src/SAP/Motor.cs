@@ -320,11 +320,14 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
                             }
                         }
                     }
-                    // Both normal completion and any read or parse error reach the catch block
-                    // below, and that block is the only place the file is closed. Any exception
-                    // also ends reading, so a row shorter than Columns (index out of range) or a
-                    // non-numeric pole count stops the load at that row.
-                    throw new System.Exception("");
+                    // Normal completion closes the file here. A read or parse error reaches the
+                    // catch block below, which closes the file and passes the error on, so a row
+                    // shorter than Columns (index out of range) or a non-numeric pole count stops
+                    // the load at that row and is reported to the caller.
+                    if (MyFile != null)
+                    {
+                        MyFile.Close();
+                    }
                 }
                 catch(Exception)
                 {
@@ -333,6 +336,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
                     {
                         MyFile.Close();
                     }
+                    throw;
                 }
             }
             return MotorList.Count;
