@@ -66,7 +66,9 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
 					sr = File.OpenText(FileName);
 					if (sr != null)
 					{
-						// Every line, including any header line, goes through ParseArrayLine.
+						// A header line is skipped; every other line goes through ParseArrayLine.
+						if (ContainsHeader && sr.Peek() >= 0)
+							sr.ReadLine();
 						while (sr.Peek() >= 0)
 						{
 							Line = sr.ReadLine();
