@@ -73,24 +73,26 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
 						{
 							Line = sr.ReadLine();
 							// A line with fewer fields than Columns makes ParseArrayLine index
-							// past the array. The exception lands in the handler below and stops
-							// reading, but sensors already added stay in the list.
+							// past the array. The exception stops reading and is passed on by the
+							// handler below, and sensors already added stay in the list.
 							arrLine = Line.Split(Separator);
 							ParseArrayLine(arrLine, Columns);
 						}
 					}
-					//throw to close the file in the handler
-					throw (new Exception(""));
+					//close the file
+					if (sr != null)
+						sr.Close();
 				}
 				catch (Exception e)
 				{
 					//close the file
 					if (sr != null)
 						sr.Close();
+					throw;
 				}
 			}
 
-			// Returns 0 when the file could not be opened, because the list was cleared first.
+			// A file that cannot be opened throws, after the list was cleared.
 			return SensorList.Count;
 		}
 
