@@ -160,10 +160,10 @@ namespace DRASATOR.DlStKit.PumpWare.Lib
 
             }
 
-            else if (In.Length == NoOfPoints)
+            else if (In.Length <= NoOfPoints)
             {
-                // With equal length, Out becomes the same array as In, so later changes to one
-                // show in the other. With fewer input points, Out is left unchanged.
+                // With equal or fewer input points, Out becomes the same array as In, so later
+                // changes to one show in the other.
                 Out = In;
             }
 
