@@ -39,7 +39,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Tests
             }
             catch
             {
-
+                throw;
             }
         }
 
