@@ -1,5 +1,7 @@
 using NUnit.Framework;
+using DRASATOR.DlStKit.PumpWare.Interfaces.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD;
+using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST;
 using DRASATOR.DlStKit.PumpWare.Lib.PumpMeter.Knowledge;
 using DRASATOR.DlStKit.PumpWare.Lib.SAP;
@@ -29,6 +31,20 @@ namespace PumpWare.Tests
             Assert.AreEqual(2.0, v[8], 1e-9);
             Assert.AreEqual(0.6, v[9], 1e-9);
             Assert.AreEqual(0.2, v[10], 1e-9);
+        }
+
+        [Test]
+        public void PowerPolygonOfA60HzPumpSwitchesAtTheSameFrequenciesInBothPolygons()
+        {
+            // 3500 1/min: a 2-pole pump on 60 Hz, switched on at 58 Hz and off at 36 Hz
+            PPPoint[] cubic, linear;
+            ReturnValue rc = new PowerPolygonCalculator().Calculate(4, 3500,
+                new double[] { 0, 10, 20, 30, 40, 50, 60 }, new double[] { 50, 49, 47, 44, 40, 35, 29 },
+                new double[] { 1.2, 1.7, 2.2, 2.6, 3.0, 3.3, 3.6 }, out cubic, out linear);
+
+            Assert.AreEqual(ReturnValue.OK, rc);
+            Assert.AreEqual(new double[] { 58, 36 }, new double[] { cubic[0].f, cubic[1].f });
+            Assert.AreEqual(new double[] { 58, 58, 36, 36 }, new double[] { linear[0].f, linear[1].f, linear[2].f, linear[3].f });
         }
 
         [Test]
