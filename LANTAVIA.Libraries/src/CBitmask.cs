@@ -199,7 +199,7 @@ namespace LANTAVIA.Libraries
             if ((bit + 1 - len) < 0)
                 len = bit + 1;
             // For example, bit 5 and len 3 take bits 3 to 5 and return them as bits 0 to 2.
-            ulong r = (m_BitMask >> (bit + 1 - len)) & (uint)~(-1 << len);
+            ulong r = (m_BitMask >> (bit + 1 - len)) & (len >= 64 ? ulong.MaxValue : ~(ulong.MaxValue << len));
             return new CBitmask(r);
         }
 
@@ -215,7 +215,7 @@ namespace LANTAVIA.Libraries
             // bit 0.
             if ((bit + 1 - len) < 0)
                 len = bit + 1;
-            ulong lmask = (uint)(-1 << (bit + 1) | ~(-1 << (bit + 1 - len)));
+            ulong lmask = (bit >= 63 ? 0UL : ulong.MaxValue << (bit + 1)) | ~(ulong.MaxValue << (bit + 1 - len));
             ulong rmask = mask.m_BitMask << (bit + 1 - len);
             m_BitMask = m_BitMask & lmask | rmask;
         }
