@@ -12,7 +12,7 @@ namespace LANTAVIA.Libraries
         /// <summary>
         /// Error occurs
         /// </summary>
-        public const int cError = 0;
+        public const int cError = -1;
 
         /// <summary>
         /// Callers outside the class must supply an event id, and it cannot be changed after
