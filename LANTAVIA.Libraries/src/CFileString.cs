@@ -107,8 +107,8 @@ namespace LANTAVIA.Libraries
         { 
             string pathNam								= m_Path;
             int amount										= 0;
-            // The result is discarded, so a trailing separator stays in pathNam.
-            DelSeparator( pathNam );
+            // A trailing separator is removed so it is not counted as a level.
+            pathNam = DelSeparator( pathNam );
 
             // Each loop removes one backslash, so amount ends up as the number of backslashes:
             // "C:\\a\\b" gives 2.
@@ -122,7 +122,7 @@ namespace LANTAVIA.Libraries
             // -------------------------------------
             // Beginn: Calculate the length
             pathNam												= m_Path;
-            DelSeparator( pathNam );
+            pathNam = DelSeparator( pathNam );
 
             int[] positionen							= new int[ amount ];
             for ( int i = 0; i <= amount - 1; i++ )
@@ -202,8 +202,8 @@ namespace LANTAVIA.Libraries
 
 	    public bool IsFilename() 
         { 
-            // GetDirectoryName returns null for a root such as "C:\\", and Equals then throws.
-            return System.IO.Path.GetDirectoryName( m_Path ).Equals( "" ) ? true : false;
+            // GetDirectoryName returns null for a root such as "C:\\", which is not a file name.
+            return "".Equals( System.IO.Path.GetDirectoryName( m_Path ) ) ? true : false;
         }
 
         public bool FileExists
