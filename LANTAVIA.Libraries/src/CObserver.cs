@@ -64,13 +64,13 @@ namespace LANTAVIA.Libraries
         /// <param name="ParamArray"></param>
         protected void SetAspectV(int count, params Object[] ParamArray)
         {
-            // The parameters are never read: every pass sets aspect 0, so count > 0 marks only
-            // event 0 and count <= 0 marks nothing.
+            // Each pass reads the next parameter as an event id and sets it as an aspect;
+            // count <= 0 marks nothing.
             int i = -1;
             for (int pi = 0; pi < count; pi++)
             {
                 i++;
-                int parameter = 0;
+                int parameter = Convert.ToInt32( ParamArray[i] );
                 SetAspect( parameter );
             }
         }
