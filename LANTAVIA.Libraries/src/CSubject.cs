@@ -95,11 +95,12 @@ namespace LANTAVIA.Libraries
             m_LastError   = 0;
 
             // for each pObserver in Observers do
-            LinkedListNode<CObserver> itr = m_Observers.First;
+            LinkedList<CObserver> snapshot = new LinkedList<CObserver>(m_Observers);
+            LinkedListNode<CObserver> itr = snapshot.First;
             CObserver pObserver = null;
-            // Count is read on every pass, so an observer that registers or deregisters inside
-            // DataExchange changes the walk while it runs.
-            for (int i = 0; i != m_Observers.Count; i++)
+            // The walk runs over a copy, so an observer that registers or deregisters inside
+            // DataExchange does not change the walk while it runs.
+            for (int i = 0; i != snapshot.Count; i++)
             {
                 if (i == 0)
                 {
