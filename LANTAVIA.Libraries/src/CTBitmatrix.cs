@@ -78,9 +78,8 @@ namespace LANTAVIA.Libraries
             }
 
             m_pColRows[ col ].Reset( row );
-            // m_pColRows[col] is never null here, so the column bit stays set after its last row
-            // is reset.
-            if ( m_pColRows[ col ] == null )
+            // The column bit is cleared once its last row is reset.
+            if ( m_pColRows[ col ].GetCountOf( 1 ) == 0 )
             {
                 m_Cols.Reset( col );
             }
