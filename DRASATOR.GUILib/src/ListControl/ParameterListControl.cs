@@ -137,6 +137,7 @@ namespace DRASATOR.GUILib.ListControl
                 }
             }
             mNodeControls.Clear();
+            ParameterControls.Clear();
 
             enhancedFlowLayoutPanel.Controls.Clear();
             // Reset so width and name length are recomputed from the new list alone, not kept from
@@ -181,6 +182,7 @@ namespace DRASATOR.GUILib.ListControl
                 if(parameterUIItemViewModel.Name != null || parameterUIItemViewModel.MenuNumber != null)
                 {
                     var headerControl = ParameterControlFactory.CreateParameterHeaderControl(parameterListViewModel, mKernel, KSBUIStyles.DRASATORBlue, KSBUIStyles.DRASATORWhite);
+                    mNodeControls.Add(headerControl);
                     AddControl(headerControl, level);
 
                     // recursive call for each child viewmodel
@@ -431,9 +433,9 @@ namespace DRASATOR.GUILib.ListControl
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            // Return is handled here and reports true, so it is not passed on to the focused
-            // control.
-            if(keyData == Keys.Return && msg.Msg != Parameter.DerivedParameterControls.EditableParameterControl.SKIP_SAVE_MESSAGE_ID)
+            // Once a node's list is shown, Return is handled here and reports true, so it is not
+            // passed on to the focused control.
+            if(keyData == Keys.Return && msg.Msg != Parameter.DerivedParameterControls.EditableParameterControl.SKIP_SAVE_MESSAGE_ID && mParameterListViewModel != null)
             {
                 mParameterListViewModel.EnterKeyCommand.Execute(null);
 
