@@ -195,12 +195,19 @@ namespace DRASATOR.GUILib.Parameter.DerivedParameterControls
             }
             if (Visible) {
                 // The selection is kept by position rather than by value because the item strings
-                // themselves may have been replaced. If the new list is shorter than the old
-                // index, setting SelectedIndex throws.
+                // themselves may have been replaced. The position is taken in the list that was
+                // shown (full or visible subset) and mapped into the full list.
                 int selectedIndex = mComboBoxParameterValue.SelectedIndex;
+                int oldItemCount = mComboBoxParameterValue.Items.Count;
+                var allItems = mEnumParameterViewModel.EnumerationItems.ToList();
+                var shownItems = oldItemCount == allItems.Count
+                    ? allItems
+                    : mEnumParameterViewModel.GetVisibleEnumerationItems().ToList();
                 mComboBoxParameterValue.Items.Clear();
-                mComboBoxParameterValue.Items.AddRange(mEnumParameterViewModel.EnumerationItems.Cast<Object>().ToArray());
-                mComboBoxParameterValue.SelectedIndex = selectedIndex;
+                mComboBoxParameterValue.Items.AddRange(allItems.Cast<Object>().ToArray());
+                if (selectedIndex >= 0 && shownItems.Count == oldItemCount) {
+                    mComboBoxParameterValue.SelectedIndex = allItems.IndexOf(shownItems[selectedIndex]);
+                }
             }
         }
 
