@@ -174,6 +174,13 @@ namespace DRASATOR.GUILib.Parameter.DerivedParameterControls
                     // Only the item strings change, not their number or order, so the selection is
                     // restored by its index.
                     int selectedIndex = mComboBoxParameterValue.SelectedIndex;
+                    var enumerationItems = mEditableParameterViewModel.EnumerationItems.ToList();
+                    if (selectedIndex >= 0 && mComboBoxParameterValue.Items.Count != enumerationItems.Count)
+                    {
+                        // The list holds the visible subset, so its index is mapped to the full list.
+                        var visibleItems = mEditableParameterViewModel.GetVisibleEnumerationItems().ToList();
+                        selectedIndex = selectedIndex < visibleItems.Count ? enumerationItems.IndexOf(visibleItems[selectedIndex]) : -1;
+                    }
                     mComboBoxParameterValue.SetItems(mEditableParameterViewModel.EnumerationItems);
                     mComboBoxParameterValue.SelectedIndex = selectedIndex;
                 }
