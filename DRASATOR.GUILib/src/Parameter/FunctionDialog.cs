@@ -325,7 +325,7 @@ namespace DRASATOR.GUILib.Parameter
                     DeleteRows(e.OldItems);
                     break;
                 case NotifyCollectionChangedAction.Reset:
-                    foreach (EditableParameterViewModel parameterViewModel in mFunctionDialogViewModel.EditableParameterViewModels)
+                    foreach (var parameterViewModel in parameterGrid.Rows.Cast<DataGridViewRow>().Select(row => row.Tag).OfType<EditableParameterViewModel>())
                     {
                         parameterViewModel.PropertyChanged -= EditableParameterViewModelPropertyChangedEventHandler;
                     }
