@@ -334,12 +334,14 @@ namespace DRASATOR.GUILib.RootMenu
             resources.ApplyResources(MenuNumber, "MenuNumber");
             MenuNumber.Name = "MenuNumber";
             MenuNumber.ReadOnly = true;
+            MenuNumber.SortMode = DataGridViewColumnSortMode.NotSortable;
             // 
             // MenuText
             // 
             resources.ApplyResources(MenuText, "MenuText");
             MenuText.Name = "MenuText";
             MenuText.ReadOnly = true;
+            MenuText.SortMode = DataGridViewColumnSortMode.NotSortable;
             // 
             // mAddButton
             // 
