@@ -56,11 +56,17 @@ namespace DRASATOR.GUILib.Search
         }
 
         /// <summary>
-        /// Cancelling turns every close into a hide, including the Close call after a successful
-        /// search.
+        /// Cancelling turns every close except application exit or shutdown into a hide, including
+        /// the Close call after a successful search.
         /// </summary>
         private void ParameterSearchDialog_FormClosing(object sender, CancelEventArgs e)
         {
+            var closingArgs = e as FormClosingEventArgs;
+            if (closingArgs != null &&
+                (closingArgs.CloseReason == CloseReason.ApplicationExitCall || closingArgs.CloseReason == CloseReason.WindowsShutDown))
+            {
+                return;
+            }
             Hide();
             e.Cancel = true;
         }
