@@ -124,11 +124,11 @@ namespace DRASATOR.GUILib.TreeView
             mTreeView.HideSelection = false;
             mTreeView.BackColor = backColor;
 
-            //manages siblings in treeview hierarchy foro index calculation (this is important because root menu parameters may be "Not Visible")
-            var siblingNodesForIndex = new List<EnhancedTreeNode>();
-
             foreach (var deviceInstance in mParameterManager.DeviceInstances)
             {
+                //manages siblings in treeview hierarchy foro index calculation (this is important because root menu parameters may be "Not Visible")
+                var siblingNodesForIndex = new List<EnhancedTreeNode>();
+
                 var deviceInstanceTreeNode = new EnhancedTreeNode(deviceInstance, mGUIDispatcher);
                 mTreeView.Nodes.Add(deviceInstanceTreeNode);
                 mDeviceInstanceTreeNodes.Add(deviceInstanceTreeNode);
@@ -362,8 +362,9 @@ namespace DRASATOR.GUILib.TreeView
             if (isOnline)
             {
                 // A change in device count is taken as a new online connection, and only device
-                // nodes are recreated. The same count with different instances goes to the text
-                // update instead.
+                // nodes are recreated: the view model holds root menus only for the instances it
+                // was built with. The same count with different instances goes to the text update
+                // instead.
                 if (mParameterManager.DeviceInstances.Count != mDeviceInstanceTreeNodes.Count)
                 {
                     // Wenn die Anzahl der in mDeviceInstances aktuell verwendeten DeviceInstances nicht gleich der Anzahl der in GI_MASTER verfügbaren DeviceInstances ist, wurde eine Verbindung online aufgebaut. 
@@ -372,6 +373,7 @@ namespace DRASATOR.GUILib.TreeView
                     // Alle bisherigen TreeviewNodes aus dem Treeview entfernen
                     foreach (EnhancedTreeNode deviceInstanceTreeNode in mDeviceInstanceTreeNodes)
                     {
+                        deviceInstanceTreeNode.DeviceInstance.PropertyChanged -= DeviceInstancePropertyChangedEventHandler;
                         mTreeView.Nodes.Remove(deviceInstanceTreeNode);
                     }
 
@@ -386,6 +388,8 @@ namespace DRASATOR.GUILib.TreeView
                         // Die TreeviewNodes wieder in den Treeview und die interne Liste einfügen.
                         mTreeView.Nodes.Insert(i, deviceInstanceTreeNode);
                         mDeviceInstanceTreeNodes.Add(deviceInstanceTreeNode);
+
+                        mParameterManager.DeviceInstances[i].PropertyChanged += DeviceInstancePropertyChangedEventHandler;
                     }
                 }
                 else
