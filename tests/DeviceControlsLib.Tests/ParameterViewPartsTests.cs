@@ -7,6 +7,7 @@ using DRASATOR.BusinessModel.ViewModels.ParameterViewModels;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.GUILib.ListControl;
 using DRASATOR.GUILib.Parameter;
+using DRASATOR.GUILib.Search;
 using Ixmetia.Common.Dispatching;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.Engine;
@@ -29,6 +30,18 @@ namespace DeviceControlsLib.Tests
             {
                 var msg = new Message();
                 return ProcessCmdKey(ref msg, Keys.Return);
+            }
+        }
+
+        private class ClosingSearchDialog : ParameterSearchDialog
+        {
+            public ClosingSearchDialog() : base(null, NullLocalizationManager.Instance) { }
+
+            public bool Cancels(CloseReason reason)
+            {
+                var e = new FormClosingEventArgs(reason, false);
+                OnFormClosing(e);
+                return e.Cancel;
             }
         }
 
@@ -63,6 +76,15 @@ namespace DeviceControlsLib.Tests
                 viewModel.EditableParameterViewModels.Clear();
 
                 Assert.DoesNotThrow(() => speed.DisplayValue = "5000");
+            }
+        }
+
+        [Test]
+        public void TheSearchDialogLetsTheApplicationExit()
+        {
+            using (var dialog = new ClosingSearchDialog())
+            {
+                Assert.That(dialog.Cancels(CloseReason.ApplicationExitCall), Is.False);
             }
         }
     }
