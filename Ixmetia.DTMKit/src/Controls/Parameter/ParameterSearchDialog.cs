@@ -29,7 +29,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter
             // mLocalization.
             mLocalization = localization ?? throw new ArgumentNullException(nameof(localization));
             InitializeComponent();
-            // Closing is cancelled and the form is hidden, so later Ctrl+F presses can show the
+            // Closing is cancelled (but on application exit or shutdown) and the form is hidden, so later Ctrl+F presses can show the
             // same instance again. Close after a match only hides it.
             Closing += new System.ComponentModel.CancelEventHandler(ParameterSearchDialog_Closing);
         }
@@ -80,6 +80,13 @@ namespace Ixmetia.DTMKit.Controls.Parameter
 
 		private void ParameterSearchDialog_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
+			// Application exit and shutdown close the dialog; every other close only hides it.
+			var closingArgs = e as FormClosingEventArgs;
+			if (closingArgs != null &&
+				(closingArgs.CloseReason == CloseReason.ApplicationExitCall || closingArgs.CloseReason == CloseReason.WindowsShutDown))
+			{
+				return;
+			}
 			this.Hide();
 			e.Cancel = true;
 		}
