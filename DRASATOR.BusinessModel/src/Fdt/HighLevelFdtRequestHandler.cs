@@ -413,9 +413,7 @@ namespace DRASATOR.BusinessModel.Fdt
                 catch (Exception exception)
                 {
                     mKernel.Logging.LogError("Error in command finished callback", exception);
-                    // The exception is rethrown, which stops the remaining callbacks and leaves
-                    // the exception unhandled on the thread pool thread.
-                    throw;
+                    // The exception is logged and the remaining callbacks still run.
                 }
             }
         }
