@@ -22,9 +22,9 @@ namespace DRASATOR.BusinessModel.Fdt.XML
     {
       mSchemaFile = schemafile;
       mNms = nms;
-      // The namespace value ends in " + .xml" literally, so it differs from the
+      // The namespace value takes the
       // "x-schema:{SchemaFile}.xml" form the XML builders write.
-      mNSTable.Add(Nms, "x-schema:" + SchemaFile + " + .xml");
+      mNSTable.Add(Nms, "x-schema:" + SchemaFile + ".xml");
     }
 
     public string SchemaFile
