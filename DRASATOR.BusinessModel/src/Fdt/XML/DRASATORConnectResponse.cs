@@ -42,10 +42,11 @@ namespace DRASATOR.BusinessModel.Fdt.XML
 
 
     /// <summary>
-    /// Does not call the base, so a reference cached before reloading remains.
+    /// Calls the base first, so a reference cached before reloading is refreshed.
     /// </summary>
     protected override void OnLoaded()
     {
+      base.OnLoaded();
       string ci = Attr("/FDT/ConnectResponse", "communicationError");
       if (ci != null)
       {
