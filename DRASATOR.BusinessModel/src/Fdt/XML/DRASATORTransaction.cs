@@ -22,12 +22,12 @@ namespace DRASATOR.BusinessModel.Fdt.XML
 
 
     /// <summary>
-    /// Always DataExchangeRequest, also for responses, whose reference lookup therefore finds
-    /// nothing in a response document.
+    /// The element named by mNodename, so requests and responses are each looked up under
+    /// their own root child.
     /// </summary>
     protected override string CommunicationReferencePath
     {
-      get { return "DataExchangeRequest"; }
+      get { return mNodename; }
     }
 
     /// <summary>
