@@ -286,7 +286,7 @@ namespace DRASATOR.BusinessModel
                                                                                                        });
             }
 
-            return ExecuteFunctionStageInternal(visibleDownloadDataObjects, functionParameterDescriptor, currentStageNumber, parameterDataSet, progressDisplay, finishedCallbacks);
+            return ExecuteFunctionStageInternal(visibleDownloadDataObjects.Where(x => x != functionParameterDescriptor.DataObject).ToList(), functionParameterDescriptor, currentStageNumber, parameterDataSet, progressDisplay, finishedCallbacks);
         }
 
         /// <summary>
