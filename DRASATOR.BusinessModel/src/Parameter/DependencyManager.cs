@@ -314,10 +314,10 @@ namespace DRASATOR.BusinessModel.Parameter
           // not a ParameterDescriptor would fail this cast.
           ParameterDescriptor parameterDescriptor = (ParameterDescriptor)state.MenuDescriptor;
           // GetDependenciesDescriptor resolves to the MenuDescriptor overload, since a
-          // ParameterDescriptor is passed; a null result from that overload would throw on the
-          // next line, unlike in IsMenuDescriptorDependencyTrue.
+          // ParameterDescriptor is passed; a null result from that overload means no dependencies,
+          // as in IsMenuDescriptorDependencyTrue.
           var dependenciesDescriptor = GetDependenciesDescriptor(parameterDescriptor);
-          if (dependenciesDescriptor.Dependencies.Any())
+          if (dependenciesDescriptor != null && dependenciesDescriptor.Dependencies.Any())
           {
             // Repeats the match already made in GetAllDependingStates; only dependency sources of
             // states that write this download data object are added.
@@ -344,7 +344,7 @@ namespace DRASATOR.BusinessModel.Parameter
       {
         var dependenciesDescriptor = GetDependenciesDescriptor(parameterDescriptor);
 
-        if (dependenciesDescriptor.Dependencies.Any())
+        if (dependenciesDescriptor != null && dependenciesDescriptor.Dependencies.Any())
         {
           AddNotContainedDependentOnDataObjects(dataObjects, dependenciesDescriptor.Dependencies);
         }
