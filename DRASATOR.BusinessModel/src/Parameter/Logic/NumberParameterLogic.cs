@@ -16,7 +16,8 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
 {
 	public abstract class NumberParameterLogic : RemotingObject, IParameterLogic, IBaseLogic, INumberLogic, IValidityLogic
 	{
-		private const string UnsignedIntegerPattern = "[0-9]+$";
+		private const string UnsignedIntegerPattern = "^[0-9]+$";
+		private const string SignedIntegerPattern = "^-?[0-9]+$";
 		private readonly IKernel mKernel;
 
 		protected NumberParameterLogic(IKernel kernel)
@@ -562,9 +563,9 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
 		}
 
 		/// <summary>
-		/// With 0 decimals, and always for unsigned parameters, only digits are accepted. Otherwise
-		/// an optional minus sign, an integer part, and either '.' or ',' followed by 1 up to
-		/// decimalCount digits are accepted.
+		/// With 0 decimals only digits with an optional minus sign are accepted, and for unsigned
+		/// parameters only digits. Otherwise an optional minus sign, an integer part, and either
+		/// '.' or ',' followed by 1 up to decimalCount digits are accepted.
 		/// </summary>
 		public virtual string GetRegularExpressionPattern(IParameterDataSet dataSet, ParameterDescriptor descriptor)
 		{
@@ -575,7 +576,7 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
 
 			if (decimalCount == 0)
 			{
-				return UnsignedIntegerPattern;
+				return descriptor is UIntParameterDescriptor ? UnsignedIntegerPattern : SignedIntegerPattern;
 			}
 
 			string format = decimalCount.ToString(CultureInfo.InvariantCulture);
@@ -751,7 +752,7 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
 				var result = header.MinValue;
 				if (numberParameterDescriptor.MinimumValue.HasValue)
 				{
-					result = numberParameterDescriptor.MinimumValue.Value;
+					result = Math.Max(numberParameterDescriptor.MinimumValue.Value, header.MinValue);
 				}
 				if (numberParameterDescriptor.MinimumDataObject != null)
 				{
