@@ -141,6 +141,7 @@ namespace DRASATOR.BusinessModel.Parameter
 
         if (!functionStageState.Visible)
         {
+          SetVisibleOfAllMyInAndOutParameterStatesToFalse(functionStageState);
           SetVisibleOfAllUnderlyingStatesToFalse(functionStageState);
         }
         else
