@@ -104,9 +104,10 @@ namespace DRASATOR.BusinessModel.Tracking
         {
             try
             {
-                // The name is the current local time as hex, with no extension, so the tmp filter
-                // never drops it.
-                var filename = DateTime.Now.ToBinary().ToString("x", CultureInfo.InvariantCulture);
+                // The name is the current local time as hex plus a unique suffix, with no
+                // extension, so the tmp filter never drops it.
+                var filename = DateTime.Now.ToBinary().ToString("x", CultureInfo.InvariantCulture)
+                    + "_" + Guid.NewGuid().ToString("N");
                 var fullPath = Path.Combine(mPath, filename);
                 var tempPath = Path.ChangeExtension(fullPath, ".tmp");
                 // The message is written under a .tmp name and moved afterwards, so a scan never
