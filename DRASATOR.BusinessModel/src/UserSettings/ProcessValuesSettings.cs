@@ -33,9 +33,10 @@ namespace DRASATOR.BusinessModel.UserSettings
         private bool ArePumpSettingsEqual(IEnumerable<PumpSettingsForNumberOfPumps> firstPumpSettings,
             IEnumerable<PumpSettingsForNumberOfPumps> secondPumpSettings)
         {
-            // List order does not matter: each entry here is looked up anywhere in the other list
-            // by value.
-            return firstPumpSettings.All(pumpSetting => secondPumpSettings.Any(setting => setting.Equals(pumpSetting)));
+            // List order does not matter: each entry of either list is looked up anywhere in the
+            // other list by value.
+            return firstPumpSettings.All(pumpSetting => secondPumpSettings.Any(setting => setting.Equals(pumpSetting)))
+                && secondPumpSettings.All(setting => firstPumpSettings.Any(pumpSetting => pumpSetting.Equals(setting)));
         }
 
         public override bool Equals(object obj)
