@@ -91,9 +91,10 @@ namespace DRASATOR.BusinessModel.UserSettings
         private bool ArePumpParametersEqual(IEnumerable<PumpParameter> firstPumpParameters,
             IEnumerable<PumpParameter> secondPumpParameters)
         {
-            // Parameter order does not matter: each parameter here is looked up anywhere in the
-            // other list by value.
-            return firstPumpParameters.All(pumpSetting => secondPumpParameters.Any(setting => setting.Equals(pumpSetting)));
+            // Parameter order does not matter: each parameter of either list is looked up anywhere
+            // in the other list by value.
+            return firstPumpParameters.All(pumpSetting => secondPumpParameters.Any(setting => setting.Equals(pumpSetting)))
+                && secondPumpParameters.All(pumpSetting => firstPumpParameters.Any(setting => setting.Equals(pumpSetting)));
         }
 
         public override bool Equals(object obj)
