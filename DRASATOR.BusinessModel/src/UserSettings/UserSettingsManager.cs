@@ -98,8 +98,13 @@ namespace DRASATOR.BusinessModel.UserSettings
             //Select the distinct device addresses from the parameter list
             var oldDeviceAddresses = new List<int>();
 
-            // CurrentPumpSettings is null when the count is zero or no block matches, so this loop
-            // throws for an empty address list or an unknown pump count.
+            // CurrentPumpSettings is null when the count is zero or no block matches, so there is
+            // nothing to remap for an empty address list or an unknown pump count.
+            if (CurrentPumpSettings == null)
+            {
+                return;
+            }
+
             foreach (var rParam in CurrentPumpSettings.PumpParameters)
             {
                 if (!oldDeviceAddresses.Contains(rParam.DeviceAddress))
