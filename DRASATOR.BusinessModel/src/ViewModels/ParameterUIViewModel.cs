@@ -118,7 +118,7 @@ namespace DRASATOR.BusinessModel.ViewModels
 
       RootViewModelsByDeviceInstance = new ReadOnlyDictionary<DeviceInstance, List<ParameterListViewModel>>(rootViewModelsDict);
 
-      // This handler stays subscribed; OnDispose does not detach it.
+      // This handler stays subscribed until OnDispose detaches it.
       mGlobalParameterDataSet.BeforeModifiedParametersWereUndone += BeforeModifiedParametersWereUndoneEventHandler;
     }
 
@@ -288,6 +288,8 @@ namespace DRASATOR.BusinessModel.ViewModels
 
     protected override void OnDispose()
     {
+      mGlobalParameterDataSet.BeforeModifiedParametersWereUndone -= BeforeModifiedParametersWereUndoneEventHandler;
+
       // Disposing each root list disposes its whole subtree recursively.
       foreach (var childViewModels in RootViewModelsByDeviceInstance.Values)
       {
