@@ -2,6 +2,7 @@ namespace DRASATOR.BusinessModel.ViewModels.ParameterViewModels {
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.ComponentModel;
     using System.Drawing;
     using System.Linq;
     using DRASATOR.BusinessModel.Parameter;
@@ -124,8 +125,9 @@ namespace DRASATOR.BusinessModel.ViewModels.ParameterViewModels {
         /// Creates bit maps out of an uint value to keep the original data coherence in-tact
         /// </summary>
 
-        public class BitViewModel {
+        public class BitViewModel : INotifyPropertyChanged {
             readonly Ixmetia.Common.Localization.Label mLabel;
+            bool mChecked;
 
 
             /// <summary>
@@ -138,7 +140,15 @@ namespace DRASATOR.BusinessModel.ViewModels.ParameterViewModels {
                 Index = index;
             }
 
-            public bool Checked { get; set; }
+            public bool Checked {
+                get { return mChecked; }
+                set {
+                    if (mChecked == value) return;
+                    mChecked = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Checked)));
+                }
+            }
+            public event PropertyChangedEventHandler PropertyChanged;
             public int Index { get; }
             /// <summary>
             /// Text for Label of Menu BitView
