@@ -164,7 +164,7 @@ namespace DRASATOR.BusinessModel.ViewModels.ParameterViewModels
             return $"Error in {methodName} of NumberParameterViewModel of parameter with menu number {ParameterDescriptor.MenuNumber}: {exceptionMessage}";
         }
 
-        private const string UnsignedIntegerPattern = "^-?[0-9]+$";
+        private const string UnsignedIntegerPattern = "^[0-9]+$";
         private const string SignedIntegerPattern = "^-?[0-9]+$";
 
         public UnitDescriptor CurrentActiveUnit => EditDataSet.GetUnit(ParameterDescriptor);
@@ -191,7 +191,7 @@ namespace DRASATOR.BusinessModel.ViewModels.ParameterViewModels
                     {
                         return UnsignedIntegerPattern;
                     }
-                    return GetRegExpression(decimalsText);
+                    return decimals != 0 ? GetRegExpression(decimalsText) : SignedIntegerPattern;
                 }
                 return SignedIntegerPattern;
             }
