@@ -31,10 +31,11 @@ namespace DRASATOR.BusinessModel.Fdt.XML
     }
 
     /// <summary>
-    /// Does not call the base, so the cached communication reference is kept across loads.
+    /// Calls the base first, so a communication reference cached before reloading is refreshed.
     /// </summary>
     protected override void OnLoaded()
     {
+      base.OnLoaded();
       string ci = Attr("/FDT/" + mNodename, "slaveAddress");
       if (ci != null)
       {
