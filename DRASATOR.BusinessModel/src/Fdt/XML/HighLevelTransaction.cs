@@ -45,10 +45,11 @@ namespace DRASATOR.BusinessModel.Fdt.XML
     }
 
     /// <summary>
-    /// Does not call the base, so the cached communication reference survives a reload here.
+    /// Calls the base first, so a communication reference cached before reloading is refreshed.
     /// </summary>
     protected override void OnLoaded()
     {
+      base.OnLoaded();
       var xpath = "/FDT/" + mNodeDataExchange + "/CommunicationData";
 
       var node = Document.SelectSingleNode(xpath);
