@@ -348,6 +348,13 @@ namespace DRASATOR.DTMPumpDrive2Views
             {
                 StopCyclicUpload();
             }
+            else if (bStartUpload == false && State != RootMenuValuesState.Idle)
+            {
+                timerAutoStart.Stop();
+                State = RootMenuValuesState.Idle;
+                buttonStartUpload.Text = mLocalization.GetResString("DRASATOR.PumpDrive2.IOVIEW.UploadButton.Start");
+                buttonStartUpload.Enabled = true;
+            }
 
             return bStarted;
         }
