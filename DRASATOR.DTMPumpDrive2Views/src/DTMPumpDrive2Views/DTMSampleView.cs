@@ -106,6 +106,7 @@ namespace DRASATOR.DTMPumpDrive2Views
 
         public void PrepareToReleaseDTM2()
         {
+            this.mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
         }
 
         public List<IDtm2Component> Childs { get; private set; }
@@ -120,7 +121,8 @@ namespace DRASATOR.DTMPumpDrive2Views
 
         private void buttonCurrentLoad_Click(object sender, EventArgs e)
         {
-            // Each click adds the handler once more. Each stop click removes one instance.
+            // The handler is held at most once, however often this is clicked.
+            this.mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
             this.mDTMSampleViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished += this.CyclicUploadFinishedEventHandler;
             this.mDTMSampleViewViewModel.StartUpload(new uint[] { 430 }, this.GetType());
         }
