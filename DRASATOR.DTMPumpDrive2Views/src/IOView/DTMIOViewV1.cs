@@ -93,6 +93,12 @@ namespace DRASATOR.IOView
         /// </summary>
         public void PrepareToReleaseDTM2()
         {
+            if (bStarted)
+            {
+                mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= this.CyclicUploadFinishedEventHandler;
+                bStarted = false;
+                mDTMIOViewViewModel.StopUpload(this.GetType());
+            }
         }
 
         /// <summary>
