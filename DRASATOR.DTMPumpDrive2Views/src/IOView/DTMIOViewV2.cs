@@ -134,6 +134,12 @@ namespace DRASATOR.IOView
 
         public void PrepareToReleaseDTM2()
         {
+            if (bStarted)
+            {
+                mDTMIOViewViewModel.DtmGuiManager.OnlineServices.CyclicUpdater.CyclicUploadFinished -= CyclicUploadFinishedEventHandler;
+                bStarted = false;
+                mDTMIOViewViewModel.StopUpload(GetType());
+            }
         }
 
         private void UpdateIO()
