@@ -39,11 +39,12 @@ namespace DRASATOR.LevelControlLib.Communication
     #endregion DataSet Functions
 
     /// <summary>
-    /// Convert.ToInt32 throws FormatException when the first field is not a decimal number,
-    /// including when it is empty.
+    /// Convert.ToInt32 throws FormatException when the first field is not a decimal number;
+    /// an empty first field gives false.
     /// </summary>
     public static bool IsFWVersionRequest(ProtocolRequestFrame protocolRequestFrame) {
-      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && Convert.ToInt32(ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data)) == (int)Registers.FirmwareVersion) {
+      string internalId = ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data);
+      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && internalId.Length > 0 && Convert.ToInt32(internalId) == (int)Registers.FirmwareVersion) {
         return true;
       }
 
@@ -54,7 +55,8 @@ namespace DRASATOR.LevelControlLib.Communication
     /// Same parsing and throwing rules as IsFWVersionRequest, for a different id.
     /// </summary>
     public static bool IsParameterSetRequest(ProtocolRequestFrame protocolRequestFrame) {
-      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && Convert.ToInt32(ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data)) == (int)Registers.ParameterSet) {
+      string internalId = ServiceProtocolRequestHelper.ExtractInternalIdFromRequestData(protocolRequestFrame.Data);
+      if (protocolRequestFrame.Data != null && protocolRequestFrame.Data.Length > 0 && internalId.Length > 0 && Convert.ToInt32(internalId) == (int)Registers.ParameterSet) {
         return true;
       }
 
