@@ -129,7 +129,7 @@ namespace DRASATOR.LevelControlLib.Configuration
         protected bool IsGeneratedDtm(int deviceId, string productId)
         {
             // Load configuration
-            string dtmConfigfile = Path.Combine(GetInstallPath(deviceId, productId), @"Data\DTMConfig.xml");
+            string dtmConfigfile = Path.Combine(GetInstallPath(deviceId, productId) ?? "", @"Data\DTMConfig.xml");
             // A generated DTM is one whose DTMConfig.xml contains a Setup/DTMInfo node. A missing
             // file or an empty install path gives false.
             if (File.Exists(dtmConfigfile))
