@@ -1681,7 +1681,7 @@ namespace DRASATOR.LevelControlLib.OCX
 				return;
 			}
 			this.mOnlineManager.UpDownloadFinishedEvent -= new Ixmetia.DTMKit.DeviceDescription.OnlineManager.UpDownloadFinishedDelegate(UploadDiagramParametersFinishedEventhandler);
-			mIsDiagramDataModified = false;
+			mIsDiagramDataModified = Convert.ToInt32(GetParameterValue(StandardRegisters.AdaptionMode)) != (int)this.mAdaptMode;
 			UpdateModifiedControl();
 			ConfigureDiagramAndGridControls();
 		}
