@@ -169,7 +169,8 @@ namespace DRASATOR.LevelControlLib.OCX
             mSavedFailuresTabPage.Tag = FailureView.SavedFailure;
 
             // The current failures view is the default target for export.
-            mCurrentSelectedTabPage = FailureView.CurrentActiveFailure;
+            if (mCurrentSelectedTabPage == FailureView.None)
+                mCurrentSelectedTabPage = FailureView.CurrentActiveFailure;
         }
 
         /// <summary>
@@ -584,12 +585,11 @@ namespace DRASATOR.LevelControlLib.OCX
                 mCurrentFailuresListView.Items.Clear();
                 mSavedFailuresListView.Items.Clear();
 
-                HandleActiveOrSavedFailures(getFailuresCommand.ActiveFailures, mCurrentFailuresListView, true);
+                HandleActiveOrSavedFailures(getFailuresCommand.ActiveFailures, mCurrentFailuresListView, mCurrentFailuresListView.Columns.Contains(mColumnHeader_State));
                 HandleActiveOrSavedFailures(getFailuresCommand.SavedFailures, mSavedFailuresListView, false);
 
                 // This runs again after refilling so the column widths fit the new content. It
-                // also rewrites the tab tags and sets the export target to the current-failures
-                // view.
+                // also rewrites the tab tags and keeps the export target of the tracked view.
                 ConfigureListViews();
             }
             else
