@@ -92,6 +92,8 @@ namespace DRASATOR.LevelControlLib.OCX
                 var sError = Manager.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_ERROR_ON_UPLOADING_DATA");
                 mKernel.ErrorLogger.Error(sError + "\n Details: Upload of histgoram data could not be started.");
                 labelChartStateInfo.Text = sError;
+                buttonUpload.Enabled = true;
+                mComboBoxSelectHistogramType.Enabled = true;
             }
         }
 
