@@ -161,6 +161,7 @@ namespace DRASATOR.LevelControlLib.OCX
             // 
             resources.ApplyResources(this.button_close, "button_close");
             this.button_close.Name = "button_close";
+            this.button_close.Click += new System.EventHandler(this.button_cancel_Click);
             // 
             // flowLayoutPanel2
             // 
@@ -296,7 +297,7 @@ namespace DRASATOR.LevelControlLib.OCX
             }
             catch (Exception exception)
             {
-                mIKernel.OnError(String.Format("Error on DownloadTimeToDevice method! {0} ", exception.Message));
+                if (mIKernel != null) mIKernel.OnError(String.Format("Error on DownloadTimeToDevice method! {0} ", exception.Message));
             }
             finally
             {
