@@ -106,7 +106,7 @@ namespace DRASATOR.LevelControlLib.OCX
             catch (Exception ex)
             {
                 // A failure is reported through the kernel instead of being thrown into the UI.
-                mIKernel.OnError(String.Format("Error on UploadDateTimeFromDevice method! {0} ", ex.Message));
+                if (mIKernel != null) mIKernel.OnError(String.Format("Error on UploadDateTimeFromDevice method! {0} ", ex.Message));
             }
             finally
             {
