@@ -90,10 +90,10 @@ namespace DRASATOR.CommDTM.Communication
 
         public FirmwareManager FirmwareManager
         {
-            // The cast throws InvalidCastException if the stored manager is not a FirmwareManager,
+            // Returns null if the stored manager is not a FirmwareManager,
             // for example a RemoteFirmwareManagerServiceM that does not derive from it. Use the
             // IChannelCommDtm or IChannelServices accessors to get the raw object.
-            get { return (FirmwareManager)mFirmwareManager; }
+            get { return mFirmwareManager as FirmwareManager; }
         }
 
         public DtmSettingsNewDeviceType DtmSettings
