@@ -398,7 +398,10 @@ namespace DRASATOR.CommDTM.Communication
             var request = CreateProtocolRequestFrame((int)functionCode, data);
             // Select must come before transmit, or the job reaches the previously active
             // sub-device. If selection fails, the job is still sent.
-            SetActiveDeviceByBusId(deviceAddressOfCurrentRequest, protocolSettings);
+            if (deviceAddressOfCurrentRequest != -1)
+            {
+                SetActiveDeviceByBusId(deviceAddressOfCurrentRequest, protocolSettings);
+            }
             return mIOTransporthandler.TransmitJobToDevice(request, requestSettings, protocolSettings);
         }
 
