@@ -95,7 +95,8 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus
                         s += ":";
                     s += b.ToString("X");
                 }
-                mLogMessage.Append("Rawvalue: (" + s + ")");
+                if (!mIsLogEncrypted)
+                    mLogMessage.Append("Rawvalue: (" + s + ")");
 
                 encryptedValue = DrasatorModbusEncryption.EncryptValue (Driver, value);
             }
