@@ -204,9 +204,8 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
         {
             var dlcommand = highLevelcommand as DownloadBase;
             var saveCommandSucceeded = false;
-            // Save is only sent if it is both supported and flagged succeeded beforehand, and it
-            // goes to address 247.
-            if (dlcommand != null && dlcommand.IsSaveParametersCommandSupported && dlcommand.IsSaveParametersCommandSucceeded)
+            // Save is only sent if it is supported, and it goes to address 247.
+            if (dlcommand != null && dlcommand.IsSaveParametersCommandSupported)
             {
                 var frame = LowLevelIOWrapper.SaveParameters(protocolSettings, 247);
                 // Only a frame whose Error is exactly "NACK" counts as a failed save; any other
@@ -214,11 +213,13 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorModbus.HighLevel.Execute
                 saveCommandSucceeded = !IsNackOccurred(frame);
             }
 
-            // dlcommand is dereferenced without a null check, so this path needs a DownloadBase
-            // command. Both flags end up equal to the save result, so a failed save disables
-            // saving for later downloads with this command.
-            dlcommand.IsSaveParametersCommandSucceeded = saveCommandSucceeded;
-            dlcommand.IsSaveParametersCommandSupported = saveCommandSucceeded;
+            // Flags are only updated for a DownloadBase command. Both flags end up equal to the
+            // save result, so a failed save disables saving for later downloads with this command.
+            if (dlcommand != null)
+            {
+                dlcommand.IsSaveParametersCommandSucceeded = saveCommandSucceeded;
+                dlcommand.IsSaveParametersCommandSupported = saveCommandSucceeded;
+            }
         }
 
 
