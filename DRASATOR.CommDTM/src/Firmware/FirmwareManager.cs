@@ -449,8 +449,8 @@ namespace DRASATOR.CommDTM.Firmware
                 if (OnPrepareUpdate(busId, serialNumber, false))
                 {
                     // Subscribe before queueing the jobs so a quick completion cannot fire before
-                    // the handler is attached. The handler removes itself, so each remote update
-                    // adds exactly one one-shot subscription.
+                    // the handler is attached. The handler removes itself, and the finally block
+                    // removes it when the update ends without its completion.
                     mJobManager.FirmwareDownloadFinishedEvent += FirmwareDownloadRemotingFinishedEventhandler;
 
                     bool doReset = CheckDoReset(device);
@@ -482,6 +482,7 @@ namespace DRASATOR.CommDTM.Firmware
             }
             finally
             {
+                mJobManager.FirmwareDownloadFinishedEvent -= FirmwareDownloadRemotingFinishedEventhandler;
                 mIsRemoteUpdate = false;
             }
             // Reached when OnPrepareUpdate refuses the update or no jobs could be queued.
@@ -586,6 +587,7 @@ namespace DRASATOR.CommDTM.Firmware
             }
             finally
             {
+                mJobManager.FirmwareDownloadFinishedEvent -= FirmwareDownloadRemotingFinishedEventhandler;
                 mIsRemoteUpdate = false;
             }
             return false;
