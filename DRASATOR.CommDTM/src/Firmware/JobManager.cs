@@ -175,14 +175,15 @@ namespace DRASATOR.CommDTM.Firmware
                 bool stopAll = false;
                 bool result=OnJobDone(job, ref stopAll);
 
-				// A non-ignored error counts toward NErrors and cancels the whole queue, so Start
-				// below then finds it empty.
+				// A non-ignored error counts toward NErrors and cancels the whole queue, which
+				// also finishes the handling of this job.
 				if (!string.IsNullOrEmpty(job.Error) && !job.IgnoreErrors)
 				{
 					//Fehleranzahl
 					mnErrors++;
 
 					Cancel(job, false);
+					return;
 				}
                 if (stopAll)
                 {
