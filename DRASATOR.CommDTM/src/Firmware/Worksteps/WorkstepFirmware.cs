@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using DRASATOR.CommDTM.Communication;
@@ -142,7 +143,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
 
         /// <summary>
         /// The last 6 characters are read as ddmmyy, e.g. "X050321" gives day 5, month 3, year 21,
-        /// passed to DateTime.Parse as "21.3.05". Any failure gives DateTime.MinValue.
+        /// with the two-digit year expanded by the invariant calendar. Any failure gives DateTime.MinValue.
         /// </summary>
         private DateTime GetSofwareVersionDate(string softwareVersion)
         {
@@ -154,7 +155,7 @@ namespace DRASATOR.CommDTM.Firmware.Worksteps
                     int day = Convert.ToInt32(dateAsString.Substring(0, 2));
                     int month = Convert.ToInt32(dateAsString.Substring(2, 2));
                     int year = Convert.ToInt32(dateAsString.Substring(4, 2));
-                    return DateTime.Parse( string.Format("{0}.{1}.{2}", year, month, day.ToString().PadLeft(2, '0')));
+                    return new DateTime(CultureInfo.InvariantCulture.Calendar.ToFourDigitYear(year), month, day);
                 }
                 catch (Exception) { }
             }
