@@ -109,7 +109,7 @@ namespace DRASATOR.CommDTM.OCX
 
 			// Preparation runs on a pool thread so OnInit can return. That thread may block for
 			// several seconds while waiting for DTM functions to close, and it shows dialogs
-			// itself. The UI work it triggers is marshalled back through BeginInvoke.
+			// itself. The UI work it triggers is marshalled back through Invoke.
 			ThreadPool.QueueUserWorkItem(
 				obj =>
 				{
@@ -148,7 +148,7 @@ namespace DRASATOR.CommDTM.OCX
 					// Child DTMs are still online, either because the user declined or because
 					// disconnecting failed. The wizard offers a retry, which runs this whole
 					// method again.
-					this.fwWizard.Mode = WizardMode.RetryChildDtmsOnline;
+					this.Invoke(new Action(() => { this.fwWizard.Mode = WizardMode.RetryChildDtmsOnline; }));
 				}
 			}
 			else
@@ -189,10 +189,10 @@ namespace DRASATOR.CommDTM.OCX
 			{
 				if (!this.AreAllDtmFunctionsOfAllDeviceDtmsClosed())
 				{
-					// The count comes from the first child DTM only, and is taken before closing.
+					// The count comes from all child DTMs, and is taken before closing.
 					// It is the target that GetNumberOfExecutedPrepareToReleases is compared
 					// against.
-					int openFunctionsCount = ((IDtmFunctions)this.mCommDtmNode.ChildNodes[0].Dtm).GetAllOpenDtmFunctions().Count;
+					int openFunctionsCount = this.GetAllOpenDtmFunctionsOfAllDeviceDtms().Count;
 
 					this.CloseAllDtmFunctions();
 
@@ -229,7 +229,7 @@ namespace DRASATOR.CommDTM.OCX
 		{
 			int prepareToReleaseExecuted = 0;
 
-			foreach (IDtmPo dtmFunction in ((IDtmFunctions)this.mCommDtmNode.ChildNodes[0].Dtm).GetAllOpenDtmFunctions())
+			foreach (IDtmPo dtmFunction in this.GetAllOpenDtmFunctionsOfAllDeviceDtms())
 			{
 				if (dtmFunction.PrepareToReleaseExecuted)
 				{
@@ -248,7 +248,7 @@ namespace DRASATOR.CommDTM.OCX
 			}
 
 			// close all DTM functions
-			((IDtmFunctions)this.mCommDtmNode.ChildNodes[0].Dtm).GetAllOpenDtmFunctions().ForEach(
+			this.GetAllOpenDtmFunctionsOfAllDeviceDtms().ForEach(
 				dtmFuntion =>
 				{
 					dtmFuntion.CloseDtmFunction();
@@ -262,11 +262,21 @@ namespace DRASATOR.CommDTM.OCX
 				return true;
 			}
 
-			return new List<DtmNode>(this.mCommDtmNode.ChildNodes).TrueForAll(
-				dtmNode =>
+			return this.GetAllOpenDtmFunctionsOfAllDeviceDtms().Count == 0;
+		}
+
+		private List<IDtmPo> GetAllOpenDtmFunctionsOfAllDeviceDtms()
+		{
+			List<IDtmPo> dtmFunctions = new List<IDtmPo>();
+			foreach (DtmNode dtmNode in this.mCommDtmNode.ChildNodes)
+			{
+				IDtmFunctions dtmFunctionsOfDtm = dtmNode.Dtm as IDtmFunctions;
+				if (dtmFunctionsOfDtm != null)
 				{
-					return ((IDtmFunctions)dtmNode.Dtm).GetAllOpenDtmFunctions().Count == 0;
-				});
+					dtmFunctions.AddRange(dtmFunctionsOfDtm.GetAllOpenDtmFunctions());
+				}
+			}
+			return dtmFunctions;
 		}
 
 		private bool IsCloseForDtmFunctionsOfAllDeviceDtmsCallable()
@@ -325,7 +335,7 @@ namespace DRASATOR.CommDTM.OCX
 		private void PrepareFirmwareUpdateWorkflow()
 		{
 			// the following invoke is required for a displayed dialog from the function manager before the workflow/controls update
-			this.BeginInvoke(
+			this.Invoke(
 				new Action(
 				() =>
 				{
