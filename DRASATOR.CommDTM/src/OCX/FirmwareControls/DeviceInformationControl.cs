@@ -110,7 +110,14 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
             {
                 DeviceTableEntry entry = this.GetDeviceTableEntry(childUpdateWorksteps, deviceTable);
 
-                DisplayInfo(selectedWorkstep.Label, deviceTable, entry);
+                if (entry != null)
+                {
+                    DisplayInfo(selectedWorkstep.Label, deviceTable, entry);
+                }
+                else
+                {
+                    DisplayEmptyInfo(selectedWorkstep.Label);
+                }
             }
             // case selection without information
             else
@@ -131,8 +138,8 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
             }
 
             // Falls back to the bus ID when there is no usable serial number or the serial lookup
-            // finds no entry. The result can still be null, and ConfigureInfoControl does not
-            // guard against that.
+            // finds no entry. The result can still be null, and UpdateInfo then shows the empty
+            // info.
             if (deviceTableEntry == null)
             {
                 deviceTableEntry = deviceTable.GetDeviceTableEntryByCanId(childUpdateWorksteps[0].BusId);
@@ -239,8 +246,8 @@ namespace DRASATOR.CommDTM.OCX.FirmwareControls
 
             // Shows the PumpControl layout either for a PumpControl-family table, or for an
             // insourcing table when the entry sits on bus ID 247. Any other entry gets the
-            // PumpDrive layout. A null entry throws here, because entry.BusId is read whenever
-            // insourcing is true.
+            // PumpDrive layout. The entry is never null here; UpdateInfo shows the empty info
+            // for a missing entry.
             if ((deviceFamily == DeviceFamily.LevelControl) || ((insourcing) && (entry.BusId == 247)))
             {
                 mPumpControlInfoControl.DeviceName = nameOfWorkstep;
