@@ -95,6 +95,11 @@ namespace DRASATOR.CommDTM.OCX.Parameter
 		/// </summary>
 		public void ParameterEnumChangedEventhandler(object sender, ParameterEnumChangedEventArgs e)
 		{
+			if (this.InvokeRequired)
+			{
+				this.BeginInvoke(new MethodInvoker(() => ParameterEnumChangedEventhandler(sender, e)));
+				return;
+			}
 			FillComboBoxWithEnumValues();
 			this.mParameterValue.Check();
 			UpdateStateImage();
