@@ -21,7 +21,12 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel
             if (numberOfActiveFailures > 0)
             {
                 // New MPC Version gives: 1; failureId; 
-                if (dataArray.Length - 1 != numberOfActiveFailures)
+                int fieldCount = dataArray.Length - 1;
+                if (fieldCount > numberOfActiveFailures && string.IsNullOrWhiteSpace(dataArray[fieldCount]))
+                {
+                    fieldCount--;
+                }
+                if (fieldCount != numberOfActiveFailures)
                 {
                     // Old MPC Version gives: 1; failureId1 failureId2 ...
                     string[] strFailureIdsArray = dataArray[1].Split(' ');
