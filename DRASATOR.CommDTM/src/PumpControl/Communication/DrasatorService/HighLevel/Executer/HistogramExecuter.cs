@@ -310,7 +310,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.E
                     }
                 }
                 //check all other dimensions
-                if (IsDimensionDataAvailable(mHistogramMatrix[dim.Index - 2] as HistogramDimension) == true)
+                if (dim.Index > 1 && IsDimensionDataAvailable(mHistogramMatrix[dim.Index - 2] as HistogramDimension) == true)
                 {
                     // Once an outer position advances, the last dimension restarts at 0 and the
                     // request is rebuilt from the first dimension.
