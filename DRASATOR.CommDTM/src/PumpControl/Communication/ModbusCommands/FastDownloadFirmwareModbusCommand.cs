@@ -105,7 +105,7 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 			}
 			else
 			{
-				diffToLastAddress = address - mLastAddress;
+				diffToLastAddress = address >= mLastAddress ? address - mLastAddress : 0;
 			}
 
 			UInt32 pageNumber = GetPageNumber(address);
