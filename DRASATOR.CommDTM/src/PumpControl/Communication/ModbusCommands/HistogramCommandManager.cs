@@ -54,8 +54,8 @@ namespace DRASATOR.CommDTM.PumpControl.Communication.ModbusCommands
 			ushort dimension2 = histogramInfo.DimensionLimits[1];
 
 			// Record length in 16-bit words, e.g. 10 UInt32 elements give 4*10/2 = 20 words; odd
-			// byte counts of Int8 data are truncated by the division.
-			ushort recordLength = (ushort)((GetElementLengthInBytes(histogramInfo.ElementType) * dimension2) / 2);  // Size in Words
+			// byte counts of Int8 data are rounded up to a whole word.
+			ushort recordLength = (ushort)((GetElementLengthInBytes(histogramInfo.ElementType) * dimension2 + 1) / 2);  // Size in Words
 
 			var histogramDataArray = histogramInfo.CreateHistogramDataArray();
 
