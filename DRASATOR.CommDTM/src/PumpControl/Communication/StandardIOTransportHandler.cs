@@ -442,8 +442,9 @@ namespace DRASATOR.CommDTM.PumpControl.Communication
                         return ReceivedResponseType.ERROR;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                error = "receive failed: " + ex.Message;
                 return ReceivedResponseType.ERROR;
             }
         }
