@@ -278,6 +278,9 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             // Keeps the low 32 bits of the configured base address.
             var processorStartAddress = (uint)(processorBaseAddress & 0xFFFFFFFF);
 
+            // Must be set before the size is rounded and the data jobs are built, since rounding
+            // and packet splitting read it.
+            mMHX_PAGE_SIZE = firmwareDownloadPacketSize;
             // Image size spans from the processor start to the highest record end, then is rounded
             // up to whole packets; e.g. end 0x1100, start 0x1000, page 264 gives 256 rounded to
             // 264.
@@ -295,9 +298,6 @@ namespace DRASATOR.CommDTM.PumpControl.Firmware
             var downloadFirmwareStartJob = CreateDownloadFirmwareStartJob(filename, description, deviceAddress, serialNumber, waitSecondsAfterFWStopCmd, (int)size, filetype);
             firmwareJobs.Add(downloadFirmwareStartJob);
 
-            // Must be set before the data jobs are built, since rounding and packet splitting read
-            // it.
-            mMHX_PAGE_SIZE = firmwareDownloadPacketSize;
             try
             {
                 var firmwareDataJobs = CreateFirmwareDataJobs(filename, description, deviceAddress, serialNumber, isS2RecordDirectMode, withCRC, srFile, processorStartAddress, processorEndAddress, size);
