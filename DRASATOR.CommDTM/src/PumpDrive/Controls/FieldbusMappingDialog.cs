@@ -56,6 +56,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Controls
             // Closing fires for every close path, not only OK, so no way of closing gets past the
             // validation.
             this.Closing += new System.ComponentModel.CancelEventHandler(FieldbusMappingDialog_Closing);
+            this.gridFieldbusMapping.CellValueChanged += new DataGridViewCellEventHandler(gridFieldbusMapping_CellValueChanged);
 
             // Neither argument is checked here, but both must be non-null: Load and Closing
             // dereference them.
@@ -68,6 +69,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Controls
         {
             // Validation and commit both read the drive serials held by mFieldbusMappingManager,
             // not the grid cells.
+            this.gridFieldbusMapping.EndEdit();
             if (this.ValidateMappingInformation() == false)
             {
 				string lCaption = mLocalization.GetResString(DRASATOR.DTMLib.Config.DefaultResource + "ERR_TITLE_FIELDBUSMAPPING_VALIDATION_FAILED");
@@ -97,6 +99,23 @@ namespace DRASATOR.CommDTM.PumpDrive.Controls
         private void cmdOk_Click(object sender, EventArgs e)
         {
             this.Close();
+        }
+
+        private void gridFieldbusMapping_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex < 0 || e.ColumnIndex != CONST_INDEX_COLUMN_DRIVE_SN)
+            {
+                return;
+            }
+            DataGridViewRow lRow = this.gridFieldbusMapping.Rows[e.RowIndex];
+            object lFieldbus = lRow.Cells[CONST_INDEX_COLUMN_FIELDBUS_SN].Value;
+            object lDrive = lRow.Cells[CONST_INDEX_COLUMN_DRIVE_SN].Value;
+            if (lFieldbus == null)
+            {
+                return;
+            }
+            this.SaveSingleMapping(lFieldbus.ToString(), lDrive == null ? null : lDrive.ToString());
+            this.ValidateMappingInformation();
         }
 
         /// <summary>
