@@ -94,7 +94,7 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                     // scaled one. A record ending beyond the range is skipped whole, not clipped.
                     if ((sr.Info == SRecord.RecordInfo.Memory) && (sr.Address >= FromAddress))
                     {
-                        if (addr + sr.Data.Length > to)
+                        if (addr + sr.Data.Length > from + mData.Length)
                         {
                             continue;
                         }
