@@ -103,10 +103,11 @@ namespace DRASATOR.CommDTM.PumpDrive.OCX
     }
     protected override void OnPrepareToRelease()
     {
-      // Only the completion handler is detached here; the close-driver handler stays attached.
+      // Both the completion handler and the close-driver handler are detached here.
       if (mIOJobManager != null)
       {
         mIOJobManager.DeviceInformationCompleted -= OnMappingTableCompleted;
+        mIOJobManager.OnCloseSerialDriver -= mSerialDriver_OnCloseSerialDriver;
       }
 
       base.OnPrepareToRelease();
