@@ -23,10 +23,10 @@ namespace DRASATOR.CommDTM.ServiceM.Firmware
 
             // Start and end jobs each get their own WriteAccessModeCommand instance. Each command
             // is created once and reused for every job of its type.
-            Add(typeof(SJobs.StartFirmwareJob), new SCommands.WriteAccessModeCommand(driver, false, logMethodDelegate));
-            Add(typeof(SJobs.DataFirmwareJob), new SCommands.WriteFileStreamCommand(driver, false, logMethodDelegate));
-            Add(typeof(SJobs.EndFirmwareJob), new SCommands.WriteAccessModeCommand(driver, false, logMethodDelegate));
-            Add(typeof(SJobs.TunnelFirmwareJob), new SCommands.UnprocessedRawCommand(driver, false, logMethodDelegate));
+            Add(typeof(SJobs.StartFirmwareJob), new SCommands.WriteAccessModeCommand(driver, isLogEncrypted, logMethodDelegate));
+            Add(typeof(SJobs.DataFirmwareJob), new SCommands.WriteFileStreamCommand(driver, isLogEncrypted, logMethodDelegate));
+            Add(typeof(SJobs.EndFirmwareJob), new SCommands.WriteAccessModeCommand(driver, isLogEncrypted, logMethodDelegate));
+            Add(typeof(SJobs.TunnelFirmwareJob), new SCommands.UnprocessedRawCommand(driver, isLogEncrypted, logMethodDelegate));
         }
 
         private void Add(Type firmwareJobType, SCommands.IFirmwareServiceMCommand serviceMCommand)
