@@ -529,10 +529,11 @@ namespace DRASATOR.CommDTM.ViewModels
                 }
 
                 // Reached after a complete, cancelled or refused run. Start and selection are
-                // re-enabled, cancel is disabled, and the list is rebuilt for the same version
-                // from the package and the device table.
+                // re-enabled, cancel is disabled and a pending cancel is cleared, and the list is
+                // rebuilt for the same version from the package and the device table.
                 lock (mLockThis)
                 {
+                    mIsCancelUpdateCommandExecuted = false;
                     mCanCancelUpdateCommandExecute = false;
                     mCanStartUpdateCommandExecute = true;
                     SelectFirmware(mSelectedFirmwareVersion);
@@ -546,6 +547,15 @@ namespace DRASATOR.CommDTM.ViewModels
                 // This method runs on a pool or dedicated thread, where an unhandled exception
                 // would end the process.
                 mKernel.OnError("Error while updating a file on the device. For details please look into the log files.", ex);
+                lock (mLockThis)
+                {
+                    mIsCancelUpdateCommandExecuted = false;
+                    mCanCancelUpdateCommandExecute = false;
+                    mCanStartUpdateCommandExecute = true;
+                    OnPropertyChanged("IsFirmwareSelectionEnabled");
+                    CancelUpdateCommand.RaiseCanExecuteChanged();
+                    StartUpdateCommand.RaiseCanExecuteChanged();
+                }
             }
         }
 
