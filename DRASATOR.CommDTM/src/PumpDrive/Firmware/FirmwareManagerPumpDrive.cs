@@ -98,17 +98,24 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
         }
 
         /// <summary>
-        /// Blocks until the finish event fires. The handler removes itself, so each call subscribes
-        /// exactly once.
+        /// Blocks until the finish event fires. The handler removes itself, and the finally block
+        /// removes it when no job could be started.
         /// </summary>
         private bool ExecuteBootmode(int busId, SerialNumber serialNumber)
         {
             mBootModeSucceeded = false;
 
             JobManager.FirmwareDownloadFinishedEvent += new DRASATOR.CommDTM.Firmware.JobManager.FirmwareDownloadFinishedDelegate(FirmwareDownloadFinishedEventhandlerBootmode);
-            StartBootMode(busId, serialNumber, "");
+            try
+            {
+                StartBootMode(busId, serialNumber, "");
 
-            mAREvent.WaitOne();
+                mAREvent.WaitOne();
+            }
+            finally
+            {
+                JobManager.FirmwareDownloadFinishedEvent -= new DRASATOR.CommDTM.Firmware.JobManager.FirmwareDownloadFinishedDelegate(FirmwareDownloadFinishedEventhandlerBootmode);
+            }
 
             return (mBootModeSucceeded);
         }
@@ -128,8 +135,15 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
             {
                 mSafeModeSucceeded = false;
                 JobManager.FirmwareDownloadFinishedEvent += new DRASATOR.CommDTM.Firmware.JobManager.FirmwareDownloadFinishedDelegate(FirmwareDownloadFinishedEventhandlerSafeMode);
-                StartSafeMode(busId, serialNumber, "", onOff);
-                mAREvent.WaitOne();
+                try
+                {
+                    StartSafeMode(busId, serialNumber, "", onOff);
+                    mAREvent.WaitOne();
+                }
+                finally
+                {
+                    JobManager.FirmwareDownloadFinishedEvent -= new DRASATOR.CommDTM.Firmware.JobManager.FirmwareDownloadFinishedDelegate(FirmwareDownloadFinishedEventhandlerSafeMode);
+                }
                 return (mSafeModeSucceeded);
             }
             else
