@@ -38,5 +38,17 @@ namespace CommDTM.Tests
             Load("S2080100000102030400\nX5030000FC\n", out bool ok);
             Assert.That(ok, Is.False);
         }
+
+        [Test]
+        public void ARecordEndingOnTheLastAddressOfTheRangeIsTakenIntoTheImage()
+        {
+            var file = new DRASATOR.CommDTM.PumpDrive.Firmware.SRecordFile("fw.s19");
+            file.Load(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes("S2080100000102030400\n"))));
+
+            var image = new DRASATOR.CommDTM.PumpDrive.Firmware.FWFile(file, 0x010000, 0x010003, true);
+
+            Assert.That(image.Data, Is.EqualTo(new byte[] { 1, 2, 3, 4 }));
+        }
+
     }
 }
