@@ -1,6 +1,10 @@
+using System.Globalization;
 using System.IO;
 using System.Text;
+using System.Threading;
 using DRASATOR.CommDTM.Firmware;
+using DRASATOR.CommDTM.Firmware.Worksteps;
+using Ixmetia.Common.Localization;
 using NUnit.Framework;
 
 namespace CommDTM.Tests
@@ -50,5 +54,22 @@ namespace CommDTM.Tests
             Assert.That(image.Data, Is.EqualTo(new byte[] { 1, 2, 3, 4 }));
         }
 
+        [Test]
+        public void VersionDatesCompareByDayMonthYearWhateverTheCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var workstep = new WorkstepFirmware(new LocalizationManager(), null, "fw", 1, null, null, null, 0, "", "", false);
+
+                // File of 1 Jan 2021 against a device of 2 Jan 2020.
+                Assert.That(workstep.CompareSoftwareVersion("A010121", "A020120"), Is.EqualTo(UpToDateState.FileIsNewer));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
