@@ -59,5 +59,13 @@ namespace CommDTM.Tests
 
             Assert.That(response.IsError, Is.True);
         }
+
+        [Test]
+        public void ActiveFailuresInTheNewFormatWithATrailingSeparatorAreAllRead()
+        {
+            var failures = DRASATOR.CommDTM.PumpControl.Communication.DrasatorService.HighLevel.ActiveFailuresInitializer.InitActiveFailures("2;7;9;");
+
+            Assert.That(failures.Select(f => f.Id), Is.EqualTo(new[] { 7, 9 }));
+        }
     }
 }
