@@ -151,7 +151,7 @@ namespace DRASATOR.DTMLib
                     else if (IsAutomaticScanActive == false)
                     {
                         string comport = GetComPort();
-                        mBO.Kernel.OnError(string.Format(mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_CONNECT_NO_DEVICE_ON_COMPORT", comport)));
+                        mBO.Kernel.OnError(string.Format(mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_CONNECT_NO_DEVICE_ON_COMPORT"), comport));
                     }
                 }
                 else
