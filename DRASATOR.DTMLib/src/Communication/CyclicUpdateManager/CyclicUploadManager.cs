@@ -178,18 +178,21 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
 
             // There is one command instance per TCommand type, shared by all views. Each view
             // holds one callback, and registering again replaces it.
-            if (mCommandEntryByCommandType.ContainsKey(typeof(TCommand)))
+            lock (mLockObject)
             {
-                mCommandEntryByCommandType[typeof(TCommand)].FinishedCallbackByViewType[viewType] = finishedAction;
-            }
-            else
-            {
-                TCommand command = mHighLevelCommandFactory.CreateHighLevelCommand<TCommand>();
-                if (command != null)
+                if (mCommandEntryByCommandType.ContainsKey(typeof(TCommand)))
                 {
-                    CommandEntry newEntry = new CommandEntry(command);
-                    newEntry.FinishedCallbackByViewType.Add(viewType, finishedAction);
-                    mCommandEntryByCommandType.Add(typeof(TCommand), newEntry);
+                    mCommandEntryByCommandType[typeof(TCommand)].FinishedCallbackByViewType[viewType] = finishedAction;
+                }
+                else
+                {
+                    TCommand command = mHighLevelCommandFactory.CreateHighLevelCommand<TCommand>();
+                    if (command != null)
+                    {
+                        CommandEntry newEntry = new CommandEntry(command);
+                        newEntry.FinishedCallbackByViewType.Add(viewType, finishedAction);
+                        mCommandEntryByCommandType.Add(typeof(TCommand), newEntry);
+                    }
                 }
             }
 
@@ -340,7 +343,8 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
             {
                 // Each upload gets a fresh id. It stays set until the finish callback arrives or
                 // the upload is refused.
-                mCurrentUploadInvokeId = Guid.NewGuid().ToString();
+                string invokeId = Guid.NewGuid().ToString();
+                mCurrentUploadInvokeId = invokeId;
                 if (mOnlineManager.Upload(mUploadDeviceDataObjects,
                                           mGlobalParameterDataSet,
                                           ProgressDisplay.NoProgress,
@@ -348,7 +352,7 @@ namespace DRASATOR.DTMLib.Communication.CyclicUpdateManager
                                           new List<Action<Command, IGlobalParameterDataSet>>
                                               {
                                                   //  Add regular upload to wrap call for event invocation               
-                                                  (cmd, gds) => OnlineManagerUploadFinished(new UpDownloadFinishedEventArgs(mCurrentUploadInvokeId, true, true))
+                                                  (cmd, gds) => OnlineManagerUploadFinished(new UpDownloadFinishedEventArgs(invokeId, true, true))
                                               }))
                 {
                     uploadStarted = true;
