@@ -16,10 +16,10 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
             var command = new DownloadParameter();
             command.Name = "Download";
             command.DeviceAddress = deviceAddress;
-            // Both waits are fixed at zero here; GetWaitAfterReset is not consulted in this
-            // method.
+            // The general wait is fixed at zero here; the wait after reset comes from
+            // GetWaitAfterReset.
             command.WaitAfter = 0;
-            command.WaitAfterReset = 0;
+            command.WaitAfterReset = GetWaitAfterReset(kernel);
             command.ShowProgress = true;
             command.CurrentCultureLanguageId = kernel.LanguageId;
             command.IsSaveParametersCommandSupported = true;
