@@ -16,9 +16,9 @@ namespace DRASATOR.DTMLib.Communication.HighLevelCommandFactory
             var command = new Function();
             command.Name = "Function";
             command.DeviceAddress = deviceAddress;
-            // Both waits are fixed at zero; GetWaitAfterReset is not used by this method.
+            // The wait after the command is fixed at zero; the reset wait comes from GetWaitAfterReset.
             command.WaitAfter = 0;
-            command.WaitAfterReset = 0;
+            command.WaitAfterReset = GetWaitAfterReset(kernel);
             command.ShowProgress = true;
             command.CurrentCultureLanguageId = kernel.LanguageId;
             command.IsSaveParametersCommandSupported = true;
