@@ -116,7 +116,7 @@ namespace DRASATOR.DTMLib.Controls
 			}
 			catch (Exception ex)
 			{
-				this.mBO.Kernel.OnError("Error on instantiating Generic Function Dialog", ex);
+				bo.Kernel.OnError("Error on instantiating Generic Function Dialog", ex);
 			}
 		}
 
@@ -381,7 +381,7 @@ namespace DRASATOR.DTMLib.Controls
 				{
 					this.SetHeadline(ref firstRow, "Output");
 				}
-				this.BuildGrid(firstRow, this.CurrentStage.FunctionOutputParameters, false);
+				this.BuildGrid(firstRow, parametersWhereDependencyIsTrue, false);
 				this.UpdateButtonsVisibility(false);
 				if (this.IsLastStage())
 				{
