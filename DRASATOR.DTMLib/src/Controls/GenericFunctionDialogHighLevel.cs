@@ -23,9 +23,19 @@ namespace DRASATOR.DTMLib.Controls
 		{
             // Subscribe before starting the run, so a finish event raised right away is not
             // missed.
+            mOnlineManager.UpDownloadFinishedEvent -= OnHighLevelFunctionExecuted;
             mOnlineManager.UpDownloadFinishedEvent += OnHighLevelFunctionExecuted;
             mFunctionUuid = Guid.NewGuid().ToString();
-			mOnlineManagerHighLevel.ExecuteFunction(mFunctionUuid, mFunction, mCurrentStageNumber, mOnlineDataset);
+            try
+            {
+                mOnlineManagerHighLevel.ExecuteFunction(mFunctionUuid, mFunction, mCurrentStageNumber, mOnlineDataset);
+            }
+            catch
+            {
+                mFunctionUuid = String.Empty;
+                mOnlineManager.UpDownloadFinishedEvent -= OnHighLevelFunctionExecuted;
+                throw;
+            }
 		}
 
 		private void OnHighLevelFunctionExecuted(object sender, Ixmetia.DTMKit.DeviceDescription.UpDownloadFinishedEventArgs e)
@@ -49,6 +59,15 @@ namespace DRASATOR.DTMLib.Controls
 		protected override void DownloadFunctionParameters()
 		{
 			Execute();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && mOnlineManager != null)
+			{
+				mOnlineManager.UpDownloadFinishedEvent -= OnHighLevelFunctionExecuted;
+			}
+			base.Dispose(disposing);
 		}
 	}
 }
