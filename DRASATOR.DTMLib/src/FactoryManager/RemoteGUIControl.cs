@@ -96,9 +96,9 @@ namespace DRASATOR.DTMLib.FactoryManager
 
             this.mMenuGroupDescriptorToBuild = CreateMenuGroupDescriptor(parameterAddresses);
 
-            // Builds from the first device instance, while the menu group comes from the first
-            // address's device; the two differ when that address is not on the first device.
-            this.CreateParameterListControl(this.mParameterManager.DeviceInstances[0], showInternalId);
+            // Builds from the device of the first address, which is also where the menu group comes from.
+            Int32 deviceIndex = parameterAddresses.First().DeviceIndex;
+            this.CreateParameterListControl(this.mParameterManager.DeviceInstances.First(x => x.DeviceAddress == deviceIndex), showInternalId);
         }
 
         /// <summary>
