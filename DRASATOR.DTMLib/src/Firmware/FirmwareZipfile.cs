@@ -319,16 +319,9 @@ namespace DRASATOR.DTMLib.Firmware
         throw;
       }
 
-      // Hier sollten wir normalerweise nicht hinkommen!
-      String msg =
-        String.Format
-          (
-          "An unexpected error occurred while comparing version numbers ('{0}', '{1}')!",
-          firstVersionString, secondVersionString);
-
       // Reached when the strings differ but every part is numerically equal, for example 1.01
-      // against 1.1.
-      throw new Exception(msg);
+      // against 1.1: the versions are equal.
+      return 0;
     }
 
     #endregion
