@@ -295,6 +295,7 @@ namespace DRASATOR.DTMLib.OCX.DateTimeControls
 
         private void DateChangedEventhandler(object sender, DateRangeEventArgs e)
         {
+            mDateTime = e.Start.Date + mTimePicker.Value.TimeOfDay;
             OnDateTimeChanged();
         }
     }
