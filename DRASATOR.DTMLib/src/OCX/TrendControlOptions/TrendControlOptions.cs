@@ -242,7 +242,7 @@ namespace DRASATOR.DTMLib.OCX.TrendControlOptions
         private void InitGridColumnWithIcons()
         {
             // fill the columns up to the given maximum of curves with icons
-            for (var i = 0; i < 12; i++)
+            for (int i = 0, count = mMaxIconColumns; i < count; i++)
             {
                 AddColumnImage();
             }
@@ -326,7 +326,7 @@ namespace DRASATOR.DTMLib.OCX.TrendControlOptions
         /// </summary>
         private bool VerifyCheckedGridCells()
         {
-            foreach (var cell in GridViewParameterRows)
+            foreach (var cell in GridViewParameterRows ?? Enumerable.Empty<GridViewCheckCell>())
             {
                 if (cell.CheckState)
                 {
