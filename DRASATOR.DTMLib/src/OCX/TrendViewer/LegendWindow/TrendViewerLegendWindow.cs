@@ -118,7 +118,7 @@ namespace DRASATOR.DTMLib.OCX.TrendViewer.LegendWindow
 
         private void LegendWindowClosing(object sender, FormClosingEventArgs e)
         {
-            mViewModel.Location = Location;
+            mViewModel.Location = WindowState == FormWindowState.Normal ? Location : RestoreBounds.Location;
         }
 
         private void LegendWindowLoad(object sender, System.EventArgs e)
