@@ -77,7 +77,7 @@ namespace DRASATOR.DTMLib.Parameter
                 return true;
             }
 
-            if (IsNoneOrEverybody(left.AccessLevel) || IsNoneOrEverybody(right.AccessLevel))
+            if (IsNoneOrEverybody(left.AccessLevel) && IsNoneOrEverybody(right.AccessLevel))
             {
                 return false;
             }
