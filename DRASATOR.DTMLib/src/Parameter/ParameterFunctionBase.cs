@@ -25,10 +25,14 @@ namespace DRASATOR.DTMLib.Parameter
         private OnlineManager mOnlineManager = null;
         private DTMBObase mBO = null;
         /// <summary>
-        /// Set to true by a matching execute response and never reset here, so once true it stays
-        /// true for later calls on this instance.
+        /// Set to true by a matching execute response and reset at the start of each execution.
         /// </summary>
         private bool mFunctionExecutionResponse = false;
+
+        /// <summary>
+        /// Id of the request currently being waited for; finished events with other ids are ignored.
+        /// </summary>
+        private string mPendingUuid = "";
 
         public ParameterFunctionBase(DTMBObase bo, ParameterDataSet ds, Parameter function)
         {
@@ -141,10 +145,11 @@ namespace DRASATOR.DTMLib.Parameter
         {
             // The handler unsubscribes itself after one event, so it must be subscribed again
             // before every request.
+            mPendingUuid = Guid.NewGuid().ToString();
             mOnlineManager.UpDownloadFinishedEvent += OnUpDownloadOrFunctionExecuted;
             // Returns without waiting; callers that need the result must wait on mAREvent
             // themselves.
-            mOnlineManager.Download(Guid.NewGuid().ToString(), downloadParams, mInstanceDataset, false, false, true, false);
+            mOnlineManager.Download(mPendingUuid, downloadParams, mInstanceDataset, false, false, true, false);
         }
 
         /// <summary>
@@ -153,8 +158,9 @@ namespace DRASATOR.DTMLib.Parameter
         /// <param name="uploadParams"></param>
         private void UploadFunctionParameters(ArrayList uploadParams)
         {
+            mPendingUuid = Guid.NewGuid().ToString();
             mOnlineManager.UpDownloadFinishedEvent += OnUpDownloadOrFunctionExecuted;
-            mOnlineManager.Upload(Guid.NewGuid().ToString(), uploadParams, mInstanceDataset, true);
+            mOnlineManager.Upload(mPendingUuid, uploadParams, mInstanceDataset, true);
         }
 
         /// <summary>
@@ -180,11 +186,13 @@ namespace DRASATOR.DTMLib.Parameter
         /// </summary>
         private void Execute(int stageNumber)
         {
+            mFunctionExecutionResponse = false;
             // Subscribe before starting the request so a fast completion is not missed.
             mOnlineManager.UpDownloadFinishedEvent += OnUpDownloadOrFunctionExecuted;
             HighLevelOnlineManager hlom = (HighLevelOnlineManager)mOnlineManager;
 
             mExecuteFunctionUuid = Guid.NewGuid().ToString();
+            mPendingUuid = mExecuteFunctionUuid;
             hlom.ExecuteFunction(mExecuteFunctionUuid, mFunction, stageNumber, mInstanceDataset);
 
             // Waits for OnUpDownloadOrFunctionExecuted to signal completion.
@@ -192,11 +200,14 @@ namespace DRASATOR.DTMLib.Parameter
         }
 
         /// <summary>
-        /// Any finished event releases the waiter, whether or not its id matches, so a foreign
-        /// completion can end the wait early.
+        /// Only the finished event of the pending request releases the waiter; other events are
+        /// ignored.
         /// </summary>
         private void OnUpDownloadOrFunctionExecuted(object sender, UpDownloadFinishedEventArgs e)
         {
+            if (string.Compare(mPendingUuid, e.Uuid) != 0)
+                return;
+
             mOnlineManager.UpDownloadFinishedEvent -= OnUpDownloadOrFunctionExecuted;
 
             //only, if the recieved uuid fits with that of the image,
