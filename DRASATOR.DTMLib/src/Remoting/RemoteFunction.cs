@@ -90,9 +90,9 @@ namespace DRASATOR.DTMLib.Remoting
 
         private IEnumerable<ParameterDescriptor> GetVisibleParametersWithoutInfoNodes(IEnumerable<ParameterDescriptor> parameterDescriptors)
         {
-            // Visibility is taken from the first device instance's state manager, not necessarily
-            // the instance this function targets.
-            return ParameterManager.GetParametersWithoutInfoNodes(parameterDescriptors).Where(parameter => mParameterManager.StateManagerByDeviceInstance.First().Value.VisibilityManager.IsVisible(parameter));
+            // Visibility is taken from the state manager of the device instance this function targets.
+            var stateManager = mParameterManager.StateManagerByDeviceInstance.First(x => Equals(x.Key, mInstanceDeviceDataSet.DeviceInstance)).Value;
+            return ParameterManager.GetParametersWithoutInfoNodes(parameterDescriptors).Where(parameter => stateManager.VisibilityManager.IsVisible(parameter));
         }
 
         /// <summary>
