@@ -75,7 +75,7 @@ namespace DRASATOR.DTMLib.Tracking
         {
             try
             {
-                var filenameBase = DateTime.Now.ToBinary().ToString("x", System.Globalization.CultureInfo.InvariantCulture);
+                var filenameBase = DateTime.Now.ToBinary().ToString("x", System.Globalization.CultureInfo.InvariantCulture) + "-" + Guid.NewGuid().ToString("N");
                 var fullPath = Path.Combine(mPath, filenameBase);
                 // Saving under .tmp keeps half-written messages out of a send pass, which skips
                 // names ending in "tmp".
