@@ -96,7 +96,7 @@ namespace DRASATOR.DTMLib.Tracking
 				OldDisplayValue = GetInvariantDisplayValue( oldParamValue ),
 
 				Unit = factorValueParameter != null ? GetCultureInvariantText( factorValueParameter.GetUnit( mDataSet ).Text ) : string.Empty,
-				OldUnit = oldFactorValueParameter != null ? GetCultureInvariantText( oldFactorValueParameter.GetUnit( mDataSet ).Text ) : string.Empty
+				OldUnit = oldFactorValueParameter != null ? GetCultureInvariantText( oldFactorValueParameter.GetUnit( mDataSet.Parent ).Text ) : string.Empty
 			};
 		}
 
