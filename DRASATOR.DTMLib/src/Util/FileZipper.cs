@@ -63,6 +63,11 @@ namespace DRASATOR.DTMLib.Util
                                 Directory.CreateDirectory(fullDirectory);
                             }
 
+                            if (fileName.Length == 0)
+                            {
+                                continue;
+                            }
+
                             FileInfo fi = new FileInfo(fullFilePath);
 
                             // Clears the read-only flag so that File.Create can overwrite an
