@@ -16,7 +16,7 @@ namespace DRASATOR.DTMLib.Xml
             mNms = nms;
             // Registers the prefix passed as nms against this schema for XPath queries on the
             // loaded document.
-            mNSTable.Add(Nms, "x-schema:" + SchemaFile + " + .xml");
+            mNSTable.Add(Nms, "x-schema:" + SchemaFile + ".xml");
         }
 
         public string SchemaFile
@@ -170,6 +170,7 @@ namespace DRASATOR.DTMLib.Xml
         /// </summary>
         protected override void OnLoaded()
         {
+            base.OnLoaded();
             var xpath = "/FDT/" + mNodeDataExchange + "/CommunicationData";
             var node = Document.SelectSingleNode(xpath);
             if (node != null)
