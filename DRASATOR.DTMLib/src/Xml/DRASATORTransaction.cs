@@ -18,7 +18,7 @@ namespace DRASATOR.DTMLib.Xml
 
         protected override string CommunicationReferencePath
         {
-            get { return "DataExchangeRequest"; }
+            get { return mNodename; }
         }
 
         #region Implementation of XmlParser
