@@ -28,6 +28,7 @@ namespace DRASATOR.DTMLib.Xml
         /// </summary>
         protected override void OnLoaded()
         {
+            base.OnLoaded();
             string v = Attr("/FDT/" + mNodename, "slaveAddress");
             if (v != null)
             {
