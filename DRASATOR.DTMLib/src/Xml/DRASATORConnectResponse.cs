@@ -43,6 +43,7 @@ namespace DRASATOR.DTMLib.Xml
         /// </summary>
         protected override void OnLoaded()
         {
+            base.OnLoaded();
             string v = Attr("/FDT/ConnectResponse", "communicationError");
             if (v != null)
                 mCommunicationError = v;
