@@ -222,7 +222,7 @@ namespace DRASATOR.DTMLib.Drivers
         {
             string comPort = GetComPort();
 
-            mKernel.OnError(string.Format(mKernel.Localization.GetResString(Config.DefaultResource + "ERR_TEXT_CONNECT_NO_DEVICE_ON_COMPORT", new object[1] { comPort })));
+            mKernel.OnError(string.Format(mKernel.Localization.GetResString(Config.DefaultResource + "ERR_TEXT_CONNECT_NO_DEVICE_ON_COMPORT"), comPort));
         }
 
         private string GetComPort()
