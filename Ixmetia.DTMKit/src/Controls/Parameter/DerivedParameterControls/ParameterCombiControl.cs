@@ -107,6 +107,11 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
       /// <param name="e"></param>
       public void ParameterEnumChangedEventhandler(Object sender, ParameterEnumChangedEventArgs e)
       {
+        if (this.InvokeRequired)
+        {
+          this.BeginInvoke(new MethodInvoker(() => ParameterEnumChangedEventhandler(sender, e)));
+          return;
+        }
         FillComboBoxWithEnumValues();
         this.mParameterValue.Check();
         UpdateStateImage();
