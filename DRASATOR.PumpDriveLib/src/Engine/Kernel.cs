@@ -216,6 +216,11 @@ namespace DRASATOR.PumpDriveLib.Engine
 						if (dtm != null)
 						{
 							var deviceInfo = GetDeviceInformation(dtm);
+							if (deviceInfo == null)
+							{
+								OnError("Error in OnEnviroment of PumpDriveLib.Kernel while trying to get the device information.");
+								return false;
+							}
 							// If the channel already reports devices, their settings are taken
 							// over directly instead of opening the dialog.
 							if (deviceInfo.IsAvailable)
