@@ -137,12 +137,11 @@ namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
         }
 
         /// <summary>
-        /// Runs on a timer thread; the finish handler marshals back to the UI thread before pages
-        /// are touched.
+        /// Runs on a timer thread; the reload is posted to the UI thread before pages are touched.
         /// </summary>
         private void TimerElapsedEventhandler(object sender, System.Timers.ElapsedEventArgs e)
         {
-            bReload_Click(bReload, EventArgs.Empty);
+            BeginInvoke(new EventHandler(bReload_Click), new object[] { bReload, EventArgs.Empty });
         }
 
         private void ShutDown()
