@@ -80,12 +80,16 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			//Check if Errorinfo is available
 			if (mXMLResponse.ErrorInfo != null)
 			{
-				// An empty ErrorInfo sets nothing here, so the earlier error state carries over;
-				// only a null ErrorInfo resets it.
+				// An empty ErrorInfo, like a null one, resets the error state.
 				if (mXMLResponse.ErrorInfo != "")
 				{
 					mError = true;
 					mErrorInfo = mXMLResponse.ErrorInfo;
+				}
+				else
+				{
+					mError = false;
+					mErrorInfo = "";
 				}
 			}
 			else
