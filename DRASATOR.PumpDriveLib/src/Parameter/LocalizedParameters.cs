@@ -84,8 +84,9 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			}
 			catch(Exception ex)
 			{
-				// Read or setup failures are collected as messages; they do not clear the
-				// validated flag, so loading may still go ahead.
+				// Read or setup failures are collected as messages; they clear the
+				// validated flag, so loading does not go ahead.
+				validated = false;
 				mValidationErrors.Add(ex.Message);
 			}
 		}
