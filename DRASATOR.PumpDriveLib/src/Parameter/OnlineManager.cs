@@ -214,9 +214,8 @@ namespace DRASATOR.PumpDriveLib.Parameter
 			// also passes false for save-after-download and for the progress window.
 			if (IsFunctionsOnlyDownload(orderedparameters))
 			{
-				// This passes the unfiltered parameters, while the other branches pass the ordered
-				// list.
-				result = base.Download(invokeId, parameters, ds, onlyModified, false, showProgress, false);
+				// This passes the ordered list, like the other branches.
+				result = base.Download(invokeId, orderedparameters, ds, onlyModified, false, showProgress, false);
 			}
 			else
 			{
