@@ -137,14 +137,18 @@ namespace DRASATOR.LevelControlLib.Parameter
             // Drops values from the previous execution before the new response is judged.
             mResponseValues = null;
 
-            // A non-null but empty ErrorInfo leaves the earlier error state unchanged; only null
-            // clears it.
+            // An empty ErrorInfo, like a null one, clears the earlier error state.
             if (mXMLResponse.ErrorInfo != null)
             {
                 if (mXMLResponse.ErrorInfo != "")
                 {
                     mError = true;
                     mErrorInfo = mXMLResponse.ErrorInfo;
+                }
+                else
+                {
+                    mError = false;
+                    mErrorInfo = "";
                 }
             }
             else
