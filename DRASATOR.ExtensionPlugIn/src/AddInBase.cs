@@ -292,7 +292,7 @@ namespace DRASATOR.ExtensionPlugIn
 					continue;
 				}
 
-				if (lowLevelChannelNode.Children?.Count == 0)
+				if ((lowLevelChannelNode.Children?.Count ?? 0) == 0)
 				{
 					continue;
 				}
@@ -327,12 +327,12 @@ namespace DRASATOR.ExtensionPlugIn
 				}
 				finally
 				{
+					commNodeObject?.SetReassignChannelAllowed(false);
+
 					if (objectPointer != null)
 					{
 						await commNode.ReleaseObjectPointerAsync().ConfigureAwait(false);
 					}
-
-					commNodeObject?.SetReassignChannelAllowed(false);
 				}
 			}
 		}
