@@ -522,7 +522,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
             IQuaneVelProjectNode projectNodeDeviceDtm = mQuanevelUIKernel.QuaneVelKernel.Project.Collection[indexDeviceDtm];
             IDtm deviceDtm = await projectNodeDeviceDtm.GetObjectPointerAsync() as IDtm;
             
-            if (!DtmHasCorrectOnlineHandling(deviceDtm))
+            if (DtmHasCorrectOnlineHandling(deviceDtm))
             {
                 SetCorrectOnlineStateForInconsistencyError(deviceDtm, commDtm);
             }
