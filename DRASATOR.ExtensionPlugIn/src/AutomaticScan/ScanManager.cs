@@ -150,6 +150,7 @@ namespace DRASATOR.ExtensionPlugIn.AutomaticScan
             catch (Exception exception)
             {
                 Configurations.ScanLogger.Info($"Error while scanning connected devices on com port.\n{exception.Message}");
+                context.ErrorOccurred = true;
             }
 
             // Every port adds a Comm-DTM node whether or not a device sits behind it, so root
