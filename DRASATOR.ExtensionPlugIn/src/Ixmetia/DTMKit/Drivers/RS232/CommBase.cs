@@ -305,8 +305,8 @@ namespace Ixmetia.DTMKit.Drivers.RS232
 
                 foreach (var addedSerialPortName in serialPortsChangedEventArgs.SerialPorts)
                 {
-                    // Compared with the configured name because the current SerialPort may be null
-                    // after a removal.
+                    // Compared with the configured name because the current SerialPort may be an
+                    // unopened one without the settings after a removal.
                     if (addedSerialPortName == RemoveColonFromPortName(portSettings.PortName))
                     {
                         try
@@ -341,10 +341,10 @@ namespace Ixmetia.DTMKit.Drivers.RS232
                             IOLogger.Info(string.Format("Serial port '{0}' has been removed. Trying to close & dispose it.", removedSerialPortName));
 
                             // Close runs first so BeforeClose still sees an open port. mSerialPort
-                            // stays null until the same port is reported as added again.
+                            // stays an unopened port until the same port is reported as added again.
                             Close();
                             mSerialPort.Dispose();
-                            mSerialPort = null;
+                            mSerialPort = new SerialPort();
                             return;
                         }
                         catch (Exception exception)
@@ -384,7 +384,9 @@ namespace Ixmetia.DTMKit.Drivers.RS232
                 mSerialPort.RtsEnable = ((int)settings.UseRTS != 0);
                 mSerialPort.DtrEnable = ((int)settings.UseDTR != 0);
                 // Set proper hardware handshake	
-                mSerialPort.Handshake = mSerialPort.RtsEnable ? Handshake.RequestToSend : Handshake.None;
+                mSerialPort.Handshake = (settings.TxFlowCTS || settings.UseRTS == HSOutput.Handshake)
+                    ? ((settings.TxFlowX || settings.RxFlowX) ? Handshake.RequestToSendXOnXOff : Handshake.RequestToSend)
+                    : ((settings.TxFlowX || settings.RxFlowX) ? Handshake.XOnXOff : Handshake.None);
                 // The encoding only affects string reads and writes; the byte-array Send and Read
                 // used here do not use it.
                 mSerialPort.Encoding = Encoding.UTF8;
