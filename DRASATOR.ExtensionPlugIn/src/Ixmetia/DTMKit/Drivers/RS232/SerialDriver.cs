@@ -133,6 +133,8 @@ namespace Ixmetia.DTMKit.Drivers.RS232
             lock (mLock)
             {
                 numberOfReceivedBytes = mReceived;
+                mRequestBytes = buffer.Length;
+                mEvent.Reset();
             }
 
             if (numberOfReceivedBytes < buffer.Length)
