@@ -41,9 +41,9 @@ namespace DRASATOR.ExtensionPlugIn.ServiceStack.Services.DeviceService
 
 			if (device != null) {
 				Version = device.DtmVersion;
-				// The hex digits are parsed back as decimal, so DeviceType 0x25 gives Id 25. A hex
-				// letter, as in 0x1A, throws a FormatException.
-				Id = Convert.ToInt32(device.DtmSubdevices.DtmSubdevices [0].DeviceType.ToString("X"));
+				// The hex digits are parsed back as base 16, so Id holds the DeviceType value,
+				// as in 0x1A giving Id 26.
+				Id = Convert.ToInt32(device.DtmSubdevices.DtmSubdevices [0].DeviceType.ToString("X"), 16);
 			}
         }
 	}
