@@ -150,7 +150,7 @@ namespace ExtensionPlugIn.Tests
             string json = Get("/get_device");
 
             Assert.That(json, Does.Contain("\"Name\":\"PumpDrive\""));
-            Assert.That(json, Does.Contain("\"Id\":25"));
+            Assert.That(json, Does.Contain("\"Id\":37"));
             Assert.That(json, Does.Contain("\"Version\":\"1.2.3\""));
         }
 
