@@ -124,9 +124,8 @@ namespace Ixmetia.DTMKit.Drivers.RS232
                         RxGateDSR = false;
                         break;
 
-                    // Unlike the plain RequestToSend case, RTS stays Online here, so
-                    // ConfigureSerialPort still sets the RequestToSend handshake because RtsEnable
-                    // is true.
+                    // Unlike the plain RequestToSend case, RTS stays Online here; TxFlowCTS and the
+                    // X flows make ConfigureSerialPort set the RequestToSendXOnXOff handshake.
                     case Handshake.RequestToSendXOnXOff:
                         TxFlowCTS = true;
                         TxFlowDSR = true;
@@ -425,9 +424,9 @@ namespace Ixmetia.DTMKit.Drivers.RS232
                                 new[] { serialPortName });
                             Close();
                             mSerialPort.Dispose();
-                            // Set to null after removal; Open and Send dereference mSerialPort and
-                            // throw until the port is added again.
-                            mSerialPort = null;
+                            // An unopened port stands in after removal, so Open and Send fail as on a
+                            // missing port until the port is added again.
+                            mSerialPort = new SerialPort();
 
                             return;
                         }
@@ -609,8 +608,10 @@ namespace Ixmetia.DTMKit.Drivers.RS232
             // Any HSOutput other than None raises the line.
             serialPort.RtsEnable = (uint)commBaseSettings.UseRTS != 0;
             serialPort.DtrEnable = (uint)commBaseSettings.UseDTR != 0;
-            // RTS flow control is switched on whenever RTS is raised, including Online mode.
-            serialPort.Handshake = serialPort.RtsEnable ? Handshake.RequestToSend : Handshake.None;            
+            // RTS/CTS flow control follows the CTS and RTS handshake settings, XON/XOFF the X flow settings.
+            serialPort.Handshake = (commBaseSettings.TxFlowCTS || commBaseSettings.UseRTS == HSOutput.Handshake)
+                ? ((commBaseSettings.TxFlowX || commBaseSettings.RxFlowX) ? Handshake.RequestToSendXOnXOff : Handshake.RequestToSend)
+                : ((commBaseSettings.TxFlowX || commBaseSettings.RxFlowX) ? Handshake.XOnXOff : Handshake.None);
             serialPort.Encoding = System.Text.Encoding.UTF8;
             serialPort.WriteTimeout = 2000;
         }

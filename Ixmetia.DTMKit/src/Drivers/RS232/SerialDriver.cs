@@ -89,7 +89,11 @@ namespace Ixmetia.DTMKit.Drivers.RS232
             // than buffer holds.
             var result = 0;
             lock (mLock)
+            {
                 result = mReceived;
+                mRequestBytes = buffer.Length;
+                mEvent.Reset();
+            }
             if (result < buffer.Length)
                 mEvent.WaitOne(rs232MaxTimeoutOfAllRetries, false);
             lock (mLock)
