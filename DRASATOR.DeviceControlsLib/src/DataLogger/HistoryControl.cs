@@ -155,8 +155,12 @@ namespace DRASATOR.DeviceControlsLib.DataLogger
             // The slider runs from 0 to count - 1, one step per recorded time stamp; three stamps
             // give 0..2.
             this.slider.Maximum = mSession.mSessionList.Count - 1;
-            // Setting the value to 0 may raise ValueChanged, which replays the first stamp.
-            this.slider.Value = 0;
+            // The first stamp is replayed; a slider already at 0 raises no ValueChanged, so the
+            // handler is called directly.
+            if (this.slider.Value == 0)
+                Slider_ValueChanged(this.slider, EventArgs.Empty);
+            else
+                this.slider.Value = 0;
             mGBoxTimeStamp.Show();
         }
 
