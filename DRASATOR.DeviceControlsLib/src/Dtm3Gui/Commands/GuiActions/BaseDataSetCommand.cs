@@ -41,9 +41,20 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.GuiActions
                 if (result == DialogResult.OK && !string.IsNullOrEmpty(fileDialog.FileName))
                 {
                     // The returned value only says whether the work was queued. Errors in the
-                    // async work are not seen by the caller. The file name is read inside the
-                    // lambda, after the using block may already have disposed the dialog.
-                    return ThreadPool.QueueUserWorkItem(async (x) => { await ProcessSelectedFile(fileDialog.FileName); });
+                    // async work are logged, not seen by the caller. The file name is read before the
+                    // using block disposes the dialog.
+                    var fileName = fileDialog.FileName;
+                    return ThreadPool.QueueUserWorkItem(async (x) =>
+                    {
+                        try
+                        {
+                            await ProcessSelectedFile(fileName);
+                        }
+                        catch (Exception ex)
+                        {
+                            DtmGuiManager.Bo.Kernel.ErrorLogger.Error(ex.Message, ex);
+                        }
+                    });
                 }
             }
             // A cancelled dialog or an empty file name returns false.
