@@ -58,14 +58,16 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views {
 			return FindView(DtmGuiManager.DtmGuiDescription.MenuDescription.Menubar.Items);
 		}
 		/// <summary>
-		/// Only the first entry that has children is searched, and its result is returned even when
-		/// it is empty, so later siblings are never reached. An empty string is returned when no
-		/// leaf matches.
+		/// Entries that have children are searched in order until a leaf matches. An empty string is
+		/// returned when no leaf matches.
 		/// </summary>
 		private string FindView(List<MenuItemDescriptor> menuItemDescriptors) {
 			foreach (var menuItemDescriptor in menuItemDescriptors) {
 				if (menuItemDescriptor.Childs.Count > 0) {
-					return FindView(menuItemDescriptor.Childs);
+					var viewName = FindView(menuItemDescriptor.Childs);
+					if (viewName.Length > 0) {
+						return viewName;
+					}
 				}
 				else {
 					if (menuItemDescriptor.CommandDescription.Equals(CommandDescription)) {
