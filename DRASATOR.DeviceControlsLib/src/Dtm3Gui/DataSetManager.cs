@@ -227,14 +227,14 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui
         /// <returns>true, if pressed "yes" or if not parameter are changed</returns>
         public bool AskUserIfActionShouldBeCancelled()
         {
-            // Only an ABORT result undoes the edits and returns false. Any other result returns
-            // true.
-            var okayToCancel = true;
+            // Only a YES result undoes the edits and returns true. Any other result returns
+            // false.
+            var okayToCancel = false;
             var resultMessage = ShowModifiedParametersDialog();
-            if (resultMessage == ResultMessageEnum.ABORT)
+            if (resultMessage == ResultMessageEnum.YES)
             {
                 DTM2EditDataSet.UndoModifiedParameters();
-                okayToCancel = false;
+                okayToCancel = true;
             }
             return okayToCancel;
         }
