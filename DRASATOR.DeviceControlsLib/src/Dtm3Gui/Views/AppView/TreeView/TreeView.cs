@@ -125,11 +125,15 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.AppView.TreeView
             // with a device type gives one node per matching device container.
             foreach (var level1 in level1Descriptors)
             {
-                // This path does not check the VisibilityDescription of the level1 descriptor.
+                // This path also checks the VisibilityDescription of the level1 descriptor.
                 if (level1.DeviceTypeDescription == null || level1.DeviceTypeDescription.ModuleType == null)
                 {
-                    // if no device type is defined => level1 node must be always created
-                    this.CreateLevel1TreeNode(level1);
+                    // if no device type is defined => level1 node is created when visible
+                    if (this.IsLevelVisible(level1.VisibilityDescription))
+                    {
+                        this.CreateLevel1TreeNode(level1);
+                    }
+
                     continue;
                 }
 
