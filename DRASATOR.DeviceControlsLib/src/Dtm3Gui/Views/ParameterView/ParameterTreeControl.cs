@@ -288,7 +288,8 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView {
         public void ReplaceDeviceContainerNode(int deviceContainerId) {
             TreeNode newNode = CreateDeviceContainerNodes(deviceContainerId);
             if (newNode != null) {                
-                TreeNode oldNode = mTreeView.Nodes.Find(newNode.Name, true)[0];
+                // With containers hidden, the group nodes hang directly below the root.
+                TreeNode oldNode = mHideDeviceContainerNode ? mRootNode : mTreeView.Nodes.Find(newNode.Name, true)[0];
                 TreeNode lastSelectedNode = mTreeView.SelectedNode;
                 List<string> lastOpenNodes = new List<string>();
                 // Expanded state is lost with the cleared nodes, so it is remembered by node Name
