@@ -329,6 +329,11 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
         {
             if (keyData == (Keys.F | Keys.Control))
             {
+                if (mKernel == null)
+                {
+                    return true;
+                }
+
                 // Created once and then reused, so later Ctrl+F presses show the same dialog.
                 if (mParameterSearchDialog == null)
                 {
