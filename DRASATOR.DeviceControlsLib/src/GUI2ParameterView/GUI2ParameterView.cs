@@ -73,7 +73,7 @@ namespace DRASATOR.DeviceControlsLib.GUI2ParameterView
 
         /// <summary>
         /// Unhooks the events before releasing, so a released list control no longer triggers a
-        /// save or a download. The panel is then cleared for the next control.
+        /// save or a download. The panel is then cleared for the next control and the old one disposed.
         /// </summary>
         private void DisposeListControl()
         {
@@ -83,6 +83,8 @@ namespace DRASATOR.DeviceControlsLib.GUI2ParameterView
                 mListControl.RedrawTreeViewEvent -= OnReplaceGui2ToolView_Received;
                 mListControl.PrepareToRelease();
                 this.panelParameter.Controls.Clear();
+                mListControl.Dispose();
+                mListControl = null;
             }
         }
 
