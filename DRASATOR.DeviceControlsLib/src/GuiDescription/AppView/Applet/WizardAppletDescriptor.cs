@@ -33,7 +33,7 @@ namespace DRASATOR.DeviceControlsLib.GuiDescription.AppView.Applet {
         {
             var parametersByType = new List<WizardDeviceParameterDescriptor>();
 
-            if (DeviceParametersDescription.Count > 0)
+            if (DeviceParametersDescription != null && DeviceParametersDescription.Count > 0)
             { 
                 DeviceParametersDescription
                     .FindAll(p => !parameterType.HasValue || p.ParameterType == parameterType.Value)
