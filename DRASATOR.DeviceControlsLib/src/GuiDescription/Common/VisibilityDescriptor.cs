@@ -20,7 +20,7 @@ namespace DRASATOR.DeviceControlsLib.GuiDescription.Common {
         }
         #endregion Constructor
 
-        ///<remarks> Container is initialized with new in constructor. This avoids an error to be risen because the element DependencyGuiParameterDescription is unset in the xml-file.</remarks>
+        ///<remarks> Container is initialized with new in constructor. Deserialization does not run the constructor, so it is null when the element DependencyGuiParameterDescription is unset in the xml-file.</remarks>
         [DataMember] public List<DependencyGuiParameterDescriptor> DependencyGuiParameterDescription { get; private set; }
 
         [DataMember] public UserRightsDescriptor UserRightsDescription { get; set; }
@@ -32,11 +32,12 @@ namespace DRASATOR.DeviceControlsLib.GuiDescription.Common {
         #region Public methods
 
         /// <summary>
-        /// An empty dependency list yields true, because All over no elements is true.
+        /// An empty or missing dependency list yields true, because All over no elements is true.
         /// </summary>
         public bool CheckDependencyGuiParameter()
         {
-            return DependencyGuiParameterDescription.All(dependencyGuiParameterDescriptor => dependencyGuiParameterDescriptor.Check());
+            return DependencyGuiParameterDescription == null
+                || DependencyGuiParameterDescription.All(dependencyGuiParameterDescriptor => dependencyGuiParameterDescriptor.Check());
         }
 
         /// <summary>
