@@ -260,25 +260,41 @@ namespace DRASATOR.DeviceControlsLib.ParameterTabbedView
 		}
 
 		/// <summary>
-		/// Each control on the last page is cast to GroupBox and each child to ParameterControl by
-		/// the foreach, so the page must hold only those.
+		/// Group boxes on the last page are released and disposed with their ParameterControl
+		/// children; other controls on the page are only removed.
 		/// </summary>
 		private void DisposeOldTabControlContent()
 		{
 			if (mLastSelectedTabPage != null)
 			{
-				foreach (GroupBox groupBox in mLastSelectedTabPage.Controls)
+				List<GroupBox> oldGroupBoxes = new List<GroupBox>();
+				foreach (Control control in mLastSelectedTabPage.Controls)
 				{
+					GroupBox groupBox = control as GroupBox;
+					if (groupBox == null)
+					{
+						continue;
+					}
+					ArrayList oldControls = new ArrayList(groupBox.Controls);
 					foreach(ParameterControl pc in groupBox.Controls)
 					{
 						pc.PrepareToRelease();
 					}
 					groupBox.Controls.Clear();
+					foreach (ParameterControl pc in oldControls)
+					{
+						pc.Dispose();
+					}
+					oldGroupBoxes.Add(groupBox);
 				}
 				// Only the editors of the current page are tracked, so online changes and
 				// SetFocusToParameter reach only them.
 				mParameterControls.Clear();
 				mLastSelectedTabPage.Controls.Clear();
+				foreach (GroupBox groupBox in oldGroupBoxes)
+				{
+					groupBox.Dispose();
+				}
 			}
 		}
 
