@@ -149,8 +149,14 @@ namespace DRASATOR.DeviceControlsLib.ToolView
                     }
 
                     // Walks up the ancestors until a tag equals that id; returns null if none
-                    // matches.
-                    mCurrentSelectedNode = MapSelectedNodeToLevel3Node(mCurrentSelectedNode, untilLevel3String);
+                    // matches, and then nothing is selected.
+                    TreeNode level3Node = MapSelectedNodeToLevel3Node(mCurrentSelectedNode, untilLevel3String);
+                    if (level3Node == null)
+                    {
+                        return;
+                    }
+
+                    mCurrentSelectedNode = level3Node;
                 }
 
                 foreach (TreeNode deviceContainerNode in GetContainerNodes(treeView))
