@@ -130,10 +130,12 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Views.ParameterView
         mListControl.OnAcceptChangedParameter -= OnAcceptChangedParameter_Received;
         mListControl.RedrawTreeViewEvent -= OnRedrawToolView_Received;
 
-        // The panel is cleared only when a list control existed; mListControl itself keeps
-        // pointing to the released control until SelectGroup replaces it.
+        // The panel is cleared only when a list control existed; the released control is then
+        // disposed.
         mListControl.PrepareToRelease();
         panelParameter.Controls.Clear();
+        mListControl.Dispose();
+        mListControl = null;
       }
     }
 
