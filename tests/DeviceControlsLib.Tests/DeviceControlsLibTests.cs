@@ -7,6 +7,7 @@ using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.GuiActions;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.SettingsControl;
 using DRASATOR.DeviceControlsLib.GuiDescription;
+using DRASATOR.DeviceControlsLib.GuiDescription.Common;
 using DRASATOR.DeviceControlsLib.GuiDescription.GuiParameters;
 using Ixmetia.Common.ExtensionMethods;
 using Ixmetia.Common.Localization;
@@ -59,6 +60,17 @@ namespace DeviceControlsLib.Tests
                 Assert.That(manager.Items[0].Controls.Count, Is.EqualTo(2));
             }
             finally { File.Delete(path); }
+        }
+
+        [Test]
+        public void AVisibilityDescriptionWithoutDependenciesInItsXmlIsVisible()
+        {
+            // Deserialization runs no constructor, so the dependency list the XML leaves out is null.
+            using (var reader = System.Xml.XmlReader.Create(new StringReader("<VisibilityDescriptor/>")))
+            {
+                var visibility = (VisibilityDescriptor)new System.Runtime.Serialization.DataContractSerializer(typeof(VisibilityDescriptor)).ReadObject(reader);
+                Assert.That(visibility.CheckAll(false, null), Is.True);
+            }
         }
 
         [Test]
