@@ -515,8 +515,10 @@ namespace DRASATOR.LevelControlLib.OCX
             mDownloadParameterGuid = Guid.NewGuid().ToString();
             // The data set is downloaded only with the parameters in mDownLoadParameter.
             // Completion restarts the simulation loop, which was stopped in
-            // Instance_ParameterChanged.
-            mOnlineManager.Download(mDownloadParameterGuid, mDownLoadParameter, mInstanceDataSet, true, true, true, false);
+            // Instance_ParameterChanged, once no further parameters are queued.
+            ArrayList downloadParameters = new ArrayList(mDownLoadParameter);
+            mDownLoadParameter.Clear();
+            mOnlineManager.Download(mDownloadParameterGuid, downloadParameters, mInstanceDataSet, true, true, true, false);
         }
         private void ExecuteAcknowledgeSingleFailure(uint failureId)
         {
@@ -825,7 +827,10 @@ namespace DRASATOR.LevelControlLib.OCX
             if (mDownloadParameterGuid.Equals(e.Uuid))
             {
                 mDownloadParameterGuid = "";
-                mTimerSimulationLoop.Start();
+                if (mDownLoadParameter.Count != 0)
+                    DownloadParameterToDevice();
+                else
+                    mTimerSimulationLoop.Start();
                 log4net.LogManager.GetLogger(LOGGER_INSTANCE).Info("DownloadParameterToDevice finished");
             }
         }
@@ -874,14 +879,13 @@ namespace DRASATOR.LevelControlLib.OCX
                 //if online send the parameter also to the device
                 if (mBo.Kernel.State == DTMState.Online)
                 {
-                    // Only the most recently changed parameter is kept. If a download is still
-                    // pending, DownloadParameterToDevice returns immediately, and that pending
-                    // download sends this list's current contents.
-                    if (mDownLoadParameter.Count != 0)
+                    // Changed parameters are queued. If a download is still pending,
+                    // DownloadParameterToDevice returns immediately, and the queued parameters
+                    // are sent when that pending download finishes.
+                    if (!mDownLoadParameter.Contains(parameter))
                     {
-                        mDownLoadParameter.Clear();
+                        mDownLoadParameter.Add(parameter);
                     }
-                    mDownLoadParameter.Add(parameter);
                     DownloadParameterToDevice();
                 }
                 log4net.LogManager.GetLogger(LOGGER_INSTANCE).Info("ParameterChanged-Callback execution result: OK");
