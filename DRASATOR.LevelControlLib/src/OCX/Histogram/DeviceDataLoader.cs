@@ -258,7 +258,13 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
             bool success = true;
 
             if (histogramCommand.Errors == null || histogramCommand.Errors.Count == 0) {
-                histogramData = CreateHistogramData(histogramCommand);
+                try {
+                    histogramData = CreateHistogramData(histogramCommand);
+                }
+                catch (Exception ex) {
+                    ShowErrorMessageAndRaiseFinishedEvent(Manager.GetResString(Config.DefaultResource + "ERR_TEXT_HISTOGRAMM_UNKOWN_ERROR"), ex);
+                    return;
+                }
                 if (histogramData == null) {
                     success = false;
                 }
@@ -307,8 +313,8 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
                 }
                 else
                 {
-                    // GetQmax may throw when Qmax was uploaded but cannot be read; this method
-                    // does not catch it.
+                    // GetQmax may throw when Qmax was uploaded but cannot be read;
+                    // OnReadHistogramHandler catches it.
                     float qMax = GetQmax();
                     float qMin = 0;
                     return new HistogramData(mHistogramDataTable, mFirstDimensionMax, mSecondOrRestDimensionMax, mNumberOfOperatingPumpClasses, mIndexOfFirstOperatingPumpClass, qMin, qMax);
