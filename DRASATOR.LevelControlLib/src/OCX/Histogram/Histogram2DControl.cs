@@ -36,16 +36,16 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
         /// </summary>
         private double			mYScaleEndValue;
         /// <summary>
-        /// Only ever rises through the setter, so a second histogram on the same control keeps the
-        /// old maximum.
+        /// Only rises through the setter within one histogram; it is reset at the start of each
+        /// CreateChart2DHistogramCurve call.
         /// </summary>
         private double			mHourMax;
 
         private C1Chart c1Chart1;
         private ResourceManagerSetter resourceManagerSetter1;
         /// <summary>
-        /// Accumulated on every CreateChart2DHistogramCurve call and never reset, so repeated calls
-        /// add up totals.
+        /// Accumulated over the classes of one CreateChart2DHistogramCurve call; reset at the start
+        /// of each call.
         /// </summary>
         private double			mTotalOperatingTime;
 
@@ -383,6 +383,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
         private void AddLoadspectrumCurveData(ArrayList data)
         {
             int pointIndex = 0;
+            c1Chart1.ChartLabels.LabelsCollection.Clear();
             foreach (Histogram2DCurvePoint curvePoint in data)
             {
                 // Each bar gets its own label attached by point index, so labels must be added in
@@ -498,6 +499,8 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
                 // preparis the Input to project characteristic curve
                 if (AddLoadspectrumCurve())
                 {
+                    mHourMax = 0;
+                    mTotalOperatingTime = 0;
                     // calculate the total hours of each failure class
                     // Point 0 is the Operation class
                     for (int index = 0; index < points; index++)
