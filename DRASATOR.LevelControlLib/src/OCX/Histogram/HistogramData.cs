@@ -246,9 +246,9 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
             {
                 int gettedClassIndex = startClassIndex;
                 int addingClassIndex = 0;
-                // Runs while the source index is at most numberOfClasses; with start 1 this fills
-                // target columns 0 to numberOfClasses − 1 exactly.
-                for (; gettedClassIndex <= numberOfClasses; gettedClassIndex++)
+                // Fills target columns 0 to numberOfClasses − 1 from consecutive source columns
+                // beginning at startClassIndex.
+                for (; addingClassIndex < numberOfClasses; gettedClassIndex++)
                 {
                     dataTable[dimensionIndex, addingClassIndex] = this.DataTableAllClasses[dimensionIndex, gettedClassIndex];
                     addingClassIndex++;
