@@ -778,11 +778,12 @@ namespace DRASATOR.LevelControlLib.OCX
             Microsoft.Office.Interop.Excel.Application application = null;
             Workbook workbook = null;
             Worksheet worksheet = null;
+            CultureInfo previousCulture = Thread.CurrentThread.CurrentCulture;
 
             try
             {
                 application = new Microsoft.Office.Interop.Excel.Application();
-                // The culture change stays on the calling thread after this method returns.
+                // The culture change is undone on the calling thread before this method returns.
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US"); // always en-us and not current thread for this save output
                 workbook = application.Workbooks.Add(System.Reflection.Missing.Value);
                 XlFileFormat excelFileFormat;
@@ -849,6 +850,7 @@ namespace DRASATOR.LevelControlLib.OCX
                 worksheet = null;
                 workbook = null;
                 application = null;
+                Thread.CurrentThread.CurrentCulture = previousCulture;
                 buttonSave.Enabled = true;
             }
         }
