@@ -54,6 +54,7 @@ namespace DRASATOR.LevelControlLib.OCX
             if (mHistogram2DControl != null)
             {
                 panelChart.Controls.Remove(mHistogram2DControl);
+                mHistogram2DControl.Dispose();
             }
 
             mHistogram2DControl = new Histogram2DControl(true);
@@ -98,6 +99,7 @@ namespace DRASATOR.LevelControlLib.OCX
             if (mHistogram3DControl != null)
             {
                 panelChart.Controls.Remove(mHistogram3DControl);
+                mHistogram3DControl.Dispose();
             }
 
             mHistogram3DControl = new Histogram3DControl();
