@@ -556,7 +556,7 @@ namespace DRASATOR.LevelControlLib.OCX
         {
             // Only the segment at this index decides whether the request point is drawn. Which
             // flow range it covers depends on whether the first two segments were joined.
-            const int INDEX_OF_GREEN_SEGMENT = 2;
+            int INDEX_OF_GREEN_SEGMENT = mJoinFirstAndSecondSegment ? 0 : 1;
 
             // Show the request point
             double requestPointX = GetParameterValue(StandardRegisters.RequestPointQ);
@@ -566,7 +566,7 @@ namespace DRASATOR.LevelControlLib.OCX
             HistogramSegment greenSegment = mHistogramData.GetHistogramSegment(INDEX_OF_GREEN_SEGMENT);
 
             // Only show the request point if it is inside the green segments
-            if (requestPointY >= greenSegment.LeftBoundary && requestPointY <= greenSegment.RightBoundary)
+            if (requestPointX >= greenSegment.LeftBoundary && requestPointX <= greenSegment.RightBoundary)
             {
                 // Add new series for the request point
                 ChartDataSeries requestPointSeries = characteristicCurveChart.ChartGroups.Group1.ChartData.SeriesList.AddNewSeries();
