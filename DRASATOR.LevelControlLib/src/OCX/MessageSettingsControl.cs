@@ -1031,7 +1031,7 @@ namespace DRASATOR.LevelControlLib.OCX
          else
          {
             //// Pass 11 only fills pumps_on with shutdown value. Therefore we need to access Shutdown, not pump bitmasks
-            rowMessage["PumpStartStop1"] = GetDisplayValue(mParameterPumps[0], failure.PumpsOff);
+            rowMessage["PumpStartStop1"] = GetDisplayValue(mParameterPumps[0], failure.PumpsOn);
          }
       }
 
@@ -1239,13 +1239,14 @@ namespace DRASATOR.LevelControlLib.OCX
          priority = rowMessage["Priority"].ToString();
          trafficLight = rowMessage["TrafficLight"].ToString();
          faultOnHold = rowMessage["FaultOnHold"].ToString();
-         // Every pump column up to mCurrentNumberOfPumps is read, so each of these columns must
-         // exist in the grid.
+         // Pump columns up to mCurrentNumberOfPumps are read, skipping pumps whose parameter is
+         // missing, because no grid column exists for them.
          if (mCurrentNumberOfPumps > 0)
          {
             for (int I = 0; I < mCurrentNumberOfPumps; I++)
             {
-               resultPumps[I] = rowMessage["PumpStartStop" + (I + 1).ToString()].ToString();
+               if (mParameterPumps[I] != null)
+                  resultPumps[I] = rowMessage["PumpStartStop" + (I + 1).ToString()].ToString();
             }
          }
 
