@@ -201,7 +201,7 @@ namespace DRASATOR.LevelControlLib.OCX
             FailureConfig failureConfig = mMessageSettingsCommand.Configs.Find(f => f.Id == messageID);
             // Unmodified configs keep their device values, so only edited failures change what is
             // sent.
-            if (failureConfig.Modified)
+            if (failureConfig != null && failureConfig.Modified)
             {
                 failureConfig.Light = (FailureConfig.TrafficLight)failure.TrafficLight;
                 failureConfig.FaultOnHold = failure.FailureHold;
