@@ -125,16 +125,16 @@ namespace DRASATOR.LevelControlLib.Parameter
             OnlineManager oManager = mOnlineManager as OnlineManager;
             if (oManager != null)
             {
-                // Always uses the first device address.
-                oManager.Command(mKernel.Addresses[0].UserId, func, "Execute function or function stage");
+                // Uses the function's own device address.
+                oManager.Command(mKernel.Addresses[mFunction.DeviceAddressIndex].UserId, func, "Execute function or function stage");
             }
         }
 
         private void OnFunctionExecuted(Ixmetia.DTMKit.DeviceDescription.DeviceFunction _func)
         {
             _func.ExecutedEvent -= new Ixmetia.DTMKit.DeviceDescription.DeviceFunction.ExecutedDelegate(OnFunctionExecuted);   
-            // The stage number is only increased here; nothing in this class starts the next
-            // stage's download.
+            // When a stage other than the last finishes, the stage number is increased and the
+            // next stage's download is started.
             if (mCurrentStageNumber == mFunction.FunctionStages.Count - 1)
             {
                 OnlineManager oManager = mOnlineManager as OnlineManager;
@@ -161,6 +161,11 @@ namespace DRASATOR.LevelControlLib.Parameter
             else
             {
                 mCurrentStageNumber++;
+                mDownloadParms = GetDownloadParms();
+                if (mDownloadParms.Count > 0)
+                {
+                    DownloadFunctionParameters();
+                }
             }
         }    
     }
