@@ -134,13 +134,13 @@ namespace DRASATOR.LevelControlLib.Parameter
         PumpInformations.Clear();  
         foreach (var pumpEntry in pumpStatus.PumpEntries)
         {
-          // The format uses only the hours, minutes and seconds parts of the TimeSpan. For
+          // The format uses the total hours, then the minutes and seconds parts of the TimeSpan. For
           // example, 3725 s gives "01:02:05".
           TimeSpan ts = TimeSpan.FromSeconds(pumpEntry.OperationSeconds);
           PumpInfo tmpPump = new PumpInfo
           {
             Load = pumpEntry.Load,
-            RunningHours = $"{ts.Hours:00}:{ts.Minutes:00}:{ts.Seconds:00}",
+            RunningHours = $"{(long)ts.TotalHours:00}:{ts.Minutes:00}:{ts.Seconds:00}",
             NumberOfStarts = pumpEntry.Starts,
             Offline = false,
             ManualOff = false,
@@ -190,16 +190,12 @@ namespace DRASATOR.LevelControlLib.Parameter
     #region IPumpStatus Functions
     
     /// <summary>
-    /// The backup holds the same list and object references as this instance, not copies, so later
-    /// changes to these objects are seen in the backup too.
+    /// The backup is taken with GetCopy, so live data and pump rows are copies and later changes to
+    /// this instance are not seen in the backup.
     /// </summary>
     public override void BackupPumpStatus()
     {
-      mBackupPumpStatus = new PumpStatus(mBo);
-      mBackupPumpStatus.ActiveFailures = this.ActiveFailures;
-      mBackupPumpStatus.LiveDataCurrent = this.LiveDataCurrent;
-      mBackupPumpStatus.LiveDataPrevious = this.LiveDataPrevious;
-      mBackupPumpStatus.PumpInformations = this.PumpInformations;
+      mBackupPumpStatus = GetCopy() as PumpStatus;
     }
 
     public override void Copy(DRASATOR.DTMLib.Parameter.PumpStatus ps)
@@ -228,7 +224,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
     /// <summary>
     /// Live data values and pump rows are copied into new objects, but the failure list is shared
-    /// with this instance. The copied rows are built in PumpInformationsBackup, which is emptied on
+    /// with this instance. The copied rows are built in PumpInformationsBackup, which is a new list on
     /// each call and then handed to the copy.
     /// </summary>
     public override DRASATOR.DTMLib.Parameter.PumpStatus GetCopy()
@@ -246,7 +242,7 @@ namespace DRASATOR.LevelControlLib.Parameter
 
       if (PumpInformations != null)
       {
-        PumpInformationsBackup.Clear();
+        PumpInformationsBackup = new List<PumpInfo>();
         foreach (PumpInfo pumpInfo in PumpInformations)
         {
           PumpInfo pumpInfoBackup = new PumpInfo();
