@@ -37,9 +37,10 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 			};
 
 			// Alerts are off so no Excel dialog blocks the hidden instance.
-			var workbook = excel.Workbooks.Open(excelFileName);
+			Workbook workbook = null;
 			try
 			{
+				workbook = excel.Workbooks.Open(excelFileName);
 				var worksheet = (Worksheet)workbook.Sheets[ParametersSheetIndex];
 				if (worksheet != null)
 				{
@@ -54,7 +55,10 @@ namespace DRASATOR.VdmaImport.Infrastucture.Workers
 			{
 				// Always closes without saving and quits, even when reading fails, so no hidden
 				// Excel process stays open.
-				workbook.Close(XlSaveAction.xlDoNotSaveChanges);
+				if (workbook != null)
+				{
+					workbook.Close(XlSaveAction.xlDoNotSaveChanges);
+				}
 				excel.Quit();
 			}
 
