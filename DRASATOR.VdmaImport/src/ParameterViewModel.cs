@@ -40,10 +40,10 @@ namespace DRASATOR.VdmaImport
             // Set unit if it is a calculated value and set format, otherwise set format of the parameter
             if (!String.IsNullOrEmpty(unitId))
             {
-                // Any non-empty unitId means a calculated value, and it is shown and written in
-                // unit "m" whatever unitId holds; the format comes from the caller.
-                this.DisplayParameterUnit = "m";
-                this.mUnitId = "m";
+                // Any non-empty unitId means a calculated value; it is shown, checked and written
+                // in unitId; the format comes from the caller.
+                this.DisplayParameterUnit = unitId;
+                this.mUnitId = unitId;
                 // A null format gives "F", which .NET reads as the default decimal digits of the
                 // current culture.
                 this.mDecimalDisplayValueFormat = string.Format("F{0}", format);
