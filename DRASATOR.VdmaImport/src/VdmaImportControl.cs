@@ -352,6 +352,7 @@ namespace DRASATOR.VdmaImport
       catch (Exception exception)
       {
         this.mBo.Kernel.OnError(exception.Message, exception);
+        return false;
       }
 
       // Success means the calculator recorded no errors.
