@@ -32,10 +32,9 @@ namespace LegendWnd
         //Variables
         protected int m_LicLevel;
         /// <summary>
-        /// Static, so every legend instance shares one chart; attaching one legend changes the
-        /// chart seen by all of them.
+        /// The chart this legend instance is attached to.
         /// </summary>
-        protected static TrendViewer3.Net20.TrendViewer m_pTrend;
+        protected TrendViewer3.Net20.TrendViewer m_pTrend;
         private double[] m_pXBuffer;
         private double[] m_pYBuffer;
         private int[] m_pSBuffer;
@@ -219,7 +218,7 @@ namespace LegendWnd
         {
             string result;
 
-            if (scaleType == (int)TrendViewer3.Net20.enumScaleTypes.stTime)
+            if (scaleType == (int)TrendViewer3.Net20.enumScaleTypes.stTime && value != DBL_MIN)
             {
                 // ToLocalTime returns a new value that is discarded, so the time is formatted
                 // unconverted.
@@ -444,7 +443,7 @@ namespace LegendWnd
 			int i;
 
 			// x values are read for 2 scales in manual ruler mode
-			if(m_Orient == (int)rlType.rlCross)
+			if(m_Orient == (int)rlType.rlCross && m_pCrosshair != null)
 			{
 				realXValues = new double[2];
 
@@ -469,7 +468,7 @@ namespace LegendWnd
 
 				if (pYScale.Visible && pYScale.Enabled)
 				{
-					if (m_Orient == (int)rlType.rlCross)
+					if (m_Orient == (int)rlType.rlCross && m_pCrosshair != null)
 						yValue = m_pCrosshair.GetScValue(pYScale,ref notset2);
 					else
 						yValue = m_pRuler.GetScValue(pYScale,ref notset2,0);
