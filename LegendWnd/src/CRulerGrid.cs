@@ -39,7 +39,10 @@ namespace LegendWnd
 				CalcXScLegendSize();
 				// Time-axis rows come first, so their count is the row where curve rows start.
 				m_SplitRow = m_Rows;
-				CalcCurveLegendSize();
+				if (m_Orient == 3)
+					CalcYScLegendSize();
+				else
+					CalcCurveLegendSize();
 			}
 
 			return base.SetWindowSize();
@@ -48,12 +51,15 @@ namespace LegendWnd
 		public override void Update()
 		{
 			C1.Win.C1FlexGrid.Classic.RedrawSettings oldRedraw = m_VsFlex.Redraw;
-			// Drawing is suspended while filling; the early return below leaves it suspended.
+			// Drawing is suspended while filling; the early return below restores it.
 			m_VsFlex.Redraw = C1.Win.C1FlexGrid.Classic.RedrawSettings.flexRDNone;
 
 			// Determine Grid Rows Count
 			if (!SetWindowSize())
+			{
+				m_VsFlex.Redraw = oldRedraw;
 				return;
+			}
 
 			// Symbols and states of the previous layout belong to different rows, so they are
 			// cleared on orientation change.
