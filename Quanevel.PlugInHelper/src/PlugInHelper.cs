@@ -373,10 +373,10 @@ namespace Quanevel.PlugInHelper
             {
                 if (NodeTyp == QuaneVelEnumProjectNodeTyp.DTM)
                 {
-                    var dtmChannelChildren = dtmNodeChildren[channelIndex + 1].Children;
+                    var dtmChannelChildren = dtmNodeChildren[channelIndex - 1].Children;
 
                     if (dtmChannelChildren.Count > 0)
-                        return dtmChannelChildren[dtmIndex + 1];
+                        return dtmChannelChildren[dtmIndex - 1];
                 }
             }
 
@@ -392,7 +392,7 @@ namespace Quanevel.PlugInHelper
             {
                 if (NodeTyp == QuaneVelEnumProjectNodeTyp.DTM)
                 {
-                    var dtmChannelNode = dtmNodeChildren[channelIndex + 1];
+                    var dtmChannelNode = dtmNodeChildren[channelIndex - 1];
 
                     if (dtmChannelNode != null)
                         return dtmChannelNode;
@@ -527,7 +527,7 @@ namespace Quanevel.PlugInHelper
                 // It is necessary for the deleting because the root node is the first in the node collection.
                 // If the DTM collection isn't sorted the root DTM node will deleted and the child nodes are in orphans state.
                 var nodeList = new Hashtable();
-                // The recursion starts at level 1. Keys are levels padded to four digits, so
+                // The recursion starts at level 1. Keys start with levels padded to four digits, so
                 // string order in the SortedList matches numeric order up to 9999.
                 GetChildNodesLowestFirst(dtmNode, nodeList, 1);
 
@@ -579,7 +579,7 @@ namespace Quanevel.PlugInHelper
             else
             { 
                 // Add level (index) and node to the Hashtable
-                nodeList.Add(level.ToString().PadLeft(4, '0'), dtmNode);
+                nodeList.Add(level.ToString().PadLeft(4, '0') + "." + nodeList.Count.ToString().PadLeft(4, '0'), dtmNode);
 
                 // No channels, only devices
                 if (dtmNodeChildren.Count > 0)
@@ -697,14 +697,15 @@ namespace Quanevel.PlugInHelper
                     catch (Exception exc)
                     {
                         Logger.Error(exc.ToString());
+                        autoResetEvent.Set();
                         throw;
                     }
 
                     Logger.Info("'EndFunc()' finished.");
 
-                    // The event is set only after endFunc returns. If endFunc throws, the
-                    // exception is logged and rethrown inside the callback before this line is
-                    // reached.
+                    // The event is set here after endFunc returns. If endFunc throws, the
+                    // exception is logged, the event is set in the catch block, and the exception
+                    // is rethrown inside the callback.
                     autoResetEvent.Set();
                 },
                 state);
