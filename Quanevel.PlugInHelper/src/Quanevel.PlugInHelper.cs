@@ -169,6 +169,7 @@ namespace Quanevel.PlugInHelper
                 }
 
                 UnregisterQuaneVelErrorEventHandlers();
+                this.AutoResetEvent.Reset();
             }
 
             // The result is taken from the node's actual state and the error flag, not from
