@@ -158,10 +158,14 @@ namespace Quanevel.PlugInHelper
 
 			// The task completes inside the window callback, while EndShowProgressWindow runs on
 			// the async completion path. Its return value is discarded, and an exception thrown
-			// there never reaches the returned task.
+			// there is passed on to the returned task.
 			uiKernel.BeginShowProgressWindow(clsGuid.GetGuid( false ), src, title, 
-											( object _, QuaneVelEventWindowArgs e ) => tcs.SetResult(e.Window), 
-											asyncResult => uiKernel.EndShowProgressWindow( asyncResult ), 
+											( object _, QuaneVelEventWindowArgs e ) => tcs.TrySetResult(e.Window), 
+											asyncResult =>
+											{
+												try { uiKernel.EndShowProgressWindow( asyncResult ); }
+												catch ( Exception ex ) { tcs.TrySetException( ex ); }
+											}, 
 											null );
 
 			// If the window callback is never raised, the returned task never completes, so
