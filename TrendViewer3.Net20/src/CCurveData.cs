@@ -818,10 +818,12 @@ namespace TrendViewer3.Net20
                 // A bitmap symbol that fails to load falls through to the polyline branch below,
                 // so the curve never keeps a half-built symbol.
                 if ( m_pSymbol.SetUserSymbol( strValue ) ) {
-                    m_UserSymbol = strValue; // 作成に成功したら取っておく
                     // Must happen before the SetSymbolValue call, which overwrites m_SymbolId with
                     // tcInvalid.
-                    m_TmpSymbolId = m_SymbolId; // シンボルIDを取っておく.
+                    if ( m_UserSymbol == string.Empty ) {
+                        m_TmpSymbolId = m_SymbolId; // シンボルIDを取っておく.
+                    }
+                    m_UserSymbol = strValue; // 作成に成功したら取っておく
 
                     // CCurveSymbol::SetStyle() は SymbolID の値で動作している為に
                     // ここで SymbolID を無効(tcSymbolNone)にして動作する必要がある
