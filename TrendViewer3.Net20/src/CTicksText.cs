@@ -749,9 +749,9 @@ namespace TrendViewer3.Net20
 
             Rectangle displayRect = new Rectangle();
 
-            // The loop restarts from startTick whenever an overlap is found and ends only when
-            // every step-th label fits. It terminates because the step keeps growing until it
-            // exceeds Count.
+            // The loop restarts from the first step-th label whenever an overlap is found and ends
+            // only when every step-th label fits. It terminates because the step keeps growing
+            // until it exceeds Count.
             while ( endTick < this.Count ) {
                 CRectEx rect = this[endTick].GetTextRect().Clone();
 
@@ -786,7 +786,7 @@ namespace TrendViewer3.Net20
                     // one step up the sequence.
                     module = GetNextMod( ref iBase, ref exP );
                     actualX = startX;
-                    endTick = startTick;
+                    endTick = 0;
                 }
                 else {
                     actualX = rightEnd;
