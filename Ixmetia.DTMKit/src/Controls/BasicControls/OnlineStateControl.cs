@@ -57,6 +57,7 @@ namespace Ixmetia.DTMKit.Controls.BasicControls
 
             mActivityTimer.Elapsed += ActivityTimer_Tick;
             mActivityTimer.Interval = 50;
+            mActivityTimer.SynchronizingObject = this;
             mActivityTimer.AutoReset = true;
         }
         #endregion
