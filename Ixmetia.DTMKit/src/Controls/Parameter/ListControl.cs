@@ -407,6 +407,10 @@ namespace Ixmetia.DTMKit.Controls.Parameter
 
         private void ClearGUIGroupParameterList(GUIGroup _guiGroup)
         {
+            if (_guiGroup == null)
+            {
+                return;
+            }
             if (_guiGroup.ParameterControls != null && _guiGroup.ParameterControls.Count > 0)
             {
                 _guiGroup.ParameterControls.Clear();
