@@ -491,6 +491,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter
 		{
 			if(disposing && (components != null))
 			{
+				components.Remove(imgListParameterStatus);
 				components.Dispose();
 			}
 			base.Dispose(disposing);
