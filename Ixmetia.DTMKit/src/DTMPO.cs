@@ -143,8 +143,11 @@ namespace Ixmetia.DTMKit
             {
                 // Undoes the RegisterGUIFunction above. This runs even when the failure came
                 // before registration.
-                DTM.Kernel.Functions.UnregisterGUIFunction(InvokeId);
-                DTM.Kernel.ErrorLogger.Error(ex.Message, ex);
+                if (DTM != null)
+                {
+                    DTM.Kernel.Functions.UnregisterGUIFunction(InvokeId);
+                    DTM.Kernel.ErrorLogger.Error(ex.Message, ex);
+                }
 
                 string errorMessage = "Error while loading OCX!";
                 string textLocalized = errorMessage + "\n\n" + ex;
