@@ -68,14 +68,17 @@ namespace Ixmetia.DTMKit.DeviceDescription
 		}
 
 		/// <summary>
-		/// A single unit is read by key 0, so this only finds it when its key is 0.
+		/// A single unit is the default whatever its key.
 		/// </summary>
 		public Unit DefaultUnit()
 		{
             // If there is only one unit it is the default.
             if (mUnits != null && mUnits.Count == 1)
             {
-                return mUnits[0] as Unit;
+                foreach (object value in mUnits.Values)
+                {
+                    return value as Unit;
+                }
             }
             else
             {
