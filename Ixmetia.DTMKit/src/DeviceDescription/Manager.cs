@@ -338,6 +338,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             }
             // Save requests raised by the instance data set are forwarded to the FDT container for
             // this DTM's system tag.
+            InstanceDataSet.DataSetSaveRequestEvent -= new ParameterDataSet.DataSetSaveRequestDelegate(InstanceDataSetSaveRequest);
             InstanceDataSet.DataSetSaveRequestEvent += new ParameterDataSet.DataSetSaveRequestDelegate(InstanceDataSetSaveRequest);
         }
 
@@ -385,6 +386,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                         mAREvent.WaitOne();
                     }
                 }
+                InstanceDataSet.DataSetSaveRequestEvent -= new ParameterDataSet.DataSetSaveRequestDelegate(InstanceDataSetSaveRequest);
                 InstanceDataSet.DataSetSaveRequestEvent += new ParameterDataSet.DataSetSaveRequestDelegate(InstanceDataSetSaveRequest);
             }
             else
