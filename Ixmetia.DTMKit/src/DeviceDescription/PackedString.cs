@@ -105,6 +105,16 @@ namespace Ixmetia.DTMKit.DeviceDescription
             // not a multiple of 3.
             int maxNumberOfCharacters = (byteLength * CharacterCountPer3Bytes) / BytesCountPer4Characters;
 
+            if ((byteLength % BytesCountPer4Characters) != 0)
+            {
+                throw new Exception("Unable to convert string to packedString: byteLength must be a multiple of 3.");
+            }
+
+            if (valueSubstring.Length > maxNumberOfCharacters)
+            {
+                throw new Exception("The string must contain between 0 and " + maxNumberOfCharacters + " valid packed string characters.");
+            }
+
             // Pads only on the right and never shortens the input.
             while(valueSubstring.Length < maxNumberOfCharacters)
             { 
