@@ -351,8 +351,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 else
                 {
                     // The only range check is that there are not more bytes than the type size.
-                    // The hex is then parsed as an int, so more than 4 bytes overflows, and 8-byte
-                    // types cannot be read in full this way.
+                    // The hex is then parsed as an int, or as a long for 8-byte types.
                     if (!IsValueInParameterDataTypeRange(hexStringArrayBigEndian, parameterDataType))
                     {
                         var exceptionText = "Error on converting hex string array to parametervalue!"
@@ -366,7 +365,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
                     // int.Parse reads the hex as a big-endian number, and GetBytes puts it in host
                     // order. For example, "01","02" gives 0x0102, which becomes 02 01 00 00 on a
                     // little-endian host.
-                    var tempBytes = (byte[])BitConverter.GetBytes(int.Parse(hexAllInOneString, System.Globalization.NumberStyles.HexNumber)).Clone();
+                    var tempBytes = GetParameterDataTypeByteSize(parameterDataType) == 8
+                        ? BitConverter.GetBytes(long.Parse(hexAllInOneString, System.Globalization.NumberStyles.HexNumber))
+                        : (byte[])BitConverter.GetBytes(int.Parse(hexAllInOneString, System.Globalization.NumberStyles.HexNumber)).Clone();
 
                     if (!BitConverter.IsLittleEndian)
                     {
@@ -426,7 +427,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                         paramValue = GetUInt32ValueFromBytes(tempBytes);
                         break;
                     case ParameterDataType.UInt24:
-                        // Short input is padded to 4 bytes, with the data copied to the high end.
+                        // Short input is padded to 4 bytes, with zeros as the most significant bytes.
                         tempBytes = ConvertUInt24BytesToUInt32Bytes(tempBytes);
                         paramValue = BitConverter.ToUInt32(tempBytes, 0);
                         break;
@@ -501,13 +502,15 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 return uint24Bytes;
 
             var toBytes = new byte[GetParameterDataTypeByteSize(ParameterDataType.UInt32)];
-            // The data is copied so it ends at the last index. For example, 3 input bytes are
-            // written to positions 1 to 3, and position 0 stays zero.
+            // On big-endian hosts the data is copied so it ends at the last index. For example, 3
+            // input bytes are written to positions 1 to 3, and position 0 stays zero. On
+            // little-endian hosts the data starts at index 0 and the upper positions stay zero.
             int dataCopyOffset = uint24Bytes.Length;
 
             if (uint24Bytes.Length == 1) dataCopyOffset = toBytes.Length - 1;
             if (uint24Bytes.Length == 2) dataCopyOffset = toBytes.Length - 2;
             if (uint24Bytes.Length == 3) dataCopyOffset = toBytes.Length - 3;
+            if (BitConverter.IsLittleEndian) dataCopyOffset = 0;
 
             uint24Bytes.CopyTo(toBytes, dataCopyOffset);
 
