@@ -90,8 +90,10 @@ namespace Ixmetia.DTMKit.DeviceDescription
         ///-------------------------------------------------------------------------------------------------
         public void SetUnit(string unitText, string unitHelp)
         {
-            // Writes into the existing label, so mUnit must not be null; after the dependency
-            // constructor it is, unless SetUnit(Label) ran first.
+            // Writes into the existing label, creating it first when the dependency constructor
+            // left it null.
+            if (mUnit == null)
+                mUnit = new Label(this.Localization, "");
             mUnit.Text.Value = unitText;
             mUnit.Help.Value = unitHelp;
         }
