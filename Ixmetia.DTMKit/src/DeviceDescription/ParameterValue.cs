@@ -474,7 +474,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 }
                 catch (Exception)
                 {
-                    strTemp = mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_NOT_IN_ENUMERATION", value.ToString());
+                    strTemp = mLocalization.GetResString(Config.DefaultResource + "ERR_TEXT_NOT_IN_ENUMERATION", Convert.ToString(value));
                 }
             }
             else
@@ -501,8 +501,8 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// <summary>
         /// Parameters that do not have to be saved always pass. For enumerations, only the keys
         /// available in the current data set are accepted. Numbers are compared as display values
-        /// against the display limits. String length is counted on DisplayValue, which is the
-        /// stored value, not on the value argument.
+        /// against the display limits. String length is counted on the display text of the value
+        /// argument.
         /// </summary>
         private bool Check(object value, ref string info, ref bool valueIsLower, ref bool valueIsHigher)
         {
@@ -586,9 +586,9 @@ namespace Ixmetia.DTMKit.DeviceDescription
                 {
                     ParameterString parameterString = mParameterRef as ParameterString;
                     if (parameterString != null)
-                        if (parameterString.MaxCharacterCount < DisplayValue.Length)
+                        if (parameterString.MaxCharacterCount < GetDisplayValueFromValue(value).Length)
                         {
-                            info = info + string.Format("{0}>{1}", DisplayValue, parameterString.MaxCharacterCount);
+                            info = info + string.Format("{0}>{1}", GetDisplayValueFromValue(value), parameterString.MaxCharacterCount);
                             return false;
                         }
 
@@ -698,8 +698,8 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
 
         /// <summary>
-        /// The result is -1 on any conversion error, and also for a non-numeric parameter without
-        /// an enumeration. A stored -1 therefore cannot be told apart from a failure.
+        /// The result is -1 for a non-numeric parameter without an enumeration. A conversion error
+        /// is logged and thrown again.
         /// </summary>
         private double GetUnscaledValue(XmlNode xmlNodeSavedParameter)
         {
@@ -736,6 +736,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
             {
                 var errorLogger = KitLogger.GetErrorLogger();
                 errorLogger.Error(eConvert.Message, eConvert);
+                throw;
             }
             return d;
         }
