@@ -29,7 +29,7 @@ namespace Ixmetia.DTMKit.DeviceDescription
 
     /// <summary>
     /// Holds queued jobs in two FIFO queues (high and normal priority) and the jobs handed out but
-    /// not yet removed; all queue changes except Clear run under mLock.
+    /// not yet removed; all queue changes run under mLock.
     /// </summary>
     public class RequestManager
     {
@@ -139,13 +139,15 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// Removes all jobs and pending jobs from the request manager.
         public void Clear()
         {
-            // Not taken under mLock, so a concurrent Add or NextJob can interleave with the reset
-            // and leave the counters off by one.
-            mJobs.Clear();
-            mHighJobs.Clear();
-            mPendingJobs.Clear();
-            mNJobsProgessBar = 0;
-            mNPendingJobsProgressBar = 0;
+            // Taken under mLock, so a concurrent Add or NextJob cannot interleave with the reset.
+            lock (mLock)
+            {
+                mJobs.Clear();
+                mHighJobs.Clear();
+                mPendingJobs.Clear();
+                mNJobsProgessBar = 0;
+                mNPendingJobsProgressBar = 0;
+            }
         }
 
         private Job Dequeue (Queue jobQueue)
