@@ -219,7 +219,7 @@ namespace Ixmetia.DTMKit.Engine.Channel
             // non-empty response; otherwise it stays until a later response deletes it.
             if (r && response != null && response.Length > 0)
             {
-                connection.Callback.OnDisconnectResponse(connection.InvokeId, response);
+                connection.Callback.OnDisconnectResponse(invokeId, response);
                 mManager.Delete(connection);
 
                 if (mManager.NConnections == 0)
