@@ -68,9 +68,9 @@ namespace Ixmetia.DTMKit.Engine.Channel
 		{
 			using (mProtector.Protect)
 			{
-				// The entry is removed by UUid, while entries are added under
-				// CommunicationReference.
-				mConnections.Remove(connection.UUid);
+				// The entry is removed by its current CommunicationReference, the key
+				// it was added under.
+				mConnections.Remove(connection.CommunicationReference);
 				connection.Set(reference);
 				mConnections.Add(reference, connection);
 			}
