@@ -285,7 +285,7 @@ namespace Ixmetia.DTMKit.Engine
         {
             // IDtmEvents is the container cast to IDtmEvents and can be null when no container is
             // set or it lacks that interface.
-            IDtmEvents.OnApplicationClosed(invokeID as string);
+            IDtmEvents?.OnApplicationClosed(invokeID as string);
         }
 
         public void CloseRequestActiveX(string invokeId)
