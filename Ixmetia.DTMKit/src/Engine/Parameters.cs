@@ -137,7 +137,9 @@ namespace Ixmetia.DTMKit.Engine
             if (!LockDataSet()) return false;
             // The result is kept until after the unlock, so the lock is released whatever the
             // override returns.
-            bool res = OnSetParametersLocked(path, xmldoc);
+            bool res;
+            try { res = OnSetParametersLocked(path, xmldoc); }
+            catch { UnlockDataSet(); throw; }
             // An unlock that returns false hides the result of the set operation.
             if (!UnlockDataSet()) return false;
             return res;
