@@ -39,7 +39,7 @@ namespace Ixmetia.DTMKit.Engine
             // reporting stays enabled.
             if (ProgressChangedEvent != null)
             {
-                ProgressChangedEvent((short)mMax,false);
+                ProgressChangedEvent((short)100,false);
                 return;
             }
             mKernel.IDtmEvents.OnProgress(mKernel.Systemtag, "", 100, false);
