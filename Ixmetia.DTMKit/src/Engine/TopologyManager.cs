@@ -79,10 +79,11 @@ namespace Ixmetia.DTMKit.Engine
                 IDtm dtm = mBO.Kernel.TopologyManager.GetDtmForSystemTag(systemTagChildDtm);
                 if (dtm != null)
                 {
-                    // Every node is added to the root node passed in, whatever its depth. The
-                    // recursion passes that same root down.
-                    dtmNodeRoot.AddChildDtmNodes(systemTagChildDtm, dtm, dtmNodeRoot);
-                    CreateChildDtmNodes(systemTagChildDtm, dtmNodeRoot);
+                    // Each node is added to the node passed in, which is its parent. The
+                    // recursion passes the new child node down as the parent of its subtree.
+                    dtmNodeRoot.AddChildDtmNodes(systemTagChildDtm, dtm, dtmNodeRoot.RootDtmNode ?? dtmNodeRoot);
+                    DtmNode childNode = dtmNodeRoot.SearchDtmNode(systemTagChildDtm);
+                    CreateChildDtmNodes(systemTagChildDtm, childNode ?? dtmNodeRoot);
                     mBO.Kernel.TopologyManager.ReleaseDtmForSystemTag(systemTagChildDtm);
                 }
             }
