@@ -50,8 +50,8 @@ namespace Ixmetia.DTMKit.Helper
         private MouseClickAwareUserControl GetMouseClickAwareUserControl ()
         {
             Control control = mComboBox.Parent;
-            // Walks up to the first ancestor of that type; null if none, which makes the drop-down
-            // handlers throw.
+            // Walks up to the first ancestor of that type; null if none, in which case the drop-down
+            // handlers do nothing.
             while (control != null)
             {
                 MouseClickAwareUserControl mouseClickAwareUserControl = control as MouseClickAwareUserControl;
@@ -69,12 +69,18 @@ namespace Ixmetia.DTMKit.Helper
 
         private void ComboBoxDropDownEventHandler (object sender, EventArgs eventArgs)
         {
-            mMouseClickAwareUserControlLazy.Value.IsEnabled = false;
+            if (mMouseClickAwareUserControlLazy.Value != null)
+            {
+                mMouseClickAwareUserControlLazy.Value.IsEnabled = false;
+            }
         }
 
         private void ComboBoxDropDownClosedEventHandler (object sender, EventArgs eventArgs)
         {
-            mMouseClickAwareUserControlLazy.Value.IsEnabled = true;
+            if (mMouseClickAwareUserControlLazy.Value != null)
+            {
+                mMouseClickAwareUserControlLazy.Value.IsEnabled = true;
+            }
         }
 
         public void Dispose ()
