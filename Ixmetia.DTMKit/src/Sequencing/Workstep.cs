@@ -317,8 +317,8 @@ namespace Ixmetia.DTMKit.Sequencing
 			}
 			else
 			{
-				// execute next
-				Workstep next = Next;
+				// execute next, skipping the subtree of this inactive workstep
+				Workstep next = mChildWorksteps.Count > 0 ? SearchPreviousWorkstep().Next : Next;
 				
 				if (next != null)
 				{
