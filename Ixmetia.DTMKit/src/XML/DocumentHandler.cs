@@ -106,6 +106,7 @@ namespace Ixmetia.DTMKit.XML
         public XmlDocument Document { get; }
 
         private XmlNamespaceManager mNsmgr;
+        private XmlElement mNsRoot;
         protected Hashtable mNSTable = new Hashtable();
 
         /// <summary>
@@ -115,12 +116,22 @@ namespace Ixmetia.DTMKit.XML
         {
             get
             {
-                // The manager is built on first use from the document loaded at that time. Later
-                // loads do not refresh its prefixes.
-                if (mNsmgr == null)
+                // The manager is built on first use from the document loaded at that time, and
+                // rebuilt when a later load replaces the document element.
+                if (mNsmgr == null || mNsRoot != Document.DocumentElement)
                 {
+                    XmlNamespaceManager previous = mNsmgr;
                     mNsmgr = new XmlNamespaceManager(Document.NameTable);
-                    AddNamespaces();
+                    try
+                    {
+                        AddNamespaces();
+                    }
+                    catch
+                    {
+                        mNsmgr = previous;
+                        throw;
+                    }
+                    mNsRoot = Document.DocumentElement;
                 }
                 return mNsmgr;
             }
