@@ -28,7 +28,7 @@ namespace Ixmetia.DTMKit.XML
 		{
 			get 
 			{
-				return Childs("//FDT/DtmChildList/DtmSystemTagList/DtmSystemTag");
+				return Childs("//*[name()='DtmChildList']//*[name()='DtmSystemTag']");
 			}
 		}
 
@@ -36,7 +36,7 @@ namespace Ixmetia.DTMKit.XML
 		{
 			get
 			{
-				return Childs("//FDT/DtmParentList/DtmSystemTagList/DtmSystemTag");
+				return Childs("//*[name()='DtmParentList']//*[name()='DtmSystemTag']");
 			}
 		}
 
@@ -57,12 +57,12 @@ namespace Ixmetia.DTMKit.XML
 		}
 
 		/// <summary>
-		/// The xpath argument is ignored; every DtmSystemTag in the document is returned, so child
-		/// and parent lists yield the same tags.
+		/// Returns the systemTag of every node selected by the xpath argument. The paths match element
+		/// names, so a default namespace declared by the frame does not hide the tags.
 		/// </summary>
 		private string[] Childs(string xpath) 
 		{
-			XmlNodeList tags = this.Document.GetElementsByTagName("DtmSystemTag");
+			XmlNodeList tags = this.Document.SelectNodes(xpath);
 			if (tags.Count  > 0 ) 
 			{
 				string[] list = new string[tags.Count];
