@@ -44,8 +44,8 @@ namespace Ixmetia.DTMKit.XML
 			StringBuilder.Append(Util.ToXML(_params.StorageState));	
 			StringBuilder.Append(" " + Util.ToXML(_params.DataSetState) + ">" ); 
 			StringBuilder.Append (Util.ToXML(dev));  
-			// The tag is taken from _params.BO.Kernel, not from _kernel, and is not escaped.
-			StringBuilder.Append("<DtmDevice fdt:tag=\"" + _params.BO.Kernel.Tag + "\">"); 
+			// The tag is taken from _params.BO.Kernel, not from _kernel, and is escaped for the attribute.
+			StringBuilder.Append("<DtmDevice fdt:tag=\"" + System.Security.SecurityElement.Escape(_params.BO.Kernel.Tag) + "\">"); 
 
 			if (_kernel.Channels != null && _kernel.Channels.Count > 0)
 			{
