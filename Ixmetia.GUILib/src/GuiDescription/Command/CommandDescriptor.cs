@@ -56,13 +56,13 @@ namespace Ixmetia.GUILib.GuiDescription.Command
                 // types are ignored, and extra parameters on obj are not checked.
                 if (Parameters != null)
                 {
-                    foreach (var o in Parameters)
+                    for (int i = 0; i < Parameters.Count; i++)
                     {
+                        var o = Parameters[i];
                         if (typeof (int) == o.GetType() || typeof (string) == o.GetType() || typeof (bool) == o.GetType())
                         {
-                            // The index comes from IndexOf, so with duplicate values it is the
-                            // first occurrence's position.
-                            if (!Equals(cmd.Parameters[Parameters.IndexOf(o)], o))
+                            // A compared position that is missing on obj makes the descriptors unequal.
+                            if (cmd.Parameters == null || i >= cmd.Parameters.Count || !Equals(cmd.Parameters[i], o))
                                 return false;
                         }
                     }
