@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq.Expressions;
 
 namespace Ixmetia.Localization.Helpers
@@ -9,11 +8,6 @@ namespace Ixmetia.Localization.Helpers
     public static class NotifyPropertyHelper
     {
         /// <summary>
-        /// Dictionary containing already had property names
-        /// </summary>
-        private static readonly Dictionary<Expression, string> PropertyNames = new Dictionary<Expression, string>();
-
-        /// <summary>
         /// Gets the name of the property from expression
         /// </summary>
         /// <typeparam name="T">Return type of expression</typeparam>
@@ -23,22 +17,17 @@ namespace Ixmetia.Localization.Helpers
         {
             if (expression == null) throw new System.ArgumentNullException("expression");
 
-            // Expression does not override Equals, so keys compare by reference. A cached name is
-            // found only when the same expression instance is passed again.
-            if (!PropertyNames.ContainsKey(expression))
-            {
-                Expression body = expression.Body;
+            // Expression does not override Equals, so keys would compare by reference; the name
+            // is read from the expression each time instead of being stored.
+            Expression body = expression.Body;
 
-                // A value-type property converted to another type, e.g. () => (object)Count,
-                // arrives wrapped in a UnaryExpression whose operand is the member access. Any
-                // other body shape throws InvalidCastException.
-                MemberExpression memberExpression = body as MemberExpression
-                                                    ?? (MemberExpression)((UnaryExpression)body).Operand;
+            // A value-type property converted to another type, e.g. () => (object)Count,
+            // arrives wrapped in a UnaryExpression whose operand is the member access. Any
+            // other body shape throws InvalidCastException.
+            MemberExpression memberExpression = body as MemberExpression
+                                                ?? (MemberExpression)((UnaryExpression)body).Operand;
 
-                PropertyNames.Add(expression, memberExpression.Member.Name);
-            }
-
-            return PropertyNames[expression];
+            return memberExpression.Member.Name;
         }
 
     }
