@@ -14,9 +14,14 @@ namespace WixDPInst
             // The tool runs with this executable's own folder as its working directory.
             string workdir = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
             string command = args[0];
-            // Everything after the tool path is rejoined with single spaces, so an argument that
-            // contains spaces loses its grouping.
-            string arguments = String.Join(" ", args, 1, args.Length - 1);
+            // Everything after the tool path is rejoined with single spaces, each argument quoted
+            // where needed so that it keeps its grouping.
+            string[] quoted = new string[args.Length - 1];
+            for (int i = 1; i < args.Length; i++)
+            {
+                quoted[i - 1] = QuoteArgument(args[i]);
+            }
+            string arguments = String.Join(" ", quoted);
 
             Console.WriteLine("Working directory: " + workdir);
             Console.WriteLine("Starting: " + command + " " + arguments);
@@ -31,6 +36,34 @@ namespace WixDPInst
 
             // The enum value becomes this process's exit code: 0, 1 or 2.
             Environment.Exit((int)r);
+        }
+
+        private static string QuoteArgument(string arg)
+        {
+            if (arg.Length > 0 && arg.IndexOfAny(new char[] { ' ', '\t', '"' }) < 0)
+            {
+                return arg;
+            }
+            string result = "\"";
+            int backslashes = 0;
+            foreach (char c in arg)
+            {
+                if (c == '\\')
+                {
+                    backslashes++;
+                    continue;
+                }
+                if (c == '"')
+                {
+                    result += new string('\\', backslashes * 2 + 1) + "\"";
+                }
+                else
+                {
+                    result += new string('\\', backslashes) + c;
+                }
+                backslashes = 0;
+            }
+            return result + new string('\\', backslashes * 2) + "\"";
         }
 
         private static DPInstResult ParseExitCode(int exitCode)
