@@ -37,18 +37,19 @@ namespace GUILib.Tests
     [TestFixture]
     public class MenuBuilderTests
     {
-        private static CommandDescriptor Command(string handler) => new CommandDescriptor { Handler = handler };
+        private static CommandDescriptor Command(string handler, object[] parameters = null) =>
+            new CommandDescriptor { Handler = handler, Parameters = new System.Collections.Generic.List<object>(parameters ?? new object[0]) };
 
-        private static CommandsDescriptor Description(string handler)
+        private static CommandsDescriptor Description(string handler, object[] menuParameters = null, object[] buttonParameters = null)
         {
             var cd = new CommandsDescriptor { Menubar = new BarDescriptor<MenuItemDescriptor>(), Toolbar = new BarDescriptor<ToolbarItemDescriptor>() };
             var file = new MenuItemDescriptor();
             file.LanguageDescription.Text = new String("File");
-            var open = new MenuItemDescriptor { CommandDescription = Command(handler) };
+            var open = new MenuItemDescriptor { CommandDescription = Command(handler, menuParameters) };
             open.LanguageDescription.Text = new String("Open");
             file.Childs.Add(open);
             cd.Menubar.Items.Add(file);
-            var button = new ToolbarItemDescriptor { CommandDescription = Command(handler) };
+            var button = new ToolbarItemDescriptor { CommandDescription = Command(handler, buttonParameters) };
             button.LanguageDescription.Text = new String("Open");
             cd.Toolbar.Items.Add(button);
             return cd;
@@ -80,6 +81,21 @@ namespace GUILib.Tests
                 Assert.IsTrue(manager.ExecuteCommandByName(typeof(CountingCommand).AssemblyQualifiedName));
                 Assert.IsFalse(manager.ExecuteCommandByName("Unknown"));
                 Assert.AreEqual(2, CountingCommand.Executed);
+            }
+        }
+
+        [TestCase(new object[] { 1 }, new object[] { 1, 2 })]
+        [TestCase(new object[] { 1, 2 }, new object[] { 1, 1 })]
+        public void DescriptorsWithOtherParametersGetTheirOwnHandlers(object[] menuParameters, object[] buttonParameters)
+        {
+            var gui = new Gui();
+            var manager = new MenuManager<IGUI>(gui);
+            using (var form = new Form())
+            {
+                var factory = new Ixmetia.GUIFactory.GUIFactory(NullLocalizationManager.Instance, form.Controls);
+                new MenuBuilder<IGUI>(gui, null).Build(factory, manager, Description(typeof(CountingCommand).AssemblyQualifiedName, menuParameters, buttonParameters));
+
+                Assert.AreEqual(2, manager.Items.Count);
             }
         }
 
