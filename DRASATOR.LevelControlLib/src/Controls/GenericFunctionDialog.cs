@@ -79,7 +79,7 @@ namespace DRASATOR.LevelControlLib.Controls
             var onlineManager = mOnlineManager as OnlineManager;
             if (onlineManager != null)
             {
-                Job job = onlineManager.Command(mKernel.Addresses[0].UserId, func, "Execute function or function stage");
+                Job job = onlineManager.Command(mKernel.Addresses[mFunction.DeviceAddressIndex].UserId, func, "Execute function or function stage");
                 // A null job means the command was not queued, so the handler is detached and the
                 // dialog closes with an error.
                 if (job == null)
