@@ -40,7 +40,7 @@ namespace DRASATOR.LevelControlLib.Parameter
             // OnFunctionExecuted never runs for this call.
             if (manager != null)
             {
-                manager.Command(mKernel.Addresses[0].UserId, func, "Execute function or function stage");
+                manager.Command(mKernel.Addresses[mFunction.DeviceAddressIndex].UserId, func, "Execute function or function stage");
             }
         }
 
