@@ -285,6 +285,7 @@ namespace DRASATOR.LevelControlLib.OCX
             if (mCharacteristicCurveControl2D != null)
             {
                 panelChart.Controls.Remove(mCharacteristicCurveControl2D);
+                mCharacteristicCurveControl2D.Dispose();
             }
             mCharacteristicCurveControl2D = CreateAndConfigureCharacteristicCurveControl2D();
 
@@ -292,6 +293,7 @@ namespace DRASATOR.LevelControlLib.OCX
             if (mOperationHistoryControl2D != null)
             {
                 panelChart.Controls.Remove(mOperationHistoryControl2D);
+                mOperationHistoryControl2D.Dispose();
             }
             mOperationHistoryControl2D = CreateAndConfigureOperationHistoryControl2D();
 
@@ -621,6 +623,7 @@ namespace DRASATOR.LevelControlLib.OCX
             if (mPumpStatisticsControl != null)
             {
                 Controls.Remove(mPumpStatisticsControl);
+                mPumpStatisticsControl.Dispose();
             }
 
             // Get the total hours of operation:
