@@ -6,6 +6,7 @@ using Ixmetia.DTMKit.Drivers.RS232;
 using Ixmetia.DTMKit.Engine;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.XML;
+using ParameterDataType = Ixmetia.ProtocolContract.ParameterDataType;
 using NUnit.Framework;
 
 namespace DTMKit.Tests
@@ -51,6 +52,15 @@ namespace DTMKit.Tests
             requests.Remove(first);
             requests.NextJob(false);
             Assert.That(requests.IsLastJobOfRequest(second), Is.True);
+        }
+
+        [Test]
+        public void DeviceNumbersAreDecodedAtTheirFullWidth()
+        {
+            Assert.That(ParameterDataTypeUtil.GetNumeralValueFromLittleEndianBytes(new byte[] { 0x01, 0x02, 0x03 }, ParameterDataType.UInt24),
+                Is.EqualTo(0x030201u));
+            Assert.That(ParameterDataTypeUtil.ConvertHexStringArrayToParameterValue(new[] { "00", "00", "00", "01", "00", "00", "00", "02" }, ParameterDataType.Int64),
+                Is.EqualTo(0x100000002L));
         }
 
         [Test]
