@@ -64,6 +64,17 @@ namespace DTMKit.Tests
         }
 
         [Test]
+        public void ChildAndParentSystemTagListsAreKeptApart()
+        {
+            var tags = new XMLDTMSystemTagList(new Ixmetia.DTMKit.XML.Manager(new LocalizationManager()));
+            Assert.That(tags.Load("<FDT xmlns=\"x-schema:DTMSystemTagListSchema.xml\">" +
+                "<DtmParentList><DtmSystemTagList><DtmSystemTag systemTag=\"parent\"/></DtmSystemTagList></DtmParentList>" +
+                "<DtmChildList><DtmSystemTagList><DtmSystemTag systemTag=\"child1\"/><DtmSystemTag systemTag=\"child2\"/></DtmSystemTagList></DtmChildList></FDT>"), Is.True);
+            Assert.That(tags.DtmChildList, Is.EqualTo(new[] { "child1", "child2" }));
+            Assert.That(tags.DtmParentList, Is.EqualTo(new[] { "parent" }));
+        }
+
+        [Test]
         public void PersistStreamRecordReadsBackWhatWasWritten()
         {
             string saved = "<Parameters><P id=\"1a\">42</P></Parameters>";
