@@ -74,6 +74,23 @@ namespace DTMKit.Tests
             Assert.That(tags.DtmParentList, Is.EqualTo(new[] { "parent" }));
         }
 
+        private class FourCharacterText : ParameterString
+        {
+            public FourCharacterText(ILocalizationManager localization) : base(localization, 4) { }
+        }
+
+        [Test]
+        public void RemoteCheckMeasuresTheProposedText()
+        {
+            var localization = new LocalizationManager();
+            var text = new FourCharacterText(localization);
+            var dataSet = new ParameterDataSet(localization, null, false);
+            dataSet.Add(text, "ab");
+            string info;
+            Assert.That(dataSet.Read(text).CheckValidityForRemote("abcdef", out info), Is.False);
+            Assert.That(dataSet.Read(text).CheckValidityForRemote("abc", out info), Is.True);
+        }
+
         [Test]
         public void PersistStreamRecordReadsBackWhatWasWritten()
         {
