@@ -46,11 +46,11 @@ namespace DRASATOR.BusinessModel.Fdt.XML
     {
       get
       {
-        // The tag is appended unescaped, so quotes or angle brackets in it produce malformed XML.
+        // The tag is escaped for the attribute.
         StringBuilder.Length = 0;
         StringBuilder.Append("<FDT xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"> ");
         StringBuilder.Append("<ConnectRequest tag=\"");
-        StringBuilder.Append(mTag);
+        StringBuilder.Append(System.Security.SecurityElement.Escape(mTag));
         StringBuilder.Append("\"/></FDT>");
         return StringBuilder.ToString();
       }
