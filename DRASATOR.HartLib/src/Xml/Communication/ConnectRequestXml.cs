@@ -46,7 +46,7 @@ namespace DRASATOR.HartLib.Xml.Communication
         // earlier returned strings stay unaffected.
         StringBuilder.Length = 0;
         StringBuilder.AppendFormat("<FDT xmlns=\"x-schema:{0}.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">", SchemaFile);
-        StringBuilder.AppendFormat("    <ConnectRequest fdt:tag=\"{0}\">", Tag);
+        StringBuilder.AppendFormat("    <ConnectRequest fdt:tag=\"{0}\">", System.Security.SecurityElement.Escape(Tag));
         // Written as a decimal integer with the current culture's formatting.
         StringBuilder.AppendFormat("        <ShortAddress shortAddress=\"{0}\" />", ShortAddress);
         StringBuilder.AppendFormat("    </ConnectRequest>");
