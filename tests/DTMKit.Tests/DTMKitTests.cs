@@ -4,8 +4,10 @@ using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.DeviceDescription;
 using Ixmetia.DTMKit.Drivers.RS232;
 using Ixmetia.DTMKit.Engine;
+using Ixmetia.DTMKit.Engine.Channel;
 using Ixmetia.DTMKit.FDT;
 using Ixmetia.DTMKit.XML;
+using Jigfdt.Fdt100;
 using ParameterDataType = Ixmetia.ProtocolContract.ParameterDataType;
 using NUnit.Framework;
 
@@ -144,6 +146,43 @@ namespace DTMKit.Tests
             Assert.That(Util.UserLevelFromXML(doc.DocumentElement), Is.EqualTo(UserLevel.Maintenance));
             doc.LoadXml("<User/>");
             Assert.That(Util.UserLevelFromXML(doc.DocumentElement), Is.EqualTo(UserLevel.Observer));
+        }
+
+        [Test]
+        public void DisconnectAnsweredAtOnceCarriesTheDisconnectRequestsInvokeId()
+        {
+            var channel = new AnsweringChannel();
+            var events = new CommunicationEvents();
+            Connection connection = channel.Add(new Connection(events, "connect-1", "uuid"));
+            Assert.That(((IFdtCommunication)channel).DisconnectRequest("disconnect-2", connection.CommunicationReference), Is.True);
+            Assert.That(events.DisconnectInvokeId, Is.EqualTo("disconnect-2"));
+        }
+
+        private class AnsweringChannel : CommunicationChannel
+        {
+            public AnsweringChannel() : base(null) { }
+            public Connection Add(Connection connection) => mManager.NewConnection(connection);
+            protected override string OnDisconnectRequest(string xmldoc, ref DocumentHandler doc) => xmldoc;
+            protected override bool OnDisconnect(Connection con, DocumentHandler doc, ref string response)
+            {
+                response = "<DisconnectResponse/>";
+                return true;
+            }
+            protected override bool OnNewConnection(Connection c, string xmldoc, ref string response) => false;
+            protected override bool OnFirstConnection(Connection c) => true;
+            protected override void OnLastConnectionClosed() { }
+            protected override string OnTransactionRequest(string xmldoc, ref DocumentHandler doc) => null;
+            protected override bool OnTransaction(string invokeId, Connection connection, DocumentHandler doc) => false;
+            protected override System.Guid[] SupportedProtocols => new System.Guid[0];
+        }
+
+        private class CommunicationEvents : IFdtCommunicationEvents
+        {
+            public string DisconnectInvokeId;
+            public void OnAbort(string communicationReference) { }
+            public void OnConnectResponse(string invokeId, string response) { }
+            public void OnDisconnectResponse(string invokeId, string response) => DisconnectInvokeId = invokeId;
+            public void OnTransactionResponse(string invokeId, string response) { }
         }
     }
 }
