@@ -149,6 +149,18 @@ namespace DTMKit.Tests
         }
 
         [Test]
+        public void ChangedConnectionIsFoundOnlyUnderItsNewReference()
+        {
+            var manager = new IOManager(null);
+            Connection connection = manager.NewConnection(new Connection(null, "connect-1", "uuid"));
+            string first = connection.CommunicationReference;
+            manager.Change(connection, "reference");
+            Assert.That(manager.Get(first), Is.Null);
+            Assert.That(manager.Get("reference"), Is.SameAs(connection));
+            Assert.That(manager.NConnections, Is.EqualTo(1));
+        }
+
+        [Test]
         public void DisconnectAnsweredAtOnceCarriesTheDisconnectRequestsInvokeId()
         {
             var channel = new AnsweringChannel();
