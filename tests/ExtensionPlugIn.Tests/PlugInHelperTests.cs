@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Moq;
 using NUnit.Framework;
 using PWID.Enumerations;
+using PWID.EventArgs;
 using PWID.Interfaces;
 using Quanevel.PlugInHelper;
 
@@ -76,6 +77,26 @@ namespace ExtensionPlugIn.Tests
 
             Assert.That(call.Wait(5000), Is.True);
             Assert.That(call.Result, Is.False);
+        }
+
+        /// <summary>The frame can't show the progress window (its end call throws): the awaiting caller gets the error.</summary>
+        [Test]
+        public void ProgressWindowThatCannotBeShownFaultsTheTask()
+        {
+            var uiKernel = new Mock<IQuaneVelUIKernel>();
+            uiKernel.Setup(k => k.BeginShowProgressWindow(It.IsAny<string>(), It.IsAny<IQuaneVelDescriptor>(), It.IsAny<string>(),
+                    It.IsAny<EventHandler<QuaneVelEventWindowArgs>>(), It.IsAny<AsyncCallback>(), It.IsAny<object>()))
+                .Returns((string g, IQuaneVelDescriptor src, string title, EventHandler<QuaneVelEventWindowArgs> loaded, AsyncCallback c, object s) =>
+                {
+                    var task = Task.FromResult(false);
+                    Task.Run(() => c(task));
+                    return task;
+                });
+            uiKernel.Setup(k => k.EndShowProgressWindow(It.IsAny<IAsyncResult>())).Throws(new InvalidOperationException("no window"));
+
+            var window = uiKernel.Object.ShowProgressWindowAsync(null, "Upload");
+
+            Assert.That(() => window.Wait(5000), Throws.InstanceOf<AggregateException>());
         }
     }
 }
