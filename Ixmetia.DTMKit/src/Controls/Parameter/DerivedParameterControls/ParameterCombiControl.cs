@@ -504,8 +504,8 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
       /// <param name="e"></param>
       private void OnEnumValueChanged(Object sender, EventArgs e)
       {
-        // Changes made during ShowContent, or caused by a partner control, are ignored.
-        if (!this.mRecursive && !this.mPartnerControlChanged)
+        // Changes made during ShowContent, caused by a partner control, or leaving no selection are ignored.
+        if (!this.mRecursive && !this.mPartnerControlChanged && this.cbValue.SelectedItem != null)
         {
           String selectedText = this.cbValue.SelectedItem as String;
           // Modified means the selection differs from the instance value. The display value is set
