@@ -426,7 +426,7 @@ namespace Ixmetia.DTMKit.Drivers.RS232
                             mSerialPort.Dispose();
                             // An unopened port stands in after removal, so Open and Send fail as on a
                             // missing port until the port is added again.
-                            mSerialPort = new SerialPort();
+                            mSerialPort = new SerialPort(serialPortName);
 
                             return;
                         }
