@@ -1,8 +1,7 @@
 namespace DRASATOR.DlStKit.IBaseLib
 {
     /// <summary>
-    /// Fixed steps use negative IDs, apart from positive IDs elsewhere; MiscSteps is 80, the only
-    /// positive one.
+    /// Fixed steps use negative IDs, apart from positive IDs elsewhere.
     /// </summary>
     public enum FixedStep
     {
@@ -17,7 +16,7 @@ namespace DRASATOR.DlStKit.IBaseLib
         Worksettings = -50,
         ParameterSettings = -60,
         DeviceClearing = -70,
-        MiscSteps = 80,         //Misc means miscellaneous (DE: sonstige/verschiedene)
+        MiscSteps = -80,        //Misc means miscellaneous (DE: sonstige/verschiedene)
         PrintSettings = -90,
         SaveSetting = -100,
         CleanUp = -110,

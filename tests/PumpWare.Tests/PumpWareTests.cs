@@ -1,4 +1,6 @@
 using NUnit.Framework;
+using DRASATOR.DlStKit.BaseLib;
+using DRASATOR.DlStKit.IBaseLib;
 using DRASATOR.DlStKit.PumpWare.Interfaces.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon;
@@ -121,6 +123,18 @@ namespace PumpWare.Tests
             Assert.AreEqual(5.5, Motor.GetStandardMotorPowerValue("4", 1));
             Assert.AreEqual(3, Motor.GetStandardMotorPowerValue("4", -1));
             Assert.AreEqual(45, Motor.GetStandardMotorPowerValue("37", 3));
+        }
+
+        [Test]
+        public void FixedMiscStepIsNotTakenForAnOrdinaryStep80()
+        {
+            TraceStatusMonitor monitor = new TraceStatusMonitor();
+            monitor.addStep(80, "ordinary step", null);
+            monitor.addStep((int)FixedStep.MiscSteps, "misc steps", null);
+
+            TraceStepInfoAttribute info = null;
+            Assert.AreEqual(0, monitor.getStepInfoByID((int)FixedStep.MiscSteps, ref info));
+            Assert.AreEqual("misc steps", info.MainText);
         }
     }
 }
