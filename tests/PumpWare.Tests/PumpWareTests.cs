@@ -1,6 +1,7 @@
 using NUnit.Framework;
 using DRASATOR.DlStKit.BaseLib;
 using DRASATOR.DlStKit.IBaseLib;
+using DRASATOR.DlStKit.IBaseLib.Logging;
 using DRASATOR.DlStKit.PumpWare.Interfaces.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon;
@@ -135,6 +136,13 @@ namespace PumpWare.Tests
             TraceStepInfoAttribute info = null;
             Assert.AreEqual(0, monitor.getStepInfoByID((int)FixedStep.MiscSteps, ref info));
             Assert.AreEqual("misc steps", info.MainText);
+        }
+
+        [Test]
+        public void ReportFlagKeepsTheMessagesComponent()
+        {
+            LogFilter filter = LogFilter.ILMF_Testing | LogFilter.ILMF_Report;
+            Assert.AreEqual(LogFilter.ILMF_Testing, filter & LogFilter.ILMF_ComponentFilter);
         }
     }
 }

@@ -76,9 +76,9 @@ namespace DRASATOR.DlStKit.IBaseLib.Logging
         ILMF_Remote = 0x07000000,           //reserved for remote questions - logging only. MUST NOT BE CHANGED!
         ILMF_StepInfo = 0x08000000,           //reserved for showing step texts - logging only. MUST NOT BE CHANGED!
         /// <summary>
-        /// 0x9000000 has one zero fewer than the entries above: it equals 0x09000000, component 9.
+        /// A flag bit outside the component byte, so it can be combined with a component.
         /// </summary>
-        ILMF_Report = 0x9000000,           //reserved for report log handler. The flag is added to the flags above to indicate that message can also go there
+        ILMF_Report = 0x00800000,          //reserved for report log handler. The flag is added to the flags above to indicate that message can also go there
 
         /// <summary>
         /// UserSpecific values take the high nibble, so they overlap the component numbers 0x10 to
