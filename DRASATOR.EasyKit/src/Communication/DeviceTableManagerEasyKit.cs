@@ -108,12 +108,12 @@ namespace DRASATOR.EasyKit.Communication
         }
 
         /// <summary>
-        /// Builds a frame for the bus id with command value 74. The format string has no
-        /// placeholders, so internalId does not appear in the frame text.
+        /// Builds a frame for the bus id with command value 74. The frame text is the internalId
+        /// followed by a semicolon, such as "4640;".
         /// </summary>
         private ProtocolRequestFrame CreateRequestFrame(int busId, int internalId)
         {
-            string frame = string.Format("", internalId);
+            string frame = string.Format("{0};", internalId);
             return new ProtocolRequestFrame(busId, null, 74, frame);
         }
 
