@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using DRASATOR.IDTMLib.DtmFunctions.Histogram;
 using DRASATOR.LevelControlLib.Configuration;
 using NUnit.Framework;
@@ -40,6 +41,33 @@ namespace LevelControlLib.Tests
         {
             // A pump state file is no histogram configuration: the error is logged and null returned.
             Assert.IsNull(Serializer.DeserializeHistogramConfigurationFromFile(DataFile("PumpStatus.xml")));
+        }
+
+        [DataContract]
+        public class Foreign
+        {
+            public static int Built;
+
+            [OnDeserialized]
+            private void OnDeserialized(StreamingContext context)
+            {
+                Built++;
+            }
+        }
+
+        [Test]
+        public void ConfigurationFile_NamingAForeignType_DoesNotBuildIt()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "Foreign-" + System.Guid.NewGuid() + ".xml");
+            using (FileStream stream = File.Create(path))
+            {
+                new NetDataContractSerializer().Serialize(stream, new Foreign());
+            }
+            Foreign.Built = 0;
+
+            Assert.IsNull(Serializer.DeserializePumpStateConfigurationFromFile(path));
+            Assert.AreEqual(0, Foreign.Built);
+            File.Delete(path);
         }
     }
 }

@@ -109,10 +109,57 @@ namespace DRASATOR.LevelControlLib.Configuration
             {
                 MemoryStream ms = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(serializedObject));
                 NetDataContractSerializer s = new NetDataContractSerializer();
+                // Only the configuration's own types are built; any other type named in the file is refused.
+                s.Binder = new ConfigurationBinder();
                 deserializedObject = s.Deserialize(ms);
             }
 
             return deserializedObject;
+        }
+
+        /// <summary>
+        /// Binds the types of the configuration's assembly, primitives, string and the generic
+        /// collections of mscorlib (each generic argument and array element type too); any other
+        /// type throws before an object of it is built.
+        /// </summary>
+        private class ConfigurationBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                // An assembly of "0" stands for mscorlib.
+                Type type = assemblyName == "0" ? Type.GetType(typeName, false) : Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsConfigurationType(type))
+                {
+                    throw new SerializationException("Unexpected type " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsConfigurationType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsConfigurationType(type.GetElementType());
+                }
+                if (type.IsGenericType && !type.IsGenericTypeDefinition)
+                {
+                    foreach (Type argument in type.GetGenericArguments())
+                    {
+                        if (!IsConfigurationType(argument))
+                        {
+                            return false;
+                        }
+                    }
+                    type = type.GetGenericTypeDefinition();
+                }
+                if (typeof(Delegate).IsAssignableFrom(type))
+                {
+                    return false;
+                }
+                return type.Assembly == typeof(HistogramConfiguration).Assembly
+                    || type.IsPrimitive || type == typeof(string)
+                    || (type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic");
+            }
         }
 
         #endregion
