@@ -230,6 +230,9 @@ namespace DRASATOR.LevelControlLib.Parameter
     public override DRASATOR.DTMLib.Parameter.PumpStatus GetCopy()
     {
       PumpStatus tmpStatus = new PumpStatus(mBo);
+      // A copy holds data only and follows no upload, so it does not stay subscribed to the online
+      // manager.
+      tmpStatus.PrepareToReleaseDTM2();
       if (ActiveFailures != null)
       {
         tmpStatus.ActiveFailures = ActiveFailures;
