@@ -275,11 +275,14 @@ namespace DRASATOR.LevelControlLib.OCX
 
         protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, System.Windows.Forms.Keys keyData)
         {
-            // Enter sends the selection to the device and is consumed, so it is not passed on to a
-            // default button.
+            // Enter acts as the download button: it sends the selection to the device only while
+            // that button is enabled, and is consumed, so it is not passed on to a default button.
             if ((keyData == Keys.Enter) || (keyData == Keys.Return))
             {
-                DownloadDataToDevice();
+                if (buttonDownload.Enabled)
+                {
+                    DownloadDataToDevice();
+                }
                 return true;
             }
 
@@ -451,6 +454,11 @@ namespace DRASATOR.LevelControlLib.OCX
 
         private void DownloadDataToDevice()
         {
+            // Nothing to write until the list is built, which may wait for the dependency upload.
+            if (mRootMenuSettingsCommand == null)
+            {
+                return;
+            }
             // Disabled until the next check change, which prevents repeated writes of the same
             // selection.
             buttonDownload.Enabled = false;

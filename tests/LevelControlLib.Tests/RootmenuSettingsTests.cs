@@ -1,0 +1,48 @@
+using System.Reflection;
+using System.Windows.Forms;
+using DRASATOR.LevelControlLib.OCX;
+using Ixmetia.ProtocolContract;
+using NUnit.Framework;
+
+namespace LevelControlLib.Tests
+{
+    public class RootmenuSettingsTests
+    {
+        class Panel : RootmenuSettingsControl
+        {
+            public bool PressEnter()
+            {
+                var msg = new Message();
+                return ProcessCmdKey(ref msg, Keys.Enter);
+            }
+
+            public FieldInfo Field(string name) =>
+                typeof(RootmenuSettingsControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+        }
+
+        [Test]
+        public void Enter_BeforeTheListIsBuilt_WritesNothing()
+        {
+            using (var panel = new Panel())
+            {
+                // No root menu command yet: the dependency upload has not finished.
+                Assert.IsTrue(panel.PressEnter());
+            }
+        }
+
+        [Test]
+        public void Enter_WhileDownloadIsDisabled_WritesNothing()
+        {
+            using (var panel = new Panel())
+            {
+                var command = new RootMenu { Direction = IORequest.FromDevice };
+                panel.Field("mRootMenuSettingsCommand").SetValue(panel, command);
+                // As after a write, or with no root menu entries.
+                ((Button)panel.Field("buttonDownload").GetValue(panel)).Enabled = false;
+
+                Assert.IsTrue(panel.PressEnter());
+                Assert.AreEqual(IORequest.FromDevice, command.Direction);
+            }
+        }
+    }
+}
