@@ -1,6 +1,7 @@
 using System.Linq;
 using DRASATOR.BusinessModel;
 using DRASATOR.BusinessModel.Parameter;
+using DRASATOR.BusinessModel.Parameter.Logic;
 using DRASATOR.DeviceDescription;
 using DRASATOR.DeviceDescription.ParameterDescriptors;
 using DRASATOR.BusinessModel.ViewModels.ParameterViewModels;
@@ -66,6 +67,19 @@ namespace BusinessModel.Tests
             Edit.SetDisplayValue(P("P_Mode"), "Off");
             Assert.That(Edit.GetValue(P("P_Mode").DataObject), Is.EqualTo(0));
             Assert.That(Edit.ExistUnsavedParameters(), Is.True);
+        }
+
+        [Test]
+        public void CultureInvariantBoolTextIsEnglishInAnyCulture()
+        {
+            var yes = new Label(NullLocalizationManager.Instance, "Yes");
+            yes.Text.Add("en", "Yes");
+            yes.Text.Add("de", "Ja");
+            var descriptor = new BoolParameterDescriptor { TextTrue = yes, TextFalse = new Label(NullLocalizationManager.Instance, "No") };
+            NullLocalizationManager.Instance.SetCurrentCulture("de-DE");
+            var logic = new BoolParameterLogic(mKernel.Object, mManager);
+            Assert.That(logic.ConvertFromValueToDisplayValue(Edit, descriptor, true), Is.EqualTo("Ja"));
+            Assert.That(logic.ConvertFromValueToCultureInvariantDisplayValue(Edit, descriptor, true), Is.EqualTo("Yes"));
         }
 
         [Test]

@@ -61,11 +61,11 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
     }
 
     /// <summary>
-    /// Returns the current-culture text of the localized string rather than a fixed-language one.
+    /// Returns the "en" text of the localized string, whatever the user's culture is.
     /// </summary>
     public string ConvertFromValueToCultureInvariantDisplayValue(IParameterDataSet dataSet, ParameterDescriptor parameterDescriptor, object value)
     {
-      return ConvertFromValueToLocalizedString(dataSet, parameterDescriptor, value).Value;
+      return ConvertFromValueToLocalizedString(dataSet, parameterDescriptor, value).Values["en"];
     }
 
     public string ConvertFromValueToDisplayValue(IParameterDataSet dataSet, ParameterDescriptor parameterDescriptor, UnitDescriptor unitDescriptor,
