@@ -4,11 +4,15 @@ using System.Windows.Forms;
 using DRASATOR.BusinessModel;
 using DRASATOR.DeviceControlsLib.Dtm3Gui;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.GuiActions;
+using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.OnlineServices;
+using DRASATOR.DeviceControlsLib.Dtm3Gui.Services.Online;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.Views;
 using DRASATOR.DeviceControlsLib.Dtm3Gui.SettingsControl;
 using DRASATOR.DeviceControlsLib.GuiDescription;
 using DRASATOR.DeviceControlsLib.GuiDescription.Common;
 using DRASATOR.DeviceControlsLib.GuiDescription.GuiParameters;
+using DRASATOR.DTMLib.Communication.CyclicUpdateManager;
+using Ixmetia.Common.Dispatching;
 using Ixmetia.Common.ExtensionMethods;
 using Ixmetia.Common.Localization;
 using Ixmetia.Common.Serialization;
@@ -17,6 +21,7 @@ using Ixmetia.GUILib.GuiDescription.Command;
 using Ixmetia.GUILib.GuiDescription.Menu;
 using Ixmetia.GUILib.Menu;
 using BusinessModel.Tests;
+using Moq;
 using NUnit.Framework;
 using String = Ixmetia.Common.Localization.String;
 
@@ -60,6 +65,25 @@ namespace DeviceControlsLib.Tests
                 Assert.That(manager.Items[0].Controls.Count, Is.EqualTo(2));
             }
             finally { File.Delete(path); }
+        }
+
+        [Test]
+        public void TheMenuIsRefreshedWhenAViewRegistersForCyclicUpload()
+        {
+            var updater = new Mock<ICyclicUpdater>();
+            var services = new Mock<IOnlineServices>();
+            services.Setup(s => s.CyclicUpdater).Returns(updater.Object);
+            var menu = new Mock<IMenuManager>();
+            var gui = new Mock<IDtmGuiManagerNew>();
+            gui.Setup(g => g.OnlineServices).Returns(services.Object);
+            gui.Setup(g => g.MenuManager).Returns(menu.Object);
+            // Already on the UI thread: the dispatcher has nothing to post.
+            gui.Setup(g => g.Dispatcher).Returns(new Mock<IDispatcher>().Object);
+            new ExecuteStartCyclicUpload(gui.Object, new CommandDescriptor());
+
+            updater.Raise(u => u.RegistrationChanged += null, System.EventArgs.Empty);
+
+            menu.Verify(m => m.StateChanged(), Times.Once);
         }
 
         [Test]

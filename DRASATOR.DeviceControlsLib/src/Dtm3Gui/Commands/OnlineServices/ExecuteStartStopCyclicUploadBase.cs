@@ -13,9 +13,13 @@ namespace DRASATOR.DeviceControlsLib.Dtm3Gui.Commands.OnlineServices
         }
 
         private void CyclicUpdaterRegistrationChangedEventHandler(object sender, EventArgs eventArgs) {
-			// The handler hands itself to the dispatcher to move onto the right thread, and its
-			// only work is that re-dispatch.
-			DtmGuiManager.Dispatcher.InvokeIfRequired<object, EventArgs>(CyclicUpdaterRegistrationChangedEventHandler, sender, eventArgs);
+			// Off the UI thread the handler hands itself to the dispatcher and the posted call
+			// updates the command state.
+			if (DtmGuiManager.Dispatcher.InvokeIfRequired<object, EventArgs>(CyclicUpdaterRegistrationChangedEventHandler, sender, eventArgs)) {
+				return;
+			}
+
+			DtmGuiManager.MenuManager.StateChanged();
 		}
 
 		/// <summary>
