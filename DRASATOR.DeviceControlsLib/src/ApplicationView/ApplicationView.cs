@@ -79,14 +79,15 @@ namespace DRASATOR.DeviceControlsLib.ApplicationView
 		{
 			this.SuspendLayout();
 
+			// bo must be a DTMLib.DTMBO, because the cast result is dereferenced without a check.
+			// It is set first, because GetButtonImage reports a failed bitmap through it.
+			mBO = bo as DRASATOR.DTMLib.DTMBO;
+
 			mButtonMinimize.Image = GetButtonImage(mBitmapResourceManager, "MinimizeArrow.bmp");
 			mButtonMaximize.Image = GetButtonImage(mBitmapResourceManager, "MaximizeArrow.bmp");
 
 			mParameterTabbedView = new ParameterTabbedView.ParameterTabbedView(editDtm2DataSet, bo, mDTMAssemblyFile);
 			mTabsXmlLoader = new TabsXmlLoader(mParameterTabbedView);
-
-			// bo must be a DTMLib.DTMBO, because the cast result is dereferenced without a check.
-			mBO = bo as DRASATOR.DTMLib.DTMBO;
 
 			DRASATOR.DTMLib.Parameters parameters = mBO.Kernel.Configuration.Parameters as DRASATOR.DTMLib.Parameters;
 
