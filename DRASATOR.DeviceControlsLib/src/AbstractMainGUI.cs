@@ -1922,7 +1922,8 @@ namespace DRASATOR.DeviceControlsLib
 
         /// <summary>
         /// If the resource is missing, the cast yields null and MakeTransparent throws. The error
-        /// is reported and null is returned, so the caller skips that icon.
+        /// is reported once mBO is set (the constructor runs before OnInit sets it) and null is
+        /// returned, so the caller skips that icon.
         /// </summary>
         private Image GetMenuItemImage(ResourceManager resMan, string bitmapName)
         {
@@ -1934,7 +1935,7 @@ namespace DRASATOR.DeviceControlsLib
             }
             catch (Exception ex)
             {
-                this.mBO.Kernel.OnError("Error on loading bitmap '" + bitmapName + "'.", ex);
+                this.mBO?.Kernel.OnError("Error on loading bitmap '" + bitmapName + "'.", ex);
                 return null;
             }
         }
