@@ -139,7 +139,7 @@ namespace DRASATOR.PumpControlDeviceControlsLib
             if (toolView != null)
             {
                 // remove all nodes under _DEVICE_ node
-                toolView.mTreeView.TopNode.Remove();
+                toolView.mTreeView.Nodes[0].Remove();
                 // add _DEVICE_ node
                 toolView.CreateRootNode(toolView.mTreeView);
                 toolView.mTreeView.Nodes[0].Tag = toolView.mDeviceContainer.Id;
