@@ -30,13 +30,18 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
         public RootMenuExecuterDrasatorServiceM(IDriver driver, Kernel kernel, KitLogger ioResultLogger, bool encryptionActivated, LogMethodDelegate logMethodDelegate)
           : base(driver, kernel, ioResultLogger, encryptionActivated, logMethodDelegate)
         {
-            // Unlike the other executers, this one passes the encryption flag to the constructor,
-            // and it does not override OnEncryptionActivated; the base override still updates only
-            // the base commands.
+            // Unlike the other executers, this one passes the encryption flag to the constructor;
+            // later changes arrive through OnEncryptionActivated.
             mReadListParameterDrasatorServiceMCommand = new ReadListParameterDrasatorServiceMCommand(driver, encryptionActivated);
             mReadListParameterDrasatorServiceMCommand.AssignLoggingDelegate(logMethodDelegate);
             mWriteListParameterDrasatorServiceMCommand = new WriteListParameterDrasatorServiceMCommand(driver, encryptionActivated);
             mWriteListParameterDrasatorServiceMCommand.AssignLoggingDelegate(logMethodDelegate);
+        }
+
+        protected override void OnEncryptionActivated(bool encryptionActivated)
+        {
+            mReadListParameterDrasatorServiceMCommand.EncryptionActivated = encryptionActivated;
+            mWriteListParameterDrasatorServiceMCommand.EncryptionActivated = encryptionActivated;
         }
 
         /// <summary>
