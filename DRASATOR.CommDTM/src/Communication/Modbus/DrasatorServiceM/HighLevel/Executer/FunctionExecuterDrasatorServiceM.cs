@@ -43,11 +43,12 @@ namespace DRASATOR.CommDTM.Communication.Modbus.DrasatorServiceM.HighLevel.Execu
         }
 
         /// <summary>
-        /// This override replaces the base one, so the base single-parameter read and write
-        /// commands are not updated from here.
+        /// The base single-parameter read and write commands, used for the input, polling and
+        /// output parameters, are updated as well.
         /// </summary>
         protected override void OnEncryptionActivated(bool encryptionActivated)
         {
+            base.OnEncryptionActivated(encryptionActivated);
             mExecuteFunctionCommand.EncryptionActivated = encryptionActivated;
         }
 
