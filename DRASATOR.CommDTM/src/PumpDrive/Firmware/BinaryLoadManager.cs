@@ -466,8 +466,8 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
                         parameterFileShortName = firmwareFiles.FieldbusParameterFile;
                     }
 
-                    // This name is only used when IsHmiHelpFileExpected returns true, and that
-                    // depends on motorParameters.HMIType, not on the hmiType argument.
+                    // This name is only used when IsHmiHelpFileExpected returns true, which with
+                    // hmiType None depends on motorParameters.HMIType alone.
                     helpFileShortName = firmwareFiles.HMIHelpFile;
                 }
                 else
@@ -496,8 +496,9 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
                 parameterFile = firmwareZipfile.GetFile(parameterFileShortName);
 
-                // The help file is required only when the selection parameters carry a real HMI
-                // type other than Backup_Restore_Single; otherwise it stays null.
+                // The help file is required only when neither the selected HMI type nor the
+                // selection parameters' one is Backup_Restore_Single and the latter is a real HMI
+                // type; otherwise it stays null.
                 if (IsHmiHelpFileExpected(motorParameters, hmiType))
                 {
                     if (helpFileShortName == null || helpFileShortName.Length == 0)
@@ -542,9 +543,9 @@ namespace DRASATOR.CommDTM.PumpDrive.Firmware
 
         private bool IsHmiHelpFileExpected(DTMLib.Firmware.PumpDrive.MotorParameters motorParameters, HMIType hmiType)
         {
-            // The hmiType argument is not consulted; only the HMI type stored in the motor
-            // parameters decides.
-            return motorParameters.HMIType != HMIType.Backup_Restore_Single && motorParameters.HMIType != HMIType.None;
+            // A selected Backup_Restore_Single terminal has no help file, whatever the HMI type
+            // stored in the motor parameters.
+            return hmiType != HMIType.Backup_Restore_Single && motorParameters.HMIType != HMIType.Backup_Restore_Single && motorParameters.HMIType != HMIType.None;
         } 
 
         /// <summary>
