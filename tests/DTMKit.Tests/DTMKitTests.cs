@@ -161,6 +161,22 @@ namespace DTMKit.Tests
         }
 
         [Test]
+        public void LabelCopyKeepsTheHintAndTheTextsOfEachLanguage()
+        {
+            var label = new Ixmetia.DTMKit.Localisation.Label("Speed", "Pump speed", "Stop the pump first");
+            label.Text.Add("de", "Drehzahl");
+            label.Help.Add("de", "Pumpendrehzahl");
+            label.Hint.Add("de", "Pumpe zuerst anhalten");
+
+            var copy = label.Copy();
+
+            Assert.That(copy.Text.Values["de"], Is.EqualTo("Drehzahl"));
+            Assert.That(copy.Help.Values["de"], Is.EqualTo("Pumpendrehzahl"));
+            Assert.That(copy.Hint, Is.Not.Null);
+            Assert.That(copy.Hint.Values["de"], Is.EqualTo("Pumpe zuerst anhalten"));
+        }
+
+        [Test]
         public void DisconnectAnsweredAtOnceCarriesTheDisconnectRequestsInvokeId()
         {
             var channel = new AnsweringChannel();

@@ -69,7 +69,15 @@ namespace Ixmetia.DTMKit.Localisation
 		/// <returns></returns>
 		public Label Copy()
 		{
-			return new Label(Text.Value, Help.Value);
+			Label copy = Hint == null ? new Label(Text.Value, Help.Value) : new Label(Text.Value, Help.Value, Hint.Value);
+			foreach (string language in Text.Values.Keys)
+				copy.Text.Add(language, Text.Values[language]);
+			foreach (string language in Help.Values.Keys)
+				copy.Help.Add(language, Help.Values[language]);
+			if (Hint != null)
+				foreach (string language in Hint.Values.Keys)
+					copy.Hint.Add(language, Hint.Values[language]);
+			return copy;
 		}
 
 		ILocalisationString ILabel.Help
