@@ -126,11 +126,9 @@ namespace DRASATOR.DTMLib.Controls.BasicControls
             singlePanel.AutoSize = StatusBarPanelAutoSize.Contents;
             singlePanel.MinWidth = 35;
             singlePanel.Alignment = HorizontalAlignment.Center;
-			// Assigned before the insert below, so the icon goes to whatever panel already sits at
-			// index 6; the newly inserted panel is then placed at that index and pushes the old
-			// one back.
-			DataLoggerState = DataLoggerState.Off;
             Panels.Insert(mDataloggerIndex, singlePanel);
+			// Assigned after the insert, so the off icon goes to the new data-logger panel at index 6.
+			DataLoggerState = DataLoggerState.Off;
 
             //Progress Panel
             singlePanel = new StatusBarPanel();
