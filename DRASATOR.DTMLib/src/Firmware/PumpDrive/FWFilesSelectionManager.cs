@@ -342,7 +342,7 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
                 string dpmVersion = GetSoftwareVersion(fwFilesEntry.DpmFirmwareFile);
 
                 // Matches if the version equals that of the advanced HMI, basic HMI or DPM
-                // firmware file of the entry; the three file names must each be at least six
+                // firmware file of the entry; each file name given must be at least six
                 // characters long.
                 if (softwareVersion.Equals(advancedHmiVersion)
                     || softwareVersion.Equals(basicHmiVersion)
@@ -357,12 +357,17 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
 
         private string GetSoftwareVersion(string hmiFilename)
         {
+            // An empty column names no file and so has no software version.
+            if (hmiFilename.Length == 0)
+            {
+                return string.Empty;
+            }
             int extensionStartIndex = hmiFilename.LastIndexOf('.');
             if(extensionStartIndex == -1)
             {
                 // The software version is the six characters just before the extension, or the
-                // last six characters if there is no extension. Names shorter than six characters
-                // make Substring throw.
+                // last six characters if there is no extension. Other names shorter than six
+                // characters make Substring throw.
                 return hmiFilename.Substring(hmiFilename.Length-6, 6);
             }
             else
