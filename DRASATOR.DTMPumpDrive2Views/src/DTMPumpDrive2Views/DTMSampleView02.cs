@@ -546,9 +546,11 @@ namespace DRASATOR.DTMPumpDrive2Views
 
         }
         #endregion
-        public DTMSampleView02()
+        public DTMSampleView02(DTMCommonViewViewModel dtmSampleViewViewModel)
         {
             InitializeComponent();
+
+            mDTMSampleViewViewModel = dtmSampleViewViewModel;
         }
 
         #region IDtm2Component Members
