@@ -2,6 +2,8 @@ using NUnit.Framework;
 using DRASATOR.DlStKit.BaseLib;
 using DRASATOR.DlStKit.IBaseLib;
 using DRASATOR.DlStKit.IBaseLib.Logging;
+using DRASATOR.DlStKit.BaseLib.Parameter;
+using DRASATOR.DlStKit.IBaseLib.Parameter;
 using DRASATOR.DlStKit.PumpWare.Interfaces.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon;
@@ -114,6 +116,16 @@ namespace PumpWare.Tests
             // class letter L is one standard motor size above the K value
             Assert.AreEqual(30, double.Parse(PDTypeCode.GetMotorPower("5022L00AH0SE4"), System.Globalization.CultureInfo.InvariantCulture));
             Assert.IsFalse(new PDTypeCode("").IsValid("5022K00AH0SE"));
+        }
+
+        [Test]
+        public void WritingTheFirstDriveIdentNumberSucceeds()
+        {
+            SimpleParameterHandler ph = new SimpleParameterHandler(null);
+            IParameterHandlerClient client = ph.Register(ParameterHandlerClientType.PHC_Application, null);
+
+            Assert.AreEqual(0, SAPDriveAndMotorManager.SetCurrentDriveIdentNumber("01234567", 0, ph, client));
+            Assert.AreEqual("01234567", ph.GetParam(SAPDriveAndMotorManager.Drive1_IdentNumberToken2, "", ParameterSource.PS_Database));
         }
 
         [Test]

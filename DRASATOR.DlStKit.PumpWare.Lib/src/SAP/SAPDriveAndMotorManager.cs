@@ -128,19 +128,23 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
 
         public static int SetCurrentDriveIdentNumber(string IdentNumber, int DriveIndex, IParameterHandler2 iParameterHandler2, IParameterHandlerClient iPHClient)
         {
-            // Starts at E_Common and is never changed, so callers always get E_Common back even
-            // after the parameters are written.
+            // The parameter handler's code is returned; for the first drive the first write's
+            // code unless it is OK.
             int rc = Resources.Constants.CommonErrorCodes.E_Common;
             if (DriveIndex == 1)
             {
-                iParameterHandler2.SetParam(iPHClient, Drive2_IdentNumberToken1, IdentNumber, ParameterSource.PS_Database);
+                rc = iParameterHandler2.SetParam(iPHClient, Drive2_IdentNumberToken1, IdentNumber, ParameterSource.PS_Database);
             }
             else
             {
                 // The first drive is stored under both tokens so that the fallback in
                 // GetCurrentDriveType reads the same value.
-                iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken1, IdentNumber, ParameterSource.PS_Database);
-                iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken2, IdentNumber, ParameterSource.PS_Database);
+                rc = iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken1, IdentNumber, ParameterSource.PS_Database);
+                int rc2 = iParameterHandler2.SetParam(iPHClient, Drive1_IdentNumberToken2, IdentNumber, ParameterSource.PS_Database);
+                if (rc == Resources.Constants.CommonErrorCodes.OK)
+                {
+                    rc = rc2;
+                }
             }
 
             return rc;
