@@ -186,9 +186,9 @@ namespace DRASATOR.ExtensionPlugIn.DTMExtensions
             var nodeIdList = new StringCollection();
 
             var currentNode = mProjectNode;
-            var currentNodeTyp = currentNode.NodeTyp;
             while (currentNode != null)
             {
+                var currentNodeTyp = currentNode.NodeTyp;
                 if (currentNodeTyp == PWID.Enumerations.QuaneVelEnumProjectNodeTyp.Node)
                 {
                     var nodeDescriptor = currentNode as IQuaneVelDescriptor;
