@@ -68,7 +68,7 @@ namespace DRASATOR.PumpDriveLib.OCX
 
         /// <summary>
         /// This overload lets another presentation object host the view. Without it, OnInit falls
-        /// back to this control's own DTM and to itself.
+        /// back to this control's own DTM, its first drive and to itself.
         /// </summary>
         public FluxReductionControl(DRASATORSubDevice driveSubdevice, DTMBObase bo, DTMPO po)
             : this()
@@ -124,6 +124,10 @@ namespace DRASATOR.PumpDriveLib.OCX
             }
 
             mKernel = mBO.Kernel as Kernel;
+            if (mSubDevice == null)
+            {
+                mSubDevice = mKernel.GetAllSubDeviceForModuleType(DRASATOR.IDTMLib.DeviceInformation.ModuleType.Drive)[0];
+            }
 
             mOnlineManager = mKernel.DRASATORParameters.DRASATOROnlineManager as DRASATOR.PumpDriveLib.Parameter.OnlineManager;
 
