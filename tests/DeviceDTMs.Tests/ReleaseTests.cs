@@ -14,6 +14,7 @@ namespace DeviceDTMs.Tests
     public class ReleaseTests
     {
         [TestCase(typeof(DRASATOR.IFSE.DTM.DTM), "DRASATOR.IFSE")]
+        [TestCase(typeof(DRASATOR.CL30.DTM.DTM), "DRASATOR.CL30")]
         public void AReleasedDtmNoLongerHandlesAssemblyResolve(Type dtmType, string part)
         {
             // The DTM finds its install path in the registry, as its installer's script writes it; Mono keeps the
