@@ -16,6 +16,7 @@ namespace DeviceDTMs.Tests
         [TestCase(typeof(DRASATOR.IFSE.DTM.DTM), "DRASATOR.IFSE")]
         [TestCase(typeof(DRASATOR.CL30.DTM.DTM), "DRASATOR.CL30")]
         [TestCase(typeof(DRASATOR.PD20E.DTM.DTM), "DRASATOR.PD20E")]
+        [TestCase(typeof(DRASATOR.Cl80.DTM.DTM), "DRASATOR.Cl80")]
         public void AReleasedDtmNoLongerHandlesAssemblyResolve(Type dtmType, string part)
         {
             // The DTM finds its install path in the registry, as its installer's script writes it; Mono keeps the

@@ -59,6 +59,24 @@ namespace DRASATOR.Cl80.DTM
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
         }
 
+        protected override void OnAfterMakeKernel()
+        {
+            base.OnAfterMakeKernel();
+            Kernel.DTMStateChanged += OnDtmStateChanged;
+        }
+
+        /// <summary>
+        /// Zombie is entered by PrepareToRelease, after which the frame releases this DTM, so the
+        /// AppDomain-wide handler is removed there and no longer keeps this instance alive.
+        /// </summary>
+        private void OnDtmStateChanged(DTMState newState)
+        {
+            if (newState == DTMState.Zombie)
+            {
+                AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
+            }
+        }
+
         /// <summary>
         /// Satellite resource assemblies are looked up per culture and are often absent. Declining
         /// them lets the runtime fall back to neutral resources without logging a failed load.
