@@ -95,6 +95,10 @@ namespace DRASATOR.DTMLib
 						mRemoteService.Dispose();
 					}
 
+					// Zombie is entered by PrepareToRelease, after which the frame releases this DTM, so the
+					// AppDomain-wide handler is removed here and no longer keeps this instance alive.
+					AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
+
 					break;
 			}
 		}

@@ -17,6 +17,7 @@ namespace DeviceDTMs.Tests
         [TestCase(typeof(DRASATOR.CL30.DTM.DTM), "DRASATOR.CL30")]
         [TestCase(typeof(DRASATOR.PD20E.DTM.DTM), "DRASATOR.PD20E")]
         [TestCase(typeof(DRASATOR.Cl80.DTM.DTM), "DRASATOR.Cl80")]
+        [TestCase(typeof(DRASATOR.CommDTM.DTM.DTM), "DRASATOR.CommDTM")]
         public void AReleasedDtmNoLongerHandlesAssemblyResolve(Type dtmType, string part)
         {
             // The DTM finds its install path in the registry, as its installer's script writes it; Mono keeps the
