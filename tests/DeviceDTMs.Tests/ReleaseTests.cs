@@ -13,23 +13,14 @@ namespace DeviceDTMs.Tests
     /// </summary>
     public class ReleaseTests
     {
-        [TestCase(typeof(DRASATOR.IFSE.DTM.DTM), "DRASATOR.IFSE")]
-        [TestCase(typeof(DRASATOR.CL30.DTM.DTM), "DRASATOR.CL30")]
-        [TestCase(typeof(DRASATOR.PD20E.DTM.DTM), "DRASATOR.PD20E")]
-        [TestCase(typeof(DRASATOR.Cl80.DTM.DTM), "DRASATOR.Cl80")]
-        [TestCase(typeof(DRASATOR.CommDTM.DTM.DTM), "DRASATOR.CommDTM")]
-        public void AReleasedDtmNoLongerHandlesAssemblyResolve(Type dtmType, string part)
+        [TestCase(typeof(DRASATOR.IFSE.DTM.DTM))]
+        [TestCase(typeof(DRASATOR.CL30.DTM.DTM))]
+        [TestCase(typeof(DRASATOR.PD20E.DTM.DTM))]
+        [TestCase(typeof(DRASATOR.Cl80.DTM.DTM))]
+        [TestCase(typeof(DRASATOR.CommDTM.DTM.DTM))]
+        public void AReleasedDtmNoLongerHandlesAssemblyResolve(Type dtmType)
         {
-            // The DTM finds its install path in the registry, as its installer's script writes it; Mono keeps the
-            // registry under HOME, here a folder of this test, which is TEMP too.
-            string home = Path.Combine(Path.GetTempPath(), part + "-release-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("TEMP", home);
-            string bin = Path.GetDirectoryName(dtmType.Assembly.Location);
-            var setup = new ProcessStartInfo("sh", $"\"{Path.Combine(bin, $"../../../../../{part}/bin/Debug/net48/Data/setup-registry.sh")}\"") { UseShellExecute = false };
-            using (var p = Process.Start(setup)) p.WaitForExit();
-
+            // The DTM finds its install path in the registry, as its installer's script wrote it (RegistrySetUp).
             var dtm = Activator.CreateInstance(dtmType);
             ((Jigfdt.Fdt100.IDtm)dtm).PrepareToRelease();
 
@@ -38,6 +29,27 @@ namespace DeviceDTMs.Tests
                 ?? typeof(AppDomain).GetField("_AssemblyResolve", BindingFlags.Instance | BindingFlags.NonPublic);
             var handlers = ((Delegate)field.GetValue(AppDomain.CurrentDomain))?.GetInvocationList() ?? new Delegate[0];
             Assert.That(handlers.Select(h => h.Target), Has.None.SameAs(dtm));
+        }
+    }
+
+    /// <summary>
+    /// Mono keeps the machine registry in MONO_REGISTRY_PATH and reads a key once: a folder of this run, where the
+    /// DTMs' installer scripts write before any test; the DTMs unpack their descriptions under TEMP, the same folder.
+    /// </summary>
+    [SetUpFixture]
+    public class RegistrySetUp
+    {
+        [OneTimeSetUp]
+        public void RunTheInstallerScripts()
+        {
+            string run = Path.Combine(Path.GetTempPath(), "device-dtms-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", run);
+            Environment.SetEnvironmentVariable("TEMP", run);
+            foreach (string part in new[] { "DRASATOR.IFSE", "DRASATOR.CL30", "DRASATOR.PD20E", "DRASATOR.Cl80", "DRASATOR.CommDTM" })
+            {
+                string script = Path.Combine(TestContext.CurrentContext.TestDirectory, $"../../../../../{part}/bin/Debug/net48/Data/setup-registry.sh");
+                using (var p = Process.Start(new ProcessStartInfo("sh", $"\"{script}\"") { UseShellExecute = false })) p.WaitForExit();
+            }
         }
     }
 }
