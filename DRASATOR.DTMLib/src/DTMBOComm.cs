@@ -95,10 +95,6 @@ namespace DRASATOR.DTMLib
 						mRemoteService.Dispose();
 					}
 
-					// Zombie is entered by PrepareToRelease, after which the frame releases this DTM, so the
-					// AppDomain-wide handler is removed here and no longer keeps this instance alive.
-					AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
-
 					break;
 			}
 		}
@@ -416,6 +412,11 @@ namespace DRASATOR.DTMLib
 		protected override void RegisterToAssemblyResolveEvent()
 		{
 			AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
+		}
+
+		protected override void UnregisterFromAssemblyResolveEvent()
+		{
+			AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
 		}
 
 		private System.Reflection.Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)

@@ -100,6 +100,12 @@ namespace Ixmetia.DTMKit
         protected virtual void RegisterToAssemblyResolveEvent() { }
 
         /// <summary>
+        /// Override this method to remove what RegisterToAssemblyResolveEvent added; it is called
+        /// once the DTM is released, so the AppDomain-wide handler no longer keeps it alive.
+        /// </summary>
+        protected virtual void UnregisterFromAssemblyResolveEvent() { }
+
+        /// <summary>
         /// Must return a non-null kernel. The constructor dereferences it right after
         /// OnAfterMakeKernel without checking.
         /// </summary>
@@ -278,6 +284,7 @@ namespace Ixmetia.DTMKit
                 // Unsubscribes only after the kernel has accepted the release. If the kernel
                 // throws, the handler stays attached.
                 mKernel.Functions.AllGUIFunctionsClosed -= AllGUIFunctionsClosedEventHandler;
+                UnregisterFromAssemblyResolveEvent();
                 mFdtLogger.Info(string.Format("IDtm.PrepareToRelease() returned {0}", ok.ToString()));
                 return ok;
             }

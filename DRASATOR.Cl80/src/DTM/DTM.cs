@@ -59,22 +59,9 @@ namespace DRASATOR.Cl80.DTM
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
         }
 
-        protected override void OnAfterMakeKernel()
+        protected override void UnregisterFromAssemblyResolveEvent()
         {
-            base.OnAfterMakeKernel();
-            Kernel.DTMStateChanged += OnDtmStateChanged;
-        }
-
-        /// <summary>
-        /// Zombie is entered by PrepareToRelease, after which the frame releases this DTM, so the
-        /// AppDomain-wide handler is removed there and no longer keeps this instance alive.
-        /// </summary>
-        private void OnDtmStateChanged(DTMState newState)
-        {
-            if (newState == DTMState.Zombie)
-            {
-                AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
-            }
+            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
         }
 
         /// <summary>

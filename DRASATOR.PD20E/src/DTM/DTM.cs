@@ -57,30 +57,13 @@ namespace DRASATOR.PD20E.DTM
         /// </summary>
         protected override void RegisterToAssemblyResolveEvent()
         {
-            // Subscribed per instance; OnDtmStateChanged detaches it when the DTM is released.
+            // Subscribed per instance; UnregisterFromAssemblyResolveEvent detaches it when the DTM is released.
             AppDomain.CurrentDomain.AssemblyResolve += this.CurrentDomain_AssemblyResolve;
         }
 
-        /// <summary>
-        /// Listens to the kernel's state so the assembly resolve handler can be detached.
-        /// </summary>
-        protected override void OnAfterMakeKernel()
+        protected override void UnregisterFromAssemblyResolveEvent()
         {
-            base.OnAfterMakeKernel();
-            this.Kernel.DTMStateChanged += this.OnDtmStateChanged;
-        }
-
-        /// <summary>
-        /// Zombie is entered by PrepareToRelease, after which the frame releases this DTM, so the
-        /// app domain handler is removed there and no longer keeps this instance alive.
-        /// </summary>
-        /// <param name="newState">The new DTM state.</param>
-        private void OnDtmStateChanged(DTMState newState)
-        {
-            if (newState == DTMState.Zombie)
-            {
-                AppDomain.CurrentDomain.AssemblyResolve -= this.CurrentDomain_AssemblyResolve;
-            }
+            AppDomain.CurrentDomain.AssemblyResolve -= this.CurrentDomain_AssemblyResolve;
         }
 
         private bool IsResourceSatelliteAssemmbly(AssemblyName assemblyName)
