@@ -115,5 +115,14 @@ namespace DeviceDescription.Tests
             StringAssert.StartsWith("Validation fail for property 'Decimals' in object 'XmlUnitItem'", exception.Message);
             StringAssert.Contains("required but not initialized", exception.Message);
         }
+
+        [Test]
+        public void AlertWithoutItsDataObjectFailsValidation()
+        {
+            var xml = File.ReadAllText(SamplePath).Replace(" AlertObjectRef=\"DO_Overload\"", "");
+
+            var exception = Assert.Throws<ValidationException>(() => CreateParser(AccessRights.Customer).LoadDeviceDescriptionFromXmlString(xml));
+            StringAssert.StartsWith("Validation fail for property 'AlertObjectRef' in object 'XmlAlertItem'", exception.Message);
+        }
     }
 }

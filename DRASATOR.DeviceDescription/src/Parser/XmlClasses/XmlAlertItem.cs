@@ -4,12 +4,8 @@ using System.Xml.Serialization;
 
 namespace DRASATOR.DeviceDescription.Parser.XmlClasses
 {
-    /// <summary>
-    /// Does not derive from XmlBaseClass, so Validate never reaches it and its Required attributes
-    /// are not checked.
-    /// </summary>
     [Serializable]
-    public class XmlAlertItem
+    public class XmlAlertItem : XmlBaseClass
     {
         [XmlAttribute]
         [Required]
@@ -18,9 +14,6 @@ namespace DRASATOR.DeviceDescription.Parser.XmlClasses
         [XmlAttribute]
         public string ErrorCode { get; set; }
 
-        /// <summary>
-        /// Required only takes effect on types derived from XmlBaseClass.
-        /// </summary>
         [Required]
         [XmlAttribute(AttributeName = "AlertObjectRef")]
         public string AlertObjectRef { get; set; }
