@@ -70,7 +70,7 @@ namespace BusinessModel.Tests
         }
 
         [Test]
-        public void CultureInvariantBoolTextIsEnglishInAnyCulture()
+        public void BoolTextIsLocalizedParsesBackAndIsEnglishWhenCultureInvariant()
         {
             var yes = new Label(NullLocalizationManager.Instance, "Yes");
             yes.Text.Add("en", "Yes");
@@ -80,6 +80,8 @@ namespace BusinessModel.Tests
             var logic = new BoolParameterLogic(mKernel.Object, mManager);
             Assert.That(logic.ConvertFromValueToDisplayValue(Edit, descriptor, true), Is.EqualTo("Ja"));
             Assert.That(logic.ConvertFromValueToCultureInvariantDisplayValue(Edit, descriptor, true), Is.EqualTo("Yes"));
+            string text = logic.ConvertFromValueToDisplayValue(Edit, descriptor, null, true);
+            Assert.That(logic.ConvertFromDisplayValueToValue(Edit, descriptor, null, text), Is.True, "unit-aware text " + text);
         }
 
         [Test]

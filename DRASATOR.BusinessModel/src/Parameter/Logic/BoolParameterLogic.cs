@@ -71,9 +71,8 @@ namespace DRASATOR.BusinessModel.Parameter.Logic
     public string ConvertFromValueToDisplayValue(IParameterDataSet dataSet, ParameterDescriptor parameterDescriptor, UnitDescriptor unitDescriptor,
       object value)
     {
-      // Always uses the "en" entry, so the unit-aware overload shows English text whatever the
-      // user's culture is.
-      return ConvertFromValueToLocalizedString(dataSet, parameterDescriptor, value).Values["en"];
+      // Uses the current-culture text, which the unit-aware parse compares against.
+      return ConvertFromValueToLocalizedString(dataSet, parameterDescriptor, value).Value;
     }
 
     /// <summary>
