@@ -24,10 +24,9 @@ namespace DRASATOR.DlStKit.BaseLib.Parameter
         /// <returns></returns>
         public int Parse(string strCommandLine)
         {
-            // Arguments must be separated by single spaces: two spaces give an empty argument,
-            // which arg[0] cannot index. A quoted value containing spaces is split into several
-            // arguments.
-            string[] strArgs = strCommandLine.Split(' ');
+            // Doubled or trailing spaces give no empty argument. A quoted value containing spaces
+            // is split into several arguments.
+            string[] strArgs = strCommandLine.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             return Parse(strArgs);
         }
         /// <summary>
