@@ -103,7 +103,7 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
         }
 
         /// <summary>
-        /// Returns 0 both when the statement failed and when it affected no rows.
+        /// Returns -1, as connect does, when the statement failed, and not 0 like no affected rows.
         /// </summary>
         public int ExecuteNonQuery(string QueryString)
         {
@@ -111,7 +111,7 @@ namespace DRASATOR.DlStKit.BaseLib.DeviceDBHelper
             System.Data.OleDb.OleDbCommand com = new System.Data.OleDb.OleDbCommand(QueryString, connection);
             // 2.) execute command, 
             // return rows affected:
-            int iRowsAffected = 0;
+            int iRowsAffected = -1;
             try
             {
                 iRowsAffected = com.ExecuteNonQuery();
