@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using DRASATOR.ExtensionPlugIn.DTMExtensions;
 using DRASATOR.IDTMLib.DTMExtension;
 using Moq;
+using PWID.EventArgs;
 using NUnit.Framework;
 using PWID.Enumerations;
 using PWID.Interfaces;
@@ -54,6 +55,33 @@ namespace ExtensionPlugIn.Tests
 
             Assert.That(((IExtensionPlugInCallback)extension).Connect(), Is.True);
             Assert.That(connected, Is.EqualTo(new[] { "comm", "device" }));
+        }
+
+        /// <summary>The frame unloads the shown progress window: later progress goes nowhere, not to the closed window.</summary>
+        [Test]
+        public void ProgressAfterTheProgressWindowUnloadedIsNotSentToIt()
+        {
+            var window = new Mock<IQuaneVelWindow>();
+            var uiKernel = new Mock<IQuaneVelUIKernel>();
+            uiKernel.As<IQuaneVelGUIThreadInvoker>().Setup(i => i.BeginInvoke(It.IsAny<Delegate>(), It.IsAny<object[]>()))
+                .Callback((Delegate m, object[] a) => m.DynamicInvoke(a));
+            uiKernel.Setup(k => k.BeginShowProgressWindow(It.IsAny<string>(), It.IsAny<IQuaneVelDescriptor>(), "Upload", It.IsAny<EventHandler<QuaneVelEventWindowArgs>>(), It.IsAny<AsyncCallback>(), It.IsAny<object>()))
+                .Returns((string g, IQuaneVelDescriptor d, string t, EventHandler<QuaneVelEventWindowArgs> loaded, AsyncCallback c, object s) =>
+                {
+                    loaded(window.Object, new QuaneVelEventWindowArgs { Window = window.Object });
+                    var task = Task.FromResult(true);
+                    c?.Invoke(task);
+                    return task;
+                });
+            uiKernel.Setup(k => k.QuaneVelKernel).Returns(new Mock<IQuaneVelKernel>().Object);
+            uiKernel.Setup(k => k.WindowCollection).Returns(new ReadOnlyCollection<IQuaneVelWindow>(new IQuaneVelWindow[0]));
+            var extension = (IExtensionPlugInCallback3)new DTMExtension(null, uiKernel.Object, null, null);
+
+            extension.ShowProgressWindow("Upload");
+            window.Raise(w => w.UnloadEvent += null, new QuaneVelEventActionBaseArgs { Success = true });
+            extension.PerformProgressValue(50, "");
+
+            window.Verify(w => w.BeginSetCaption(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<AsyncCallback>(), It.IsAny<object>()), Times.Never);
         }
     }
 }

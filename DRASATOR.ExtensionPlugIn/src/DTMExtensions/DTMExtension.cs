@@ -501,6 +501,9 @@ namespace DRASATOR.ExtensionPlugIn.DTMExtensions
         private void LoadedEventHandler(object sender, QuaneVelEventBaseArgs e)
         {
             mQuanevelProgressWindow = (IQuaneVelWindow) sender;
+            // The window exists only from here on, so its unload handlers are attached here.
+            mQuanevelProgressWindow.UnloadEvent += UnloadEventHandler;
+            mQuanevelProgressWindow.UnloadValidEvent += UnloadValidEventHandler;
 
             RaiseProgressWindowShownEvent();
         }
