@@ -5,6 +5,7 @@ using DRASATOR.DlStKit.IBaseLib.Logging;
 using DRASATOR.DlStKit.BaseLib.Parameter;
 using DRASATOR.DlStKit.IBaseLib.Parameter;
 using DRASATOR.DlStKit.PumpWare.Interfaces.PowerPolygon;
+using DRASATOR.DlStKit.PumpWare.Lib.Helper;
 using DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST;
@@ -136,6 +137,16 @@ namespace PumpWare.Tests
             Assert.AreEqual(5.5, Motor.GetStandardMotorPowerValue("4", 1));
             Assert.AreEqual(3, Motor.GetStandardMotorPowerValue("4", -1));
             Assert.AreEqual(45, Motor.GetStandardMotorPowerValue("37", 3));
+        }
+
+        [Test]
+        public void ShorterVectorRanksByLengthCompare()
+        {
+            DelimitedNumericVectorString v = new DelimitedNumericVectorString("1.2.3");
+            v.LengthCompare = DelimitedNumericVectorString.LengthComparing.ShorterIsSmaller;
+            Assert.AreEqual(1, v.CompareTo("1.2"));
+            v.LengthCompare = DelimitedNumericVectorString.LengthComparing.ShorterIsGreater;
+            Assert.AreEqual(-1, v.CompareTo("1.2"));
         }
 
         [Test]

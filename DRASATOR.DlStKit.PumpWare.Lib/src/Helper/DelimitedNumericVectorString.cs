@@ -74,11 +74,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Helper
                     // parts. Sort does not reverse these results.
                     if (LengthCompare == LengthComparing.ShorterIsSmaller)
                     {
-                        RetVal = -1;
+                        RetVal = 1;
                     }
                     else if (LengthCompare == LengthComparing.ShorterIsGreater)
                     {
-                        RetVal = 1;
+                        RetVal = -1;
                     }
                     else
                     {
@@ -90,11 +90,11 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Helper
                 {
                     if (LengthCompare == LengthComparing.ShorterIsSmaller)
                     {
-                        RetVal = 1;
+                        RetVal = -1;
                     }
                     else if (LengthCompare == LengthComparing.ShorterIsGreater)
                     {
-                        RetVal = -1;
+                        RetVal = 1;
                     }
                     else
                     {
