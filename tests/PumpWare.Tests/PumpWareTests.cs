@@ -1,5 +1,6 @@
 using NUnit.Framework;
 using DRASATOR.DlStKit.BaseLib;
+using DRASATOR.DlStKit.BaseLib.Factories;
 using DRASATOR.DlStKit.IBaseLib;
 using DRASATOR.DlStKit.IBaseLib.Logging;
 using DRASATOR.DlStKit.BaseLib.Parameter;
@@ -127,6 +128,24 @@ namespace PumpWare.Tests
 
             Assert.AreEqual(0, SAPDriveAndMotorManager.SetCurrentDriveIdentNumber("01234567", 0, ph, client));
             Assert.AreEqual("01234567", ph.GetParam(SAPDriveAndMotorManager.Drive1_IdentNumberToken2, "", ParameterSource.PS_Database));
+        }
+
+        [Test]
+        public void DriveIdentNumberMissingFromTheDriveListGivesNoDriveType()
+        {
+            SimpleObjectFactory f = new SimpleObjectFactory();
+            IParameterHandler2 ph = (IParameterHandler2)f.getObject("IParameterHandler2");
+            IParameterHandlerClient client = ph.Register(ParameterHandlerClientType.PHC_Application, null);
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "Material;Materialkurztext;Werk;Abmessung\n01234567;Pump Drive;1150;5022K00AH0SE4\n");
+            ph.SetParam(client, SAPDriveAndMotorManager.StrToken_DriveListFileName, file, ParameterSource.PS_AppConfig);
+            SAPDriveAndMotorManager m = new SAPDriveAndMotorManager(f);
+
+            SAPDriveAndMotorManager.SetCurrentDriveIdentNumber("01234567", 0, ph, client);
+            Assert.AreEqual("22", m.GetCurrentDriveType(0).Leistung);
+            SAPDriveAndMotorManager.SetCurrentDriveIdentNumber("07654321", 0, ph, client);
+            Assert.IsNull(m.GetCurrentDriveType(0));
+            System.IO.File.Delete(file);
         }
 
         [Test]

@@ -109,13 +109,16 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.SAP
                 DriveListFileName = ExecPath;
             }
 
-            // Returns null when the drive list file is found in neither place; otherwise a
-            // PDTypeCode is returned whatever IsValid reports.
+            // Returns null when the drive list file is found in neither place, or when the ident
+            // number gives no valid type code there.
             if (File.Exists(DriveListFileName))
             {
                 pdtc = new PDTypeCode(TypeCode);
                 TypeCode = pdtc.GetTypeCodeOrIdentNumber(DriveIdentNumber, "", DriveListFileName, "1150", ref Error);
-                pdtc.IsValid(TypeCode);
+                if (!pdtc.IsValid(TypeCode))
+                {
+                    pdtc = null;
+                }
             }
 
             return pdtc;
