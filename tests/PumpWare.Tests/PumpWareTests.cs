@@ -7,6 +7,7 @@ using DRASATOR.DlStKit.BaseLib.Parameter;
 using DRASATOR.DlStKit.IBaseLib.Parameter;
 using DRASATOR.DlStKit.PumpWare.Interfaces.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.Helper;
+using DRASATOR.DlStKit.PumpWare.Lib.Knowledge;
 using DRASATOR.DlStKit.PumpWare.Lib.KnowledgePD;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon;
 using DRASATOR.DlStKit.PumpWare.Lib.PowerPolygon.ST;
@@ -146,6 +147,12 @@ namespace PumpWare.Tests
             SAPDriveAndMotorManager.SetCurrentDriveIdentNumber("07654321", 0, ph, client);
             Assert.IsNull(m.GetCurrentDriveType(0));
             System.IO.File.Delete(file);
+        }
+
+        [Test]
+        public void MissingPressureSensorMapFileFailsTheLoad()
+        {
+            Assert.Catch<System.IO.IOException>(() => PumpSizePressureSensorMap.LoadCSV("NoSuchPressureSensorMap.csv", null, ';', true, true));
         }
 
         [Test]

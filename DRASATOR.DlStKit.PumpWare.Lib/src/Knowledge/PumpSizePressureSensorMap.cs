@@ -237,8 +237,8 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Knowledge
 
 
         /// <summary>
-        /// Loads one row per line into the selected list, which is cleared first even if the file
-        /// cannot be opened. Returns the count of rows kept.
+        /// Loads one row per line into the selected list, which is cleared first, so a file that
+        /// cannot be opened throws after clearing it. Returns the count of rows kept.
         /// </summary>
         public static int LoadCSV(string FileName,ColumnType[] Columns,char Separator,bool ContainsHeader,bool bInlet)
         {
@@ -317,10 +317,13 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Knowledge
                             Line++;
                         }
                     }
-                    // Reaches the catch on purpose so that the reader is always closed; any read
-                    // or parse exception is swallowed in the same way, keeping the rows parsed so
-                    // far.
-                    throw new Exception("");
+                    // Normal completion closes the reader here; a read or parse exception is
+                    // passed on by the handler below after it closes the reader, and the rows
+                    // parsed so far stay in the list.
+                    if (reader != null)
+                    {
+                        reader.Close();
+                    }
                 }
                 catch (Exception e)
                 {
@@ -328,6 +331,7 @@ namespace DRASATOR.DlStKit.PumpWare.Lib.Knowledge
                     {
                         reader.Close();
                     }
+                    throw;
                 }
                 if(bInlet)
                 {
