@@ -223,8 +223,8 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
                 if (fwFilesSelectionEntries != null)
                 {
                     // For the drive (DPM200) the candidates found by version are narrowed further by motor
-                    // parameters.
-                    if (moduleType == ModuleType.Drive)
+                    // parameters, when they are given.
+                    if (moduleType == ModuleType.Drive && motorParameters != null)
                     {
                         // search for matching parameters
                         fwFilesEntries = GetFwFilesEntriesWithMatchingMotorParameters(fwFilesSelectionEntries, motorParameters);
@@ -242,8 +242,8 @@ namespace DRASATOR.DTMLib.Firmware.PumpDrive
                     }
                     else if (fwFilesSelectionEntries.Count > 0)
                     {
-                        // For other modules every version match is returned without looking at
-                        // motor parameters.
+                        // For other modules, or a drive searched without motor parameters, every
+                        // version match is returned without looking at motor parameters.
                         return ExtractFwFilesEntries(fwFilesSelectionEntries).ToArray();
                     }
                 }
