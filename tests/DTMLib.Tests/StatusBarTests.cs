@@ -21,7 +21,7 @@ namespace DTMLib.Tests
     public class StatusBarTests
     {
         /// <summary>A device DTM left unconstructed: the status bar reads only its kernel.</summary>
-        private class Dtm : DRASATOR.DTMLib.DTMBO
+        internal class Dtm : DRASATOR.DTMLib.DTMBO
         {
             protected override HighLevelCommandFactoryNew CreateHighLevelCommandFactory(IParameterManager parameterManager, Assembly secondFactoryAssembly) => throw new NotSupportedException();
             protected override DirectoryInfo GetDataPath() => throw new NotSupportedException();
@@ -29,7 +29,7 @@ namespace DTMLib.Tests
             protected override Guid MyGuid() => Guid.Empty;
         }
 
-        private class DtmKernel : Ixmetia.DTMKit.StandardDTM.Kernel
+        internal class DtmKernel : Ixmetia.DTMKit.StandardDTM.Kernel
         {
             public DtmKernel(DTMBObase bo, ILocalizationManager localization)
                 : base(bo, new KernelConfiguration { DeviceType = new DTMDeviceType() }, new DTMInformation { DtmDeviceTypes = new[] { new DTMDeviceType() } }, localization) { }
@@ -39,7 +39,7 @@ namespace DTMLib.Tests
         }
 
         /// <summary>Texts are their ids; the data logger's off icon is the one icon there is.</summary>
-        private class Texts : ILocalizationManager
+        internal class Texts : ILocalizationManager
         {
             public readonly Icon Off = SystemIcons.Information;
             public CultureInfo CurrentCulture => CultureInfo.InvariantCulture;

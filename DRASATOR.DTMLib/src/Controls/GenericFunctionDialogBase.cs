@@ -541,9 +541,12 @@ namespace DRASATOR.DTMLib.Controls
 			this.mOnlineManager.UpDownloadFinishedEvent+=new OnlineManager.UpDownloadFinishedDelegate(this.OnFunctionParametersDownloadFinished);
 			if (!this.mOnlineManager.Download(this.mUpDownloadUuid, this.mDownloadParms, this.mOnlineDataset, false, false, true, false))
 			{
-				// On a synchronous failure the completion handler is called directly with the
-				// current id, so the same id check passes and the same cleanup runs.
-				this.OnFunctionParametersDownloadFinished(this, new UpDownloadFinishedEventArgs(this.mUpDownloadUuid, false, false));
+				// On a synchronous failure nothing was written, so the stage is not executed: the
+				// handler is detached again and the dialog closes with an error.
+				this.mUpDownloadUuid = string.Empty;
+				this.mOnlineManager.UpDownloadFinishedEvent-=new OnlineManager.UpDownloadFinishedDelegate(this.OnFunctionParametersDownloadFinished);
+				this.mBO.Kernel.OnError(string.Format(Manager.GetResString(Config.DefaultResource + "ERR_TEXT_EXECUTING_FUNCTION_STAGE"), this.CurrentStageNumberDisplayed, this.mCurrentStageNumber));
+				this.CloseDialogOnError();
 			}
 		}
 
