@@ -1,6 +1,9 @@
 using System.Reflection;
 using System.Windows.Forms;
+using DRASATOR.DTMLib.Parameter;
 using DRASATOR.LevelControlLib.OCX;
+using Ixmetia.Common.Localization;
+using Label = Ixmetia.Common.Localization.Label;
 using Ixmetia.ProtocolContract;
 using NUnit.Framework;
 
@@ -15,6 +18,9 @@ namespace LevelControlLib.Tests
                 var msg = new Message();
                 return ProcessCmdKey(ref msg, Keys.Enter);
             }
+
+            public void Add(object parameter) => typeof(RootmenuSettingsControl)
+                .GetMethod("AddListViewItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, new[] { parameter });
 
             public FieldInfo Field(string name) =>
                 typeof(RootmenuSettingsControl).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
@@ -42,6 +48,18 @@ namespace LevelControlLib.Tests
 
                 Assert.IsTrue(panel.PressEnter());
                 Assert.AreEqual(IORequest.FromDevice, command.Direction);
+            }
+        }
+
+        [Test]
+        public void ParameterWithALongId_IsListed()
+        {
+            using (var panel = new Panel())
+            {
+                var localization = new LocalizationManager();
+                panel.Add(new FactorValueParameter(localization) { ID = "SixteenCharacter", Label = new Label(localization, "Text") });
+
+                Assert.AreEqual(1, ((ListView)panel.Field("listView1").GetValue(panel)).Items.Count);
             }
         }
     }

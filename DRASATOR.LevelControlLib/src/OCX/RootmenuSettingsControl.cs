@@ -137,9 +137,8 @@ namespace DRASATOR.LevelControlLib.OCX
             const int PadLeftWidth = 15;
             string paddingLeft = "";
             // Pads the ID to a fixed 15-character field so the labels line up, e.g. an ID of
-            // length 4 gets 11 spaces. An ID longer than 15 gives a negative count, which PadLeft
-            // rejects with an exception.
-            int countOfSpace = PadLeftWidth - p.ID.Length;
+            // length 4 gets 11 spaces. An ID of 15 characters or more gets no padding.
+            int countOfSpace = Math.Max(PadLeftWidth - p.ID.Length, 0);
             paddingLeft = paddingLeft.PadLeft(countOfSpace);
             string txt = "        " + p.ID + paddingLeft + p.Label.Text.Value;
 
