@@ -1,10 +1,13 @@
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using DRASATOR.DTMLib.Parameter;
 using DRASATOR.LevelControlLib.OCX;
 using Ixmetia.Common.Localization;
+using Ixmetia.DTMKit.DeviceDescription;
 using Label = Ixmetia.Common.Localization.Label;
 using Ixmetia.ProtocolContract;
+using Jigfdt.Fdt100;
 using NUnit.Framework;
 
 namespace LevelControlLib.Tests
@@ -13,6 +16,10 @@ namespace LevelControlLib.Tests
     {
         class Panel : RootmenuSettingsControl
         {
+            public Panel() { }
+
+            public Panel(ParameterDataSet editDataSet) : base(editDataSet) { }
+
             public bool PressEnter()
             {
                 var msg = new Message();
@@ -48,6 +55,23 @@ namespace LevelControlLib.Tests
 
                 Assert.IsTrue(panel.PressEnter());
                 Assert.AreEqual(IORequest.FromDevice, command.Direction);
+            }
+        }
+
+        [Test]
+        public void Enter_WhenTheWriteCannotStart_DoesNotThrow()
+        {
+            var host = new LevelControlHost();
+            ((IDtm)host).PrivateDialogEnabled(false);
+            var localization = new LocalizationManager();
+            using (var panel = new Panel(new ParameterDataSet(localization, new ParameterDataSet(localization, null, true), false)))
+            {
+                panel.Field("mKernel").SetValue(panel, host.Kernel);
+                // An online manager that throws as it queues the write.
+                panel.Field("mOnlineManager").SetValue(panel, FormatterServices.GetUninitializedObject(typeof(DRASATOR.LevelControlLib.Parameter.OnlineManager)));
+                panel.Field("mRootMenuSettingsCommand").SetValue(panel, new RootMenu());
+
+                Assert.DoesNotThrow(() => panel.PressEnter());
             }
         }
 

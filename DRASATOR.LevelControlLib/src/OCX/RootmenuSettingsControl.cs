@@ -462,8 +462,15 @@ namespace DRASATOR.LevelControlLib.OCX
             // selection.
             buttonDownload.Enabled = false;
             UpdateRootMenuSettings();
-            mRootMenuSettingsCommand.Direction = IORequest.ToDevice;
-            mOnlineManager.ExecuteHighLevelCommand(mRootMenuSettingsCommand, OnlineDataSet, "execute rootmenu", SetRootmenuDelegate);
+            try
+            {
+                mRootMenuSettingsCommand.Direction = IORequest.ToDevice;
+                mOnlineManager.ExecuteHighLevelCommand(mRootMenuSettingsCommand, OnlineDataSet, "execute rootmenu", SetRootmenuDelegate);
+            }
+            catch (Exception ex)
+            {
+                mKernel.OnError(ex.Message);
+            }
         }
 
         private void SetRootmenuDelegate(RootMenu result)
