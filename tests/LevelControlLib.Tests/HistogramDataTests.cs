@@ -49,6 +49,17 @@ namespace LevelControlLib.Tests
         }
 
         [Test]
+        public void Chart_OfADeviceThatHasNotRun_HasZeroBars()
+        {
+            using (var control = new Histogram2DControl(true))
+            {
+                Assert.IsTrue(control.CreateChart2DHistogramCurve(2, new long[5, 2], 0, 10));
+
+                Assert.AreEqual(0f, control.Chart.ChartGroups.Group0.ChartData.SeriesList[0].PointData[1].Y);
+            }
+        }
+
+        [Test]
         public void SegmentThatDoesNotExist_IsNull()
         {
             var data = new HistogramData(Table, 5, 4, 2, 1, 0f, 10f);

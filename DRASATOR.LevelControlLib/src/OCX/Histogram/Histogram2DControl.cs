@@ -421,7 +421,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
         private ArrayList ConvertToChartDataPoints(ArrayList failureClassHours, double pressureHeadMinimum, double pressureHeadMaximum)
         {
             // Expects HourMax and TotalOperatingTime to be summed already; if the total is zero,
-            // the percentages are NaN or infinite.
+            // as on a device that has not run yet, every bar and percentage is 0.
             ArrayList result = new ArrayList(failureClassHours.Count);
 
             double hourMaxAsPercent = ConvertToPercent(HourMax);
@@ -433,7 +433,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
 
                 // calculate the y value on the y-axis scale between start (0) 
                 // and the maximum value of the curve (=max hours of a failure class)
-                float y = Convert.ToSingle(mYScaleEndValue * failureClassMax / hourMaxAsPercent);
+                float y = hourMaxAsPercent > 0 ? Convert.ToSingle(mYScaleEndValue * failureClassMax / hourMaxAsPercent) : 0;
 
                 // convert an index into a pressure head of the corresponding failure class
                 float x = Convert.ToSingle(pressureHeadMinimum + (pressureHeadMaximum - pressureHeadMinimum) /
@@ -451,7 +451,7 @@ namespace DRASATOR.LevelControlLib.OCX.Histogram
         private double ConvertToPercent(double val)
         {
             // Share of the summed class hours: 12 of 480 hours gives 2.5.
-            return val * 100 / TotalOperatingTime;
+            return TotalOperatingTime > 0 ? val * 100 / TotalOperatingTime : 0;
         }
 
         #region Implementation IDisposable
