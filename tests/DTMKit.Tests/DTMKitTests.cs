@@ -93,6 +93,21 @@ namespace DTMKit.Tests
             Assert.That(dataSet.Read(text).CheckValidityForRemote("abc", out info), Is.True);
         }
 
+        private class Number : ParameterNumber
+        {
+            public Number(ILocalizationManager localization) : base(localization) { }
+        }
+
+        [Test]
+        public void LinkedMaximumWithoutValueInTheDataSetFallsBackToTheFixedOne()
+        {
+            var localization = new LocalizationManager();
+            var number = new Number(localization) { MaximumParam = new Number(localization) };
+            var dataSet = new ParameterDataSet(localization, null, false);
+            dataSet.Add(number, 1.0);
+            Assert.That(number.GetMaximum(dataSet), Is.EqualTo(0.0));
+        }
+
         [Test]
         public void PersistStreamRecordReadsBackWhatWasWritten()
         {

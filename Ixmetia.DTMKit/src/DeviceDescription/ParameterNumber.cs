@@ -194,16 +194,15 @@ namespace Ixmetia.DTMKit.DeviceDescription
         ///-------------------------------------------------------------------------------------------------
         public virtual double GetMaximum(ParameterDataSet editDataSet)
         {
-            if (editDataSet != null && mMaximumParam != null)
+            if (editDataSet != null && mMaximumParam != null && editDataSet.Read(mMaximumParam) != null)
             {
-                // Read may return null or a non-numeric value; unlike GetMaximumAsDisplayValue,
-                // this path does not guard against it and throws.
+                // A non-numeric value is not guarded against and throws.
                 return System.Convert.ToDouble(editDataSet.Read(mMaximumParam).Value);
             }
             else
             {
-                // With no data set, a linked maximum falls back to mMaximum, which is 0 unless
-                // SetMaximum was called.
+                // With no data set, or no value of the linked parameter in it, a linked maximum
+                // falls back to mMaximum, which is 0 unless SetMaximum was called.
                 return mMaximum;
             }
         }
