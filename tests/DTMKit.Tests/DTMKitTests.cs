@@ -99,13 +99,14 @@ namespace DTMKit.Tests
         }
 
         [Test]
-        public void LinkedMaximumWithoutValueInTheDataSetFallsBackToTheFixedOne()
+        public void LinkedLimitsWithoutValueInTheDataSetFallBackToTheFixedOnes()
         {
             var localization = new LocalizationManager();
-            var number = new Number(localization) { MaximumParam = new Number(localization) };
+            var number = new Number(localization) { MaximumParam = new Number(localization), MinimumParam = new Number(localization) };
             var dataSet = new ParameterDataSet(localization, null, false);
             dataSet.Add(number, 1.0);
             Assert.That(number.GetMaximum(dataSet), Is.EqualTo(0.0));
+            Assert.That(number.GetMinimum(dataSet), Is.EqualTo(0.0));
         }
 
         [Test]

@@ -303,10 +303,10 @@ namespace Ixmetia.DTMKit.DeviceDescription
         /// <returns>the minimum</returns>
         public virtual double GetMinimum(ParameterDataSet editDataSet)
         {
-            if (editDataSet != null && mMinimumParam != null)
+            if (editDataSet != null && mMinimumParam != null && editDataSet.Read(mMinimumParam) != null)
             {
-                // Read may return null or a non-numeric value; this path does not guard against it
-                // and throws.
+                // A non-numeric value is not guarded against and throws. Without a value of the
+                // linked parameter, mMinimum is returned.
                 return System.Convert.ToDouble(editDataSet.Read(mMinimumParam).Value);
             }
             else
