@@ -182,7 +182,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
 							// display value, followed by its ID and label.
 							if (num.MinimumParam != null)
 							{
-								res += val.DataSetRef.Read(num.MinimumParam).DisplayValue;
+								res += num.GetMinimumAsDisplayValue(val.DataSetRef);
                                 res += string.Format(" ({0} {1})", num.MinimumParam.ID, num.MinimumParam.Label.Text.Value);
 							}
 							else
@@ -203,7 +203,7 @@ namespace Ixmetia.DTMKit.Controls.Parameter.DerivedParameterControls
 							res += "Max: ";
 							if (num.MaximumParam != null)
 							{
-								res += val.DataSetRef.Read(num.MaximumParam).DisplayValue;
+								res += num.GetMaximumAsDisplayValue(val.DataSetRef);
                                 res += string.Format(" ({0} {1})", num.MaximumParam.ID, num.MaximumParam.Label.Text.Value);
 							}
 							else
