@@ -649,9 +649,10 @@ namespace Ixmetia.DTMKit.Controls.Parameter
 
         private void RestoreOldParameterValue()
         {
-            // Reverts to the parent data set's value, so Parent must be non-null here.
+            // Reverts to the parent data set's value; without a parent, as in EqualToInstanceValue,
+            // the data set's own value stands.
             mParameterValue.Modified = false;
-            mParameterValue.SetValue(mEditDataSet.Parent.Read(mParameter).Value);
+            mParameterValue.SetValue((mEditDataSet.Parent ?? mEditDataSet).Read(mParameter).Value);
         }
 
 
