@@ -202,9 +202,34 @@ namespace DTMKit.Tests
             Assert.That(events.DisconnectInvokeId, Is.EqualTo("disconnect-2"));
         }
 
+        [Test]
+        public void ChannelAsksTheFrameForItsChildrenByTheFullChannelPath()
+        {
+            var dtm = new FdtDocumentTests.Host();
+            ((IDtm)dtm).Environment("pump", new Topology());
+            var channel = new AnsweringChannel(dtm.Kernel) { ChanRef = "ch" };
+            Assert.That(channel.Children, Is.EqualTo(new[] { "child" }));
+        }
+
+        private class Topology : IFdtContainer, IFdtTopology
+        {
+            public string GetChildNodes(string systemTag, string channelPath) => channelPath != "pump/ch" ? "<FDT/>" :
+                "<FDT><DtmChildList><DtmSystemTagList><DtmSystemTag systemTag=\"child\"/></DtmSystemTagList></DtmChildList></FDT>";
+            public bool SaveRequest(string systemTag) => true;
+            public bool LockDataSet(string systemTag) => true;
+            public bool UnlockDataSet(string systemTag) => true;
+            public string GetXmlSchemaPath() => "";
+            public IDtm GetDtmForSystemTag(string systemTag) => null;
+            public bool ReleaseDtmForSystemTag(string systemTag) => true;
+            public string GetParentNodes(string systemTag) => null;
+            public string CreateChild(string deviceType, string channelPath) => null;
+            public bool DeleteChild(string systemTag, string channelPath) => false;
+        }
+
         private class AnsweringChannel : CommunicationChannel
         {
-            public AnsweringChannel() : base(null) { }
+            public AnsweringChannel(Kernel kernel = null) : base(kernel) { }
+            public string[] Children => Childs;
             public Connection Add(Connection connection) => mManager.NewConnection(connection);
             protected override string OnDisconnectRequest(string xmldoc, ref DocumentHandler doc) => xmldoc;
             protected override bool OnDisconnect(Connection con, DocumentHandler doc, ref string response)

@@ -12,7 +12,7 @@ namespace DTMKit.Tests
     public class FdtDocumentTests
     {
         /// <summary>A DTM on Ixmetia.DTMKit's standard kernel with one device type and two functions.</summary>
-        private class Host : Ixmetia.DTMKit.DTMBO
+        internal class Host : Ixmetia.DTMKit.DTMBO
         {
             protected override Kernel MakeKernel()
             {

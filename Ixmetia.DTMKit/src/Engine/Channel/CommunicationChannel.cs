@@ -74,7 +74,7 @@ namespace Ixmetia.DTMKit.Engine.Channel
         {
             get
             {
-                return mKernel.TopologyManager.GetChildNodes(ChanRef);
+                return mKernel.TopologyManager.GetChildNodes(mKernel.Systemtag + "/" + ChanRef);
             }
 
         }
