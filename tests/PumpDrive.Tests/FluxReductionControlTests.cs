@@ -53,5 +53,15 @@ namespace PumpDrive.Tests
                 Assert.That(Find(control, "btnSave").Enabled, Is.False);
             }
         }
+
+        [Test]
+        public void DelayRead_OfAnInvalidValueKeepsSaveDisabled()
+        {
+            using (var control = Initialised())
+            {
+                Answer(control, "DelayTimeFluxReductionDelegateHandler", "0");
+                Assert.That(Find(control, "btnSave").Enabled, Is.False);
+            }
+        }
     }
 }

@@ -449,9 +449,15 @@ namespace DRASATOR.PumpDriveLib.OCX
 
         private void DelayTimeFluxReductionDelegateHandler(UploadParameter uploadParameter)
         {
+            // The read callback arrives on a worker thread, so it is re-posted to the UI thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<UploadParameter>(DelayTimeFluxReductionDelegateHandler), new object[] { uploadParameter });
+                return;
+            }
             SetDelayTimeValue(GetResponseValue(uploadParameter));
-            // Enable the save button
-            btnSave.Enabled = true;
+            // Enable the save button only while the delay time input is valid
+            btnSave.Enabled = mRegEx.IsMatch(delayTimeInputBox.Text);
 
         }
 
