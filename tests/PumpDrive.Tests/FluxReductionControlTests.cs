@@ -24,9 +24,9 @@ namespace PumpDrive.Tests
         }
 
         /// <summary>A control initialised on an offline pump drive DTM.</summary>
-        static FluxReductionControl Initialised()
+        static FluxReductionControl Initialised(PumpDriveHost host = null)
         {
-            var host = new PumpDriveHost();
+            host = host ?? new PumpDriveHost();
             ((IDtm)host).PrivateDialogEnabled(false);
             var control = new FluxReductionControl();
             control.InitDtm2(null, host);
@@ -51,6 +51,22 @@ namespace PumpDrive.Tests
                 Find(control, "delayTimeInputBox").Text = "0";
                 Answer(control, "FluxReductionDelegateHandler", "1");
                 Assert.That(Find(control, "btnSave").Enabled, Is.False);
+            }
+        }
+
+        [Test]
+        public void Save_WhileOfflineReportsTheErrorAndKeepsTheChange()
+        {
+            var host = new PumpDriveHost();
+            var errors = new System.Collections.Concurrent.BlockingCollection<string>();
+            using (var control = Initialised(host))
+            {
+                host.ErrorOccurred += e => errors.Add(e.ErrorMessage);
+                ((RadioButton)Find(control, "radioBtnOff")).Checked = true;
+                var save = typeof(FluxReductionControl).GetMethod("ButtonSave_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+                // the second Save still has the switch to write
+                for (int i = 0; i < 2; i++) save.Invoke(control, new object[] { null, System.EventArgs.Empty });
+                for (int i = 0; i < 2; i++) Assert.That(errors.TryTake(out var error, 5000) ? error : null, Is.EqualTo("The DTM is not online."));
             }
         }
 

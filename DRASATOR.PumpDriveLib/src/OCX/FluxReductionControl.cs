@@ -354,10 +354,12 @@ namespace DRASATOR.PumpDriveLib.OCX
             if (mFluxRedValue != -1)
             {
                 // Write fluxreduction parameter
-                ExecuteCommand(mSlaveAddress, FLUXREDUCTION_REGISTER, mFluxRedValue.ToString(), "Write fluxreduction", true);
                 // The value is reset so that a second Save does not rewrite the switch unless the
-                // user changes it again.
-                mFluxRedValue = -1;
+                // user changes it again. If no write was sent, it stays for the next Save.
+                if (ExecuteCommand(mSlaveAddress, FLUXREDUCTION_REGISTER, mFluxRedValue.ToString(), "Write fluxreduction", true))
+                {
+                    mFluxRedValue = -1;
+                }
             }
             if (mTextBoxInputChanged)
             {
@@ -370,10 +372,12 @@ namespace DRASATOR.PumpDriveLib.OCX
                     // TextChanged.
                     if (mRegEx.IsMatch(inputTime))
                     {
-                        ExecuteCommand(mSlaveAddress, FLUXREDUCTION_DELAY_REGISTER, inputTime, "Write fluxreduction delay time", true);
                         // The flag is cleared only when a write was issued. If the text is
-                        // invalid, it stays set so the next Save tries again.
-                        mTextBoxInputChanged = false;
+                        // invalid or the DTM is not online, it stays set so the next Save tries again.
+                        if (ExecuteCommand(mSlaveAddress, FLUXREDUCTION_DELAY_REGISTER, inputTime, "Write fluxreduction delay time", true))
+                        {
+                            mTextBoxInputChanged = false;
+                        }
                     }
                     else
                     {
@@ -402,14 +406,17 @@ namespace DRASATOR.PumpDriveLib.OCX
         #endregion
 
         #region OnlineManager and Parameter-related methods
-        private void ExecuteCommand(int address, uint parameter, string value, string description, bool showProgress)
+        private bool ExecuteCommand(int address, uint parameter, string value, string description, bool showProgress)
         {
-            // When not connected, no write is sent and no error is reported, but the caller has
-            // already reset its pending flags.
+            // When not connected, no write is sent: the error is reported and false returned, so
+            // the caller keeps its pending flags.
             if (mKernel.State == Ixmetia.DTMKit.FDT.DTMState.Online)
             {
                 mOnlineManager.WriteRegister(null, address, parameter, value, description, showProgress);
+                return true;
             }
+            mKernel.OnError(Ixmetia.DTMKit.Localisation.Manager.GetResString(DRASATOR.DTMLib.PumpDriveConfig.DefaultResource + "ERR_TEXT_NOTONLINE"));
+            return false;
         }
         /// <summary>
         /// Writes the uploaded delay time into the input box.
