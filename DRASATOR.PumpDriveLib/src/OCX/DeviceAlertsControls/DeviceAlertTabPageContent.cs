@@ -221,7 +221,11 @@ namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
    if (mCheckedAlarmsCounter <= 1)
    {
     mKernel.Progress.Done();
-    OnAlarmsAcknowleged(AlarmsAcknowlegedEventArgs.Empty);
+    // A reply with errors acknowledged nothing; the online manager has already reported them.
+    if (acknowledgeSingle.Errors.Count == 0)
+    {
+     OnAlarmsAcknowleged(AlarmsAcknowlegedEventArgs.Empty);
+    }
    }
    else
    {
