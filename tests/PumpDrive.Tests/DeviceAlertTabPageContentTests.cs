@@ -15,6 +15,7 @@ namespace PumpDrive.Tests
     public class DeviceAlertTabPageContentTests
     {
         [TestCase("AcknowledgeSingleDelegateHandler")]
+        [TestCase("AcknowledgeAllDelegateHandler")]
         public void AcknowledgeRejectedByTheDevice_IsNotReportedAsAcknowledged(string callback)
         {
             var host = new PumpDriveHost();

@@ -254,7 +254,11 @@ namespace DRASATOR.PumpDriveLib.OCX.DeviceAlertsControls
   private void AcknowledgeAllDelegateHandler(Ixmetia.ProtocolContract.AcknowledgeFailure acknowledgeAll)
   {
    SwitchButtonsOnOff(true);
-   OnAlarmsAcknowleged(AlarmsAcknowlegedEventArgs.Empty);
+   // A reply with errors acknowledged nothing; the online manager has already reported them.
+   if (acknowledgeAll.Errors.Count == 0)
+   {
+    OnAlarmsAcknowleged(AlarmsAcknowlegedEventArgs.Empty);
+   }
   }
                 
   private void listView_Alerts_ItemCheck(object sender, ItemCheckEventArgs e)
