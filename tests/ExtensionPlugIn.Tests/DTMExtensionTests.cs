@@ -5,9 +5,9 @@ using System.Threading.Tasks;
 using DRASATOR.ExtensionPlugIn.DTMExtensions;
 using DRASATOR.IDTMLib.DTMExtension;
 using Moq;
-using PWID.EventArgs;
 using NUnit.Framework;
 using PWID.Enumerations;
+using PWID.EventArgs;
 using PWID.Interfaces;
 
 namespace ExtensionPlugIn.Tests

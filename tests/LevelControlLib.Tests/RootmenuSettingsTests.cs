@@ -5,10 +5,10 @@ using DRASATOR.DTMLib.Parameter;
 using DRASATOR.LevelControlLib.OCX;
 using Ixmetia.Common.Localization;
 using Ixmetia.DTMKit.DeviceDescription;
-using Label = Ixmetia.Common.Localization.Label;
 using Ixmetia.ProtocolContract;
 using Jigfdt.Fdt100;
 using NUnit.Framework;
+using Label = Ixmetia.Common.Localization.Label;
 
 namespace LevelControlLib.Tests
 {
