@@ -335,9 +335,8 @@ namespace DRASATOR.DTMLib.Remoting
                     evt.Set();
                 };
 
-                // The download writes to the edit data set of the directly connected device, which
-                // may differ from the instance data set chosen in the constructor when a nonzero
-                // device index was given.
+                // The download writes to the edit data set of the device chosen in the constructor,
+                // which receives the value just set in that device's instance data set.
                 if (!mOnlineManager.Download(new[] { mParameterDescriptor.DataObject }, GetEditDataSet(), ProgressDisplay.WithProgress, new[] { endDownload }))
                 {
                     // Restore correct value:
@@ -859,16 +858,12 @@ namespace DRASATOR.DTMLib.Remoting
         #endregion
 
         /// <summary>
-        /// Gets the edit data set. This first tries to get the edit data set on the connected device.
-        /// If none is connected, try to get the first edit data set.
+        /// Gets the edit data set of the device whose instance data set this parameter uses.
         /// </summary>
-        /// <returns>The currently connected device's edit data set, or throws an exception.</returns>
+        /// <returns>That device's edit data set, or throws an exception.</returns>
         private IParameterDataSet GetEditDataSet()
         {
-            // FirstOrDefault returns null when no device is directly connected; that null is
-            // passed straight to GetDeviceDataSet.
-            DeviceInstance deviceInstance =
-                this.mParameterManager.DeviceInstances.FirstOrDefault(instance => instance.IsDirectlyConnected);
+            DeviceInstance deviceInstance = this.mInstanceDeviceDataSet.DeviceInstance;
 
             return this.mParameterManager.GlobalEditDataSet.GetDeviceDataSet(deviceInstance);
         }
