@@ -860,7 +860,7 @@ namespace DRASATOR.DTMLib.Remoting
         /// <summary>
         /// Gets the edit data set of the device whose instance data set this parameter uses.
         /// </summary>
-        /// <returns>That device's edit data set, or throws an exception.</returns>
+        /// <returns>That device's edit data set.</returns>
         private IParameterDataSet GetEditDataSet()
         {
             DeviceInstance deviceInstance = this.mInstanceDeviceDataSet.DeviceInstance;
