@@ -28,7 +28,7 @@ namespace EndToEnd.Tests
         public void CalioSessionOnTheDeviceStandIn()
         {
             string output = OnDevice("cl30.txt", () => RunFrame("DRASATOR.CL30", "add DRASATOR.PumpControlCOMM comm", "open comm 10", SetPort,
-                "add DRASATOR.CL30-DTM dev comm 1", "online comm", "online dev", "upload dev", "wait 3000", "open dev 20", "field delay", "edit delay=45", "wait 2000",
+                "add DRASATOR.CL30-DTM dev comm 1", "online comm", "online dev", "upload dev", "wait 3000", "open dev 20", "wait 3000", "field delay", "edit delay=45", "wait 2000",
                 "upload dev", "wait 3000", "open dev 20", "field delay", "offline dev"));
 
             StringAssert.Contains("dev SetCommunication: True", output);

@@ -118,7 +118,10 @@ namespace EndToEnd.Tests
             }
         }
 
-        /// <summary>Upload, change and download, documentation and print, disconnect.</summary>
+        /// <summary>
+        /// Upload, change and download, documentation and print, disconnect. The window uploads the device's values as
+        /// it opens; the script waits for them before an edit, as a user does, or that upload lands on the edit.
+        /// </summary>
         [TestCase("DRASATOR.PD20E", "pd20e.txt", "PD20E", "Speed", "1450", "1600")]
         [TestCase("DRASATOR.BCA", "bca.txt", "Booster Control Advanced", "delay", "30", "45")]
         [TestCase("DRASATOR.BCB", "bcb.txt", "Booster Control Basic", "Set point", "4.5", "7.25")]
@@ -127,7 +130,7 @@ namespace EndToEnd.Tests
         {
             string tag = $"DRASATOR_{device.Replace(' ', '_')}_DTM_1";
             string output = DeviceSession(part, table, "open DRASATOR_Communication_DTM_1 1005",
-                $"upload {tag}", "wait 3000", $"open {tag} 20", "field " + field, $"edit {field}={changed}", "wait 2000",
+                $"upload {tag}", "wait 3000", $"open {tag} 20", "wait 3000", "field " + field, $"edit {field}={changed}", "wait 2000",
                 $"upload {tag}", "wait 3000", $"open {tag} 20", "field " + field,
                 "answer buttonOk", "doc " + tag, "answer buttonOk", "click Print", "shown " + field, "offline " + tag);
 
@@ -151,7 +154,7 @@ namespace EndToEnd.Tests
         public void PowerPolygonFromTheBcaWindowIsDownloaded()
         {
             const string tag = "DRASATOR_Booster_Control_Advanced_DTM_1";
-            string output = DeviceSession("DRASATOR.BCA", "bca.txt", $"open {tag} 20", "click Powerpolygon", "click Next", "wait 2000",
+            string output = DeviceSession("DRASATOR.BCA", "bca.txt", $"open {tag} 20", "wait 3000", "click Powerpolygon", "click Next", "wait 2000",
                 $"upload {tag}", "wait 3000", "answer buttonOk", "doc " + tag);
 
             StringAssert.IsMatch("click Next: True", output);

@@ -19,7 +19,7 @@ namespace EndToEnd.Tests
         [Test]
         public void PumpDriveSessionOnTheDeviceStandIn()
         {
-            string output = DeviceSession(PumpDrive, "pumpdrive.txt", $"upload {PumpDriveTag}", "wait 3000", $"open {PumpDriveTag} 11",
+            string output = DeviceSession(PumpDrive, "pumpdrive.txt", $"upload {PumpDriveTag}", "wait 3000", $"open {PumpDriveTag} 11", "wait 3000",
                 "field Speed", "edit Speed=1600", "wait 2000", $"upload {PumpDriveTag}", "wait 3000", $"open {PumpDriveTag} 11", "field Speed",
                 $"doc {PumpDriveTag} 11", $"offline {PumpDriveTag}");
 

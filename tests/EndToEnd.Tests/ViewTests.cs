@@ -16,7 +16,7 @@ namespace EndToEnd.Tests
         public void CompareShowsAChangedValueBesideTheDefault(string part, string table, string device, string field, string byDefault, string changed)
         {
             string tag = $"DRASATOR_{device.Replace(' ', '_')}_DTM_1";
-            string output = DeviceSession(part, table, $"upload {tag}", "wait 3000", $"open {tag} 20", $"edit {field}={changed}", "wait 2000",
+            string output = DeviceSession(part, table, $"upload {tag}", "wait 3000", $"open {tag} 20", "wait 3000", $"edit {field}={changed}", "wait 2000",
                 $"upload {tag}", "wait 3000", "click DTM with default", "wait 3000", $"shown {byDefault}\t{changed}");
 
             StringAssert.Contains($"shown {byDefault}\t{changed}: True", output);
