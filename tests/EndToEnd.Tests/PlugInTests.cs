@@ -14,8 +14,9 @@ namespace EndToEnd.Tests
 
             // The scan runs on a new project: the first one's DTMs are released, the scan's added and the window opened.
             StringAssert.IsMatch("> click Scan for connected devices[\\s\\S]*DRASATOR Communication DTM 1 PrepareToRelease: True[\\s\\S]*" +
-                "event OnOnlineStateChanged\\(DRASATOR PD20E DTM 1, True\\)[\\s\\S]*event ShowWindow\\(DRASATOR PD20E DTM 1, QuanevelUiStandard, \\)[\\s\\S]*" +
-                "StartApplication Action DrasatorDeviceAssistant: True", output);
+                "event OnOnlineStateChanged\\(DRASATOR PD20E DTM 1, True\\)[\\s\\S]*event ShowWindow\\(DRASATOR PD20E DTM 1, QuanevelUiStandard, \\)", output);
+            // The assistant closes and posts the scan to the GUI thread, so its start may end before the scan or after it.
+            StringAssert.IsMatch("> click Scan for connected devices[\\s\\S]*StartApplication Action DrasatorDeviceAssistant: True", output);
         }
 
         [Test]
